@@ -1,0 +1,8 @@
+namespace Daldevel.iTerm
+{
+	public enum SessionStatus
+	{
+		Connected,
+		Disconnected
+	}
+}

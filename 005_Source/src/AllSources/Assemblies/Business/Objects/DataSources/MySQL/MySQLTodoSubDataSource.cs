@@ -1,0 +1,9 @@
+namespace Daldevel.RemoteDesktopManager.Business.DataSources.MySQL
+{
+    public class MySQLTodoSubDataSource : DatabaseTodoSubDataSource
+	{
+        public MySQLTodoSubDataSource()
+		{
+		}
+	}
+}

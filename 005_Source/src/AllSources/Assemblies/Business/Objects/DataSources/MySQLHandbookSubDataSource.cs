@@ -1,0 +1,9 @@
+namespace Daldevel.RemoteDesktopManager.Business.DataSources
+{
+    public class MySQLHandbookSubDataSource : DatabaseHandbookSubDataSource
+    {
+        public MySQLHandbookSubDataSource()
+        {
+        }
+    }
+}

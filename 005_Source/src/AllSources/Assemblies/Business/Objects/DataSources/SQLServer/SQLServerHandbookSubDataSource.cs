@@ -1,0 +1,9 @@
+namespace Daldevel.RemoteDesktopManager.Business.DataSources.SQLServer
+{
+    public class SQLServerHandbookSubDataSource : DatabaseHandbookSubDataSource
+    {
+        public SQLServerHandbookSubDataSource()
+        {
+        }
+    }
+}

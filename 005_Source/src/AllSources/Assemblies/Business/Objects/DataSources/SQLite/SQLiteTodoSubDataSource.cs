@@ -1,0 +1,9 @@
+namespace Daldevel.RemoteDesktopManager.Business.DataSources.SQLite
+{
+    public class SQLiteTodoSubDataSource : DatabaseTodoSubDataSource
+	{
+        public SQLiteTodoSubDataSource()
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace Daldevel.RemoteDesktopManager.Business.DataSources.RDMO
+{
+    public class RDMOTodoSubDataSource : TodoSubDataSource
+    {
+        public RDMOTodoSubDataSource()
+        {
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Entities;
+using Daldevel.RemoteDesktopManager.Extentions;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Managers.LocalSettings;
+
+namespace Daldevel.RemoteDesktopManager.Services
+{
+	public class KeywordsService : IKeywordsService
+	{
+		public KeywordsService()
+		{
+		}
+
+        public string ServiceName
+        {
+            get
+            {
+                return System.Reflection.MethodInfo.GetCurrentMethod().GetSummary();
+            }
+        }
+
+		public Keyword[] GetKeywords(string currentKeywords)
+		{
+			return KeywordsManager.GetKeywords(currentKeywords);
+		}
+
+		public SortableBindingList<Keyword> GetKeywords(string currentKeywords, Connection[] connections)
+		{
+			return KeywordsManager.GetKeywords(currentKeywords, connections);
+		}
+	}
+}

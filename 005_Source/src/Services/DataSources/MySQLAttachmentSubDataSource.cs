@@ -1,0 +1,24 @@
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Data;
+using Daldevel.RemoteDesktopManager.Data.Model;
+
+namespace Daldevel.RemoteDesktopManager.Business.DataSources
+{
+    public class MySQLAttachmentSubDataSource : DatabaseAttachmentSubDataSource
+    {
+        public MySQLAttachmentSubDataSource()
+        {
+        }
+        public override bool IsPrivateAttachmentSupported
+        {
+            get
+            {
+                return true;                
+            }
+        }    
+        public override bool IsSupported
+        {
+            get { return true; }
+        }
+    }
+}

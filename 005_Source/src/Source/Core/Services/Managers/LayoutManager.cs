@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using Daldevel.RemoteDesktopManager.Kernel;
+namespace Daldevel.RemoteDesktopManager.Services.Managers
+{
+    using Managers = Daldevel.RemoteDesktopManager.Managers;
+
+    public static class LayoutManager
+    {
+        public static T LoadLayout<T>()
+        {
+            if (File.Exists(Managers.FileManager.CurrentOptionLayoutFileName))
+            {
+                try
+                {
+                    return (T)Managers.SerializationManager.LoadObjectFromFile(Managers.FileManager.CurrentOptionLayoutFileName, typeof(T));
+                }
+                catch (Exception ex)
+                {
+                    Managers.LogManager.LogSilentError(ex);
+                }
+            }
+
+            return default(T);
+        }
+        public static void SaveLayout<T>(T obj)
+        {
+            try
+            {
+                Managers.SerializationManager.SaveObjectToFile(Managers.FileManager.CurrentOptionLayoutFileName, obj);
+            }
+            catch (Exception e)
+            {
+                Managers.LogManager.LogSilentError(e);
+            }
+        }
+    }
+}

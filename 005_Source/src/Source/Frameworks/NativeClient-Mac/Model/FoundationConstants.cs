@@ -1,0 +1,52 @@
+using System;
+using Foundation;
+using ObjCRuntime;
+
+using A = YY8wrl88N2YHg5XNr5;
+
+namespace Client
+{
+	public static class FoundationConstants
+	{
+        static readonly Lazy<NSString> _NSDefaultRunLoopMode = new Lazy<NSString>(() => _GetConstant(A.c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(224961)));
+        static readonly Lazy<NSString> _NSRunLoopCommonModes = new Lazy<NSString>(() => _GetConstant(A.c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(225002)));
+        static readonly Lazy<NSString> _NSFileHandleNotificationDataItem = new Lazy<NSString>(() => _GetConstant(A.c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(225043)));
+        static readonly Lazy<NSString> _NSConnectionDidDieNotification = new Lazy<NSString>(() =>_GetConstant(A.c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(225108)));
+
+        public static NSString NSDefaultRunLoopMode => _NSDefaultRunLoopMode.Value;
+        public static NSString NSRunLoopCommonModes => _NSRunLoopCommonModes.Value;
+        public static NSString NSFileHandleNotificationDataItem => _NSFileHandleNotificationDataItem.Value;
+        public static NSString NSConnectionDidDieNotification => _NSConnectionDidDieNotification.Value;
+
+
+        // NSAppleScript private constants
+
+        static readonly Lazy<NSString> _errorMessage = new Lazy<NSString>(() => _GetConstant(A.c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(214411)));
+        static readonly Lazy<NSString> _errorNumber = new Lazy<NSString>(() => _GetConstant(A.c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(214462)));
+
+        static readonly Lazy<NSString> _appName = new Lazy<NSString>(() => _GetConstant(A.c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(225169)));
+        static readonly Lazy<NSString> _briefMessage = new Lazy<NSString>(() => _GetConstant(A.c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(202461)));
+        static readonly Lazy<NSString> _errorRange = new Lazy<NSString>(() => _GetConstant(A.c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(214511)));
+
+        public static NSString NSAppleScriptErrorMessage => _errorMessage.Value;
+        public static NSString NSAppleScriptErrorNumber => _errorNumber.Value;
+
+        public static NSString NSAppleScriptErrorAppName => _appName.Value;
+        public static NSString NSAppleScriptErrorBriefMessage => _briefMessage.Value;
+        public static NSString NSAppleScriptErrorRange => _errorRange.Value;
+
+
+        static NSString _GetConstant(string name)
+        {
+            return _GetConstant(name, A.c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(16053));
+        }
+
+        static NSString _GetConstant(string name, string library)
+        {
+            var handle = Dlfcn.dlopen(library, 0);
+            var rv = Dlfcn.GetStringConstant(handle, name);
+            Dlfcn.dlclose(handle);
+            return rv;
+        }
+    }
+}

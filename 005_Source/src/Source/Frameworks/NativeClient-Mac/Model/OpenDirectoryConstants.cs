@@ -1,0 +1,29 @@
+using System;
+using Foundation;
+using ObjCRuntime;
+
+using A = YY8wrl88N2YHg5XNr5;
+
+namespace Client
+{
+	public static class OpenDirectoryConstants
+	{
+		const string _odFrameworkPath = "/System/Library/Frameworks/OpenDirectory.framework/OpenDirectory";
+		static readonly Lazy<NSString> _kODRecordTypeUsers = new Lazy<NSString>(() => _GetConstant(A.c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(225299)));
+
+		public static NSString kODRecordTypeUsers =>   _kODRecordTypeUsers.Value;
+		
+		static NSString _GetConstant (string name)
+		{
+			return _GetConstant(name, A.c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(16336));
+		}
+
+		static NSString _GetConstant (string name, string library)
+		{
+			var handle = Dlfcn.dlopen(library, 0);
+			var rv = Dlfcn.GetStringConstant(handle, name);
+			Dlfcn.dlclose(handle);
+			return rv;
+		}
+	}
+}

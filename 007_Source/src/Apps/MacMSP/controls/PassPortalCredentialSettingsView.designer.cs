@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    using Foundation;
+    using System.CodeDom.Compiler;
+    
+    
+    partial class PassPortalCredentialSettingsView
+    {
+    }
+}

@@ -1,0 +1,44 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    using Foundation;
+    using System.CodeDom.Compiler;
+    using AppKit;
+
+    partial class SchemaErrorViewController
+    {
+        [Outlet]
+        Client.HeaderView hvHeaderView { get; set; }
+
+        [Outlet]
+        AppKit.NSTextView txtDetails { get; set; }
+
+        [Outlet]
+        AppKit.NSLayoutConstraint txtDetailsHeight { get; set; }
+
+        [Outlet]
+        AppKit.NSScrollView txtDetailsScrollView { get; set; }
+
+        void ReleaseDesignerOutlets ()
+        {
+            if (hvHeaderView != null) {
+                hvHeaderView.Dispose ();
+                hvHeaderView = null;
+            }
+
+            if (txtDetails != null) {
+                txtDetails.Dispose ();
+                txtDetails = null;
+            }
+
+            if (txtDetailsHeight != null) {
+                txtDetailsHeight.Dispose ();
+                txtDetailsHeight = null;
+            }
+
+            if (txtDetailsScrollView != null) {
+                txtDetailsScrollView.Dispose ();
+                txtDetailsScrollView = null;
+            }
+        }
+    }
+}

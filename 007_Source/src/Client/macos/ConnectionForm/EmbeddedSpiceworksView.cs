@@ -1,0 +1,38 @@
+using System;
+using AppKit;
+using CoreGraphics;
+using DaldevelWrapper;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+using Daldevel.RemoteDesktopManager.Services;
+using Foundation;
+using ObjCRuntime;
+using WebKit;
+using AppKit;
+using Client.Controls;
+using Client.Managers;
+using Client.Managers.Metadata;
+using Client.Model;
+using Client.Business;
+using Client.Views;
+using Daldevel.RemoteDesktopManager.Business.Utils;
+using RemoteDesktopManager.OSX.RDMManagers;
+using Daldevel.hub.com;
+
+namespace Daldevel.RemoteDesktopManager
+{
+    [Register("EmbeddedSpiceworksView")]
+    public class EmbeddedSpiceworksView : BaseView
+    {
+        public EmbeddedSpiceworksView(IntPtr handle) : base(handle)
+        {
+        }
+        [Export("initWithCoder:")]
+        public EmbeddedSpiceworksView(NSCoder coder) : base(coder)
+        { }
+
+        private void ReleaseDesignerOutlets()
+        {
+        }
+	}
+}

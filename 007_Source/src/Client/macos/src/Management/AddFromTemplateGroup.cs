@@ -1,0 +1,30 @@
+using System;
+using Foundation;
+using Client;
+using Daldevel.RemoteDesktopManager.Business.Plugins.Models;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Storage;
+using AppKit;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("AddFromTemplateGroupView")]
+	public class AddFromTemplateGroupView : BaseView
+	{
+		#region Constructors
+		public AddFromTemplateGroupView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public AddFromTemplateGroupView(NSCoder coder) : base(coder)
+		{
+		}
+        #endregion
+
+		void ReleaseDesignerOutlets()
+		{
+		}
+	}
+}

@@ -1,0 +1,26 @@
+using System;
+using Foundation;
+using Client;
+using Daldevel.RemoteDesktopManager.Screens;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.UserControls;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
+using Daldevel.RemoteDesktopManager.Utils;
+using Daldevel.RemoteDesktopManager.Business.PreferenceControls;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("CyberArkAimMyAccountSettingsView")]
+	public class CyberArkAimMyAccountSettingsView : BaseView
+	{
+		public CyberArkAimMyAccountSettingsView (IntPtr handle) : base (handle)
+		{
+		}
+
+		[Export ("initWithCoder:")]
+		public CyberArkAimMyAccountSettingsView (NSCoder coder) : base (coder)
+		{
+		}
+	}
+}

@@ -1,0 +1,24 @@
+using Foundation;
+using System;
+using System.CodeDom.Compiler;
+using Client;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register ("RoleInfoAssignView")]
+	public class RoleInfoAssignView : BaseView
+	{
+		public RoleInfoAssignView (IntPtr handle) : base (handle)
+		{
+		}
+
+		[Export ("initWithCoder:")]
+		public RoleInfoAssignView (NSCoder coder) : base (coder)
+		{
+		}
+
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}

@@ -1,0 +1,113 @@
+using System;
+using System.Diagnostics;
+using System.Text;
+using AppKit;
+using Client;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Connectors;
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+using Daldevel.RemoteDesktopManager.Properties;
+using Daldevel.Utils;
+using Kernel;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[ConnectorForConnectionTypeDescriptor(typeof(PuttyConnectionTypeDescriptor), 1/*PuttyConnectionType.Telnet*/, false)]
+	public class TelnetConnector : BaseConnector
+	{
+		public TelnetConnector()
+		{
+		}
+
+		public static ProcessStartInfo PrepareProcessStartInfo(Connection connection)
+		{
+			if (connection == null)
+			{
+				return null;
+			}
+
+			// Script buildup
+			// --------------
+			StringBuilder sbScript = new StringBuilder();
+
+			sbScript.Append("set initCmd to \"\"");
+			sbScript.Append(Environment.NewLine);
+			sbScript.AppendFormat("do shell script \"telnet {0} {1} {2} & exit; \"", 
+				(!string.IsNullOrWhiteSpace(connection.Putty.LoginName) ? " -l " + connection.Putty.LoginName.Replace(" ", "\\ ") + " " : string.Empty),
+				connection.Putty.Host,
+				(connection.Putty.Port == 0) ? string.Empty : connection.Putty.Port.ToString());
+
+			if (!string.IsNullOrWhiteSpace(connection.Putty.LoginName) || !string.IsNullOrWhiteSpace(connection.Putty.Password))
+			{
+				sbScript.Append(" &\\\" >> cmdline.txt;");
+				sbScript.Append(Environment.NewLine);
+
+				sbScript.Append("do shell script \"date > ./ts.txt\"" + Environment.NewLine +
+					"set f to \"ts.txt\"" + Environment.NewLine +
+					"set orgPath to POSIX path of (target application file as alias)" + Environment.NewLine);
+				sbScript.Append("set setTime to do shell script \"cd \" & quoted form of (orgPath & \"/Contents/MacOS\") & \" && LC_ALL=C stat -f%Sc ts.txt && cat cmdline.txt\"" + Environment.NewLine);
+
+				if (!string.IsNullOrWhiteSpace(connection.Putty.Password))
+				{
+					sbScript.AppendFormat("set initCmd to \"expect " + @"\" + "\"" + "send \\\"{0}\\r\\\" ; interact " + @"\" + "\" >> cmdline.txt;\"",
+						connection.Putty.PasswordIdString);
+					sbScript.AppendFormat("set pwd to \"{0}\" & linefeed", connection.Putty.Password);
+					sbScript.Append(Environment.NewLine);
+				}
+
+				if (!string.IsNullOrWhiteSpace(connection.Putty.LoginName))
+				{
+					sbScript.AppendFormat("set initCmd to \"expect " + @"\" + "\"" + "{0}\\slogin\\:\\r\\\" {1} ; interact " + @"\" + "\" >> cmdline.txt;\"",
+						(!string.IsNullOrWhiteSpace(connection.Putty.Password) ? @"set\ timeout\ 10\;\ " : string.Empty),
+						connection.Putty.LoginIdString);
+					sbScript.AppendFormat("set login to \"{0}\" & linefeed", connection.Putty.LoginName);
+					sbScript.Append(Environment.NewLine);
+				}
+
+				sbScript.Append("write initCmd to file \"cmdline.txt\"" + Environment.NewLine);
+				sbScript.Append("tell me to activate" + Environment.NewLine);
+
+				sbScript.Append("do shell script \"cd \" & quoted form of (orgPath & \"/Contents/MacOS\") & \" && ln -s cmdline.txt ts.txt_\" & setTime & \" && sort ts.txt* | tail -1 | xargs cat | sh\"");
+				sbScript.Append(Environment.NewLine);
+
+				sbScript.Append("do shell script \"cd \" & quoted form of (orgPath & \"/Contents/MacOS\") & \" && rm ts.txt*\"");
+			}
+
+			sbScript.Append(Environment.NewLine);
+
+			return new ProcessStartInfo("osascript", sbScript.ToString());
+		}
+
+		public override ConnectionResult Connect(Connection connection, OpenConnectionMode openConnectionMode)
+		{
+			ProcessStartInfo processStartInfo = PrepareProcessStartInfo(connection);
+			if (processStartInfo == null)
+			{
+				return null;
+			}
+
+			try
+			{
+				Process process = Process.Start(processStartInfo);
+				NSRunningApplication[] appArray = NSRunningApplication.GetRunningApplications("org.daldevel.remotedesktopmanager");
+
+				if (!ArrayUtils.IsNullOrEmpty(appArray))
+				{
+					bool result = appArray[0].Activate(NSApplicationActivationOptions.ActivateAllWindows);
+				}
+
+				return new ConnectionResult(ConnectionType.Command, connection, openConnectionMode, process);
+			}
+			catch (System.ComponentModel.Win32Exception ex2)
+			{
+				string msg = string.Format(MsgResources.UnableToExecuteTheCommandLineXCrLfCrLfY, connection.CommandLine, ex2.Message);
+
+				LogService.LogInfo(msg);
+
+				bool msgOk = UIService.ShowErrorMessage(msg, false);
+			}
+
+			return null;
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using Foundation;
+using System.CodeDom.Compiler;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register ("MultiSelectUsersView")]
+	public partial class MultiSelectUsersView
+	{
+	}
+}

@@ -1,0 +1,13 @@
+using Foundation;
+using System.CodeDom.Compiler;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register ("BatchActionSelectionView")]
+	public partial class BatchActionSelectionView
+	{
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}

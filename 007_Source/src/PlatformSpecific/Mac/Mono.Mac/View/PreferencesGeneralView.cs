@@ -1,0 +1,18 @@
+using System;
+using AppKit;
+using Foundation;
+using Daldevel.RemoteDesktopManager.Data;
+using Client;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("CloudGeneralPreferencesView")]
+	public class CloudGeneralPreferencesView : BaseView
+	{
+		public CloudGeneralPreferencesView(IntPtr handle) : base(handle) { }
+
+		[Export("initWithCoder:")]
+		public CloudGeneralPreferencesView(NSCoder coder) : base(coder) { }
+						
+	}
+}

@@ -1,0 +1,67 @@
+using AppKit;
+using Client;
+using Client.Common.Hotkey;
+using Daldevel.RemoteDesktopManager.Appkit;
+using Daldevel.RemoteDesktopManager.Properties;
+using Foundation;
+using Kernel;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("QuickConnectGeneralPreferencesView")]
+	public class QuickConnectGeneralPreferencesView : BaseView
+	{
+		public QuickConnectGeneralPreferencesView(System.IntPtr handle)
+			: base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public QuickConnectGeneralPreferencesView(Foundation.NSCoder coder)
+			: base(coder)
+		{
+		}
+	}
+
+	[Register("QuickConnectGeneralPreferencesViewController")]
+	public class QuickConnectGeneralPreferencesViewController : BasePreferencesViewController
+	{
+		#region Constructors
+
+		[Export("initWithCoder:")]
+		public QuickConnectGeneralPreferencesViewController(Foundation.NSCoder coder)
+			: base(coder)
+		{
+		}
+
+		public QuickConnectGeneralPreferencesViewController()
+			: base("QuickConnectGeneralPreferences")
+		{
+		}
+
+		#endregion
+
+		#region Override
+
+		public override NSImage Icon => NSImage.ImageNamed(AppkitConstants.NSImageNamePreferencesGeneral);
+
+		#endregion
+
+		#region Properties
+
+		public new QuickConnectGeneralPreferencesView View => (QuickConnectGeneralPreferencesView)base.View;
+
+		#endregion
+
+		#region Initialization
+
+		protected override void Initialize()
+		{
+			Title = UIResources.butQuickConnect;
+
+			base.Initialize();
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,12 @@
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+    [Register("DashboardGroupView")]
+    partial class DashboardGroupView
+    {
+        void ReleaseDesignerOutlets()
+        {
+        }
+    }
+}

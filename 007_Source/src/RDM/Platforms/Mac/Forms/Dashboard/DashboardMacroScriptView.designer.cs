@@ -1,0 +1,12 @@
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+    [Register("DashboardMacroScriptView")]
+    partial class DashboardMacroScriptView
+    {
+        void ReleaseDesignerOutlets()
+        {
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using Client;
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+using Daldevel.RemoteDesktopManager.Kernel;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Tasks;
+
+namespace Daldevel.RemoteDesktopManager.Business.Connectors
+{
+    [ConnectorForConnectionTypeDescriptor(typeof(ITermConnectionTypeDescriptor), true)]
+    [ConnectorForConnectionTypeDescriptor(typeof(ITermConnectionTypeDescriptor), false)]
+    public class EmbeddedITermConnector : EmbeddedConnector
+    {
+        protected override IEmbeddedView CreateFrame(EmbeddedConnectionResult connectionResult)
+        {
+            try
+            {
+                return new EmbeddediTermViewController(connectionResult);
+            }
+            catch (Exception exception)
+            {
+                LogService.LogError(exception);
+                return null;
+            }
+        }
+    }
+}

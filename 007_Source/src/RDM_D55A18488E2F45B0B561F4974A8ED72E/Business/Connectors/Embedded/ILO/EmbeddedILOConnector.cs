@@ -1,0 +1,26 @@
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+
+namespace Daldevel.RemoteDesktopManager.Business.Connectors
+{
+	[ConnectorForConnectionTypeDescriptor(typeof(ILOConnectionTypeDescriptor), true)]
+	public class EmbeddedILOConnector : EmbeddedConnector
+	{
+		#region Constructors
+
+		public EmbeddedILOConnector()
+		{
+		
+		}
+
+		#endregion
+
+		#region Connectors Method
+
+		protected override IEmbeddedView CreateFrame(EmbeddedConnectionResult result)
+		{
+			return new EmbeddedILOWebViewController(result);
+		}
+
+		#endregion
+	}
+}

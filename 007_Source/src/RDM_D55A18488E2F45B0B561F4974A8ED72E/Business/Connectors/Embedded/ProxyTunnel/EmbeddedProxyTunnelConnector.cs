@@ -1,0 +1,31 @@
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+using Daldevel.RemoteDesktopManager.Kernel;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Dialogs;
+
+namespace Daldevel.RemoteDesktopManager.Business.Connectors
+{
+	[ConnectorForConnectionTypeDescriptor(typeof(ProxyTunnelConnectionTypeDescriptor), true)]
+	[ConnectorForConnectionTypeDescriptor(typeof(ProxyTunnelConnectionTypeDescriptor), false)]
+	public class EmbeddedProxyTunnelConnector : EmbeddedConnector
+	{
+		#region Constructors
+
+		public EmbeddedProxyTunnelConnector()
+		{
+		
+		}
+
+		#endregion
+
+
+		#region Connectors Method
+
+		protected override IEmbeddedView CreateFrame(EmbeddedConnectionResult result)
+		{
+			return new EmbeddedProxyTunnelViewController(result);
+		}
+
+		#endregion
+	}
+}

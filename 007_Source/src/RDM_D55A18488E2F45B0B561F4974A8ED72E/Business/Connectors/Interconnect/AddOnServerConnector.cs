@@ -1,0 +1,28 @@
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+using Daldevel.RemoteDesktopManager.Kernel;
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager.Business.Connectors
+{
+    [ConnectorForConnectionTypeDescriptor(typeof(ProxyServerConnectionTypeDescriptor), false)]
+    public class ProxyServerConnector : BaseConnector
+    {   
+        #region Constructors
+
+        public ProxyServerConnector()
+        {
+
+        }
+
+        #endregion
+
+        #region Methods
+
+        public override ConnectionResult Connect(Connection connection, OpenConnectionMode openConnectionMode)
+        {
+            return null;
+        }
+
+        #endregion
+    }
+}

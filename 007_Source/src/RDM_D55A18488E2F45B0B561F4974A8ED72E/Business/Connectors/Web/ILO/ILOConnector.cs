@@ -1,0 +1,27 @@
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+using Daldevel.RemoteDesktopManager.Kernel;
+
+namespace Daldevel.RemoteDesktopManager.Business.Connectors
+{
+	[ConnectorForConnectionTypeDescriptor(typeof(ILOConnectionTypeDescriptor), false)]
+	public class ILOConnector : WebBrowserConnector
+	{
+		#region Constructors
+
+		public ILOConnector()
+		{
+		
+		}
+
+		#endregion
+
+		#region Connectors Method
+
+		public override ConnectionResult Connect(Connection connection, OpenConnectionMode openConnectionMode)
+		{
+			return WebBrowserService.OpenBrowser(connection, connection.ILO, connection.ILO.Url, connection.ILO.WebBrowserApplication, openConnectionMode);
+		}
+
+        #endregion
+    }
+}

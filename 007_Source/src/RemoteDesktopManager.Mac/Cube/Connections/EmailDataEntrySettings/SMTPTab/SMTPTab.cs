@@ -1,0 +1,28 @@
+using System;
+using AppKit;
+using Client;
+using Foundation;
+using Daldevel.AppUtils;
+using Daldevel.AppUtils.Mac;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.EmailDataEntry;
+
+namespace Daldevel.RemoteDesktopManager.EmailDataEntrySettings
+{
+	[Register("SMTPTabView")]
+	public class SMTPTabView : BaseView
+	{
+		public SMTPTabView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public SMTPTabView(NSCoder coder) : base(coder)
+		{ }
+
+		private void ReleaseDesignerOutlets()
+		{
+
+		}
+	}
+}

@@ -1,0 +1,511 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading;
+using AppKit;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+using Client;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Kernel;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Services;
+
+namespace A
+{
+	internal class ArmSandboxedFreeRDPView : NSView, ISandboxedFreeRDPView, INSView
+	{
+		private readonly cb11f435fa61eed0959100d9e213e8641 handler;
+
+		private readonly NSObject notificationObserver;
+
+		private CGBitmapContext bitmapContext;
+
+		public ArmSandboxedFreeRDPView(cb132c7dd409206fd819d83c6499f0292 connection)
+		{
+			handler = new cb11f435fa61eed0959100d9e213e8641(this, connection);
+			notificationObserver = NSNotificationCenter.DefaultCenter.AddObserver(new NSString(StringTable.Get(848)), OnReleaseInputNotification);
+		}
+
+		public event IpcExceptionHandler OnIpcException
+		{
+			add
+			{
+				handler.ccc501759d96df5d1ed587f195220c3c1 += value;
+			}
+			remove
+			{
+				handler.ccc501759d96df5d1ed587f195220c3c1 -= value;
+			}
+		}
+
+		public void SmartResize()
+		{
+			handler.cb8d716311edf957f2a94e3cedd7cc6ed();
+		}
+
+		public override bool AcceptsFirstResponder()
+		{
+			return true;
+		}
+
+		public override bool ResignFirstResponder()
+		{
+			handler.c1faa2c021813f2abddf9380793db6d93();
+			return base.ResignFirstResponder();
+		}
+
+		public override void DrawRect(CGRect dirtyRect)
+		{
+			CGContext cGContext = AppKit.NSGraphicsContext.CurrentContext.GetCGContext();
+			if (bitmapContext != null)
+			{
+				cGContext.SaveState();
+				cGContext.ClipToRect(dirtyRect);
+				using (CGImage cGImage = bitmapContext.ToImage())
+				{
+					cGContext.DrawImage(new CGRect(0f, 0f, base.Bounds.Width, base.Bounds.Height), cGImage);
+				}
+				cGContext.RestoreState();
+			}
+			else
+			{
+				ColorConstants.DefaultBackground.SetFill();
+				cGContext.FillRect(dirtyRect);
+			}
+		}
+
+		public override void FlagsChanged(AppKit.NSEvent theEvent)
+		{
+			handler.c6384b27f45bebcf5d86bbeb3d92da862(theEvent);
+		}
+
+		public override void KeyDown(AppKit.NSEvent theEvent)
+		{
+			handler.ccddccafb6d061a9cf2e8db78c0784fab(theEvent);
+		}
+
+		public override void KeyUp(AppKit.NSEvent theEvent)
+		{
+			handler.c74b09aa99eafce0c31ef67a86c0177c2(theEvent);
+		}
+
+		public override void MouseDown(AppKit.NSEvent theEvent)
+		{
+			handler.cf840dc197eef630f21476912aa9b8803(theEvent);
+		}
+
+		public override void MouseDragged(AppKit.NSEvent theEvent)
+		{
+			handler.ce203dd772dc209c5349e277ceba71c3f(theEvent);
+		}
+
+		public override void MouseMoved(AppKit.NSEvent theEvent)
+		{
+			handler.c1780b1e284cac64fbeb7fb4e646dab01(theEvent);
+		}
+
+		public override void MouseUp(AppKit.NSEvent theEvent)
+		{
+			handler.c2d3192a802d5012c0a6836ba55a060d4(theEvent);
+		}
+
+		public override void OtherMouseDown(AppKit.NSEvent theEvent)
+		{
+			handler.c7874ff58b2880c9134e3b918428d1540(theEvent);
+		}
+
+		public override void OtherMouseDragged(AppKit.NSEvent theEvent)
+		{
+			handler.cc1528c6cd0f2ca19ba0f3a403b243258(theEvent);
+		}
+
+		public override void OtherMouseUp(AppKit.NSEvent theEvent)
+		{
+			handler.ceb13ebe9083f8471f5670086bb659c9f(theEvent);
+		}
+
+		public override bool PerformKeyEquivalent(AppKit.NSEvent theEvent)
+		{
+			if (OptionManager.Options.TabNavigationShortcutRemoteOverride && ShortcutManager.IsFilteredEvent(theEvent))
+			{
+				return base.PerformKeyEquivalent(theEvent);
+			}
+			if (this.IsFirstResponder())
+			{
+				handler.ccddccafb6d061a9cf2e8db78c0784fab(theEvent);
+				return true;
+			}
+			return false;
+		}
+
+		public void PrepareImage(CGRect dirtyRect)
+		{
+			if (handler.DoRedraw && bitmapContext != null)
+			{
+				bitmapContext.Dispose();
+				bitmapContext = null;
+			}
+			if (handler.c9eb850e3564a51d47bbc6cd41a9b0820 != IntPtr.Zero && bitmapContext == null)
+			{
+				CreateBitmapContext();
+			}
+		}
+
+		[Export("resetCursorRects")]
+		public override void ResetCursorRects()
+		{
+			handler.c611d78675068b16040eb6ce184b18b42();
+		}
+
+		public override void RightMouseDown(AppKit.NSEvent theEvent)
+		{
+			handler.c0dfa5908ee6c00db0cca67fde83fa0db(theEvent);
+		}
+
+		public override void RightMouseDragged(AppKit.NSEvent theEvent)
+		{
+			handler.c20ebcf7a174675ebb093af22c0daa269(theEvent);
+		}
+
+		public override void RightMouseUp(AppKit.NSEvent theEvent)
+		{
+			handler.cbe8b842efd94ec159b714a059510012d(theEvent);
+		}
+
+		public override void ScrollWheel(AppKit.NSEvent theEvent)
+		{
+			handler.c37a31c3a18ef9718795964dfa6a57c49(theEvent);
+		}
+
+		public override void ViewDidEndLiveResize()
+		{
+			SmartResize();
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			NSNotificationCenter.DefaultCenter.RemoveObserver(notificationObserver);
+			if (disposing)
+			{
+				if (handler != null)
+				{
+					handler.Dispose();
+				}
+				if (bitmapContext != null)
+				{
+					bitmapContext.Dispose();
+					bitmapContext = null;
+				}
+			}
+			base.Dispose(disposing);
+		}
+
+		private void CreateBitmapContext()
+		{
+			using (CGColorSpace colorSpace = CGColorSpace.CreateDeviceRGB())
+			{
+				bitmapContext = new CGBitmapContext(handler.c9eb850e3564a51d47bbc6cd41a9b0820, handler.DesktopWidth, handler.DesktopHeight, 8, handler.DesktopWidth * 4, colorSpace, CGBitmapFlags.ByteOrder32Little | CGBitmapFlags.NoneSkipFirst);
+			}
+		}
+
+		private void OnReleaseInputNotification(NSNotification notification)
+		{
+			handler.c1faa2c021813f2abddf9380793db6d93();
+		}
+	}
+
+	internal class StringTable
+	{
+		internal static readonly byte[] Data;
+
+		static StringTable()
+		{
+			if (Data == null)
+			{
+				byte[] nameBytes = Convert.FromBase64String("UmVtb3RlRGVza3RvcE1hbmFnZXIuRnJlZSQ=");
+				string resourceName = Encoding.UTF8.GetString(nameBytes, 0, nameBytes.Length);
+				System.IO.Stream stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName);
+				Data = cff3d977db9f5aebff8dbbff0335012af.cd6e188549315df31078eb0cd6b50d1e0(97L, stream);
+			}
+		}
+
+		public StringTable()
+		{
+		}
+
+		internal static string Get(int offset)
+		{
+			int length;
+			if ((Data[offset] & 0x80) == 0)
+			{
+				length = Data[offset];
+				offset++;
+			}
+			else if ((Data[offset] & 0x40) == 0)
+			{
+				length = ((Data[offset] & ~0x80) << 8) | Data[offset + 1];
+				offset += 2;
+			}
+			else
+			{
+				length = ((Data[offset] & ~0xC0) << 24) | (Data[offset + 1] << 16) | (Data[offset + 2] << 8) | Data[offset + 3];
+				offset += 4;
+			}
+			if (length < 1)
+			{
+				return string.Empty;
+			}
+			return string.Intern(Encoding.Unicode.GetString(Data, offset, length));
+		}
+	}
+
+	internal abstract class IpcServiceHost : NSObject
+	{
+		internal delegate void ConnectedChangedHandler(object sender, EventArgs e);
+
+		private bool isConnected;
+
+		private bool isStopped;
+
+		private ManagedTask task;
+
+		private NSConnection connection;
+
+		private readonly System.TimeSpan startTimeout = System.TimeSpan.FromSeconds(5.0);
+
+		private readonly EventWaitHandle connectedEvent = new EventWaitHandle(initialState: false, EventResetMode.AutoReset);
+
+		protected abstract string ExecutablePath { get; }
+
+		protected abstract IpcService Service { get; }
+
+		internal event ConnectedChangedHandler ConnectedChanged;
+
+		public bool IsConnected
+		{
+			get
+			{
+				return isConnected;
+			}
+			set
+			{
+				if (isConnected != value)
+				{
+					isConnected = value;
+					ConnectedChanged?.Invoke(this, System.EventArgs.Empty);
+				}
+			}
+		}
+
+		public bool Start()
+		{
+			if (!System.IO.File.Exists(ExecutablePath))
+			{
+				throw new System.ArgumentException(StringTable.Get(1249));
+			}
+			Service.ClientConnected += OnClientConnected;
+			NSNotificationCenter.DefaultCenter.AddObserver(this, new Selector(StringTable.Get(1310)), FoundationConstants.NSConnectionDidDieNotification, null);
+			connection = NSConnection.CreateService(Service.ProxyName, Service);
+			connection.RunInNewThread();
+			connection.ReplyTimeout = Service.Timeout.TotalSeconds;
+			connection.RequestTimeout = Service.Timeout.TotalSeconds;
+			LogService.LogDebug(string.Format(StringTable.Get(1345), Service.ProxyName));
+			task = new ManagedTask(ExecutablePath, new string[] { Service.ProxyName, NSProcessInfo.ProcessInfo.ProcessIdentifier.ToString() });
+			task.Exited += OnTaskExited;
+			task.OutputDataReceived += OnTaskOutputDataReceived;
+			try
+			{
+				task.Start();
+			}
+			catch (System.Exception ex)
+			{
+				LogService.LogError(ex);
+				connection.Invalidate();
+				return IsConnected;
+			}
+			connectedEvent.WaitOne(startTimeout);
+			if (!isConnected)
+			{
+				LogService.LogError(string.Format(StringTable.Get(1398)));
+				Stop();
+				return IsConnected;
+			}
+			IsConnected = true;
+			return IsConnected;
+		}
+
+		public void Stop()
+		{
+			if (isStopped)
+			{
+				return;
+			}
+			isStopped = true;
+			if (connection != null)
+			{
+				connection.Invalidate();
+				connection.Dispose();
+			}
+			Service.ClientConnected -= OnClientConnected;
+			Service.Dispose();
+			if (task.Running)
+			{
+				try
+				{
+					task.Stop();
+				}
+				catch
+				{
+					LogService.LogInfo(string.Format(StringTable.Get(1503), ExecutablePath));
+				}
+			}
+			task.Exited -= OnTaskExited;
+			task.OutputDataReceived -= OnTaskOutputDataReceived;
+			task.Dispose();
+			IsConnected = false;
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				Stop();
+				NSNotificationCenter.DefaultCenter.RemoveObserver(this, FoundationConstants.NSConnectionDidDieNotification, null);
+			}
+			base.Dispose(disposing);
+		}
+
+		[Export("connectionDidDie:")]
+		private void ConnectionDidDie(NSNotification notification)
+		{
+			if (((NSConnection)notification.Object) != connection)
+			{
+				return;
+			}
+			LogService.LogDebug(StringTable.Get(1600));
+			IsConnected = false;
+		}
+
+		private void OnClientConnected(object sender, System.EventArgs e)
+		{
+			LogService.LogDebug(StringTable.Get(1659));
+			IsConnected = true;
+			connectedEvent.Set();
+		}
+
+		private void OnTaskExited(object sender)
+		{
+			LogService.LogDebug(string.Format(StringTable.Get(1712), ExecutablePath));
+			if (!isStopped)
+			{
+				Stop();
+			}
+		}
+
+		private void OnTaskOutputDataReceived(object sender, string data)
+		{
+			LogService.LogDebug(string.Format(StringTable.Get(1771), data));
+		}
+	}
+
+	internal abstract class IpcService : NSObject
+	{
+		internal delegate void ClientConnectedHandler(object sender, EventArgs e);
+
+		private string proxyId;
+
+		private NSObject clientProxy;
+
+		private NSObject delegateObject;
+
+		internal event ClientConnectedHandler ClientConnected;
+
+		protected abstract string ServiceName { get; }
+
+		internal abstract System.TimeSpan Timeout { get; }
+
+		[Export("clientConnected")]
+		protected abstract void HandleClientConnected();
+
+		[Export("clientConnected:")]
+		protected abstract void HandleClientConnected(string proxyName);
+
+		[Export("proxyID")]
+		internal string ProxyId
+		{
+			get
+			{
+				if (proxyId == null)
+				{
+					string text = Convert.ToBase64String(System.Guid.NewGuid().ToByteArray());
+					text = text.Replace(StringTable.Get(454), StringTable.Get(1814)).Replace(StringTable.Get(1817), StringTable.Get(1820));
+					proxyId = text.Substring(0, 22);
+				}
+				return proxyId;
+			}
+		}
+
+		[Export("proxyName")]
+		internal string ProxyName => string.Format(StringTable.Get(1823), ServiceName, ProxyId);
+
+		protected NSObject ClientProxy
+		{
+			get
+			{
+				return clientProxy;
+			}
+			set
+			{
+				clientProxy = value;
+			}
+		}
+
+		[Export("delegate")]
+		internal NSObject Delegate
+		{
+			get
+			{
+				return delegateObject;
+			}
+			set
+			{
+				delegateObject = value;
+			}
+		}
+
+		[DllImport("libc", EntryPoint = "shm_open")]
+		protected static extern int ShmOpen(string name, int flags);
+
+		protected void ConnectToClient(string proxyName)
+		{
+			ConnectToClient<NSObject>(proxyName);
+		}
+
+		protected void ConnectToClient<T>(string proxyName) where T : NSObject
+		{
+			if (!string.IsNullOrWhiteSpace(proxyName))
+			{
+				try
+				{
+					ClientProxy = NSConnection.GetRootProxy<T>(proxyName, null);
+					ClientConnected?.Invoke(this, System.EventArgs.Empty);
+				}
+				catch (System.Exception ex)
+				{
+					LogService.LogError(ex);
+				}
+			}
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				Delegate = null;
+			}
+			base.Dispose(disposing);
+		}
+	}
+}

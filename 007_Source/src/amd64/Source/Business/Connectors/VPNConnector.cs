@@ -1,0 +1,27 @@
+using Client;
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+using Daldevel.RemoteDesktopManager.Kernel;
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager.Business.Connectors
+{
+    [ConnectorForConnectionTypeDescriptor(typeof(VPNConnectionTypeDescriptor), false)]
+    public class VPNConnector : BaseConnector
+    {
+        public VPNConnector()
+            : base()
+        {
+        }
+
+        public override ConnectionResult Connect(Connection connection, OpenConnectionMode openConnectionMode)
+        {
+            VpnResult vpnResult = VPNService.OpenVPN(connection);
+            if (vpnResult == null || !vpnResult.Opened)
+            {
+                return null;
+            }
+
+            return new ConnectionResult(ConnectionType.VPN, connection, openConnectionMode, vpnResult.Process) { VpnDynamicPort = vpnResult.DynamicPort, ForceLocalhost = vpnResult.ForceLocalhost };
+        }
+    }
+}

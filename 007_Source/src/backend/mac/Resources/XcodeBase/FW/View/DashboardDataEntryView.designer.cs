@@ -1,0 +1,12 @@
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register ("DashboardDataEntryView")]
+	partial class DashboardDataEntryView
+	{
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register ("DashboardDocumentView")]
+	partial class DashboardDocumentView
+	{
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}

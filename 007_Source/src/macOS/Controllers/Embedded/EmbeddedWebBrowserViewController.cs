@@ -1,0 +1,11 @@
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+    public class EmbeddedWebBrowserViewController : NSObject
+    {
+        public EmbeddedWebBrowserViewController()
+        {
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+
+using AppKit;
+using Foundation;
+
+using Daldevel.RemoteDesktopManager.Managers;
+using Client;
+using Client.Settings;
+using Core.Graphics;
+using Daldevel.RemoteDesktopManager.Utils;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register ("HtmlEditorDocumentSettingsView")]
+	public class HtmlEditorDocumentSettingsView : Client.BaseView
+	{
+        public HtmlEditorDocumentSettingsView(IntPtr handle) : base(handle)
+        {
+        }
+
+        [Export("initWithCoder:")]
+        public HtmlEditorDocumentSettingsView(NSCoder coder) : base(coder)
+        {
+        }
+    }
+}
