@@ -1,0 +1,93 @@
+// Stands in for the macOS framework: the main thread's run loop, as a queue of actions that
+// NSApplication.Main runs on the thread that called it until the application terminates.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+
+namespace Foundation
+{
+	public static class MainThreadQueue
+	{
+		static readonly Queue<Action> queue = new Queue<Action> ();
+		static Thread mainThread;
+		static bool stopped;
+
+		public static bool IsMainThread => mainThread == null || Thread.CurrentThread == mainThread;
+
+		public static void BeginInvoke (Action action)
+		{
+			lock (queue) {
+				queue.Enqueue (action);
+				Monitor.PulseAll (queue);
+			}
+		}
+
+		public static void Invoke (Action action)
+		{
+			if (IsMainThread) {
+				action ();
+				return;
+			}
+			using (var done = new ManualResetEventSlim ()) {
+				Exception error = null;
+				BeginInvoke (() => {
+					try { action (); } catch (Exception e) { error = e; } finally { done.Set (); }
+				});
+				done.Wait ();
+				if (error != null)
+					throw error;
+			}
+		}
+
+		/// <summary>Runs queued actions on the calling thread until Stop; each wait ends by the next due timer.</summary>
+		public static void Run (Func<TimeSpan> nextTimer = null)
+		{
+			mainThread = Thread.CurrentThread;
+			stopped = false;
+			while (true) {
+				Action action = null;
+				lock (queue) {
+					if (stopped)
+						break;
+					if (queue.Count > 0)
+						action = queue.Dequeue ();
+					else
+						Monitor.Wait (queue, nextTimer?.Invoke () ?? TimeSpan.FromMilliseconds (50));
+				}
+				action?.Invoke ();
+				if (action == null)
+					Timers.RunDue ();
+			}
+		}
+
+		/// <summary>Runs what is queued now and the timers that are due, then returns.</summary>
+		public static void RunPending ()
+		{
+			while (true) {
+				Action action;
+				lock (queue) {
+					if (queue.Count == 0)
+						break;
+					action = queue.Dequeue ();
+				}
+				action ();
+			}
+			Timers.RunDue ();
+		}
+
+		public static void Stop ()
+		{
+			lock (queue) {
+				stopped = true;
+				Monitor.PulseAll (queue);
+			}
+		}
+
+		internal static class Timers
+		{
+			internal static event Action Due;
+
+			internal static void RunDue () => Due?.Invoke ();
+		}
+	}
+}
