@@ -1,0 +1,50 @@
+// What one product of the family is called, the files it writes and where its pages are.
+using Core.Graphics;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public enum ApplicationType
+	{
+		RemoteDesktopManager,
+		Agent,
+		BRAROVANConsole,
+		DaldevelHub,
+	}
+
+	public abstract class ApplicationDescriptor
+	{
+		public abstract string ApplicationName { get; }
+
+		public string ApplicationNameNoSpace => ApplicationName.Replace(" ", string.Empty);
+
+		public abstract ApplicationType ApplicationType { get; }
+
+		public abstract string ApplicationTag { get; }
+
+		public abstract string DefaultExtension { get; }
+
+		public string DefaultFilter => string.Format("{0} (*{1})|*{1}", ApplicationName, DefaultExtension);
+
+		public abstract IImage ApplicationLarge { get; }
+
+		public abstract IImage ApplicationSmall { get; }
+
+		public virtual IImage DashboardApplicationLarge => ApplicationLarge;
+
+		public abstract string WebSiteHome { get; }
+
+		public virtual string WebSiteHelp => WebSiteHome + "help/";
+
+		public virtual string WebSiteForum => WebSiteHome + "forum/";
+
+		public virtual string WebSiteFeatures => WebSiteHome + "features/";
+
+		public virtual string WebSiteDownload => WebSiteHome + "download/";
+
+		public virtual string WebSiteChangeHistory => WebSiteHome + "history/";
+
+		public virtual string UpdateFeedUrl => WebSiteHome + "update/" + ApplicationTag.ToLowerInvariant() + ".xml";
+
+		public virtual string UpdateFeedBetaUrl => WebSiteHome + "update/" + ApplicationTag.ToLowerInvariant() + "-beta.xml";
+	}
+}
