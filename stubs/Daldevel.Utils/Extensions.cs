@@ -1,0 +1,78 @@
+// Stands in for the extension methods of Daldevel.Utils (strings, secure strings, collections).
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Security;
+
+namespace Daldevel.Utils
+{
+	public static class StringExtensions
+	{
+		public static bool IsNullOrEmpty(this string value)
+		{
+			return string.IsNullOrEmpty(value);
+		}
+
+		public static string NullToEmpty(this string value)
+		{
+			return value ?? string.Empty;
+		}
+
+		public static string HtmlEncode(this string value)
+		{
+			return WebUtility.HtmlEncode(value ?? string.Empty);
+		}
+
+		/// <summary>Removes the characters that a file or folder name may not hold.</summary>
+		public static string TrimIllegalPathChars(this string value)
+		{
+			if (string.IsNullOrEmpty(value))
+			{
+				return value;
+			}
+			return new string(value.Where(c => c >= 32 && System.Array.IndexOf(PathUtils.InvalidPathChars, c) < 0).ToArray());
+		}
+
+		public static SecureString ToSecureString(this string value)
+		{
+			return StringUtils.ToSecureString(value);
+		}
+	}
+
+	public static class SecureStringExtensions
+	{
+		public static string FromSecureString(this SecureString value)
+		{
+			return StringUtils.FromSecureString(value);
+		}
+
+		public static bool IsNullOrEmpty(this SecureString value)
+		{
+			return value == null || value.Length == 0;
+		}
+	}
+
+	public static class CollectionExtensions
+	{
+		public static bool IsNullOrEmpty<T>(this T[] array)
+		{
+			return array == null || array.Length == 0;
+		}
+
+		public static bool IsNullOrEmpty<T>(this ICollection<T> collection)
+		{
+			return collection == null || collection.Count == 0;
+		}
+
+		public static bool IsNullOrEmpty<T>(this IEnumerable<T> items)
+		{
+			return items == null || !items.Any();
+		}
+
+		public static bool IsNullOrEmpty(this IEnumerable items)
+		{
+			return items == null || !items.GetEnumerator().MoveNext();
+		}
+	}
+}
