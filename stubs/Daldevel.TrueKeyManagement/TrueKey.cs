@@ -1,0 +1,84 @@
+// Stands in for Daldevel.TrueKeyManagement, the maker's client for the True Key password vault (a remote service).
+using System;
+
+namespace Daldevel.TrueKeyManagement
+{
+	public static class TrueKeyManagementConst
+	{
+		public const string DeviceID = "DeviceID";
+		public const string DeviceToken = "DeviceToken";
+	}
+
+	/// <summary>Keeps the device id and token that the service gives to this device.</summary>
+	public interface ITrueKeySecureStorage
+	{
+		string LoadString(string name);
+
+		void StoreString(string name, string value);
+	}
+
+	/// <summary>The questions the sign-in asks the user (two-factor choices).</summary>
+	public abstract class ITrueKeyUI
+	{
+		/// <summary>The user's answers; DEVICE0 and the values after it pick the device at that index.</summary>
+		public enum Answer
+		{
+			CANCEL = 0,
+			CHECK = 1,
+			EMAIL = 2,
+			DEVICE0 = 3,
+			OK = 100,
+			ResendCode = 101,
+			ResendPush = 102,
+			PushToDevice = 103,
+			RESEND = 104
+		}
+
+		public abstract Answer AskToChooseOob(string[] names, string email, Answer[] validAnswers);
+
+		public abstract Answer AskToWaitForEmail(string email, Answer[] validAnswers);
+
+		public abstract Answer AskToWaitForOob(string name, string email, Answer[] validAnswers);
+	}
+
+	public class UserCancelledException : Exception
+	{
+		public UserCancelledException() : base("The user cancelled the sign-in.")
+		{
+		}
+	}
+
+	/// <summary>An entry of the vault.</summary>
+	public class TrueKeyAccount
+	{
+	}
+
+	public class Vault
+	{
+		/// <summary>
+		/// Signs in to the True Key service and downloads the vault. The service is not reachable from this
+		/// build (no client for it ships), so after the checks of the arguments this fails with an error.
+		/// </summary>
+		public static Vault Open(string username, string password, ITrueKeyUI ui, ITrueKeySecureStorage storage)
+		{
+			if (string.IsNullOrEmpty(username))
+			{
+				throw new ArgumentException("The True Key e-mail is required.", nameof(username));
+			}
+			if (string.IsNullOrEmpty(password))
+			{
+				throw new ArgumentException("The True Key master password is required.", nameof(password));
+			}
+			if (ui == null)
+			{
+				throw new ArgumentNullException(nameof(ui));
+			}
+			if (storage == null)
+			{
+				throw new ArgumentNullException(nameof(storage));
+			}
+
+			throw new NotSupportedException("The True Key service cannot be reached: this build has no client for it.");
+		}
+	}
+}
