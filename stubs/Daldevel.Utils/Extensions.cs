@@ -1,4 +1,4 @@
-// Stands in for the extension methods of Daldevel.Utils (strings, secure strings, collections).
+// Stands in for the extension methods of Daldevel.Utils (strings, secure strings, collections, dictionaries).
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -73,6 +73,11 @@ namespace Daldevel.Utils
 		public static bool IsNullOrEmpty(this IEnumerable items)
 		{
 			return items == null || !items.GetEnumerator().MoveNext();
+		}
+
+		public static void AddOrUpdate<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue value)
+		{
+			dictionary[key] = value;
 		}
 	}
 }
