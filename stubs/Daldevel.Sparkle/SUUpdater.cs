@@ -1,0 +1,42 @@
+// Stands in for Daldevel.Sparkle (binding of the Sparkle update framework): the updater keeps its feed and
+// delegate and finds no update; the appcast it would load holds no item.
+using Foundation;
+
+namespace Daldevel.Sparkle
+{
+	public class SUUpdater : NSObject
+	{
+		static SUUpdater sharedUpdater;
+
+		public static SUUpdater SharedUpdater
+		{
+			get { return sharedUpdater ?? (sharedUpdater = new SUUpdater ()); }
+		}
+
+		public NSUrl FeedURL { get; set; }
+
+		public NSObject Delegate { get; private set; }
+
+		public void SetDelegate (NSObject value)
+		{
+			Delegate = value;
+		}
+	}
+
+	public class SUAppcast : NSObject
+	{
+		public SUAppcast ()
+		{
+			Items = new SUAppcastItem [0];
+		}
+
+		public SUAppcastItem [] Items { get; private set; }
+	}
+
+	public class SUAppcastItem : NSObject
+	{
+		public NSUrl FileURL { get; set; }
+
+		public string VersionString { get; set; }
+	}
+}
