@@ -16,9 +16,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     using Daldevel.RemoteDesktopManager.Business;
     using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
     using Daldevel.RemoteDesktopManager.Forms;
-    using Daldevel.RemoteDesktopManager.Kernel;
-    using Daldevel.RemoteDesktopManager.Kernel.Credential;
-    using Daldevel.RemoteDesktopManager.Kernel.Helper;
+    using static Daldevel.RemoteDesktopManager.Kernel;
     using Foundation;
     using global::RemoteDesktopManager.AddOn;
     using Utils;

@@ -11,7 +11,7 @@ using Daldevel.RemoteDesktopManager.Business.DataSources.LibreOffice;
 using Daldevel.RemoteDesktopManager.Business.DataSources.LocalFileSystem;
 using Daldevel.RemoteDesktopManager.Business.DataSources.Microsoft;
 using Daldevel.RemoteDesktopManager.Business.DataSources.PasswordBox;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;
 

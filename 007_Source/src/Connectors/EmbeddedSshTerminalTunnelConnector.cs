@@ -7,11 +7,10 @@ using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Services;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Client;
 using Core.Graphics;
 using Daldevel.Protocols;
-using Daldevel.RemoteDesktopManager.Kernel.DeviceManager.Common;
 
 namespace Daldevel.RemoteDesktopManager.Business.Connectors
 {

@@ -9,7 +9,7 @@ namespace RemoteDesktopManager
 	using Foundation;
 	using Daldevel.RemoteDesktopManager;
 	using Daldevel.RemoteDesktopManager.Services;
-	using Daldevel.RemoteDesktopManager.Kernel;
+	using static Daldevel.RemoteDesktopManager.Kernel;
 	using System.Web.Util;
 	using System.Runtime.InteropServices;
 

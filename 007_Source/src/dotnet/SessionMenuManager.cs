@@ -5,7 +5,7 @@ using Foundation;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.InventoryPanel;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers.SharpSSH;
 using Daldevel.RemoteDesktopManager.Mobile;
 using Daldevel.RemoteDesktopManager.Properties;

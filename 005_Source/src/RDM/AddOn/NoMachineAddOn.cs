@@ -7,7 +7,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using Core;
 using Core.Graphics;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
 namespace RemoteDesktopManager.AddOn
 {

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using Daldevel.RemoteDesktopManager.Help;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using RemoteDesktopManager.BusinessLayer;

@@ -6,7 +6,7 @@ using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Services.Managers;
 
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Argument = Daldevel.RemoteDesktopManager.Services.Managers.RemoteDesktopManagerUrlManager.Argument;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;

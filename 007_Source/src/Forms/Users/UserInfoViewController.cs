@@ -13,7 +13,7 @@ using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Server.Managers;
 using Daldevel.Utils;
 using Foundation;
-using Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Daldevel.RemoteDesktopManager
 {

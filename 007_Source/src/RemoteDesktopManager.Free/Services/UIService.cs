@@ -18,7 +18,7 @@ using AppKit;
 using System.Security.Cryptography.X509Certificates;
 using RemoteDesktopManager.AddOn;
 using System.Security;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager;
 using Connection = Daldevel.RemoteDesktopManager.Business.Connection;
 using ColorWrapper = Client.ColorWrapper;

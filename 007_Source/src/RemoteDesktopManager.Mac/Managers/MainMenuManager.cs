@@ -24,7 +24,7 @@ using Daldevel.RemoteDesktopManager.Decorators.DecoratorManager.NavBarControlDec
 using Daldevel.RemoteDesktopManager.ExternalTools;
 using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Helpers;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Mac.Enums;
 using Daldevel.RemoteDesktopManager.PackDataSource;

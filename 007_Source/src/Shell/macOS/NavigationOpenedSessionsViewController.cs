@@ -13,7 +13,7 @@ using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Services.Business;
 using Daldevel.Utils;
-using Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using RemoteDesktopManager;
 using Timer = System.Timers.Timer;
 

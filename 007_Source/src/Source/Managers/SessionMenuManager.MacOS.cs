@@ -9,7 +9,7 @@ using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;
 using RemoteDesktopManager.AddOn;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Core;
 
 namespace Daldevel.RemoteDesktopManager.Managers

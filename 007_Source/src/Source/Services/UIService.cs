@@ -11,7 +11,7 @@ using Daldevel.RemoteDesktopManager.Properties;
 using Client.Scaffolds;
 using Core;
 using Core.Graphics;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.LastPassManagement.Ui;
 using Daldevel.SpiceworksManagement.Business;
 using System.Web;

@@ -15,7 +15,7 @@ using Foundation;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.NativeHelper;
-using Kernel = Client.Kernel;
+using Kernel = Daldevel.RemoteDesktopManager.Kernel;
 using ObjCRuntime;
 
 namespace Daldevel.RemoteDesktopManager

@@ -8,7 +8,7 @@ using System.Linq;
 using System.Security;
 using System.Globalization;
 using System.IO;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {

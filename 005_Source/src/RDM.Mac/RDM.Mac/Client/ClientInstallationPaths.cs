@@ -1,6 +1,6 @@
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Foundation;
 using System;
 using System.Runtime.InteropServices;

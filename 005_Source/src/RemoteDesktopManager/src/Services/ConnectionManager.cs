@@ -26,7 +26,7 @@ using Daldevel.RemoteDesktopManager.Business.Protocol;
 using Daldevel.RemoteDesktopManager.Threading;
 using Daldevel.RemoteDesktopManager.HistoryAndInformations;
 using Daldevel.RemoteDesktopManager.Logger;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.UniversalStorage;
 
 namespace Daldevel.RemoteDesktopManager.Managers

@@ -19,7 +19,7 @@ using System.IO;
 using System.Runtime.ConstrainedExecution;
 using System.Globalization;
 using Foundation;
-using Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.Sparkle;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,7 +1,7 @@
 using AppKit;
 using Client;
 using Foundation;
-using Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using System;
 using System.CodeDom.Compiler;
 using System.Linq;

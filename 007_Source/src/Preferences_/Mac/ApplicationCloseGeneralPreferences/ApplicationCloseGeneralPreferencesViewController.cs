@@ -5,7 +5,7 @@ using Daldevel.RemoteDesktopManager.Properties;
 using Client;
 using Daldevel.UIGrid;
 using Client.Common.Hotkey;
-using Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Appkit;
 
 namespace Daldevel.RemoteDesktopManager

@@ -3,7 +3,7 @@ using Client;
 using Client.Common.Hotkey;
 using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
-using Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Daldevel.RemoteDesktopManager
 {

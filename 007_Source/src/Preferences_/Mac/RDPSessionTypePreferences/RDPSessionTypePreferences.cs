@@ -6,7 +6,7 @@ using Client.Controls;
 using Daldevel.RemoteDesktopManager.Appkit;
 using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
-using Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using RemoteDesktopManager;
 
 namespace Daldevel.RemoteDesktopManager

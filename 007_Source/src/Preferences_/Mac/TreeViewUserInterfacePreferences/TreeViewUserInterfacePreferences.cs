@@ -4,7 +4,7 @@ using Client.Common.Hotkey;
 using Daldevel.RemoteDesktopManager.Appkit;
 using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
-using Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Daldevel.RemoteDesktopManager
 {

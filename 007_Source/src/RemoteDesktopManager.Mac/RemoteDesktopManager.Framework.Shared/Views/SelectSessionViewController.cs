@@ -11,8 +11,7 @@ using Client.ModalWindow;
 using CoreGraphics;
 using ObjCRuntime;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.Kernel;
-using Daldevel.Mac.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -4,7 +4,7 @@ using AppKit;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
-using Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Velthuis.Sorter;
 using Client;
 using Daldevel.RemoteDesktopManager.Services;

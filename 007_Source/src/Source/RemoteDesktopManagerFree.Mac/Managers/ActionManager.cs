@@ -11,7 +11,7 @@ using Daldevel.HubInterop;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Forms;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.RemoteDesktopManager.WindowController.Forms.InternetConnect;
@@ -22,7 +22,6 @@ using Daldevel.RemoteDesktopManager;
 using RemoteDesktopManager.AddOn;
 using Daldevel.RemoteDesktopManager.WindowController;
 using Application = Daldevel.RemoteDesktopManager.Services.Application;
-using UIService = Daldevel.RemoteDesktopManager.Kernel.UIService;
 using Path = System.IO.Path;
 
 namespace Daldevel.RemoteDesktopManager.Managers

@@ -18,7 +18,7 @@ using Daldevel.iTerm;
 using Foundation;
 using Daldevel.RemoteDesktopManager.Framework;
 using Daldevel.Utils;
-using Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -5,7 +5,7 @@ using Client;
 using Client.Properties;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using SessionLog = Daldevel.RemoteDesktopManager.Business.SessionLog;
 using Utils = Daldevel.RemoteDesktopManager.Business.Utils;
 using Daldevel.Utils;

@@ -2,7 +2,7 @@ using Daldevel.Cloud.ApiWrapper;
 using Daldevel.Images;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Server.ApiWrapper;
 using Daldevel.Utils;

@@ -1,5 +1,5 @@
 using Daldevel.NativeHelper;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Services;
 using Foundation;
 using ObjCRuntime;

@@ -6,7 +6,7 @@ using Daldevel.RemoteDesktopManager.Business.ConnectionExports;
 using Daldevel.RemoteDesktopManager.Utils;
 using Daldevel.Utils;
 using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.UI;
 using Daldevel.RemoteDesktopManager.Properties;

@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 namespace Daldevel.RemoteDesktopManager.Services.Managers
 {
     using Managers = Daldevel.RemoteDesktopManager.Managers;

@@ -6,7 +6,7 @@ using ObjCRuntime;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Utils;
 using Daldevel.RemoteDesktopManager.Forms;
-using Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Events;
 using CoreGraphics;
 

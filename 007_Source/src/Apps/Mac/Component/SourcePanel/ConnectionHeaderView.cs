@@ -1,5 +1,5 @@
 using System;
-using Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Client;
 using AppKit;
 using CoreGraphics;

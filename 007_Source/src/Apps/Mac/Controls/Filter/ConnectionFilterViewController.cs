@@ -4,7 +4,7 @@ using Daldevel.RemoteDesktopManager.Managers;
 using AppKit;
 using Client;
 using Foundation;
-using Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.Utils;
 using System.Linq;
 using System.Timers;

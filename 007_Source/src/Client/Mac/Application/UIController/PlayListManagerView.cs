@@ -10,7 +10,7 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.RemoteDesktopManager.UI;
-using Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Client.Scaffolds;
 using Daldevel.RemoteDesktopManager.Utils;
 using Daldevel.RemoteDesktopManager.Properties;

@@ -6,7 +6,7 @@ using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
-using Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Client;
 using Resources = Daldevel.RemoteDesktopManager.Properties.Resources;
 

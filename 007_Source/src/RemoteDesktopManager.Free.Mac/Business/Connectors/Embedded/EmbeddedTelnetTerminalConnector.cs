@@ -9,7 +9,7 @@ using Daldevel.RemoteDesktopManager.Security;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Business.Settings;
 using Daldevel.RemoteDesktopManager.Services;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.Resources;
 using RemoteDesktopManager.AddOn.DotNet;
 using Client.Properties;

@@ -12,7 +12,7 @@ using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.RemoteDesktopManager.Services.Repositories;
 using Daldevel.RemoteDesktopManager.UI.Repositories;
 using Foundation;
-using Kernel=Client.Kernel;
+using Kernel = Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -19,7 +19,7 @@ using Core;
 using Client;
 using Client.Controls;
 using Daldevel.RemoteDesktopManager.Properties;
-using C = Core.Kernel;
+using C = Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Daldevel.RemoteDesktopManager
 {

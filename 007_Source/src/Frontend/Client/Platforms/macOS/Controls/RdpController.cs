@@ -8,7 +8,7 @@ using Daldevel.FreeRDP;
 using Daldevel.FreeRDP.Wrapper;
 using Daldevel.Resources;
 using Daldevel.RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Service;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.Utils;

@@ -10,7 +10,7 @@ using Daldevel.RemoteDesktopManager.Tasks;
 using Daldevel.RemoteDesktopManager.Tools;
 using Daldevel.RemoteDesktopManager.Utils;
 using Daldevel.RemoteDesktopManager.Models;
-using Daldevel.RemoteDesktopManager.Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.Utils;
 using Foundation;
 using Daldevel.RemoteDesktopManager;

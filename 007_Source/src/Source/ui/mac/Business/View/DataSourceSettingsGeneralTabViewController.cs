@@ -2,7 +2,7 @@ using System;
 using Client;
 using Client.Scaffolds;
 using Foundation;
-using Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 
 using BusinessResources = Daldevel.RemoteDesktopManager.Properties.BusinessResources;
 

@@ -1,7 +1,7 @@
 using Foundation;
 using Client;
 using Daldevel.RemoteDesktopManager.Managers;
-using Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -1,7 +1,7 @@
 using Client;
 using Daldevel.RemoteDesktopManager.Managers;
 using Foundation;
-using Kernel;
+using static Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Daldevel.RemoteDesktopManager
 {

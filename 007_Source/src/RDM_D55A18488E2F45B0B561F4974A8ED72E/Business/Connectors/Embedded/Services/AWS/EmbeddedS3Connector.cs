@@ -2,7 +2,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Connectors
 {
     using System;
     using Managers;
-    using Kernel;
+    using static Daldevel.RemoteDesktopManager.Kernel;
     using Results;
     using Business;
 

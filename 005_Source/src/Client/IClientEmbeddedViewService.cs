@@ -1,0 +1,17 @@
+// IClientEmbeddedViewService: the service interface that ClientEmbeddedViewService implements and callers reach through Kernel.ClientEmbeddedViewService.
+using System.Collections.Generic;
+using AppKit;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Forms;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
+using Daldevel.Utils;
+using Foundation;
+
+namespace Client
+{
+	public interface IClientEmbeddedViewService : Daldevel.RemoteDesktopManager.IService
+	{
+	}
+}

@@ -1,0 +1,15 @@
+// ICertificateService: the service interface that CertificateService implements and callers reach through Kernel.CertificateService.
+using System;
+using System.Security.Cryptography.X509Certificates;
+using Client;
+using Daldevel.NativeHelper;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface ICertificateService : IService
+	{
+	}
+}

@@ -1,0 +1,20 @@
+// IErrorService: the service interface that ErrorService implements and callers reach through Kernel.ErrorService.
+using System;
+using System.Data.SQLite;
+using System.Data.SqlClient;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Security.Authentication;
+using Daldevel.NativeHelper.Type;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Managers.LocalSettings;
+using MySql.Data.MySqlClient;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IErrorService : IService
+	{
+	}
+}

@@ -1,0 +1,12 @@
+// IGroupConnectionService: the service interface that GroupConnectionService implements and callers reach through Kernel.GroupConnectionService.
+using System.Collections.Generic;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Entities;
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IGroupConnectionService : IService
+	{
+	}
+}

@@ -1,0 +1,14 @@
+// IHtmlExportService: the service interface that HtmlExportService implements and callers reach through Kernel.HtmlExportService.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IHtmlExportService : IService
+	{
+	}
+}

@@ -1,0 +1,13 @@
+// IKeywordsService: the service interface that KeywordsService implements and callers reach through Kernel.KeywordsService.
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Entities;
+using Daldevel.RemoteDesktopManager.Extentions;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Managers.LocalSettings;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IKeywordsService : IService
+	{
+	}
+}

@@ -1,0 +1,27 @@
+// ILockService: the service interface that LockService implements and callers reach through Kernel.LockService.
+using System;
+using Client;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface ILockService : IService
+	{
+		bool CanLockApplication { get; }
+		bool CanLockWithApplicationPassword { get; }
+		bool CanLockWithGoogleAuthenticator { get; }
+		bool CanLockWithWindowsPassword { get; }
+		bool CanLockWithYubikey { get; }
+		string GoogleAuthenticatorKey { get; set; }
+		string IntegratedValue { get; }
+		bool IsLocked { get; }
+		bool ProtectWithFingerprint { get; set; }
+		string Yubikey { get; set; }
+		void ClearApplicationLogon();
+		void EnsureLockedIfNeeded();
+		void Lock(bool minimize);
+		void SaveApplicationLogon(string password, int nIterations = 1000);
+	}
+}

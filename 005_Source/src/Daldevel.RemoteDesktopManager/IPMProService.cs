@@ -1,0 +1,13 @@
+// IPMProService: the service interface that PMProService implements and callers reach through Kernel.PMProService.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IPMProService : IService
+	{
+	}
+}

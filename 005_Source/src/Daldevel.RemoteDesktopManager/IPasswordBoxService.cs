@@ -1,0 +1,13 @@
+// IPasswordBoxService: the service interface that PasswordBoxService implements and callers reach through Kernel.PasswordBoxService.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IPasswordBoxService : IService
+	{
+	}
+}

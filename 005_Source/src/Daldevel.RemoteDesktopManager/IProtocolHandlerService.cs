@@ -1,0 +1,13 @@
+// IProtocolHandlerService: the service interface that ProtocolHandlerService implements and callers reach through Kernel.ProtocolHandlerService.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IProtocolHandlerService : IService
+	{
+	}
+}

@@ -1,0 +1,14 @@
+// IQuickConnectService: the service interface that QuickConnectService implements and callers reach through Kernel.QuickConnectService.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IQuickConnectService : IService
+	{
+		bool QuickConnect(Managers.QuickConnectParameter parameter);
+	}
+}

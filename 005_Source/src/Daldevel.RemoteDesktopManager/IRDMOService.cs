@@ -1,0 +1,13 @@
+// IRDMOService: the service interface that RDMOService implements and callers reach through Kernel.RDMOService.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IRDMOService : IService
+	{
+	}
+}

@@ -1,0 +1,16 @@
+// ISendKeyService: the service interface that SendKeyService implements and callers reach through Kernel.SendKeyService.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface ISendKeyService : IService
+	{
+		void Send(string keys);
+		void Send(string sequence, int delay, int commandDelay, Connection connection, bool includePassword);
+		void SendEnter();
+	}
+}

@@ -1,0 +1,13 @@
+// ISessionToolService: the service interface that SessionToolService implements and callers reach through Kernel.SessionToolService.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface ISessionToolService : IService
+	{
+	}
+}

@@ -1,0 +1,10 @@
+// ISessionToolTypeService: the service interface that SessionToolConnectionTypeService implements and callers reach through Kernel.SessionToolTypeService.
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface ISessionToolTypeService : IService
+	{
+	}
+}

@@ -1,0 +1,11 @@
+// ISupportService: the service interface that SupportService implements and callers reach through Kernel.SupportService.
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface ISupportService : IService
+	{
+		bool IsSupported(IConnectionTypeDescriptor descriptor);
+	}
+}

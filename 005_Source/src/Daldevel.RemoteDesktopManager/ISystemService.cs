@@ -1,0 +1,14 @@
+// ISystemService: the service interface that SystemService implements and callers reach through Kernel.SystemService.
+using System.Diagnostics;
+using Core.Graphics;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface ISystemService : IService
+	{
+		string AssemblyVersion { get; }
+		bool IsDevelopmentComputer { get; }
+		bool IsSupportedOS { get; }
+		string OSInfo { get; }
+	}
+}

@@ -1,0 +1,10 @@
+// ITrayiconService: the service interface that TrayiconService implements and callers reach through Kernel.TrayiconService.
+using Client;
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface ITrayiconService : IService
+	{
+	}
+}

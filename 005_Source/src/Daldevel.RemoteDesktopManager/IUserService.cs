@@ -1,0 +1,17 @@
+// IUserService: the service interface that UserService implements and callers reach through Kernel.UserService.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Business.Entities;
+using Daldevel.RemoteDesktopManager.Converter;
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IUserService : IService
+	{
+		List<KeyValuePair<string, Guid>> GetUserNamesForComboBox();
+		bool UserInfoDuplicateExists(string name, string existingID, ISecurityManager manager);
+	}
+}

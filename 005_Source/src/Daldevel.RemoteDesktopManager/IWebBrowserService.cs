@@ -1,0 +1,11 @@
+// IWebBrowserService: the service interface that WebBrowserService implements and callers reach through Kernel.WebBrowserService.
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IWebBrowserService : IService
+	{
+		Daldevel.RemoteDesktopManager.Business.Connectors.Results.ConnectionResult OpenBrowser(string url);
+		Daldevel.RemoteDesktopManager.Business.Connectors.Results.ConnectionResult OpenBrowser(string url, Daldevel.RemoteDesktopManager.WebBrowserApplication application);
+		Daldevel.RemoteDesktopManager.Business.Connectors.Results.ConnectionResult OpenBrowser(Daldevel.RemoteDesktopManager.Business.Connection connection, Daldevel.RemoteDesktopManager.Business.WebConnection webConnection, string url, Daldevel.RemoteDesktopManager.WebBrowserApplication webBrowserApplication, Daldevel.RemoteDesktopManager.OpenConnectionMode openConnectionMode);
+	}
+}
