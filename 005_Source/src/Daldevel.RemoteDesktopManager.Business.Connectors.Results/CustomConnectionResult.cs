@@ -1,0 +1,14 @@
+// Result of an entry opened by a custom means (no process of its own, yet watched like an external session).
+using System;
+using System.Diagnostics;
+
+namespace Daldevel.RemoteDesktopManager.Business.Connectors.Results
+{
+    public class CustomConnectionResult : ConnectionResult
+    {
+        public CustomConnectionResult(ConnectionType connectionType, Connection connection, OpenConnectionMode openConnectionMode)
+            : base(connectionType, connection, openConnectionMode)
+        {
+        }
+    }
+}

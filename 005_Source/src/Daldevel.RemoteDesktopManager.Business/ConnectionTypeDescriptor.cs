@@ -1,0 +1,227 @@
+// Describes one session type (RDP, SSH, web...): its name, images, and the connector that opens its entries.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Core.Graphics;
+using Daldevel.RemoteDesktopManager.Business.Connectors;
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    public abstract class ConnectionTypeDescriptor : IConnectionTypeDescriptor
+    {
+        private readonly string _imageName;
+
+        protected ConnectionTypeDescriptor(ConnectionType connectionType, string name, string imageName)
+        {
+            ConnectionType = connectionType;
+            _name = name;
+            _imageName = imageName;
+        }
+
+        #region Properties
+
+        public ConnectionType ConnectionType { get; private set; }
+
+        private readonly string _name;
+
+        public virtual string Name
+        {
+            get { return _name; }
+        }
+
+        public virtual string SubType
+        {
+            get { return string.Empty; }
+        }
+
+        public string TypeID
+        {
+            get { return string.IsNullOrEmpty(SubType) ? ConnectionType.ToString() : ConnectionType + SubType; }
+        }
+
+        public virtual int SortPriority
+        {
+            get { return 0; }
+        }
+
+        /// <summary>
+        /// The sub-types that have their own image (add-ons...).
+        /// </summary>
+        public virtual IEnumerable<string> ConnectionSubTypeValues
+        {
+            get { return Enumerable.Empty<string>(); }
+        }
+
+        public virtual int DefaultPort
+        {
+            get { return 0; }
+        }
+
+        public virtual bool SupportEmbedded
+        {
+            get { return FindConnectorType(true, ConnectorForConnectionTypeDescriptorAttribute.AnySubMode, false) != null; }
+        }
+
+        public virtual bool SupportExternal
+        {
+            get { return FindConnectorType(false, ConnectorForConnectionTypeDescriptorAttribute.AnySubMode, false) != null; }
+        }
+
+        public bool SupportOpen
+        {
+            get { return SupportEmbedded || SupportExternal; }
+        }
+
+        /// <summary>
+        /// Closing a tab is a real end of session that the log records.
+        /// </summary>
+        public virtual bool SupportLogCloseEmbedded
+        {
+            get { return SupportEmbedded; }
+        }
+
+        /// <summary>
+        /// The end of an outside session is seen when its process ends.
+        /// </summary>
+        public virtual bool SupportLogCloseExternal
+        {
+            get { return SupportExternal; }
+        }
+
+        public IImage DefaultSmallImage
+        {
+            get { return GetSmallImage(); }
+        }
+
+        public IImage DefaultLargeImage
+        {
+            get { return GetLargeImage(); }
+        }
+
+        #endregion
+
+        #region Images
+
+        public IImage GetSmallImage()
+        {
+            return GetSmallImage(SubType);
+        }
+
+        public virtual IImage GetSmallImage(string connectionSubType)
+        {
+            return TypeDescriptorImages.Small(_imageName);
+        }
+
+        public IImage GetLargeImage()
+        {
+            return GetLargeImage(SubType);
+        }
+
+        public virtual IImage GetLargeImage(string connectionSubType)
+        {
+            return TypeDescriptorImages.Large(_imageName);
+        }
+
+        #endregion
+
+        #region Connectors
+
+        /// <summary>
+        /// Creates the connector that opens this entry: the class marked [ConnectorForConnectionTypeDescriptor] for this
+        /// descriptor, embedded or external as the entry and the mode ask, falling back on the other kind.
+        /// </summary>
+        public virtual BaseConnector CreateConnector(Connection connection, OpenConnectionMode openConnectionMode)
+        {
+            if (connection == null)
+            {
+                return null;
+            }
+
+            var embedded = IsEmbedded(connection, openConnectionMode);
+
+            var connectorType = FindConnectorType(embedded, connection.SubMode, true)
+                ?? FindConnectorType(!embedded, connection.SubMode, true);
+
+            return connectorType == null ? null : CreateConnectorInstance(connectorType);
+        }
+
+        public static bool IsEmbedded(Connection connection, OpenConnectionMode openConnectionMode)
+        {
+            switch (openConnectionMode)
+            {
+                case OpenConnectionMode.ForceDocking:
+                case OpenConnectionMode.Embedded:
+                case OpenConnectionMode.EmbeddedIntoMain:
+                case OpenConnectionMode.Tab:
+                case OpenConnectionMode.Hosted:
+                    return true;
+                case OpenConnectionMode.ForceFullScreen:
+                case OpenConnectionMode.FullScreen:
+                case OpenConnectionMode.NewWindow:
+                case OpenConnectionMode.InNewWindow:
+                case OpenConnectionMode.MultiExternalWindow:
+                    return false;
+                default:
+                    return connection != null && connection.OpenEmbedded;
+            }
+        }
+
+        protected virtual BaseConnector CreateConnectorInstance(Type connectorType)
+        {
+            return (BaseConnector)Activator.CreateInstance(connectorType, true);
+        }
+
+        protected Type FindConnectorType(bool embedded, int subMode, bool exact)
+        {
+            return ConnectionTypeManager.FindConnectorType(GetType(), embedded, subMode, exact);
+        }
+
+        #endregion
+
+        #region Entry values
+
+        /// <summary>
+        /// Changes the entry just before it is opened; most types keep it as it is.
+        /// </summary>
+        public virtual Connection TransformBeforeConnect(Connection connection)
+        {
+            return connection;
+        }
+
+        /// <summary>
+        /// Add-ons the entry needs that are not loaded.
+        /// </summary>
+        public virtual string[] GetMissingAddOnID(Connection connection)
+        {
+            return new string[0];
+        }
+
+        public virtual string ExportToHtml(Connection connection, HtmlExportParameters parameters)
+        {
+            var body = new StringBuilder();
+
+            HtmlExportManager.WriteLabelRow("divReportRowData", "Type", Name, body);
+            HtmlExportManager.WriteLabelRow("divReportRowData", "Host", ConnectionTypeManager.GetHost(connection), body);
+
+            var port = ConnectionTypeManager.GetHostPort(connection);
+            if (port > 0)
+            {
+                HtmlExportManager.WriteLabelRow("divReportRowData", "Port", port.ToString(), body);
+            }
+
+            HtmlExportManager.WriteLabelRow("divReportRowData", "Username", ConnectionTypeManager.GetHostUserName(connection, false), body);
+
+            return body.ToString();
+        }
+
+        #endregion
+
+        public override string ToString()
+        {
+            return Name;
+        }
+    }
+}

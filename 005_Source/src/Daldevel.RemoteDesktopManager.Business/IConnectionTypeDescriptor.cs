@@ -1,0 +1,31 @@
+// What every type descriptor (session, document, ...) tells about its type: name, sub-type, images.
+using System.Collections.Generic;
+using Core.Graphics;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    public interface IConnectionTypeDescriptor
+    {
+        string Name { get; }
+
+        string SubType { get; }
+
+        string TypeID { get; }
+
+        int SortPriority { get; }
+
+        IEnumerable<string> ConnectionSubTypeValues { get; }
+
+        IImage DefaultSmallImage { get; }
+
+        IImage DefaultLargeImage { get; }
+
+        IImage GetSmallImage();
+
+        IImage GetSmallImage(string connectionSubType);
+
+        IImage GetLargeImage();
+
+        IImage GetLargeImage(string connectionSubType);
+    }
+}
