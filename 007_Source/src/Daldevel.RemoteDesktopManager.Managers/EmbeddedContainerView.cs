@@ -1,0 +1,59 @@
+// The tab container of one embedded view, kept in EmbeddedViewManager's list of opened tabs.
+using Core.Graphics;
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public class EmbeddedContainerView : IEmbeddedContainerView
+	{
+		public EmbeddedContainerView(Connection connection, IEmbeddedView embeddedView, bool isEmbeddedConnection, OpenConnectionMode openConnectionMode, IImage image, UndockedContainerWindowController undockedWindow)
+		{
+			Connection = connection;
+			EmbeddedView = embeddedView;
+			IsEmbeddedConnection = isEmbeddedConnection;
+			OpenConnectionMode = openConnectionMode;
+			Image = image;
+			UndockedWindow = undockedWindow;
+			StandardTitle = embeddedView.Text;
+		}
+
+		#region Properties
+
+		public Connection Connection { get; private set; }
+
+		public IEmbeddedView EmbeddedView { get; private set; }
+
+		public bool IsEmbeddedConnection { get; private set; }
+
+		public OpenConnectionMode OpenConnectionMode { get; private set; }
+
+		public UndockedContainerWindowController UndockedWindow { get; private set; }
+
+		public IImage Image { get; set; }
+
+		public bool IsConnected
+		{
+			get { return EmbeddedView.IsConnected; }
+		}
+
+		public bool IsProcessing { get; set; }
+
+		public bool IsRecording { get; set; }
+
+		public bool ReadOnly { get; set; }
+
+		public string StandardTitle { get; set; }
+
+		public string CustomTitle { get; set; }
+
+		/// <summary>
+		/// The title shown on the tab: the one the user gave, else the standard one.
+		/// </summary>
+		public string Text
+		{
+			get { return string.IsNullOrEmpty(CustomTitle) ? StandardTitle : CustomTitle; }
+		}
+
+		#endregion
+	}
+}

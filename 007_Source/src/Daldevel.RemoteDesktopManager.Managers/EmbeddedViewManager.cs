@@ -1,0 +1,264 @@
+// Keeps the tabs of embedded views (sessions, to-do lists, reports...): opens, finds, focuses and closes them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Core.Graphics;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static class EmbeddedViewManager
+	{
+		private static readonly object Lock_ = new object();
+		private static readonly List<IEmbeddedContainerView> Containers_ = new List<IEmbeddedContainerView>();
+		private static IEmbeddedContainerView _current;
+
+		#region Properties
+
+		/// <summary>
+		/// The opened tabs, in the order they were opened.
+		/// </summary>
+		public static IEmbeddedContainerView[] Children
+		{
+			get
+			{
+				lock (Lock_)
+				{
+					return Containers_.ToArray();
+				}
+			}
+		}
+
+		public static IFormConnectionContainer ActiveMdiChild
+		{
+			get { return _current; }
+		}
+
+		public static IEmbeddedView CurrentEmbeddedView
+		{
+			get { return _current != null ? _current.EmbeddedView : null; }
+		}
+
+		public static Connection CurrentConnection
+		{
+			get { return _current != null ? _current.Connection : null; }
+		}
+
+		/// <summary>
+		/// No tab is selected: the dashboard shows.
+		/// </summary>
+		public static bool IsDashboardCurrent
+		{
+			get { return _current == null; }
+		}
+
+		public static int ConnectionCount
+		{
+			get { return Children.Count(c => c.IsEmbeddedConnection); }
+		}
+
+		public static bool HasOpenedConnections
+		{
+			get { return ConnectionCount > 0; }
+		}
+
+		public static Connection[] EmbeddedConnectionsConnected
+		{
+			get { return Children.Where(c => c.IsEmbeddedConnection && c.IsConnected && c.Connection != null).Select(c => c.Connection).ToArray(); }
+		}
+
+		#endregion
+
+		#region Open
+
+		/// <summary>
+		/// Puts a view in a new tab (or brings back the tab of the same entry and view kind when asked to reuse it),
+		/// sets it up and connects it. Returns the tab, or null when the view refused to start.
+		/// </summary>
+		public static IFormConnectionContainer Open(Connection connection, IEmbeddedView view, bool isConnection = false, OpenConnectionMode openConnectionMode = OpenConnectionMode.Default, bool undocked = false, IImage image = null, bool fallBackOnDefaultContainer = true, UndockedContainerWindowController undockedWindow = null)
+		{
+			if (view == null)
+			{
+				return null;
+			}
+
+			if (openConnectionMode == OpenConnectionMode.ReuseIfAvailable && connection != null)
+			{
+				var existing = Children.FirstOrDefault(c => c.Connection != null && c.Connection.ID == connection.ID && c.EmbeddedView.GetType() == view.GetType());
+				if (existing != null)
+				{
+					Focus(existing);
+					return existing;
+				}
+			}
+
+			if (string.IsNullOrEmpty(view.Text))
+			{
+				view.Text = connection != null ? GetConnectionTabTitle(connection) : string.Empty;
+			}
+
+			var container = new EmbeddedContainerView(connection, view, isConnection, openConnectionMode, image, undocked || undockedWindow != null ? undockedWindow : null);
+			view.EmbeddedContainer = container;
+
+			lock (Lock_)
+			{
+				Containers_.Add(container);
+			}
+
+			if (!view.Setup(connection, openConnectionMode) || !view.Connect())
+			{
+				Remove(container);
+				return null;
+			}
+
+			Focus(container);
+
+			return container;
+		}
+
+		/// <summary>
+		/// Opens a view that belongs to no entry (a form shown in a tab).
+		/// </summary>
+		public static IFormConnectionContainer OpenEmbeddedForm(Connection connection, IEmbeddedView view)
+		{
+			return Open(connection, view, false, OpenConnectionMode.Default, false, null, true, null);
+		}
+
+		public static string GetConnectionTabTitle(Connection connection)
+		{
+			if (connection == null)
+			{
+				return string.Empty;
+			}
+
+			return string.IsNullOrEmpty(connection.Name) ? connection.Host : connection.Name;
+		}
+
+		/// <summary>
+		/// Opens the current entry once more in a new tab.
+		/// </summary>
+		public static void Duplicate()
+		{
+			var connection = CurrentConnection;
+			if (connection != null)
+			{
+				ConnectionManager.OpenConnection(connection, new OpenConnectionParameter { Mode = OpenConnectionMode.ForceNewSession });
+			}
+		}
+
+		#endregion
+
+		#region Find and focus
+
+		public static IEmbeddedContainerView GetEmbeddedView(Connection connection)
+		{
+			return connection == null ? null : Children.FirstOrDefault(c => c.Connection != null && c.Connection.ID == connection.ID);
+		}
+
+		public static IEmbeddedContainerView GetEmbeddedView(EmbeddedConnectionResult embeddedConnectionResult)
+		{
+			return embeddedConnectionResult == null ? null : Children.FirstOrDefault(c => ReferenceEquals(c, embeddedConnectionResult.EmbeddedContainer));
+		}
+
+		/// <summary>
+		/// Selects the first tab whose view matches; false when none does.
+		/// </summary>
+		public static bool FocusEmbeddedView(Func<IEmbeddedView, bool> match)
+		{
+			var container = Children.FirstOrDefault(c => match(c.EmbeddedView));
+			if (container == null)
+			{
+				return false;
+			}
+
+			Focus(container);
+			return true;
+		}
+
+		public static void FocusDashboard()
+		{
+			_current = null;
+		}
+
+		private static void Focus(IEmbeddedContainerView container)
+		{
+			_current = container;
+			container.EmbeddedView.SetControlStates();
+		}
+
+		/// <summary>
+		/// Called by the application timer: refreshes the state of the selected tab.
+		/// </summary>
+		public static void Tick()
+		{
+			var view = CurrentEmbeddedView;
+			if (view != null)
+			{
+				view.SetControlStates();
+			}
+		}
+
+		#endregion
+
+		#region Close
+
+		public static void Close(IFormConnectionContainer container)
+		{
+			var containerView = container as IEmbeddedContainerView;
+			if (containerView == null || !Children.Contains(containerView))
+			{
+				return;
+			}
+
+			var view = containerView.EmbeddedView;
+
+			if (!view.CanClose)
+			{
+				return;
+			}
+
+			view.Disconnecting();
+			view.SaveOptions();
+			view.Terminate();
+
+			Remove(containerView);
+		}
+
+		public static void CloseAllEmbeddedView()
+		{
+			foreach (var container in Children)
+			{
+				Close(container);
+			}
+		}
+
+		/// <summary>
+		/// Closes the tabs of one undocked window (or of the main window when it is not an undocked one).
+		/// </summary>
+		public static void CloseAllEmbeddedView(IFormConnectionContainer form)
+		{
+			var window = form is IEmbeddedContainerView view ? view.UndockedWindow : null;
+
+			foreach (var container in Children.Where(c => c.UndockedWindow == window))
+			{
+				Close(container);
+			}
+		}
+
+		private static void Remove(IEmbeddedContainerView container)
+		{
+			lock (Lock_)
+			{
+				Containers_.Remove(container);
+
+				if (_current == container)
+				{
+					_current = Containers_.LastOrDefault();
+				}
+			}
+		}
+
+		#endregion
+	}
+}

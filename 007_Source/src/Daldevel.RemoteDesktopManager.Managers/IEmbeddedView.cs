@@ -1,0 +1,35 @@
+// What an embedded session view (the content of a tab) offers to the tab container and to EmbeddedViewManager.
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public interface IEmbeddedView
+	{
+		string Text { get; set; }
+
+		Connection Connection { get; }
+
+		EmbeddedConnectionResult ConnectionResult { get; }
+
+		IFormConnectionContainer EmbeddedContainer { get; set; }
+
+		bool CanClose { get; }
+
+		bool IsConnected { get; }
+
+		bool Setup(Connection connection, OpenConnectionMode openConnectionMode);
+
+		bool Connect();
+
+		void Reconnect();
+
+		void Disconnecting();
+
+		void Terminate();
+
+		void SetControlStates();
+
+		void SaveOptions();
+	}
+}

@@ -1,0 +1,41 @@
+// The tab that holds one embedded view: its entry, its titles and its busy and recording flags.
+using Core.Graphics;
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public interface IFormConnectionContainer
+	{
+		Connection Connection { get; }
+
+		IEmbeddedView EmbeddedView { get; }
+
+		IImage Image { get; set; }
+
+		bool IsConnected { get; }
+
+		bool IsProcessing { get; set; }
+
+		bool IsRecording { get; set; }
+
+		bool ReadOnly { get; set; }
+
+		string StandardTitle { get; set; }
+
+		string CustomTitle { get; set; }
+
+		string Text { get; }
+
+		OpenConnectionMode OpenConnectionMode { get; }
+	}
+
+	/// <summary>
+	/// A tab container shown in the main window or in an undocked window.
+	/// </summary>
+	public interface IEmbeddedContainerView : IFormConnectionContainer
+	{
+		bool IsEmbeddedConnection { get; }
+
+		UndockedContainerWindowController UndockedWindow { get; }
+	}
+}
