@@ -14,6 +14,8 @@ namespace Foundation
 
 		public static bool IsMainThread => mainThread == null || Thread.CurrentThread == mainThread;
 
+		public static bool IsStopped => stopped;
+
 		public static void BeginInvoke (Action action)
 		{
 			lock (queue) {
@@ -52,11 +54,10 @@ namespace Foundation
 					if (queue.Count > 0)
 						action = queue.Dequeue ();
 					else
-						Monitor.Wait (queue, nextTimer?.Invoke () ?? TimeSpan.FromMilliseconds (50));
+						Monitor.Wait (queue, (nextTimer ?? Timers.NextDue)?.Invoke () ?? TimeSpan.FromMilliseconds (50));
 				}
 				action?.Invoke ();
-				if (action == null)
-					Timers.RunDue ();
+				Timers.RunDue ();
 			}
 		}
 
@@ -86,6 +87,9 @@ namespace Foundation
 		internal static class Timers
 		{
 			internal static event Action Due;
+
+			/// <summary>How long the queue may wait before the next timer is due.</summary>
+			internal static Func<TimeSpan> NextDue;
 
 			internal static void RunDue () => Due?.Invoke ();
 		}
