@@ -1,0 +1,196 @@
+// The entry (session, group, credential, data entry, document, ...) as stored by every data source: its operations.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	using System;
+	using System.Collections.Generic;
+	using System.IO;
+	using System.Linq;
+	using System.Reflection;
+	using System.Xml.Serialization;
+
+	public partial class Connection : IDisposable
+	{
+		public static class PredefinedConnectionType
+		{
+			public const ConnectionType Root = ConnectionType.Root;
+		}
+
+		// Names of the values a protocol handler link carries (rdm://...?Host=...).
+		public static readonly PropertyInfo PropertyConnectionID = typeof(Connection).GetProperty("ID");
+		public static readonly PropertyInfo PropertyDataSource = typeof(Connection).GetProperty("DataSourceID");
+		public static readonly PropertyInfo PropertyDepartment = typeof(Connection).GetProperty("Group");
+		public static readonly PropertyInfo PropertyHost = typeof(Connection).GetProperty("Host");
+		public static readonly PropertyInfo PropertyTabPageText = typeof(Connection).GetProperty("TabPage");
+		public static readonly PropertyInfo PropertyTabTitle = typeof(Connection).GetProperty("TabTitle");
+		public static readonly PropertyInfo PropertyTemplateID = typeof(Connection).GetProperty("TemplateID");
+
+		public Connection()
+		{
+			this.ID = System.Guid.NewGuid();
+		}
+
+		public string TabPage { get; set; } = string.Empty;
+
+		public string TemplateID { get; set; } = string.Empty;
+
+		// Stored twice by older files under other names: the same settings objects.
+		[XmlIgnore]
+		public FtpConnection Ftp
+		{
+			get { return this.FTP; }
+			set { this.FTP = value; }
+		}
+
+		[XmlIgnore]
+		public TerminalConnection TerminalMac
+		{
+			get { return this.Terminal; }
+			set { this.Terminal = value; }
+		}
+
+		public void Initialize()
+		{
+			if (this.ID == System.Guid.Empty)
+				this.ID = System.Guid.NewGuid();
+			if (this.CreationDateTime == null)
+				this.CreationDateTime = DateTime.Now;
+		}
+
+		public Connection Clone()
+		{
+			return this.Clone(false, true);
+		}
+
+		public Connection Clone(bool newID)
+		{
+			return this.Clone(newID, true);
+		}
+
+		// A deep copy through the XML form (the same form the data sources store); children are copied too when asked.
+		public Connection Clone(bool newID, bool withChildren)
+		{
+			var serializer = new XmlSerializer(typeof(Connection));
+			Connection copy;
+			using (var stream = new MemoryStream())
+			{
+				serializer.Serialize(stream, this);
+				stream.Position = 0;
+				copy = (Connection)serializer.Deserialize(stream);
+			}
+
+			copy.Parent = this.Parent;
+			copy.Children = withChildren && this.Children != null
+				? this.Children.Select(x => { var c = x.Clone(newID, true); c.Parent = copy; return c; }).ToArray()
+				: null;
+			if (newID)
+				copy.ID = System.Guid.NewGuid();
+			return copy;
+		}
+
+		// A copy with a new identity, placed in the given group (or the same group when null).
+		public Connection Copy(string group = null)
+		{
+			var copy = this.Clone(true, true);
+			if (group != null)
+				copy.Group = group;
+			return copy;
+		}
+
+		public void AddChild(Connection child)
+		{
+			if (child == null)
+				return;
+			var list = (this.Children ?? new Connection[0]).ToList();
+			list.Add(child);
+			child.Parent = this;
+			this.Children = list.ToArray();
+		}
+
+		public void RemoveChild(Connection child)
+		{
+			if (this.Children == null || child == null)
+				return;
+			this.Children = this.Children.Where(x => x != child && x.ID != child.ID).ToArray();
+			if (child.Parent == this)
+				child.Parent = null;
+		}
+
+		public bool ReplaceGroup(string oldValue, string newValue)
+		{
+			if (string.IsNullOrEmpty(this.Group) || string.IsNullOrEmpty(oldValue))
+				return false;
+			if (string.Equals(this.Group, oldValue, StringComparison.OrdinalIgnoreCase))
+			{
+				this.Group = newValue;
+				return true;
+			}
+
+			string prefix = oldValue.TrimEnd('\\') + "\\";
+			if (this.Group.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
+			{
+				this.Group = newValue.TrimEnd('\\') + "\\" + this.Group.Substring(prefix.Length);
+				return true;
+			}
+
+			return false;
+		}
+
+		public bool IsRootConnection()
+		{
+			return this.ConnectionType == ConnectionType.Root;
+		}
+
+		public void RemoveFromRootGroup()
+		{
+			if (this.Parent != null && this.Parent.IsRootConnection())
+				this.Parent = null;
+		}
+
+		public void ClearCredential()
+		{
+			this.ClearPassword();
+			this.HostUserName = string.Empty;
+			this.HostDomain = string.Empty;
+			this.Credentials = new CredentialsConnection();
+		}
+
+		public void ClearPassword()
+		{
+			this.HostPassword = string.Empty;
+			this.ClearTextPassword = string.Empty;
+		}
+
+		public void ClearPasswordHistory()
+		{
+			if (this.MetaInformation != null)
+				this.MetaInformation.PasswordHistory = null;
+		}
+
+		public void SetUserName(string userName)
+		{
+			this.HostUserName = userName ?? string.Empty;
+		}
+
+		public string SetDomain(string domain)
+		{
+			this.HostDomain = domain ?? string.Empty;
+			return this.HostDomain;
+		}
+
+		public void SetPassword(string password)
+		{
+			this.HostPassword = password ?? string.Empty;
+		}
+
+		public Connection[] ToSingleArray()
+		{
+			return new[] { this };
+		}
+
+		public void Dispose()
+		{
+			this.Children = null;
+			this.Parent = null;
+		}
+	}
+}

@@ -1,0 +1,709 @@
+// Enumerations of the entry model.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	using System;
+
+	public enum ARDSessionSelectRequestType
+	{
+		AskToConfirm,
+		LocalShareDisplay,
+		VirtualDisplay,
+	}
+
+	public enum AllowOffline
+	{
+		Read,
+	}
+
+	public enum AlternateHostMode
+	{
+		AlternateCopy,
+		AutoDetect,
+		Dialog,
+		Disabled,
+		FirstOnline,
+	}
+
+	public enum ApplicationIntegrationMode
+	{
+		ApplicationDependent,
+		Default,
+		Sandboxed,
+		Sandboxing,
+	}
+
+	public enum AuthentificationLevel
+	{
+		AllowIfCannotVerifyCredentials,
+		Attempt,
+		None,
+		Require,
+	}
+
+	public enum AvailableVNCAuthentificationType
+	{
+		GetItem,
+	}
+
+	public enum CheckOutCommentMode
+	{
+		Commentless,
+	}
+
+	public enum CheckOutMode
+	{
+		Dynamic,
+	}
+
+	public enum ConnectionDisplayMode
+	{
+		Auto,
+		AutoResizeMonitorsExternal,
+		Embedded,
+		EmbeddedPositionOnly,
+		External,
+		Fullscreen,
+		Independent,
+		Public_Desktop,
+		Public_Span,
+		Public_Window,
+		Tab,
+		Window,
+	}
+
+	public enum ConnectionStatus
+	{
+		Expire,
+	}
+
+	public enum ConnectionStringDataProviderType
+	{
+		None,
+		OdbcDataProvider,
+		OleDBDataProvider,
+		OracleDataProvider,
+		SqlCeDataProvider,
+		SqlDataProvider,
+	}
+
+	public enum ConnectionStringDataSourceType
+	{
+		AccessDataSource,
+		None,
+		OdbcDataSource,
+		OracleDataSource,
+		SqlCeDataSource,
+		SqlDataSource,
+		SqlFileDataSource,
+	}
+
+	public enum ConnectionType
+	{
+		RDPFilename = 0,
+		RDPConfigured = 1,
+		VNC = 2,
+		Putty = 3,
+		AddOn = 4,
+		WebBrowser = 5,
+		FTP = 6,
+		CommandLine = 7,
+		AppleRemoteDesktop = 8,
+		ScreenConnect = 9,
+		TeamViewer = 10,
+		JumpDesktop = 11,
+		Wayk = 12,
+		HyperV = 13,
+		VMware = 14,
+		VMWareHorizonClient = 15,
+		SSHShell = 16,
+		SSHTunnel = 17,
+		SSHPortForward = 18,
+		Telnet = 19,
+		Terminal = 21,
+		NativeSSH = 22,
+		MacSSH = 23,
+		InventoryReport = 24,
+		Group = 25,
+		Credential = 26,
+		MicrosoftRemoteDesktop = 27,
+		Citrix = 28,
+		AzureBastion = 29,
+		Contact = 30,
+		Document = 31,
+		DataEntry = 32,
+		RestApi = 33,
+		AWSCLI = 34,
+		PowerShell = 35,
+		PowerShellScript = 36,
+		MSSQL = 37,
+		SQLServer = 38,
+		Firebird = 39,
+		ExecuteSQL = 40,
+		ProxyTunnel = 41,
+		ActiveDirectory = 42,
+		DomainControllerSelector = 43,
+		MultiRDPSession = 44,
+		VPN = 45,
+		SonicWall = 46,
+		MetaConnection = 47,
+		RDPConfigured2012 = 48,
+		Host = 49,
+		Dynamic = 50,
+		Command = 51,
+		File = 52,
+		RDMFile = 54,
+		SFTP = 55,
+		Sync = 56,
+		Web = 57,
+		CredentialEntry = 58,
+		CredentialDataEntry = 59,
+		TelnetConfigured = 60,
+		CredentialFolder = 61,
+		CredentialReference = 62,
+		ManagedFolder = 63,
+		Info = 64,
+		Computer = 65,
+		PublicFolder = 66,
+		PlayList = 67,
+		Template = 69,
+		GroupTemplate = 72,
+		RibbonTemplateGroup = 73,
+		GroupRoot = 75,
+		RDMRootGroup = 78,
+		RDMUserGroup = 80,
+		DataEntryForm = 82,
+		Macro = 83,
+		MacroMac = 90,
+		Root = 92,
+		MacroSession = 94,
+		MetaMacroSession = 97,
+		SessionEvent = 100,
+		SessionTool = 101,
+		SessionToolEmbedded = 103,
+		ApplicationTool = 104,
+		SecureNote = 105,
+		SoftwareLicense = 107,
+		MetaInformation = 108,
+		UseDefaultScript = 110,
+		StatusConnected = 111,
+		Custom = 112,
+		Connection = 114,
+		RDPFile = RDPFilename,
+		RDP = RDPConfigured,
+		RemoteDesktop = RDPConfigured,
+		VMWare = VMware,
+		Addon = AddOn,
+		Synchronization = Sync,
+	}
+
+	public enum ConnectionUserNameFormat
+	{
+		UserNameOnly,
+	}
+
+	public enum ContactConnectionType
+	{
+		None,
+	}
+
+	public enum ContactTypeDescriptor
+	{
+		ConnectionSubTypeValues,
+		ConnectionType,
+		GetLargeImage,
+		GetSmallImage,
+		SubType,
+		ToContactConnectionType,
+	}
+
+	public enum CredentialHostResolvingSource
+	{
+		Local,
+		Owner,
+	}
+
+	public enum CredentialResolverConnectionType
+	{
+		AppleKeychain,
+		AskCredentialManager,
+		AskCredentials,
+		ConnectionString,
+		Dashlanev2,
+		Hub,
+		Inherited,
+		OnePassword,
+		PleasantPasswordServer,
+		PMPro,
+		PromptForPassword,
+		SQLServer,
+	}
+
+	public enum DataEntryConnectionType
+	{
+		Credential,
+		Alarm,
+		Banking,
+		Browser,
+		Connection,
+		CreditCard,
+		CryptocurrencyWebWallet,
+		Database,
+		Email,
+		GPOMachineUser,
+		Group,
+		InstallationFileLocation,
+		Passport,
+		PathToTravelExe,
+		SafeDeposit,
+		SecureNote,
+		Software,
+		Text,
+		Wallet,
+		Web,
+		WebPassword,
+		WebSSO,
+		Wifi,
+		Windows,
+	}
+
+	public enum DataSourceState
+	{
+		Offline,
+	}
+
+	public enum DefaultBoolean
+	{
+		Default,
+		False,
+		None,
+		SystemDefault,
+		True,
+		Yes,
+	}
+
+	public enum DescriptionMode
+	{
+		Memo,
+		RichText,
+		WebFile,
+	}
+
+	public enum DocumentConnectionType
+	{
+		EmbeddedDoc,
+		DesktopShortcut,
+		Phonebook,
+		Url,
+		XmlRdp,
+	}
+
+	public enum DocumentDataMode
+	{
+		DataSourceDocument,
+		Embedded,
+		EmbeddedId,
+		EmbeddedInConnection,
+		EmbeddedInDatabase,
+		File,
+		FileName,
+		PrimarySource,
+		ReadOnly,
+		Url,
+	}
+
+	public enum DoubleClickActions
+	{
+		OpenFirstConnection,
+	}
+
+	public enum FreeRDPCodecLevel
+	{
+		Default,
+		LowestQuality,
+		VisualExperiences,
+		Advanced,
+		HighQuality,
+		HighestQuality,
+	}
+
+	public enum FreeRDPGatewayTransport
+	{
+		Default,
+		Http,
+		RPC,
+	}
+
+	public enum FtpApplication
+	{
+		Default,
+		None,
+		Builtin,
+		DaldevelFileTransfer,
+		Filezilla,
+	}
+
+	public enum FtpProtocol
+	{
+		ftp,
+		ftps,
+		SessionName,
+		sftp,
+		sshMfc,
+	}
+
+	public enum GroupConnectionType
+	{
+		Folder,
+		ActiveDirectory,
+		Computer,
+		Device,
+		Printer,
+		Server,
+		Workstation,
+	}
+
+	public enum GroupConnectionTypeDescriptor
+	{
+		ConnectionType,
+		Name,
+		ToGroupConnectionType,
+	}
+
+	public enum ITermProtocolType
+	{
+		Location,
+		Serial,
+		SSH,
+		Telnet,
+	}
+
+	public enum IntelligentCacheAction
+	{
+		CreatedOrUpdated,
+		Delete,
+		Deleted,
+		New,
+		Unspecified,
+	}
+
+	public enum InternetProtocol
+	{
+		Auto,
+		IPv4,
+		IPv6,
+		ToNetworkFamilyHint,
+	}
+
+	public enum JumpDesktopProtocol
+	{
+		RDP,
+		Vnc,
+		VNC,
+		GetNameValue,
+	}
+
+	public enum KeyboardHook
+	{
+		OnLocalComputer,
+		OnlyWhenInFullScreenMode,
+		OnRemoteComputer,
+	}
+
+	public enum OfflineAction
+	{
+		Add,
+		Delete,
+		Edit,
+	}
+
+	public enum OnePasswordWebHostMode
+	{
+		OnePasswordHost,
+		WebBrowserHost,
+	}
+
+	public enum PrivateKeyType
+	{
+		DataFile,
+		DeviceConnection,
+		Embedded,
+		File,
+		KeePass,
+		MicrosoftFormat,
+		NoKey,
+		Password,
+		PasteFromClipboard,
+		PrivateKeyContent,
+		PrivateKeyFile,
+		RDMConnection,
+		RSA_PrivateKeyString,
+	}
+
+	public enum PrivateVaultGlobalAvailability
+	{
+		Default,
+		True,
+	}
+
+	public enum ProxyMode
+	{
+		Off,
+		UsePredefinedProxy,
+		UseProxy,
+	}
+
+	public enum ProxyTunnelType
+	{
+		Http,
+		HTTP,
+		HTTP1_1,
+		HTTP1_1_AutenticationDigest,
+		HTTP1_1_Credentials,
+		Socks4,
+		SOCKS4,
+		Socks4a,
+		SOCKS4A,
+		Socks5,
+		SOCKS5,
+	}
+
+	public enum RDPEngineMac
+	{
+		FreeRDPAPI,
+		FreeRDPFinal,
+		FromApplicationOption,
+		MSTSC,
+		None,
+	}
+
+	public enum RDPGatewayProfileUsageMethod
+	{
+		ExplicitSettings,
+		None,
+	}
+
+	public enum RDPGatewayUsageMethod
+	{
+		Always,
+		AutoDetect,
+		DontUseGateway,
+		NoneDirect,
+		UseGatewayAllServers,
+	}
+
+	[Flags]
+	public enum RDPKeyMask
+	{
+		None = 0,
+		Shift = 1,
+		Control = 2,
+		Alt = 4,
+		Command = 8,
+		ShiftKeyMask = Shift,
+		ControlKeyMask = Control,
+		AlternateKeyMask = Alt,
+		CommandKeyMask = Command,
+	}
+
+	public enum RDPNetworkConnectionType
+	{
+		AutoDetect,
+	}
+
+	public enum RDPScreenSizingMode
+	{
+		Default,
+		SmartResolution,
+		SmartSizing,
+		SzingScreen,
+		UseFitToTab,
+		UseManualResizing,
+		UseRemoteConfiguration,
+		UseSmartSizing,
+	}
+
+	public enum RDPType
+	{
+		AdminConsole,
+		Console,
+	}
+
+	public enum RDPVideoPlaybackMode
+	{
+		UsePolicyOverride,
+	}
+
+	public enum ReconnectMode
+	{
+		CloseOpenConnection,
+		Default,
+	}
+
+	public enum RenderingEngine
+	{
+		Default,
+	}
+
+	public enum S3ProviderType
+	{
+		Amazon,
+	}
+
+	public enum ScreenColor
+	{
+		_32,
+		Color_256,
+		HighColor_15,
+		HighColor_16,
+		TrueColor_24,
+		TrueColor_32,
+	}
+
+	public enum ScreenConnectConnectionType
+	{
+		Support,
+		Access,
+		Meeting,
+		Guest,
+	}
+
+	public enum ScreenSize
+	{
+		ContainerFullScreen,
+		CurrentResolution,
+		CurrentScreenSize,
+		CurrentWorkAreaSize,
+		Custom,
+		Custome,
+		CustomResolution,
+		Default,
+		FullScreen,
+		fullscreenMultiMonitor,
+		Maximized,
+		None,
+		PrimaryMonitor,
+		SmartSizing,
+		WorkingArea,
+	}
+
+	public enum SecureNoteType
+	{
+		Markdown,
+		RichText,
+		Simple,
+		Text,
+		TextOnly,
+	}
+
+	public enum SerializationMode
+	{
+		None,
+		Normal,
+	}
+
+	public enum SessionRecordingDirectoryMode
+	{
+		CustomDirectory,
+		InheritFromRootConnection,
+		InheritNCustomOption1,
+		InheritNCustomOption2,
+	}
+
+	public enum SoundHook
+	{
+		ToLocalComputer,
+		ToneFromThePC,
+		ToRemoteComputer,
+	}
+
+	public enum TeamViewerConnectionType
+	{
+		ConnectionForVPN,
+		FileTransfer,
+		RCRemoteControl,
+		RSRemoteSupport,
+	}
+
+	public enum TelnetTerminalProxyType
+	{
+		HTTP,
+		None,
+		SOCKS4,
+		SOCKS5,
+		Value,
+	}
+
+	public enum TerminalColorMode
+	{
+		CreateCustomPalette,
+	}
+
+	public enum TerminalLogMode
+	{
+		Formattedoutput,
+	}
+
+	public enum TerminalLogOverwriteMode
+	{
+		Default,
+		Append,
+		Prompt,
+	}
+
+	public enum VNCEmbeddedType
+	{
+		Automatic,
+	}
+
+	public enum VNCType
+	{
+		None,
+	}
+
+	public enum VPNApplication
+	{
+		ExistingSession,
+		NativeConnect,
+		OpenVPNConnect,
+		PulseSecureConnect,
+		WebBrowser,
+		WireGuard,
+	}
+
+	public enum VPNCloseMode
+	{
+		AtClose,
+	}
+
+	public enum VPNMode
+	{
+		Default,
+		None,
+		Nothing,
+		External,
+		Inherit,
+		Inherited,
+		CiscoTCPDetect,
+		OpenVPNTCPUserActionStart,
+		PingDetectUserActionStart,
+		TraceRoute,
+	}
+
+	public enum WaykDenSource
+	{
+		Custom,
+		Default,
+		Standard,
+	}
+
+	public enum WebBrowserApplication
+	{
+		ApplicationDefault,
+		Undefined,
+	}
+
+	public enum WebBrowserSubApplication
+	{
+		Default,
+	}
+}
