@@ -1,0 +1,67 @@
+// DebugStopwatchManager: times a block of work ("using (Create(...))") and writes its duration to the debug log.
+using System;
+using System.Diagnostics;
+using System.Threading;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public sealed class DebugStopwatch : IDisposable
+	{
+		private readonly Stopwatch stopwatch = Stopwatch.StartNew();
+		private readonly string name;
+		private readonly bool logStart;
+		private readonly ProfilerLevel profilerLevel;
+		private bool disposed;
+
+		internal DebugStopwatch(string name, bool logStart, ProfilerLevel profilerLevel)
+		{
+			this.name = name;
+			this.logStart = logStart;
+			this.profilerLevel = profilerLevel;
+
+			if (logStart)
+				LogManager.LogDebug(DebugStopwatchManager.IndentMessage("Start {0}", name), DebugLevel.Debug);
+
+			DebugStopwatchManager.Depth++;
+		}
+
+		public TimeSpan Elapsed
+		{
+			get { return stopwatch.Elapsed; }
+		}
+
+		public void Dispose()
+		{
+			if (disposed)
+				return;
+
+			disposed = true;
+			stopwatch.Stop();
+			DebugStopwatchManager.Depth--;
+			LogManager.LogDebug(DebugStopwatchManager.IndentMessage("{0} {1} ({2}): {3} ms", logStart ? "End" : string.Empty, name, profilerLevel, stopwatch.ElapsedMilliseconds), DebugLevel.Debug);
+		}
+	}
+
+	public static class DebugStopwatchManager
+	{
+		[ThreadStatic]
+		private static int depth;
+
+		internal static int Depth
+		{
+			get { return depth; }
+			set { depth = Math.Max(0, value); }
+		}
+
+		public static DebugStopwatch Create(string name, bool logStart = false, ProfilerLevel profilerLevel = ProfilerLevel.Normal)
+		{
+			return new DebugStopwatch(name, logStart, profilerLevel);
+		}
+
+		public static string IndentMessage(string format, params object[] args)
+		{
+			var message = args == null || args.Length == 0 ? format : string.Format(format, args);
+			return new string(' ', depth * 2) + message;
+		}
+	}
+}
