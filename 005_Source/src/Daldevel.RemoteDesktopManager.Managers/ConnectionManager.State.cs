@@ -1,0 +1,34 @@
+// ConnectionManager (state): the current data source, its settings and loaded entries, which the other pieces use.
+using System.Linq;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static partial class ConnectionManager
+	{
+		private static Connection[] connections = new Connection[0];
+
+		public static BaseConnectionDataSource DataSource { get; set; }
+
+		public static DataSourceSettings DataSourceSettings { get; set; }
+
+		public static bool IsReady { get; set; }
+
+		public static bool IsReadyOrOffline
+		{
+			get { return IsReady || (DataSource != null && OfflineManager.IsOffline); }
+		}
+
+		public static BaseConnectionDataSource[] DataSources
+		{
+			get { return OptionManager.Options.DataSourceList.ToArray(); }
+		}
+
+		public static Connection[] Connections
+		{
+			get { return connections; }
+			set { connections = value ?? new Connection[0]; }
+		}
+	}
+}
