@@ -1,5 +1,4 @@
 using Daldevel.Cloud.ApiWrapper;
-using Daldevel.Images;
 using Daldevel.IdentityModel;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Forms;
@@ -8,7 +7,6 @@ using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.RDMOProxy;
-using Daldevel.Resources;
 using Daldevel.Utils;
 using Daldevel.Utils.Mac;
 using Daldevel.Utilities;

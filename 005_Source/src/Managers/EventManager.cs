@@ -3,7 +3,6 @@ using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Kernel;
 using System.Timers;
 using Core.Graphics;
-using Daldevel.Resources;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Core;
 using Core.Graphics;
-using Core.Images;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Business.Results;

@@ -23,7 +23,6 @@ using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.PlugIns;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Utils;
-using Daldevel.Resources;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Forms.DataDisplayForms;
 using Daldevel.RemoteDesktopManager.Forms.DataDisplayForms.MIA;

@@ -11,7 +11,6 @@ using Daldevel.RemoteDesktopManager.Mobile;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.RemoteDesktopManager.Views;
-using Daldevel.Resources;
 using Daldevel.Server.ApiWrapper.Api.DeletionRequest;
 using Daldevel.Server.ApiWrapper.Api.Extension;
 using Daldevel.Server.ApiWrapper.Api.Parameter;

@@ -8,7 +8,6 @@ using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Utils;
 using Daldevel.RemoteDesktopManager.Properties;
 
-using Client.Properties;
 using Core.Graphics;
 
 namespace Daldevel.RemoteDesktopManager

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Core;
 using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.Resources;
 using Core.Graphics;
 using Daldevel.Utils;
 using System.IO;

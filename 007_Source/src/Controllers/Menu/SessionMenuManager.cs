@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Core;
 using Core.Graphics;
-using Daldevel.Images;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Converters;
 using Daldevel.RemoteDesktopManager.Business.Settings;

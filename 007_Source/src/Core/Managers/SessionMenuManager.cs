@@ -5,11 +5,9 @@ using Daldevel.RemoteDesktopManager.Properties;
 using Client;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Forms;
-using Daldevel.RemoteDesktopManager.Resources;
 using Daldevel.RemoteDesktopManager.Data;
 using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
-using Daldevel.Resources;
 using Daldevel.Utils;
 
 namespace Daldevel.RemoteDesktopManager.Managers

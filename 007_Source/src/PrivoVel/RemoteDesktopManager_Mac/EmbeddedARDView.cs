@@ -13,7 +13,6 @@ using System.Threading;
 using System.Timers;
 using Client;
 using Client.Controls;
-using Client.Properties;
 using Client.Services;
 using Client.RemoteDesktopManager;
 using Microsoft.Win32;

@@ -32,7 +32,6 @@ using Daldevel.RemoteDesktopManager.PackDataSource.Backward;
 using Daldevel.RemoteDesktopManager.Profiling;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Reporting;
-using Daldevel.RemoteDesktopManager.UI.ResourcesAdapter;
 using Daldevel.RemoteDesktopManager.ViewControllerFactories;
 using Daldevel.RemoteDesktopManager.ViewTab;
 using BaseViewController = Client.BaseViewController;

@@ -8,7 +8,6 @@ using Daldevel.RemoteDesktopManager.Properties;
 using AppKit;
 using Client.Interfaces;
 using Core.Security;
-using Object = Daldevel.RemoteDesktopManager.Properties.Object;
 using Client;
 using Daldevel.RemoteDesktopManager.Extensions;
 using Daldevel.RemoteDesktopManager.Helpers;

@@ -5,7 +5,6 @@ using AppKit;
 using Core;
 using Core.Data;
 using Core.Interop.Extensions;
-using Core.Properties;
 using Client;
 using Client.Controls;
 using Foundation;

@@ -8,7 +8,6 @@ using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.RemoteDesktopManager.Setting;
 using Daldevel.RemoteDesktopManager.UI;
-using Daldevel.Resources;
 using Foundation;
 using System;
 

@@ -16,7 +16,6 @@ using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.RemoteDesktopManager.WindowController.Forms.InternetConnect;
 using Daldevel.Remoting.Interop;
-using Daldevel.Resources;
 using Daldevel.Utils;
 using Daldevel.RemoteDesktopManager;
 using RemoteDesktopManager.AddOn;

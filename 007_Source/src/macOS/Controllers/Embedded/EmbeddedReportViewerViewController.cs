@@ -8,7 +8,6 @@ using Foundation;
 using AppKit;
 using System.IO;
 using WebKit;
-using Client.Resources;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -11,7 +11,6 @@ using WebKit;
 using System.Timers;
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Managers;
-using Client.Resources;
 using Daldevel.RemoteDesktopManager.Properties;
 using ImageList = Core.Graphics.ImageList;
 using Timer = System.Timers.Timer;

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using Daldevel.Images;
 using Client;
-using Client.Properties;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Kernel;

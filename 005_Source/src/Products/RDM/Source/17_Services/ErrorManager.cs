@@ -1,5 +1,4 @@
 using Daldevel.Cloud.ApiWrapper;
-using Daldevel.Images;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Kernel;

@@ -3,7 +3,6 @@ using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Services;
-using Daldevel.Resources;
 using Daldevel.Utils;
 using System;
 using System.Collections.Generic;

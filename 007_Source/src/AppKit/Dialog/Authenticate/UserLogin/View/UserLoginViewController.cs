@@ -3,7 +3,6 @@ using System;
 using Foundation;
 using AppKit;
 
-using Daldevel.RemoteDesktopManager.Resources;
 using Client.Controls;
 using Client;
 using Client.Tools;

@@ -10,7 +10,6 @@ using Client.Tools;
 
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.Resources;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -6,7 +6,6 @@ using Mono.Unix.Native;
 using Foundation;
 using Daldevel.FreeRDP;
 using Daldevel.FreeRDP.Wrapper;
-using Daldevel.Resources;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Service;

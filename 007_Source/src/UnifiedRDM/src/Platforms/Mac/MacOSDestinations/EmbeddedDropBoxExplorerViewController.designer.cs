@@ -17,7 +17,6 @@ using Daldevel.RemoteDesktopManager.Helpers;
 using Client.RemoteDesktopManager.Windows.Mac;
 using System.Collections.Generic;
 using System.Linq;
-using Daldevel.RemoteDesktopManager.Resources;
 
 namespace Daldevel.RemoteDesktopManager
 {
