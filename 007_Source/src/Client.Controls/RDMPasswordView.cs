@@ -1,0 +1,235 @@
+// The password field control: a text field that can show or mask its text, with a show/hide toggle and an option button.
+using System;
+using AppKit;
+using CoreGraphics;
+using Foundation;
+
+namespace Client.Controls
+{
+	/// <summary>The text field of an RDMPasswordView: masked unless ShowsText.</summary>
+	public class RDMPasswordTextField : NSTextField
+	{
+		public RDMPasswordTextField()
+		{
+		}
+
+		public RDMPasswordTextField(CGRect frame)
+			: base(frame)
+		{
+		}
+
+		/// <summary>Whether the text is shown in clear instead of masked.</summary>
+		[Export("showsText")]
+		public bool ShowsText { get; set; }
+	}
+
+	[Register("RDMPasswordView")]
+	public class RDMPasswordView : NSView
+	{
+		#region Fields
+
+		private bool _showToggleButton = true;
+		private bool _showOptionButton;
+
+		#endregion
+
+		#region Constructors
+
+		public RDMPasswordView()
+		{
+			Setup();
+		}
+
+		public RDMPasswordView(CGRect frame)
+			: base(frame)
+		{
+			Setup();
+		}
+
+		public RDMPasswordView(IntPtr handle)
+			: base(handle)
+		{
+			Setup();
+		}
+
+		[Export("initWithCoder:")]
+		public RDMPasswordView(NSCoder coder)
+			: base(coder)
+		{
+			Setup();
+		}
+
+		#endregion
+
+		#region Properties
+
+		public RDMPasswordTextField TextField { get; private set; }
+
+		public NSButton ToggleButton { get; private set; }
+
+		public NSButton OptionButton { get; private set; }
+
+		/// <summary>The password.</summary>
+		[Export("value")]
+		public string StringValue
+		{
+			get
+			{
+				return TextField.StringValue;
+			}
+			set
+			{
+				WillChangeValue("value");
+				TextField.StringValue = value ?? string.Empty;
+				DidChangeValue("value");
+			}
+		}
+
+		[Export("enabled")]
+		public bool Enabled
+		{
+			get
+			{
+				return TextField.Enabled;
+			}
+			set
+			{
+				TextField.Enabled = value;
+				ToggleButton.Enabled = value;
+			}
+		}
+
+		/// <summary>Whether the field can be typed into (false while the password comes from elsewhere).</summary>
+		[Export("pwEnabled")]
+		public bool PasswordEnabled
+		{
+			get
+			{
+				return TextField.Editable;
+			}
+			set
+			{
+				TextField.Editable = value;
+			}
+		}
+
+		/// <summary>Whether the show/hide button may reveal the password.</summary>
+		[Export("hiddenEnabled")]
+		public bool HiddenEnabled
+		{
+			get
+			{
+				return ToggleButton.Enabled;
+			}
+			set
+			{
+				ToggleButton.Enabled = value;
+				if (!value)
+				{
+					TextField.ShowsText = false;
+				}
+			}
+		}
+
+		/// <summary>Whether the password is masked and never revealed.</summary>
+		[Export("sensitive")]
+		public bool Sensitive
+		{
+			get
+			{
+				return !ToggleButton.Enabled;
+			}
+			set
+			{
+				HiddenEnabled = !value;
+			}
+		}
+
+		[Export("showToggleButton")]
+		public bool ShowToggleButton
+		{
+			get
+			{
+				return _showToggleButton;
+			}
+			set
+			{
+				_showToggleButton = value;
+				ToggleButton.Hidden = !value;
+			}
+		}
+
+		[Export("showOptionButton")]
+		public bool ShowOptionButton
+		{
+			get
+			{
+				return _showOptionButton;
+			}
+			set
+			{
+				_showOptionButton = value;
+				OptionButton.Hidden = !value;
+			}
+		}
+
+		[Export("optionButtonEnabled")]
+		public bool OptionButtonEnabled
+		{
+			get
+			{
+				return OptionButton.Enabled;
+			}
+			set
+			{
+				OptionButton.Enabled = value;
+			}
+		}
+
+		/// <summary>Set when the password comes from another source (the field then shows nothing to edit).</summary>
+		[Export("externalPasswordAlert")]
+		public bool ExternalPasswordAlert { get; set; }
+
+		/// <summary>Whether the password is taken from the entry's own credentials (true) or from elsewhere.</summary>
+		[Export("CredentialSourceMode")]
+		public bool CredentialSourceMode
+		{
+			get
+			{
+				return PasswordEnabled;
+			}
+			set
+			{
+				PasswordEnabled = value;
+			}
+		}
+
+		#endregion
+
+		#region Events
+
+		/// <summary>Raised when the option button is pressed.</summary>
+		public event EventHandler OptionButtonClicked;
+
+		#endregion
+
+		#region Methods
+
+		private void Setup()
+		{
+			TextField = new RDMPasswordTextField(new CGRect(0, 0, 200, 22));
+			ToggleButton = new NSButton { Title = string.Empty, BezelStyle = NSBezelStyle.Rounded };
+			ToggleButton.SetButtonType(NSButtonType.Toggle);
+			ToggleButton.Activated += (sender, e) => TextField.ShowsText = ToggleButton.State == NSCellStateValue.On;
+
+			OptionButton = new NSButton { Title = "…", BezelStyle = NSBezelStyle.Rounded, Hidden = true };
+			OptionButton.Activated += (sender, e) => OptionButtonClicked?.Invoke(this, EventArgs.Empty);
+
+			AddSubview(TextField);
+			AddSubview(ToggleButton);
+			AddSubview(OptionButton);
+		}
+
+		#endregion
+	}
+}
