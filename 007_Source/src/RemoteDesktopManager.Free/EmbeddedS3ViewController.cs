@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using AppKit;
 using ObjCRuntime;
 using Foundation;
+using Client;
 using CoreGraphics;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Business;

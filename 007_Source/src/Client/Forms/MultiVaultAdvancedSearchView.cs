@@ -1,5 +1,6 @@
 using AppKit;
 using Foundation;
+using Client;
 using System;
 
 namespace Daldevel.RemoteDesktopManager

@@ -6,6 +6,7 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Services;
 using Foundation;
+using Client;
 using ObjCRuntime;
 using WebKit;
 using AppKit;

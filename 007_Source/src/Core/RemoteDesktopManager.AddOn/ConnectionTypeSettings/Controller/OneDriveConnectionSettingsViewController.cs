@@ -8,7 +8,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	[Register ("OneDriveConnectionSettingsViewController")]
 	[EditorForTypeDescriptor (typeof(global::Daldevel.RemoteDesktopManager.Business.OneDriveExplorerConnectionTypeDescriptor))]
-	public class OneDriveConnectionSettingsViewController : global::Client.BaseSettingsViewController {
+	public class OneDriveConnectionSettingsViewController : global::Daldevel.RemoteDesktopManager.BaseSettingsViewController {
 		global::Client.ObservingHandler observing = new global::Client.ObservingHandler();
 
 		public OneDriveConnectionSettingsViewController (IntPtr handle) : base (handle) {}
@@ -100,7 +100,7 @@ namespace Daldevel.RemoteDesktopManager
 			
 			pvPassword.TextField.Bind(new NSString("value"), ConnectionModel.SkyDrive, "Password", NSDictionary.FromObjectAndKey(NSNumber.FromBoolean(true), global::Client.AppkitConstants.NSContinuouslyUpdatesValueBindingOption));
 			pvPassword.Bind(new NSString("enabled" ), ConnectionModel.SkyDrive,	 "AlwaysAskForPassword", NSDictionary.FromObjectAndKey(global::Client.AppkitConstants.NSNegateBooleanTransformerName, global::Client.AppkitConstants.NSValueTransformerNameBindingOption));
-			pvPassword.Bind(new NSString("hidden"  ), this,						 "loginEnabled", global::Client.ObjectHelper.NSDictionaryEmpty);
+			pvPassword.Bind(new NSString("hidden"  ), this,						 "loginEnabled", global::Daldevel.RemoteDesktopManager.ObjectHelper.NSDictionaryEmpty);
 			
 			accountStatus = string.IsNullOrEmpty(ConnectionModel.SkyDrive.RefreshToken) ? global::Daldevel.RemoteDesktopManager.Properties.MsgResources.TheAccountNotValidatedYet : string.Format(global::Daldevel.RemoteDesktopManager.Properties.MsgResources.TheAccountHasBeenValidatedShouldWorkProperly, ConnectionModel.SkyDrive.LiveID);
 			accountValidated = !string.IsNullOrEmpty(ConnectionModel.SkyDrive.RefreshToken);
@@ -181,7 +181,7 @@ namespace Daldevel.RemoteDesktopManager
 			}
 
 			var attestationViewController = new OneDriveAuthenticationViewController(connection);
-			var ret = global::Client.DialogHelper.RunSheetForController(attestationViewController, View.Window);
+			var ret = global::Daldevel.RemoteDesktopManager.DialogHelper.RunSheetForController(attestationViewController, View.Window);
 
 			if (attestationViewController.OneDriveApi.AccessToken == null)
 			{

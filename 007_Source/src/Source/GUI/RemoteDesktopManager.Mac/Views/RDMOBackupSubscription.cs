@@ -4,6 +4,7 @@ using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using System;
 using Foundation;
+using Client;
 
 namespace Daldevel.RemoteDesktopManager
 {

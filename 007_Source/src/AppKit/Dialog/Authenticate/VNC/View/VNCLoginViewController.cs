@@ -1,6 +1,7 @@
 using System;
 
 using Foundation;
+using Client;
 using AppKit;
 
 using Client.Controls;

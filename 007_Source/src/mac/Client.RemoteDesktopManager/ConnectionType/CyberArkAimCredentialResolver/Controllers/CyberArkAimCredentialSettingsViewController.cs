@@ -6,7 +6,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	[Register ("CyberArkAimCredentialSettingsViewController")]
 	[EditorForTypeDescriptor (typeof(global::Daldevel.RemoteDesktopManager.Business.CyberArkAimCredentialResolverConnectionTypeDescriptor))]
-	public class CyberArkAimCredentialSettingsViewController : global::Client.BaseSettingsViewController {
+	public class CyberArkAimCredentialSettingsViewController : global::Daldevel.RemoteDesktopManager.BaseSettingsViewController {
 		public CyberArkAimCredentialSettingsViewController (IntPtr handle) : base (handle) {}
 		[Export ("initWithCoder:")]
 		public CyberArkAimCredentialSettingsViewController (NSCoder coder) : base (coder) {}
@@ -37,7 +37,7 @@ namespace Daldevel.RemoteDesktopManager
 			pvPasswordView.ShowToggleButton = true;
 			pvPasswordView.ShowOptionButton = true;
 
-			pvPasswordView.TextField.Bind(new NSString("value"), ConnectionModel.Credentials, "CyberArkPassword", global::Client.ObjectHelper.NSDictionaryEmpty);
+			pvPasswordView.TextField.Bind(new NSString("value"), ConnectionModel.Credentials, "CyberArkPassword", global::Daldevel.RemoteDesktopManager.ObjectHelper.NSDictionaryEmpty);
 
 			usernameEnabled = !ConnectionModel.Credentials.CyberArkAimUseMyAccountSettings;
 

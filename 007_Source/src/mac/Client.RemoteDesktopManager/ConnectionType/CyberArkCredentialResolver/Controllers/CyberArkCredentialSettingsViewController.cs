@@ -6,7 +6,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	[Register ("CyberArkCredentialSettingsViewController")]
 	[EditorForTypeDescriptor (typeof(global::Daldevel.RemoteDesktopManager.Business.CyberArkCredentialResolverConnectionTypeDescriptor))]
-	public class CyberArkCredentialSettingsViewController : global::Client.BaseSettingsViewController {
+	public class CyberArkCredentialSettingsViewController : global::Daldevel.RemoteDesktopManager.BaseSettingsViewController {
 		public CyberArkCredentialSettingsViewController (IntPtr handle) : base (handle) {}
 		[Export ("initWithCoder:")]
 		public CyberArkCredentialSettingsViewController (NSCoder coder) : base (coder) {}
@@ -41,7 +41,7 @@ namespace Daldevel.RemoteDesktopManager
 				if (string.IsNullOrEmpty(global::Kernel.DataSourceService.UserSettings.CyberArkUsername))
 				{
 					var viewcontroller = new CyberArkMyAccountSettingsViewController();
-					var dialogResult = global::Client.DialogHelper.RunSheetForController(viewcontroller);
+					var dialogResult = global::Daldevel.RemoteDesktopManager.DialogHelper.RunSheetForController(viewcontroller);
 				}
 
 				username = global::Kernel.DataSourceService.UserSettings.CyberArkUsername;
@@ -85,7 +85,7 @@ namespace Daldevel.RemoteDesktopManager
 				}
 
 				var viewcontroller = new SelectCyberArkSafeViewController(safes);
-				var result = global::Client.DialogHelper.RunSheetForController(viewcontroller);
+				var result = global::Daldevel.RemoteDesktopManager.DialogHelper.RunSheetForController(viewcontroller);
 				if (string.IsNullOrEmpty(viewcontroller.SafeName))
 				{
 					bool ret = global::Kernel.UIService.ShowErrorMessage(global::Daldevel.RemoteDesktopManager.Properties.MsgResources.CyberArkAimUnableToGetSafePleaseVerifyTheNameIsValid, false);

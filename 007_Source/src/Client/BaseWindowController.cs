@@ -1,0 +1,42 @@
+// The app's base window controller and base window (windows loaded by nib name).
+using System;
+using AppKit;
+using Foundation;
+
+namespace Client
+{
+	[Register("BaseWindowController")]
+	public class BaseWindowController : NSWindowController
+	{
+		public BaseWindowController(IntPtr handle)
+			: base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public BaseWindowController(NSCoder coder)
+			: base(coder)
+		{
+		}
+
+		public BaseWindowController(string windowNibName)
+			: base(windowNibName)
+		{
+		}
+	}
+
+	[Register("BaseWindow")]
+	public class BaseWindow : NSWindow
+	{
+		public BaseWindow(IntPtr handle)
+			: base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public BaseWindow(NSCoder coder)
+			: base(coder)
+		{
+		}
+	}
+}

@@ -1,0 +1,27 @@
+// Base of the settings pages of data entries (credit card, e-mail, web, secure note, …).
+using System;
+using Daldevel.RemoteDesktopManager.Business;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("BaseDataEntrySettingsViewController")]
+	public class BaseDataEntrySettingsViewController : BaseSettingsViewController
+	{
+		public BaseDataEntrySettingsViewController(IntPtr handle)
+			: base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public BaseDataEntrySettingsViewController(NSCoder coder)
+			: base(coder)
+		{
+		}
+
+		public BaseDataEntrySettingsViewController(IConnectionTypeDescriptor descriptor, string nibName, NSBundle bundle)
+			: base(descriptor, nibName, bundle)
+		{
+		}
+	}
+}

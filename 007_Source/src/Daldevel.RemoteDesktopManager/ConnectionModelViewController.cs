@@ -1,0 +1,68 @@
+// Base of the panes that show the selected entry (details tabs, dashboards): the entry's ConnectionModel, bound by key "connectionModel".
+using System;
+using Client;
+using Client.Scaffolds;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("ConnectionModelViewController")]
+	public class ConnectionModelViewController : BaseViewController
+	{
+		#region Fields
+
+		private ConnectionModel _connectionModel;
+
+		#endregion
+
+		#region Constructors
+
+		public ConnectionModelViewController(IntPtr handle)
+			: base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public ConnectionModelViewController(NSCoder coder)
+			: base(coder)
+		{
+		}
+
+		public ConnectionModelViewController(string nibName)
+			: base(nibName)
+		{
+		}
+
+		#endregion
+
+		#region Properties
+
+		/// <summary>The entry shown.</summary>
+		[Export("connectionModel")]
+		public ConnectionModel ConnectionModel
+		{
+			get
+			{
+				return _connectionModel;
+			}
+			set
+			{
+				WillChangeValue("connectionModel");
+				_connectionModel = value;
+				DidChangeValue("connectionModel");
+				ConnectionModelChanged();
+			}
+		}
+
+		#endregion
+
+		#region Virtuals
+
+		/// <summary>Called after another entry is shown.</summary>
+		protected virtual void ConnectionModelChanged()
+		{
+		}
+
+		#endregion
+	}
+}
