@@ -1,0 +1,407 @@
+// The sub data sources: the parts of a data source that each keep one kind of data (information, states, to-dos, ...).
+// Each base says "not supported" and does nothing; the data sources that keep that kind of data derive from it.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Security;
+using System.Text;
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager.Business.DataSources
+{
+	public abstract class BaseSubDataSource
+	{
+		/// <summary>The data source that owns this part; set when the data source creates it.</summary>
+		public BaseConnectionDataSource Parent { get; set; }
+
+		public virtual bool IsSupported => false;
+
+		protected static object ToDBString(string value)
+		{
+			return value ?? (object)DBNull.Value;
+		}
+	}
+
+	/// <summary>Describes the data source for the "data source information" page.</summary>
+	public class InformationSubDataSource : BaseSubDataSource
+	{
+		public override bool IsSupported => true;
+
+		protected virtual string Server => string.Empty;
+
+		protected virtual string Database => Parent?.Name ?? string.Empty;
+
+		protected virtual string ServerLabel => Properties.UIResources.lblServer;
+
+		protected virtual string DatabaseLabel => Properties.UIResources.lblDatabase;
+
+		protected virtual bool ShowSessions => true;
+
+		protected virtual bool ShowGeneral => true;
+
+		/// <summary>The schema version of the database, as its upgrader read it; 0 where the source has none.</summary>
+		protected int Version => (Parent as DatabaseConnectionDataSource)?.Upgrader?.DatabaseVersion ?? 0;
+
+		/// <summary>Writes the information page of the data source.</summary>
+		public string GetInformation(OfflineMode offlineMode, string offlineFilePath, string department)
+		{
+			var sb = new StringBuilder();
+			if (ShowGeneral && Parent != null)
+			{
+				DataSourceInformationManager.AddHeader(sb, Properties.UIResources.mnuMyDataSourceInfo, Parent.Name);
+				DataSourceInformationManager.BeginTable(sb, null, Properties.UIResources.gbProperties, Properties.UIResources.lbl_VALUE);
+				DataSourceInformationManager.AddRow(sb, ServerLabel, Server);
+				DataSourceInformationManager.AddRow(sb, DatabaseLabel, Database);
+				DataSourceInformationManager.EndTable(sb);
+			}
+
+			AddDetails(sb, offlineMode, offlineFilePath, department);
+			return sb.ToString();
+		}
+
+		protected virtual void AddDetails(StringBuilder sb, OfflineMode offlineMode, string offlineFilePath, string department)
+		{
+		}
+	}
+
+	/// <summary>Check-outs, edit locks and running-session marks of the entries.</summary>
+	public class StateSubDataSource : BaseSubDataSource
+	{
+		public virtual bool IsSupportedMarkAsClosedRunnings => false;
+
+		public virtual bool CheckIn(Guid connectionID)
+		{
+			return false;
+		}
+
+		public virtual bool CheckOut(Connection connection, string comment, DateTime? expirationDate)
+		{
+			return false;
+		}
+
+		public virtual bool DeleteAllStatesFromConnection(Guid connectionID)
+		{
+			return false;
+		}
+
+		public virtual ConnectionStateInformation[] GetAllConnectionStates()
+		{
+			return null;
+		}
+
+		public virtual ConnectionStateInformationDetail GetCheckOut(string connectionID, bool canRetry = true)
+		{
+			return null;
+		}
+
+		public virtual ConnectionStateInformationDetail GetLockEdit(string connectionID)
+		{
+			return null;
+		}
+
+		public virtual bool LockEdit(Connection connection)
+		{
+			return false;
+		}
+
+		public virtual bool MarkAsClosed(Guid connectionID)
+		{
+			return false;
+		}
+
+		public virtual bool MarkAsClosedRunnings(Guid connectionID)
+		{
+			return false;
+		}
+
+		public virtual bool ReleaseLockEdit(Guid connectionID)
+		{
+			return false;
+		}
+	}
+
+	/// <summary>The to-dos attached to the entries.</summary>
+	public class TodoSubDataSource : BaseSubDataSource
+	{
+		public virtual void DeleteTodos(Connection connection, IDbTransaction transaction)
+		{
+		}
+
+		public virtual List<TodoEntity> GetTodo(TodoFilter todoFilter)
+		{
+			return new List<TodoEntity>();
+		}
+
+		public virtual void SaveTodo(TodoEntity todo)
+		{
+		}
+
+		public virtual bool TodoExists(Guid id)
+		{
+			return false;
+		}
+	}
+
+	/// <summary>The handbook pages of the entries.</summary>
+	public class HandbookSubDataSource : BaseSubDataSource
+	{
+	}
+
+	/// <summary>Handbook pages kept in the data source's database.</summary>
+	public class DatabaseHandbookSubDataSource : HandbookSubDataSource
+	{
+		public override bool IsSupported => Parent is DatabaseConnectionDataSource;
+	}
+
+	/// <summary>The files attached to the entries.</summary>
+	public class AttachmentSubDataSource : BaseSubDataSource
+	{
+		public virtual bool IsPrivateAttachmentSupported => false;
+
+		public virtual void DeleteAttachment(AttachmentItem attachmentItem)
+		{
+		}
+
+		public virtual void DeleteAttachments(Connection connection, object transaction = null)
+		{
+		}
+
+		public virtual SortableBindingList<AttachmentItem> GetAttachments(Connection connection)
+		{
+			return new SortableBindingList<AttachmentItem>();
+		}
+
+		public virtual byte[] GetDocument(AttachmentItem attachmentItem)
+		{
+			return null;
+		}
+
+		public virtual AttachmentItem GetEmbeddedAttachment(string connectionID, PrivateAttachmentType privateSubType)
+		{
+			return null;
+		}
+
+		public virtual SortableBindingList<AttachmentItem> GetPrivateAttachments(Connection connection, PrivateAttachmentType privateSubType)
+		{
+			return new SortableBindingList<AttachmentItem>();
+		}
+
+		public virtual void SaveAttachment(AttachmentItem attachmentItem)
+		{
+		}
+
+		/// <summary>Saves the attachment with the content of the file at the path.</summary>
+		public virtual void SaveAttachment(AttachmentItem attachmentItem, string attachmentPath)
+		{
+			byte[] data = null;
+			if (!string.IsNullOrEmpty(attachmentPath) && System.IO.File.Exists(attachmentPath))
+			{
+				data = System.IO.File.ReadAllBytes(attachmentPath);
+			}
+
+			SaveAttachment(attachmentItem, attachmentPath, data);
+		}
+
+		public virtual void SaveAttachment(AttachmentItem attachmentItem, string attachmentPath, byte[] data)
+		{
+		}
+
+		public virtual void UpdateAttachment(AttachmentItem attachmentItem, string attachmentPath)
+		{
+			SaveAttachment(attachmentItem, attachmentPath);
+		}
+	}
+
+	/// <summary>Attachments kept in the data source's database.</summary>
+	public class DatabaseAttachmentSubDataSource : AttachmentSubDataSource
+	{
+	}
+
+	/// <summary>Users, roles, vaults and the rights of the logged user.</summary>
+	public class SecuritySubDataSource : BaseSubDataSource
+	{
+		/// <summary>What the user editor asks of the database login that goes with a new user.</summary>
+		public class SaveUserInfoCustomData
+		{
+			public bool CreateLogin { get; set; }
+
+			public bool IntegratedSecurity { get; set; }
+		}
+
+		public virtual string ConnectionProtocol => string.Empty;
+
+		public virtual string CurrentLoggedUserName => Parent?.ConnectionUserName ?? Environment.UserName;
+
+		public virtual string OfflinePasswordValidationWarning => string.Empty;
+
+		public virtual bool IsAdministratorChangePasswordAllowed => false;
+		public virtual bool IsAuthenticationTypeSupported => false;
+		public virtual bool IsChangePasswordAllowed => false;
+		public virtual bool IsConnectionSecured => false;
+		public virtual bool IsConnectionUserOverrideSupported => false;
+		public virtual bool IsContainedDatabaseUserSupported => false;
+		public virtual bool IsCreateDatabaseLoginSupported => false;
+		public virtual bool IsCustomRoleSupported => false;
+		public virtual bool IsDatabaseAdministrator => IsSystemAdministrator;
+		public virtual bool IsEmailNotificationSupported => false;
+		public virtual bool IsFixSqlLoginSupported => false;
+		public virtual bool IsGetRepositoryNameSupported => false;
+		public virtual bool IsHasAccessSupported => false;
+		public virtual bool IsLoginEmailSupported => false;
+		public virtual bool IsLicensesSupported => false;
+		public virtual bool IsOfflinePasswordValidationSupported => false;
+		public virtual bool IsOfflineTwoFactorSupported => false;
+		public virtual bool IsPermissionChangedSupported => false;
+		public virtual bool IsPrivateVaultDatabaseSupported => false;
+		public virtual bool IsRepositoryNotificationSupported => false;
+		public virtual bool IsRepositorySupported => false;
+		public virtual bool IsRepositorySwitchSupported => false;
+		public virtual bool IsRoleSupported => false;
+		public virtual bool IsSecurityGroupSupported => false;
+		public virtual bool IsSQLWindowsAuthenticationSupported => false;
+		public virtual bool IsSystemAdministrator => true;
+		public virtual bool IsTransferRepositorySupported => false;
+		public virtual bool IsTwoFactorSupported => false;
+		public virtual bool IsUserAccountSupported => false;
+		public virtual bool IsUserLicenceTypeModeSupported => false;
+		public virtual bool IsUserMustChangePasswordAtNextLogonSupported => false;
+		public virtual bool IsUserProfileJobTitleSupported => false;
+		public virtual bool IsUserProfilePhoneNumbersSupported => false;
+		public virtual bool IsUserProfileSupported => false;
+		public virtual bool IsUserRenameSupported => false;
+		public virtual bool IsUserRoleSupported => false;
+		public virtual bool IsUserSupported => false;
+		public virtual bool IsUserTemplateSupported => false;
+		public virtual bool IsWindowsAuthenticationSupported => false;
+
+		/// <summary>Creates the user record of the logged user where the source keeps users; true when there is one to use.</summary>
+		public virtual bool CreateInternalUserInfo()
+		{
+			return IsUserSupported;
+		}
+
+		public virtual bool ChangePassword(UserEntity userEntity, SecureString oldPassword, SecureString newPassword, out string message)
+		{
+			message = null;
+			return false;
+		}
+
+		public virtual bool DeleteUser(UserEntity user)
+		{
+			return false;
+		}
+
+		public virtual SubscriptionEntity[] GetSubscriptions(Guid userId)
+		{
+			return new SubscriptionEntity[0];
+		}
+
+		public virtual UserLoginData GetUserLoginData(string userName)
+		{
+			return null;
+		}
+
+		public virtual Guid[] GetUsersWithSubscription()
+		{
+			return new Guid[0];
+		}
+
+		public virtual bool ResetPassword(UserEntity user, string newPassword)
+		{
+			return false;
+		}
+
+		public virtual SaveInfoItem[] SaveSubscriptions(SubscriptionEntity[] subscriptions)
+		{
+			return new SaveInfoItem[0];
+		}
+
+		public virtual bool SaveTwoFactorInfo(string userSecurityEntityID, TwoFactorInfo twoFactorInfo)
+		{
+			return false;
+		}
+
+		public virtual SaveDataRowResult SaveUser(UserEntity user, bool editMode, string password, SaveUserInfoCustomData saveUserInfoCustomData, Guid[] userGroupInfos, SaveUserElement saveElement)
+		{
+			return null;
+		}
+
+		public virtual void SetResetTwoFactor(string userID, bool resetTwoFactor)
+		{
+		}
+
+		public virtual ServerUserType[] SupportedServerUserTypes()
+		{
+			return new ServerUserType[0];
+		}
+
+		public virtual SaveDataRowResult UnlockUsers(string[] users)
+		{
+			return null;
+		}
+
+		public virtual bool UpdateUserName(UserEntity user)
+		{
+			return false;
+		}
+
+		public virtual bool ValidateOfflinePassword(SecurityInfo securityInfo)
+		{
+			return false;
+		}
+
+		internal virtual string ModifyDatatbaseUserName(string fullUserName)
+		{
+			return fullUserName;
+		}
+
+		internal virtual bool TryConnectAlternativeUser(SecurityInfo securityInfo)
+		{
+			return false;
+		}
+	}
+
+	/// <summary>Security of a data source kept in a database: the logged user is the database login.</summary>
+	public class DatabaseSecuritySubDataSource : SecuritySubDataSource
+	{
+		public override string CurrentLoggedUserName
+		{
+			get
+			{
+				var parent = Parent;
+				if (parent == null)
+				{
+					return base.CurrentLoggedUserName;
+				}
+
+				return string.IsNullOrEmpty(parent.ConnectionUserName) ? Environment.UserName : parent.ConnectionUserName;
+			}
+		}
+	}
+
+	/// <summary>Security of a MySQL data source: the logged user is the MySQL login and has every right on the schema.</summary>
+	public class MySQLSecuritySubDataSource : DatabaseSecuritySubDataSource
+	{
+		public override bool IsSupported => true;
+
+		public override string OfflinePasswordValidationWarning => "The offline password is checked against the MySQL password of the last login.";
+
+		public override bool IsOfflinePasswordValidationSupported => true;
+	}
+
+	/// <summary>The history of the entries and the log of the opened sessions.</summary>
+	public class LogSubDataSource : BaseSubDataSource
+	{
+		public virtual bool IsVersionHistorySupported => false;
+
+		public virtual bool IsVersionHistoryDeleteSupported => false;
+	}
+
+	/// <summary>The log of a MySQL data source: the history tables that the schema creates.</summary>
+	public class MySQLLogSubDataSource : LogSubDataSource
+	{
+		public override bool IsSupported => true;
+
+		public override bool IsVersionHistorySupported => true;
+	}
+}
