@@ -48,8 +48,10 @@ namespace System
 		public static explicit operator ulong (nfloat v) => (ulong) v.v;
 		public static explicit operator char (nfloat v) => (char) v.v;
 		public static explicit operator decimal (nfloat v) => (decimal) v.v;
-		public static explicit operator IntPtr (nfloat v) => new IntPtr ((long) v.v);
-		public static explicit operator UIntPtr (nfloat v) => new UIntPtr ((ulong) v.v);
+		public static explicit operator nint (nfloat v) => (nint) (long) v.v;
+		public static explicit operator nuint (nfloat v) => (nuint) (ulong) v.v;
+		public static implicit operator nfloat (nint v) => new nfloat ((double) (long) v);
+		public static implicit operator nfloat (nuint v) => new nfloat ((double) (ulong) v);
 
 		public static nfloat operator + (nfloat v) => v;
 		public static nfloat operator - (nfloat v) => new nfloat (-v.v);

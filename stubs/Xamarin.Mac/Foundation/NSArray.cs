@@ -35,6 +35,8 @@ namespace Foundation
 
 		public static NSArray FromObjects (nint count, params object [] items) => new NSArray ((items ?? new object [0]).Take ((int) count).Select (NSObject.FromObject));
 
+		public static NSArray FromIntPtrs (IntPtr [] vals) => new NSArray ((vals ?? new IntPtr [0]).Select (Runtime.GetNSObject));
+
 		public static NSArray FromStrings (params string [] items) => new NSArray ((items ?? new string [0]).Select (s => (NSObject) (s == null ? null : new NSString (s))));
 
 		public static NSArray FromStrings (IReadOnlyList<string> items) => FromStrings (items?.ToArray ());

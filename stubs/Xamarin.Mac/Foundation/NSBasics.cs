@@ -276,6 +276,26 @@ namespace Foundation
 	{
 		readonly Uri uri;
 		readonly string text;
+		// resource values that the file manager knows about this URL (volume names)
+		internal readonly Dictionary<string, NSObject> resources = new Dictionary<string, NSObject> ();
+
+		public bool TryGetResource (NSString key, out NSObject value)
+		{
+			if (resources.TryGetValue (key, out value))
+				return true;
+			if (IsFileUrl) {
+				var p = Path;
+				switch ((string) key) {
+				case "NSURLNameKey": value = new NSString (LastPathComponent); return true;
+				case "NSURLIsDirectoryKey": value = NSNumber.FromBoolean (Directory.Exists (p)); return true;
+				case "NSURLIsRegularFileKey": value = NSNumber.FromBoolean (File.Exists (p)); return true;
+				case "NSURLFileSizeKey": value = File.Exists (p) ? NSNumber.FromInt64 (new FileInfo (p).Length) : null; return value != null;
+				case "NSURLContentModificationDateKey": value = File.Exists (p) || Directory.Exists (p) ? (NSDate) File.GetLastWriteTimeUtc (p) : null; return value != null;
+				}
+			}
+			value = null;
+			return false;
+		}
 
 		public NSUrl (string urlString)
 		{
@@ -484,6 +504,14 @@ namespace Foundation
 		{
 			effectiveRange = new NSRange (0, text.Length);
 			return attributes;
+		}
+
+		/// <summary>The size the text would take in the system font (about 7 by 16 points a character); nothing is drawn here.</summary>
+		public CoreGraphics.CGSize Size {
+			get {
+				var lines = text.Split ('\n');
+				return new CoreGraphics.CGSize (lines.Max (l => l.Length) * 7.0, lines.Length * 16.0);
+			}
 		}
 
 		public virtual NSAttributedString Substring (nint start, nint len) => new NSAttributedString (text.Substring ((int) start, (int) len), attributes);

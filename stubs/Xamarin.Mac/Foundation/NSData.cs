@@ -13,6 +13,7 @@ namespace Foundation
 		NEXTSTEP = 2,
 		JapaneseEUC = 3,
 		UTF8 = 4,
+		UTF8StringEncoding = 4,
 		ISOLatin1 = 5,
 		Symbol = 6,
 		NonLossyASCII = 7,

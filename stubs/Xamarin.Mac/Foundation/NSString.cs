@@ -37,6 +37,8 @@ namespace Foundation
 
 namespace Foundation
 {
+	using Math = System.Math;
+
 	public enum NSStringCompareOptions : ulong
 	{
 		CaseInsensitiveSearch = 1,
@@ -129,6 +131,26 @@ namespace Foundation
 		}
 
 		public bool Contains (NSString str) => value.Contains (str);
+
+		public NSString Replace (NSRange range, NSString replacement) => new NSString (value.Remove ((int) range.Location, (int) range.Length).Insert ((int) range.Location, replacement?.value ?? string.Empty));
+
+		/// <summary>The range of the whole lines that the range touches, their line ends included.</summary>
+		public NSRange LineRangeForRange (NSRange range)
+		{
+			int start = (int) Math.Min (range.Location, value.Length);
+			int end = (int) Math.Min (range.Location + range.Length, value.Length);
+			while (start > 0 && value [start - 1] != '\n' && value [start - 1] != '\r')
+				start--;
+			if (end > start && (value [end - 1] == '\n' || value [end - 1] == '\r') && range.Length > 0)
+				end--;
+			while (end < value.Length && value [end] != '\n' && value [end] != '\r')
+				end++;
+			if (end < value.Length && value [end] == '\r')
+				end++;
+			if (end < value.Length && value [end] == '\n')
+				end++;
+			return new NSRange (start, end - start);
+		}
 
 		public NSString LowerCaseString => new NSString (value.ToLowerInvariant ());
 

@@ -139,6 +139,7 @@ namespace Foundation
 		public virtual int Int32Value => unchecked ((int) l);
 		public virtual uint UInt32Value => unchecked ((uint) l);
 		public virtual long Int64Value => l;
+		public virtual nint LongValue => (nint) l;
 		public virtual ulong UInt64Value => ul;
 		public virtual float FloatValue => (float) d;
 		public virtual double DoubleValue => d;
