@@ -25,7 +25,6 @@ using Daldevel.RemoteDesktopManager.Business.Helpers.ScreenConnect;
 using Daldevel.RemoteDesktopManager.Business.SecretServer;
 using Daldevel.StickyPasswordManagement;
 using Rebex.Net;
-using Rebex.Security.Cryptography;
 using System.Runtime.InteropServices.ComTypes;
 using Reader = Daldevel.RemoteDesktopManager.Business.SecretServerReader;
 using Daldevel.Hub.Interoperability.Entries;
