@@ -22,14 +22,14 @@ namespace Daldevel.Protocols
 			public int Rows { get; set; }
 		}
 
-		private sealed class Frame
+		private sealed class Chunk
 		{
 			public long Time;
 			public byte[] Data;
 		}
 
 		private readonly object m_lock = new object();
-		private List<Frame> m_frames = new List<Frame>();
+		private List<Chunk> m_chunks = new List<Chunk>();
 		private int m_next;
 		private long m_position;
 		private Thread m_thread;
@@ -57,11 +57,11 @@ namespace Daldevel.Protocols
 		{
 			try
 			{
-				var frames = Load(PlaybackPath);
+				var chunks = Load(PlaybackPath);
 				lock (m_lock)
 				{
-					m_frames = frames;
-					PlayerTotalTime = frames.Count == 0 ? 0 : frames[frames.Count - 1].Time;
+					m_chunks = chunks;
+					PlayerTotalTime = chunks.Count == 0 ? 0 : chunks[chunks.Count - 1].Time;
 				}
 				MoveTo(0);
 				IsConnected = true;
@@ -83,7 +83,7 @@ namespace Daldevel.Protocols
 			Stop();
 			lock (m_lock)
 			{
-				m_frames = new List<Frame>();
+				m_chunks = new List<Chunk>();
 				PlayerTotalTime = 0;
 			}
 			TerminalControl.Clear();
@@ -121,10 +121,10 @@ namespace Daldevel.Protocols
 			{
 				TerminalControl.Clear();
 				m_next = 0;
-				while (m_next < m_frames.Count && m_frames[m_next].Time <= time)
+				while (m_next < m_chunks.Count && m_chunks[m_next].Time <= time)
 				{
-					var frame = m_frames[m_next++];
-					TerminalControl.Feed(frame.Data, 0, frame.Data.Length);
+					var chunk = m_chunks[m_next++];
+					TerminalControl.Feed(chunk.Data, 0, chunk.Data.Length);
 				}
 				m_position = Math.Max(0, Math.Min(time, PlayerTotalTime));
 			}
@@ -143,13 +143,13 @@ namespace Daldevel.Protocols
 				bool ended;
 				lock (m_lock)
 				{
-					while (m_next < m_frames.Count && m_frames[m_next].Time <= now)
+					while (m_next < m_chunks.Count && m_chunks[m_next].Time <= now)
 					{
-						var frame = m_frames[m_next++];
-						TerminalControl.Feed(frame.Data, 0, frame.Data.Length);
+						var chunk = m_chunks[m_next++];
+						TerminalControl.Feed(chunk.Data, 0, chunk.Data.Length);
 					}
 					m_position = Math.Min(now, PlayerTotalTime);
-					ended = m_next >= m_frames.Count;
+					ended = m_next >= m_chunks.Count;
 				}
 				CurrentPlayTime?.Invoke(this, m_position);
 				if (ended)
@@ -173,15 +173,15 @@ namespace Daldevel.Protocols
 			if (parts.Length >= 3 && int.TryParse(parts[2], out value))
 				info.Rows = value;
 
-			var frames = Load(path);
-			info.TotalTime = frames.Count == 0 ? 0 : frames[frames.Count - 1].Time;
+			var chunks = Load(path);
+			info.TotalTime = chunks.Count == 0 ? 0 : chunks[chunks.Count - 1].Time;
 			var filter = new Vt100Filter();
 			var decoder = Encoding.UTF8.GetDecoder();
 			var text = string.Empty;
-			foreach (var frame in frames)
+			foreach (var chunk in chunks)
 			{
-				var chars = new char[decoder.GetCharCount(frame.Data, 0, frame.Data.Length)];
-				decoder.GetChars(frame.Data, 0, frame.Data.Length, chars, 0);
+				var chars = new char[decoder.GetCharCount(chunk.Data, 0, chunk.Data.Length)];
+				decoder.GetChars(chunk.Data, 0, chunk.Data.Length, chars, 0);
 				text = filter.Apply(text, new string(chars));
 				var last = text.LastIndexOf('\n');
 				if (last > 0)
@@ -194,12 +194,12 @@ namespace Daldevel.Protocols
 			return info;
 		}
 
-		private static List<Frame> Load(string path)
+		private static List<Chunk> Load(string path)
 		{
 			if (string.IsNullOrEmpty(path))
 				throw new FileNotFoundException("No recording to play.");
 
-			var frames = new List<Frame>();
+			var chunks = new List<Chunk>();
 			using (var reader = new StreamReader(path, Encoding.UTF8))
 			{
 				var header = reader.ReadLine();
@@ -212,10 +212,10 @@ namespace Daldevel.Protocols
 					long time;
 					if (tab <= 0 || !long.TryParse(line.Substring(0, tab), out time))
 						continue;
-					frames.Add(new Frame { Time = time, Data = Convert.FromBase64String(line.Substring(tab + 1)) });
+					chunks.Add(new Chunk { Time = time, Data = Convert.FromBase64String(line.Substring(tab + 1)) });
 				}
 			}
-			return frames;
+			return chunks;
 		}
 	}
 }

@@ -80,7 +80,7 @@ namespace Daldevel.Protocols
 
 		public void SetFont(string name, float size)
 		{
-			Font = NSFont.FromFontName(name, size) ?? NSFont.UserFixedPitchFontOfSize(size);
+			Font = NSFont.FromFontName(string.IsNullOrEmpty(name) ? "Courier" : name, size);
 		}
 
 		public void RecordStart(string path)
