@@ -1,0 +1,572 @@
+// Stands in for the macOS framework (AppKit): table and outline views. ReloadData asks the data source (or the bound
+// array/tree controller) for the rows and the delegate for the views of the cells; selection goes through the delegate.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	public partial class NSTableColumn : NSObject
+	{
+		public NSTableColumn () { }
+
+		public NSTableColumn (string identifier) { Identifier = identifier; }
+
+		public NSTableColumn (NSCoder coder) { }
+
+		public NSTableColumn (IntPtr handle) : base (handle) { }
+
+		public virtual string Identifier { get; set; }
+
+		public virtual string Title { get => HeaderCell.Title; set => HeaderCell.Title = value; }
+
+		public virtual NSTableHeaderCell HeaderCell { get; set; } = new NSTableHeaderCell ();
+
+		public virtual NSCell DataCell { get; set; } = new NSTextFieldCell ();
+
+		public virtual NSTableView TableView { get; internal set; }
+
+		public virtual nfloat Width { get; set; } = 100;
+
+		public virtual nfloat MinWidth { get; set; } = 10;
+
+		public virtual nfloat MaxWidth { get; set; } = 100000;
+
+		public virtual bool Editable { get; set; } = true;
+
+		public virtual bool Hidden { get; set; }
+
+		public virtual NSSortDescriptor SortDescriptorPrototype { get; set; }
+	}
+
+	public partial class NSTableHeaderCell : NSTextFieldCell
+	{
+	}
+
+	public partial class NSTableHeaderView : NSView
+	{
+		public NSTableHeaderView () { }
+
+		public NSTableHeaderView (CGRect frameRect) : base (frameRect) { }
+
+		public virtual NSTableView TableView { get; set; }
+	}
+
+	public partial class NSTableCellView : NSView
+	{
+		public NSTableCellView () { }
+
+		public NSTableCellView (CGRect frameRect) : base (frameRect) { }
+
+		public NSTableCellView (NSCoder coder) : base (coder) { }
+
+		public NSTableCellView (IntPtr handle) : base (handle) { }
+
+		public virtual NSTextField TextField { get; set; }
+
+		public virtual NSImageView ImageView { get; set; }
+
+		public virtual NSObject ObjectValue { get; set; }
+	}
+
+	public partial class NSTableRowView : NSView
+	{
+		public NSTableRowView () { }
+
+		public NSTableRowView (CGRect frameRect) : base (frameRect) { }
+
+		public NSTableRowView (NSCoder coder) : base (coder) { }
+
+		public NSTableRowView (IntPtr handle) : base (handle) { }
+
+		public virtual bool Selected { get; set; }
+
+		public virtual NSColor BackgroundColor { get; set; }
+	}
+
+	public partial class NSTableView : NSControl
+	{
+		readonly List<NSTableColumn> columns = new List<NSTableColumn> ();
+		readonly List<NSTableRowView> rows = new List<NSTableRowView> ();
+		readonly SortedSet<nuint> selected = new SortedSet<nuint> ();
+		bool loaded;
+
+		public NSTableView () { }
+
+		public NSTableView (CGRect frameRect) : base (frameRect) { }
+
+		public NSTableView (NSCoder coder) : base (coder) { }
+
+		public NSTableView (IntPtr handle) : base (handle) { }
+
+		public virtual NSTableViewDataSource DataSource { get; set; }
+
+		public virtual NSTableViewDelegate Delegate { get; set; }
+
+		public virtual NSTableHeaderView HeaderView { get; set; } = new NSTableHeaderView ();
+
+		public virtual bool AllowsMultipleSelection { get; set; }
+
+		public virtual bool AllowsEmptySelection { get; set; } = true;
+
+		public virtual bool UsesAlternatingRowBackgroundColors { get; set; }
+
+		public virtual CGSize IntercellSpacing { get; set; } = new CGSize (3, 2);
+
+		public virtual nfloat RowHeight { get; set; } = 17;
+
+		public virtual NSColor BackgroundColor { get; set; }
+
+		public virtual NSSortDescriptor [] SortDescriptors { get; set; } = new NSSortDescriptor [0];
+
+		public virtual Selector DoubleAction { get; set; }
+
+		/// <summary>Raised when a row is double-clicked (PerformDoubleClick here).</summary>
+		public event EventHandler DoubleClick;
+
+		public event EventHandler SelectionDidChange;
+
+		public virtual nint ClickedRow { get; set; } = -1;
+
+		public virtual nint ClickedColumn { get; set; } = -1;
+
+		public virtual nint RowCount {
+			get {
+				if (!loaded)
+					ReloadData ();
+				return rows.Count;
+			}
+		}
+
+		public virtual nint ColumnCount => columns.Count;
+
+		public virtual NSTableColumn [] TableColumns () => columns.ToArray ();
+
+		public virtual void AddColumn (NSTableColumn tableColumn)
+		{
+			columns.Add (tableColumn);
+			tableColumn.TableView = this;
+		}
+
+		public virtual void RemoveColumn (NSTableColumn tableColumn)
+		{
+			columns.Remove (tableColumn);
+			tableColumn.TableView = null;
+		}
+
+		public virtual NSTableColumn FindTableColumn (NSString identifier) => columns.FirstOrDefault (c => c.Identifier == identifier?.ToString ());
+
+		public virtual nint FindColumn (NSString identifier) => columns.FindIndex (c => c.Identifier == identifier?.ToString ());
+
+		/// <summary>The number of rows: the data source's, or the bound controller's arranged objects.</summary>
+		internal virtual int CountRows () => (int) (DataSource?.GetRowCount (this) ?? 0);
+
+		internal virtual NSTableRowView MakeRow (int row)
+		{
+			var rowView = Delegate?.GetRowView (this, row) ?? new NSTableRowView ();
+			rowView.Frame = new CGRect (0, row * (RowHeight + IntercellSpacing.Height), Frame.Width, RowHeight);
+			foreach (var column in columns.DefaultIfEmpty (null)) {
+				var cell = Delegate?.GetViewForItem (this, column, row);
+				if (cell == null && DataSource != null) {
+					var value = DataSource.GetObjectValue (this, column, row);
+					if (value != null) {
+						var made = MakeCellView (column?.Identifier);
+						made.ObjectValue = value;
+						made.TextField.StringValue = value.ToString ();
+						cell = made;
+					}
+				}
+				if (cell != null)
+					rowView.AddSubview (cell);
+			}
+			return rowView;
+		}
+
+		internal virtual void DidAdd (NSTableRowView rowView, int row) => Delegate?.DidAddRowView (this, rowView, row);
+
+		internal virtual void DidRemove (NSTableRowView rowView, int row) => Delegate?.DidRemoveRowView (this, rowView, row);
+
+		/// <summary>Asks for the rows again and makes their views; the selection keeps the rows that are still there.</summary>
+		public virtual void ReloadData ()
+		{
+			loaded = true;
+			for (int i = 0; i < rows.Count; i++) {
+				rows [i].RemoveFromSuperview ();
+				DidRemove (rows [i], i);
+			}
+			rows.Clear ();
+			int count = CountRows ();
+			for (int i = 0; i < count; i++) {
+				var rowView = MakeRow (i);
+				rowView.Selected = selected.Contains ((nuint) i);
+				rows.Add (rowView);
+				AddSubview (rowView);
+				DidAdd (rowView, i);
+			}
+			if (selected.RemoveWhere (i => i >= (nuint) count) > 0)
+				NotifySelectionChanged ();
+		}
+
+		/// <summary>A cell view as a nib's prototype gives it: a text field and an image view.</summary>
+		public virtual NSView MakeView (string identifier, NSObject owner) => MakeCellView (identifier);
+
+		static NSTableCellView MakeCellView (string identifier)
+		{
+			var view = new NSTableCellView { Identifier = identifier };
+			view.TextField = new NSTextField { Editable = false, Bordered = false };
+			view.ImageView = new NSImageView ();
+			view.AddSubview (view.ImageView);
+			view.AddSubview (view.TextField);
+			return view;
+		}
+
+		public virtual NSView GetView (nint column, nint row, bool makeIfNecessary)
+		{
+			if (row < 0 || row >= RowCount)
+				return null;
+			var cells = rows [(int) row].Subviews;
+			return column >= 0 && column < cells.Length ? cells [column] : null;
+		}
+
+		public virtual NSTableRowView GetRowView (nint row, bool makeIfNecessary) => row >= 0 && row < RowCount ? rows [(int) row] : null;
+
+		public virtual nint SelectedRow => selected.Count > 0 ? (nint) (long) selected.Min : -1;
+
+		public virtual nint SelectedRowCount => selected.Count;
+
+		public virtual NSIndexSet SelectedRows {
+			get {
+				var set = new NSMutableIndexSet ();
+				foreach (var i in selected)
+					set.Add (i);
+				return set;
+			}
+		}
+
+		public virtual bool IsRowSelected (nint row) => row >= 0 && selected.Contains ((nuint) (long) row);
+
+		internal virtual bool ShouldSelect (nint row) => Delegate?.ShouldSelectRow (this, row) ?? true;
+
+		public virtual void SelectRow (nint row, bool byExtendingSelection)
+		{
+			if (row < 0 || row >= RowCount || !ShouldSelect (row))
+				return;
+			if (!byExtendingSelection || !AllowsMultipleSelection)
+				selected.Clear ();
+			selected.Add ((nuint) (long) row);
+			NotifySelectionChanged ();
+		}
+
+		public virtual void SelectRows (NSIndexSet indexes, bool byExtendingSelection)
+		{
+			if (!byExtendingSelection)
+				selected.Clear ();
+			foreach (var i in indexes?.ToArray () ?? new nuint [0])
+				if ((long) i < RowCount && ShouldSelect ((nint) (long) i))
+					selected.Add (i);
+			NotifySelectionChanged ();
+		}
+
+		public virtual void DeselectRow (nint row)
+		{
+			if (row >= 0 && selected.Remove ((nuint) (long) row))
+				NotifySelectionChanged ();
+		}
+
+		public virtual void DeselectAll (NSObject sender)
+		{
+			if (selected.Count == 0)
+				return;
+			selected.Clear ();
+			NotifySelectionChanged ();
+		}
+
+		internal virtual void NotifySelectionChanged ()
+		{
+			for (int i = 0; i < rows.Count; i++)
+				rows [i].Selected = selected.Contains ((nuint) i);
+			var n = NSNotification.FromName ("NSTableViewSelectionDidChangeNotification", this);
+			Delegate?.SelectionDidChange (n);
+			SelectionDidChange?.Invoke (this, EventArgs.Empty);
+		}
+
+		/// <summary>A double-click on a row, as the user would make it: sets ClickedRow, then sends DoubleAction and DoubleClick.</summary>
+		public virtual void PerformDoubleClick (nint row)
+		{
+			ClickedRow = row;
+			DoubleClick?.Invoke (this, EventArgs.Empty);
+			Actions.Perform (DoubleAction, Target, this);
+		}
+
+		public virtual void EditColumn (nint column, nint row, NSEvent theEvent, bool select)
+		{
+			if (select)
+				SelectRow (row, false);
+		}
+
+		public virtual void ScrollRowToVisible (nint row) { }
+
+		public virtual void ScrollColumnToVisible (nint column) { }
+
+		public virtual void SetDraggingSourceOperationMask (NSDragOperation mask, bool isLocal) { }
+	}
+
+	public class NSTableViewDataSource : NSObject
+	{
+		public NSTableViewDataSource () { }
+
+		public NSTableViewDataSource (IntPtr handle) : base (handle) { }
+
+		public virtual nint GetRowCount (NSTableView tableView) => 0;
+
+		public virtual NSObject GetObjectValue (NSTableView tableView, NSTableColumn tableColumn, nint row) => null;
+
+		public virtual void SetObjectValue (NSTableView tableView, NSObject theObject, NSTableColumn tableColumn, nint row) { }
+
+		public virtual void SortDescriptorsChanged (NSTableView tableView, NSSortDescriptor [] oldDescriptors) { }
+	}
+
+	public class NSTableViewDelegate : NSObject
+	{
+		public NSTableViewDelegate () { }
+
+		public NSTableViewDelegate (IntPtr handle) : base (handle) { }
+
+		public virtual NSView GetViewForItem (NSTableView tableView, NSTableColumn tableColumn, nint row) => null;
+
+		public virtual NSTableRowView GetRowView (NSTableView tableView, nint row) => null;
+
+		public virtual bool ShouldSelectRow (NSTableView tableView, nint row) => true;
+
+		public virtual void SelectionDidChange (NSNotification notification) { }
+
+		public virtual void DidAddRowView (NSTableView tableView, NSTableRowView rowView, nint row) { }
+
+		public virtual void DidRemoveRowView (NSTableView tableView, NSTableRowView rowView, nint row) { }
+
+		public virtual nfloat GetRowHeight (NSTableView tableView, nint row) => tableView.RowHeight;
+	}
+
+	public partial class NSOutlineView : NSTableView
+	{
+		readonly List<NSObject> visible = new List<NSObject> ();
+		readonly HashSet<NSObject> expanded = new HashSet<NSObject> ();
+		readonly Dictionary<NSObject, NSObject> parents = new Dictionary<NSObject, NSObject> ();
+		readonly Dictionary<NSObject, int> levels = new Dictionary<NSObject, int> ();
+
+		public NSOutlineView () { }
+
+		public NSOutlineView (CGRect frameRect) : base (frameRect) { }
+
+		public NSOutlineView (NSCoder coder) : base (coder) { }
+
+		public NSOutlineView (IntPtr handle) : base (handle) { }
+
+		public new virtual NSOutlineViewDataSource DataSource { get; set; }
+
+		public new virtual NSOutlineViewDelegate Delegate { get; set; }
+
+		public virtual NSTableColumn OutlineTableColumn { get; set; }
+
+		public virtual nfloat IndentationPerLevel { get; set; } = 16;
+
+		public virtual bool AutoresizesOutlineColumn { get; set; }
+
+		nint ChildCount (NSObject item) => DataSource?.GetChildrenCount (this, item) ?? 0;
+
+		NSObject Child (nint index, NSObject item) => DataSource?.GetChild (this, index, item);
+
+		bool Expandable (NSObject item) => ChildCount (item) > 0 || (DataSource?.ItemExpandable (this, item) ?? false);
+
+		void AddVisible (NSObject parent, int level)
+		{
+			var count = ChildCount (parent);
+			for (nint i = 0; i < count; i++) {
+				var child = Child (i, parent);
+				if (child == null)
+					continue;
+				visible.Add (child);
+				parents [child] = parent;
+				levels [child] = level;
+				if (expanded.Contains (child))
+					AddVisible (child, level + 1);
+			}
+		}
+
+		internal override int CountRows ()
+		{
+			visible.Clear ();
+			parents.Clear ();
+			levels.Clear ();
+			AddVisible (null, 0);
+			expanded.IntersectWith (visible);
+			return visible.Count;
+		}
+
+		internal override NSTableRowView MakeRow (int row)
+		{
+			var item = visible [row];
+			var rowView = Delegate?.RowViewForItem (this, item) ?? new NSTableRowView ();
+			rowView.Frame = new CGRect (0, row * (RowHeight + IntercellSpacing.Height), Frame.Width, RowHeight);
+			foreach (var column in TableColumns ().DefaultIfEmpty (null)) {
+				var cell = Delegate?.GetView (this, column, item);
+				if (cell == null && DataSource != null) {
+					var value = DataSource.GetObjectValue (this, column, item);
+					if (value != null) {
+						var made = (NSTableCellView) MakeView (column?.Identifier, this);
+						made.ObjectValue = value;
+						made.TextField.StringValue = value.ToString ();
+						cell = made;
+					}
+				}
+				if (cell != null)
+					rowView.AddSubview (cell);
+			}
+			return rowView;
+		}
+
+		internal override void DidAdd (NSTableRowView rowView, int row) => Delegate?.DidAddRowView (this, rowView, row);
+
+		internal override void DidRemove (NSTableRowView rowView, int row) => Delegate?.DidRemoveRowView (this, rowView, row);
+
+		internal override bool ShouldSelect (nint row) => Delegate?.ShouldSelectItem (this, ItemAtRow (row)) ?? true;
+
+		internal override void NotifySelectionChanged ()
+		{
+			var n = NSNotification.FromName ("NSOutlineViewSelectionDidChangeNotification", this);
+			Delegate?.SelectionDidChange (n);
+			base.NotifySelectionChanged ();
+		}
+
+		public virtual NSObject ItemAtRow (nint row) => row >= 0 && row < RowCount ? visible [(int) row] : null;
+
+		public virtual nint RowForItem (NSObject item)
+		{
+			var _ = RowCount;
+			return item == null ? -1 : visible.IndexOf (item);
+		}
+
+		public virtual nint LevelForItem (NSObject item) => item != null && levels.TryGetValue (item, out var l) ? l : -1;
+
+		public virtual NSObject GetParent (NSObject item) => item != null && parents.TryGetValue (item, out var p) ? p : null;
+
+		public virtual bool IsItemExpanded (NSObject item) => item != null && expanded.Contains (item);
+
+		public virtual bool IsExpandable (NSObject item) => Expandable (item);
+
+		public virtual void ExpandItem (NSObject item) => ExpandItem (item, false);
+
+		/// <summary>Expands an item (asking the delegate's ShouldExpandItem) and reloads the rows.</summary>
+		public virtual void ExpandItem (NSObject item, bool expandChildren)
+		{
+			var _ = RowCount;
+			if (item == null) {
+				if (expandChildren)
+					foreach (var top in visible.Where (v => GetParent (v) == null).ToList ())
+						ExpandItem (top, true);
+				return;
+			}
+			if (!Expandable (item) || !(Delegate?.ShouldExpandItem (this, item) ?? true))
+				return;
+			expanded.Add (item);
+			ReloadData ();
+			if (expandChildren)
+				foreach (var child in visible.Where (v => GetParent (v) == item).ToList ())
+					ExpandItem (child, true);
+		}
+
+		public virtual void CollapseItem (NSObject item) => CollapseItem (item, false);
+
+		public virtual void CollapseItem (NSObject item, bool collapseChildren)
+		{
+			if (item == null || !expanded.Remove (item))
+				return;
+			ReloadData ();
+		}
+
+		public virtual void ReloadItem (NSObject item) => ReloadData ();
+
+		public virtual void ReloadItem (NSObject item, bool reloadChildren) => ReloadData ();
+	}
+
+	public class NSOutlineViewDataSource : NSObject
+	{
+		public NSOutlineViewDataSource () { }
+
+		public NSOutlineViewDataSource (IntPtr handle) : base (handle) { }
+
+		public virtual nint GetChildrenCount (NSOutlineView outlineView, NSObject item) => 0;
+
+		public virtual NSObject GetChild (NSOutlineView outlineView, nint childIndex, NSObject item) => null;
+
+		public virtual bool ItemExpandable (NSOutlineView outlineView, NSObject item) => false;
+
+		public virtual NSObject GetObjectValue (NSOutlineView outlineView, NSTableColumn tableColumn, NSObject item) => null;
+
+		public virtual bool OutlineViewwriteItemstoPasteboard (NSOutlineView outlineView, NSArray items, NSPasteboard pboard) => false;
+
+		public virtual NSDragOperation ValidateDrop (NSOutlineView outlineView, NSDraggingInfo info, NSObject item, nint index) => NSDragOperation.None;
+
+		public virtual bool AcceptDrop (NSOutlineView outlineView, NSDraggingInfo info, NSObject item, nint index) => false;
+	}
+
+	public class NSOutlineViewDelegate : NSObject
+	{
+		public NSOutlineViewDelegate () { }
+
+		public NSOutlineViewDelegate (IntPtr handle) : base (handle) { }
+
+		public virtual NSView GetView (NSOutlineView outlineView, NSTableColumn tableColumn, NSObject item) => null;
+
+		public virtual NSCell GetCell (NSOutlineView outlineView, NSTableColumn tableColumn, NSObject item) => null;
+
+		public virtual NSTableRowView RowViewForItem (NSOutlineView outlineView, NSObject item) => null;
+
+		public virtual bool ShouldExpandItem (NSOutlineView outlineView, NSObject item) => true;
+
+		public virtual bool ShouldSelectItem (NSOutlineView outlineView, NSObject item) => true;
+
+		public virtual bool ShouldShowOutlineCell (NSOutlineView outlineView, NSObject item) => true;
+
+		public virtual void SelectionDidChange (NSNotification notification) { }
+
+		public virtual void DidAddRowView (NSOutlineView outlineView, NSTableRowView rowView, nint row) { }
+
+		public virtual void DidRemoveRowView (NSOutlineView outlineView, NSTableRowView rowView, nint row) { }
+	}
+
+	/// <summary>What a drop brings: the pasteboard it is on and the operations its source allows.</summary>
+	public interface INSDraggingInfo
+	{
+		NSPasteboard DraggingPasteboard { get; }
+
+		NSDragOperation DraggingSourceOperationMask { get; }
+
+		CGPoint DraggingLocation { get; }
+
+		NSObject DraggingSource { get; }
+	}
+
+	public class NSDraggingInfo : NSObject, INSDraggingInfo
+	{
+		public NSDraggingInfo () { }
+
+		public NSDraggingInfo (NSPasteboard pasteboard, NSDragOperation operations, NSObject source)
+		{
+			DraggingPasteboard = pasteboard;
+			DraggingSourceOperationMask = operations;
+			DraggingSource = source;
+		}
+
+		public virtual NSPasteboard DraggingPasteboard { get; } = new NSPasteboard ();
+
+		public virtual NSDragOperation DraggingSourceOperationMask { get; }
+
+		public virtual CGPoint DraggingLocation { get; }
+
+		public virtual NSObject DraggingSource { get; }
+	}
+}
