@@ -1,9 +1,11 @@
 // IContactTypeService: the service interface that ContactTypeService implements and callers reach through Kernel.ContactTypeService.
 
+using Daldevel.RemoteDesktopManager.Business;
+
 namespace Daldevel.RemoteDesktopManager
 {
-	public interface IContactTypeService : IService
+	public interface IContactTypeService : IBaseConnectionTypeService<ContactConnectionType, Daldevel.RemoteDesktopManager.Business.ContactTypeDescriptor>
 	{
-		Daldevel.RemoteDesktopManager.Business.ContactTypeDescriptor[] Descriptors { get; }
+		new Daldevel.RemoteDesktopManager.Business.ContactTypeDescriptor[] Descriptors { get; }
 	}
 }

@@ -6,10 +6,8 @@ using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Security.Authentication;
-using Daldevel.NativeHelper.Type;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Managers.LocalSettings;
 using MySql.Data.MySqlClient;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,9 +1,7 @@
 // IKeywordsService: the service interface that KeywordsService implements and callers reach through Kernel.KeywordsService.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.Extentions;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Managers.LocalSettings;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -1,6 +1,5 @@
 // ILastPassService: the service interface that LastPassService implements and callers reach through Kernel.LastPassService.
 using System.Collections.Generic;
-using Daldevel.LastPassManagement;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 

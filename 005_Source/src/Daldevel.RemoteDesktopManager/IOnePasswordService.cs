@@ -1,8 +1,6 @@
 // IOnePasswordService: the service interface that OnePasswordService implements and callers reach through Kernel.OnePasswordService.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
-using OnePassword;
-using OnePasswordManagement;
 
 namespace Daldevel.RemoteDesktopManager
 {

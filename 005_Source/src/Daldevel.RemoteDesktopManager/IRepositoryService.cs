@@ -1,7 +1,6 @@
 // IRepositoryService: the service interface that RepositoryService implements and callers reach through Kernel.RepositoryService.
 using System;
 using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.Data;
 using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager

@@ -4,7 +4,7 @@ using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager
 {
-	public interface ISessionToolTypeService : IService
+	public interface ISessionToolTypeService : IBaseConnectionTypeService<SessionToolConnectionType, Daldevel.RemoteDesktopManager.Business.SessionToolConnectionTypeDescriptor>
 	{
 	}
 }

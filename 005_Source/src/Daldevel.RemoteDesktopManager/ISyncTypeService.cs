@@ -4,8 +4,8 @@ using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager
 {
-	public interface ISyncTypeService : IService
+	public interface ISyncTypeService : IBaseConnectionTypeService<SyncConnectionType, SyncTypeDescriptor>
 	{
-		SyncTypeDescriptor[] Descriptors { get; }
+		new SyncTypeDescriptor[] Descriptors { get; }
 	}
 }

@@ -3,8 +3,6 @@ using System;
 using System.Threading.Tasks;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.Extentions;
-using Daldevel.RemoteDesktopManager.Managers.LocalSettings;
 
 namespace Daldevel.RemoteDesktopManager
 {

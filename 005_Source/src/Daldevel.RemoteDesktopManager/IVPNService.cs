@@ -1,10 +1,12 @@
 // IVPNService: the service interface that VPNService implements and callers reach through Kernel.VPNService.
 
+using Daldevel.RemoteDesktopManager.Business;
+
 namespace Daldevel.RemoteDesktopManager
 {
-	public interface IVPNService : IService
+	public interface IVPNService : IBaseConnectionTypeService
 	{
-		Daldevel.RemoteDesktopManager.Business.VPNTypeDescriptors.VPNTypeDescriptor Find(Daldevel.RemoteDesktopManager.VPNApplication connectionType, string connectionSubType);
+		Daldevel.RemoteDesktopManager.Business.VPNTypeDescriptors.VPNTypeDescriptor Find(VPNApplication connectionType, string connectionSubType);
 		Daldevel.RemoteDesktopManager.Business.VpnResult OpenVPN(Daldevel.RemoteDesktopManager.Business.Connection connection);
 	}
 }

@@ -1,11 +1,13 @@
 // IWebBrowserService: the service interface that WebBrowserService implements and callers reach through Kernel.WebBrowserService.
 
+using Daldevel.RemoteDesktopManager.Business;
+
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IWebBrowserService : IService
 	{
 		Daldevel.RemoteDesktopManager.Business.Connectors.Results.ConnectionResult OpenBrowser(string url);
-		Daldevel.RemoteDesktopManager.Business.Connectors.Results.ConnectionResult OpenBrowser(string url, Daldevel.RemoteDesktopManager.WebBrowserApplication application);
-		Daldevel.RemoteDesktopManager.Business.Connectors.Results.ConnectionResult OpenBrowser(Daldevel.RemoteDesktopManager.Business.Connection connection, Daldevel.RemoteDesktopManager.Business.WebConnection webConnection, string url, Daldevel.RemoteDesktopManager.WebBrowserApplication webBrowserApplication, Daldevel.RemoteDesktopManager.OpenConnectionMode openConnectionMode);
+		Daldevel.RemoteDesktopManager.Business.Connectors.Results.ConnectionResult OpenBrowser(string url, WebBrowserApplication application);
+		Daldevel.RemoteDesktopManager.Business.Connectors.Results.ConnectionResult OpenBrowser(Daldevel.RemoteDesktopManager.Business.Connection connection, Daldevel.RemoteDesktopManager.Business.WebConnection webConnection, string url, WebBrowserApplication webBrowserApplication, Daldevel.RemoteDesktopManager.OpenConnectionMode openConnectionMode);
 	}
 }

@@ -1,0 +1,10 @@
+// INativeWindow: a window that hands out the NSWindow it wraps.
+using AppKit;
+
+namespace Core
+{
+	public interface INativeWindow
+	{
+		NSWindow NativeWindow { get; }
+	}
+}

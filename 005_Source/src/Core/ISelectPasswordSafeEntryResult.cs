@@ -1,0 +1,14 @@
+// ISelectPasswordSafeEntryResult: what the dialog behind UIService returns (SelectPasswordSafeEntryResult in UIService implements it).
+namespace Core
+{
+	public interface ISelectPasswordSafeEntryResult
+	{
+		bool Canceled { get; set; }
+
+		Daldevel.RemoteDesktopManager.Business.CredentialDynamicParameterBrowseResult CredentialDynamicParameter { get; set; }
+
+		string Password { get; set; }
+
+		string Username { get; set; }
+	}
+}

@@ -1,0 +1,12 @@
+// ISelectRoboFormPasswordEntryResult: what the dialog behind UIService returns (SelectRoboFormPasswordEntryResult in UIService implements it).
+namespace Core
+{
+	public interface ISelectRoboFormPasswordEntryResult
+	{
+		bool Canceled { get; set; }
+
+		bool Remember { get; set; }
+
+		string Result { get; set; }
+	}
+}

@@ -1,0 +1,14 @@
+// ISupportMessageResult: what the dialog behind UIService returns (SupportMessageResult in UIService implements it).
+namespace Core
+{
+	public interface ISupportMessageResult
+	{
+		bool Canceled { get; set; }
+
+		EmailInfo EmailInfo { get; set; }
+
+		bool SendDataSourceInfo { get; set; }
+
+		bool SendDiagnostic { get; set; }
+	}
+}

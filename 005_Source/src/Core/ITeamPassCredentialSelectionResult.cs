@@ -1,0 +1,16 @@
+// ITeamPassCredentialSelectionResult: what the dialog behind UIService returns (TeamPassCredentialSelectionResult in UIService implements it).
+namespace Core
+{
+	public interface ITeamPassCredentialSelectionResult
+	{
+		string AccountID { get; set; }
+
+		string AccountName { get; set; }
+
+		bool Cancel { get; set; }
+
+		string Login { get; set; }
+
+		string Password { get; set; }
+	}
+}

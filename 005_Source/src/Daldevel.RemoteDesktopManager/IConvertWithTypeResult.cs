@@ -1,0 +1,12 @@
+// IConvertWithTypeResult: what the dialog behind UIService returns (ConvertWithTypeResult in UIService implements it).
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IConvertWithTypeResult
+	{
+		bool Canceled { get; set; }
+
+		string SelectedDetailID { get; set; }
+
+		Daldevel.RemoteDesktopManager.Business.ConnectionTypeDescriptor SelectedTypeDescriptor { get; set; }
+	}
+}

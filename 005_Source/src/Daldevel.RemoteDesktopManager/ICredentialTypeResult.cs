@@ -1,0 +1,14 @@
+// ICredentialTypeResult: what the dialog behind UIService returns (CredentialTypeResult in UIService implements it).
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface ICredentialTypeResult
+	{
+		bool Canceled { get; set; }
+
+		string ConnectionSubType { get; set; }
+
+		CredentialResolverConnectionType CredentialType { get; set; }
+	}
+}

@@ -1,0 +1,12 @@
+// IDropBoxLoginResult: what the dialog behind UIService returns (DropBoxLoginResult in UIService implements it).
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IDropBoxLoginResult
+	{
+		bool Canceled { get; set; }
+
+		string Secret { get; set; }
+
+		string Token { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+// IDropBoxService: the service interface that DropBoxService implements and callers reach through Kernel.DropBoxService.
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IDropBoxService : IService
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// IFileService: the service interface that FileService implements and callers reach through Kernel.FileService.
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IFileService : IService
+	{
+	}
+}

@@ -1,0 +1,9 @@
+// IGroupConnectionTypeService: the service interface that GroupConnectionTypeService implements and callers reach through Kernel.GroupConnectionTypeService.
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IGroupConnectionTypeService : IBaseConnectionTypeService<GroupConnectionType, Daldevel.RemoteDesktopManager.Business.GroupConnectionTypeDescriptor>
+	{
+	}
+}

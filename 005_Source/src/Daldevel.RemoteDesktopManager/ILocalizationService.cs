@@ -1,0 +1,7 @@
+// ILocalizationService: the service interface that LocalizationService implements and callers reach through Kernel.LocalizationService.
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface ILocalizationService : IService
+	{
+	}
+}

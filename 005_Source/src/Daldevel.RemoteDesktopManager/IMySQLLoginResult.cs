@@ -1,0 +1,12 @@
+// IMySQLLoginResult: what the dialog behind UIService returns (MySQLLoginResult in UIService implements it).
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IMySQLLoginResult
+	{
+		bool Cancel { get; set; }
+
+		System.Security.SecureString Password { get; set; }
+
+		string UserName { get; set; }
+	}
+}

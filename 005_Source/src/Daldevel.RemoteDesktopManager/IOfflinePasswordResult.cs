@@ -1,0 +1,12 @@
+// IOfflinePasswordResult: what the dialog behind UIService returns (OfflinePasswordResult in UIService implements it).
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IOfflinePasswordResult
+	{
+		bool Canceled { get; set; }
+
+		bool Cleared { get; set; }
+
+		string Password { get; set; }
+	}
+}

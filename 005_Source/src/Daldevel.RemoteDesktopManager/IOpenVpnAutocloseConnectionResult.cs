@@ -1,0 +1,8 @@
+// IOpenVpnAutocloseConnectionResult: what UIService.ShowVPNAutoClose returns: whether the user kept the VPN open.
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IOpenVpnAutocloseConnectionResult
+	{
+		bool Cancel { get; set; }
+	}
+}

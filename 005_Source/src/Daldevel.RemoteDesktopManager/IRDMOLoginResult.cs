@@ -1,0 +1,14 @@
+// IRDMOLoginResult: what the dialog behind UIService returns (RDMOLoginResult in UIService implements it).
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IRDMOLoginResult
+	{
+		bool AutomaticSignIn { get; set; }
+
+		bool Canceled { get; set; }
+
+		string Email { get; set; }
+
+		string Password { get; set; }
+	}
+}

@@ -1,0 +1,16 @@
+// IRDMSLoginResult: what the dialog behind UIService returns (RDMSLoginResult in UIService implements it).
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IRDMSLoginResult
+	{
+		bool Canceled { get; set; }
+
+		bool GoOffline { get; set; }
+
+		string Password { get; set; }
+
+		bool RememberPassword { get; set; }
+
+		string UserName { get; set; }
+	}
+}

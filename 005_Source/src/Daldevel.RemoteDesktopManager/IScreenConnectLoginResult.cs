@@ -1,0 +1,14 @@
+// IScreenConnectLoginResult: what the dialog behind UIService returns (ScreenConnectLoginResult in UIService implements it).
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IScreenConnectLoginResult
+	{
+		bool Canceled { get; set; }
+
+		string OneTimePassword { get; set; }
+
+		string Password { get; set; }
+
+		string Username { get; set; }
+	}
+}

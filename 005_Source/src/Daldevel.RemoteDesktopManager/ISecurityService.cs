@@ -1,0 +1,7 @@
+// ISecurityService: the service interface that SecurityService implements and callers reach through Kernel.SecurityService.
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface ISecurityService : IService
+	{
+	}
+}

@@ -1,0 +1,10 @@
+// ISelectDaldevelHubEntry: what the dialog behind UIService returns (SelectDaldevelHubEntry in UIService implements it).
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface ISelectDaldevelHubEntry
+	{
+		bool Canceled { get; set; }
+
+		Daldevel.Hub.Interoperability.Entities.Entries.HubEntry SelectedEntry { get; set; }
+	}
+}

@@ -1,0 +1,16 @@
+// ISelectPMProEntry: what the dialog behind UIService returns (SelectPMProEntry in UIService implements it).
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface ISelectPMProEntry
+	{
+		string AccountID { get; set; }
+
+		string AccountName { get; set; }
+
+		bool Canceled { get; set; }
+
+		string ResourceID { get; set; }
+
+		string ResourceName { get; set; }
+	}
+}

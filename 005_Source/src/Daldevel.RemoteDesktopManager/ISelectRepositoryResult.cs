@@ -1,0 +1,10 @@
+// ISelectRepositoryResult: what the dialog behind UIService returns (SelectRepositoryResult in UIService implements it).
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface ISelectRepositoryResult
+	{
+		bool Canceled { get; set; }
+
+		Daldevel.RemoteDesktopManager.Business.Entities.RepositoryEntity Repository { get; set; }
+	}
+}

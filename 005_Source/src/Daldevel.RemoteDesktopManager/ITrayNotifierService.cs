@@ -1,0 +1,7 @@
+// ITrayNotifierService: the service interface that TrayNotifierService implements and callers reach through Kernel.TrayNotifierService.
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface ITrayNotifierService : IService
+	{
+	}
+}

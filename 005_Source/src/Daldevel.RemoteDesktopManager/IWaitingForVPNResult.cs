@@ -1,0 +1,8 @@
+// IWaitingForVPNResult: what UIService.ShowWaitingForVPN returns: whether the user stopped waiting.
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IWaitingForVPNResult
+	{
+		bool Cancel { get; set; }
+	}
+}
