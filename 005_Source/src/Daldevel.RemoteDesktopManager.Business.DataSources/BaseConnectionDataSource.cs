@@ -375,7 +375,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public virtual object ConvertVersionFromBytes(byte[] bytes)
 		{
-			return bytes == null ? 0L : BitConverter.ToInt64(bytes.Reverse().ToArray(), 0);
+			return bytes == null ? 0L : BitConverter.ToInt64(Enumerable.Reverse(bytes).ToArray(), 0);
 		}
 
 		public virtual byte[] ConvertVersionToBytes(object value)
@@ -390,7 +390,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 				return bytes;
 			}
 
-			return BitConverter.GetBytes(Convert.ToInt64(value)).Reverse().ToArray();
+			return Enumerable.Reverse(BitConverter.GetBytes(Convert.ToInt64(value))).ToArray();
 		}
 
 		#endregion

@@ -510,7 +510,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 				return;
 			}
 
-			var securityGroup = connection.SecurityGroup.ToGuid() == Guid.Empty ? DBNull.Value : GetGuidValue(connection.SecurityGroup);
+			var securityGroup = connection.SecurityGroup == Guid.Empty ? DBNull.Value : GetGuidValue(connection.SecurityGroup);
 			IDbDataParameter[] parameters =
 			{
 				CreateParameter("ID", GetGuidValue(connection.ID)),
