@@ -274,7 +274,7 @@ namespace Foundation
 
 		public void AddObjects (params NSObject [] objects) => AddRange (objects);
 
-		public void AddObjects (params string [] objects) => AddRange (objects.Select (o => (NSObject) new NSString (o)));
+		public void AddObjects (params object [] objects) => AddRange (objects.Select (NSObject.FromObject));
 
 		public void UnionSet (NSSet other) => AddRange (other.items);
 

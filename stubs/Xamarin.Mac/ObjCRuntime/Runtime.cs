@@ -319,3 +319,26 @@ namespace ObjCRuntime
 		MacCatalyst,
 	}
 }
+
+namespace ObjCRuntime
+{
+	[Flags]
+	public enum BindingImplOptions
+	{
+		GeneratedCode = 1,
+		Optimizable = 2,
+	}
+
+	[AttributeUsage (AttributeTargets.Method | AttributeTargets.Constructor | AttributeTargets.Property | AttributeTargets.Class | AttributeTargets.Interface)]
+	public sealed class BindingImplAttribute : Attribute
+	{
+		public BindingImplAttribute (BindingImplOptions options) { Options = options; }
+
+		public BindingImplOptions Options { get; set; }
+	}
+
+	[AttributeUsage (AttributeTargets.Constructor)]
+	public sealed class DesignatedInitializerAttribute : Attribute
+	{
+	}
+}
