@@ -106,3 +106,16 @@ namespace OpenTK
 		internal float [] ToArray () => new [] { M11, M12, M13, M14, M21, M22, M23, M24, M31, M32, M33, M34, M41, M42, M43, M44 };
 	}
 }
+
+namespace OpenTK
+{
+	[Serializable]
+	[System.Runtime.InteropServices.StructLayout (System.Runtime.InteropServices.LayoutKind.Sequential)]
+	public struct Vector2
+	{
+		public float X;
+		public float Y;
+
+		public Vector2 (float x, float y) { X = x; Y = y; }
+	}
+}
