@@ -143,6 +143,8 @@ namespace AppKit
 
 		public virtual void UpdateWindows () { }
 
+		public virtual void Hide (NSObject sender) { }
+
 		public virtual void SendEvent (NSEvent theEvent)
 		{
 			CurrentEvent = theEvent;

@@ -61,6 +61,8 @@ namespace AppKit
 		public virtual NSView DocumentView { get; set; }
 
 		public virtual bool DrawsBackground { get; set; }
+
+		public virtual CGRect ConstrainBoundsRect (CGRect proposedBounds) => proposedBounds;
 	}
 
 	public partial class NSScrollView : NSView
@@ -257,7 +259,9 @@ namespace AppKit
 
 		public NSSplitView (IntPtr handle) : base (handle) { }
 
-		public virtual NSSplitViewDelegate Delegate { get; set; }
+		public virtual NSObject WeakDelegate { get; set; }
+
+		public virtual NSSplitViewDelegate Delegate { get => WeakDelegate as NSSplitViewDelegate; set => WeakDelegate = value; }
 
 		public virtual bool IsVertical { get; set; }
 
@@ -294,6 +298,24 @@ namespace AppKit
 				before.Frame = new CGRect (f.X, f.Y, f.Width, position - f.Y);
 				after.Frame = new CGRect (g.X, position + DividerThickness, g.Width, end - position - DividerThickness);
 			}
+		}
+
+		public virtual nfloat MinPositionOfDivider (nint dividerIndex)
+		{
+			var views = Subviews;
+			if (dividerIndex < 0 || dividerIndex >= views.Length)
+				return 0;
+			var f = views [dividerIndex].Frame;
+			return IsVertical ? f.X : f.Y;
+		}
+
+		public virtual nfloat MaxPositionOfDivider (nint dividerIndex)
+		{
+			var views = Subviews;
+			if (dividerIndex < 0 || dividerIndex + 1 >= views.Length)
+				return IsVertical ? Frame.Width : Frame.Height;
+			var g = views [dividerIndex + 1].Frame;
+			return (IsVertical ? g.X + g.Width : g.Y + g.Height) - DividerThickness;
 		}
 
 		public virtual bool IsSubviewCollapsed (NSView subview) => subview.Hidden;

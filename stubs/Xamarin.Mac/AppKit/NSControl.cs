@@ -275,7 +275,11 @@ namespace AppKit
 
 		public virtual string PlaceholderString { get; set; }
 
-		public virtual NSTextFieldDelegate Delegate { get; set; }
+		public virtual NSObject WeakDelegate { get; set; }
+
+		public virtual NSTextFieldDelegate Delegate { get => WeakDelegate as NSTextFieldDelegate; set => WeakDelegate = value; }
+
+		public virtual NSTextFieldBezelStyle BezelStyle { get; set; }
 
 		/// <summary>Raised when the text changes through editing.</summary>
 		public event EventHandler Changed;
@@ -308,14 +312,33 @@ namespace AppKit
 
 		public NSSearchField (IntPtr handle) : base (handle) { }
 
+		public new virtual NSSearchFieldCell Cell { get; } = new NSSearchFieldCell ();
+
+		public virtual NSMenu SearchMenuTemplate { get => Cell.SearchMenuTemplate; set => Cell.SearchMenuTemplate = value; }
+
+		public override string PlaceholderString { get => Cell.PlaceholderString; set => Cell.PlaceholderString = value; }
+	}
+
+	public partial class NSSearchFieldCell : NSTextFieldCell
+	{
 		public virtual NSMenu SearchMenuTemplate { get; set; }
 	}
+
+	public enum NSTextFieldBezelStyle : ulong { Square = 0, Rounded = 1 }
 
 	public class NSTextFieldDelegate : NSObject
 	{
 		public NSTextFieldDelegate () { }
 
 		public NSTextFieldDelegate (IntPtr handle) : base (handle) { }
+
+		public virtual void Changed (NSNotification notification) { }
+
+		public virtual void EditingBegan (NSNotification notification) { }
+
+		public virtual void EditingEnded (NSNotification notification) { }
+
+		public virtual bool DoCommandBySelector (NSControl control, NSTextView textView, Selector commandSelector) => false;
 	}
 
 	public class NSSearchFieldDelegate : NSTextFieldDelegate
@@ -343,6 +366,10 @@ namespace AppKit
 
 		public virtual NSObject SelectedValue => selected >= 0 && selected < items.Count ? items [(int) selected] : null;
 
+		public event EventHandler WillPopUp;
+
+		public event EventHandler SelectionChanged;
+
 		public virtual void Add (NSObject value) => items.Add (value);
 
 		public virtual void Add (NSObject [] values) => items.AddRange (values);
@@ -360,6 +387,7 @@ namespace AppKit
 			DidChangeValue ("indexOfSelectedItem");
 			if (selected >= 0)
 				StringValue = items [(int) selected].ToString ();
+			SelectionChanged?.Invoke (this, EventArgs.Empty);
 		}
 	}
 
@@ -405,7 +433,7 @@ namespace AppKit
 			set {
 				if (IndexOfItem (value) < 0)
 					AddItem (value);
-				SelectItem (value);
+				SelectItemWithTitle (value);
 			}
 		}
 
@@ -444,7 +472,7 @@ namespace AppKit
 			DidChangeValue ("indexOfSelectedItem");
 		}
 
-		public virtual void SelectItem (string title) => SelectItem (IndexOfItem (title));
+		public virtual void SelectItemWithTitle (string title) => SelectItem (IndexOfItem (title));
 
 		public virtual void SelectItem (NSMenuItem item) => SelectItem ((nint) Array.IndexOf (menu.Items, item));
 
@@ -592,6 +620,10 @@ namespace AppKit
 
 		public virtual NSObject ObjectValue { get; set; }
 
+		public virtual int IntValue { get => int.TryParse (StringValue, out var i) ? i : 0; set => StringValue = value.ToString (); }
+
+		public virtual NSObject RepresentedObject { get; set; }
+
 		public virtual NSImage Image { get; set; }
 
 		public virtual NSFont Font { get; set; }
@@ -630,5 +662,7 @@ namespace AppKit
 		public NSTextFieldCell (IntPtr handle) : base (handle) { }
 
 		public virtual NSColor TextColor { get; set; }
+
+		public virtual string PlaceholderString { get; set; }
 	}
 }

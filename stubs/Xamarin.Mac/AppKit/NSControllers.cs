@@ -132,12 +132,7 @@ namespace AppKit
 		void Rearrange ()
 		{
 			var kept = SelectedObjects;
-			IEnumerable<NSObject> items = content;
-			if (filter != null)
-				items = items.Where (o => filter.EvaluateWithObject (o));
-			var list = items.ToList ();
-			if (sortDescriptors.Length > 0)
-				list = list.OrderBy (o => o, Comparer<NSObject>.Create (Compare)).ToList ();
+			var list = ArrangeObjects (content.ToArray ()).ToList ();
 			WillChangeValue ("arrangedObjects");
 			arranged = list;
 			DidChangeValue ("arrangedObjects");
@@ -145,6 +140,17 @@ namespace AppKit
 			if (indexes.Count == 0 && AvoidsEmptySelection && arranged.Count > 0)
 				indexes.Add (0);
 			Select (indexes);
+		}
+
+		/// <summary>Filters by the filter predicate and sorts by the sort descriptors.</summary>
+		public virtual NSObject [] ArrangeObjects (NSObject [] objects)
+		{
+			IEnumerable<NSObject> items = objects ?? new NSObject [0];
+			if (filter != null)
+				items = items.Where (o => filter.EvaluateWithObject (o));
+			if (sortDescriptors.Length > 0)
+				items = items.OrderBy (o => o, Comparer<NSObject>.Create (Compare));
+			return items.ToArray ();
 		}
 
 		int Compare (NSObject a, NSObject b)

@@ -50,7 +50,9 @@ namespace AppKit
 
 		public virtual CGSize Size { get; set; }
 
-		public virtual string Name { get; private set; }
+		public virtual string Name { get => name; set => SetName (value); }
+
+		string name;
 
 		public virtual bool Template { get; set; }
 
@@ -67,6 +69,12 @@ namespace AppKit
 			representations.Add (imageRep);
 			if (Size.Width <= 0)
 				Size = imageRep.Size;
+		}
+
+		public virtual void AddRepresentations (NSImageRep [] imageReps)
+		{
+			foreach (var r in imageReps ?? new NSImageRep [0])
+				AddRepresentation (r);
 		}
 
 		public virtual NSImageRep BestRepresentation (CGRect rect, NSGraphicsContext referenceContext, NSDictionary hints) => representations.Count > 0 ? representations [0] : null;
@@ -93,7 +101,7 @@ namespace AppKit
 					return image;
 				if (!name.StartsWith ("NS", StringComparison.Ordinal))
 					return null;
-				image = new NSImage (new CGSize (32, 32)) { Name = name, Template = name.EndsWith ("Template", StringComparison.Ordinal) };
+				image = new NSImage (new CGSize (32, 32)) { name = name, Template = name.EndsWith ("Template", StringComparison.Ordinal) };
 				named [name] = image;
 				return image;
 			}
@@ -102,9 +110,9 @@ namespace AppKit
 		public virtual bool SetName (string aString)
 		{
 			lock (named) {
-				if (Name != null)
-					named.Remove (Name);
-				Name = aString;
+				if (name != null)
+					named.Remove (name);
+				name = aString;
 				if (aString != null)
 					named [aString] = this;
 			}

@@ -41,6 +41,8 @@ namespace AppKit
 
 		public virtual nint Count => items.Count;
 
+		public virtual NSMenuItem [] ItemArray () => items.ToArray ();
+
 		public virtual NSMenuItem ItemAt (nint index) => index >= 0 && index < items.Count ? items [(int) index] : null;
 
 		public virtual nint IndexOf (NSMenuItem item) => items.IndexOf (item);

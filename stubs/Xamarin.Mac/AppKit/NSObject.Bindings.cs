@@ -214,7 +214,7 @@ namespace AppKit
 				break;
 			case "selectedValue":
 				if (target is NSPopUpButton pv)
-					return new Accessor { Key = "indexOfSelectedItem", Get = () => pv.TitleOfSelectedItem == null ? null : new NSString (pv.TitleOfSelectedItem), Set = v => pv.SelectItem (Text (v)) };
+					return new Accessor { Key = "indexOfSelectedItem", Get = () => pv.TitleOfSelectedItem == null ? null : new NSString (pv.TitleOfSelectedItem), Set = v => pv.SelectItemWithTitle (Text (v)) };
 				break;
 			case "content":
 			case "contentValues":

@@ -307,6 +307,8 @@ namespace AppKit
 				SelectRow (row, false);
 		}
 
+		public virtual CGRect RectForRow (nint row) => new CGRect (0, row * (RowHeight + IntercellSpacing.Height), Frame.Width, RowHeight);
+
 		public virtual void ScrollRowToVisible (nint row) { }
 
 		public virtual void ScrollColumnToVisible (nint column) { }

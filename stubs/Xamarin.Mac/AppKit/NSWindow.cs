@@ -128,6 +128,14 @@ namespace AppKit
 			Frame = new CGRect (screen.X + (screen.Width - f.Width) / 2, screen.Y + (screen.Height - f.Height) / 2, f.Width, f.Height);
 		}
 
+		/// <summary>Raised when the window becomes the key window.</summary>
+		public event EventHandler DidBecomeKey;
+
+		/// <summary>Raised when the window closes.</summary>
+		public event EventHandler WillClose;
+
+		public virtual void ResignMainWindow () => IsMainWindow = false;
+
 		public virtual void ToggleFullScreen (NSObject sender) => IsZoomed = !IsZoomed;
 
 		public virtual void OrderFront (NSObject sender) => IsVisible = true;
@@ -151,6 +159,7 @@ namespace AppKit
 			IsKeyWindow = true;
 			IsMainWindow = true;
 			Delegate?.DidBecomeKey (NSNotification.FromName ("NSWindowDidBecomeKeyNotification", this));
+			DidBecomeKey?.Invoke (this, EventArgs.Empty);
 			Delegate?.DidBecomeMain (NSNotification.FromName ("NSWindowDidBecomeMainNotification", this));
 		}
 
@@ -165,6 +174,7 @@ namespace AppKit
 		public virtual void Close ()
 		{
 			Delegate?.WillClose (NSNotification.FromName (WillCloseNotification, this));
+			WillClose?.Invoke (this, EventArgs.Empty);
 			OrderOut (this);
 			NSApplication.SharedApplication.RemoveWindow (this);
 		}
@@ -203,9 +213,7 @@ namespace AppKit
 		public NSPanel (CGRect contentRect, NSWindowStyle aStyle, NSBackingStore bufferingType, bool deferCreation)
 			: base (contentRect, aStyle, bufferingType, deferCreation) { }
 
-		public virtual bool FloatingPanel { get; set; }
-
-		public virtual bool BecomesKeyOnlyIfNeeded { get; set; }
+		public virtual bool WorksWhenModal { get; set; }
 	}
 
 	public class NSWindowDelegate : NSObject
