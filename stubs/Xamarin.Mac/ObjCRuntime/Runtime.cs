@@ -289,35 +289,6 @@ namespace ObjCRuntime
 			return p == IntPtr.Zero ? 0 : BitConverter.Int64BitsToDouble (Marshal.ReadInt64 (p));
 		}
 	}
-
-	public static class Constants
-	{
-		public const string FoundationLibrary = "/System/Library/Frameworks/Foundation.framework/Foundation";
-		public const string AppKitLibrary = "/System/Library/Frameworks/AppKit.framework/AppKit";
-		public const string ObjectiveCLibrary = "/usr/lib/libobjc.dylib";
-		public const string SystemLibrary = "/usr/lib/libSystem.dylib";
-		public const string CoreGraphicsLibrary = "/System/Library/Frameworks/ApplicationServices.framework/Frameworks/CoreGraphics.framework/CoreGraphics";
-		public const string CoreFoundationLibrary = "/System/Library/Frameworks/CoreFoundation.framework/CoreFoundation";
-		public const string SecurityLibrary = "/System/Library/Frameworks/Security.framework/Security";
-	}
-
-	[AttributeUsage (AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Class | AttributeTargets.Constructor | AttributeTargets.Field | AttributeTargets.Interface | AttributeTargets.Enum | AttributeTargets.Struct, AllowMultiple = true)]
-	public sealed class IntroducedAttribute : Attribute
-	{
-		public IntroducedAttribute (PlatformName platform, int majorVersion, int minorVersion, string message = null) { }
-
-		public IntroducedAttribute (PlatformName platform, int majorVersion, int minorVersion, int subminorVersion, string message = null) { }
-	}
-
-	public enum PlatformName : byte
-	{
-		None,
-		MacOSX,
-		iOS,
-		WatchOS,
-		TvOS,
-		MacCatalyst,
-	}
 }
 
 namespace ObjCRuntime
