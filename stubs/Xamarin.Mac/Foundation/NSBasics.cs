@@ -303,7 +303,15 @@ namespace Foundation
 			Uri.TryCreate (urlString, UriKind.RelativeOrAbsolute, out uri);
 		}
 
-		public NSUrl (string path, bool isDir) : this (new Uri (System.IO.Path.GetFullPath (path) + (isDir && !path.EndsWith ("/", StringComparison.Ordinal) ? "/" : string.Empty)).AbsoluteUri) { }
+		public NSUrl (string path, bool isDir) : this (FileUrl (path, isDir)) { }
+
+		static string FileUrl (string path, bool isDir)
+		{
+			var full = System.IO.Path.GetFullPath (path);
+			if (isDir && !full.EndsWith ("/", StringComparison.Ordinal))
+				full += "/";
+			return new UriBuilder { Scheme = Uri.UriSchemeFile, Host = string.Empty, Path = full }.Uri.AbsoluteUri;
+		}
 
 		public NSUrl (string urlString, NSUrl relativeToUrl) : this (relativeToUrl?.uri != null && relativeToUrl.uri.IsAbsoluteUri ? new Uri (relativeToUrl.uri, urlString).AbsoluteUri : urlString) { }
 

@@ -58,9 +58,10 @@ namespace Foundation
 		{
 		}
 
-		public bool Equals (NSObject obj) => obj != null && obj.Handle == Handle;
+		// value types of Foundation (NSString, NSNumber, ...) override Equals (object); both forms agree
+		public bool Equals (NSObject obj) => Equals ((object) obj);
 
-		public override bool Equals (object obj) => Equals (obj as NSObject);
+		public override bool Equals (object obj) => obj is NSObject o && o.Handle == Handle;
 
 		public override int GetHashCode () => Handle.GetHashCode ();
 
