@@ -289,33 +289,27 @@ namespace ObjCRuntime
 			return p == IntPtr.Zero ? 0 : BitConverter.Int64BitsToDouble (Marshal.ReadInt64 (p));
 		}
 	}
+}
 
-	public static class Constants
+namespace ObjCRuntime
+{
+	[Flags]
+	public enum BindingImplOptions
 	{
-		public const string FoundationLibrary = "/System/Library/Frameworks/Foundation.framework/Foundation";
-		public const string AppKitLibrary = "/System/Library/Frameworks/AppKit.framework/AppKit";
-		public const string ObjectiveCLibrary = "/usr/lib/libobjc.dylib";
-		public const string SystemLibrary = "/usr/lib/libSystem.dylib";
-		public const string CoreGraphicsLibrary = "/System/Library/Frameworks/ApplicationServices.framework/Frameworks/CoreGraphics.framework/CoreGraphics";
-		public const string CoreFoundationLibrary = "/System/Library/Frameworks/CoreFoundation.framework/CoreFoundation";
-		public const string SecurityLibrary = "/System/Library/Frameworks/Security.framework/Security";
+		GeneratedCode = 1,
+		Optimizable = 2,
 	}
 
-	[AttributeUsage (AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Class | AttributeTargets.Constructor | AttributeTargets.Field | AttributeTargets.Interface | AttributeTargets.Enum | AttributeTargets.Struct, AllowMultiple = true)]
-	public sealed class IntroducedAttribute : Attribute
+	[AttributeUsage (AttributeTargets.Method | AttributeTargets.Constructor | AttributeTargets.Property | AttributeTargets.Class | AttributeTargets.Interface)]
+	public sealed class BindingImplAttribute : Attribute
 	{
-		public IntroducedAttribute (PlatformName platform, int majorVersion, int minorVersion, string message = null) { }
+		public BindingImplAttribute (BindingImplOptions options) { Options = options; }
 
-		public IntroducedAttribute (PlatformName platform, int majorVersion, int minorVersion, int subminorVersion, string message = null) { }
+		public BindingImplOptions Options { get; set; }
 	}
 
-	public enum PlatformName : byte
+	[AttributeUsage (AttributeTargets.Constructor)]
+	public sealed class DesignatedInitializerAttribute : Attribute
 	{
-		None,
-		MacOSX,
-		iOS,
-		WatchOS,
-		TvOS,
-		MacCatalyst,
 	}
 }
