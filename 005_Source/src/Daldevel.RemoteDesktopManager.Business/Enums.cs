@@ -55,6 +55,26 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Dynamic,
 	}
 
+	public enum CloseAllConnectionAction
+	{
+		Cancel,
+		CloseAll,
+		LogOff,
+		LogOffAll,
+		Popup,
+		Prompt,
+	}
+
+	public enum ConnectionCredentialMode
+	{
+		Database,
+		DpapiVault,
+		Embedded,
+		MyPersonalCredentials,
+		None,
+		PersonalCredentials,
+	}
+
 	public enum ConnectionDisplayMode
 	{
 		Auto,
@@ -69,6 +89,18 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Public_Window,
 		Tab,
 		Window,
+	}
+
+	public enum ConnectionStateType
+	{
+		Available,
+		CheckOut,
+		CheckedOut,
+		EditLocked,
+		Lock,
+		LockEdit,
+		Running,
+		RunningSession,
 	}
 
 	public enum ConnectionStatus
@@ -216,10 +248,26 @@ namespace Daldevel.RemoteDesktopManager.Business
 		ToContactConnectionType,
 	}
 
+	public enum CredentialCopyOptionMode
+	{
+		NoCredential,
+		NoPassword,
+	}
+
 	public enum CredentialHostResolvingSource
 	{
 		Local,
 		Owner,
+	}
+
+	public enum CredentialMode
+	{
+		DDVault,
+		PrivateVaultSearch,
+		PrivilegedAccount,
+		RDMCredentials,
+		Session,
+		SingleSessionCredentials,
 	}
 
 	public enum CredentialResolverConnectionType
@@ -236,6 +284,22 @@ namespace Daldevel.RemoteDesktopManager.Business
 		PMPro,
 		PromptForPassword,
 		SQLServer,
+	}
+
+	public enum CredentialSourceMode
+	{
+		Connection,
+		Inherit,
+		Linked,
+		Managed,
+		MergeWithSelectedCredentialEntry,
+		MyCredentials,
+		MySymon,
+		NoInteractiveUi,
+		PersonalCredentials,
+		PrivateVault,
+		Specify,
+		Vault,
 	}
 
 	public enum DataEntryConnectionType
@@ -266,9 +330,28 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Windows,
 	}
 
+	public enum DataSourceCategory
+	{
+		Database,
+	}
+
+	public enum DataSourceCategoryDetail
+	{
+		Database,
+	}
+
 	public enum DataSourceState
 	{
 		Offline,
+	}
+
+	[Flags]
+	public enum DataSourceUsage
+	{
+		Default = 1,
+		FullSupport = 2,
+		ReadWrite = 4,
+		SingleSource = 8,
 	}
 
 	public enum DefaultBoolean
@@ -314,6 +397,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 	public enum DoubleClickActions
 	{
 		OpenFirstConnection,
+	}
+
+	public enum EventSubscriptionType
+	{
+		None,
 	}
 
 	public enum FreeRDPCodecLevel
@@ -369,12 +457,32 @@ namespace Daldevel.RemoteDesktopManager.Business
 		ToGroupConnectionType,
 	}
 
+	public enum HtmlExportAppearance
+	{
+		Dark,
+		Default,
+		Light,
+	}
+
+	public enum HtmlExportMode
+	{
+		Classic,
+		List,
+		Report,
+		View,
+	}
+
 	public enum ITermProtocolType
 	{
 		Location,
 		Serial,
 		SSH,
 		Telnet,
+	}
+
+	public enum IntelAMTWebSecurityType
+	{
+		Verified,
 	}
 
 	public enum IntelligentCacheAction
@@ -409,6 +517,18 @@ namespace Daldevel.RemoteDesktopManager.Business
 		OnRemoteComputer,
 	}
 
+	public enum LocalLogRecordType
+	{
+		Default,
+		Dialog,
+		Top,
+	}
+
+	public enum MissingAddOnDirective
+	{
+		Ignore,
+	}
+
 	public enum OfflineAction
 	{
 		Add,
@@ -416,10 +536,62 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Edit,
 	}
 
+	public enum OfflineEngineType
+	{
+	}
+
+	public enum OfflineMode
+	{
+		Disabled,
+		Local,
+		None,
+		Offline,
+		OfflineNotSupported,
+		OfflineOnDemand,
+		Online,
+		PromptUser,
+		ReadOnly,
+		Remote,
+	}
+
+	public enum OfflineSecurity
+	{
+		DefaultSecurity,
+		EnhancedSecurity,
+	}
+
 	public enum OnePasswordWebHostMode
 	{
 		OnePasswordHost,
 		WebBrowserHost,
+	}
+
+	public enum OverrideMode
+	{
+		All,
+		Directories,
+		Global,
+		Hybrid,
+		JumpHost,
+		Local,
+	}
+
+	public enum PasswordHistoryHandlingMode
+	{
+		Disabled,
+	}
+
+	public enum PingOnlineMethod
+	{
+		LocalConnection,
+	}
+
+	public enum PrivateAttachmentType
+	{
+		Embedded,
+		HandbookImage,
+		None,
+		RdmInventory,
 	}
 
 	public enum PrivateKeyType
@@ -467,6 +639,20 @@ namespace Daldevel.RemoteDesktopManager.Business
 		SOCKS5,
 	}
 
+	public enum PuttyMode
+	{
+		SSH,
+		Telnet,
+	}
+
+	public enum RDPClientSpec
+	{
+		AutoDetect,
+		NativeShell110,
+		RDP70,
+		Undefined,
+	}
+
 	public enum RDPEngineMac
 	{
 		FreeRDPAPI,
@@ -503,6 +689,15 @@ namespace Daldevel.RemoteDesktopManager.Business
 		ControlKeyMask = Control,
 		AlternateKeyMask = Alt,
 		CommandKeyMask = Command,
+	}
+
+	public enum RDPLogOffMacroType
+	{
+		Alternative1,
+		Default,
+		Disconnect,
+		NoPassword,
+		PowerShell,
 	}
 
 	public enum RDPNetworkConnectionType
@@ -549,6 +744,24 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Amazon,
 	}
 
+	public enum SaveMode
+	{
+		Add,
+		Remove,
+		Update,
+	}
+
+	public enum SaveResult
+	{
+		AttachmentSizeError,
+		Fail,
+		Forbidden,
+		MaximumAttachmentSizeReached,
+		OK,
+		Success,
+		Valid,
+	}
+
 	public enum ScreenColor
 	{
 		_32,
@@ -565,6 +778,12 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Access,
 		Meeting,
 		Guest,
+	}
+
+	public enum ScreenConnectVersion
+	{
+		Auto,
+		ForceVersion5Or6,
 	}
 
 	public enum ScreenSize
@@ -595,10 +814,73 @@ namespace Daldevel.RemoteDesktopManager.Business
 		TextOnly,
 	}
 
+	public enum SecurityRoleDataSourceRight
+	{
+		AddChild,
+		AllowCheckInOthersCheckOut,
+		BuiltIn,
+		ConsoleUsage,
+		DataSourceCanAddTemplate,
+		DataSourceCanExecuteMacro,
+		DataSourceCanOverrideCheckOutCheckIn,
+		DataSourceCanViewLogs,
+		DataSourceSettings,
+		DataSourceUseConsoleTools,
+		DataSourceUseTools,
+		EditDataSourceSettings,
+		EditRootSettings,
+		EntryTemplateEdit,
+		Export,
+		ForceCheckInFrom,
+		Import,
+		Macros,
+		ManageLicense,
+		ManageRepositories,
+		ManageRoles,
+		ManageSecurityGroups,
+		ManageTemplates,
+		ManageUserSecurityGroup,
+		ManageUsers,
+		PasswordTemplateEdit,
+		ReadActivityLogs,
+		Reports,
+		Role,
+		RootEdit,
+		ShowAdvancedReporting,
+		Tools,
+		User,
+		Vault,
+		ViewDataSourceLog,
+		ViewDeletedItems,
+		ViewDeletedSession,
+		ViewLogs,
+		Web,
+	}
+
 	public enum SerializationMode
 	{
 		None,
 		Normal,
+	}
+
+	public enum ServerType
+	{
+		MySQL,
+	}
+
+	public enum ServerUserType
+	{
+		Builtin,
+		Custom,
+		Integrated,
+		SQLAuthentication,
+		SQLAuthenticationTwoFactors,
+		SQLUser,
+		Unknown,
+		Unsupported,
+		WindowsAuthentication,
+		WindowsIntegrated,
+		WindowsUser,
 	}
 
 	public enum SessionRecordingDirectoryMode
@@ -614,6 +896,14 @@ namespace Daldevel.RemoteDesktopManager.Business
 		ToLocalComputer,
 		ToneFromThePC,
 		ToRemoteComputer,
+	}
+
+	public enum SqlServerLoginMode
+	{
+		AzureActiveDirectoryDefault,
+		AzureActiveDirectoryPassword,
+		Custom,
+		Windows,
 	}
 
 	public enum TeamViewerConnectionType
@@ -638,6 +928,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 		CreateCustomPalette,
 	}
 
+	public enum TerminalCopyMode
+	{
+		PlainText,
+	}
+
 	public enum TerminalLogMode
 	{
 		Formattedoutput,
@@ -648,6 +943,25 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Default,
 		Append,
 		Prompt,
+	}
+
+	public enum TwoFactorAuthenticationType
+	{
+		AzureMFA,
+		Duo,
+		Email,
+		GoogleAuthenticator,
+		Sms,
+		Yubikey,
+	}
+
+	public enum UserRoamingSettingType
+	{
+		ConnectionOverrides,
+	}
+
+	public enum VNCApplication
+	{
 	}
 
 	public enum VNCEmbeddedType

@@ -1,0 +1,160 @@
+// Enumerations of the model that callers take from the root namespace.
+namespace Daldevel.RemoteDesktopManager
+{
+	using System;
+
+	public enum AutoUpdateType
+	{
+		SearchForBetaOnly,
+	}
+
+	public enum ConnectionEditMode
+	{
+		Add,
+		AddNew,
+		AllowAddNew,
+		Basic,
+		Connection,
+		ConnectionHost,
+		Create,
+		CreateVirtualFromRdp,
+		Default,
+		Edit,
+		Export,
+		GroupMemberConnection,
+		LimitedEdit,
+		ManualConnection,
+		New,
+		NewConnection,
+		NewTemplate,
+		Normal,
+		ReadOnly,
+		Readonly,
+		Shared,
+		Template,
+	}
+
+	public enum ConnectionOverrideMode
+	{
+		ConnectionsAndLocalCredentials,
+		Credentials,
+		Default,
+		Directories,
+		HideConnection,
+		Merge,
+		NoOverride,
+		UserName,
+	}
+
+	public enum CredentialResolveMode
+	{
+		Ask,
+		Default,
+		DoNotValidateCredentialEntry,
+		Dynamic,
+		Force,
+		FullHost,
+		ViewPassword,
+	}
+
+	public enum DataSourceType
+	{
+		DVLS,
+		DaldevelOnlineDrive,
+		DataSourceHub,
+		Dropbox,
+		Json,
+		MariaDB,
+		MySQL,
+		RDMO,
+		RDMOnline,
+		RDMSGeneric,
+		RemoteDesktopManagerOnline,
+		SQLServer,
+		SQLite,
+		SingleHeadlessDataBase,
+		Unknown,
+	}
+
+	public enum MainWindowCloseButtonBehavior
+	{
+		Close,
+		Hide,
+	}
+
+	public enum ProxySettingType
+	{
+		CustomProxy,
+		NoProxy,
+		SystemProxy,
+	}
+
+	public enum SearchItemType
+	{
+		ConnectionType,
+		ConnectionType_Between,
+		ContactRef,
+		Creation,
+		CreationDate,
+		CustomFields,
+		Description,
+		Domain,
+		Email,
+		HasCustomFields,
+		Host,
+		Id,
+		MetaDataTag,
+		ModificationDate,
+		Name,
+		None,
+		OperatingSystem,
+		PasswordStrength,
+		Platform,
+		ServerRole,
+		Status,
+		Tag,
+		Update,
+		UserName,
+	}
+
+	public enum SecurityRoleRight
+	{
+		Full,
+		ReadConnection,
+		ShowHandbook,
+		Update,
+		UseModifyAttachment,
+		UseViewAttachment,
+		ViewHandbooks,
+	}
+
+	public enum StartupFormState
+	{
+		FullScreen,
+		Maximized,
+	}
+
+	public enum TodoStatus
+	{
+		Completed,
+		NotSpecified,
+		NotStarted,
+	}
+
+	public enum VNCAuthentificationType
+	{
+		AppleRemoteAuth1,
+		AppleRemoteDesktop,
+		MSLogon2,
+		None,
+		VNC,
+		VeNCrypt,
+	}
+
+	public enum VNCSelectDisplayMode
+	{
+		Default,
+		Preselect,
+		Previous,
+	}
+}
