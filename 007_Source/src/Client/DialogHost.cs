@@ -82,7 +82,7 @@ namespace Client
 
 				var frame = control.Frame;
 				control.Frame = new CGRect(left, Margin, frame.Width > 0 ? frame.Width : ButtonWidth, frame.Height > 0 ? frame.Height : ButtonHeight);
-				left += control.Frame.Width + Margin;
+				left += (float)control.Frame.Width + Margin;
 				content.AddSubview(control);
 			}
 

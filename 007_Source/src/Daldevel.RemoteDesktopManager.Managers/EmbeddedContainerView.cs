@@ -1,6 +1,7 @@
 // The tab container of one embedded view, kept in EmbeddedViewManager's list of opened tabs.
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Forms;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -52,6 +53,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public string Text
 		{
 			get { return string.IsNullOrEmpty(CustomTitle) ? StandardTitle : CustomTitle; }
+		}
+
+		/// <summary>
+		/// A tab holds no tabs of its own.
+		/// </summary>
+		public IForm[] MdiChildren
+		{
+			get { return new IForm[0]; }
 		}
 
 		#endregion

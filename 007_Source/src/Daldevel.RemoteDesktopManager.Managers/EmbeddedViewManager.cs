@@ -2,7 +2,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using AppKit;
+using Client;
 using Core.Graphics;
+using CoreGraphics;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 
@@ -12,6 +15,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 	{
 		private static readonly object Lock_ = new object();
 		private static readonly List<IEmbeddedContainerView> Containers_ = new List<IEmbeddedContainerView>();
+		private static readonly List<UndockedContainerWindowController> UndockedWindows_ = new List<UndockedContainerWindowController>();
 		private static IEmbeddedContainerView _current;
 
 		#region Properties
@@ -66,6 +70,84 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public static Connection[] EmbeddedConnectionsConnected
 		{
 			get { return Children.Where(c => c.IsEmbeddedConnection && c.IsConnected && c.Connection != null).Select(c => c.Connection).ToArray(); }
+		}
+
+		/// <summary>
+		/// The undocked windows that hold tabs, in the order they were opened.
+		/// </summary>
+		public static UndockedContainerWindowController[] Views
+		{
+			get
+			{
+				lock (Lock_)
+				{
+					return UndockedWindows_.ToArray();
+				}
+			}
+		}
+
+		public static IEnumerable<UndockedContainerWindowController> ActiveUndockedContainers
+		{
+			get { return Views; }
+		}
+
+		public static UndockedContainerWindowController[] UndockedTabContainerWindowControllers
+		{
+			get { return Views; }
+		}
+
+		/// <summary>
+		/// The view controller of the selected tab, when the view is one.
+		/// </summary>
+		public static NSViewController CurrentEmbeddedForm
+		{
+			get { return CurrentEmbeddedView as NSViewController; }
+		}
+
+		/// <summary>
+		/// The menu items the selected view offers for itself (none when it offers none).
+		/// </summary>
+		public static IEnumerable<IToolStripMenuItem> CurrentContextualActions
+		{
+			get
+			{
+				var view = CurrentEmbeddedView as BaseEmbeddedViewController;
+				return view != null && view.ContextualActions != null ? view.ContextualActions : Enumerable.Empty<IToolStripMenuItem>();
+			}
+		}
+
+		#endregion
+
+		#region Undocked windows
+
+		/// <summary>
+		/// Opens a new undocked window sized for a view of <paramref name="viewSize"/>.
+		/// </summary>
+		public static UndockedContainerWindowController OpenUndockedContainer(CGSize viewSize)
+		{
+			var controller = new UndockedContainerWindowController(viewSize);
+
+			lock (Lock_)
+			{
+				UndockedWindows_.Add(controller);
+			}
+
+			controller.ShowWindow(controller);
+			return controller;
+		}
+
+		/// <summary>
+		/// Titles the window that holds a tab after the tab, and brings it forward.
+		/// </summary>
+		public static void UpdateContainerWindow(NSWindow parentWindow, IEmbeddedContainerView embeddedContainer)
+		{
+			if (parentWindow == null || embeddedContainer == null)
+			{
+				return;
+			}
+
+			parentWindow.Title = embeddedContainer.Text ?? string.Empty;
+			parentWindow.MakeKeyAndOrderFront(parentWindow);
 		}
 
 		#endregion

@@ -1,10 +1,11 @@
 // The tab that holds one embedded view: its entry, its titles and its busy and recording flags.
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Forms;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-	public interface IFormConnectionContainer
+	public interface IFormConnectionContainer : IForm
 	{
 		Connection Connection { get; }
 

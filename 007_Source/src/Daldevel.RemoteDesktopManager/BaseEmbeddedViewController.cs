@@ -1,5 +1,8 @@
 // Base of the view controllers shown in a tab (sessions, to-do lists, reports): set up, connect, close.
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using Client;
 using AppKit;
 using Foundation;
 using Daldevel.RemoteDesktopManager.Business;
@@ -81,6 +84,14 @@ namespace Daldevel.RemoteDesktopManager
 		}
 
 		public virtual bool IsConnected { get; protected set; }
+
+		/// <summary>
+		/// The menu items the view offers for itself (in its tab's menu and toolbar).
+		/// </summary>
+		public virtual IEnumerable<IToolStripMenuItem> ContextualActions
+		{
+			get { return Enumerable.Empty<IToolStripMenuItem>(); }
+		}
 
 		#endregion
 

@@ -218,7 +218,7 @@ namespace Daldevel.RemoteDesktopManager
 		}
 
 		/// <summary>Runs an NSAlert (as a sheet of <paramref name="window"/> when given) and returns the index of the button pressed.</summary>
-		private static nint RunNSAlert(NSAlertStyle style, string message, string informativeText, NSWindow window, string[] buttons)
+		internal static nint RunNSAlert(NSAlertStyle style, string message, string informativeText, NSWindow window, string[] buttons)
 		{
 			using (var alert = new NSAlert())
 			{

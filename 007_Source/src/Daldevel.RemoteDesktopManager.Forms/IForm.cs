@@ -1,0 +1,21 @@
+// A window of the program as the business code sees it: the main window or an undocked one, with the tabs it holds.
+using AppKit;
+
+namespace Daldevel.RemoteDesktopManager.Forms
+{
+	public interface IForm
+	{
+		/// <summary>
+		/// The tabs (embedded views) shown in this window.
+		/// </summary>
+		IForm[] MdiChildren { get; }
+	}
+
+	/// <summary>
+	/// A window of the Mac client: its controller.
+	/// </summary>
+	public interface IFormMac : IForm
+	{
+		NSWindowController ToForm();
+	}
+}

@@ -1,0 +1,65 @@
+// The base of the preference pages of the options window: its icon and title in the toolbar, and the changes it keeps until applied.
+using System;
+using AppKit;
+using Client;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public class BasePreferencesViewController : BaseViewController
+	{
+		public BasePreferencesViewController(IntPtr handle)
+			: base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public BasePreferencesViewController(NSCoder coder)
+			: base(coder)
+		{
+		}
+
+		public BasePreferencesViewController(string nibName)
+			: base(nibName, NSBundle.MainBundle)
+		{
+		}
+
+		/// <summary>
+		/// The icon of the page in the options window's toolbar.
+		/// </summary>
+		public virtual NSImage Icon
+		{
+			get { return NSImage.ImageNamed(AppkitConstants.NSImageNamePreferencesGeneral); }
+		}
+
+		/// <summary>
+		/// The page holds changes not applied yet.
+		/// </summary>
+		public bool HasChanges { get; set; }
+
+		/// <summary>
+		/// Saves the page's changes; false when they could not be saved.
+		/// </summary>
+		public virtual bool ApplyChanges()
+		{
+			HasChanges = false;
+			return true;
+		}
+
+		/// <summary>
+		/// Drops the page's changes.
+		/// </summary>
+		public virtual bool RevertChanges()
+		{
+			HasChanges = false;
+			return true;
+		}
+
+		/// <summary>
+		/// Called before the page is shown in the options window.
+		/// </summary>
+		public virtual void WillAppear()
+		{
+		}
+	}
+}

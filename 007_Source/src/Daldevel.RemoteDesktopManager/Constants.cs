@@ -1,0 +1,174 @@
+// The names the Mac client shares between its parts: menu item keys, key-value paths and bindings, nib names, file formats.
+namespace Daldevel.RemoteDesktopManager
+{
+	public static class Constants
+	{
+		public const string AboutKey = "About";
+		public const string AdminMenuNameKey = "mnuAdmin";
+		public const string AllConnectionKey = "AllConnection";
+		public const string AlternateEditable = "alternateEditable";
+		public const string AlternateText = "alternateText";
+		public const string ApplicationDiagnosticKey = "ApplicationDiagnostic";
+		public const string AuthAnvilPasswordServerAccountKey = "AuthAnvilPasswordServerAccount";
+		public const string ChangeCurrentPasswordKey = "ChangeCurrentPassword";
+		public const string ChangeHistoryKey = "ChangeHistory";
+		public const string ChangeMasterKey = "ChangeMasterKey";
+		public const string CheckVersionKey = "CheckVersion";
+		public const string CloseAllKey = "CloseAll";
+		public const string CloseCurrentKey = "CloseCurrent";
+		public const string ConfigurationModel = "configurationModel";
+		public const string ConnectionString = "ConnectionString";
+		public const string CreditCardDataEntrySettingsViewController = "CreditCardDataEntrySettingsViewController";
+		public const string CreditCardExpirationMonth = "ConnectionModel.DataEntry.CreditCardExpirationMonth";
+		public const string CreditCardExpirationYear = "ConnectionModel.DataEntry.CreditCardExpirationYear";
+		public const string CreditCardPin = "ConnectionModel.DataEntry.CreditCardPin";
+		public const string CreditCardSecureCode = "ConnectionModel.DataEntry.CreditCardSecureCode";
+		public const string CreditCardSecurity = "ConnectionModel.DataEntry.CreditCardSecurity";
+		public const string CreditCardValidFromMonth = "CreditCardValidFromMonth";
+		public const string CreditCardValidFromYear = "CreditCardValidFromYear";
+		public const string CreditCardVerifiedBy = "ConnectionModel.DataEntry.CreditCardVerifiedBy";
+		public const string CyberArkAimKey = "CyberArkAim";
+		public const string CyberArkKey = "CyberArk";
+		public const string DPSCredentialsKey = "DPSCredentials";
+		public const string DataSourceDefaultExtension = ".db";
+		public const string DataSourcePermissionsKey = "DataSourcePermissions";
+		public const string DataSourcesKey = "DataSources";
+		public const string DatabaseSettingsKey = "DatabaseSettings";
+		public const string DefaultCredentialTypeTemplatesKey = "DefaultCredentialTypeTemplates";
+		public const string DefaultGroupTypeTemplatesKey = "DefaultGroupTypeTemplates";
+		public const string DefaultProductFeedbackTag = "RDMMacFeedback";
+		public const string DefaultSessionTypeTemplatesKey = "DefaultSessionTypeTemplates";
+		public const string DefaultSettingsKey = "DefaultSettings";
+		public const string DescriptionColumn = "Description";
+		public const string Editable = "editable";
+		public const string EmailSupportKey = "EmailSupport";
+		public const string Enabled = "enabled";
+		public const string ExitKey = "Exit";
+		public const string ExportKey = "Export";
+		public const string ExtensionsManager = "ExtensionsManagier";
+		public const string FavoriteConnectionKey = "FavoriteConnection";
+		public const string FavoritesUserInterfacePreferencesViewControllerIdentifier = "FavoritesUserInterfacePreferencesViewController";
+		public const string FileExtensionForOpeningInBrowser = ".html";
+		public const string FileMenuNameKey = "mnuFile";
+		public const string FilterFocusKey = "FilterFocus";
+		public const string FilterSearchKey = "FilterSearch";
+		public const string ForceRefreshKey = "ForceRefresh";
+		public const string ForumKey = "Forum";
+		public const string GoOfflineKey = "GoOffline";
+		public const string GoOnlineKey = "GoOnline";
+		public const string GoogleDriveAccountKey = "GoogleDriveAccount";
+		public const string HelpKey = "Help";
+		public const string HelpMenuNameKey = "mnuHelp";
+		public const string HomePageKey = "HomePage";
+		public const string ImportKey = "Import";
+		public const string InventoryScriptnameNameKey = "MyInventory";
+		public const string KeeperMyAccountSettingsKey = "KeeperMyAccountSettings";
+		public const string LicenseManagerKey = "LicenseManager";
+		public const string LockApplicationKey = "LockApplication";
+		public const string MRUConnectionKey = "MRUConnection";
+		public const string ManagePassword = "ManagePassword";
+		public const string MountRepository = "/Volumes";
+		public const string MultiVaultAdvancedSearchKey = "MultiVaultAdvancedSearch";
+		public const string MyAccountInfoKey = "mnuMyAccountInfo";
+		public const string MyDataSourceInfoKey = "MyDataSourceInfo";
+		public const string MyDefaultCredentials = "MyDefaultCredentials";
+		public const string MyDefaultPrivateKey = "MyDefaultPrivateKey";
+		public const string MyInventoryKey = "MyInventory";
+		public const string NameColumn = "Name";
+		public const string OnePasswordKey = "OnePassword";
+		public const string OpenHelpKeyEquivalent = "?";
+		public const string OpenedConnectionGlobalKey = "OpenedConnectionGlobal";
+		public const string OpenedConnectionKey = "OpenedConnection";
+		public const string OpenedConnectionLocalKey = "OpenedConnectionLocal";
+		public const string OptionsKey = "Preferences";
+		public const string PMProUserSettingsManagerKey = "PMProUserSettingsManager";
+		public const string PackDataSourceKey = "PackDataSource";
+		public const string Password = "Password";
+		public const string PasswordAnalyzerKey = "PasswordAnalyzer";
+		public const string PasswordGeneratorKey = "PasswordGenerator";
+		public const string PersonalConnectionKey = "PersonalConnection";
+		public const string PleasantPasswordServerAccountKey = "PleasantPasswordServerAccount";
+		public const string ProfilerKey = "Profiler";
+		public const string QuickConnectKey = "QuickConnect";
+		public const string RDMOAccountEmailMenuKey = "RDMOAccountEmail";
+		public const string RDMOAccountNameMenuKey = "RDMOAccountName";
+		public const string RDMOAutomaticSignInMenuKey = "RDMOAutomaticSignIn";
+		public const string RDMOBackup = "RDMOBackup";
+		public const string RDMOBackupAccountEmailMenuKey = "RDMOBackupAccountEmail";
+		public const string RDMOBackupAccountNameMenuKey = "RDMOBackupAccountName";
+		public const string RDMOBackupExecute = "RDMOBackupExecute";
+		public const string RDMOBackupLogin = "RDMOBackupLogin";
+		public const string RDMOBackupLogout = "RDMOBackupLogout";
+		public const string RDMOBackupRestore = "RDMOBackupRestore";
+		public const string RDMOBackupViewHistory = "RDMOBackupViewHistory";
+		public const string RDMOBackupViewSubscription = "RDMOBackupViewSubscription";
+		public const string RDMOCreateAccountMenuKey = "RDMOCreateAccount";
+		public const string RDMOEditAccountMenuKey = "RDMOEditAccount";
+		public const string RDMOExpiredSubscriptionView = "RDMOExpiredSubscriptionViewController";
+		public const string RDMOLoginMenuKey = "RDMOLogin";
+		public const string RDMOLogoutMenuKey = "RDMOLogout";
+		public const string RDMOMenuKey = "RDMO";
+		public const string RefreshActionImage = "NSRefreshTemplate";
+		public const string RefreshKey = "Refresh";
+		public const string RefreshKeyEquivalent = "r";
+		public const string RegisterVersionKey = "RegisterVersion";
+		public const string ReportsKey = "Reports";
+		public const string RepositoryKey = "Repository";
+		public const string ResetLayoutKey = "ResetLayout";
+		public const string RestoreBackupNameFormat = "{0}_{1}{2}";
+		public const string RoleKey = "Roles";
+		public const string RootSettingsKey = "RootSettings";
+		public const string SecretServerAccountKey = "SecretServerAccount";
+		public const string SecurityGroupsKey = "SecurityGroups";
+		public const string SecurityProviderKey = "SecurityProvider";
+		public const string SeparatorTagKey = "Separator";
+		public const string State = "State";
+		public const string SupportKey = "Support";
+		public const string TeamPassSettingsManagerKey = "TeamPassSettingsManager";
+		public const string TemplatesKey = "Templates";
+		public const string ToggleDashboard = "ToggleDashboard";
+		public const string ToggleDetails = "ToggleDetails";
+		public const string ToggleNavigation = "ToggleNavigation";
+		public const string ToolsMenuNameKey = "mnuTools";
+		public const string TrpPlayer = "TrpPlayer";
+		public const string TrueKeyUIViewControllerNibName = "TrueKeyUIViewController";
+		public const string UserName = "UserName";
+		public const string UsersKey = "Users";
+		public const string VPNAutocloseConfirmationView = "VPNAutocloseConfirmationViewController";
+		public const string Value = "value";
+		public const string ViewAdvancedSearchKey = "ViewAdvancedSearch";
+		public const string ViewConnectionLogGlobalKey = "ViewConnectionLogGlobal";
+		public const string ViewConnectionLogLocalKey = "ViewConnectionLogLocal";
+		public const string ViewCredentialsKey = "ViewCredentials";
+		public const string ViewDeletedKey = "ViewDeleted";
+		public const string ViewLogKey = "ViewLog";
+		public const string ViewMenuNameKey = "mnuView";
+		public const string ViewPlaylistKey = "ViewPlaylist";
+		public const string ViewSessionLogsKey = "ViewSessionLogs";
+		public const string ViewTodoGlobalKey = "ViewTodoGlobal";
+		public const string WaitingForVPNView = "WaitingForVPNViewController";
+		public const string Warning = "Warning";
+		public const string WindowMenuNameKey = "mnuWindow";
+		public const string WorkspacesCreateKey = "WorkspacesCreate";
+		public const string WorkspacesKey = "Workspaces";
+		public const string WorkspacesManageKey = "WorkspacesManage";
+		public const string currentValue = "currentValue";
+		public const string maxTime = "maxTime";
+		public const string message = "message";
+		public const string passedTime = "passedTime";
+		public const string remainingTime = "remainingTime";
+		public const string uiPassPortalCredentialSettingsViewController = "PassPortalCredentialSettingsViewController";
+		public const string uiSchemaErrorViewController = "SchemaErrorViewController";
+		public const string vpnName = "vpnName";
+
+		public enum EmbeddedConnectionType
+		{
+			WindowsExplorer,
+		}
+
+		public static class StringLiterals
+		{
+			public const string GroupSeparator = "\\";
+		}
+	}
+}
