@@ -1,7 +1,22 @@
 // IMainForm: the main window as the services and managers see it (UIService.FrmMain).
+using Daldevel.RemoteDesktopManager.Business;
+
 namespace Daldevel.RemoteDesktopManager.Forms
 {
 	public interface IMainForm
 	{
+		string Filter { get; set; }
+		IConnectionSource TreeSource { get; }
+		void ApplyFilter();
+		void CheckForUpdate();
+		void LoadAllConnectionView(bool saveState);
+		void Lock();
+		void RefreshAllConnectionView(bool saveState, bool checkOnline);
+		void RefreshDataSources();
+		void RefreshRepositories();
+		void SelectConnections(Connection connection);
+		void SelectDataSource(System.Guid dataSourceId);
+		void SetControlStates();
+		bool Unlock();
 	}
 }

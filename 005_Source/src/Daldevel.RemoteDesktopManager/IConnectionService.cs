@@ -1,7 +1,30 @@
 // IConnectionService: the service interface that ConnectionService implements and callers reach through Kernel.ConnectionService.
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IConnectionService : IService
 	{
+		Connection[] Connections { get; }
+		Connection[] ConnectionsCache { get; }
+		Connection[] Credentials { get; }
+		Connection[] CredentialsAndCredentialDataEntries { get; }
+		BaseConnectionDataSource DataSource { get; set; }
+		DataSourceSettings DataSourceSettings { get; }
+		bool IsReady { get; }
+		Connection[] Sessions { get; }
+		Connection[] SessionTools { get; }
+		void AddConnection(BaseConnectionDataSource dataSource, Connection connection);
+		Connection CreateConnectionInstance(ConnectionType connectionType, bool applyDefaultTemplate);
+		string CreateStamp(Connection[] connections);
+		CredentialInfo ExtractCredentials(Connection connection, bool resolveCredentials, bool promptForPassword);
+		Connection[] FindConnectionGroups(string groupName);
+		Connection Prepare(Connection connection, bool resolveCredentials);
+		bool RefreshConnections();
+		void RefreshDataSourceSettings();
+		void ResetCache();
+		void SaveConnection(BaseConnectionDataSource dataSource, Connection connection, string comment = null);
+		void SaveDataSourceSettings(DataSourceSettings dataSourceSettings);
 	}
 }

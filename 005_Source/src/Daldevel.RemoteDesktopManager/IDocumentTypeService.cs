@@ -1,7 +1,12 @@
 // IDocumentTypeService: the service interface that DocumentTypeService implements and callers reach through Kernel.DocumentTypeService.
+using Daldevel.RemoteDesktopManager.Business;
+
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IDocumentTypeService : IService
 	{
+		string ExportDocumentToString(Connection connection);
+		DocumentTypeDescriptor Find(Connection connection);
+		string PrepareDocument(Connection connection);
 	}
 }

@@ -5,5 +5,6 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public interface IGroupConnectionTypeService : IBaseConnectionTypeService<GroupConnectionType, Daldevel.RemoteDesktopManager.Business.GroupConnectionTypeDescriptor>
 	{
+		bool IsCrossDepartment(string connectionSubType);
 	}
 }

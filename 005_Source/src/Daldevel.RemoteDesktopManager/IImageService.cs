@@ -1,7 +1,16 @@
 // IImageService: the service interface that ImageService implements and callers reach through Kernel.ImageService.
+using Core.Graphics;
+using Daldevel.RemoteDesktopManager.Business;
+
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IImageService : IService
 	{
+		ImageList SmallImageList { get; }
+		IImage GetDefaultLargeImage(ConnectionType connectionType, string connectionSubType);
+		IImage GetDefaultLargeImage(DocumentConnectionType connectionType, string connectionSubType);
+		IImage GetDefaultLargeImage(GroupConnectionType connectionType, string connectionSubType);
+		IImage GetDefaultLargeImage(VPNApplication connectionType, string connectionSubType);
+		IImage GetLargeImage(Connection connection);
 	}
 }

@@ -1,7 +1,13 @@
 // IImportExportService: the service interface that ImportExportService implements and callers reach through Kernel.ImportExportService.
+using Daldevel.RemoteDesktopManager.Business;
+
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IImportExportService : IService
 	{
+		void ExportToRDMFile(string fileName, Connection[] connections);
+		void ImportOrLinkFiles(string[] files, bool import, string folder);
+		Connection[] ReadConnectionsFromRDMFile(string fileName);
+		string WriteToRDP(Connection connection, OpenConnectionMode openConnectionMode);
 	}
 }

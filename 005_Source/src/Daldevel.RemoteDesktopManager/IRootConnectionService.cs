@@ -1,7 +1,13 @@
 // IRootConnectionService: the service interface that RootConnectionService implements and callers reach through Kernel.RootConnectionService.
+using Daldevel.RemoteDesktopManager.Business;
+
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IRootConnectionService : IService
 	{
+		bool CanAddInRoot { get; }
+		bool CanEditRoot { get; }
+		Connection RootConnection { get; }
+		void Save(Connection connection);
 	}
 }

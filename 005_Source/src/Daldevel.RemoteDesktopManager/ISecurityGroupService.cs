@@ -1,7 +1,13 @@
 // ISecurityGroupService: the service interface that SecurityGroupService implements and callers reach through Kernel.SecurityGroupService.
+using System;
+using System.Collections.Generic;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Entities;
+
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface ISecurityGroupService : IService
 	{
+		void FillGroupInfoAttributes(GroupInfoEntity groupInfo, bool isAdministrator, CustomSecurity customSecurity, List<Guid> selectedGroupInfos, bool canAdd, bool canEdit, bool canDelete);
 	}
 }

@@ -1,7 +1,11 @@
 // ISecurityProviderService: the service interface that SecurityProviderService implements and callers reach through Kernel.SecurityProviderService.
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface ISecurityProviderService : IService
 	{
+		ISecurityProvider Provider { get; }
+		ISecurityProvider[] Providers { get; }
 	}
 }

@@ -3,5 +3,6 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public interface ITrackingService : IService
 	{
+		string CampaignRDMO { get; }
 	}
 }

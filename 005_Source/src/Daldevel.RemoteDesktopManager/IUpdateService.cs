@@ -3,5 +3,6 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public interface IUpdateService : IService
 	{
+		void CheckForUpdateAsync();
 	}
 }

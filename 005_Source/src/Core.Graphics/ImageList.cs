@@ -1,0 +1,60 @@
+// ImageList: the list of images that a tree or table shows by index (entry type icons), each stored as its modifier made it.
+using System;
+using System.Collections.Generic;
+
+namespace Core.Graphics
+{
+	public class ImageList
+	{
+		public ImageList()
+		{
+			this.Images = new ImageCollection();
+		}
+
+		public ImageCollection Images { get; private set; }
+
+		public class ImageCollection
+		{
+			private readonly List<IImage> images = new List<IImage>();
+
+			public int Count
+			{
+				get { return this.images.Count; }
+			}
+
+			public IImage this[int index]
+			{
+				get { return index >= 0 && index < this.images.Count ? this.images[index] : null; }
+				set { this.images[index] = value; }
+			}
+
+			public void Add(IImage image, Func<IImage, IImage> modifier)
+			{
+				this.images.Add(modifier != null && image != null ? modifier(image) : image);
+			}
+
+			public void AddRange(IImage[] images, Func<IImage, IImage> modifier)
+			{
+				foreach (var image in images)
+				{
+					this.Add(image, modifier);
+				}
+			}
+
+			public void Clear()
+			{
+				this.images.Clear();
+			}
+
+			public bool ContainsKey(string key)
+			{
+				return this.IndexOfKey(key) >= 0;
+			}
+
+			public int IndexOfKey(string key)
+			{
+				return this.images.FindIndex(image => image != null && string.Equals(image.ImageName, key, StringComparison.OrdinalIgnoreCase));
+			}
+		}
+	}
+}
