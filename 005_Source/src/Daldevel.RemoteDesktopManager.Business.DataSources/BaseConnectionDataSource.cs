@@ -6,6 +6,8 @@ using System.Linq;
 using System.Security;
 using System.Xml.Serialization;
 using Core.Graphics;
+using Daldevel.DatabaseUpgrade;
+using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Utils;
 
@@ -56,6 +58,60 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		[System.ComponentModel.DefaultValue(false)]
 		public bool PromptForMasterKeyPassword { get; set; }
+
+		/// <summary>Goes offline without asking when the source cannot be reached.</summary>
+		[System.ComponentModel.DefaultValue(false)]
+		public bool AutoGoOffline { get; set; }
+
+		/// <summary>Asks, when the source opens, whether to work offline.</summary>
+		[System.ComponentModel.DefaultValue(false)]
+		public bool PromptForOfflineMode { get; set; }
+
+		[System.ComponentModel.DefaultValue(false)]
+		public bool IsDefault { get; set; }
+
+		public DefaultBoolean AllowCustomImage { get; set; }
+
+		public ClearTextPasswordMode ClearTextPasswordMode { get; set; }
+
+		public string DuoUsername { get; set; }
+
+		public string OnlineBackupDataSourceName { get; set; }
+
+		/// <summary>The ID of the local data source that holds the user's private vault.</summary>
+		public Guid PersonalDataSourceID { get; set; }
+
+		public PrivateVaultConnectionType PrivateVaultConnectionType { get; set; }
+
+		public string PrivateVaultFileName { get; set; }
+
+		public string PrivateVaultMasterKeyPassword { get; set; }
+
+		[System.ComponentModel.DefaultValue(false)]
+		public bool PrivateVaultPromptForMasterKeyPassword { get; set; }
+
+		/// <summary>Marks the settings of the source as saved by this version of the program (the lock file compares it).</summary>
+		public string VersionStamp { get; set; }
+
+		[XmlIgnore]
+		public DataSourceFilters Filters { get; } = new DataSourceFilters();
+
+		[XmlIgnore]
+		public bool HasPromptedForMasterKey { get; set; }
+
+		[XmlIgnore]
+		public bool HasVerifiedPromptForOfflineMode { get; set; }
+
+		[XmlIgnore]
+		public bool UserCancelled { get; set; }
+
+		/// <summary>Set while the source leaves offline mode and reconnects.</summary>
+		[XmlIgnore]
+		public bool IsGoingOnline { get; set; }
+
+		/// <summary>The security group of the logged user, given to the entries that user creates.</summary>
+		[XmlIgnore]
+		public Guid LoggedInUserGroup { get; set; }
 
 		public PingOnlineMethod PingOnlineMethod { get; set; }
 
@@ -188,6 +244,27 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		public virtual bool SupportRoamingSettings => IsAdvancedDataSource;
 
 		public virtual bool SupportTimeBasedAccess => IsAdvancedDataSource;
+
+		public virtual bool SupportVirtualFolders => false;
+
+		/// <summary>A source that only the Enterprise edition may open.</summary>
+		public virtual bool IsEnterpriseDataSource => false;
+
+		/// <summary>True when the subscription or licence of the source has run out.</summary>
+		public virtual bool IsExpired => false;
+
+		/// <summary>True when the logged user must pass a second factor that is locked.</summary>
+		public virtual bool IsTwoFactorLocked => false;
+
+		/// <summary>The schema upgrader of a source kept in a database; null for the others.</summary>
+		[XmlIgnore]
+		public virtual Upgrader Upgrader => null;
+
+		[XmlIgnore]
+		public string DisplayText => string.IsNullOrEmpty(Name) ? TypeName : Name;
+
+		[XmlIgnore]
+		public string SessionCachingType => CachingEnabled ? "Intelligent" : "None";
 
 		#endregion
 
@@ -368,6 +445,37 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return false;
 		}
 
+		public virtual bool HasConnectionOverridesChanged()
+		{
+			return false;
+		}
+
+		/// <summary>True when the cached version of the sessions is the one given.</summary>
+		public bool VersionEqual(byte[] version)
+		{
+			var current = ConnectionCacheVersion ?? MinVersion;
+			return version != null && current.SequenceEqual(version);
+		}
+
+		/// <summary>Forgets the version of the sessions in the cache, so that the next refresh reads them all.</summary>
+		public virtual void ResetConnectionCache()
+		{
+			ConnectionCacheVersion = MinVersion;
+			IsOfflineCacheDirty = true;
+		}
+
+		/// <summary>Forgets what was read of the logged user, so that it is read again.</summary>
+		public virtual void RestUserCache()
+		{
+			ConnectionCacheID = string.Empty;
+		}
+
+		/// <summary>The password of the entry in clear, for the sources that keep it (advanced clear-text mode).</summary>
+		public virtual string GetClearTextPassword(Connection connection)
+		{
+			return connection == null ? null : ConnectionTypeManager.GetHostPassword(connection, false);
+		}
+
 		public virtual byte[][] GetServerVersions()
 		{
 			return null;
@@ -442,6 +550,67 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		public virtual string GetErrorMessageInformation()
 		{
 			return TypeName;
+		}
+
+		/// <summary>The message shown when the source cannot be reached: what failed and where.</summary>
+		public virtual string GetConnectionErrorMessage(Exception exception, bool includeDetails)
+		{
+			var message = exception?.Message ?? string.Empty;
+			var information = GetErrorMessageInformation();
+			if (!string.IsNullOrEmpty(information))
+			{
+				message = string.IsNullOrEmpty(message) ? information : information + Environment.NewLine + message;
+			}
+
+			if (includeDetails && exception?.InnerException != null)
+			{
+				message += Environment.NewLine + exception.InnerException.Message;
+			}
+
+			return message;
+		}
+
+		/// <summary>Logs an error of the source; with the source's name in front when asked. True once logged.</summary>
+		public virtual bool LogError(Exception exception, bool includeDataSourceName)
+		{
+			if (exception == null)
+			{
+				return false;
+			}
+
+			if (includeDataSourceName)
+			{
+				LogManager.LogError(string.Format("{0} ({1}): {2}", Name, TypeName, exception.Message));
+			}
+
+			return LogManager.LogError(exception);
+		}
+
+		/// <summary>What the usage statistics keep of the source when it is opened.</summary>
+		public DataSourceEventInfo GetEventInfo(int itemCount)
+		{
+			return new DataSourceEventInfo
+			{
+				DataSourceType = DataSourceType,
+				TypeName = TypeName,
+				ItemCount = itemCount,
+				IsAdvancedDataSource = IsAdvancedDataSource
+			};
+		}
+
+		/// <summary>A copy of the settings of the source, without its open state and sub data sources.</summary>
+		public BaseConnectionDataSource Clone()
+		{
+			var copy = (BaseConnectionDataSource)MemberwiseClone();
+			copy.attachment = null;
+			copy.handbook = null;
+			copy.information = null;
+			copy.log = null;
+			copy.security = null;
+			copy.state = null;
+			copy.todo = null;
+			copy.batchLevel = 0;
+			return copy;
 		}
 
 		public virtual EditionMigrationFileInformation GetMigrationInformation()
@@ -618,6 +787,19 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public virtual void Dispose()
 		{
+		}
+
+		/// <summary>Disposes the source; an error on the way is logged, not thrown.</summary>
+		public void SafeDispose()
+		{
+			try
+			{
+				Dispose();
+			}
+			catch (Exception ex)
+			{
+				LogManager.LogError(ex);
+			}
 		}
 
 		#endregion

@@ -3,6 +3,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security;
+using System.Xml.Serialization;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Utils;
 
@@ -14,6 +16,30 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		private const string EncryptedMark = "ENCRYPTED:";
 
 		private DataSourceSettings dataSourceSettings;
+
+		/// <summary>The master key kept (encrypted) with the source's settings when the user is not asked for it.</summary>
+		public string SafeMasterKeyPassword { get; set; }
+
+		[XmlIgnore]
+		public string MasterKeyPassword
+		{
+			get { return string.IsNullOrEmpty(SafeMasterKeyPassword) ? string.Empty : EncryptionManager.DecryptBasic(SafeMasterKeyPassword, ID.ToString()); }
+			set { SafeMasterKeyPassword = string.IsNullOrEmpty(value) ? string.Empty : EncryptionManager.EncryptBasic(value, ID.ToString()); }
+		}
+
+		/// <summary>The key the document was encrypted with before the master key changed; read with it until saved again.</summary>
+		[XmlIgnore]
+		public SecureString OldMasterKey { get; set; }
+
+		/// <summary>The master key in use: the one entered, else the one kept with the settings.</summary>
+		protected string CurrentMasterKey
+		{
+			get
+			{
+				var key = MasterKey.FromSecureString();
+				return string.IsNullOrEmpty(key) && !PromptForMasterKeyPassword ? MasterKeyPassword : key;
+			}
+		}
 
 		public override DataSourceSettings GetDataSourceSettings()
 		{
@@ -37,7 +63,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			data = SecondPassDecrypt(data);
 			if (data.StartsWith(EncryptedMark, StringComparison.Ordinal))
 			{
-				data = EncryptionManager.DecryptBasic(data.Substring(EncryptedMark.Length), MasterKey.FromSecureString());
+				data = DecryptDocument(data.Substring(EncryptedMark.Length));
 			}
 
 			var connections = SerializationManager.LoadObjectFromString<List<Connection>>(data, true);
@@ -53,12 +79,26 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 				return data;
 			}
 
-			if (!StringUtils.IsNullOrEmpty(MasterKey))
+			var key = CurrentMasterKey;
+			if (!string.IsNullOrEmpty(key))
 			{
-				data = EncryptedMark + EncryptionManager.EncryptBasic(data, MasterKey.FromSecureString());
+				data = EncryptedMark + EncryptionManager.EncryptBasic(data, key);
 			}
 
 			return SecondPassEncrypt(data);
+		}
+
+		/// <summary>Decrypts with the current master key, or with the previous one while the document still has it.</summary>
+		private string DecryptDocument(string data)
+		{
+			try
+			{
+				return EncryptionManager.DecryptBasic(data, CurrentMasterKey);
+			}
+			catch (Exception) when (OldMasterKey != null)
+			{
+				return EncryptionManager.DecryptBasic(data, OldMasterKey.FromSecureString());
+			}
 		}
 
 		/// <summary>An extra encryption of the whole document that some sources add; none by default.</summary>

@@ -8,6 +8,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml.Serialization;
 using Daldevel.DatabaseUpgrade;
+using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Utils;
 
@@ -59,7 +60,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		public RepositoryEntity Repository { get; set; }
 
 		[XmlIgnore]
-		public Upgrader Upgrader => upgrader ?? (upgrader = new Upgrader(this, SchemaScripts.For(this)));
+		public override Upgrader Upgrader => upgrader ?? (upgrader = new Upgrader(this, SchemaScripts.For(this)));
 
 		[XmlIgnore]
 		public ISecurityProvider SecurityProvider => DefaultSecurityProvider.Instance;
@@ -96,6 +97,13 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		protected virtual bool SupportHandbookCount => false;
 
 		protected virtual bool SupportTodoOpenCount => false;
+
+		/// <summary>A shared database is an Enterprise data source.</summary>
+		public override bool IsEnterpriseDataSource => true;
+
+		/// <summary>The entries last read from the database (the multi-vault search looks through them).</summary>
+		[XmlIgnore]
+		protected List<Connection> Connections { get; } = new List<Connection>();
 
 		#endregion
 
@@ -461,6 +469,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		private void DecryptAndDeserializeConnectionInfo(List<DatabaseConnectionInformation> found, List<Connection> connections)
 		{
 			GetConnectionInformationList(found, connections);
+			Connections.Clear();
+			Connections.AddRange(connections);
 		}
 
 		private void FillConnectionObject(List<DatabaseConnectionInformation> found, List<Connection> connections)
@@ -485,12 +495,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		{
 			var value = ExecuteScalar<object>($"SELECT MaxVersion FROM {SQLTablePrefix}ConnectionVersion", (IDbDataParameter[])null);
 			return ConvertVersionToBytes(value);
-		}
-
-		private bool VersionEqual(byte[] version)
-		{
-			var current = ConnectionCacheVersion ?? MinVersion;
-			return version != null && current.SequenceEqual(version);
 		}
 
 		private void BumpVersion(IDbTransaction dbTransaction)

@@ -56,6 +56,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public override bool SupportOfflineMode => false;
 
+		/// <summary>A local file: open to every edition.</summary>
+		public override bool IsEnterpriseDataSource => false;
+
 		internal override string SQLGetUtcDate => "CURRENT_TIMESTAMP";
 
 		internal override string SQLIsNullSyntax => "ifnull";

@@ -3,8 +3,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Security;
 using System.Text;
+using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
@@ -31,7 +33,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		protected virtual string Database => Parent?.Name ?? string.Empty;
 
-		protected virtual string ServerLabel => Properties.UIResources.lblServer;
+		protected virtual string ServerLabel => "Server";
 
 		protected virtual string DatabaseLabel => Properties.UIResources.lblDatabase;
 
@@ -142,9 +144,22 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		}
 	}
 
-	/// <summary>The handbook pages of the entries.</summary>
+	/// <summary>The handbook pages of the entries; a source that keeps none has no pages and no history.</summary>
 	public class HandbookSubDataSource : BaseSubDataSource
 	{
+		public virtual ConnectionHandbookPage[] GetHandbookPages(Connection connection)
+		{
+			return new ConnectionHandbookPage[0];
+		}
+
+		public virtual ConnectionHandbookPageHistory[] GetHandbookPagesHistory(Connection connection)
+		{
+			return new ConnectionHandbookPageHistory[0];
+		}
+
+		public virtual void DeleteHandbookPageHistory(ConnectionHandbookPageHistory history)
+		{
+		}
 	}
 
 	/// <summary>Handbook pages kept in the data source's database.</summary>
@@ -326,6 +341,19 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return null;
 		}
 
+		/// <summary>The user's own overrides of entry settings, kept with the user's roaming settings.</summary>
+		public virtual string GetConnectionOverrides()
+		{
+			return Parent?.GetUserRoamingSettings(UserRoamingSettingType.ConnectionOverrides, null);
+		}
+
+		/// <summary>The vault with that ID as far as the source knows it: its current vault when it is that one.</summary>
+		public virtual RepositoryEntity GetRepository(string repositoryID)
+		{
+			var repository = (Parent as DatabaseConnectionDataSource)?.Repository;
+			return repository != null && string.Equals(repository.ID.ToString(), repositoryID, StringComparison.OrdinalIgnoreCase) ? repository : null;
+		}
+
 		public virtual void SetResetTwoFactor(string userID, bool resetTwoFactor)
 		{
 		}
@@ -389,19 +417,139 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		public override bool IsOfflinePasswordValidationSupported => true;
 	}
 
-	/// <summary>The history of the entries and the log of the opened sessions.</summary>
+	/// <summary>The history of the entries and the log of the opened sessions; a source without a log keeps none.</summary>
 	public class LogSubDataSource : BaseSubDataSource
 	{
 		public virtual bool IsVersionHistorySupported => false;
 
 		public virtual bool IsVersionHistoryDeleteSupported => false;
+
+		public virtual ConnectionHistoryEntity[] GetHistory(Guid connectionID)
+		{
+			return new ConnectionHistoryEntity[0];
+		}
+
+		public virtual ConnectionHistoryEntity[] GetHistoryDeleted()
+		{
+			return new ConnectionHistoryEntity[0];
+		}
+
+		/// <summary>The entry as it was saved in that version (its serialized form).</summary>
+		public virtual string GetHistoryData(Guid connectionID, Guid historyID)
+		{
+			return null;
+		}
+
+		/// <summary>Deletes the whole history.</summary>
+		public virtual void DeleteHistory()
+		{
+		}
+
+		/// <summary>Deletes the history of one entry.</summary>
+		public virtual void DeleteHistory(Guid connectionID)
+		{
+		}
+
+		/// <summary>Deletes one version of an entry.</summary>
+		public virtual void DeleteHistory(Guid connectionID, Guid historyID)
+		{
+		}
+
+		public virtual ConnectionLogEntity[] GetOpenedConnections()
+		{
+			return new ConnectionLogEntity[0];
+		}
+
+		public virtual ConnectionLogEntity[] GetOpenedConnectionInfo(Guid connectionID)
+		{
+			return GetOpenedConnections().Where(c => c.ConnectionID == connectionID).ToArray();
+		}
+
+		public virtual void LogConnectionComment(LogConnectionCommentInfo logConnectionCommentInfo)
+		{
+		}
 	}
 
-	/// <summary>The log of a MySQL data source: the history tables that the schema creates.</summary>
+	/// <summary>The log of a MySQL data source: the versions of the entries in the history table that the schema creates.</summary>
 	public class MySQLLogSubDataSource : LogSubDataSource
 	{
 		public override bool IsSupported => true;
 
 		public override bool IsVersionHistorySupported => true;
+
+		public override bool IsVersionHistoryDeleteSupported => true;
+
+		private DatabaseConnectionDataSource DataSource => Parent as DatabaseConnectionDataSource;
+
+		private string Table => DataSource.SQLTablePrefix + "ConnectionHistory";
+
+		public override ConnectionHistoryEntity[] GetHistory(Guid connectionID)
+		{
+			return ReadHistory($"SELECT HistoryID, ID, UpdateTime, DataSourceUser FROM {Table} WHERE ID = @ID AND IsDeleted = 0 ORDER BY UpdateTime DESC",
+				DataSource.CreateParameter("ID", connectionID));
+		}
+
+		public override ConnectionHistoryEntity[] GetHistoryDeleted()
+		{
+			return ReadHistory($"SELECT HistoryID, ID, UpdateTime, DataSourceUser FROM {Table} WHERE IsDeleted = 1 ORDER BY UpdateTime DESC");
+		}
+
+		public override string GetHistoryData(Guid connectionID, Guid historyID)
+		{
+			return DataSource.ExecuteScalar<string>($"SELECT Data FROM {Table} WHERE ID = @ID AND HistoryID = @HistoryID", new[]
+			{
+				DataSource.CreateParameter("ID", connectionID),
+				DataSource.CreateParameter("HistoryID", historyID)
+			});
+		}
+
+		public override void DeleteHistory()
+		{
+			DataSource.ExecuteNonQuery($"DELETE FROM {Table}");
+		}
+
+		public override void DeleteHistory(Guid connectionID)
+		{
+			DataSource.ExecuteNonQuery($"DELETE FROM {Table} WHERE ID = @ID", new[] { DataSource.CreateParameter("ID", connectionID) });
+		}
+
+		public override void DeleteHistory(Guid connectionID, Guid historyID)
+		{
+			DataSource.ExecuteNonQuery($"DELETE FROM {Table} WHERE ID = @ID AND HistoryID = @HistoryID", new[]
+			{
+				DataSource.CreateParameter("ID", connectionID),
+				DataSource.CreateParameter("HistoryID", historyID)
+			});
+		}
+
+		private ConnectionHistoryEntity[] ReadHistory(string sql, params IDbDataParameter[] parameters)
+		{
+			var result = new List<ConnectionHistoryEntity>();
+			using (var connection = DataSource.CreateDbConnection())
+			{
+				DataSource.OpenConnection(connection);
+				using (var reader = DataSource.ExecuteReader(sql, connection, parameters))
+				{
+					while (reader.Read())
+					{
+						result.Add(new ConnectionHistoryEntity
+						{
+							ID = ReadGuid(reader, 0),
+							ConnectionID = ReadGuid(reader, 1),
+							ModifiedDate = reader.IsDBNull(2) ? DateTime.MinValue : Convert.ToDateTime(reader.GetValue(2)),
+							ModifiedUsername = reader.IsDBNull(3) ? string.Empty : Convert.ToString(reader.GetValue(3))
+						});
+					}
+				}
+			}
+
+			return result.ToArray();
+		}
+
+		private static Guid ReadGuid(IDataReader reader, int index)
+		{
+			Guid value;
+			return !reader.IsDBNull(index) && Guid.TryParse(Convert.ToString(reader.GetValue(index)), out value) ? value : Guid.Empty;
+		}
 	}
 }

@@ -1,6 +1,5 @@
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Utility;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {

@@ -1,0 +1,16 @@
+// The department filter of a data source: the departments given on the command line narrow the entries shown.
+using System.Linq;
+
+namespace Daldevel.RemoteDesktopManager.Business.DataSources
+{
+	public class DataSourceFilters
+	{
+		/// <summary>The departments given on the command line.</summary>
+		public string[] DepartmentCommandLine { get; set; }
+
+		/// <summary>The departments that the entries shown must belong to; empty: all entries.</summary>
+		public string[] CurrentFilter => (DepartmentCommandLine ?? new string[0]).Where(d => !string.IsNullOrWhiteSpace(d)).ToArray();
+
+		public bool HasFilters => CurrentFilter.Length > 0;
+	}
+}
