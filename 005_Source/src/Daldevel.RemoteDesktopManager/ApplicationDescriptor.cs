@@ -11,7 +11,7 @@ namespace Daldevel.RemoteDesktopManager
 		DaldevelHub,
 	}
 
-	public abstract class ApplicationDescriptor
+	public abstract class ApplicationDescriptor : IApplicationDescriptor
 	{
 		public abstract string ApplicationName { get; }
 
@@ -28,6 +28,8 @@ namespace Daldevel.RemoteDesktopManager
 		public abstract IImage ApplicationLarge { get; }
 
 		public abstract IImage ApplicationSmall { get; }
+
+		public virtual IImage ApplicationTrayIcon => ApplicationSmall;
 
 		public virtual IImage DashboardApplicationLarge => ApplicationLarge;
 

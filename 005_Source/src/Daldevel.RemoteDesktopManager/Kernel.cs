@@ -18,6 +18,11 @@ namespace Daldevel.RemoteDesktopManager
 			get { return ServiceContainer.Resolve<IApplicationService>(); }
 		}
 
+		public static Core.Graphics.IBitmapWrapperFactory BitmapWrapperFactory
+		{
+			get { return ServiceContainer.Resolve<Core.Graphics.IBitmapWrapperFactory>(); }
+		}
+
 		public static IClipboardService ClipboardService
 		{
 			get { return ServiceContainer.Resolve<IClipboardService>(); }
