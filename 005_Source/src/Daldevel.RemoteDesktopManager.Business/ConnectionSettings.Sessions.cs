@@ -3,6 +3,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 {
 	using System;
 	using System.Collections.Generic;
+	using System.Xml.Serialization;
 
 	[Serializable]
 	public partial class AddOnConnection
@@ -347,9 +348,19 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public WebBrowserSubApplication BrowserSubApplication { get; set; }
 
-		public string[] ConnectionTypeInfos { get; set; }
+		// The types of the data entry, stored as an array; ConnectionTypes is the same list to edit in place.
+		public DataEntryConnectionTypeInfo[] ConnectionTypeInfos
+		{
+			get { return this.connectionTypes.ToArray(); }
+			set { this.connectionTypes = new List<DataEntryConnectionTypeInfo>(value ?? new DataEntryConnectionTypeInfo[0]); }
+		}
 
-		public List<string> ConnectionTypes { get; set; }
+		[XmlIgnore]
+		public List<DataEntryConnectionTypeInfo> ConnectionTypes
+		{
+			get { return this.connectionTypes; }
+			set { this.connectionTypes = value ?? new List<DataEntryConnectionTypeInfo>(); }
+		}
 
 		public string CredentialConnectionGroup { get; set; } = string.Empty;
 

@@ -8,6 +8,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 		AskToConfirm,
 		LocalShareDisplay,
 		VirtualDisplay,
+		SessionAskForShare,
+		SessionShare,
 	}
 
 	public enum AllowOffline
@@ -226,6 +228,21 @@ namespace Daldevel.RemoteDesktopManager.Business
 		VMWare = VMware,
 		Addon = AddOn,
 		Synchronization = Sync,
+		CitrixWeb,
+		DataSource,
+		FTPNative,
+		GoogleDrive,
+		IDrac,
+		ILO,
+		ITerm,
+		IntelAMT,
+		LogMeIn,
+		OneDrive,
+		ProxyServer,
+		S3,
+		SCP,
+		Splunk,
+		TFTP,
 	}
 
 	public enum ConnectionUserNameFormat
@@ -284,6 +301,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 		PMPro,
 		PromptForPassword,
 		SQLServer,
+		RandomOTPToken,
+		Template,
 	}
 
 	public enum CredentialSourceMode
@@ -378,6 +397,19 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Phonebook,
 		Url,
 		XmlRdp,
+		Certificate,
+		Default,
+		Excel,
+		HtmlEditor,
+		Image,
+		OneNote,
+		PDF,
+		PowerPoint,
+		RDD,
+		TextPlain,
+		TextRtf,
+		Visio,
+		Word,
 	}
 
 	public enum DocumentDataMode
@@ -392,6 +424,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 		PrimarySource,
 		ReadOnly,
 		Url,
+		LocalFileBigIcon,
+		LocalFileWithDocumentBrowser,
+		StoredInDataSource,
 	}
 
 	public enum DoubleClickActions
@@ -437,6 +472,21 @@ namespace Daldevel.RemoteDesktopManager.Business
 		SessionName,
 		sftp,
 		sshMfc,
+	}
+
+	public enum FtpProxyType
+	{
+		None,
+		Http,
+		Socks4,
+		Socks5,
+	}
+
+	public enum FtpSecurityType
+	{
+		None,
+		Explicit,
+		ExplicitWithFallback,
 	}
 
 	public enum GroupConnectionType
@@ -515,6 +565,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 		OnLocalComputer,
 		OnlyWhenInFullScreenMode,
 		OnRemoteComputer,
+		Remote,
 	}
 
 	public enum LocalLogRecordType
