@@ -60,7 +60,13 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		public RepositoryEntity Repository { get; set; }
 
 		[XmlIgnore]
-		public override Upgrader Upgrader => upgrader ?? (upgrader = new Upgrader(this, SchemaScripts.For(this)));
+		public override Upgrader Upgrader => upgrader ?? (upgrader = new Upgrader(this, GetUpgradeActions()));
+
+		/// <summary>The schema versions that the program creates in the database; none where the server's own tools keep the schema.</summary>
+		protected virtual IEnumerable<DatabaseUpgradeAction> GetUpgradeActions()
+		{
+			return SchemaScripts.For(this);
+		}
 
 		[XmlIgnore]
 		public ISecurityProvider SecurityProvider => DefaultSecurityProvider.Instance;

@@ -338,7 +338,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public virtual SaveDataRowResult SaveUser(UserEntity user, bool editMode, string password, SaveUserInfoCustomData saveUserInfoCustomData, Guid[] userGroupInfos, SaveUserElement saveElement)
 		{
-			return null;
+			return SaveDataRowResult.Fail;
 		}
 
 		/// <summary>The user's own overrides of entry settings, kept with the user's roaming settings.</summary>
@@ -365,7 +365,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public virtual SaveDataRowResult UnlockUsers(string[] users)
 		{
-			return null;
+			return SaveDataRowResult.Fail;
 		}
 
 		public virtual bool UpdateUserName(UserEntity user)
