@@ -24,7 +24,7 @@ namespace Daldevel.RemoteDesktopManager
 		bool RefreshConnections();
 		void RefreshDataSourceSettings();
 		void ResetCache();
-		void SaveConnection(BaseConnectionDataSource dataSource, Connection connection, string comment = null);
+		void SaveConnection(BaseConnectionDataSource dataSource, Connection connection, Connection original = null);
 		void SaveDataSourceSettings(DataSourceSettings dataSourceSettings);
 	}
 }

@@ -1,0 +1,165 @@
+// RegistrationManager: the edition the client runs as and the licence it holds. The free edition is what Client sets;
+// a serial is only accepted once verified, and nothing here holds a key, so enterprise features stay refused without one.
+using System;
+using System.Reflection;
+using Daldevel.RemoteDesktopManager.Properties;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static class RegistrationManager
+	{
+		private static bool isFreeEdition = true;
+
+		private static RegistrationError lastError = RegistrationError.NoSerial;
+
+		public static bool IsFreeEdition
+		{
+			get { return isFreeEdition; }
+			set { isFreeEdition = value; }
+		}
+
+		public static bool IsBeta
+		{
+			get
+			{
+				var version = typeof(RegistrationManager).Assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>();
+				return version != null && version.InformationalVersion.IndexOf("beta", StringComparison.OrdinalIgnoreCase) >= 0;
+			}
+		}
+
+		public static bool IsReady { get; private set; }
+
+		public static string Serial
+		{
+			get { return OptionManager.Options.RegistrationSerial; }
+		}
+
+		public static bool IsValidLicense
+		{
+			get { return lastError == RegistrationError.NoError; }
+		}
+
+		public static bool IsEnterpriseEdition
+		{
+			get { return !IsFreeEdition && IsValidLicense && !SubscriptionExpired; }
+		}
+
+		public static bool IsTrial
+		{
+			get { return IsTrialLicense && !IsTrialExpired; }
+		}
+
+		public static bool IsTrialLicense
+		{
+			get { return IsValidLicense && string.Equals(OptionManager.Options.RegistrationName, "Trial", StringComparison.OrdinalIgnoreCase); }
+		}
+
+		public static bool IsTrialExpired
+		{
+			get { return IsTrialLicense && SubscriptionExpired; }
+		}
+
+		public static bool SubscriptionExpired
+		{
+			get
+			{
+				var expiration = UpgradeExpiration;
+				return expiration.HasValue && expiration.Value < DateTime.Today;
+			}
+		}
+
+		public static DateTime? UpgradeExpiration
+		{
+			get { return GetExpirationDateFromSerial(Serial); }
+		}
+
+		public static RegistrationError CheckRegistration(bool showMessage = true)
+		{
+			var serial = Serial;
+			if (string.IsNullOrWhiteSpace(serial))
+			{
+				lastError = RegistrationError.NoSerial;
+			}
+			else
+			{
+				// The vendor's serial format and its signing key are not part of this code: a serial can't be verified, so it isn't accepted.
+				lastError = RegistrationError.SerialNotValid;
+				if (showMessage)
+				{
+					Kernel.UIService?.ShowErrorMessage(MsgResources.UnableToValidateSerialNumberOnlineInvalidSerial);
+				}
+			}
+
+			IsReady = true;
+			return lastError;
+		}
+
+		public static DateTime? GetExpirationDateFromSerial(string serial, bool registered = true)
+		{
+			if (string.IsNullOrWhiteSpace(serial) || (registered && !IsValidLicense))
+			{
+				return null;
+			}
+
+			// A verified serial would carry its expiration; an unverified one carries none.
+			return null;
+		}
+
+		public static string GetEditionLabel(ApplicationEdition edition)
+		{
+			switch (edition)
+			{
+				case ApplicationEdition.FreeEdition:
+					return "Free";
+				case ApplicationEdition.BusinessEdition:
+					return "Business";
+				default:
+					return BusinessResources.ApplicationEdition_Enterprise;
+			}
+		}
+
+		public static string GetExpirationLabel()
+		{
+			return GetExpirationLabel(UpgradeExpiration, false);
+		}
+
+		public static string GetExpirationLabel(DateTime? expirationDate, bool isSubscription)
+		{
+			if (!expirationDate.HasValue)
+			{
+				return isSubscription ? "No subscription" : "Never";
+			}
+
+			var label = expirationDate.Value.ToShortDateString();
+			return expirationDate.Value < DateTime.Today ? label + " (expired)" : label;
+		}
+
+		public static string GetTrialRemainingDaysLabel()
+		{
+			var expiration = UpgradeExpiration;
+			if (!IsTrialLicense || !expiration.HasValue)
+			{
+				return string.Empty;
+			}
+
+			var days = Math.Max(0, (int)Math.Ceiling((expiration.Value - DateTime.Now).TotalDays));
+			return string.Format("{0} day(s) remaining", days);
+		}
+
+		public static bool ShowFeatureNotSupported(string message)
+		{
+			Kernel.UIService?.ShowMessage(message);
+			return false;
+		}
+
+		public static bool ValidateEnterprise()
+		{
+			if (IsEnterpriseEdition)
+			{
+				return true;
+			}
+
+			return ShowFeatureNotSupported(string.Format("This feature is only available in the {0} edition.", BusinessResources.ApplicationEdition_Enterprise));
+		}
+	}
+}

@@ -1,0 +1,68 @@
+// The registered services whose interfaces the callers reach for nothing but their presence (no members used yet).
+namespace Daldevel.RemoteDesktopManager.Services
+{
+	public class AutoOpenService : IAutoOpenService
+	{
+		public string ServiceName => "Auto Open Service";
+	}
+
+	public class BackupService : IBackupService
+	{
+		public string ServiceName => "Backup Service";
+	}
+
+	public class ConnectionDefinitionService : IConnectionDefinitionService
+	{
+		public string ServiceName => "Connection Definition Service";
+	}
+
+	public class ConnectionStringService : IConnectionStringService
+	{
+		public string ServiceName => "Connection String Service";
+	}
+
+	public class ConsoleService : IConsoleService
+	{
+		public string ServiceName => "Console Service";
+	}
+
+	public class CountryService : ICountryService
+	{
+		public string ServiceName => "Country Service";
+	}
+
+	public class DataSourceAuthenticationService : IDataSourceAuthenticationService
+	{
+		public string ServiceName => "Data Source Authentication Service";
+	}
+
+	public class DropBoxService : IDropBoxService
+	{
+		public string ServiceName => "DropBox Service";
+	}
+
+	public class NameIDService : INameIDService
+	{
+		public string ServiceName => "Name ID Service";
+	}
+
+	public class PingService : IPingService
+	{
+		public string ServiceName => "Ping Service";
+	}
+
+	public class RDMSService : IRDMSService
+	{
+		public string ServiceName => "RDMS Service";
+	}
+
+	public class TrayNotifierService : ITrayNotifierService
+	{
+		public string ServiceName => "Tray Notifier Service";
+	}
+
+	public class ZohoVaultService : IZohoVaultService
+	{
+		public string ServiceName => "Zoho Vault Service";
+	}
+}

@@ -1,0 +1,12 @@
+// RegistrationError: what checking the registered serial found.
+namespace Daldevel.RemoteDesktopManager
+{
+	public enum RegistrationError
+	{
+		NoError,
+		NoSerial,
+		SerialNotValid,
+		EmailNotValid,
+		Expired,
+	}
+}
