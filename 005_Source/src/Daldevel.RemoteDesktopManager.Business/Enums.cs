@@ -57,6 +57,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Dynamic,
 	}
 
+	public enum ClearTextPasswordMode
+	{
+		None,
+		Advanced,
+		Normal,
+	}
+
 	public enum CloseAllConnectionAction
 	{
 		Cancel,
@@ -662,6 +669,12 @@ namespace Daldevel.RemoteDesktopManager.Business
 		RSA_PrivateKeyString,
 	}
 
+	public enum PrivateVaultConnectionType
+	{
+		None,
+		DaldevelOnlineDrive,
+	}
+
 	public enum PrivateVaultGlobalAvailability
 	{
 		Default,
@@ -940,6 +953,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 		InheritFromRootConnection,
 		InheritNCustomOption1,
 		InheritNCustomOption2,
+	}
+
+	public enum SessionToolConnectionType
+	{
+		MacroCommand,
 	}
 
 	public enum SoundHook

@@ -8,6 +8,12 @@ namespace Daldevel.RemoteDesktopManager
 		SearchForBetaOnly,
 	}
 
+	public enum BatchActionDaldevelTerminalConnectionType
+	{
+		Other,
+		Ssh,
+	}
+
 	public enum ConnectionEditMode
 	{
 		Add,
@@ -74,6 +80,20 @@ namespace Daldevel.RemoteDesktopManager
 		SQLite,
 		SingleHeadlessDataBase,
 		Unknown,
+	}
+
+	public enum ExecuteMacroScriptMode
+	{
+		Configuration,
+		Normal,
+		Open,
+	}
+
+	public enum FileMovingAction
+	{
+		Keep,
+		Skip,
+		Stop,
 	}
 
 	public enum MainWindowCloseButtonBehavior
