@@ -4,9 +4,7 @@ using System.Data;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.SessionClasses;
 using Daldevel.Utils;
-using Daldevel.Utils.Helpers;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {

@@ -1,7 +1,6 @@
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.Business.Query;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
@@ -371,9 +370,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                             {
                                 foundConnections.Add(new DatabaseConnectionInformation
                                 {
-                                    ConnectionID = this.ReadGuid(dr, connectionIDIndex),
+                                    ConnectionID = ReadGuid(dr, connectionIDIndex),
                                     Value = dr.GetString(encryptedDataInfoIndex),
-                                    SecurityGroup = this.ReadNullGuid(dr, securityGroupIndex)
+                                    SecurityGroup = ReadNullGuid(dr, securityGroupIndex)
                                 });
                             }
                             catch (Exception ex)

@@ -1,6 +1,5 @@
 using System;
 using Daldevel.RemoteDesktopManager.Data;
-using Daldevel.RemoteDesktopManager.DataSource;
 using System.Xml.Serialization;
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Managers;

@@ -2,12 +2,9 @@ using System.Security.Cryptography;
 using MySql.Data.MySqlClient;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Settings;
-using Daldevel.RemoteDesktopManager.DatabaseUpgrade;
 using Daldevel.RemoteDesktopManager.Tools;
 using Daldevel.RemoteDesktopManager.Data.Model;
-using Daldevel.RemoteDesktopManager.DataSource;
 using System.Data.Common;
-using Daldevel.RemoteDesktopManager.Business.Api;
 using Daldevel.RemoteDesktopManager.Data.Common;
 using System.Data.SQLite;
 

@@ -3,21 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Daldevel.NativeHelper;
-using Attribute = Daldevel.RemoteDesktopManager.Business.Attribute;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Converters;
 using Daldevel.RemoteDesktopManager.Data;
-using Daldevel.RemoteDesktopManager.Data.Respositories;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Sparkle;
 using Newtonsoft.Json;
-using Creds = Daldevel.RemoteDesktopManager.Data.DataCredentials;
 using Daldevel.RemoteDesktopManager.Security;
 using Daldevel.DatabaseUpgrade;
-using Daldevel.RemoteDesktopManager.Business.vault;
 using IO = System.IO;
-using Daldevel.RemoteDesktopManager.DataSource;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {

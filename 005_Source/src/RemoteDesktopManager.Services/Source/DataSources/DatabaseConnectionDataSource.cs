@@ -1,14 +1,10 @@
-using Daldevel.RemoteDesktopManager.AddOn.Controls;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Compliance.DataSources;
 using Daldevel.RemoteDesktopManager.Business.Exceptions;
-using Daldevel.RemoteDesktopManager.Credentials.Business;
 using Daldevel.RemoteDesktopManager.Data;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;
-using Daldevel.Utils.Services;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Bson;
 using Newtonsoft.Json.Linq;
