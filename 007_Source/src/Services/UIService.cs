@@ -23,12 +23,7 @@ namespace Daldevel.RemoteDesktopManager.Services
     using Daldevel.RemoteDesktopManager.Forms;
     using OnePassword.Ui;
     using Action = System.Action;
-    using MessageBox = Daldevel.RemoteDesktopManager.Forms.MessageBox;
-    using MessageBoxIcon = Daldevel.RemoteDesktopManager.Forms.MessageBoxIcon;
-    using MessageBoxOptions = Daldevel.RemoteDesktopManager.Forms.MessageBoxOptions;
-    using MessageBoxResult = Daldevel.RemoteDesktopManager.Forms.MessageBoxResult;
-    using MessageButtonsTypes = Daldevel.RemoteDesktopManager.Forms.MessageButtonsTypes;
-    using MessageIcon = Daldevel.RemoteDesktopManager.MessageIcon;
+    using MessageBox = Daldevel.RemoteDesktopManager.MessageBox;
 
     public partial class UIService : IUIService, IService
     {
