@@ -44,7 +44,7 @@ using MainWindowController = global::RemoteDesktopManager.MainWindowController;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-    public class MainMenuManager : BaseMenuManager
+    public partial class MainMenuManager : BaseMenuManager
     {
         private static bool LicenseNotExpired => !RegistrationManager.SubscriptionExpired;
 

@@ -16,7 +16,7 @@ using static Daldevel.RemoteDesktopManager.Kernel;
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 
-    public static class ApplicationManager
+    public static partial class ApplicationManager
     {
         [DllImport("/System/Library/Frameworks/ApplicationServices.framework/ApplicationServices")]
         static extern bool AXIsProcessTrustedWithOptions(IntPtr optionsDict);

@@ -1,0 +1,67 @@
+// IConnectionSource: a view that lists entries (the navigation tree, a dashboard list): its selection and its refresh.
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public enum ConnectionRootType
+	{
+		None,
+		Connection,
+		Navigation,
+		OnlyCredentials,
+		OnlySessionTools,
+	}
+
+	public enum ViewMode
+	{
+		All,
+		Navigation,
+		Favorite,
+		MRU,
+		Sessions,
+		Personnal,
+		Private,
+		Tree,
+	}
+
+	public interface IConnectionSource
+	{
+		Connection CurrentConnection { get; }
+
+		Connection[] CurrentConnections { get; }
+
+		Connection[] CurrentConnectionsWithGroups { get; }
+
+		Connection CurrentConnectionWithGroup { get; }
+
+		Connection CurrentGroupConnection { get; }
+
+		string CurrentGroup { get; }
+
+		bool IsGroupSelected { get; }
+
+		bool IsConnectionRootSelected { get; }
+
+		ConnectionRootType RootType { get; }
+
+		void BeginRename();
+
+		void NotifyCurrentConnectionListChanged();
+
+		void RefreshView(bool checkOnline = false);
+
+		void SelectConnection(Connection connection, bool extendSelection = false);
+
+		void SelectConnections(Connection[] connections);
+
+		void SelectGroup(string groupName, ConnectionRootType connectionRootType);
+	}
+
+	/// <summary>
+	/// A source shown as a tree: its groups can be expanded.
+	/// </summary>
+	public interface ITreeConnectionSource : IConnectionSource
+	{
+		void ExpandGroup(string groupName, ConnectionRootType connectionRootType);
+	}
+}

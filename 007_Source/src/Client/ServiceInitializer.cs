@@ -1,0 +1,14 @@
+// The client's own services: the platform image factories the business code makes its images with.
+using Daldevel.RemoteDesktopManager;
+
+namespace Client
+{
+	public static class ServiceInitializer
+	{
+		public static void Initialize()
+		{
+			ServiceContainer.Register(typeof(Core.Graphics.IImageFactory), new Daldevel.Graphics.ImageFactory());
+			ServiceContainer.Register(typeof(Core.Graphics.IBitmapWrapperFactory), new Daldevel.Graphics.BitmapWrapperFactory());
+		}
+	}
+}

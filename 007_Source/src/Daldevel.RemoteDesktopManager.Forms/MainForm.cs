@@ -1,0 +1,429 @@
+// The main window as the business code, the services and the menus reach it (MainForm.Instance, UIService.FrmMain):
+// the navigation list of entries, the dashboard of the selection and the tabs of opened sessions.
+using System;
+using System.Linq;
+using AppKit;
+using CoreGraphics;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
+using static Daldevel.RemoteDesktopManager.Kernel;
+
+namespace Daldevel.RemoteDesktopManager.Forms
+{
+	public abstract class MainForm : NSWindowController, IMainForm, IFormMac, ITreeConnectionSource, IConnectionSourceMac
+	{
+		private static MainForm instance;
+
+		private readonly ConnectionListViewController navigation;
+		private readonly DashboardGroupViewController dashboard;
+		private readonly NSSplitView splitView;
+		private readonly NSTabView tabView;
+		private readonly NSTabViewItem dashboardTab;
+		protected readonly NSSearchField searchField;
+		private bool firstLoadDone;
+
+		protected MainForm(NSWindow window)
+			: base(window)
+		{
+			instance = this;
+
+			navigation = new ConnectionListViewController();
+			dashboard = new DashboardGroupViewController(navigation);
+
+			searchField = new NSSearchField(new CGRect(0, 0, 200, 22));
+			searchField.Activated += (sender, e) => ApplyFilter();
+
+			dashboardTab = new NSTabViewItem { Label = "Dashboard", View = dashboard.View };
+			tabView = new NSTabView(new CGRect(0, 0, 700, 600));
+			tabView.Add(dashboardTab);
+
+			splitView = new NSSplitView(new CGRect(0, 0, 1000, 600)) { IsVertical = true };
+			splitView.AddSubview(navigation.View);
+			splitView.AddSubview(tabView);
+
+			window.ContentView.AddSubview(searchField);
+			window.ContentView.AddSubview(splitView);
+		}
+
+		#region Static access
+
+		/// <summary>
+		/// The main window, or null before it is created.
+		/// </summary>
+		public static MainForm Instance
+		{
+			get { return instance; }
+		}
+
+		public static MainForm Current
+		{
+			get { return instance; }
+		}
+
+		public static bool MainFormCreated
+		{
+			get { return App.MainFormCreated; }
+		}
+
+		public static void ApplicationError(string message)
+		{
+			UIService.ShowErrorMessage(message);
+		}
+
+		public static bool Confirm(string message)
+		{
+			return UIService.ShowConfirmationMessage(message);
+		}
+
+		/// <summary>
+		/// Brings the main window back from the Dock or from hiding, maximized if asked.
+		/// </summary>
+		public static bool RestoreMainForm(IMainForm mainForm, bool forceMaximize)
+		{
+			var window = (mainForm as NSWindowController)?.Window;
+			if (window == null)
+			{
+				return false;
+			}
+
+			if (window.IsMiniaturized)
+			{
+				window.Deminiaturize(window);
+			}
+
+			if (forceMaximize && NSScreen.MainScreen != null)
+			{
+				window.SetFrame(NSScreen.MainScreen.VisibleFrame, true, true);
+			}
+
+			NSApplication.SharedApplication.ActivateIgnoringOtherApps(true);
+			window.MakeKeyAndOrderFront(window);
+			return true;
+		}
+
+		#endregion
+
+		#region Parts
+
+		public ConnectionListViewController Navigation
+		{
+			get { return navigation; }
+		}
+
+		public DashboardGroupViewController Dashboard
+		{
+			get { return dashboard; }
+		}
+
+		public NSTabView TabView
+		{
+			get { return tabView; }
+		}
+
+		public NSMenu ConnectionContextMenu
+		{
+			get { return navigation.View.Menu; }
+		}
+
+		public ITreeConnectionSource TreeSource
+		{
+			get { return this; }
+		}
+
+		IConnectionSource IMainForm.TreeSource
+		{
+			get { return this; }
+		}
+
+		public IForm[] MdiChildren
+		{
+			get { return EmbeddedViewManager.Children.OfType<IForm>().ToArray(); }
+		}
+
+		public NSWindowController ToForm()
+		{
+			return this;
+		}
+
+		#endregion
+
+		#region State
+
+		public string Filter
+		{
+			get { return searchField.StringValue; }
+			set { searchField.StringValue = value ?? string.Empty; }
+		}
+
+		public ViewMode SessionManagerViewMode { get; set; } = ViewMode.Tree;
+
+		public bool UseSilentRefresh { get; set; }
+
+		public bool DashboardVisible
+		{
+			get { return !dashboard.View.Hidden; }
+		}
+
+		#endregion
+
+		#region Start
+
+		/// <summary>
+		/// Forgets the entries loaded before the start ended, so that the first refresh loads them again.
+		/// </summary>
+		public void ResetFirstLoadedConnections()
+		{
+			firstLoadDone = false;
+		}
+
+		/// <summary>
+		/// Last step of the start, once the window shows: states of the menus and first load of the entries.
+		/// </summary>
+		public void FinalizeLoading()
+		{
+			if (!firstLoadDone && ConnectionManager.IsReadyOrOffline)
+			{
+				LoadAllConnectionView(false);
+			}
+
+			SetControlStates();
+			App.MainFormReady = true;
+		}
+
+		#endregion
+
+		#region IMainForm
+
+		public void ApplyFilter()
+		{
+			RefreshView(false);
+		}
+
+		public bool CanFocusFilter()
+		{
+			return Window != null && Window.IsVisible;
+		}
+
+		public void FocusFilter()
+		{
+			Window?.MakeFirstResponder(searchField);
+		}
+
+		public void CheckForUpdate()
+		{
+			Daldevel.Sparkle.SUUpdater.SharedUpdater.CheckForUpdates(this);
+		}
+
+		public void LoadAllConnectionView(bool saveState)
+		{
+			if (saveState)
+			{
+				SaveTreeState();
+			}
+
+			var connections = ConnectionManager.IsReadyOrOffline ? ConnectionManager.Connections : new Connection[0];
+			navigation.LoadConnections(FilterConnections(connections));
+			firstLoadDone = true;
+			SetControlStates();
+		}
+
+		public void RefreshAllConnectionView(bool saveState, bool checkOnline)
+		{
+			LoadAllConnectionView(saveState);
+			navigation.RefreshView(checkOnline);
+		}
+
+		public void RefreshView(bool checkOnline = false)
+		{
+			if (UseSilentRefresh)
+			{
+				return;
+			}
+
+			RefreshAllConnectionView(false, checkOnline);
+		}
+
+		public void RefreshDataSources()
+		{
+			RefreshSelectedDataSource();
+			LoadAllConnectionView(false);
+		}
+
+		public void RefreshSelectedDataSource()
+		{
+			if (Window != null && ConnectionManager.DataSource != null)
+			{
+				Window.Title = string.Format("{0} - {1}", ApplicationManager.ApplicationName, ConnectionManager.DataSource.Name);
+			}
+		}
+
+		public void RefreshRepositories()
+		{
+			LoadAllConnectionView(false);
+		}
+
+		public void SelectConnections(Connection connection)
+		{
+			navigation.SelectConnection(connection);
+		}
+
+		public void SelectDataSource(Guid dataSourceId)
+		{
+			ActionService.SelectDataSource(dataSourceId);
+			RefreshDataSources();
+		}
+
+		public void SetControlStates()
+		{
+			if (!App.SetControlStatesEnabled)
+			{
+				return;
+			}
+
+			App.MainMenuManager?.SetControlStates();
+		}
+
+		public void Lock()
+		{
+			Window?.OrderOut(this);
+		}
+
+		public bool Unlock()
+		{
+			if (LockService.IsLocked)
+			{
+				return false;
+			}
+
+			Window?.MakeKeyAndOrderFront(this);
+			return true;
+		}
+
+		public bool CanQuit()
+		{
+			return !OptionManager.Options.ConfirmExit
+				|| UIService.ShowConfirmationMessage(string.Format(Properties.MsgResources.DoYouWantToQuit, ApplicationManager.ApplicationName));
+		}
+
+		public void SaveOptions()
+		{
+			OptionManager.SaveOptions();
+		}
+
+		public void SaveTreeState()
+		{
+			OptionManager.SaveOptionExtension();
+		}
+
+		#endregion
+
+		#region Layout
+
+		public void ToggleDashboard()
+		{
+			dashboard.View.Hidden = !dashboard.View.Hidden;
+		}
+
+		public void ToggleDetails()
+		{
+			tabView.Hidden = !tabView.Hidden;
+		}
+
+		public void ToggleNavigation()
+		{
+			navigation.View.Hidden = !navigation.View.Hidden;
+		}
+
+		public void ReinitializeWindow()
+		{
+			splitView.AdjustSubviews();
+		}
+
+		public void ReinitializeSplitDetail()
+		{
+			splitView.AdjustSubviews();
+		}
+
+		public void UpdateDataSourceAndRepositoryLocation()
+		{
+			RefreshSelectedDataSource();
+		}
+
+		public void UpdateNavigationTabLocation()
+		{
+			splitView.AdjustSubviews();
+		}
+
+		public void SetToolbarItemsVisibility()
+		{
+			searchField.Hidden = !ConnectionManager.IsReadyOrOffline;
+		}
+
+		#endregion
+
+		#region IConnectionSource (the navigation's selection)
+
+		public Connection CurrentConnection => navigation.CurrentConnection;
+
+		public Connection[] CurrentConnections => navigation.CurrentConnections;
+
+		public Connection[] CurrentConnectionsWithGroups => navigation.CurrentConnectionsWithGroups;
+
+		public Connection CurrentConnectionWithGroup => navigation.CurrentConnectionWithGroup;
+
+		public Connection CurrentGroupConnection => navigation.CurrentGroupConnection;
+
+		public Connection CurrentFocusedConnection => navigation.CurrentFocusedConnection;
+
+		public string CurrentGroup => navigation.CurrentGroup;
+
+		public bool IsGroupSelected => navigation.IsGroupSelected;
+
+		public bool IsConnectionRootSelected => navigation.IsConnectionRootSelected;
+
+		public ConnectionRootType RootType => navigation.RootType;
+
+		public void NotifyCurrentConnectionListChanged()
+		{
+			navigation.NotifyCurrentConnectionListChanged();
+		}
+
+		public void SelectConnection(Connection connection, bool extendSelection = false)
+		{
+			navigation.SelectConnection(connection, extendSelection);
+		}
+
+		public void SelectConnections(Connection[] connections)
+		{
+			navigation.SelectConnections(connections);
+		}
+
+		public void SelectGroup(string groupName, ConnectionRootType connectionRootType)
+		{
+			navigation.SelectGroup(groupName, connectionRootType);
+		}
+
+		public void BeginRename()
+		{
+			navigation.BeginRename();
+		}
+
+		public void ExpandGroup(string groupName, ConnectionRootType connectionRootType)
+		{
+			navigation.ExpandGroup(groupName, connectionRootType);
+		}
+
+		#endregion
+
+		private Connection[] FilterConnections(Connection[] connections)
+		{
+			var filter = Filter;
+			if (string.IsNullOrEmpty(filter))
+			{
+				return connections;
+			}
+
+			return connections.Where(c => c.Name != null && c.Name.IndexOf(filter, StringComparison.OrdinalIgnoreCase) >= 0).ToArray();
+		}
+	}
+}

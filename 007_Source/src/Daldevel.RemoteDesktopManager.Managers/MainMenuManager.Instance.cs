@@ -1,0 +1,27 @@
+// The main menu of the running client, and the main window its items act on.
+using Daldevel.RemoteDesktopManager.Forms;
+using MainWindowController = global::RemoteDesktopManager.MainWindowController;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public partial class MainMenuManager
+	{
+		/// <summary>
+		/// The menu bar of the main window, once it is created.
+		/// </summary>
+		public static MainMenuManager Instance
+		{
+			get { return App.MainMenuManager; }
+		}
+
+		private static MainForm MainForm
+		{
+			get { return MainForm.Instance; }
+		}
+
+		private static MainWindowController ViewController
+		{
+			get { return App.FrmMain; }
+		}
+	}
+}

@@ -1,0 +1,166 @@
+// The running Mac client's user interface: creates the main window when UIService starts and holds the states
+// the services read from it (main window created/ready, batches of updates, view mode).
+using AppKit;
+using Client;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Forms;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
+using MainWindowController = global::RemoteDesktopManager.MainWindowController;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public static class App
+	{
+		private static MainWindowController frmMain;
+		private static int updateCount;
+		private static int disableSetControlStatesCount;
+		private static bool setControlStatesPending;
+
+		/// <summary>
+		/// Creates the main window: its menus, the navigation, the tabs and the dashboard.
+		/// </summary>
+		public static void Initialize()
+		{
+			if (frmMain == null)
+			{
+				frmMain = new MainWindowController();
+				MainFormCreated = true;
+			}
+
+			UIServiceInitialized = true;
+		}
+
+		public static MainWindowController FrmMain
+		{
+			get { return frmMain; }
+		}
+
+		public static MainMenuManager MainMenuManager
+		{
+			get { return frmMain?.MainMenuManager; }
+		}
+
+		public static ITreeList TreeViewRDM
+		{
+			get { return frmMain?.Navigation as ITreeList; }
+		}
+
+		public static bool AllPhasesInitialized
+		{
+			get { return ApplicationManager.AllPhasesInitialized; }
+		}
+
+		public static bool UIServiceInitialized { get; private set; }
+
+		public static bool MainFormCreated { get; set; }
+
+		public static bool MainFormReady { get; set; }
+
+		public static bool DisablePromptGoOffline { get; set; }
+
+		public static bool ShowGroupDetails
+		{
+			get { return OptionManager.Options.ShowDashboardSectionPane; }
+		}
+
+		public static bool IsMinimized
+		{
+			get { return frmMain?.Window != null && frmMain.Window.IsMiniaturized; }
+		}
+
+		public static ViewMode ViewMode
+		{
+			get { return MainWindowController.CurrentViewMode; }
+			set { MainWindowController.CurrentViewMode = value; }
+		}
+
+		/// <summary>
+		/// Menus refresh their states unless a batch of changes asked them to wait.
+		/// </summary>
+		public static bool SetControlStatesEnabled
+		{
+			get { return disableSetControlStatesCount == 0; }
+		}
+
+		/// <summary>
+		/// Starts a batch of changes: the main window refreshes once, at the matching EndUpdate.
+		/// </summary>
+		public static void BeginUpdate()
+		{
+			updateCount++;
+			if (frmMain != null)
+			{
+				frmMain.UseSilentRefresh = true;
+			}
+		}
+
+		public static void EndUpdate(bool checkOnline)
+		{
+			if (updateCount > 0)
+			{
+				updateCount--;
+			}
+
+			if (updateCount == 0 && frmMain != null)
+			{
+				frmMain.UseSilentRefresh = false;
+				frmMain.RefreshView(checkOnline);
+			}
+		}
+
+		public static void DisableSetControlStates()
+		{
+			disableSetControlStatesCount++;
+		}
+
+		public static void EnableSetControlStates(bool shouldSetControlStates)
+		{
+			if (disableSetControlStatesCount > 0)
+			{
+				disableSetControlStatesCount--;
+			}
+
+			setControlStatesPending |= shouldSetControlStates;
+			if (SetControlStatesEnabled && setControlStatesPending)
+			{
+				setControlStatesPending = false;
+				frmMain?.SetControlStates();
+			}
+		}
+
+		public static string GetAccessDeniedMessage(CanSaveResult result, bool includeMissingGroups)
+		{
+			return MsgResources.AccessDenied;
+		}
+
+		public static void HideWaitProgress()
+		{
+			WaitProgressWindowController.HideWaitProgress();
+		}
+
+		public static void RefreshView()
+		{
+			frmMain?.RefreshView(false);
+		}
+
+		/// <summary>
+		/// After a change of language: the window title and the menus take the new strings.
+		/// </summary>
+		public static void ResetLabels()
+		{
+			if (frmMain == null)
+			{
+				return;
+			}
+
+			frmMain.RefreshSelectedDataSource();
+			frmMain.SetControlStates();
+		}
+
+		public static bool RestoreApplication(IMainForm mainForm, bool forceMaximize)
+		{
+			return MainForm.RestoreMainForm(mainForm, forceMaximize);
+		}
+	}
+}

@@ -1,0 +1,66 @@
+// Conversions between .NET values and Foundation objects (strings, arrays, dates), beside Foundation as the callers use them.
+using System;
+using System.Linq;
+
+namespace Foundation
+{
+	public static class Extensions
+	{
+		public static NSString ToNSString(this string value)
+		{
+			return value == null ? null : new NSString(value);
+		}
+
+		public static NSObject[] ToManagedArray(this NSArray array)
+		{
+			return ToManagedArray<NSObject>(array);
+		}
+
+		public static T[] ToManagedArray<T>(this NSArray array) where T : NSObject
+		{
+			if (array == null)
+			{
+				return new T[0];
+			}
+
+			return array.OfType<T>().ToArray();
+		}
+
+		/// <summary>
+		/// The date in local time.
+		/// </summary>
+		public static DateTime ToDateTime(this NSDate date)
+		{
+			if (date == null)
+			{
+				return DateTime.MinValue;
+			}
+
+			var utc = DateTime.SpecifyKind((DateTime)date, DateTimeKind.Utc);
+			if (utc == DateTime.MinValue || utc == DateTime.MaxValue)
+			{
+				return DateTime.SpecifyKind(utc, DateTimeKind.Local);
+			}
+
+			return utc.ToLocalTime();
+		}
+
+		/// <summary>
+		/// A date without kind is taken as local time.
+		/// </summary>
+		public static NSDate ToNSDate(this DateTime date)
+		{
+			if (date.Kind == DateTimeKind.Unspecified)
+			{
+				date = DateTime.SpecifyKind(date, DateTimeKind.Local);
+			}
+
+			return (NSDate)date;
+		}
+
+		public static NSDate ToNSDate(this DateTime? date)
+		{
+			return date.HasValue ? date.Value.ToNSDate() : null;
+		}
+	}
+}
