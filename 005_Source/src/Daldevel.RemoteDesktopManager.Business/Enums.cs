@@ -8,6 +8,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 		AskToConfirm,
 		LocalShareDisplay,
 		VirtualDisplay,
+		SessionAskForShare,
+		SessionShare,
 	}
 
 	public enum AllowOffline
@@ -55,6 +57,33 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Dynamic,
 	}
 
+	public enum ClearTextPasswordMode
+	{
+		None,
+		Advanced,
+		Normal,
+	}
+
+	public enum CloseAllConnectionAction
+	{
+		Cancel,
+		CloseAll,
+		LogOff,
+		LogOffAll,
+		Popup,
+		Prompt,
+	}
+
+	public enum ConnectionCredentialMode
+	{
+		Database,
+		DpapiVault,
+		Embedded,
+		MyPersonalCredentials,
+		None,
+		PersonalCredentials,
+	}
+
 	public enum ConnectionDisplayMode
 	{
 		Auto,
@@ -69,6 +98,18 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Public_Window,
 		Tab,
 		Window,
+	}
+
+	public enum ConnectionStateType
+	{
+		Available,
+		CheckOut,
+		CheckedOut,
+		EditLocked,
+		Lock,
+		LockEdit,
+		Running,
+		RunningSession,
 	}
 
 	public enum ConnectionStatus
@@ -194,6 +235,21 @@ namespace Daldevel.RemoteDesktopManager.Business
 		VMWare = VMware,
 		Addon = AddOn,
 		Synchronization = Sync,
+		CitrixWeb,
+		DataSource,
+		FTPNative,
+		GoogleDrive,
+		IDrac,
+		ILO,
+		ITerm,
+		IntelAMT,
+		LogMeIn,
+		OneDrive,
+		ProxyServer,
+		S3,
+		SCP,
+		Splunk,
+		TFTP,
 	}
 
 	public enum ConnectionUserNameFormat
@@ -216,10 +272,26 @@ namespace Daldevel.RemoteDesktopManager.Business
 		ToContactConnectionType,
 	}
 
+	public enum CredentialCopyOptionMode
+	{
+		NoCredential,
+		NoPassword,
+	}
+
 	public enum CredentialHostResolvingSource
 	{
 		Local,
 		Owner,
+	}
+
+	public enum CredentialMode
+	{
+		DDVault,
+		PrivateVaultSearch,
+		PrivilegedAccount,
+		RDMCredentials,
+		Session,
+		SingleSessionCredentials,
 	}
 
 	public enum CredentialResolverConnectionType
@@ -236,6 +308,24 @@ namespace Daldevel.RemoteDesktopManager.Business
 		PMPro,
 		PromptForPassword,
 		SQLServer,
+		RandomOTPToken,
+		Template,
+	}
+
+	public enum CredentialSourceMode
+	{
+		Connection,
+		Inherit,
+		Linked,
+		Managed,
+		MergeWithSelectedCredentialEntry,
+		MyCredentials,
+		MySymon,
+		NoInteractiveUi,
+		PersonalCredentials,
+		PrivateVault,
+		Specify,
+		Vault,
 	}
 
 	public enum DataEntryConnectionType
@@ -266,9 +356,28 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Windows,
 	}
 
+	public enum DataSourceCategory
+	{
+		Database,
+	}
+
+	public enum DataSourceCategoryDetail
+	{
+		Database,
+	}
+
 	public enum DataSourceState
 	{
 		Offline,
+	}
+
+	[Flags]
+	public enum DataSourceUsage
+	{
+		Default = 1,
+		FullSupport = 2,
+		ReadWrite = 4,
+		SingleSource = 8,
 	}
 
 	public enum DefaultBoolean
@@ -295,6 +404,19 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Phonebook,
 		Url,
 		XmlRdp,
+		Certificate,
+		Default,
+		Excel,
+		HtmlEditor,
+		Image,
+		OneNote,
+		PDF,
+		PowerPoint,
+		RDD,
+		TextPlain,
+		TextRtf,
+		Visio,
+		Word,
 	}
 
 	public enum DocumentDataMode
@@ -309,11 +431,19 @@ namespace Daldevel.RemoteDesktopManager.Business
 		PrimarySource,
 		ReadOnly,
 		Url,
+		LocalFileBigIcon,
+		LocalFileWithDocumentBrowser,
+		StoredInDataSource,
 	}
 
 	public enum DoubleClickActions
 	{
 		OpenFirstConnection,
+	}
+
+	public enum EventSubscriptionType
+	{
+		None,
 	}
 
 	public enum FreeRDPCodecLevel
@@ -351,6 +481,21 @@ namespace Daldevel.RemoteDesktopManager.Business
 		sshMfc,
 	}
 
+	public enum FtpProxyType
+	{
+		None,
+		Http,
+		Socks4,
+		Socks5,
+	}
+
+	public enum FtpSecurityType
+	{
+		None,
+		Explicit,
+		ExplicitWithFallback,
+	}
+
 	public enum GroupConnectionType
 	{
 		Folder,
@@ -369,12 +514,32 @@ namespace Daldevel.RemoteDesktopManager.Business
 		ToGroupConnectionType,
 	}
 
+	public enum HtmlExportAppearance
+	{
+		Dark,
+		Default,
+		Light,
+	}
+
+	public enum HtmlExportMode
+	{
+		Classic,
+		List,
+		Report,
+		View,
+	}
+
 	public enum ITermProtocolType
 	{
 		Location,
 		Serial,
 		SSH,
 		Telnet,
+	}
+
+	public enum IntelAMTWebSecurityType
+	{
+		Verified,
 	}
 
 	public enum IntelligentCacheAction
@@ -407,6 +572,19 @@ namespace Daldevel.RemoteDesktopManager.Business
 		OnLocalComputer,
 		OnlyWhenInFullScreenMode,
 		OnRemoteComputer,
+		Remote,
+	}
+
+	public enum LocalLogRecordType
+	{
+		Default,
+		Dialog,
+		Top,
+	}
+
+	public enum MissingAddOnDirective
+	{
+		Ignore,
 	}
 
 	public enum OfflineAction
@@ -416,10 +594,62 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Edit,
 	}
 
+	public enum OfflineEngineType
+	{
+	}
+
+	public enum OfflineMode
+	{
+		Disabled,
+		Local,
+		None,
+		Offline,
+		OfflineNotSupported,
+		OfflineOnDemand,
+		Online,
+		PromptUser,
+		ReadOnly,
+		Remote,
+	}
+
+	public enum OfflineSecurity
+	{
+		DefaultSecurity,
+		EnhancedSecurity,
+	}
+
 	public enum OnePasswordWebHostMode
 	{
 		OnePasswordHost,
 		WebBrowserHost,
+	}
+
+	public enum OverrideMode
+	{
+		All,
+		Directories,
+		Global,
+		Hybrid,
+		JumpHost,
+		Local,
+	}
+
+	public enum PasswordHistoryHandlingMode
+	{
+		Disabled,
+	}
+
+	public enum PingOnlineMethod
+	{
+		LocalConnection,
+	}
+
+	public enum PrivateAttachmentType
+	{
+		Embedded,
+		HandbookImage,
+		None,
+		RdmInventory,
 	}
 
 	public enum PrivateKeyType
@@ -437,6 +667,12 @@ namespace Daldevel.RemoteDesktopManager.Business
 		PrivateKeyFile,
 		RDMConnection,
 		RSA_PrivateKeyString,
+	}
+
+	public enum PrivateVaultConnectionType
+	{
+		None,
+		DaldevelOnlineDrive,
 	}
 
 	public enum PrivateVaultGlobalAvailability
@@ -465,6 +701,20 @@ namespace Daldevel.RemoteDesktopManager.Business
 		SOCKS4A,
 		Socks5,
 		SOCKS5,
+	}
+
+	public enum PuttyMode
+	{
+		SSH,
+		Telnet,
+	}
+
+	public enum RDPClientSpec
+	{
+		AutoDetect,
+		NativeShell110,
+		RDP70,
+		Undefined,
 	}
 
 	public enum RDPEngineMac
@@ -503,6 +753,15 @@ namespace Daldevel.RemoteDesktopManager.Business
 		ControlKeyMask = Control,
 		AlternateKeyMask = Alt,
 		CommandKeyMask = Command,
+	}
+
+	public enum RDPLogOffMacroType
+	{
+		Alternative1,
+		Default,
+		Disconnect,
+		NoPassword,
+		PowerShell,
 	}
 
 	public enum RDPNetworkConnectionType
@@ -549,6 +808,24 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Amazon,
 	}
 
+	public enum SaveMode
+	{
+		Add,
+		Remove,
+		Update,
+	}
+
+	public enum SaveResult
+	{
+		AttachmentSizeError,
+		Fail,
+		Forbidden,
+		MaximumAttachmentSizeReached,
+		OK,
+		Success,
+		Valid,
+	}
+
 	public enum ScreenColor
 	{
 		_32,
@@ -565,6 +842,12 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Access,
 		Meeting,
 		Guest,
+	}
+
+	public enum ScreenConnectVersion
+	{
+		Auto,
+		ForceVersion5Or6,
 	}
 
 	public enum ScreenSize
@@ -595,10 +878,73 @@ namespace Daldevel.RemoteDesktopManager.Business
 		TextOnly,
 	}
 
+	public enum SecurityRoleDataSourceRight
+	{
+		AddChild,
+		AllowCheckInOthersCheckOut,
+		BuiltIn,
+		ConsoleUsage,
+		DataSourceCanAddTemplate,
+		DataSourceCanExecuteMacro,
+		DataSourceCanOverrideCheckOutCheckIn,
+		DataSourceCanViewLogs,
+		DataSourceSettings,
+		DataSourceUseConsoleTools,
+		DataSourceUseTools,
+		EditDataSourceSettings,
+		EditRootSettings,
+		EntryTemplateEdit,
+		Export,
+		ForceCheckInFrom,
+		Import,
+		Macros,
+		ManageLicense,
+		ManageRepositories,
+		ManageRoles,
+		ManageSecurityGroups,
+		ManageTemplates,
+		ManageUserSecurityGroup,
+		ManageUsers,
+		PasswordTemplateEdit,
+		ReadActivityLogs,
+		Reports,
+		Role,
+		RootEdit,
+		ShowAdvancedReporting,
+		Tools,
+		User,
+		Vault,
+		ViewDataSourceLog,
+		ViewDeletedItems,
+		ViewDeletedSession,
+		ViewLogs,
+		Web,
+	}
+
 	public enum SerializationMode
 	{
 		None,
 		Normal,
+	}
+
+	public enum ServerType
+	{
+		MySQL,
+	}
+
+	public enum ServerUserType
+	{
+		Builtin,
+		Custom,
+		Integrated,
+		SQLAuthentication,
+		SQLAuthenticationTwoFactors,
+		SQLUser,
+		Unknown,
+		Unsupported,
+		WindowsAuthentication,
+		WindowsIntegrated,
+		WindowsUser,
 	}
 
 	public enum SessionRecordingDirectoryMode
@@ -609,11 +955,24 @@ namespace Daldevel.RemoteDesktopManager.Business
 		InheritNCustomOption2,
 	}
 
+	public enum SessionToolConnectionType
+	{
+		MacroCommand,
+	}
+
 	public enum SoundHook
 	{
 		ToLocalComputer,
 		ToneFromThePC,
 		ToRemoteComputer,
+	}
+
+	public enum SqlServerLoginMode
+	{
+		AzureActiveDirectoryDefault,
+		AzureActiveDirectoryPassword,
+		Custom,
+		Windows,
 	}
 
 	public enum TeamViewerConnectionType
@@ -638,6 +997,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 		CreateCustomPalette,
 	}
 
+	public enum TerminalCopyMode
+	{
+		PlainText,
+	}
+
 	public enum TerminalLogMode
 	{
 		Formattedoutput,
@@ -648,6 +1012,25 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Default,
 		Append,
 		Prompt,
+	}
+
+	public enum TwoFactorAuthenticationType
+	{
+		AzureMFA,
+		Duo,
+		Email,
+		GoogleAuthenticator,
+		Sms,
+		Yubikey,
+	}
+
+	public enum UserRoamingSettingType
+	{
+		ConnectionOverrides,
+	}
+
+	public enum VNCApplication
+	{
 	}
 
 	public enum VNCEmbeddedType
