@@ -1,4 +1,5 @@
 // Stands in for the extension methods of Daldevel.Utils (strings, secure strings, collections, dictionaries).
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,6 +39,29 @@ namespace Daldevel.Utils
 		{
 			return StringUtils.ToSecureString(value);
 		}
+
+		/// <summary>The text ending with the given suffix (added when missing).</summary>
+		public static string EnsureTraillingString(this string value, string suffix)
+		{
+			value = value ?? string.Empty;
+			return string.IsNullOrEmpty(suffix) || value.EndsWith(suffix, StringComparison.Ordinal) ? value : value + suffix;
+		}
+
+		/// <summary>The GUID the text holds, or null when it holds none.</summary>
+		public static Guid? ToGuidNullable(this string value)
+		{
+			Guid guid;
+			return Guid.TryParse(value, out guid) ? guid : (Guid?)null;
+		}
+	}
+
+	public static class ObjectExtensions
+	{
+		/// <summary>The GUID the value holds (a Guid or its text), else Guid.Empty.</summary>
+		public static Guid ToGuid(this object value)
+		{
+			return StringUtils.ToGuid(value);
+		}
 	}
 
 	public static class SecureStringExtensions
@@ -73,6 +97,19 @@ namespace Daldevel.Utils
 		public static bool IsNullOrEmpty(this IEnumerable items)
 		{
 			return items == null || !items.GetEnumerator().MoveNext();
+		}
+
+		public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+		{
+			if (items == null)
+			{
+				return;
+			}
+
+			foreach (var item in items)
+			{
+				action(item);
+			}
 		}
 
 		public static void AddOrUpdate<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue value)

@@ -1,0 +1,25 @@
+// One criterion of an advanced search (the entry search or the multi-vault search), as the search editors fill it.
+using System;
+using Daldevel.RemoteDesktopManager;
+
+namespace Core
+{
+	public interface ISearchData
+	{
+		string Value { get; set; }
+
+		string CustomFieldTitle { get; set; }
+
+		SearchItemText ExpressionOption { get; set; }
+
+		bool CaseSensitive { get; set; }
+
+		bool BoolValue { get; set; }
+
+		DateTime? BeginDate { get; set; }
+
+		DateTime? EndDate { get; set; }
+
+		DateFilter DateFilter { get; set; }
+	}
+}
