@@ -352,7 +352,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 	public class MultiVaultSearchItemParameters
 	{
-		public List<string> Data { get; set; } = new List<string>();
+		public List<MultiVaultSearchItemData> Data { get; set; } = new List<MultiVaultSearchItemData>();
 
 		public bool IncludePrivateVault { get; set; }
 	}
