@@ -1,5 +1,4 @@
 using System;
-using Daldevel.RemoteDesktopManager.Data;
 using System.Xml.Serialization;
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Managers;

@@ -1,6 +1,4 @@
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Data;
-using Daldevel.RemoteDesktopManager.Data.Model;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {

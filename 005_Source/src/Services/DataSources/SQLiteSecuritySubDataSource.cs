@@ -1,11 +1,7 @@
 using System.Security.Cryptography;
 using MySql.Data.MySqlClient;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Settings;
-using Daldevel.RemoteDesktopManager.Tools;
-using Daldevel.RemoteDesktopManager.Data.Model;
 using System.Data.Common;
-using Daldevel.RemoteDesktopManager.Data.Common;
 using System.Data.SQLite;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources

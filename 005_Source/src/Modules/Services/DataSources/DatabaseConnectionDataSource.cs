@@ -4,13 +4,10 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Daldevel.NativeHelper;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Converters;
-using Daldevel.RemoteDesktopManager.Data;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Sparkle;
 using Newtonsoft.Json;
-using Daldevel.RemoteDesktopManager.Security;
 using Daldevel.DatabaseUpgrade;
 using IO = System.IO;
 

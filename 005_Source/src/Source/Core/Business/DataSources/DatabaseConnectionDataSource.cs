@@ -2,18 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
-using Daldevel.RemoteDesktopManager.Utils;
 using Daldevel.Utils;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.UI;
 using Daldevel.RemoteDesktopManager.Properties;
 using System.Windows.Forms;
 using Daldevel.DatabaseUpgrade;
 using System.Text.RegularExpressions;
-using Itenso.TimePeriod;
-using Daldevel.RemoteDesktopManager.Data;
 using System.Runtime.CompilerServices;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
