@@ -1,6 +1,8 @@
 // ISupportMessageResult: what the dialog behind UIService returns (SupportMessageResult in UIService implements it).
 namespace Core
 {
+	using Daldevel.RemoteDesktopManager.Business;
+
 	public interface ISupportMessageResult
 	{
 		bool Canceled { get; set; }

@@ -79,6 +79,12 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 	public partial class ConnectionEvents
 	{
+		public ConnectionEventInfo AfterConnectionEvent { get; set; }
+
+		public ConnectionEventInfo AfterDisconnectionEvent { get; set; }
+
+		public ConnectionEventInfo BeforeConnectionEvent { get; set; }
+
 		public int BeforeConnectionWOLPortScanTimeout { get; set; } = 1000;
 
 		public int BeforeConnectionWOLRetryCount { get; set; }
@@ -86,6 +92,21 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public ConnectionEvents Clone()
 		{
 			return SettingsCopy.Of(this);
+		}
+
+		public ConnectionEventInfo GetAfterConnectEvent()
+		{
+			return this.AfterConnectionEvent;
+		}
+
+		public ConnectionEventInfo GetAfterDisconnectEvent()
+		{
+			return this.AfterDisconnectionEvent;
+		}
+
+		public ConnectionEventInfo GetBeforeConnectEvent(bool late)
+		{
+			return this.BeforeConnectionEvent;
 		}
 	}
 

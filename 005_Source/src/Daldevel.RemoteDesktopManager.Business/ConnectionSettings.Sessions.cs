@@ -46,7 +46,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	[Serializable]
 	public partial class ConnectionEvents
 	{
-		public string AfterConnectionMode { get; set; } = string.Empty;
+		public AfterConnectionMacroMode AfterConnectionMode { get; set; }
 
 		public string AfterConnectionTypingMacro { get; set; } = string.Empty;
 
@@ -58,13 +58,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string AfterConnectionTypingMacroID { get; set; } = string.Empty;
 
-		public string AfterConnectionTypingMacroInitialDelay { get; set; } = string.Empty;
+		public int AfterConnectionTypingMacroInitialDelay { get; set; }
 
 		public string AfterConnectionTypingMacroPassword { get; set; } = string.Empty;
 
 		public string BeforeConnectionPassCode { get; set; } = string.Empty;
 
-		public string BeforeConnectionPowerOnMode { get; set; } = string.Empty;
+		public BeforeConnectionPowerOnMode BeforeConnectionPowerOnMode { get; set; }
 
 		public string BeforeConnectionPromptMessage { get; set; } = string.Empty;
 
@@ -247,6 +247,20 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string PMProResourceName { get; set; } = string.Empty;
 
 		public string PMProWebUrl { get; set; } = string.Empty;
+
+		public string PrivateKeyData { get; set; } = string.Empty;
+
+		public string PrivateKeyFileName { get; set; } = string.Empty;
+
+		public string PrivateKeyOverridePassword { get; set; } = string.Empty;
+
+		public string PrivateKeyOverrideUsername { get; set; } = string.Empty;
+
+		public string PrivateKeyPassPhrase { get; set; } = string.Empty;
+
+		public bool PrivateKeyPromptForPassPhrase { get; set; }
+
+		public PrivateKeyType PrivateKeyType { get; set; }
 
 		public string PassPortalEndPoint { get; set; } = string.Empty;
 
@@ -678,9 +692,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string ProxyPassword { get; set; } = string.Empty;
 
-		public string ProxyPort { get; set; } = string.Empty;
+		public int ProxyPort { get; set; }
 
-		public ProxyMode? ProxyType { get; set; }
+		public FtpProxyType ProxyType { get; set; }
 
 		public string ProxyUserName { get; set; } = string.Empty;
 

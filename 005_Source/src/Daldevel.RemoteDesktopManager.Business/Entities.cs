@@ -34,6 +34,23 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 		Advanced,
 	}
 
+	// One saved version of an entry in the history of the data source.
+	[Serializable]
+	public class ConnectionHistoryEntity
+	{
+		public Guid ConnectionID { get; set; }
+
+		public Guid ID { get; set; }
+
+		public DateTime ModifiedDate { get; set; }
+
+		public string ModifiedUsername { get; set; }
+
+		public string Name { get; set; }
+
+		public bool SharedTemplate { get; set; }
+	}
+
 	[Serializable]
 	public class ConnectionLogEntity
 	{
@@ -86,6 +103,24 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 		public string Name { get; set; }
 	}
 
+	// A user of the data source and whether a license of a given serial is assigned to the user.
+	[Serializable]
+	public class LicenseAssignmentEntity
+	{
+		public bool HasActiveLicenseForSameProduct { get; set; }
+
+		public bool IsMember { get; set; }
+
+		public string Serial { get; set; }
+
+		public string UserName { get; set; }
+	}
+
+	// What the Duo two-factor prompt gives back to the login of a Devolutions Server source.
+	public class RDMSLoginInfo
+	{
+	}
+
 	[Serializable]
 	public class RepositoryEntity
 	{
@@ -107,6 +142,17 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 		public UserAccountEntity UserAccount { get; set; } = new UserAccountEntity();
 
 		public UserSecurityEntity UserSecurity { get; set; } = new UserSecurityEntity();
+	}
+
+	// A user of the data source and whether the user is a member of a given role.
+	[Serializable]
+	public class RoleAssignment
+	{
+		public bool IsAdministrator { get; set; }
+
+		public bool IsMember { get; set; }
+
+		public string UserName { get; set; }
 	}
 
 	[Serializable]

@@ -12,6 +12,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 		SessionShare,
 	}
 
+	public enum AfterConnectionMacroMode
+	{
+		None,
+		CustomMacro,
+		SavedMacro,
+	}
+
 	public enum AllowOffline
 	{
 		Read,
@@ -45,6 +52,12 @@ namespace Daldevel.RemoteDesktopManager.Business
 	public enum AvailableVNCAuthentificationType
 	{
 		GetItem,
+	}
+
+	public enum BeforeConnectionPowerOnMode
+	{
+		None,
+		WOL,
 	}
 
 	public enum CheckOutCommentMode
@@ -507,13 +520,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Workstation,
 	}
 
-	public enum GroupConnectionTypeDescriptor
-	{
-		ConnectionType,
-		Name,
-		ToGroupConnectionType,
-	}
-
 	public enum HtmlExportAppearance
 	{
 		Dark,
@@ -556,7 +562,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Auto,
 		IPv4,
 		IPv6,
-		ToNetworkFamilyHint,
 	}
 
 	public enum JumpDesktopProtocol
@@ -707,6 +712,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		SSH,
 		Telnet,
+	}
+
+	public enum RDMOSubscriptionType
+	{
+		Standard,
+		Pro,
+		Enterprise,
 	}
 
 	public enum RDPClientSpec

@@ -9,6 +9,6 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public interface IQuickConnectService : IService
 	{
-		bool QuickConnect(Managers.QuickConnectParameter parameter);
+		bool QuickConnect(Services.Managers.QuickConnectParameter parameter);
 	}
 }

@@ -52,6 +52,20 @@ namespace Daldevel.RemoteDesktopManager
 		UserName,
 	}
 
+	public enum CredentialRepositoryDestination
+	{
+		None,
+		Default,
+		CopyElement,
+		DataEntry,
+		ExternalSource,
+		Gateway,
+		OriginalDataSource,
+		Proxy,
+		SendKey,
+		VPN,
+	}
+
 	public enum CredentialResolveMode
 	{
 		Ask,
@@ -60,6 +74,7 @@ namespace Daldevel.RemoteDesktopManager
 		Dynamic,
 		Force,
 		FullHost,
+		UserCredentialIfRequired,
 		ViewPassword,
 	}
 

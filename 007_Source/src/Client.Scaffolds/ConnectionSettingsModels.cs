@@ -1113,7 +1113,7 @@ namespace Client.Scaffolds
 
 		[Export("ProxyPort")]
 		[Export("proxyPort")]
-		public string ProxyPort
+		public int ProxyPort
 		{
 			get { return this.GoogleDriveConnection.ProxyPort; }
 			set { this.Change("ProxyPort", () => this.GoogleDriveConnection.ProxyPort = value); }
