@@ -106,7 +106,7 @@ namespace Daldevel.RemoteDesktopManager
             base.AwakeFromNib();
 
 
-            this.LoginEnabled = this.ConnectionModel.CredentialSourceModeValue != null && this.ConnectionModel.CredentialSourceModeValue.Value == CredentialSourceMode.Connection;
+            this.LoginEnabled = this.ConnectionModel.CredentialSourceModeValue != null && this.ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.Connection;
 
             this.ConnectionModel.AddObserver(this, A.c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(2898).ToNSString(), NSKeyValueObservingOptions.New, IntPtr.Zero);
             this.ConnectionModel.IDrac.AddObserver(this, A.c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(49275), NSKeyValueObservingOptions.New, IntPtr.Zero);

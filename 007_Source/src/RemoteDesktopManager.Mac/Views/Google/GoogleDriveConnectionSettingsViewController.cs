@@ -112,7 +112,7 @@ namespace Daldevel.RemoteDesktopManager
             pvProxyPassword.TextField.Bind(new NSString("RemoteDesktopManager2.googleDrive.password"), ConnectionModel.GoogleDrive, "ProxyPassword", ObjectHelper.NSDictionaryEmpty);
             pvProxyPassword.Bind(new NSString("externalPasswordAlert"), this, "loginEnabled", ObjectHelper.NSDictionaryEmpty);
 
-            _loginEnabled = ConnectionModel.CredentialSourceModeValue != null && ConnectionModel.CredentialSourceModeValue.Value == CredentialSourceMode.MySymon;
+            _loginEnabled = ConnectionModel.CredentialSourceModeValue != null && ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.MySymon;
 
             ConnectionModel.AddObserver(this, new NSString("CredentialSourceModeValue"), NSKeyValueObservingOptions.New, IntPtr.Zero);
 

@@ -278,10 +278,10 @@ namespace Daldevel.RemoteDesktopManager
             CredentialDynamicConnectionID = ConnectionModel.CredentialConnectionID;
 
             oldCredentialManaged =
-                ConnectionModel.CredentialSourceModeValue != null && ConnectionModel.CredentialSourceModeValue.Value == CredentialSourceMode.Managed;
+                ConnectionModel.CredentialSourceModeValue != null && ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.Managed;
 
             PrivateVaultSearch =
-                ConnectionModel.CredentialSourceModeValue != null && ConnectionModel.CredentialSourceModeValue.Value == CredentialSourceMode.PrivateVault;
+                ConnectionModel.CredentialSourceModeValue != null && ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.PrivateVault;
 
             UpdateCredentialsMode();
             ConnectionModel.AddObserver(this, "CredentialSourceModeInt".ToNSString(), NSKeyValueObservingOptions.Initial, IntPtr.Zero);
@@ -316,24 +316,24 @@ namespace Daldevel.RemoteDesktopManager
             {
                 if (control == ConnectionModel)
                 {
-                    bool managedCredentialChecked = ConnectionModel != null && ConnectionModel.CredentialSourceModeValue != null && this.ConnectionModel.CredentialSourceModeValue.Value == CredentialSourceMode.Managed;
+                    bool managedCredentialChecked = ConnectionModel != null && ConnectionModel.CredentialSourceModeValue != null && this.ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.Managed;
                     this.ShowEmbeddedCredentials = managedCredentialChecked && this.oldCredentialManaged;
                     this.ShowSetEmbeddedCredentials = managedCredentialChecked && !this.oldCredentialManaged;
 
                     UpdateCredentialsMode();
 
-                    this.ShowSelectFromList = ConnectionModel.CredentialSourceModeValue.Value == CredentialSourceMode.Linked &&
+                    this.ShowSelectFromList = ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.Linked &&
                                               Kernel.CredentialTypeService.SupportCredentialDynamicValue(this.ConnectionModel.CredentialConnectionID, false) 
                                               && CredentialDynamicConnectionID == ConnectionModel.CredentialConnectionID;
 
-                    this.PrivateVaultSearch = ConnectionModel.CredentialSourceModeValue != null && ConnectionModel.CredentialSourceModeValue.Value == CredentialSourceMode.PrivateVault;
+                    this.PrivateVaultSearch = ConnectionModel.CredentialSourceModeValue != null && ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.PrivateVault;
 
                     if (keyPath == "CredentialConnectionID")
                     {
                         CredentialDynamicConnectionID = ConnectionModel.CredentialConnectionID;
                     }
 
-                    this.ShowMyCredentials = ConnectionModel.CredentialSourceModeValue.Value == CredentialSourceMode.MyCredentials;
+                    this.ShowMyCredentials = ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.MyCredentials;
 
                     UpdateMyCredentials();
                     UpdateDynamicCredentialsParameters();
@@ -414,7 +414,7 @@ namespace Daldevel.RemoteDesktopManager
         {
             Business.Connection[] credentialsList;
 
-            if (this.ConnectionModel.CredentialSourceModeValue.Value == CredentialSourceMode.Linked)
+            if (this.ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.Linked)
             {
                 credentialsList = Kernel.ConnectionService.CredentialsAndCredentialDataEntries;
             }
@@ -428,7 +428,7 @@ namespace Daldevel.RemoteDesktopManager
 
             if (connection != null) //If a cred was selected
             {
-                if (ConnectionModel.CredentialSourceModeValue.Value == CredentialSourceMode.Linked)
+                if (ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.Linked)
                 {
                     ConnectionModel.CredentialConnection = new ConnectionModel(connection);
                 }
@@ -614,7 +614,7 @@ namespace Daldevel.RemoteDesktopManager
 
         private void UpdateCredentialsMode()
         {
-            bool isEmbedded = this.ConnectionModel != null && this.ConnectionModel.CredentialSourceModeValue != null && this.ConnectionModel.CredentialSourceModeValue.Value == CredentialSourceMode.Linked;
+            bool isEmbedded = this.ConnectionModel != null && this.ConnectionModel.CredentialSourceModeValue != null && this.ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.Linked;
 
             ShowCredentialsGroup = isEmbedded && this.ConnectionModel.CredentialConnectionID == new Guid().ToString();
             ShowCredentialsPopup = isEmbedded;
@@ -627,7 +627,7 @@ namespace Daldevel.RemoteDesktopManager
 
         private void UpdateMyCredentials()
         {
-            this.ShowPersonalCredentials = this.ConnectionModel != null && this.ConnectionModel.CredentialSourceModeValue != null && this.ConnectionModel.CredentialSourceModeValue.Value == CredentialSourceMode.PersonalCredentials;
+            this.ShowPersonalCredentials = this.ConnectionModel != null && this.ConnectionModel.CredentialSourceModeValue != null && this.ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.PersonalCredentials;
         }
 
         #endregion

@@ -65,7 +65,7 @@ namespace Daldevel.RemoteDesktopManager
         {
             get
             {
-                return !this.BatchEdit && this.ConnectionModel.CredentialSourceModeValue != null && this.ConnectionModel.CredentialSourceModeValue.Value == CredentialSourceMode.NoInteractiveUi;
+                return !this.BatchEdit && this.ConnectionModel.CredentialSourceModeValue != null && this.ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.NoInteractiveUi;
             }
         }
 
