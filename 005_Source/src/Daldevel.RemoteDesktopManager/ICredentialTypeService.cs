@@ -8,7 +8,7 @@ namespace Daldevel.RemoteDesktopManager
 		CredentialResolverConnectionTypeDescriptor[] Descriptors { get; }
 		CredentialDynamicParameterBrowseResult BrowseDynamicValue(Connection connection, Connection credentialConnection, string parameterName, string parameterValue);
 		CredentialResolverConnectionTypeDescriptor Find(Connection connection);
-		Connection GetCredentialResolved(Connection connection, string credentialConnectionID, CredentialRepositoryDestination destination, CredentialResolveMode resolveMode);
+		CredentialInfo GetCredentialResolved(Connection connection, string credentialConnectionID, CredentialRepositoryDestination destination, CredentialResolveMode resolveMode);
 		Connection GetInheritedCredentialConnection(Connection connection);
 		void PrepareCredentials(Connection connection, string credentialConnectionID, CredentialRepositoryDestination destination, Connection parentConnection, CredentialResolveMode resolveMode);
 		bool SupportCredentialDynamicValue(string connectionSubType, bool isBrowse);

@@ -7,7 +7,7 @@ namespace Daldevel.RemoteDesktopManager
 
 		bool IsAllowed { get; set; }
 
-		RDMSLoginInfo LoginInfo { get; set; }
+		Business.Entities.RDMSLoginInfo LoginInfo { get; set; }
 
 		string Passcode { get; set; }
 	}

@@ -1,6 +1,7 @@
 // IOnePasswordService: the service interface that OnePasswordService implements and callers reach through Kernel.OnePasswordService.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
+using OnePassword;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -74,7 +74,7 @@ namespace Daldevel.RemoteDesktopManager
 		string ShowSelectPasswordVaultManagerEntry();
 		ISelectPleasantPasswordServerEntry ShowSelectPleasantPasswordServerEntry(CredentialsConnection connection);
 		ISelectPMProEntry ShowSelectPMProEntry(CredentialsConnection connection);
-		ReportDescriptor ShowSelectReport();
+		Business.ReportDescriptor ShowSelectReport();
 		int ShowSelectScreenDisplay(Core.DataTable dataTable);
 		ISharePasswordResult ShowSharePasswordPrompt();
 		ISkipStopReplaceResult ShowSkipStopReplace(string name, bool showApplyToAll);
@@ -112,7 +112,7 @@ namespace Daldevel.RemoteDesktopManager
 		void ShowSelectExportMode(bool isXml, string fileName, Action<IExportModeResult> processResult, IWindow window);
 		string ShowSelectFromStringList(string header, string headerTitle, string[] list);
 		ISelectOnePasswordEntryResult ShowSelectOnePasswordEntry(CredentialsConnection credentialsConnection);
-		ISelectOnePasswordEntryResult ShowSelectOnePasswordEntry(string database, Keychain keyChain);
+		ISelectOnePasswordEntryResult ShowSelectOnePasswordEntry(string database, OnePassword.Keychain keyChain);
 		ISelectOnePasswordWebEntryResult ShowSelectOnePasswordWebEntry(OnePassword.Vault[] vaults);
 		ISelectPassPortalEntryResult ShowSelectPassPortalEntry(string url, string username, string password, string passphrase, PassPortalRequestUserResult requestUserResult);
 		ConnectionPlayList ShowEditPlayList(ConnectionPlayList playList);

@@ -6,7 +6,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public interface IVPNService : IBaseConnectionTypeService
 	{
-		Daldevel.RemoteDesktopManager.Business.VPNTypeDescriptors.VPNTypeDescriptor Find(VPNApplication connectionType, string connectionSubType);
+		Daldevel.RemoteDesktopManager.Business.VPNTypeDescriptors.VPNTypeDescriptor Find(Business.VPNApplication connectionType, string connectionSubType);
 		Daldevel.RemoteDesktopManager.Business.VpnResult OpenVPN(Daldevel.RemoteDesktopManager.Business.Connection connection);
 	}
 }

@@ -6,7 +6,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public interface IVariableService : IService
 	{
-		IDictionary<string, string> EnvironmentVariables { get; }
+		EnvironmentVariable[] EnvironmentVariables { get; }
 		List<Variable> Variables { get; }
 		Connection ApplyVariables(bool forceResolve, bool promptForValues, Connection connection);
 		string ExpandVariables(string value);

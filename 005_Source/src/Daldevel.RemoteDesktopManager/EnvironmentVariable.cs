@@ -1,0 +1,22 @@
+// EnvironmentVariable: a variable of the process environment as the variable pickers list it (%NAME% and its value here).
+namespace Daldevel.RemoteDesktopManager
+{
+	public class EnvironmentVariable
+	{
+		public EnvironmentVariable(string name, string example)
+		{
+			Name = name;
+			Example = example;
+		}
+
+		/// <summary>
+		/// The name as a field holds it, %NAME%.
+		/// </summary>
+		public string Name { get; private set; }
+
+		/// <summary>
+		/// Its value on this computer.
+		/// </summary>
+		public string Example { get; private set; }
+	}
+}

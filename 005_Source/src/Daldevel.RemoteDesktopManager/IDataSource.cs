@@ -1,0 +1,16 @@
+// IDataSource: a data source as the offline cache and the system messages see it (every BaseConnectionDataSource).
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business.DataSources
+{
+	public interface IDataSource
+	{
+		Guid ID { get; }
+
+		string Name { get; }
+
+		bool IsOffline { get; }
+
+		DataSourceSettings GetDataSourceSettings();
+	}
+}
