@@ -91,6 +91,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 	[Serializable]
 	public class CredentialInfo
 	{
+		public string Description { get; set; }
+
 		public string Domain { get; set; }
 
 		public bool IsEmpty

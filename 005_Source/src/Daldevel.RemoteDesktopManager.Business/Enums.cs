@@ -1091,12 +1091,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Standard,
 	}
 
-	public enum WebBrowserApplication
-	{
-		ApplicationDefault,
-		Undefined,
-	}
-
 	public enum WebBrowserSubApplication
 	{
 		Default,
