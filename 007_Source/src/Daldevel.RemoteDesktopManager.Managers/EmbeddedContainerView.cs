@@ -1,4 +1,6 @@
 // The tab container of one embedded view, kept in EmbeddedViewManager's list of opened tabs.
+using System;
+using System.Linq;
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Forms;
@@ -16,6 +18,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			Image = image;
 			UndockedWindow = undockedWindow;
 			StandardTitle = embeddedView.Text;
+			StartTime = DateTime.Now;
 		}
 
 		#region Properties
@@ -53,6 +56,26 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public string Text
 		{
 			get { return string.IsNullOrEmpty(CustomTitle) ? StandardTitle : CustomTitle; }
+		}
+
+		public DateTime StartTime { get; private set; }
+
+		public bool HasEmbeddedView
+		{
+			get { return EmbeddedView != null; }
+		}
+
+		public string Title
+		{
+			get { return Text; }
+		}
+
+		/// <summary>
+		/// The place of the tab among the opened ones.
+		/// </summary>
+		public int Index
+		{
+			get { return Array.IndexOf(EmbeddedViewManager.Children, this); }
 		}
 
 		/// <summary>

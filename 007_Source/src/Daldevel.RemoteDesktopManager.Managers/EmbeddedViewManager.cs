@@ -8,6 +8,7 @@ using Core.Graphics;
 using CoreGraphics;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+using Daldevel.RemoteDesktopManager.Services;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -67,9 +68,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			get { return ConnectionCount > 0; }
 		}
 
-		public static Connection[] EmbeddedConnectionsConnected
+		public static IEmbeddedConnectionConnected[] EmbeddedConnectionsConnected
 		{
-			get { return Children.Where(c => c.IsEmbeddedConnection && c.IsConnected && c.Connection != null).Select(c => c.Connection).ToArray(); }
+			get { return Children.Where(c => c.IsEmbeddedConnection && c.IsConnected && c.Connection != null).Cast<IEmbeddedConnectionConnected>().ToArray(); }
 		}
 
 		/// <summary>
@@ -233,14 +234,22 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		#region Find and focus
 
-		public static IEmbeddedContainerView GetEmbeddedView(Connection connection)
+		/// <summary>
+		/// The view of the first tab opened on the entry (null when none is).
+		/// </summary>
+		public static IEmbeddedView GetEmbeddedView(Connection connection)
 		{
-			return connection == null ? null : Children.FirstOrDefault(c => c.Connection != null && c.Connection.ID == connection.ID);
+			var container = connection == null ? null : Children.FirstOrDefault(c => c.Connection != null && c.Connection.ID == connection.ID);
+			return container != null ? container.EmbeddedView : null;
 		}
 
-		public static IEmbeddedContainerView GetEmbeddedView(EmbeddedConnectionResult embeddedConnectionResult)
+		/// <summary>
+		/// The view of the tab that an opening of an entry made.
+		/// </summary>
+		public static IEmbeddedView GetEmbeddedView(EmbeddedConnectionResult embeddedConnectionResult)
 		{
-			return embeddedConnectionResult == null ? null : Children.FirstOrDefault(c => ReferenceEquals(c, embeddedConnectionResult.EmbeddedContainer));
+			var container = embeddedConnectionResult == null ? null : Children.FirstOrDefault(c => ReferenceEquals(c, embeddedConnectionResult.EmbeddedContainer) || ReferenceEquals(c.EmbeddedView.ConnectionResult, embeddedConnectionResult));
+			return container != null ? container.EmbeddedView : null;
 		}
 
 		/// <summary>

@@ -4,19 +4,15 @@ using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-	public interface IEmbeddedView
+	public interface IEmbeddedView : IBaseEmbeddedView
 	{
 		string Text { get; set; }
-
-		Connection Connection { get; }
 
 		EmbeddedConnectionResult ConnectionResult { get; }
 
 		IFormConnectionContainer EmbeddedContainer { get; set; }
 
 		bool CanClose { get; }
-
-		bool IsConnected { get; }
 
 		bool Setup(Connection connection, OpenConnectionMode openConnectionMode);
 

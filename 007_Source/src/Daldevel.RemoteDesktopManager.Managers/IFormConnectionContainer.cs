@@ -2,6 +2,7 @@
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Forms;
+using Daldevel.RemoteDesktopManager.Services;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -33,8 +34,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
 	/// <summary>
 	/// A tab container shown in the main window or in an undocked window.
 	/// </summary>
-	public interface IEmbeddedContainerView : IFormConnectionContainer
+	public interface IEmbeddedContainerView : IFormConnectionContainer, IEmbeddedConnectionConnected
 	{
+		new Connection Connection { get; }
+
+		new bool IsConnected { get; }
+
+		new OpenConnectionMode OpenConnectionMode { get; }
+
 		bool IsEmbeddedConnection { get; }
 
 		UndockedContainerWindowController UndockedWindow { get; }
