@@ -63,11 +63,14 @@ namespace Daldevel.RemoteDesktopManager.Business
 	public enum CheckOutCommentMode
 	{
 		Commentless,
+		Required,
 	}
 
 	public enum CheckOutMode
 	{
 		Dynamic,
+		Manual,
+		Automatic,
 	}
 
 	public enum ClearTextPasswordMode

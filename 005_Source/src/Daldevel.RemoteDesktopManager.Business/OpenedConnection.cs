@@ -1,0 +1,24 @@
+// One line of the opened sessions list: the session, its entry, its title, when and how it was opened.
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public enum ExecutionMode
+	{
+		Normal,
+		AnonymousSession,
+	}
+
+	public class OpenedConnection
+	{
+		public Guid ConnectionID { get; set; }
+
+		public string ID { get; set; }
+
+		public string OpenedMode { get; set; }
+
+		public DateTime StartTime { get; set; }
+
+		public string Title { get; set; }
+	}
+}

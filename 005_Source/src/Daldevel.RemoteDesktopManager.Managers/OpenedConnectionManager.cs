@@ -1,0 +1,155 @@
+// OpenedConnectionManager: the sessions opened in this run, as watchers, until they end or are closed.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static class OpenedConnectionManager
+	{
+		private static readonly List<ConnectionWatcher> watchers = new List<ConnectionWatcher>();
+
+		/// <summary>The navigation shows the opened sessions.</summary>
+		public static bool IsCurrent { get; set; }
+
+		public static Connection LastOpenConnection { get; private set; }
+
+		public static OpenedConnection[] OpenedConnections
+		{
+			get
+			{
+				return Watchers.Select(w => new OpenedConnection
+				{
+					ConnectionID = w.Connection != null ? w.Connection.ID : Guid.Empty,
+					ID = w.Connection != null ? w.Connection.ID.ToString() : w.ID.ToString(),
+					Title = w.Connection != null ? w.Connection.Name : string.Empty,
+					StartTime = w.ConnectionResult.OpenedDate,
+					OpenedMode = w.ConnectionResult.OpenConnectionMode.ToString(),
+				}).ToArray();
+			}
+		}
+
+		private static ConnectionWatcher[] Watchers
+		{
+			get
+			{
+				lock (watchers)
+				{
+					watchers.RemoveAll(w => w.IsClosed);
+					return watchers.ToArray();
+				}
+			}
+		}
+
+		public static void AddOpenedConnection(ConnectionWatcher watcher)
+		{
+			if (watcher == null || watcher.ConnectionResult == null)
+				return;
+
+			lock (watchers)
+			{
+				watchers.Add(watcher);
+			}
+
+			LastOpenConnection = watcher.Connection;
+		}
+
+		public static void ClearLastOpenConnection()
+		{
+			LastOpenConnection = null;
+		}
+
+		// Closes the sessions of the entry (or the session) with this ID.
+		public static void Close(Guid id)
+		{
+			foreach (var watcher in Watchers.Where(w => w.ID == id || (w.Connection != null && w.Connection.ID == id)))
+				watcher.Close();
+
+			lock (watchers)
+			{
+				watchers.RemoveAll(w => w.IsClosed);
+			}
+		}
+
+		public static ConnectionWatcher Find(Guid id)
+		{
+			return Watchers.FirstOrDefault(w => w.ID == id) ?? Watchers.FirstOrDefault(w => w.Connection != null && w.Connection.ID == id);
+		}
+
+		public static bool HasOpenedConnectionOnClose()
+		{
+			return Watchers.Length > 0;
+		}
+
+		// A session opened from one of the entries in this folder (or its sub-folders).
+		public static bool HasOpenedSubConnection(Connection connection)
+		{
+			if (connection == null || string.IsNullOrEmpty(connection.Group))
+				return false;
+
+			var folder = connection.Group;
+			return Watchers.Any(w => w.Connection != null && w.Connection.ID != connection.ID
+				&& (w.Connection.Group == folder || w.Connection.Group.StartsWith(folder + "\\", StringComparison.OrdinalIgnoreCase)));
+		}
+
+		public static bool IsAnonymousOpened()
+		{
+			return Watchers.Any(w => w.ExecutionMode == ExecutionMode.AnonymousSession);
+		}
+
+		public static bool IsOpened(Connection connection)
+		{
+			return connection != null && Watchers.Any(w => w.Connection != null && w.Connection.ID == connection.ID);
+		}
+
+		public static bool IsOpenedEmbedded(Connection connection)
+		{
+			return connection != null && Watchers.Any(w => w.IsEmbedded && w.Connection != null && w.Connection.ID == connection.ID);
+		}
+
+		// Opens the entry in the given execution mode; the action runs once it is open.
+		public static void OpenConnection(Connection connection, ExecutionMode mode, Action opened)
+		{
+			var result = ConnectionManager.OpenConnection(connection, new OpenConnectionParameter(OpenConnectionMode.Default));
+			if (result == null)
+				return;
+
+			var watcher = Find(result.ID);
+			if (watcher != null)
+				watcher.ExecutionMode = mode;
+
+			opened?.Invoke();
+		}
+
+		public static void Terminate()
+		{
+			foreach (var watcher in Watchers)
+				watcher.Close();
+
+			lock (watchers)
+			{
+				watchers.Clear();
+			}
+		}
+
+		// The entry was saved: the sessions keep the new copy.
+		public static void UpdateConnectionInfo(Connection connection)
+		{
+			if (connection == null)
+				return;
+
+			foreach (var watcher in Watchers.Where(w => w.Connection != null && w.Connection.ID == connection.ID))
+				watcher.ConnectionResult.Connection = connection;
+		}
+
+		public static void UpdateOpenedConnections()
+		{
+			lock (watchers)
+			{
+				watchers.RemoveAll(w => w.IsClosed);
+			}
+		}
+	}
+}
