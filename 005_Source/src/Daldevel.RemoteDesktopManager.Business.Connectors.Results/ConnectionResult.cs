@@ -59,5 +59,17 @@ namespace Daldevel.RemoteDesktopManager.Business.Connectors.Results
         public bool CancelOpenConnection { get; set; }
 
         #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// Gives the result an ID of its own (a host opening one of its entries reports it as a new session).
+        /// </summary>
+        public void NewID()
+        {
+            ID = Guid.NewGuid();
+        }
+
+        #endregion
     }
 }

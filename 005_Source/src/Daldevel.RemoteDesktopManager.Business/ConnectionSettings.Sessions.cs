@@ -18,7 +18,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		public string Url { get; set; } = string.Empty;
 
-		public string WebBrowserApplication { get; set; } = string.Empty;
+		public WebBrowserApplication WebBrowserApplication { get; set; }
 	}
 
 	[Serializable]
@@ -740,15 +740,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 	[Serializable]
 	public partial class IDracConnection
 	{
-		public bool AutoFillLogin { get; set; }
-
-		public string AutoFillTimer { get; set; } = string.Empty;
-
-		public bool AutoSubmit { get; set; }
+		public int AutoFillTimer { get; set; }
 
 		public string Url { get; set; } = string.Empty;
 
-		public string WebBrowserApplication { get; set; } = string.Empty;
+		public WebBrowserApplication WebBrowserApplication { get; set; }
 	}
 
 	[Serializable]
@@ -756,7 +752,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		public string Url { get; set; } = string.Empty;
 
-		public string WebBrowserApplication { get; set; } = string.Empty;
+		public WebBrowserApplication WebBrowserApplication { get; set; }
 	}
 
 	[Serializable]
@@ -944,7 +940,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		public string Url { get; set; } = string.Empty;
 
-		public string WebBrowserApplication { get; set; } = string.Empty;
+		public WebBrowserApplication WebBrowserApplication { get; set; }
 	}
 
 	[Serializable]

@@ -192,4 +192,16 @@ namespace Daldevel.RemoteDesktopManager
 		Preselect,
 		Previous,
 	}
+
+	// The browser a web entry opens in: the entry's default, the system's, or a named one.
+	public enum WebBrowserApplication
+	{
+		Default,
+		ApplicationDefault,
+		Undefined,
+		Firefox,
+		GoogleChrome,
+		Opera,
+		Safari,
+	}
 }

@@ -62,5 +62,18 @@ namespace Foundation
 		{
 			return date.HasValue ? date.Value.ToNSDate() : null;
 		}
+
+		/// <summary>
+		/// Opens the address in the web view (its main frame).
+		/// </summary>
+		public static void Navigate(this WebKit.WebView webView, string url)
+		{
+			if (webView == null || string.IsNullOrEmpty(url))
+			{
+				return;
+			}
+
+			webView.MainFrame.LoadRequest(new NSUrlRequest(new NSUrl(url)));
+		}
 	}
 }
