@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Ssh;
-using Daldevel.RemoteDesktopManager.DynamicConnectionUI;
 using Rebex.Net;
 using Client;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;

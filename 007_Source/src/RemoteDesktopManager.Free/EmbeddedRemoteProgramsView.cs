@@ -4,8 +4,6 @@ using AppKit;
 using Client;
 using Client.Controls;
 using Core.Graphics;
-using Daldevel.RemoteDesktopManager.Controls;
-using Daldevel.RemoteDesktopManager.Dialogs;
 
 namespace Daldevel.RemoteDesktopManager
 {

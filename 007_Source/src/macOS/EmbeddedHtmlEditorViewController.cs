@@ -8,7 +8,6 @@ using Daldevel.RemoteDesktopManager.Business.Connectors;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Managers;
 using Client;
-using Client.Settings;
 
 using Core.Graphics;
 

@@ -10,7 +10,6 @@ using Client;
 using System.Web;
 using Client.Controls;
 using Daldevel.RemoteDesktopManager.Services;
-using Daldevel.RemoteDesktopManager.Utils;
 using WebKit;
 using System.Timers;
 using Daldevel.RemoteDesktopManager.Properties;

@@ -13,8 +13,6 @@ using System.Threading;
 using System.Timers;
 using Client;
 using Client.Controls;
-using Client.Services;
-using Client.RemoteDesktopManager;
 using Microsoft.Win32;
 using Security;
 using System.Security.Cryptography.X509Certificates;

@@ -2,7 +2,6 @@ using System;
 using AppKit;
 using Foundation;
 using CoreGraphics;
-using Daldevel.RemoteDesktopManager.Business.Aws;
 using Client;
 using Daldevel.RemoteDesktopManager.Properties;
 using System.Linq;

@@ -5,7 +5,6 @@ using System.Linq;
 using AppKit;
 using Client;
 using Client.Controls;
-using Client.Modal.OPack.ViewController;
 using Client.Scaffolds;
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Business;

@@ -12,7 +12,6 @@ using System;
 using System.Net;
 using System.Runtime.InteropServices;
 using System.Timers;
-using Core.axMSTSCLib;
 
 namespace Daldevel.RemoteDesktopManager
 {

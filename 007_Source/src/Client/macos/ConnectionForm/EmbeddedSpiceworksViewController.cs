@@ -10,13 +10,6 @@ using ObjCRuntime;
 using WebKit;
 using AppKit;
 using Client.Controls;
-using Client.Managers;
-using Client.Managers.Metadata;
-using Client.Model;
-using Client.Business;
-using Client.Views;
-using Daldevel.RemoteDesktopManager.Business.Utils;
-using RemoteDesktopManager.OSX.RDMManagers;
 using Daldevel.hub.com;
 using System.Threading;
 

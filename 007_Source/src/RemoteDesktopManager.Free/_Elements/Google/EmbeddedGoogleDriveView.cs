@@ -2,7 +2,6 @@ using System;
 using AppKit;
 using Foundation;
 using Daldevel.RemoteDesktopManager.Services;
-using Daldevel.RemoteDesktopManager.Data;
 using Client;
 
 namespace Daldevel.RemoteDesktopManager

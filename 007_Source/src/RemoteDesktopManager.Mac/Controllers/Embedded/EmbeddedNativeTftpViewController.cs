@@ -1,8 +1,5 @@
 using AppKit;
 using Client;
-using Client.Interfaces.UI;
-using Core.Enums;
-using Core.Events.EventArgs;
 using Core.Graphics;
 using Daldevel.NativeHelper;
 using Daldevel.Protocols;

@@ -1,9 +1,5 @@
 using Client.Controls;
-using Client.Entities;
-using Client.Frames;
-using Client.Plugins;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Frames.Embedded;
 using Daldevel.RemoteDesktopManager.Services;
 using Foundation;
 using AppKit;

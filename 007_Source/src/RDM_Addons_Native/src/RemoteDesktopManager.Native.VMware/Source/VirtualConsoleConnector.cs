@@ -1,9 +1,7 @@
 using Client;
-using Client.Mac;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
-using Daldevel.RemoteDesktopManager.Business.SubTypes;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.VMware;
 using Daldevel.VMware.VmrcServer;

@@ -1,21 +1,14 @@
 using System;
 using Client;
-using Client.Core.Exceptions;
-using Client.UserControls;
-using Core.Oauth;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Business.Settings;
 using Daldevel.RemoteDesktopManager.Services;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using RemoteDesktopManager.AddOn;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.Protocols;
 using RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.Business.Vault;
-using Core.Services;
 using Daldevel.Hub.Interoperability;
-using Client.Core;
 
 namespace Daldevel.RemoteDesktopManager.Business.Connectors
 {

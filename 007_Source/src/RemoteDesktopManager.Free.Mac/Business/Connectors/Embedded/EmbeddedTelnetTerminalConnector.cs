@@ -1,16 +1,9 @@
 using Client;
-using Client.Core.Exceptions;
-using Client.UserControls;
 using Core;
-using Core.Oauth;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
-using Daldevel.RemoteDesktopManager.Presentation;
-using Daldevel.RemoteDesktopManager.Security;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Business.Settings;
 using Daldevel.RemoteDesktopManager.Services;
 using static Daldevel.RemoteDesktopManager.Kernel;
-using RemoteDesktopManager.AddOn.DotNet;
 using System.ComponentModel.Design;
 using System.Runtime;
 using RemoteDesktopManager.AddOn;

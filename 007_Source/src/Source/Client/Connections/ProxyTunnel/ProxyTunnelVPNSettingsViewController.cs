@@ -4,7 +4,6 @@ using CoreGraphics;
 using Client;
 using Client.Scaffolds;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.VPNTypeDescriptors;
 using Foundation;
 
 namespace Daldevel.RemoteDesktopManager

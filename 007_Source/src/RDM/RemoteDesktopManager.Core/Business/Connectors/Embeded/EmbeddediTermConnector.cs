@@ -3,7 +3,6 @@ using Client;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Tasks;
 
 namespace Daldevel.RemoteDesktopManager.Business.Connectors
 {

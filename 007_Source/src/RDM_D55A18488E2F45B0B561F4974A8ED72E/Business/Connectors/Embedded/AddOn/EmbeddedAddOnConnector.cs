@@ -1,6 +1,7 @@
 namespace Daldevel.RemoteDesktopManager.Business.Connectors
 {
     using Results;
+    using Managers;
     using global::RemoteDesktopManager.AddOn;
 
     [ConnectorForConnectionTypeDescriptor(typeof(AddOnConnectionTypeDescriptor), true)]

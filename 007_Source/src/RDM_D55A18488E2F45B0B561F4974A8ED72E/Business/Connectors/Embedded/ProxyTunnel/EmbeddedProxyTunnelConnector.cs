@@ -1,7 +1,6 @@
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Dialogs;
 
 namespace Daldevel.RemoteDesktopManager.Business.Connectors
 {

@@ -13,8 +13,6 @@ using System.IO;
 using Dropbox.Api.Team;
 using ObjCRuntime;
 using Daldevel.Utils;
-using Daldevel.RemoteDesktopManager.Helpers;
-using Client.RemoteDesktopManager.Windows.Mac;
 using System.Collections.Generic;
 using System.Linq;
 
