@@ -7,6 +7,7 @@ namespace Daldevel.RemoteDesktopManager
 	public interface ITemplateService : IService
 	{
 		SortableBindingList<Connection> Templates { get; }
+		SortableBindingList<Connection> LocalTemplates { get; }
 		void AddLocalTemplate(Connection connection);
 		void AddSharedTemplate(Connection connection, bool addConnection = true);
 		bool EditDefaultTypeTemplate(string defaultTemplateTypeId, string subTemplateId = null);

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using AppKit;
 using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Properties;
 using Client.Scaffolds;
 using Foundation;
@@ -67,6 +68,48 @@ namespace Client
 			var index = DialogHelper.RunNSAlert(NSAlertStyle.Warning, message, null, null, buttons);
 
 			return buttons[index] == yes ? DialogResult.Yes : DialogResult.No;
+		}
+
+		/// <summary>
+		/// Tells why an entry could not be saved: the groups the user may not add to, else access denied.
+		/// </summary>
+		public static void ShowCanSaveReasonMessage(CanSaveResult canSaveResult)
+		{
+			if (canSaveResult == null || canSaveResult.Result)
+			{
+				return;
+			}
+
+			if (canSaveResult.MissingGroups != null && canSaveResult.MissingGroups.Length > 0)
+			{
+				ShowMessage(MsgResources.AccessDenied, string.Join(Environment.NewLine, canSaveResult.MissingGroups));
+				return;
+			}
+
+			canSaveResult.ShowAccessDenied();
+		}
+
+		/// <summary>
+		/// The templates as a list to pick from: ID, type image, name and whether each is a local or a shared one.
+		/// </summary>
+		public static Core.DataTable GetTemplatesDataTable(Connection[] templates)
+		{
+			var table = new Core.DataTable("Templates");
+			table.Columns.Add(new Core.DataColumn(ColumnConstant.Id.ToString()));
+			table.Columns.Add(new Core.DataColumn("Guid"));
+			table.Columns.Add(new Core.DataColumn(ColumnConstant.Type.ToString(), typeof(object)));
+			table.Columns.Add(new Core.DataColumn(ColumnConstant.Name.ToString()));
+			table.Columns.Add(new Core.DataColumn(ColumnConstant.Source.ToString()));
+
+			var localTemplates = Kernel.TemplateService.LocalTemplates;
+
+			foreach (var template in (templates ?? new Connection[0]).OrderBy(t => t.Name, StringComparer.CurrentCultureIgnoreCase))
+			{
+				var isLocal = localTemplates != null && localTemplates.Any(t => t.ID == template.ID);
+				table.Rows.Add(template.ID, template.ID, Kernel.ImageService.GetLargeImage(template), template.Name, isLocal ? UIResources.lblLocal : UIResources.lblShared);
+			}
+
+			return table;
 		}
 	}
 }
