@@ -12,7 +12,6 @@ using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Scaffolds;
-using Daldevel.RemoteDesktopManager.Services;
 using RemoteDesktopManager.AddOn;
 using RemoteDesktopManager.AddOn.Delegate;
 using Daldevel.RemoteDesktopManager;

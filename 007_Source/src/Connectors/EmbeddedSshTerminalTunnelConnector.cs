@@ -6,7 +6,6 @@ using Daldevel.RemoteDesktopManager.Business.Connectors;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Services;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Client;
 using Core.Graphics;

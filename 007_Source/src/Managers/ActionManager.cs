@@ -13,7 +13,6 @@ using Daldevel.RemoteDesktopManager.BuiltinScripts.KeePassX;
 using Daldevel.RemoteDesktopManager.Forms;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.RemoteDesktopManager.ToolWindows;
 using Daldevel.RemoteDesktopManager.Windows.Input;
 using Daldevel.Utils;

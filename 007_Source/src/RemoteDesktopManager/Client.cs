@@ -8,7 +8,6 @@ namespace RemoteDesktopManager
 	using AppKit;
 	using Foundation;
 	using Daldevel.RemoteDesktopManager;
-	using Daldevel.RemoteDesktopManager.Services;
 	using static Daldevel.RemoteDesktopManager.Kernel;
 	using System.Web.Util;
 	using System.Runtime.InteropServices;

@@ -9,7 +9,6 @@ using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers.SharpSSH;
 using Daldevel.RemoteDesktopManager.Mobile;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.RemoteDesktopManager.Views;
 using Daldevel.Server.ApiWrapper.Api.DeletionRequest;
 using Daldevel.Server.ApiWrapper.Api.Extension;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Daldevel.RemoteDesktopManager.Business;
 using static Daldevel.RemoteDesktopManager.Kernel;
-using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.Utils;
 using RemoteDesktopManager.AddOn;
 

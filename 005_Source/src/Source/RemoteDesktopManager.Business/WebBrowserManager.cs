@@ -1,6 +1,5 @@
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.Utils;
 using System;
 using System.Collections.Generic;

@@ -10,7 +10,6 @@ using Daldevel.RemoteDesktopManager.Businesss.NetworkTools;
 using Daldevel.RemoteDesktopManager.Forms;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.RemoteDesktopManager.Services.SessionManager;
 using Daldevel.RemoteDesktopManager.Views;
 using Daldevel.RemoteDesktopManager.Views.Passwords;

@@ -3,7 +3,6 @@ using System.Timers;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.Services;
 using AppKit;
 using CoreGraphics;
 using Foundation;

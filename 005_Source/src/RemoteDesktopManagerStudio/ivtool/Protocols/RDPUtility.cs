@@ -16,7 +16,6 @@ using Daldevel.RemoteDesktopManager.Factories;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.RemoteDesktopManager.UI;
 using Daldevel.RemoteDesktopManager.Utils;
 using Daldevel.RemoteDesktopManager.Forms;

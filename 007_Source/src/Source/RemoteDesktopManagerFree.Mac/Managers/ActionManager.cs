@@ -13,7 +13,6 @@ using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Forms;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.RemoteDesktopManager.WindowController.Forms.InternetConnect;
 using Daldevel.Remoting.Interop;
 using Daldevel.Utils;

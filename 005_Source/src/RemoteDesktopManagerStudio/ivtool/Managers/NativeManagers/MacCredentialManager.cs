@@ -1,6 +1,5 @@
 using Daldevel.NativeHelper;
 using static Daldevel.RemoteDesktopManager.Kernel;
-using Daldevel.RemoteDesktopManager.Services;
 using Foundation;
 using ObjCRuntime;
 using Security;

@@ -7,7 +7,6 @@ using Client;
 using Client.Controls;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.Services;
 using Foundation;
 using Daldevel.Utils;
 using static Daldevel.RemoteDesktopManager.Kernel;

@@ -10,7 +10,6 @@ using Client.UI.Controls;
 using Array = System.Array;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.RemoteDesktopManager.UI;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Client.Scaffolds;

@@ -2,7 +2,6 @@ using System;
 using Client;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Services;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using RemoteDesktopManager.AddOn;
 using Daldevel.RemoteDesktopManager.Business;

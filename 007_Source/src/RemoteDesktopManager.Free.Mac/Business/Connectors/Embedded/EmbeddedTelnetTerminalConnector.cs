@@ -2,7 +2,6 @@ using Client;
 using Core;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Services;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using System.ComponentModel.Design;
 using System.Runtime;

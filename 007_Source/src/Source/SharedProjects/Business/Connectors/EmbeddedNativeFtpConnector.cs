@@ -4,7 +4,6 @@ using Daldevel.RemoteDesktopManager.Managers;
 using System;
 using Daldevel.Protocols;
 using static Daldevel.RemoteDesktopManager.Kernel;
-using Daldevel.RemoteDesktopManager.Services;
 using Client;
 
 namespace Daldevel.RemoteDesktopManager.Business.Connectors

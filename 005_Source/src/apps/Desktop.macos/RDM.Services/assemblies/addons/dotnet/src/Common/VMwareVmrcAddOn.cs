@@ -8,7 +8,6 @@ using static Daldevel.RemoteDesktopManager.Kernel;
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.VMware;
 
 namespace RemoteDesktopManager.AddOn
