@@ -6,6 +6,20 @@ namespace Daldevel.Utils
 {
 	public static class DataReaderUtils
 	{
+		/// <summary>The index of the named column, or -1 when the reader has no such column.</summary>
+		public static int TryGetOrdinal(this IDataRecord reader, string name)
+		{
+			for (var i = 0; i < reader.FieldCount; i++)
+			{
+				if (string.Equals(reader.GetName(i), name, StringComparison.OrdinalIgnoreCase))
+				{
+					return i;
+				}
+			}
+
+			return -1;
+		}
+
 		public static string ReadString(IDataRecord reader, int index)
 		{
 			return reader.IsDBNull(index) ? null : Convert.ToString(reader.GetValue(index));

@@ -578,7 +578,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			ValidateUniquenessRoot(connection, dbTransaction, repositoryID, exists);
 		}
 
-		private object GetRepositoryID(Connection connection, Guid? repositoryID)
+		protected object GetRepositoryID(Connection connection, Guid? repositoryID)
 		{
 			if (repositoryID.HasValue)
 			{
@@ -588,7 +588,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return GetGuidValue(connection?.RepositoryID ?? RepositoryID, ConnectionDefinitionManager.DefaultRepositoryID);
 		}
 
-		private void SetUnsafePasswordParameter(Connection connection, List<IDbDataParameter> parameters)
+		protected void SetUnsafePasswordParameter(Connection connection, List<IDbDataParameter> parameters)
 		{
 		}
 
