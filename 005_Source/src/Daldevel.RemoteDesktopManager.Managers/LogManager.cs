@@ -51,6 +51,18 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return exception != null && LogDebug(exception.ToString(), level);
 		}
 
+		/// <summary>A debug line that carries, when asked, the stack where it was written.</summary>
+		public static bool LogDebug(string message, DebugLevel level, bool includeStackTrace)
+		{
+			return LogDebug(includeStackTrace ? message + Environment.NewLine + Environment.StackTrace : message, level);
+		}
+
+		/// <summary>An exception as a debug line: its message, or all of it with the stack trace.</summary>
+		public static bool LogDebug(Exception exception, bool includeStackTrace)
+		{
+			return exception != null && LogDebug(includeStackTrace ? exception.ToString() : exception.GetType().Name + ": " + exception.Message, DebugLevel.Debug);
+		}
+
 		public static bool LogInfo(params string[] messages)
 		{
 			Write(FileManager.LogFileName, "Info", string.Join(" ", messages));
