@@ -16,9 +16,19 @@ namespace AppKit
 	{
 		readonly List<NSButton> buttons = new List<NSButton> ();
 
-		public NSAlert () { }
+		public NSAlert () { Window = new AlertWindow (this); }
 
-		public NSAlert (IntPtr handle) : base (handle) { }
+		public NSAlert (IntPtr handle) : base (handle) { Window = new AlertWindow (this); }
+
+		/// <summary>The window of an alert: RunModalForWindow on it shows the alert (as a sheet after BeginSheet).</summary>
+		internal sealed class AlertWindow : NSPanel
+		{
+			public AlertWindow (NSAlert alert) { Alert = alert; }
+
+			public NSAlert Alert { get; }
+
+			public NSWindow SheetParent { get; set; }
+		}
 
 		public virtual string MessageText { get; set; } = string.Empty;
 
@@ -36,7 +46,7 @@ namespace AppKit
 
 		public virtual NSButton SuppressionButton { get; } = new NSButton { Title = "Do not show this message again" };
 
-		public virtual NSWindow Window { get; } = new NSPanel ();
+		public virtual NSWindow Window { get; }
 
 		public virtual NSButton [] Buttons => buttons.ToArray ();
 
@@ -82,6 +92,13 @@ namespace AppKit
 
 		public virtual void BeginSheetModalForWindow (NSWindow sheetWindow, Action<nint> handler) => BeginSheetForResponse (sheetWindow, handler);
 
+		/// <summary>Attaches the alert to window as a sheet; RunModalForWindow (Window) then shows it and answers the button.</summary>
+		public virtual void BeginSheet (NSWindow window)
+		{
+			Window.Title = MessageText;
+			((AlertWindow) Window).SheetParent = window;
+		}
+
 		public static NSAlert WithError (NSError error) => new NSAlert { MessageText = error?.LocalizedDescription ?? string.Empty };
 	}
 
@@ -103,6 +120,8 @@ namespace AppKit
 		public virtual string NameFieldStringValue { get; set; } = string.Empty;
 
 		public virtual string [] AllowedFileTypes { get; set; }
+
+		public virtual bool AllowsOtherFileTypes { get; set; }
 
 		public virtual bool CanCreateDirectories { get; set; } = true;
 

@@ -217,6 +217,11 @@ namespace AppKit
 
 		public virtual nint RunModalForWindow (NSWindow theWindow)
 		{
+			if (theWindow is NSAlert.AlertWindow alertWindow) {
+				var parent = alertWindow.SheetParent;
+				alertWindow.SheetParent = null;
+				return (nint) RunModal (theWindow, parent, parent != null, alertWindow.Alert.CancelResult, alertWindow.Alert);
+			}
 			return (nint) RunModal (theWindow, null, false, (long) NSModalResponse.Cancel);
 		}
 

@@ -58,6 +58,8 @@ namespace AppKit
 
 		public NSClipView (IntPtr handle) : base (handle) { }
 
+		public virtual NSColor BackgroundColor { get; set; }
+
 		public virtual NSView DocumentView { get; set; }
 
 		public virtual bool DrawsBackground { get; set; }
@@ -499,6 +501,8 @@ namespace AppKit
 
 		public NSText (NSCoder coder) : base (coder) { }
 
+		public NSText (NSObjectFlag t) : base (t) { }
+
 		public NSText (IntPtr handle) : base (handle) { }
 
 		/// <summary>The text; key-value observable as "value".</summary>
@@ -537,6 +541,19 @@ namespace AppKit
 
 		public virtual NSRange SelectedRange { get; set; }
 
+		/// <summary>The text, as the "string" property.</summary>
+		public virtual string String {
+			get => Value;
+			set => Value = value;
+		}
+
+		public virtual void Replace (NSRange range, string aString)
+		{
+			var start = (int) Math.Max (0, Math.Min (range.Location, Value.Length));
+			var length = (int) Math.Max (0, Math.Min (range.Length, Value.Length - start));
+			Value = Value.Remove (start, length).Insert (start, aString ?? string.Empty);
+		}
+
 		public virtual void ScrollRangeToVisible (NSRange range) { }
 
 		public virtual void SelectAll (NSObject sender) => SelectedRange = new NSRange (0, Value.Length);
@@ -549,6 +566,8 @@ namespace AppKit
 		public NSTextView (CGRect frameRect) : base (frameRect) { }
 
 		public NSTextView (NSCoder coder) : base (coder) { }
+
+		public NSTextView (NSObjectFlag t) : base (t) { }
 
 		public NSTextView (IntPtr handle) : base (handle) { }
 

@@ -281,6 +281,18 @@ namespace AppKit
 
 		public virtual NSTextFieldBezelStyle BezelStyle { get; set; }
 
+		/// <summary>A label: not editable, not selectable, without border or background.</summary>
+		public static NSTextField CreateLabel (string stringValue)
+		{
+			return new NSTextField {
+				StringValue = stringValue,
+				Editable = false,
+				Selectable = false,
+				Bordered = false,
+				DrawsBackground = false,
+			};
+		}
+
 		/// <summary>Raised when the text changes through editing.</summary>
 		public event EventHandler Changed;
 
@@ -577,6 +589,8 @@ namespace AppKit
 		public virtual bool Animates { get; set; }
 
 		public virtual bool Editable { get; set; }
+
+		public virtual NSImageFrameStyle ImageFrameStyle { get; set; }
 	}
 
 	public partial class NSProgressIndicator : NSView

@@ -101,11 +101,11 @@ namespace AppKit
 			Rearrange ();
 		}
 
-		public virtual NSSortDescriptor [] SortDescriptors {
-			get => sortDescriptors;
+		public virtual NSObject [] SortDescriptors {
+			get => sortDescriptors.ToArray<NSObject> ();
 			set {
 				WillChangeValue ("sortDescriptors");
-				sortDescriptors = value ?? new NSSortDescriptor [0];
+				sortDescriptors = value?.OfType<NSSortDescriptor> ().ToArray () ?? new NSSortDescriptor [0];
 				DidChangeValue ("sortDescriptors");
 				Rearrange ();
 			}
@@ -233,6 +233,8 @@ namespace AppKit
 				SelectedObjects = objects;
 		}
 
+		public virtual void AddObjects (NSArray objects) => AddObjects (objects?.ToArray ());
+
 		public virtual void Insert (NSObject aObject, nint index)
 		{
 			WillChangeValue ("content");
@@ -260,7 +262,18 @@ namespace AppKit
 				RemoveObject (arranged [(int) index]);
 		}
 
-		public virtual void Remove (NSObject sender) => RemoveObjects (SelectedObjects);
+		public virtual void Remove (NSObject object1) => RemoveObject (object1);
+
+		public virtual void Remove (NSObject [] objects) => RemoveObjects (objects);
+
+		public virtual void Remove (NSIndexSet indexes)
+		{
+			var items = (indexes ?? new NSIndexSet ()).Where (i => i < (nuint) arranged.Count).Select (i => arranged [(int) i]).ToArray ();
+			RemoveObjects (items);
+		}
+
+		/// <summary>The remove: action: removes the selected objects.</summary>
+		public virtual void RemoveOp (NSObject sender) => RemoveObjects (SelectedObjects);
 	}
 
 	public partial class NSTreeNode : NSObject

@@ -155,6 +155,22 @@ namespace AppKit
 		public virtual nint PixelsWide { get; set; }
 
 		public virtual nint PixelsHigh { get; set; }
+
+		/// <summary>Draws the image into the rectangle of the current context: nothing is drawn here, so false.</summary>
+		public virtual bool DrawInRect (CGRect rect) => false;
+	}
+
+	[Flags]
+	public enum NSBitmapFormat : ulong { AlphaFirst = 1, AlphaNonpremultiplied = 2, FloatingPointSamples = 4 }
+
+	public partial class NSColorSpace : NSObject
+	{
+		public NSColorSpace () { }
+
+		public NSColorSpace (IntPtr handle) : base (handle) { }
+
+		/// <summary>The name of the device RGB colour space.</summary>
+		public static NSString DeviceRGB { get; } = new NSString ("NSDeviceRGBColorSpace");
 	}
 
 	public partial class NSBitmapImageRep : NSImageRep
@@ -164,6 +180,14 @@ namespace AppKit
 		public NSBitmapImageRep (NSData data) { Data = data; }
 
 		public NSBitmapImageRep (CGImage cgImage) { CGImage = cgImage; }
+
+		/// <summary>A bitmap over the caller's planes: keeps its size (the pixels are not read).</summary>
+		public NSBitmapImageRep (IntPtr planes, nint width, nint height, nint bps, nint spp, bool alpha, bool isPlanar, string colorSpaceName, NSBitmapFormat bitmapFormat, nint rBytes, nint pBits)
+		{
+			PixelsWide = width;
+			PixelsHigh = height;
+			Size = new CGSize ((double) width, (double) height);
+		}
 
 		public NSBitmapImageRep (IntPtr handle) : base (handle) { }
 
@@ -321,6 +345,8 @@ namespace AppKit
 		public virtual CGContext GraphicsPort => CGContext;
 
 		public virtual CGContext CGContext { get; }
+
+		public virtual CGContext GetCGContext () => CGContext;
 
 		public static void GlobalSaveGraphicsState () { }
 

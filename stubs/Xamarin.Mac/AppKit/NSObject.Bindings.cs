@@ -19,10 +19,20 @@ namespace Foundation
 			BindingSupport.Bind (this, binding, observable, keyPath, options);
 		}
 
+		public virtual void Bind (string binding, NSObject observable, string keyPath, NSDictionary options)
+		{
+			Bind (new NSString (binding), observable, keyPath, options);
+		}
+
 		[Export ("unbind:")]
 		public virtual void Unbind (NSString binding)
 		{
 			BindingSupport.Unbind (this, binding);
+		}
+
+		public virtual void Unbind (string binding)
+		{
+			Unbind (new NSString (binding));
 		}
 	}
 }

@@ -185,6 +185,9 @@ namespace AppKit
 
 		public virtual void DrawRect (CGRect dirtyRect) { }
 
+		/// <summary>The print: action: runs a print operation for the view (there is no printer here).</summary>
+		public virtual void Print (NSObject sender) => NSPrintOperation.FromView (this).RunOperation ();
+
 		public virtual void ViewDidEndLiveResize () { }
 
 		public virtual void ResetCursorRects () { }

@@ -91,7 +91,13 @@ namespace AppKit
 
 		public virtual bool IsZoomed { get; private set; }
 
+		public virtual bool IsMiniaturized { get; private set; }
+
+		public virtual void Deminiaturize (NSObject sender) => IsMiniaturized = false;
+
 		public virtual bool IsKeyWindow { get; private set; }
+
+		public virtual bool CanBecomeKeyWindow => true;
 
 		public virtual bool IsMainWindow { get; private set; }
 

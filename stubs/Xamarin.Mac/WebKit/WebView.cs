@@ -82,6 +82,12 @@ namespace WebKit
 
 		public virtual void Close () => StopLoading (this);
 
+		public static void DecideUse (NSObject decisionToken) => WebPolicyDelegate.DecideUse (decisionToken);
+
+		public static void DecideIgnore (NSObject decisionToken) => WebPolicyDelegate.DecideIgnore (decisionToken);
+
+		public static void DecideDownload (NSObject decisionToken) => WebPolicyDelegate.DecideDownload (decisionToken);
+
 		internal void Visited (NSUrl url)
 		{
 			if (current >= 0 && current < history.Count && history [current] == url)
@@ -116,6 +122,9 @@ namespace WebKit
 
 		public virtual DomDocument DomDocument { get; private set; } = new DomDocument ();
 
+		/// <summary>What the frame loaded last: the HTML given, or a local file's bytes; null before any load.</summary>
+		public virtual WebDataSource DataSource { get; private set; }
+
 		internal NSUrl Url { get; private set; }
 
 		/// <summary>The HTML loaded last, kept as it was given.</summary>
@@ -139,6 +148,8 @@ namespace WebKit
 		{
 			Url = url;
 			DomDocument = new DomDocument ();
+			var data = visit ? NSData.FromUrl (url) : NSData.FromString (Html ?? string.Empty);
+			DataSource = new WebDataSource (this, new NSUrlRequest (url), data ?? NSData.FromString (string.Empty));
 			if (visit && url != null)
 				webView?.Visited (url);
 			if (webView == null)
@@ -164,13 +175,26 @@ namespace WebKit
 		public virtual bool PlugInsEnabled { get; set; }
 
 		public virtual bool AutosaveEnabled { get; set; }
+
+		public virtual bool JavaEnabled { get; set; }
 	}
 
 	public partial class WebDataSource : NSObject
 	{
+		internal WebDataSource (WebFrame frame, NSUrlRequest request, NSData data)
+		{
+			WebFrame = frame;
+			Request = request;
+			Data = data;
+		}
+
+		public WebDataSource (IntPtr handle) : base (handle) { }
+
 		public virtual NSUrlRequest Request { get; }
 
 		public virtual WebFrame WebFrame { get; }
+
+		public virtual NSData Data { get; }
 	}
 
 	public class WebFrameLoadDelegate : NSObject
@@ -188,6 +212,10 @@ namespace WebKit
 
 	public class WebPolicyDelegate : NSObject
 	{
+		/// <summary>Keys of the action information handed to DecidePolicyForNavigation.</summary>
+		public static NSString WebActionNavigationTypeKey { get; } = new NSString ("WebActionNavigationTypeKey");
+
+		public static NSString WebActionOriginalUrlKey { get; } = new NSString ("WebActionOriginalURLKey");
 		public virtual void DecidePolicyForNavigation (WebView webView, NSDictionary actionInformation, NSUrlRequest request, WebFrame frame, NSObject decisionToken)
 		{
 			DecideUse (decisionToken);
@@ -232,6 +260,8 @@ namespace WebKit
 
 		public virtual string NodeName => string.Empty;
 
+		public virtual string LocalName => NodeName;
+
 		public virtual string NodeValue { get; set; }
 
 		public virtual string TextContent { get; set; } = string.Empty;
@@ -274,6 +304,8 @@ namespace WebKit
 		public virtual bool HasAttribute (string name) => name != null && attributes.ContainsKey (name);
 
 		public virtual DomNodeList GetElementsByTagName (string name) => new DomNodeList ();
+
+		public virtual void Focus () { }
 	}
 
 	public partial class DomHtmlElement : DomElement
