@@ -68,7 +68,10 @@ namespace RemoteDesktopManager.AddOn
 			return null;
 		}
 
-		public abstract ISessionEditorUserControl CreateEditor();
+		public virtual ISessionEditorUserControl CreateEditor()
+		{
+			return null;
+		}
 
 		public virtual IEmbeddedSessionUserControl CreateEmbeddedFrame(string parameters)
 		{

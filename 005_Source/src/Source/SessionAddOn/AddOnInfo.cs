@@ -1,8 +1,6 @@
 using System;
-using Core.Xml;
 using Core.Graphics;
 using System.Xml.Serialization;
-using Core.Xml.Serialization;
 using System.ComponentModel;
 using System.IO;
 

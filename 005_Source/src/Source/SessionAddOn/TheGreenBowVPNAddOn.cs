@@ -3,7 +3,6 @@ using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using System;
 using System.Collections.Generic;
-using Core.Xml;
 
 namespace RemoteDesktopManager.AddOn
 {

@@ -7,7 +7,6 @@ using Daldevel.RemoteDesktopManager.Services.Managers;
 
 using Daldevel.RemoteDesktopManager.Business;
 using static Daldevel.RemoteDesktopManager.Kernel;
-using Argument = Daldevel.RemoteDesktopManager.Services.Managers.RemoteDesktopManagerUrlManager.Argument;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;
 

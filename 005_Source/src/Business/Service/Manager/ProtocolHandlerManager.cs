@@ -200,7 +200,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             if (!string.IsNullOrEmpty(tabtext))
                 result.TabTitle = tabtext;
 
-            result.Filter = DecodeArg(args, AutoOpenManager.PropertyFilter.Name, true);
+            result.Filter = DecodeArg(args, nameof(AutoOpenManager.Filter), true);
 
             return result;
         }

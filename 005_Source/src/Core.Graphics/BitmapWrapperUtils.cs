@@ -1,0 +1,16 @@
+// BitmapWrapperUtils: a bitmap read from a stream, made by the registered bitmap factory.
+using System.IO;
+
+namespace Core.Graphics
+{
+	public static class BitmapWrapperUtils
+	{
+		public static IBitmapWrapper FromStream(Stream stream)
+		{
+			if (stream == null)
+				return null;
+
+			return Daldevel.RemoteDesktopManager.Kernel.BitmapWrapperFactory.Create(stream);
+		}
+	}
+}
