@@ -211,7 +211,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                 if (AutoOpenManager.CloseOnDisconnnect)
                 {
-                    if (EmbeddedViewService.ConnectionCount == 0)
+                    if (Kernel.EmbeddedViewService.ConnectionCount == 0)
                         UIService.ExitApplication();
                 }
 

@@ -35,7 +35,7 @@ namespace Daldevel.RemoteDesktopManager.Services
                 var configuration = new CertificateSecurityProviderConfiguration();
                 configuration.Thumbprint = form.Thumbprint;
 
-                var key = EncryptionService.GenerateKey();
+                var key = Kernel.EncryptionService.GenerateKey();
 
                 // Make sure that the selected certificate is valid
                 var certificate = CertificateSecurityProvider.FindCertificate(configuration);

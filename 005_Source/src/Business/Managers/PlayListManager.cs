@@ -47,7 +47,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static ConnectionPlayList EditPlayList(ConnectionPlayList playList)
         {
-            return UIService.ShowEditPlayList(playList);
+            return Kernel.UIService.ShowEditPlayList(playList);
         }
 
         public static void ExecutePlayList(ConnectionPlayList playList, bool embedded)
@@ -72,7 +72,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     OpenConnectionParameter parameter = new OpenConnectionParameter(openConnectionMode);
                     parameter.FocusApplication = false;
                     ConnectionResult connResult = ConnectionManager.OpenConnection(connection, parameter, null);
-                    UIService.Sleep(playList.WaitTime);
+                    Kernel.UIService.Sleep(playList.WaitTime);
                 }
             }
         }
@@ -182,7 +182,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return;
             }
 
-            ConnectionPlayList result = UIService.ShowLastOpenPlayList(connections.ToArray());
+            ConnectionPlayList result = Kernel.UIService.ShowLastOpenPlayList(connections.ToArray());
             if (result != null)
                 ExecutePlayList(result, false);
         }
@@ -212,7 +212,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
             catch (Exception ex)
             {
-                UIService.ShowErrorMessage(string.Format(Properties.MsgResources.UnableToRenameXList, oldName), false);
+                Kernel.UIService.ShowErrorMessage(string.Format(Properties.MsgResources.UnableToRenameXList, oldName), false);
                 LogManager.LogSilentError(ex);
             }
 
@@ -221,7 +221,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static void SaveOpenedConnections()
         {
-            IEmbeddedConnectionConnected[] connections = EmbeddedViewService.EmbeddedConnectionsConnected;
+            IEmbeddedConnectionConnected[] connections = Kernel.EmbeddedViewService.EmbeddedConnectionsConnected;
             if (connections.Length == 0)
             {
                 DeletePlayList(LastOpenedTabPlayListName);
@@ -254,7 +254,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 {
                     if (File.Exists(path))
                     {
-                        if (!UIService.ShowConfirmationMessage(Properties.MsgResources.ThisPlayListNameAlreadyExistsOverwriteIt))
+                        if (!Kernel.UIService.ShowConfirmationMessage(Properties.MsgResources.ThisPlayListNameAlreadyExistsOverwriteIt))
                             return false;
                     }
                 }
@@ -265,7 +265,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
             catch (Exception ex)
             {
-                bool show = UIService.ShowErrorMessage(string.Format(Properties.MsgResources.UnableToSaveXList, playList.Name), false);
+                bool show = Kernel.UIService.ShowErrorMessage(string.Format(Properties.MsgResources.UnableToSaveXList, playList.Name), false);
                 bool log = LogManager.LogSilentError(ex);
                 return false;
             }
@@ -290,8 +290,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 }
             }
 
-            if (UIService.FrmMain != null)
-                UIService.FrmMain.SelectConnections(connections.ToArray());
+            if (Kernel.UIService.FrmMain != null)
+                Kernel.UIService.FrmMain.SelectConnections(connections.ToArray());
         }
 
         public static void SetPlayListToDefault(string playListName)

@@ -16,7 +16,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         public bool IsInternetConnected => NetworkHelper.IsInternetConnected;
 
-        public bool IsProfileEnabled => ProfileService.IsEnabled;
+        public bool IsProfileEnabled => Kernel.ProfileService.IsEnabled;
 
         public bool IsRemoteDesktopManager => ApplicationManager.IsRemoteDesktopManager;
 
@@ -26,7 +26,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         public string ServiceName => "Application";
 
-        public bool SupportAppleScript => !LockService.IsLocked && !OptionService.DisableAppleScript;
+        public bool SupportAppleScript => !Kernel.LockService.IsLocked && !Kernel.OptionService.DisableAppleScript;
 
         public string Version => ApplicationManager.Version;
 
@@ -37,7 +37,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         public int? InitializePhaseOne(string[] args) => ApplicationManager.InitializePhaseOne(args);
         public void InitializePhaseTwo(string[] args) => ApplicationManager.InitializePhaseTwo(args);
-        public bool IsProfileLevel(ProfilerLevel level) => ProfileService.IsProfilerLevel(level);
+        public bool IsProfileLevel(ProfilerLevel level) => Kernel.ProfileService.IsProfilerLevel(level);
         public int OpenOtherInstance(string[] args) => ApplicationManager.OpenOtherInstance(args);
 
         #endregion

@@ -180,7 +180,7 @@ namespace Daldevel.RemoteDesktopManager.Services
                 LocalAuthenticationPolicyEvaluationResult canEvaluateResult = LocalAuthenticationHelper.CanEvaluatePolicy(true);
                 if (canEvaluateResult.HasSucceeded)
                 {
-                    LocalAuthenticationPolicyEvaluationResult evaluateResult = LocalAuthenticationHelper.EvaluatePolicy(true, string.Format(MsgResources.UnlockX, ApplicationService.ApplicationName), string.Empty);
+                    LocalAuthenticationPolicyEvaluationResult evaluateResult = LocalAuthenticationHelper.EvaluatePolicy(true, string.Format(MsgResources.UnlockX, Kernel.ApplicationService.ApplicationName), string.Empty);
                     if (evaluateResult.ReturnedError)
                     {
                         if (evaluateResult.ErrorCode != UserCancelErrorCode)
@@ -195,7 +195,7 @@ namespace Daldevel.RemoteDesktopManager.Services
                     }
 
                     if (!evaluateResult.HasSucceeded && evaluateResult.ErrorCode != UserCancelErrorCode)
-                        UIService.ShowMessage(MsgResources.BiometryAuthenticationFailed);
+                        Kernel.UIService.ShowMessage(MsgResources.BiometryAuthenticationFailed);
 
                     return evaluateResult.HasSucceeded;
                 }
@@ -229,7 +229,7 @@ namespace Daldevel.RemoteDesktopManager.Services
             }
             else
             {
-                UIService.ShowErrorMessage(MsgResources.BiometryAuthenticationIsOnlyAvailableOnMacOSSierraOrHigher, false);
+                Kernel.UIService.ShowErrorMessage(MsgResources.BiometryAuthenticationIsOnlyAvailableOnMacOSSierraOrHigher, false);
             }
 
             return false;

@@ -460,7 +460,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 }
             }
 
-            IJumpView jumpView = EmbeddedViewService.GetEmbeddedView(ecr) as IJumpView;
+            IJumpView jumpView = Kernel.EmbeddedViewService.GetEmbeddedView(ecr) as IJumpView;
             if (jumpView != null)
             {
                 if (connection.Jump.ConnectionType != ConnectionType.SSHShell)

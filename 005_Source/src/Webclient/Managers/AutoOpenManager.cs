@@ -155,7 +155,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             if (TabPage == TabPageFocusType.Document)
             {
-                EmbeddedViewService.FocusDashboard();
+                Kernel.EmbeddedViewService.FocusDashboard();
             }
 
             DisposeHandler();

@@ -194,7 +194,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
 		public ISelectTemplateResult ShowSelectTemplate(Connection[] templates, bool addBlankTemplateButton = false, bool multiSelect = false)
 		{
-			Core.DataTable templateListDataTable = templates == null ? UIHelper.GetTemplatesDataTable(TemplateService.Templates.ToArray()) : UIHelper.GetTemplatesDataTable(templates.ToArray());
+			Core.DataTable templateListDataTable = templates == null ? UIHelper.GetTemplatesDataTable(Kernel.TemplateService.Templates.ToArray()) : UIHelper.GetTemplatesDataTable(templates.ToArray());
 
             var columns = new ColumnBinding[]
             {
@@ -369,7 +369,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 			}
 			catch (Exception ex)
 			{
-				LogService.LogError(ex);
+				Kernel.LogService.LogError(ex);
 				return null;
 			}
 		}
@@ -399,7 +399,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 			}
 			catch (Exception ex)
 			{
-				LogService.LogError(ex);
+				Kernel.LogService.LogError(ex);
 				return null;
 			}
 		}

@@ -759,7 +759,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         public void RefreshNavigationToolbar()
         {
-            if (PrivateConnectionService.IsSupported)
+            if (Kernel.PrivateConnectionService.IsSupported)
             {
                 if (!DecoratorManager.NavBarControlDecorator.NavigationViewController.ContainsPrivateVault())
                 {

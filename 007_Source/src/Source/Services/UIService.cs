@@ -74,7 +74,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
 		public bool ShowFeatureNotSupported()
 		{
-			return ShowFeatureNotSupported(string.Format(Daldevel.RemoteDesktopManager.Properties.MsgResources.ThisFeatureIsOnlyAvailableInXYEdition, ApplicationManager.ApplicationName.Replace(" ", string.Empty), RegistrationService.GetEditionLabel(ApplicationEdition.BusinessEdition)));
+			return ShowFeatureNotSupported(string.Format(Daldevel.RemoteDesktopManager.Properties.MsgResources.ThisFeatureIsOnlyAvailableInXYEdition, ApplicationManager.ApplicationName.Replace(" ", string.Empty), Kernel.RegistrationService.GetEditionLabel(ApplicationEdition.BusinessEdition)));
 		}
 
 		public bool ShowFeatureNotSupported(string message)

@@ -311,7 +311,7 @@ namespace A
 			connection.RunInNewThread();
 			connection.ReplyTimeout = Service.Timeout.TotalSeconds;
 			connection.RequestTimeout = Service.Timeout.TotalSeconds;
-			LogService.LogDebug(string.Format(StringTable.Get(1345), Service.ProxyName));
+			Kernel.LogService.LogDebug(string.Format(StringTable.Get(1345), Service.ProxyName));
 			task = new ManagedTask(ExecutablePath, new string[] { Service.ProxyName, NSProcessInfo.ProcessInfo.ProcessIdentifier.ToString() });
 			task.Exited += OnTaskExited;
 			task.OutputDataReceived += OnTaskOutputDataReceived;
@@ -321,14 +321,14 @@ namespace A
 			}
 			catch (System.Exception ex)
 			{
-				LogService.LogError(ex);
+				Kernel.LogService.LogError(ex);
 				connection.Invalidate();
 				return IsConnected;
 			}
 			connectedEvent.WaitOne(startTimeout);
 			if (!isConnected)
 			{
-				LogService.LogError(string.Format(StringTable.Get(1398)));
+				Kernel.LogService.LogError(string.Format(StringTable.Get(1398)));
 				Stop();
 				return IsConnected;
 			}
@@ -358,7 +358,7 @@ namespace A
 				}
 				catch
 				{
-					LogService.LogInfo(string.Format(StringTable.Get(1503), ExecutablePath));
+					Kernel.LogService.LogInfo(string.Format(StringTable.Get(1503), ExecutablePath));
 				}
 			}
 			task.Exited -= OnTaskExited;
@@ -384,20 +384,20 @@ namespace A
 			{
 				return;
 			}
-			LogService.LogDebug(StringTable.Get(1600));
+			Kernel.LogService.LogDebug(StringTable.Get(1600));
 			IsConnected = false;
 		}
 
 		private void OnClientConnected(object sender, System.EventArgs e)
 		{
-			LogService.LogDebug(StringTable.Get(1659));
+			Kernel.LogService.LogDebug(StringTable.Get(1659));
 			IsConnected = true;
 			connectedEvent.Set();
 		}
 
 		private void OnTaskExited(object sender)
 		{
-			LogService.LogDebug(string.Format(StringTable.Get(1712), ExecutablePath));
+			Kernel.LogService.LogDebug(string.Format(StringTable.Get(1712), ExecutablePath));
 			if (!isStopped)
 			{
 				Stop();
@@ -406,7 +406,7 @@ namespace A
 
 		private void OnTaskOutputDataReceived(object sender, string data)
 		{
-			LogService.LogDebug(string.Format(StringTable.Get(1771), data));
+			Kernel.LogService.LogDebug(string.Format(StringTable.Get(1771), data));
 		}
 	}
 
@@ -494,7 +494,7 @@ namespace A
 				}
 				catch (System.Exception ex)
 				{
-					LogService.LogError(ex);
+					Kernel.LogService.LogError(ex);
 				}
 			}
 		}

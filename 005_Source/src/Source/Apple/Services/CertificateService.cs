@@ -33,7 +33,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
             if (error != null)
             {
-                LogService.LogSilentError(error.LocalizedDescription);
+                Kernel.LogService.LogSilentError(error.LocalizedDescription);
                 return new byte[0];
             }
 

@@ -27,7 +27,7 @@ namespace Daldevel.RemoteDesktopManager.Services
             if (errorDictionary != null)
             {
                 AppleScriptError error = new AppleScriptError(errorDictionary);
-                UIService.ShowErrorMessage(String.Format(MsgResources.CouldNotConnectToTunnelblickConfigurationX, configuration), error.Message);
+                Kernel.UIService.ShowErrorMessage(String.Format(MsgResources.CouldNotConnectToTunnelblickConfigurationX, configuration), error.Message);
                 return false;
             }
 
@@ -55,7 +55,7 @@ namespace Daldevel.RemoteDesktopManager.Services
             if (errorDictionary != null)
             {
                 AppleScriptError error = new AppleScriptError(errorDictionary);
-                var test = UIService.ShowErrorMessage(String.Format(MsgResources.CouldNotDisconnectTunnelblickConfigurationX, configuration), error.Message);
+                var test = Kernel.UIService.ShowErrorMessage(String.Format(MsgResources.CouldNotDisconnectTunnelblickConfigurationX, configuration), error.Message);
                 return false;
             }
 
@@ -72,7 +72,7 @@ namespace Daldevel.RemoteDesktopManager.Services
             if (errorDictionary != null)
             {
                 AppleScriptError error = new AppleScriptError(errorDictionary);
-                UIService.ShowErrorMessage(MsgResources.FailedToAutofillTunnelblickSession, error.Message);
+                Kernel.UIService.ShowErrorMessage(MsgResources.FailedToAutofillTunnelblickSession, error.Message);
                 return false;
             }
             return result.BooleanValue;
@@ -84,7 +84,7 @@ namespace Daldevel.RemoteDesktopManager.Services
             if (errorDictionary != null)
             {
                 AppleScriptError error = new AppleScriptError(errorDictionary);
-                var test = UIService.ShowErrorMessage(MsgResources.FailedToAutofillTunnelblickSession, error.Message);
+                var test = Kernel.UIService.ShowErrorMessage(MsgResources.FailedToAutofillTunnelblickSession, error.Message);
                 return false;
             }
 

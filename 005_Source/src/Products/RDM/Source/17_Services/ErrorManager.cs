@@ -153,7 +153,7 @@ Inner Exception Loop | Inner Exception: [" + BuildErrorDetails(ex);
 System Information: {SystemService.OSInfo}
 {ApplicationManager.RunningSinceText}
 {ApplicationManager.MemoryUsageText}
-Number of Embedded Connection: {EmbeddedViewService.ConnectionCount}
+Number of Embedded Connection: {Kernel.EmbeddedViewService.ConnectionCount}
 Is Running In Terminal Services: {SystemUtils.IsRunningInTerminalServices.ToString().ToLower()}
 Content: {content}
 Screen scale value: {DpiManager.ScalePercent}

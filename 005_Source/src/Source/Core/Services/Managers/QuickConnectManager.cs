@@ -77,7 +77,7 @@ namespace Daldevel.RemoteDesktopManager.Services.Managers
 
             if (connection == null)
             {
-                UIService.ShowErrorMessage(MsgResources.UnableToFindTheSelectedTemplate);
+                Kernel.UIService.ShowErrorMessage(MsgResources.UnableToFindTheSelectedTemplate);
                 return false;
             }
 

@@ -460,7 +460,7 @@ namespace Daldevel.RemoteDesktopManager
 			{
 				if (!_taskFactory.StartNew(action).Wait(SandboxRequestTimeout))
 				{
-					LogService.LogDebug("Sandbox request timed out", DebugLevel.Low);
+					Kernel.LogService.LogDebug("Sandbox request timed out", DebugLevel.Low);
 					return;
 				}
 			}
@@ -477,7 +477,7 @@ namespace Daldevel.RemoteDesktopManager
 				Task<T> task = _taskFactory.StartNew(func);
 				if (!task.Wait(SandboxRequestTimeout))
 				{
-					LogService.LogDebug("Sandbox request timed out", DebugLevel.Low);
+					Kernel.LogService.LogDebug("Sandbox request timed out", DebugLevel.Low);
 				}
 
 				return task.Result;
@@ -593,7 +593,7 @@ namespace Daldevel.RemoteDesktopManager
 				if (PixelBuffer == IntPtr.Zero)
 				{
 					Errno errno = Stdlib.GetLastError();
-					LogService.LogError($"Exception while mapping memory: {errno}");
+					Kernel.LogService.LogError($"Exception while mapping memory: {errno}");
 					isException = true;
 				}
 
@@ -606,7 +606,7 @@ namespace Daldevel.RemoteDesktopManager
 			else
 			{
 				Errno errno = Stdlib.GetLastError();
-				LogService.LogError($"Exception while opening shared memory: {errno}");
+				Kernel.LogService.LogError($"Exception while opening shared memory: {errno}");
 				return false;
 			}
 
@@ -715,7 +715,7 @@ namespace Daldevel.RemoteDesktopManager
 				return process.ValidateX509Certificate(new X509Certificate(data, host, port));
 			}
 
-			LogService.LogSilentError("Unable to validate the X509 certificate");
+			Kernel.LogService.LogSilentError("Unable to validate the X509 certificate");
 			return false;
 		}
 

@@ -6,7 +6,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Connectors
     using Daldevel;
     using System;
 	using Daldevel.Protocols;
-	using Daldevel.RemoteDesktopManager.Services;
+	using static Daldevel.RemoteDesktopManager.Kernel;
 
     [ConnectorForConnectionTypeDescriptor(typeof(ScpConnectionTypeDescriptor), false)]
     [ConnectorForConnectionTypeDescriptor(typeof(ScpConnectionTypeDescriptor), true)]
