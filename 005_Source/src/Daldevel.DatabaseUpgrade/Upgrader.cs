@@ -8,20 +8,6 @@ using Daldevel.RemoteDesktopManager.Business.DataSources;
 
 namespace Daldevel.DatabaseUpgrade
 {
-	/// <summary>One step of the schema: the version it brings the database to and the script that does it.</summary>
-	public class DatabaseUpgradeAction
-	{
-		public DatabaseUpgradeAction(int version, string script)
-		{
-			Version = version;
-			Script = script;
-		}
-
-		public int Version { get; }
-
-		public string Script { get; }
-	}
-
 	public class Upgrader
 	{
 		private readonly IDatabaseUpdater updater;
