@@ -30,5 +30,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			get { return connections; }
 			set { connections = value ?? new Connection[0]; }
 		}
+
+		/// <summary>The loaded entry with this ID (as text); null when the text is no ID or no entry has it.</summary>
+		public static Connection FindConnection(string connectionId)
+		{
+			System.Guid id;
+			return System.Guid.TryParse(connectionId, out id) ? FindConnection(id) : null;
+		}
 	}
 }
