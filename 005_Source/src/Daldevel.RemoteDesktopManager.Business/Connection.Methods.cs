@@ -7,12 +7,21 @@ namespace Daldevel.RemoteDesktopManager.Business
 	using System.Linq;
 	using System.Reflection;
 	using System.Xml.Serialization;
+	using Core.Graphics;
 
 	public partial class Connection : IDisposable
 	{
 		public static class PredefinedConnectionType
 		{
 			public const ConnectionType Root = ConnectionType.Root;
+		}
+
+		// Values of MetaInformation.SSHShellVersionSelected: how the SSH shell is opened.
+		public static class GlobalType
+		{
+			public const int InheritFromParent = 0;
+			public const int Force = 1;
+			public const int ForceBypass = 2;
 		}
 
 		// Names of the values a protocol handler link carries (rdm://...?Host=...).
@@ -29,7 +38,24 @@ namespace Daldevel.RemoteDesktopManager.Business
 			this.ID = System.Guid.NewGuid();
 		}
 
+		// Whether the group is shown expanded in the navigation tree.
+		[XmlIgnore]
+		public bool Expanded { get; set; }
+
+		// The small image of the entry's type.
+		[XmlIgnore]
+		public IImage SmallImage
+		{
+			get
+			{
+				var descriptor = Kernel.ConnectionTypeService?.Find(this.ConnectionType, this.ConnectionSubType);
+				return descriptor?.GetSmallImage(this.ConnectionSubType);
+			}
+		}
+
 		public string TabPage { get; set; } = string.Empty;
+
+		public VirtualConnectionType VirtualConnectionType { get; set; }
 
 		public string TemplateID { get; set; } = string.Empty;
 
@@ -135,6 +161,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 			return false;
 		}
 
+		public bool IsOfServerRole(ServerFeatureRole role)
+		{
+			return this.MetaInformation != null && (this.MetaInformation.ServerRoles & role) == role;
+		}
+
 		public bool IsRootConnection()
 		{
 			return this.ConnectionType == ConnectionType.Root;
@@ -191,6 +222,14 @@ namespace Daldevel.RemoteDesktopManager.Business
 		{
 			this.Children = null;
 			this.Parent = null;
+		}
+	}
+
+	public static class ConnectionExtensions
+	{
+		public static bool IsNull(this Connection connection)
+		{
+			return connection == null;
 		}
 	}
 }

@@ -120,6 +120,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool JumpShowWaitDialog { get; set; } = true;
 
+		public ServerFeatureRole ServerRoles { get; set; }
+
 		public int SSHShellVersionSelected { get; set; }
 
 		public string VirtualClass { get; set; } = string.Empty;

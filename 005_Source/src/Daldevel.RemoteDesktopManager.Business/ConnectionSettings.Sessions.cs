@@ -216,7 +216,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string OnePasswordDatabasePassword { get; set; } = string.Empty;
 
-		public string OnePasswordMode { get; set; } = string.Empty;
+		public OnePasswordModeType OnePasswordMode { get; set; }
 
 		public string OnePasswordName { get; set; } = string.Empty;
 
@@ -982,7 +982,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	[Serializable]
 	public partial class PuttyConnection
 	{
-		public string AlwaysAskForPassword { get; set; } = string.Empty;
+		public bool AlwaysAskForPassword { get; set; }
 
 		public string Host { get; set; } = string.Empty;
 
@@ -1176,6 +1176,14 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		public string Domain { get; set; } = string.Empty;
 
+		public string HandbookDefaultCustomTemplateID { get; set; } = string.Empty;
+
+		public HandbookStyleSheet[] HandbookStyleSheets { get; set; }
+
+		public HandbookTemplate[] HandbookTemplates { get; set; }
+
+		public HandbookTemplateType HandbookTemplateType { get; set; }
+
 		public string Password { get; set; } = string.Empty;
 
 		public string UserName { get; set; } = string.Empty;
@@ -1366,7 +1374,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string Port { get; set; } = string.Empty;
 
-		public string[] PortForwards { get; set; }
+		public PortForward[] PortForwards { get; set; } = new PortForward[0];
 
 		public string PrivateKeyConnectionID { get; set; } = string.Empty;
 

@@ -1,4 +1,4 @@
-// Data classes passed between the services and the screens: comments, e-mails, save rights, VPN results, variables, handbook pages, events.
+// Data classes passed between the services and the screens: comments, e-mails, save rights, VPN results, variables, handbook pages and templates, events.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	using System;
@@ -129,6 +129,30 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string DisplayName => string.IsNullOrEmpty(this.Name) ? Properties.UIResources.gbHandbook : this.Name;
 
 		public string HistoryTypeDescription => this.IsDeleted ? "Deleted" : "Modified";
+	}
+
+	public enum HandbookTemplateType
+	{
+		Default,
+		CustomTemplate,
+	}
+
+	// A style sheet of the data source for the handbook pages.
+	[Serializable]
+	public class HandbookStyleSheet
+	{
+		public string ID { get; set; } = Guid.NewGuid().ToString();
+
+		public string Data { get; set; } = string.Empty;
+	}
+
+	// A page template of the data source: the first text of a new handbook page.
+	[Serializable]
+	public class HandbookTemplate
+	{
+		public string ID { get; set; } = Guid.NewGuid().ToString();
+
+		public string Data { get; set; } = string.Empty;
 	}
 
 	// The message and the user's comment that an action on an entry (copy, view password) logs.

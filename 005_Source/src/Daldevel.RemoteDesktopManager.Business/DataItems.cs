@@ -141,7 +141,18 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool IsInfinit { get; set; }
 
+		// The vendor's serial format and its signing key are not part of this code: a serial can't be verified,
+		// so no data source license is valid, none tells its product, and each counts as expired.
+		[XmlIgnore]
+		public bool IsExpired => !this.IsValid;
+
+		[XmlIgnore]
+		public bool IsValid => false;
+
 		public bool IsSubscription { get; set; }
+
+		[XmlIgnore]
+		public ProductLicense.LicenseInfo License => null;
 
 		public string LicenseDescription { get; set; }
 

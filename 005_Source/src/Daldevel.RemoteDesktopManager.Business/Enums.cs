@@ -626,6 +626,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 		EnhancedSecurity,
 	}
 
+	public enum OnePasswordModeType
+	{
+		Custom,
+		Login,
+		Web,
+	}
+
 	public enum OnePasswordWebHostMode
 	{
 		OnePasswordHost,
@@ -942,6 +949,15 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Normal,
 	}
 
+	// The roles the inventory found on a server.
+	[Flags]
+	public enum ServerFeatureRole
+	{
+		None = 0,
+		HyperV = 1,
+		VideoServer = 2,
+	}
+
 	public enum ServerType
 	{
 		MySQL,
@@ -1042,6 +1058,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 	public enum UserRoamingSettingType
 	{
 		ConnectionOverrides,
+	}
+
+	public enum VirtualConnectionType
+	{
+		UNKNOWN,
 	}
 
 	public enum VNCApplication

@@ -1,0 +1,24 @@
+// The products a data source license can be for, and what a license tells once its serial is verified.
+namespace Daldevel.RemoteDesktopManager.Business.ProductLicense
+{
+	public static class ProductNames
+	{
+		public const string CustomerManagementSite = "CustomerManagementSite";
+		public const string ManagementSite = "ManagementSite";
+		public const string ManagementSiteTrial = "ManagementSiteTrial";
+		public const string ServiceProvider = "ServiceProvider";
+	}
+
+	public class LicenseInfo
+	{
+		public LicenseInfo(string productName, bool isFree)
+		{
+			this.ProductName = productName;
+			this.IsFree = isFree;
+		}
+
+		public bool IsFree { get; private set; }
+
+		public string ProductName { get; private set; }
+	}
+}
