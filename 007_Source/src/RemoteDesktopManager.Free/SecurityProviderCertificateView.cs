@@ -5,12 +5,7 @@ using Client;
 using Core.Graphics;
 using System.Security.Cryptography.X509Certificates;
 using CoreGraphics;
-using Daldevel.RemoteDesktopManager.Controls;
-using Daldevel.RemoteDesktopManager.Dialogs;
-using Daldevel.RemoteDesktopManager.Presentation;
 using Daldevel.NativeHelper;
-using Daldevel.RemoteDesktopManager.Dialogs.ConnectionDialog;
-using PasswordManagement.Common;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Managers;
 

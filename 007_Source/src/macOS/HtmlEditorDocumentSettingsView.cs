@@ -5,9 +5,7 @@ using Foundation;
 
 using Daldevel.RemoteDesktopManager.Managers;
 using Client;
-using Client.Settings;
 using Core.Graphics;
-using Daldevel.RemoteDesktopManager.Utils;
 
 namespace Daldevel.RemoteDesktopManager
 {

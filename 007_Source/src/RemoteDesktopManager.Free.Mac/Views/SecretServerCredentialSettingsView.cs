@@ -1,7 +1,5 @@
 using AppKit;
 using Client;
-using Client.Business;
-using Client.Business.Drawing;
 using CoreGraphics;
 using Foundation;
 using System;

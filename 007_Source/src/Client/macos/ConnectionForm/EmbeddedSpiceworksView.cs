@@ -1,7 +1,6 @@
 using System;
 using AppKit;
 using CoreGraphics;
-using DaldevelWrapper;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Services;
@@ -11,7 +10,6 @@ using ObjCRuntime;
 using WebKit;
 using AppKit;
 using Client.Controls;
-using Daldevel.hub.com;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -1,13 +1,9 @@
 using System;
 using Foundation;
 using Client;
-using Daldevel.RemoteDesktopManager.Screens;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.UserControls;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.Utils;
-using Daldevel.RemoteDesktopManager.Business.PreferenceControls;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -3,7 +3,6 @@ using Foundation;
 using AppKit;
 using Daldevel.RemoteDesktopManager.Business;
 using Client;
-using Client.Controls.Forms;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -1,7 +1,5 @@
 using AppKit;
 using Client;
-using Client.Common.Hotkey;
-using Daldevel.RemoteDesktopManager.Appkit;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;

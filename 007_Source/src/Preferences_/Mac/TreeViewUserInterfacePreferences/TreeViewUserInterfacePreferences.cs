@@ -1,7 +1,5 @@
 using AppKit;
 using Client;
-using Client.Common.Hotkey;
-using Daldevel.RemoteDesktopManager.Appkit;
 using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 using static Daldevel.RemoteDesktopManager.Kernel;

@@ -1,6 +1,5 @@
 using System;
 using AppKit;
-using Core.Enums;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Properties;
 using Client;

@@ -3,7 +3,6 @@ using System;
 using Foundation;
 using AppKit;
 using Client;
-using Client.Common;
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

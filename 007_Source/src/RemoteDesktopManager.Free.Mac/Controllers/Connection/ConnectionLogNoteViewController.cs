@@ -1,6 +1,5 @@
 using AppKit;
 using Client;
-using Client.Common;
 using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 using System;

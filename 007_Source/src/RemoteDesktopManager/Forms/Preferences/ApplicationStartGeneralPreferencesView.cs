@@ -1,7 +1,6 @@
 using System;
 using AppKit;
 using Client;
-using Client.ViewModel.Preferences;
 using Foundation;
 
 namespace Daldevel.RemoteDesktopManager

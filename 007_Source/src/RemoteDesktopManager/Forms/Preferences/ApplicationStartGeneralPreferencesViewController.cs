@@ -1,6 +1,5 @@
 using AppKit;
 using Client;
-using Client.ViewModel.Preferences;
 using Foundation;
 using ObjCRuntime;
 

@@ -1,4 +1,3 @@
-using Daldevel.RemoteDesktopManager.Presentation;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.TrueKeyManagement;
 using System.Threading;

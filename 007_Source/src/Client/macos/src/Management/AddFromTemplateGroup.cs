@@ -1,10 +1,8 @@
 using System;
 using Foundation;
 using Client;
-using Daldevel.RemoteDesktopManager.Business.Plugins.Models;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Storage;
 using AppKit;
 
 namespace Daldevel.RemoteDesktopManager

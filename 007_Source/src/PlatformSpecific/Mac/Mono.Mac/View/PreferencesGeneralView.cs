@@ -1,7 +1,6 @@
 using System;
 using AppKit;
 using Foundation;
-using Daldevel.RemoteDesktopManager.Data;
 using Client;
 
 namespace Daldevel.RemoteDesktopManager

@@ -4,7 +4,6 @@ using Daldevel.RemoteDesktopManager.Business.Connectors;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.VMware;
-using Daldevel.VMware.VmrcServer;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -5,9 +5,7 @@ using Foundation;
 using AppKit;
 
 using Client;
-using Client.WS.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Scaffolds;
 using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager

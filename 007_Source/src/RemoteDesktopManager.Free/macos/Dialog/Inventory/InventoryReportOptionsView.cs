@@ -5,7 +5,6 @@ using Foundation;
 using AppKit;
 
 using Client;
-using Daldevel.RemoteDesktopManager.Scaffolds;
 using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager

@@ -7,7 +7,6 @@ using CoreGraphics;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.Utils;
 using Daldevel.RemoteDesktopManager.Services;
-using Daldevel.RemoteDesktopManager.Data;
 using Client;
 
 namespace Daldevel.RemoteDesktopManager

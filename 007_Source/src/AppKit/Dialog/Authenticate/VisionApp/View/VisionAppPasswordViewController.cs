@@ -6,7 +6,6 @@ using AppKit;
 using Client;
 
 using Client.Controls;
-using Client.Tools;
 
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;

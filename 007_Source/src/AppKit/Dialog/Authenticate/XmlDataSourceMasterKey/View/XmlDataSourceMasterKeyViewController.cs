@@ -4,7 +4,6 @@ using Foundation;
 using AppKit;
 
 using Client.Controls;
-using Client.Tools;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -3,7 +3,6 @@ using AppKit;
 
 using Client;
 using Client.Controls;
-using Client.Tools;
 
 using System;
 namespace Daldevel.RemoteDesktopManager

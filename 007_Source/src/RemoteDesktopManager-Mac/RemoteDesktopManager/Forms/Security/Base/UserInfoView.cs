@@ -1,7 +1,6 @@
 using System;
 using Client;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Scaffolds;
 using Foundation;
 
 namespace Daldevel.RemoteDesktopManager

@@ -2,10 +2,7 @@ using System;
 using AppKit;
 using Client;
 using Foundation;
-using Daldevel.AppUtils;
-using Daldevel.AppUtils.Mac;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.EmailDataEntry;
 
 namespace Daldevel.RemoteDesktopManager.EmailDataEntrySettings
 {
