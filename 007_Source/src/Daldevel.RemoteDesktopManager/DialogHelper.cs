@@ -220,9 +220,22 @@ namespace Daldevel.RemoteDesktopManager
 		/// <summary>Runs an NSAlert (as a sheet of <paramref name="window"/> when given) and returns the index of the button pressed.</summary>
 		internal static nint RunNSAlert(NSAlertStyle style, string message, string informativeText, NSWindow window, string[] buttons)
 		{
+			return RunNSAlert(style, null, message, informativeText, window, buttons);
+		}
+
+		/// <summary>
+		/// Shows an alert with the given buttons (the first is the default one) and returns the index of the button pressed.
+		/// </summary>
+		internal static nint RunNSAlert(NSAlertStyle style, NSImage icon, string message, string informativeText, NSWindow window, string[] buttons)
+		{
 			using (var alert = new NSAlert())
 			{
 				alert.AlertStyle = style;
+				if (icon != null)
+				{
+					alert.Icon = icon;
+				}
+
 				alert.MessageText = message ?? string.Empty;
 				alert.InformativeText = informativeText ?? string.Empty;
 

@@ -2,6 +2,8 @@
 using System.Linq;
 using System.Windows.Forms;
 using AppKit;
+using Core;
+using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager
@@ -68,6 +70,63 @@ namespace Daldevel.RemoteDesktopManager
 		public static bool Confirm(string message)
 		{
 			return DialogHelper.RunNSAlert(NSAlertStyle.Warning, message, null, null, new[] { UIResources.butYes, UIResources.butNo }) == 0;
+		}
+
+		public static void ShowWarningMessage(string message)
+		{
+			Warning(message, null, null);
+		}
+
+		public static void ShowWarningMessage(string message, string additionalInformation)
+		{
+			Warning(message, additionalInformation, null);
+		}
+
+		public static void ShowWarningMessage(string message, NSWindow window)
+		{
+			Warning(message, null, window);
+		}
+
+		public static DialogResult ShowYesNoCancelErrorMessage(string message)
+		{
+			return YesNoCancel(NSAlertStyle.Critical, null, message, UIResources.butYes, UIResources.butNo, UIResources.butCancel, null, null);
+		}
+
+		public static DialogResult ShowYesNoCancelWarningMessage(string message)
+		{
+			return YesNoCancel(NSAlertStyle.Warning, null, message, UIResources.butYes, UIResources.butNo, UIResources.butCancel, null, null);
+		}
+
+		public static DialogResult ShowYesNoCancelMessage(IImage largeImage, string message, string yesText, string noText, string cancelText, string informativeText)
+		{
+			return ShowYesNoCancelMessage(largeImage, message, yesText, noText, cancelText, informativeText, null);
+		}
+
+		/// <summary>
+		/// A question with three answers (texts given by the caller), shown over <paramref name="window"/> when there is one.
+		/// </summary>
+		public static DialogResult ShowYesNoCancelMessage(IImage largeImage, string message, string yesText, string noText, string cancelText, string informativeText, IWindow window)
+		{
+			return YesNoCancel(NSAlertStyle.Informational, largeImage, message, yesText, noText, cancelText, informativeText, window != null ? window.ToNSWindow() : null);
+		}
+
+		/// <summary>
+		/// A Yes/No question; <paramref name="defaultYes"/> makes Yes the default button.
+		/// </summary>
+		public static DialogResult ShowYesNoQuestionMessage(string message, bool defaultYes)
+		{
+			var buttons = defaultYes ? new[] { UIResources.butYes, UIResources.butNo } : new[] { UIResources.butNo, UIResources.butYes };
+			var index = DialogHelper.RunNSAlert(NSAlertStyle.Warning, message, null, null, buttons);
+
+			return buttons[index] == UIResources.butYes ? DialogResult.Yes : DialogResult.No;
+		}
+
+		private static DialogResult YesNoCancel(NSAlertStyle style, IImage image, string message, string yesText, string noText, string cancelText, string informativeText, NSWindow window)
+		{
+			var icon = image != null ? image.ToNSImage() : null;
+			var index = DialogHelper.RunNSAlert(style, icon, message, informativeText, window, new[] { yesText ?? UIResources.butYes, noText ?? UIResources.butNo, cancelText ?? UIResources.butCancel });
+
+			return index == 0 ? DialogResult.Yes : index == 1 ? DialogResult.No : DialogResult.Cancel;
 		}
 
 		private static DialogResult[] GetResults(MessageBoxButtons buttons)
