@@ -1,0 +1,55 @@
+// The settings of the built-in SSH terminal: taken from a PuTTY entry, and its port forwards made ready for the terminal.
+using System.Linq;
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static class NativeSshManager
+	{
+		/// <summary>
+		/// The terminal settings that open the host of a PuTTY (SSH) entry in the built-in terminal.
+		/// </summary>
+		public static TerminalConnection FromPuttyConnection(PuttyConnection putty)
+		{
+			var terminal = new TerminalConnection();
+			if (putty == null)
+			{
+				return terminal;
+			}
+
+			terminal.Host = putty.Host;
+			terminal.HostPort = putty.Port;
+			terminal.Username = putty.LoginName;
+			terminal.Password = putty.Password;
+			terminal.AlwaysAskForPassword = putty.AlwaysAskForPassword;
+			terminal.PrivateKeyFileName = putty.PrivateKeyFileName;
+			terminal.PrivateKeyData = putty.PrivateKeyData;
+			terminal.PrivateKeyPassPhrase = putty.PrivateKeyPassPhrase;
+
+			return terminal;
+		}
+
+		/// <summary>
+		/// Drops the empty port forwards and gives each kept one its listening address (loopback when none is set).
+		/// </summary>
+		public static void ResolvePortForwards(TerminalConnection terminal)
+		{
+			if (terminal == null)
+			{
+				return;
+			}
+
+			terminal.PortForwards = (terminal.PortForwards ?? new PortForward[0])
+				.Where(pf => pf != null && (pf.SourcePort > 0 || pf.DestinationPort > 0 || !string.IsNullOrEmpty(pf.Destination)))
+				.ToArray();
+
+			foreach (var portForward in terminal.PortForwards)
+			{
+				if (string.IsNullOrWhiteSpace(portForward.Source))
+				{
+					portForward.Source = "127.0.0.1";
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,38 @@
+// The user name and password an SSH session logs in with, the password asked for when the entry says so.
+namespace Daldevel.RemoteDesktopManager
+{
+	public static class RebexHelper
+	{
+		public class SSHCredential
+		{
+			public string LoginName { get; set; }
+
+			public string Password { get; set; }
+		}
+
+		/// <summary>
+		/// The credential of an SSH entry; null when the user cancelled the password prompt.
+		/// </summary>
+		public static SSHCredential GetCredential(string loginName, string password, bool alwaysAskForPassword)
+		{
+			var credential = new SSHCredential
+			{
+				LoginName = loginName ?? string.Empty,
+				Password = password ?? string.Empty
+			};
+
+			if (alwaysAskForPassword)
+			{
+				var typed = Kernel.UIService.ShowLoginPassword();
+				if (typed == null)
+				{
+					return null;
+				}
+
+				credential.Password = typed;
+			}
+
+			return credential;
+		}
+	}
+}
