@@ -1,0 +1,474 @@
+// Services over single entries: files and directories, entry images, .rdm and .rdp files, private keys, RDP values,
+// remote commands and the root entry of the data source.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Core.Graphics;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager.Services
+{
+	public class FileService : IFileService
+	{
+		public string ServiceName => "File Service";
+
+		/// <summary>
+		/// Where the session recordings of the current data source are kept.
+		/// </summary>
+		public List<string> RecordingDataDirectories
+		{
+			get { return new List<string> { FileManager.CurrentDataSourceSessionLogsDirectory }; }
+		}
+
+		public string TempDirectory => FileManager.TempDirectory;
+
+		public string GetDirectoryName(string path)
+		{
+			return FileManager.GetDirectoryName(path);
+		}
+
+		public string GetFileName(string path)
+		{
+			return FileManager.GetFileName(path);
+		}
+	}
+
+	public class ImageService : IImageService
+	{
+		private ImageList smallImageList;
+
+		public string ServiceName => "Image Service";
+
+		/// <summary>
+		/// The small images of the session types, in the order of their descriptors.
+		/// </summary>
+		public ImageList SmallImageList
+		{
+			get
+			{
+				if (smallImageList == null)
+				{
+					var list = new ImageList();
+					list.Images.AddRange(ConnectionTypeManager.Descriptors.Select(d => d.DefaultSmallImage).ToArray(), null);
+					smallImageList = list;
+				}
+
+				return smallImageList;
+			}
+		}
+
+		public IImage GetDefaultLargeImage(ConnectionType connectionType, string connectionSubType)
+		{
+			var descriptor = ConnectionTypeManager.Find(connectionType, connectionSubType);
+			return descriptor != null ? descriptor.GetLargeImage(connectionSubType) : ImageResources.DashboardSessionLarge;
+		}
+
+		public IImage GetDefaultLargeImage(DocumentConnectionType connectionType, string connectionSubType)
+		{
+			var descriptor = DocumentTypeManager.Find(connectionType, connectionSubType);
+			return descriptor != null ? descriptor.GetLargeImage(connectionSubType) : ImageResources.DashboardSessionLarge;
+		}
+
+		public IImage GetDefaultLargeImage(GroupConnectionType connectionType, string connectionSubType)
+		{
+			var service = Kernel.GroupConnectionTypeService;
+			var descriptor = service != null ? service.Find(connectionType, connectionSubType) : null;
+			return descriptor != null ? descriptor.GetLargeImage(connectionSubType) : ImageResources.DashboardSessionLarge;
+		}
+
+		public IImage GetDefaultLargeImage(VPNApplication connectionType, string connectionSubType)
+		{
+			var service = Kernel.VPNService;
+			var descriptor = service != null ? service.Find(connectionType, connectionSubType) : null;
+			return descriptor != null ? descriptor.GetLargeImage(connectionSubType) : ImageResources.DashboardSessionLarge;
+		}
+
+		/// <summary>
+		/// The large image of an entry: that of its type (group, document, data entry or session).
+		/// </summary>
+		public IImage GetLargeImage(Connection connection)
+		{
+			if (connection == null)
+			{
+				return ImageResources.DashboardSessionLarge;
+			}
+
+			switch (connection.ConnectionType)
+			{
+				case ConnectionType.Group:
+					return GetDefaultLargeImage(connection.GroupDetails.GroupType, connection.GroupDetails.ConnectionSubType);
+				case ConnectionType.Document:
+					return GetDefaultLargeImage(connection.Document.DocumentType, connection.Document.ConnectionSubType);
+				case ConnectionType.DataEntry:
+					var dataEntryType = connection.DataEntry.ConnectionTypes.Select(t => (DataEntryConnectionType?)t.DataEntryConnectionType).FirstOrDefault();
+					var service = Kernel.DataEntryConnectionTypeService;
+					var descriptor = service != null && dataEntryType.HasValue ? service.Find(dataEntryType.Value, connection.ConnectionSubType) : null;
+					return descriptor != null ? descriptor.DefaultLargeImage : ImageResources.DashboardSessionLarge;
+				default:
+					return GetDefaultLargeImage(connection.ConnectionType, connection.ConnectionSubType);
+			}
+		}
+	}
+
+	public class ImportExportService : IImportExportService
+	{
+		public string ServiceName => "Import Export Service";
+
+		/// <summary>
+		/// Writes the entries to an .rdm file (the XML of the entry list).
+		/// </summary>
+		public void ExportToRDMFile(string fileName, Connection[] connections)
+		{
+			SerializationManager.SaveObjectToFile(fileName, (connections ?? new Connection[0]).ToList());
+		}
+
+		public Connection[] ReadConnectionsFromRDMFile(string fileName)
+		{
+			var connections = SerializationManager.LoadObjectFromFile<List<Connection>>(fileName, false);
+			return connections != null ? connections.ToArray() : new Connection[0];
+		}
+
+		/// <summary>
+		/// Adds dropped files to the current data source in the folder: the entries of .rdm files when importing,
+		/// else a document entry for each file (a link to it, or its content when importing).
+		/// </summary>
+		public void ImportOrLinkFiles(string[] files, bool import, string folder)
+		{
+			var dataSource = ConnectionManager.DataSource;
+
+			if (files == null || dataSource == null)
+			{
+				return;
+			}
+
+			foreach (var file in files.Where(File.Exists))
+			{
+				if (import && string.Equals(Path.GetExtension(file), FileManager.ConnectionFileExtension, StringComparison.OrdinalIgnoreCase))
+				{
+					foreach (var connection in ReadConnectionsFromRDMFile(file))
+					{
+						var imported = connection.Clone(true, true);
+						imported.Group = string.IsNullOrEmpty(folder) ? imported.Group : folder;
+						Kernel.ConnectionService.AddConnection(dataSource, imported);
+					}
+
+					continue;
+				}
+
+				var document = new Connection
+				{
+					ID = Guid.NewGuid(),
+					ConnectionType = ConnectionType.Document,
+					Name = Path.GetFileNameWithoutExtension(file),
+					Group = folder ?? string.Empty,
+				};
+
+				document.Document.Filename = file;
+
+				if (import)
+				{
+					document.Document.Data = File.ReadAllText(file);
+				}
+
+				Kernel.ConnectionService.AddConnection(dataSource, document);
+			}
+		}
+
+		/// <summary>
+		/// Writes an .rdp file for an RDP entry in the temporary directory and returns its path.
+		/// </summary>
+		public string WriteToRDP(Connection connection, OpenConnectionMode openConnectionMode)
+		{
+			if (connection == null)
+			{
+				return null;
+			}
+
+			var rdp = Kernel.RDPService;
+			var port = ConnectionTypeManager.GetHostPort(connection);
+			var host = ConnectionTypeManager.GetHost(connection) + (port > 0 && port != 3389 ? ":" + port : string.Empty);
+			var fullScreen = openConnectionMode == OpenConnectionMode.FullScreen || openConnectionMode == OpenConnectionMode.ForceFullScreen;
+
+			var text = new StringBuilder();
+			text.AppendLine("full address:s:" + host);
+			text.AppendLine("username:s:" + ConnectionTypeManager.GetHostUserName(connection, true));
+			text.AppendLine("domain:s:" + ConnectionTypeManager.GetHostDomain(connection, true));
+			text.AppendLine("screen mode id:i:" + (fullScreen ? 2 : 1));
+			text.AppendLine("session bpp:i:" + rdp.GetColorIntValue(connection.ScreenColor));
+			text.AppendLine("authentication level:i:" + rdp.GetAuthentificationLevelIntValue(connection.AuthentificationLevel));
+			text.AppendLine("audiomode:i:" + rdp.GetSoundHookIntValue(connection.SoundHook));
+			text.AppendLine("keyboardhook:i:" + rdp.GetKeyboardHookIntValue(connection.KeyboardHook));
+
+			var fileName = Path.Combine(FileManager.TempDirectory, FileManager.ReplaceInvalidChars(connection.Name ?? connection.ID.ToString()) + ".rdp");
+			File.WriteAllText(fileName, text.ToString());
+			return fileName;
+		}
+	}
+
+	public class PrivateKeyService : IPrivateKeyService
+	{
+		public string ServiceName => "Private Key Service";
+
+		/// <summary>
+		/// Puts into the SSH settings of the entry the private key it uses (from a key entry or its own settings).
+		/// </summary>
+		public void ApplyPrivateKey(Connection connection)
+		{
+			if (connection == null || connection.Putty == null)
+			{
+				return;
+			}
+
+			var key = PrivateKeyManager.ResolvePrivateKey(connection);
+
+			if (key == null)
+			{
+				return;
+			}
+
+			connection.Putty.PrivateKeyType = key.PrivateKeyType;
+			connection.Putty.PrivateKeyFileName = key.PrivateKeyFileName ?? string.Empty;
+			connection.Putty.PrivateKeyData = key.PrivateKeyData ?? string.Empty;
+			connection.Putty.PrivateKeyPassPhrase = key.PrivateKeyPassPhrase ?? string.Empty;
+		}
+	}
+
+	public class RDPService : IRDPService
+	{
+		public string ServiceName => "RDP Service";
+
+		/// <summary>
+		/// The name under which the credentials of an RDP host are stored ("TERMSRV/host").
+		/// </summary>
+		public string BuildCredentialTarget(string host)
+		{
+			return "TERMSRV/" + (host ?? string.Empty);
+		}
+
+		/// <summary>
+		/// 0 connects without warning, 1 does not connect, 2 warns, 3 asks nothing.
+		/// </summary>
+		public int GetAuthentificationLevelIntValue(AuthentificationLevel authentificationLevel)
+		{
+			switch (authentificationLevel)
+			{
+				case AuthentificationLevel.AllowIfCannotVerifyCredentials:
+					return 0;
+				case AuthentificationLevel.Require:
+					return 1;
+				case AuthentificationLevel.Attempt:
+					return 2;
+				default:
+					return 3;
+			}
+		}
+
+		public int GetColorIntValue(ScreenColor screenColor)
+		{
+			switch (screenColor)
+			{
+				case ScreenColor.Color_256:
+					return 8;
+				case ScreenColor.HighColor_15:
+					return 15;
+				case ScreenColor.HighColor_16:
+					return 16;
+				case ScreenColor.TrueColor_24:
+					return 24;
+				default:
+					return 32;
+			}
+		}
+
+		/// <summary>
+		/// 0 on this computer, 1 on the remote computer, 2 only in full screen.
+		/// </summary>
+		public int GetKeyboardHookIntValue(KeyboardHook keyboardHook)
+		{
+			switch (keyboardHook)
+			{
+				case KeyboardHook.OnLocalComputer:
+					return 0;
+				case KeyboardHook.OnRemoteComputer:
+				case KeyboardHook.Remote:
+					return 1;
+				default:
+					return 2;
+			}
+		}
+
+		/// <summary>
+		/// The keyboard layout id of a layout given as a number ("0x00000409", "1033") or a culture name ("en-US").
+		/// </summary>
+		public int GetKeyboardLayoutId(string keyboardLayout)
+		{
+			if (string.IsNullOrWhiteSpace(keyboardLayout))
+			{
+				return 0;
+			}
+
+			var value = keyboardLayout.Trim();
+			int id;
+
+			if (value.StartsWith("0x", StringComparison.OrdinalIgnoreCase) && int.TryParse(value.Substring(2), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out id))
+			{
+				return id;
+			}
+
+			if (int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out id))
+			{
+				return id;
+			}
+
+			try
+			{
+				return new CultureInfo(value).KeyboardLayoutId;
+			}
+			catch (CultureNotFoundException)
+			{
+				return 0;
+			}
+		}
+
+		/// <summary>
+		/// The RDP client of this program loads no plugin DLL.
+		/// </summary>
+		public string GetRdpPluginDlls()
+		{
+			return string.Empty;
+		}
+
+		/// <summary>
+		/// 0 brings the sound here, 1 leaves it on the remote computer, 2 plays none.
+		/// </summary>
+		public int GetSoundHookIntValue(SoundHook soundHook)
+		{
+			switch (soundHook)
+			{
+				case SoundHook.ToLocalComputer:
+					return 0;
+				case SoundHook.ToRemoteComputer:
+					return 1;
+				default:
+					return 2;
+			}
+		}
+
+		/// <summary>
+		/// 0 full mode, 1 thin client mode, 2 small cache mode.
+		/// </summary>
+		public int ToClientProtocolSpec(string clientSpec)
+		{
+			int value;
+			if (int.TryParse(clientSpec, out value))
+			{
+				return value;
+			}
+
+			switch ((clientSpec ?? string.Empty).Trim().ToUpperInvariant())
+			{
+				case "THINCLIENTMODE":
+					return 1;
+				case "SMALLCACHEMODE":
+					return 2;
+				default:
+					return 0;
+			}
+		}
+	}
+
+	public class RemoteCommandService : IRemoteCommandService
+	{
+		public string ServiceName => "Remote Command Service";
+
+		/// <summary>
+		/// Commands are sent to a host over an SSH or a Windows session entry.
+		/// </summary>
+		public bool SupportsRemoteCommands(Connection connection)
+		{
+			if (connection == null || string.IsNullOrEmpty(connection.Host))
+			{
+				return false;
+			}
+
+			switch (connection.ConnectionType)
+			{
+				case ConnectionType.SSHShell:
+				case ConnectionType.Putty:
+				case ConnectionType.RDPConfigured:
+				case ConnectionType.RDPConfigured2012:
+				case ConnectionType.RDPFilename:
+				case ConnectionType.PowerShell:
+					return true;
+				default:
+					return false;
+			}
+		}
+	}
+
+	public class RootConnectionService : IRootConnectionService
+	{
+		private Connection rootConnection;
+
+		public string ServiceName => "Root Connection Service";
+
+		/// <summary>
+		/// An administrator, or anyone on a data source without security, adds at the root.
+		/// </summary>
+		public bool CanAddInRoot
+		{
+			get
+			{
+				var security = Kernel.SecurityService;
+				return security == null || security.IsAdministrator || !security.HasSecurityManagement();
+			}
+		}
+
+		public bool CanEditRoot
+		{
+			get
+			{
+				var security = Kernel.SecurityService;
+				return security == null || security.IsAdministrator;
+			}
+		}
+
+		/// <summary>
+		/// The root entry of the current data source (its settings: handbook templates, root credentials), the entry
+		/// of type Root among the loaded ones, else a new one.
+		/// </summary>
+		public Connection RootConnection
+		{
+			get
+			{
+				var loaded = ConnectionManager.Connections.FirstOrDefault(c => c.IsRootConnection());
+
+				if (loaded != null)
+				{
+					return loaded;
+				}
+
+				return rootConnection ?? (rootConnection = new Connection { ID = Guid.NewGuid(), ConnectionType = ConnectionType.Root, Name = "Root" });
+			}
+		}
+
+		public void Save(Connection connection)
+		{
+			if (connection == null)
+			{
+				return;
+			}
+
+			rootConnection = connection;
+
+			if (ConnectionManager.DataSource != null)
+			{
+				Kernel.ConnectionService.SaveConnection(ConnectionManager.DataSource, connection);
+			}
+		}
+	}
+}
