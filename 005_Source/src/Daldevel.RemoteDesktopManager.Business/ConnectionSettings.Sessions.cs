@@ -18,7 +18,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		public string Url { get; set; } = string.Empty;
 
-		public string WebBrowserApplication { get; set; } = string.Empty;
+		public WebBrowserApplication WebBrowserApplication { get; set; }
 	}
 
 	[Serializable]
@@ -46,7 +46,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	[Serializable]
 	public partial class ConnectionEvents
 	{
-		public string AfterConnectionMode { get; set; } = string.Empty;
+		public AfterConnectionMacroMode AfterConnectionMode { get; set; }
 
 		public string AfterConnectionTypingMacro { get; set; } = string.Empty;
 
@@ -58,13 +58,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string AfterConnectionTypingMacroID { get; set; } = string.Empty;
 
-		public string AfterConnectionTypingMacroInitialDelay { get; set; } = string.Empty;
+		public int AfterConnectionTypingMacroInitialDelay { get; set; }
 
 		public string AfterConnectionTypingMacroPassword { get; set; } = string.Empty;
 
 		public string BeforeConnectionPassCode { get; set; } = string.Empty;
 
-		public string BeforeConnectionPowerOnMode { get; set; } = string.Empty;
+		public BeforeConnectionPowerOnMode BeforeConnectionPowerOnMode { get; set; }
 
 		public string BeforeConnectionPromptMessage { get; set; } = string.Empty;
 
@@ -216,7 +216,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string OnePasswordDatabasePassword { get; set; } = string.Empty;
 
-		public string OnePasswordMode { get; set; } = string.Empty;
+		public OnePasswordModeType OnePasswordMode { get; set; }
 
 		public string OnePasswordName { get; set; } = string.Empty;
 
@@ -247,6 +247,20 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string PMProResourceName { get; set; } = string.Empty;
 
 		public string PMProWebUrl { get; set; } = string.Empty;
+
+		public string PrivateKeyData { get; set; } = string.Empty;
+
+		public string PrivateKeyFileName { get; set; } = string.Empty;
+
+		public string PrivateKeyOverridePassword { get; set; } = string.Empty;
+
+		public string PrivateKeyOverrideUsername { get; set; } = string.Empty;
+
+		public string PrivateKeyPassPhrase { get; set; } = string.Empty;
+
+		public bool PrivateKeyPromptForPassPhrase { get; set; }
+
+		public PrivateKeyType PrivateKeyType { get; set; }
 
 		public string PassPortalEndPoint { get; set; } = string.Empty;
 
@@ -678,9 +692,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string ProxyPassword { get; set; } = string.Empty;
 
-		public string ProxyPort { get; set; } = string.Empty;
+		public int ProxyPort { get; set; }
 
-		public ProxyMode? ProxyType { get; set; }
+		public FtpProxyType ProxyType { get; set; }
 
 		public string ProxyUserName { get; set; } = string.Empty;
 
@@ -726,15 +740,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 	[Serializable]
 	public partial class IDracConnection
 	{
-		public bool AutoFillLogin { get; set; }
-
-		public string AutoFillTimer { get; set; } = string.Empty;
-
-		public bool AutoSubmit { get; set; }
+		public int AutoFillTimer { get; set; }
 
 		public string Url { get; set; } = string.Empty;
 
-		public string WebBrowserApplication { get; set; } = string.Empty;
+		public WebBrowserApplication WebBrowserApplication { get; set; }
 	}
 
 	[Serializable]
@@ -742,7 +752,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		public string Url { get; set; } = string.Empty;
 
-		public string WebBrowserApplication { get; set; } = string.Empty;
+		public WebBrowserApplication WebBrowserApplication { get; set; }
 	}
 
 	[Serializable]
@@ -930,7 +940,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		public string Url { get; set; } = string.Empty;
 
-		public string WebBrowserApplication { get; set; } = string.Empty;
+		public WebBrowserApplication WebBrowserApplication { get; set; }
 	}
 
 	[Serializable]
@@ -972,7 +982,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	[Serializable]
 	public partial class PuttyConnection
 	{
-		public string AlwaysAskForPassword { get; set; } = string.Empty;
+		public bool AlwaysAskForPassword { get; set; }
 
 		public string Host { get; set; } = string.Empty;
 
@@ -1166,6 +1176,14 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		public string Domain { get; set; } = string.Empty;
 
+		public string HandbookDefaultCustomTemplateID { get; set; } = string.Empty;
+
+		public HandbookStyleSheet[] HandbookStyleSheets { get; set; }
+
+		public HandbookTemplate[] HandbookTemplates { get; set; }
+
+		public HandbookTemplateType HandbookTemplateType { get; set; }
+
 		public string Password { get; set; } = string.Empty;
 
 		public string UserName { get; set; } = string.Empty;
@@ -1356,7 +1374,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string Port { get; set; } = string.Empty;
 
-		public string[] PortForwards { get; set; }
+		public PortForward[] PortForwards { get; set; } = new PortForward[0];
 
 		public string PrivateKeyConnectionID { get; set; } = string.Empty;
 

@@ -12,6 +12,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 		SessionShare,
 	}
 
+	public enum AfterConnectionMacroMode
+	{
+		None,
+		CustomMacro,
+		SavedMacro,
+	}
+
 	public enum AllowOffline
 	{
 		Read,
@@ -47,14 +54,23 @@ namespace Daldevel.RemoteDesktopManager.Business
 		GetItem,
 	}
 
+	public enum BeforeConnectionPowerOnMode
+	{
+		None,
+		WOL,
+	}
+
 	public enum CheckOutCommentMode
 	{
 		Commentless,
+		Required,
 	}
 
 	public enum CheckOutMode
 	{
 		Dynamic,
+		Manual,
+		Automatic,
 	}
 
 	public enum ClearTextPasswordMode
@@ -507,13 +523,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Workstation,
 	}
 
-	public enum GroupConnectionTypeDescriptor
-	{
-		ConnectionType,
-		Name,
-		ToGroupConnectionType,
-	}
-
 	public enum HtmlExportAppearance
 	{
 		Dark,
@@ -556,7 +565,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Auto,
 		IPv4,
 		IPv6,
-		ToNetworkFamilyHint,
 	}
 
 	public enum JumpDesktopProtocol
@@ -616,6 +624,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		DefaultSecurity,
 		EnhancedSecurity,
+	}
+
+	public enum OnePasswordModeType
+	{
+		Custom,
+		Login,
+		Web,
 	}
 
 	public enum OnePasswordWebHostMode
@@ -707,6 +722,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		SSH,
 		Telnet,
+	}
+
+	public enum RDMOSubscriptionType
+	{
+		Standard,
+		Pro,
+		Enterprise,
 	}
 
 	public enum RDPClientSpec
@@ -927,6 +949,15 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Normal,
 	}
 
+	// The roles the inventory found on a server.
+	[Flags]
+	public enum ServerFeatureRole
+	{
+		None = 0,
+		HyperV = 1,
+		VideoServer = 2,
+	}
+
 	public enum ServerType
 	{
 		MySQL,
@@ -1029,6 +1060,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 		ConnectionOverrides,
 	}
 
+	public enum VirtualConnectionType
+	{
+		UNKNOWN,
+	}
+
 	public enum VNCApplication
 	{
 	}
@@ -1077,12 +1113,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Custom,
 		Default,
 		Standard,
-	}
-
-	public enum WebBrowserApplication
-	{
-		ApplicationDefault,
-		Undefined,
 	}
 
 	public enum WebBrowserSubApplication

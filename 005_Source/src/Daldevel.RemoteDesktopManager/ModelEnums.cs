@@ -52,6 +52,20 @@ namespace Daldevel.RemoteDesktopManager
 		UserName,
 	}
 
+	public enum CredentialRepositoryDestination
+	{
+		None,
+		Default,
+		CopyElement,
+		DataEntry,
+		ExternalSource,
+		Gateway,
+		OriginalDataSource,
+		Proxy,
+		SendKey,
+		VPN,
+	}
+
 	public enum CredentialResolveMode
 	{
 		Ask,
@@ -60,6 +74,7 @@ namespace Daldevel.RemoteDesktopManager
 		Dynamic,
 		Force,
 		FullHost,
+		UserCredentialIfRequired,
 		ViewPassword,
 	}
 
@@ -176,5 +191,17 @@ namespace Daldevel.RemoteDesktopManager
 		Default,
 		Preselect,
 		Previous,
+	}
+
+	// The browser a web entry opens in: the entry's default, the system's, or a named one.
+	public enum WebBrowserApplication
+	{
+		Default,
+		ApplicationDefault,
+		Undefined,
+		Firefox,
+		GoogleChrome,
+		Opera,
+		Safari,
 	}
 }

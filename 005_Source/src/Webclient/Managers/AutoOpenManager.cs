@@ -7,7 +7,6 @@ using Daldevel.RemoteDesktopManager.Services.Managers;
 
 using Daldevel.RemoteDesktopManager.Business;
 using static Daldevel.RemoteDesktopManager.Kernel;
-using Argument = Daldevel.RemoteDesktopManager.Services.Managers.RemoteDesktopManagerUrlManager.Argument;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;
 
@@ -156,7 +155,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             if (TabPage == TabPageFocusType.Document)
             {
-                EmbeddedViewService.FocusDashboard();
+                Kernel.EmbeddedViewService.FocusDashboard();
             }
 
             DisposeHandler();

@@ -1,7 +1,6 @@
 using System;
 using AppKit;
 using CoreGraphics;
-using DaldevelWrapper;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Services;
@@ -11,14 +10,6 @@ using ObjCRuntime;
 using WebKit;
 using AppKit;
 using Client.Controls;
-using Client.Managers;
-using Client.Managers.Metadata;
-using Client.Model;
-using Client.Business;
-using Client.Views;
-using Daldevel.RemoteDesktopManager.Business.Utils;
-using RemoteDesktopManager.OSX.RDMManagers;
-using Daldevel.hub.com;
 
 namespace Daldevel.RemoteDesktopManager
 {
