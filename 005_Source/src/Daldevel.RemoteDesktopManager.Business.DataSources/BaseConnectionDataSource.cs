@@ -215,6 +215,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public virtual bool IsAutoRefreshSupported => false;
 
+		/// <summary>Seconds between two checks of a source that refreshes itself (IsAutoRefreshSupported).</summary>
+		public int AutoRefreshInterval { get; set; }
+
 		public virtual bool IsCustomOffline => false;
 
 		public virtual bool IsCustomOfflineModeAvailable => false;

@@ -66,7 +66,16 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 				data = DecryptDocument(data.Substring(EncryptedMark.Length));
 			}
 
-			var connections = SerializationManager.LoadObjectFromString<List<Connection>>(data, true);
+			List<Connection> connections;
+			try
+			{
+				connections = SerializationManager.LoadObjectFromString<List<Connection>>(data, true);
+			}
+			catch (InvalidOperationException ex)
+			{
+				throw new XmlDeserializationException("The entries of the data source could not be read: " + (ex.InnerException ?? ex).Message, ex);
+			}
+
 			return connections == null ? new Connection[0] : connections.Where(c => c != null).ToArray();
 		}
 

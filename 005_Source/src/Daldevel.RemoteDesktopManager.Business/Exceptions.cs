@@ -1,4 +1,4 @@
-// Exceptions of the data-source connection: the user cancelled, offline mode is asked for, a login to retry or refused.
+// Exceptions of the data-source connection: the user cancelled, offline mode is asked for, an unreadable document, a login to retry or refused.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business
@@ -34,6 +34,15 @@ namespace Daldevel.RemoteDesktopManager.Business
 	public class ActionFailedRetryException : Exception
 	{
 		public ActionFailedRetryException() : base("The action failed; it may be retried.")
+		{
+		}
+	}
+
+	/// <summary>The document of a data source could not be read as entries.</summary>
+	[Serializable]
+	public class XmlDeserializationException : Exception
+	{
+		public XmlDeserializationException(string message, Exception innerException) : base(message, innerException)
 		{
 		}
 	}

@@ -73,9 +73,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			}
 		}
 
-		public static T LoadObjectFromString<T>(string text, bool throwException = true)
+		public static T LoadObjectFromString<T>(string text, bool throwOnError = true)
 		{
-			var value = LoadObjectFromString(text, typeof(T), throwException);
+			var value = LoadObjectFromString(text, typeof(T), throwOnError);
 			return value == null ? default(T) : (T)value;
 		}
 
