@@ -1,4 +1,5 @@
-// A container view that shows one child view at a time (pushed and popped), for preference and dashboard panes.
+// A container view that shows one child view at a time (pushed and popped), for preference and dashboard panes;
+// the session views also show a status text with a progress indicator over it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,6 +21,10 @@ namespace Client.Controls
 		#region Fields
 
 		private readonly Stack<NSView> _children = new Stack<NSView>();
+		private readonly NSTextField _textField = NSTextField.CreateLabel(string.Empty);
+		private readonly NSProgressIndicator _progressIndicator = new NSProgressIndicator();
+		private NSString _text = NSString.Empty;
+		private bool _showProgressIndicator;
 
 		#endregion
 
@@ -49,6 +54,48 @@ namespace Client.Controls
 
 		#region Properties
 
+		/// <summary>
+		/// The status text shown in the middle of the view (connecting, disconnected, an error); empty hides it.
+		/// </summary>
+		public NSString Text
+		{
+			get { return _text; }
+			set
+			{
+				_text = value ?? NSString.Empty;
+				_textField.StringValue = _text.ToString();
+				ShowStatus(_textField, !string.IsNullOrEmpty(_textField.StringValue));
+			}
+		}
+
+		/// <summary>A spinning indicator shown with the status text while something is under way.</summary>
+		public bool ShowProgressIndicator
+		{
+			get { return _showProgressIndicator; }
+			set
+			{
+				_showProgressIndicator = value;
+				ShowStatus(_progressIndicator, value);
+				if (value)
+				{
+					_progressIndicator.StartAnimation(this);
+				}
+				else
+				{
+					_progressIndicator.StopAnimation(this);
+				}
+			}
+		}
+
+		/// <summary>The colour behind the session's picture.</summary>
+		public NSColor BackgroundColour { get; set; } = NSColor.Black;
+
+		/// <summary>The view draws itself only, not its subviews, while set.</summary>
+		public bool PreventDrawingWithSubViews { get; set; }
+
+		/// <summary>Raised once the user has finished resizing the view.</summary>
+		public event Action DidEndLiveResize;
+
 		/// <summary>The child view shown, or null.</summary>
 		public NSView CurrentChildView
 		{
@@ -61,6 +108,32 @@ namespace Client.Controls
 		#endregion
 
 		#region Methods
+
+		/// <summary>This view has the keyboard focus of its window.</summary>
+		public bool IsFirstResponder()
+		{
+			return Window != null && Window.FirstResponder == this;
+		}
+
+		public override void ViewDidEndLiveResize()
+		{
+			base.ViewDidEndLiveResize();
+			DidEndLiveResize?.Invoke();
+		}
+
+		private void ShowStatus(NSView view, bool show)
+		{
+			if (show && view.Superview != this)
+			{
+				view.Frame = Bounds;
+				view.AutoresizingMask = NSViewResizingMask.WidthSizable | NSViewResizingMask.HeightSizable;
+				AddSubview(view);
+			}
+			else if (!show && view.Superview == this)
+			{
+				view.RemoveFromSuperview();
+			}
+		}
 
 		/// <summary>Shows <paramref name="view"/> filling this view, above the current child.</summary>
 		public void PushChildView(NSView view, RDMChildViewAnimationEffect effect)

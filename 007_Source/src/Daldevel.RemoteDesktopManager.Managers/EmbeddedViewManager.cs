@@ -106,6 +106,28 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
+		/// The window (main or undocked) whose tabs the tab commands act on.
+		/// </summary>
+		public static ISplitableForm ActiveMdiHost { get; set; }
+
+		/// <summary>
+		/// The view of the selected tab, for popovers shown next to it (null when the dashboard shows).
+		/// </summary>
+		public static NSView ActiveMdiChildButton
+		{
+			get
+			{
+				var form = CurrentEmbeddedForm;
+				return form != null ? form.View : null;
+			}
+		}
+
+		/// <summary>
+		/// The dashboard of the main window, set when the main window creates it.
+		/// </summary>
+		public static DashboardConnectionViewController FreEmbeddedDashboard { get; set; }
+
+		/// <summary>
 		/// The menu items the selected view offers for itself (none when it offers none).
 		/// </summary>
 		public static IEnumerable<IToolStripMenuItem> CurrentContextualActions

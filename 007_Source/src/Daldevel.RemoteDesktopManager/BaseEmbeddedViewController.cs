@@ -86,6 +86,24 @@ namespace Daldevel.RemoteDesktopManager
 		public virtual bool IsConnected { get; protected set; }
 
 		/// <summary>
+		/// The session is up (a session view asks its client).
+		/// </summary>
+		public virtual bool Connected
+		{
+			get { return IsConnected; }
+		}
+
+		public virtual bool IsRDP
+		{
+			get { return false; }
+		}
+
+		public virtual bool IsSSHTerminal
+		{
+			get { return false; }
+		}
+
+		/// <summary>
 		/// The menu items the view offers for itself (in its tab's menu and toolbar).
 		/// </summary>
 		public virtual IEnumerable<IToolStripMenuItem> ContextualActions

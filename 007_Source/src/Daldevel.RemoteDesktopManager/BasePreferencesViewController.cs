@@ -56,6 +56,14 @@ namespace Daldevel.RemoteDesktopManager
 		}
 
 		/// <summary>
+		/// Called by the options window when it closes: the page is done with.
+		/// </summary>
+		public new virtual void OnClose()
+		{
+			base.OnClose();
+		}
+
+		/// <summary>
 		/// Called before the page is shown in the options window.
 		/// </summary>
 		public virtual void WillAppear()

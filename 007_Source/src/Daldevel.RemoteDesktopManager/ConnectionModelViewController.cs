@@ -50,7 +50,7 @@ namespace Daldevel.RemoteDesktopManager
 				WillChangeValue("connectionModel");
 				_connectionModel = value;
 				DidChangeValue("connectionModel");
-				ConnectionModelChanged();
+				ConnectionDidChange();
 			}
 		}
 
@@ -59,7 +59,12 @@ namespace Daldevel.RemoteDesktopManager
 		#region Virtuals
 
 		/// <summary>Called after another entry is shown.</summary>
-		protected virtual void ConnectionModelChanged()
+		protected virtual void ConnectionDidChange()
+		{
+		}
+
+		/// <summary>Keeps the pane's layout (selected tab, splitter) in the options; called when the pane goes away.</summary>
+		public virtual void SaveOptions()
 		{
 		}
 

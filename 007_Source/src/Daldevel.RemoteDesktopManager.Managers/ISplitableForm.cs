@@ -1,0 +1,11 @@
+// A window whose tab area can be split in two (side by side or one above the other).
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public interface ISplitableForm
+	{
+		/// <summary>
+		/// Splits the tab area around the selected tab: <paramref name="vertical"/> puts the halves one above the other.
+		/// </summary>
+		void SplitTabView(bool vertical);
+	}
+}
