@@ -159,7 +159,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			throw NotConnected();
 		}
 
-		public byte[] DownloadAttachmentDocument(Guid attachmentID)
+		public byte[] DownloadAttachmentDocument(Guid? attachmentID)
 		{
 			throw NotConnected();
 		}
@@ -169,7 +169,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			throw NotConnected();
 		}
 
-		public void UploadAttachmentDocument(Guid attachmentID, byte[] data)
+		public void UploadAttachmentDocument(Guid? attachmentID, byte[] data)
 		{
 			throw NotConnected();
 		}

@@ -383,6 +383,12 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public SaveResult Result { get; set; }
 
 		public SaveMode SaveMode { get; set; }
+
+		/// <summary>The result as the error code shown to the user.</summary>
+		public static explicit operator string(SaveInfoItem item)
+		{
+			return item == null ? null : item.Result.ToString();
+		}
 	}
 
 	public class SecurityInfo
