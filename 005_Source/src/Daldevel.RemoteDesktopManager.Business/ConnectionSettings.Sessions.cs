@@ -682,6 +682,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 	[Serializable]
 	public partial class GoogleDriveConnection
 	{
+		public string LocalPath { get; set; } = string.Empty;
+
 		public string LogPath { get; set; } = string.Empty;
 
 		public bool LogToFile { get; set; }
@@ -1498,7 +1500,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public ARDSessionSelectRequestType ARDSessionSelectRequestType { get; set; }
 
-		public string AuthentificationType { get; set; } = string.Empty;
+		public VNCAuthentificationType AuthentificationType { get; set; }
 
 		public string CommandKeySymbol { get; set; } = string.Empty;
 
@@ -1530,7 +1532,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public int Port { get; set; }
 
-		public string PreferredEncoding { get; set; } = string.Empty;
+		public PreferredEncodingEnum PreferredEncoding { get; set; }
 
 		public string RenderingEngineMac { get; set; } = string.Empty;
 
@@ -1564,7 +1566,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public VPNCloseMode CloseMode { get; set; }
 
-		public string CredentialSourceMode { get; set; } = string.Empty;
+		public CredentialSourceMode CredentialSourceMode { get; set; }
+
+		public DefaultBoolean ForceLocalhostWithDynamicPort { get; set; }
 
 		public string DetectNetworkAdapterName { get; set; } = string.Empty;
 

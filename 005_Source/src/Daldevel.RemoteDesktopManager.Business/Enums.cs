@@ -49,11 +49,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Require,
 	}
 
-	public enum AvailableVNCAuthentificationType
-	{
-		GetItem,
-	}
-
 	public enum BeforeConnectionPowerOnMode
 	{
 		None,
@@ -328,6 +323,12 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Template,
 	}
 
+	// The credential choice of the VPN and proxy tunnel editors; UseTheFollowing is CredentialSourceMode.Connection.
+	public enum CredentialSourceType
+	{
+		UseTheFollowing = CredentialSourceMode.Connection,
+	}
+
 	public enum CredentialSourceMode
 	{
 		Connection,
@@ -572,7 +573,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 		RDP,
 		Vnc,
 		VNC,
-		GetNameValue,
 	}
 
 	public enum KeyboardHook
@@ -657,6 +657,15 @@ namespace Daldevel.RemoteDesktopManager.Business
 	public enum PingOnlineMethod
 	{
 		LocalConnection,
+	}
+
+	// The encoding a VNC session asks the server for first.
+	public enum PreferredEncodingEnum
+	{
+		Auto,
+		Tight,
+		Ultra,
+		ZRLE,
 	}
 
 	public enum PrivateAttachmentType

@@ -1,4 +1,4 @@
-// Conversions of the entry's network settings to the enums of Daldevel.Protocols.
+// Conversions of the entry's network settings to the enums of Daldevel.Protocols, and protocol names.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	using Daldevel.Protocols;
@@ -31,6 +31,12 @@ namespace Daldevel.RemoteDesktopManager.Business
 				default:
 					return ProxyType.None;
 			}
+		}
+
+		// The name of the protocol as the protocol pop-up shows it.
+		public static string GetNameValue(this JumpDesktopProtocol protocol)
+		{
+			return protocol.ToString();
 		}
 	}
 }

@@ -1861,7 +1861,7 @@ namespace Client.Scaffolds
 
 		[Export("CredentialSourceMode")]
 		[Export("credentialSourceMode")]
-		public string CredentialSourceMode
+		public CredentialSourceMode CredentialSourceMode
 		{
 			get { return this.VPNConnection.CredentialSourceMode; }
 			set { this.Change("CredentialSourceMode", () => this.VPNConnection.CredentialSourceMode = value); }
