@@ -137,7 +137,7 @@ namespace Daldevel.RemoteDesktopManager
                 if (keyPath == A.c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(2898))
                 {
                     var newValue = change[AppkitConstants.NSKeyValueChangeNewKey] as EnumValueModel;
-                    this.LoginEnabled = newValue != null && newValue.Value == CredentialSourceMode.Connection;
+                    this.LoginEnabled = newValue != null && newValue.Value == (int)CredentialSourceMode.Connection;
                     return;
                 }
             }

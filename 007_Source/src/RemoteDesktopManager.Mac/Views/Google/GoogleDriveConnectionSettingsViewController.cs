@@ -127,7 +127,7 @@ namespace Daldevel.RemoteDesktopManager
                 if (keyPath == new NSString("CredentialSourceModeValue"))
                 {
                     var credentialSourceValue = change[AppkitConstants.NSKeyValueChangeNewKey] as EnumValueModel;
-                    _loginEnabled = credentialSourceValue != null && credentialSourceValue.Value == CredentialSourceMode.MySymon;
+                    _loginEnabled = credentialSourceValue != null && credentialSourceValue.Value == (int)CredentialSourceMode.MySymon;
                     return;
                 }
             }
