@@ -260,7 +260,14 @@ namespace Client
 		}
 	}
 
-	public class ToolStripSeparator : ToolStripMenuItem
+	/// <summary>
+	/// A separator among menu items.
+	/// </summary>
+	public interface IToolStripSeparator : IToolStripItem
+	{
+	}
+
+	public class ToolStripSeparator : ToolStripMenuItem, IToolStripSeparator
 	{
 		public override bool IsSeparatorItem
 		{

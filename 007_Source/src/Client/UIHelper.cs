@@ -14,7 +14,7 @@ namespace Client
 	public static class UIHelper
 	{
 		/// <summary>The values of the enum <typeparamref name="T"/> as an array of EnumValueModel, optionally filtered.</summary>
-		public static NSArray GetEnumValues<T>(Func<EnumValueModel, bool> filter = null)
+		public static NSArray<EnumValueModel> GetEnumValues<T>(Func<EnumValueModel, bool> filter = null)
 			where T : struct
 		{
 			var models = Enum.GetValues(typeof(T))
@@ -23,7 +23,7 @@ namespace Client
 				.Where(m => filter == null || filter(m))
 				.ToArray();
 
-			return NSArray.FromNSObjects(models);
+			return NSArray<EnumValueModel>.FromNSObjects(models);
 		}
 
 		public static DialogResult ShowMessage(string message)

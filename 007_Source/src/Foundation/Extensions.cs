@@ -27,6 +27,19 @@ namespace Foundation
 		}
 
 		/// <summary>
+		/// The items of a typed array, typed.
+		/// </summary>
+		public static T[] ToManagedArray<T>(this NSArray<T> array) where T : class, ObjCRuntime.INativeObject
+		{
+			if (array == null)
+			{
+				return new T[0];
+			}
+
+			return ((NSArray)array).OfType<T>().ToArray();
+		}
+
+		/// <summary>
 		/// The date in local time.
 		/// </summary>
 		public static DateTime ToDateTime(this NSDate date)
