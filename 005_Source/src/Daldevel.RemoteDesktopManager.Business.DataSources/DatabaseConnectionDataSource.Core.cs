@@ -264,6 +264,20 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			}
 		}
 
+		/// <summary>Runs the statement on a connection the caller opened, outside any transaction.</summary>
+		public int ExecuteNonQuery(string sql, IDbConnection dbConnection, IDbDataParameter[] parameters = null)
+		{
+			using (var command = NewCommand(sql, dbConnection, null, parameters, -1))
+			{
+				return command.ExecuteNonQuery();
+			}
+		}
+
+		public int ExecuteNonQuery(string sql, IDbTransaction dbTransaction, IDbDataParameter parameter)
+		{
+			return ExecuteNonQuery(sql, dbTransaction, new[] { parameter });
+		}
+
 		public int ExecuteNonQuery(string sql, IDbTransaction dbTransaction, IDbDataParameter[] parameters = null, int timeout = -1)
 		{
 			if (dbTransaction == null)
@@ -288,6 +302,20 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return ToCount(ExecuteScalar<object>(sql, dbTransaction, parameters));
 		}
 
+		/// <summary>As ExecuteScalar, on a connection the caller opened.</summary>
+		public int ExecuteScalar(string sql, IDbConnection dbConnection, params IDbDataParameter[] parameters)
+		{
+			using (var command = NewCommand(sql, dbConnection, null, parameters, -1))
+			{
+				return ToCount(command.ExecuteScalar());
+			}
+		}
+
+		public T ExecuteScalar<T>(string sql)
+		{
+			return ExecuteScalar<T>(sql, (IDbDataParameter[])null);
+		}
+
 		public T ExecuteScalar<T>(string sql, IDbDataParameter[] parameters)
 		{
 			using (var connection = CreateDbConnection())
@@ -300,7 +328,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			}
 		}
 
-		public T ExecuteScalar<T>(string sql, IDbTransaction dbTransaction, IDbDataParameter[] parameters)
+		public T ExecuteScalar<T>(string sql, IDbTransaction dbTransaction, params IDbDataParameter[] parameters)
 		{
 			if (dbTransaction == null)
 			{

@@ -111,6 +111,23 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return string.IsNullOrEmpty(connectionString) ? null : new SqlConnection(connectionString);
 		}
 
+		/// <summary>A connection to the data source's server, to its database or to master (logins are made there).</summary>
+		public IDbConnection CreateDbConnection(int? overrideTimeout, bool useMasterDatabase)
+		{
+			var builder = new SqlConnectionStringBuilder(ConnectionString);
+			if (useMasterDatabase)
+			{
+				builder.InitialCatalog = "master";
+			}
+
+			if (overrideTimeout.HasValue)
+			{
+				builder.ConnectTimeout = overrideTimeout.Value;
+			}
+
+			return CreateDbConnection(builder.ToString());
+		}
+
 		protected override IDbDataParameter CreateParameter()
 		{
 			return new SqlParameter();
