@@ -412,8 +412,6 @@ namespace Daldevel.RemoteDesktopManager.Services
 
 	public class RootConnectionService : IRootConnectionService
 	{
-		private Connection rootConnection;
-
 		public string ServiceName => "Root Connection Service";
 
 		/// <summary>
@@ -421,54 +419,19 @@ namespace Daldevel.RemoteDesktopManager.Services
 		/// </summary>
 		public bool CanAddInRoot
 		{
-			get
-			{
-				var security = Kernel.SecurityService;
-				return security == null || security.IsAdministrator || !security.HasSecurityManagement();
-			}
+			get { return SecurityManager.IsAdministrator || !SecurityManager.HasSecurityManagement(); }
 		}
 
 		public bool CanEditRoot
 		{
-			get
-			{
-				var security = Kernel.SecurityService;
-				return security == null || security.IsAdministrator;
-			}
+			get { return SecurityManager.IsAdministrator; }
 		}
 
-		/// <summary>
-		/// The root entry of the current data source (its settings: handbook templates, root credentials), the entry
-		/// of type Root among the loaded ones, else a new one.
-		/// </summary>
-		public Connection RootConnection
-		{
-			get
-			{
-				var loaded = ConnectionManager.Connections.FirstOrDefault(c => c.IsRootConnection());
-
-				if (loaded != null)
-				{
-					return loaded;
-				}
-
-				return rootConnection ?? (rootConnection = new Connection { ID = Guid.NewGuid(), ConnectionType = ConnectionType.Root, Name = "Root" });
-			}
-		}
+		public Connection RootConnection => RootConnectionManager.RootConnection;
 
 		public void Save(Connection connection)
 		{
-			if (connection == null)
-			{
-				return;
-			}
-
-			rootConnection = connection;
-
-			if (ConnectionManager.DataSource != null)
-			{
-				Kernel.ConnectionService.SaveConnection(ConnectionManager.DataSource, connection);
-			}
+			RootConnectionManager.Save(connection);
 		}
 	}
 }

@@ -16,6 +16,7 @@ namespace Daldevel.RemoteDesktopManager
 		bool DisableDataSourceChanged { get; set; }
 		bool IsReadyOrOffline { get; }
 		DataSourceUserSettings UserSettings { get; }
+		RemoteDesktopManager.Business.DataSources.BaseConnectionDataSource CreatePrivateVaultXmlDataSource();
 		RemoteDesktopManager.Business.DataSources.BaseConnectionDataSource FindDataSourceByDBID(string dbid);
 		void SaveUserSettings();
 	}

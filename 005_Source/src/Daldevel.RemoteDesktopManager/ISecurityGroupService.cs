@@ -8,6 +8,6 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public interface ISecurityGroupService : IService
 	{
-		void FillGroupInfoAttributes(GroupInfoEntity groupInfo, bool isAdministrator, CustomSecurity customSecurity, List<Guid> selectedGroupInfos, bool canAdd, bool canEdit, bool canDelete);
+		void FillGroupInfoAttributes(IEnumerable<GroupInfoEntity> groupInfos, bool isAdministrator, CustomSecurity customSecurity, List<Guid> selectedGroupInfos, bool canAdd, bool canEdit, bool canDelete);
 	}
 }

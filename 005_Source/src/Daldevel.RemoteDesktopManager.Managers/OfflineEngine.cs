@@ -1,0 +1,172 @@
+// BaseOfflineEngine: the offline cache of one data source, a local file with its entries, settings and repositories,
+// encrypted with the offline password when one is set (enhanced security) or with the data source's own key.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
+using Daldevel.RemoteDesktopManager.Business.Entities;
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager.Business.DataSources
+{
+	public class BaseOfflineEngine
+	{
+		/// <summary>
+		/// What the cache file holds.
+		/// </summary>
+		[Serializable]
+		[XmlRoot("OfflineCache")]
+		public class OfflineCache
+		{
+			public List<Connection> Connections { get; set; } = new List<Connection>();
+
+			public DataSourceSettings DataSourceSettings { get; set; }
+
+			public List<RepositoryEntity> Repositories { get; set; } = new List<RepositoryEntity>();
+
+			public List<Guid> Edits { get; set; } = new List<Guid>();
+
+			public string UserOverrides { get; set; }
+
+			public string OfflineUserName { get; set; }
+
+			public string PasswordHash { get; set; }
+		}
+
+		private readonly object sync = new object();
+		private OfflineCache cache;
+
+		public BaseOfflineEngine(BaseConnectionDataSource dataSource, string fileName)
+		{
+			DataSource = dataSource;
+			FileName = fileName;
+		}
+
+		public BaseConnectionDataSource DataSource { get; private set; }
+
+		public string FileName { get; private set; }
+
+		/// <summary>
+		/// The password of the enhanced offline security; the data source's key encrypts the file when it is empty.
+		/// </summary>
+		public string Password { get; set; }
+
+		public OfflineSecurity OfflineSecurity { get; set; }
+
+		public string OfflineUserName
+		{
+			get { return Cache.OfflineUserName; }
+			set { Cache.OfflineUserName = value; }
+		}
+
+		public bool Exists
+		{
+			get { return File.Exists(FileName); }
+		}
+
+		public OfflineCache Cache
+		{
+			get
+			{
+				lock (sync)
+				{
+					return cache ?? (cache = Load() ?? new OfflineCache());
+				}
+			}
+		}
+
+		public bool HasEdits
+		{
+			get { return Cache.Edits.Count > 0; }
+		}
+
+		private string Key
+		{
+			get { return string.IsNullOrEmpty(Password) ? "RDM-Offline-" + (DataSource != null ? DataSource.ID.ToString() : string.Empty) : Password; }
+		}
+
+		/// <summary>
+		/// Reads the cache file; null when it is missing or cannot be read with the current key.
+		/// </summary>
+		public OfflineCache Load()
+		{
+			if (!File.Exists(FileName))
+			{
+				return null;
+			}
+
+			try
+			{
+				var xml = EncryptionManager.DecryptBasic(File.ReadAllText(FileName), Key);
+				return SerializationManager.LoadObjectFromString<OfflineCache>(xml, false);
+			}
+			catch (Exception ex)
+			{
+				LogManager.LogDebug(ex);
+				return null;
+			}
+		}
+
+		public void Save()
+		{
+			lock (sync)
+			{
+				Directory.CreateDirectory(Path.GetDirectoryName(FileName));
+				var xml = SerializationManager.SaveObjectToString(Cache);
+				File.WriteAllText(FileName, EncryptionManager.EncryptBasic(xml, Key));
+			}
+		}
+
+		/// <summary>
+		/// Puts an entry in the cache in place of the one with its ID; an entry changed while offline is an edit.
+		/// </summary>
+		public void AddOrUpdate(Connection connection, bool isEdit)
+		{
+			if (connection == null)
+			{
+				return;
+			}
+
+			lock (sync)
+			{
+				Cache.Connections.RemoveAll(c => c.ID == connection.ID);
+				Cache.Connections.Add(connection);
+
+				if (isEdit && !Cache.Edits.Contains(connection.ID))
+				{
+					Cache.Edits.Add(connection.ID);
+				}
+			}
+		}
+
+		public Connection[] GetEdits()
+		{
+			lock (sync)
+			{
+				return Cache.Connections.Where(c => Cache.Edits.Contains(c.ID)).ToArray();
+			}
+		}
+
+		public void ClearEdits()
+		{
+			lock (sync)
+			{
+				Cache.Edits.Clear();
+			}
+		}
+
+		public void Delete()
+		{
+			lock (sync)
+			{
+				cache = null;
+
+				if (File.Exists(FileName))
+				{
+					File.Delete(FileName);
+				}
+			}
+		}
+	}
+}

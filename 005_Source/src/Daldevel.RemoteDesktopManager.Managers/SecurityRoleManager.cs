@@ -1,0 +1,73 @@
+// SecurityRoleManager: the rights that roles give on entries, in the data sources that have roles. Without roles every
+// right is granted; with roles an administrator has them all, others read what the server sent them and change
+// entries only when their user rights allow edits.
+using System.Collections.Generic;
+using System.Linq;
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static class SecurityRoleManager
+	{
+		public static bool IsSupported
+		{
+			get
+			{
+				var security = SecurityManager.SecurityDataSource;
+				return security != null && security.IsRoleSupported;
+			}
+		}
+
+		public static bool HasAccess(Connection connection, SecurityRoleRight right)
+		{
+			if (!IsSupported || SecurityManager.IsAdministrator)
+			{
+				return true;
+			}
+
+			switch (right)
+			{
+				case SecurityRoleRight.ReadConnection:
+				case SecurityRoleRight.ShowHandbook:
+				case SecurityRoleRight.ViewHandbooks:
+				case SecurityRoleRight.UseViewAttachment:
+					return true;
+				default:
+					return SecurityManager.UserSecurity.CanEdit;
+			}
+		}
+
+		/// <summary>
+		/// The entry may be seen when its own rights allow it or when it takes them from a parent that allows it.
+		/// </summary>
+		public static bool CanView(Connection connection, bool inheritedView)
+		{
+			return connection != null && (inheritedView || HasAccess(connection, SecurityRoleRight.ReadConnection));
+		}
+
+		public static Connection[] FilterSecurity(Connection[] connections)
+		{
+			return connections == null ? new Connection[0] : connections.Where(c => CanView(c, false)).ToArray();
+		}
+
+		public static List<Connection> FilterSecurity(List<Connection> connections)
+		{
+			return connections == null ? new List<Connection>() : connections.Where(c => CanView(c, false)).ToList();
+		}
+
+		public static bool CanViewPassword(Connection connection)
+		{
+			return connection != null && (!IsSupported || SecurityManager.IsAdministrator || connection.AllowViewPasswordAction);
+		}
+
+		public static bool CanViewPasswordHistory(Connection connection)
+		{
+			return CanViewPassword(connection);
+		}
+
+		public static bool CanExecute(Connection sessionTool)
+		{
+			return sessionTool != null && HasAccess(sessionTool, SecurityRoleRight.ReadConnection);
+		}
+	}
+}
