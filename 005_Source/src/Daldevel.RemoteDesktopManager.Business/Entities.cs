@@ -96,6 +96,15 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 	[Serializable]
 	public class GroupInfoEntity
 	{
+		// What the user may do in the group, as the user screens show it (SecurityGroupService fills them).
+		public bool Add { get; set; }
+
+		public bool Delete { get; set; }
+
+		public bool Edit { get; set; }
+
+		public bool View { get; set; }
+
 		public string Description { get; set; }
 
 		public Guid ID { get; set; } = Guid.NewGuid();
