@@ -13,6 +13,7 @@ using System.Data;
 using System.IdentityModel.Tokens.Jwt;
 using System.Linq;
 using System.Security;
+using SecurityManager = Daldevel.RemoteDesktopManager.Managers.SecurityManager;
 using System.Security.Cryptography;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources

@@ -9,6 +9,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Security;
+using SecurityManager = Daldevel.RemoteDesktopManager.Managers.SecurityManager;
 using System.Text;
 using System.Windows.Forms;
 
