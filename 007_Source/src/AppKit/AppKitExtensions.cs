@@ -1,4 +1,4 @@
-// Helpers the views call on AppKit objects: expand or collapse a whole outline, fill or empty an array controller,
+// Helpers the views call on AppKit objects: next or previous row of an outline, fill or empty an array controller,
 // embed a view in its container, dashboard box looks, dark mode, RTF text, scrolling and focus.
 using System;
 using System.Collections.Generic;
@@ -12,16 +12,6 @@ namespace AppKit
 	public static class AppKitExtensions
 	{
 		#region Outline views
-
-		public static void ExpandAll(this NSOutlineView outlineView)
-		{
-			outlineView.ExpandItem(null, true);
-		}
-
-		public static void CollapseAll(this NSOutlineView outlineView)
-		{
-			outlineView.CollapseItem(null, true);
-		}
 
 		/// <summary>
 		/// Selects the row after the selected one (the first row when none is selected).

@@ -27,6 +27,32 @@ namespace Foundation
 		}
 
 		/// <summary>
+		/// Expands every item of the outline, children included.
+		/// </summary>
+		public static void ExpandAll(this AppKit.NSOutlineView outlineView)
+		{
+			outlineView.ExpandItem(null, true);
+		}
+
+		/// <summary>
+		/// Collapses every item of the outline, children included.
+		/// </summary>
+		public static void CollapseAll(this AppKit.NSOutlineView outlineView)
+		{
+			// Deepest items first, so that each collapse leaves the rows of the items above in place.
+			var items = Enumerable.Range(0, (int)outlineView.RowCount)
+				.Select(row => outlineView.ItemAtRow(row))
+				.Where(item => item != null && outlineView.IsItemExpanded(item))
+				.OrderByDescending(item => (long)outlineView.LevelForItem(item))
+				.ToList();
+
+			foreach (var item in items)
+			{
+				outlineView.CollapseItem(item, true);
+			}
+		}
+
+		/// <summary>
 		/// The items of a typed array, typed.
 		/// </summary>
 		public static T[] ToManagedArray<T>(this NSArray<T> array) where T : class, ObjCRuntime.INativeObject
