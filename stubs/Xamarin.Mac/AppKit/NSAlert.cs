@@ -32,10 +32,6 @@ namespace AppKit
 
 		public virtual bool ShowsHelp { get; set; }
 
-		public virtual bool ShowsSuppressionButton { get; set; }
-
-		public virtual NSButton SuppressionButton { get; } = new NSButton { Title = "Do not show this message again" };
-
 		public virtual NSWindow Window { get; } = new NSPanel ();
 
 		public virtual NSButton [] Buttons => buttons.ToArray ();
@@ -81,8 +77,6 @@ namespace AppKit
 		}
 
 		public virtual void BeginSheetModalForWindow (NSWindow sheetWindow, Action<nint> handler) => BeginSheetForResponse (sheetWindow, handler);
-
-		public static NSAlert WithError (NSError error) => new NSAlert { MessageText = error?.LocalizedDescription ?? string.Empty };
 	}
 
 	/// <summary>The save panel: keeps the chosen URL; RunModal and BeginSheet raise NSApplication.ModalShown.</summary>
@@ -103,8 +97,6 @@ namespace AppKit
 		public virtual string NameFieldStringValue { get; set; } = string.Empty;
 
 		public virtual string [] AllowedFileTypes { get; set; }
-
-		public virtual bool CanCreateDirectories { get; set; } = true;
 
 		public virtual string Prompt { get; set; }
 
@@ -158,8 +150,6 @@ namespace AppKit
 
 		public virtual bool AllowsMultipleSelection { get; set; }
 
-		public virtual bool ResolvesAliases { get; set; } = true;
-
 		/// <summary>The chosen URLs; setting Url chooses that one.</summary>
 		public virtual NSUrl [] Urls {
 			get => urls.Length > 0 || base.Url == null ? urls : new [] { base.Url };
@@ -170,8 +160,6 @@ namespace AppKit
 			get => base.Url ?? urls.FirstOrDefault ();
 			set => base.Url = value;
 		}
-
-		public virtual string [] Filenames => Urls.Select (u => u.Path).ToArray ();
 
 		internal override bool Chosen => Url != null;
 

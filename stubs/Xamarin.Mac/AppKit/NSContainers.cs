@@ -35,8 +35,6 @@ namespace AppKit
 
 		public virtual NSColor BorderColor { get; set; }
 
-		public virtual CGSize ContentViewMargins { get; set; }
-
 		public virtual NSView ContentView {
 			get => contentView;
 			set {
@@ -121,8 +119,6 @@ namespace AppKit
 
 		public NSTabViewItem (IntPtr handle) : base (handle) { }
 
-		public static NSTabViewItem GetTabViewItem (NSViewController viewController) => new NSTabViewItem { ViewController = viewController };
-
 		public virtual NSObject Identifier { get; set; }
 
 		public virtual string Label { get; set; } = string.Empty;
@@ -143,10 +139,6 @@ namespace AppKit
 
 	public class NSTabViewDelegate : NSObject
 	{
-		public virtual bool ShouldSelectTabViewItem (NSTabView tabView, NSTabViewItem item) => true;
-
-		public virtual void WillSelect (NSTabView tabView, NSTabViewItem item) { }
-
 		public virtual void DidSelect (NSTabView tabView, NSTabViewItem item) { }
 	}
 
@@ -167,8 +159,6 @@ namespace AppKit
 
 		/// <summary>Raised after a tab is selected.</summary>
 		public event EventHandler<NSTabViewItemEventArgs> DidSelect;
-
-		public event EventHandler<NSTabViewItemEventArgs> WillSelect;
 
 		public virtual NSTabViewType TabViewType { get; set; }
 
@@ -215,10 +205,6 @@ namespace AppKit
 		{
 			if (tabViewItem == null || tabViewItem == selected || !items.Contains (tabViewItem))
 				return;
-			if (Delegate != null && !Delegate.ShouldSelectTabViewItem (this, tabViewItem))
-				return;
-			Delegate?.WillSelect (this, tabViewItem);
-			WillSelect?.Invoke (this, new NSTabViewItemEventArgs (tabViewItem));
 			WillChangeValue ("indexOfSelectedItem");
 			selected?.View?.RemoveFromSuperview ();
 			selected = tabViewItem;
@@ -269,14 +255,6 @@ namespace AppKit
 
 		public virtual nfloat DividerThickness => DividerStyle == NSSplitViewDividerStyle.Thin ? 1 : 9;
 
-		public virtual NSColor DividerColor { get; set; }
-
-		public virtual string AutosaveName { get; set; }
-
-		public virtual NSView [] ArrangedSubviews => Subviews;
-
-		public virtual void AddArrangedSubview (NSView view) => AddSubview (view);
-
 		public virtual void AdjustSubviews () { }
 
 		/// <summary>Moves a divider: the view before it ends at the position, the one after starts past the divider.</summary>
@@ -308,17 +286,6 @@ namespace AppKit
 			var f = views [dividerIndex].Frame;
 			return IsVertical ? f.X : f.Y;
 		}
-
-		public virtual nfloat MaxPositionOfDivider (nint dividerIndex)
-		{
-			var views = Subviews;
-			if (dividerIndex < 0 || dividerIndex + 1 >= views.Length)
-				return IsVertical ? Frame.Width : Frame.Height;
-			var g = views [dividerIndex + 1].Frame;
-			return (IsVertical ? g.X + g.Width : g.Y + g.Height) - DividerThickness;
-		}
-
-		public virtual bool IsSubviewCollapsed (NSView subview) => subview.Hidden;
 	}
 
 	public class NSSplitViewDelegate : NSObject
@@ -332,14 +299,6 @@ namespace AppKit
 		public virtual bool ShouldHideDivider (NSSplitView splitView, nint dividerIndex) => false;
 
 		public virtual CGRect GetEffectiveRect (NSSplitView splitView, CGRect proposedEffectiveRect, CGRect drawnRect, nint dividerIndex) => proposedEffectiveRect;
-
-		public virtual nfloat SetMinCoordinateOfSubview (NSSplitView splitView, nfloat proposedMinimumPosition, nint subviewDividerIndex) => proposedMinimumPosition;
-
-		public virtual nfloat SetMaxCoordinateOfSubview (NSSplitView splitView, nfloat proposedMaximumPosition, nint subviewDividerIndex) => proposedMaximumPosition;
-
-		public virtual bool CanCollapse (NSSplitView splitView, NSView subview) => false;
-
-		public virtual void DidResizeSubviews (NSNotification notification) { }
 	}
 
 	public enum NSPopoverBehavior : long { ApplicationDefined = 0, Transient = 1, Semitransient = 2 }
@@ -413,11 +372,7 @@ namespace AppKit
 
 		public virtual bool AllowsUserCustomization { get; set; }
 
-		public virtual bool AutosavesConfiguration { get; set; }
-
 		public virtual NSToolbarItem [] Items => items.ToArray ();
-
-		public virtual NSToolbarItem [] VisibleItems => items.ToArray ();
 
 		/// <summary>Asks the delegate for the item of this identifier, as the toolbar does when it shows it.</summary>
 		public virtual void InsertItem (string itemIdentifier, nint index)
@@ -433,8 +388,6 @@ namespace AppKit
 			items.RemoveAt ((int) index);
 			Delegate?.DidRemoveItem (NSNotification.FromName ("NSToolbarDidRemoveItemNotification", this, NSDictionary.FromObjectAndKey (item, new NSString ("item"))));
 		}
-
-		public virtual void ValidateVisibleItems () { }
 	}
 
 	public partial class NSToolbarItem : NSObject
@@ -448,8 +401,6 @@ namespace AppKit
 		public virtual string Identifier { get; }
 
 		public virtual string Label { get; set; } = string.Empty;
-
-		public virtual string PaletteLabel { get; set; } = string.Empty;
 
 		public virtual string ToolTip { get; set; }
 
@@ -527,8 +478,6 @@ namespace AppKit
 
 		public virtual NSTextAlignment Alignment { get; set; }
 
-		public virtual bool VerticallyResizable { get; set; }
-
 		public virtual bool HorizontallyResizable { get; set; }
 
 		public virtual CGSize MinSize { get; set; }
@@ -555,16 +504,6 @@ namespace AppKit
 		public virtual NSTextViewDelegate Delegate { get; set; }
 
 		public virtual NSTextStorage TextStorage => new NSTextStorage (this);
-
-		public virtual bool AutomaticQuoteSubstitutionEnabled { get; set; }
-
-		public virtual bool AutomaticDashSubstitutionEnabled { get; set; }
-
-		public virtual bool AutomaticSpellingCorrectionEnabled { get; set; }
-
-		public virtual bool ContinuousSpellCheckingEnabled { get; set; }
-
-		public virtual bool AllowsUndo { get; set; }
 
 		public virtual NSTextContainer TextContainer { get; set; } = new NSTextContainer ();
 
@@ -604,8 +543,6 @@ namespace AppKit
 		public virtual CGSize ContainerSize { get; set; }
 
 		public virtual bool WidthTracksTextView { get; set; }
-
-		public virtual bool HeightTracksTextView { get; set; }
 	}
 
 	public class NSTextViewDelegate : NSObject
@@ -670,18 +607,70 @@ namespace AppKit
 			var items = viewsAndMetrics?.OfType<NSObject> ().ToArray () ?? new NSObject [0];
 			return new [] { Create (items.FirstOrDefault (), NSLayoutAttribute.NoAttribute, NSLayoutRelation.Equal, items.Skip (1).FirstOrDefault (), NSLayoutAttribute.NoAttribute, 1, 0) };
 		}
+	}
 
-		public static void ActivateConstraints (NSLayoutConstraint [] constraints)
-		{
-			foreach (var c in constraints ?? new NSLayoutConstraint [0])
-				c.Active = true;
-		}
+	/// <summary>An OpenGL view: its context makes no drawing here.</summary>
+	public partial class NSOpenGLView : NSView
+	{
+		public NSOpenGLView () { }
 
-		public static void DeactivateConstraints (NSLayoutConstraint [] constraints)
-		{
-			foreach (var c in constraints ?? new NSLayoutConstraint [0])
-				c.Active = false;
-		}
+		public NSOpenGLView (CGRect frameRect) : base (frameRect) { }
+
+		public NSOpenGLView (NSCoder coder) : base (coder) { }
+
+		public NSOpenGLView (IntPtr handle) : base (handle) { }
+
+		public virtual NSOpenGLContext OpenGLContext { get; set; } = new NSOpenGLContext ();
+
+		public virtual void PrepareOpenGL () { }
+
+		public virtual void Update () { }
+	}
+
+	public partial class NSOpenGLContext : NSObject
+	{
+		public static NSOpenGLContext CurrentContext { get; private set; }
+
+		public virtual void MakeCurrentContext () => CurrentContext = this;
+
+		public virtual void Update () { }
+	}
+
+	/// <summary>A collection view: keeps its content and item prototype; items are made on request.</summary>
+	public partial class NSCollectionView : NSView
+	{
+		public NSCollectionView () { }
+
+		public NSCollectionView (CGRect frameRect) : base (frameRect) { }
+
+		public NSCollectionView (NSCoder coder) : base (coder) { }
+
+		public NSCollectionView (IntPtr handle) : base (handle) { }
+
+		public virtual NSObject [] Content { get; set; } = new NSObject [0];
+
+		public virtual NSIndexSet SelectionIndexes { get; set; } = new NSIndexSet ();
+
+		public virtual bool Selectable { get; set; }
+
+		public virtual bool AllowsMultipleSelection { get; set; }
+	}
+
+	public partial class NSCollectionViewItem : NSViewController
+	{
+		public NSCollectionViewItem () { }
+
+		public NSCollectionViewItem (NSCoder coder) : base (coder) { }
+
+		public NSCollectionViewItem (IntPtr handle) : base (handle) { }
+
+		public NSCollectionViewItem (string nibNameOrNull, NSBundle nibBundleOrNull) : base (nibNameOrNull, nibBundleOrNull) { }
+
+		public virtual bool Selected { get; set; }
+
+		public virtual NSTextField TextField { get; set; }
+
+		public virtual NSImageView ImageView { get; set; }
 	}
 
 	public partial class NSTrackingArea : NSObject

@@ -532,8 +532,6 @@ namespace AppKit
 			segments [(int) segment] = (label, segments [(int) segment].image);
 		}
 
-		public virtual string GetLabel (nint segment) => segments [(int) segment].label;
-
 		public virtual void SetImage (NSImage image, nint segment)
 		{
 			if (segment >= SegmentCount)
@@ -595,13 +593,9 @@ namespace AppKit
 
 		public virtual double MaxValue { get; set; } = 100;
 
-		public virtual bool Indeterminate { get; set; } = true;
+		public virtual void StartAnimation (NSObject sender) { }
 
-		public virtual bool IsAnimating { get; private set; }
-
-		public virtual void StartAnimation (NSObject sender) => IsAnimating = true;
-
-		public virtual void StopAnimation (NSObject sender) => IsAnimating = false;
+		public virtual void StopAnimation (NSObject sender) { }
 	}
 
 	public partial class NSCell : NSObject

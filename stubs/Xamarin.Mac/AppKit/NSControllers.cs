@@ -15,10 +15,6 @@ namespace AppKit
 		public NSController (NSCoder coder) { }
 
 		public NSController (IntPtr handle) : base (handle) { }
-
-		public virtual bool CommitEditing () => true;
-
-		public virtual void DiscardEditing () { }
 	}
 
 	public partial class NSObjectController : NSController
@@ -48,10 +44,6 @@ namespace AppKit
 		public virtual bool Editable { get; set; } = true;
 
 		public virtual bool CanAdd => Editable;
-
-		public virtual bool CanRemove => Editable;
-
-		public virtual bool AutomaticallyPreparesContent { get; set; }
 
 		public virtual void Prepare (NSObject sender) { }
 
@@ -83,11 +75,7 @@ namespace AppKit
 
 		public virtual bool AvoidsEmptySelection { get; set; } = true;
 
-		public virtual bool PreservesSelection { get; set; } = true;
-
 		public virtual bool SelectsInsertedObjects { get; set; } = true;
-
-		public virtual bool ClearsFilterPredicateOnInsertion { get; set; } = true;
 
 		public override NSObject Content {
 			get => NSArray.FromNSObjects (content.ToArray ());
@@ -201,18 +189,6 @@ namespace AppKit
 			set => Select (value?.ToArray () ?? new nuint [0]);
 		}
 
-		public virtual bool SetSelectionIndex (nuint index)
-		{
-			SelectionIndex = index;
-			return true;
-		}
-
-		public virtual bool SetSelectionIndexes (NSIndexSet indexes)
-		{
-			SelectionIndexes = indexes;
-			return true;
-		}
-
 		public virtual void AddObject (NSObject obj)
 		{
 			WillChangeValue ("content");
@@ -271,8 +247,6 @@ namespace AppKit
 
 		public NSTreeNode (IntPtr handle) : base (handle) { }
 
-		public static NSTreeNode FromRepresentedObject (NSObject modelObject) => new NSTreeNode (modelObject);
-
 		public virtual NSObject RepresentedObject { get; }
 
 		public virtual NSTreeNode ParentNode { get; private set; }
@@ -324,8 +298,6 @@ namespace AppKit
 
 		/// <summary>The key of an object's children (an array), of its child count, and of its being a leaf.</summary>
 		public virtual string ChildrenKeyPath { get; set; } = "children";
-
-		public virtual string CountKeyPath { get; set; }
 
 		public virtual string LeafKeyPath { get; set; }
 
@@ -455,18 +427,6 @@ namespace AppKit
 
 		public virtual NSIndexPath [] SelectionIndexPaths => selection.ToArray ();
 
-		public virtual bool SetSelectionIndexPath (NSIndexPath indexPath)
-		{
-			SetSelection (indexPath == null ? new NSIndexPath [0] : new [] { indexPath });
-			return true;
-		}
-
-		public virtual bool SetSelectionIndexPaths (NSIndexPath [] indexPaths)
-		{
-			SetSelection (indexPaths ?? new NSIndexPath [0]);
-			return true;
-		}
-
 		/// <summary>Adds an object at the top level.</summary>
 		public virtual void AddObject (NSObject obj)
 		{
@@ -498,24 +458,21 @@ namespace AppKit
 				SetSelection (new [] { Find (obj) }.Where (p => p != null));
 		}
 
-		public virtual void RemoveObjectAtArrangedObjectIndexPath (NSIndexPath indexPath)
-		{
-			var node = arranged.DescendantNode (indexPath);
-			if (node == null)
-				return;
-			WillChangeValue ("content");
-			if (node.ParentNode?.RepresentedObject == null)
-				roots.Remove (node.RepresentedObject);
-			else if (Value (node.ParentNode.RepresentedObject, ChildrenKeyPath) is NSMutableArray children)
-				children.RemoveObject ((nint) (long) children.IndexOf (node.RepresentedObject));
-			DidChangeValue ("content");
-			Rearrange ();
-		}
-
+		/// <summary>Removes the selected objects from their parents' children (or from the top level).</summary>
 		public virtual void Remove (NSObject sender)
 		{
-			foreach (var p in selection.ToArray ().Reverse ())
-				RemoveObjectAtArrangedObjectIndexPath (p);
+			var nodes = SelectedNodes;
+			if (nodes.Length == 0)
+				return;
+			WillChangeValue ("content");
+			foreach (var node in nodes) {
+				if (node.ParentNode?.RepresentedObject == null)
+					roots.Remove (node.RepresentedObject);
+				else if (Value (node.ParentNode.RepresentedObject, ChildrenKeyPath) is NSMutableArray children)
+					children.RemoveObject ((nint) (long) children.IndexOf (node.RepresentedObject));
+			}
+			DidChangeValue ("content");
+			Rearrange ();
 		}
 	}
 }

@@ -15,8 +15,6 @@ namespace AppKit
 		/// <summary>The modifier keys held now: none here, unless code sets them.</summary>
 		public static NSEventModifierMask CurrentModifierFlags { get; set; }
 
-		public static CGPoint CurrentMouseLocation { get; set; }
-
 		public virtual NSEventType Type { get; private set; }
 
 		public virtual NSEventModifierMask ModifierFlags { get; private set; }
@@ -25,19 +23,13 @@ namespace AppKit
 
 		public virtual NSWindow Window { get; private set; }
 
-		public virtual double Timestamp { get; private set; }
-
 		public virtual nint ClickCount { get; private set; }
-
-		public virtual nfloat Pressure { get; private set; }
 
 		public virtual string Characters { get; private set; } = string.Empty;
 
 		public virtual string CharactersIgnoringModifiers { get; private set; } = string.Empty;
 
 		public virtual ushort KeyCode { get; private set; }
-
-		public virtual nfloat DeltaX { get; private set; }
 
 		public virtual nfloat DeltaY { get; private set; }
 
@@ -47,22 +39,7 @@ namespace AppKit
 				Type = type,
 				LocationInWindow = location,
 				ModifierFlags = flags,
-				Timestamp = time,
 				ClickCount = cCount,
-				Pressure = pressure,
-			};
-		}
-
-		public static NSEvent KeyEvent (NSEventType type, CGPoint location, NSEventModifierMask flags, double time, nint wNum, NSGraphicsContext context, string keys, string ukeys, bool isARepeat, ushort code)
-		{
-			return new NSEvent {
-				Type = type,
-				LocationInWindow = location,
-				ModifierFlags = flags,
-				Timestamp = time,
-				Characters = keys ?? string.Empty,
-				CharactersIgnoringModifiers = ukeys ?? string.Empty,
-				KeyCode = code,
 			};
 		}
 	}

@@ -151,10 +151,6 @@ namespace AppKit
 		public NSImageRep (IntPtr handle) : base (handle) { }
 
 		public virtual CGSize Size { get; set; }
-
-		public virtual nint PixelsWide { get; set; }
-
-		public virtual nint PixelsHigh { get; set; }
 	}
 
 	public partial class NSBitmapImageRep : NSImageRep
@@ -201,15 +197,9 @@ namespace AppKit
 
 		public static NSColor FromCalibratedRgb (nfloat red, nfloat green, nfloat blue) => new NSColor (null, red, green, blue, 1);
 
-		public static NSColor FromRgba (nfloat red, nfloat green, nfloat blue, nfloat alpha) => new NSColor (null, red, green, blue, alpha);
-
 		public static NSColor FromRgb (nfloat red, nfloat green, nfloat blue) => new NSColor (null, red, green, blue, 1);
 
-		public static NSColor FromRgba (int red, int green, int blue, int alpha) => new NSColor (null, red / 255f, green / 255f, blue / 255f, alpha / 255f);
-
 		public static NSColor FromRgb (int red, int green, int blue) => new NSColor (null, red / 255f, green / 255f, blue / 255f, 1);
-
-		public static NSColor FromCGColor (CGColor cgColor) => cgColor == null ? null : new NSColor (null, cgColor.Components [0], cgColor.Components [1], cgColor.Components [2], cgColor.Alpha);
 
 		/// <summary>A named colour from the asset catalog: there is none here, so a neutral grey of that name.</summary>
 		public static NSColor FromName (string name) => name == null ? null : new NSColor (name, 0.5f, 0.5f, 0.5f, 1);
@@ -230,7 +220,6 @@ namespace AppKit
 		public static NSColor ControlText => System ("controlTextColor", 0, 1);
 		public static NSColor DisabledControlText => System ("disabledControlTextColor", 0, 0.25f);
 		public static NSColor LabelColor => System ("labelColor", 0, 0.85f);
-		public static NSColor SecondaryLabelColor => System ("secondaryLabelColor", 0, 0.5f);
 
 		public virtual void Set () { }
 
@@ -244,6 +233,9 @@ namespace AppKit
 
 		public override string Description => Name ?? $"NSCalibratedRGBColorSpace {RedComponent} {GreenComponent} {BlueComponent} {AlphaComponent}";
 	}
+
+	[Flags]
+	public enum NSFontSymbolicTraits : uint { ItalicTrait = 1 << 0, BoldTrait = 1 << 1, ExpandedTrait = 1 << 5, CondensedTrait = 1 << 6, MonoSpaceTrait = 1 << 10, VerticalTrait = 1 << 11, UIOptimizedTrait = 1 << 12 }
 
 	public partial class NSFont : NSObject
 	{
@@ -266,13 +258,9 @@ namespace AppKit
 
 		public static nfloat SystemFontSize => 13;
 
-		public static nfloat SmallSystemFontSize => 11;
-
 		public static NSFont SystemFontOfSize (nfloat fontSize) => new NSFont (".AppleSystemUIFont", fontSize, false);
 
 		public static NSFont BoldSystemFontOfSize (nfloat fontSize) => new NSFont (".AppleSystemUIFontBold", fontSize, true);
-
-		public static NSFont FromFontName (string fontName, nfloat fontSize) => fontName == null ? null : new NSFont (fontName, fontSize, fontName.IndexOf ("Bold", StringComparison.OrdinalIgnoreCase) >= 0);
 
 		public override bool Equals (object obj) => obj is NSFont f && f.FontName == FontName && f.PointSize == PointSize;
 
@@ -287,21 +275,13 @@ namespace AppKit
 
 		public NSCursor () { }
 
-		public NSCursor (NSImage newImage, CGPoint aPoint) { Image = newImage; HotSpot = aPoint; }
+		public NSCursor (NSImage newImage, CGPoint aPoint) { Image = newImage; }
 
 		public NSCursor (IntPtr handle) : base (handle) { }
 
 		public virtual NSImage Image { get; }
 
-		public virtual CGPoint HotSpot { get; }
-
 		public static NSCursor ArrowCursor { get; } = new NSCursor ();
-
-		public static NSCursor IBeamCursor { get; } = new NSCursor ();
-
-		public static NSCursor PointingHandCursor { get; } = new NSCursor ();
-
-		public static NSCursor CurrentCursor => current ?? ArrowCursor;
 
 		public virtual void Set () => current = this;
 
@@ -318,32 +298,18 @@ namespace AppKit
 	{
 		public static NSGraphicsContext CurrentContext { get; set; }
 
-		public virtual CGContext GraphicsPort => CGContext;
-
 		public virtual CGContext CGContext { get; }
-
-		public static void GlobalSaveGraphicsState () { }
-
-		public static void GlobalRestoreGraphicsState () { }
 	}
 
 	public partial class NSBezierPath : NSObject
 	{
 		public static nfloat DefaultLineWidth { get; set; } = 1;
 
-		public virtual nfloat LineWidth { get; set; } = 1;
-
 		public static void StrokeLine (CGPoint point1, CGPoint point2) { }
 
 		public static void FillRect (CGRect rect) { }
 
-		public static NSBezierPath FromRect (CGRect rect) => new NSBezierPath ();
-
-		public static NSBezierPath FromRoundedRect (CGRect rect, nfloat xRadius, nfloat yRadius) => new NSBezierPath ();
-
 		public virtual void Fill () { }
-
-		public virtual void Stroke () { }
 	}
 
 	public partial class NSAppearance : NSObject
@@ -352,23 +318,11 @@ namespace AppKit
 
 		public NSAppearance (IntPtr handle) : base (handle) { }
 
-		public static NSString NameAqua => new NSString ("NSAppearanceNameAqua");
-
 		public static NSString NameDarkAqua => new NSString ("NSAppearanceNameDarkAqua");
 
 		public static NSAppearance CurrentAppearance { get; set; } = new NSAppearance ("NSAppearanceNameAqua");
 
-		public static NSAppearance GetAppearance (NSString name) => name == null ? null : new NSAppearance (name);
-
 		public virtual string Name { get; }
-
-		public virtual string FindBestMatch (string [] appearances)
-		{
-			foreach (var a in appearances ?? new string [0])
-				if (a == Name)
-					return a;
-			return null;
-		}
 	}
 
 	public partial class NSSound : NSObject

@@ -26,8 +26,6 @@ namespace AppKit
 
 		public virtual NSMenu Supermenu { get; internal set; }
 
-		public virtual bool AutoEnablesItems { get; set; } = true;
-
 		public virtual NSFont Font { get; set; }
 
 		public virtual NSMenuItem [] Items {
@@ -97,8 +95,6 @@ namespace AppKit
 			Update ();
 			return false;
 		}
-
-		public static void PopUpContextMenu (NSMenu menu, NSEvent theEvent, NSView view) => menu?.Update ();
 
 		/// <summary>Chooses an item: sends its action (Activated, then the target's exported method).</summary>
 		public virtual void PerformActionForItem (nint index) => ItemAt (index)?.PerformAction ();
@@ -196,8 +192,6 @@ namespace AppKit
 			}
 		}
 
-		public virtual bool HasSubmenu => submenu != null;
-
 		/// <summary>Sends the item's action as choosing it would: Activated, then the target's method exported under the action's name.</summary>
 		public virtual void PerformAction ()
 		{
@@ -218,8 +212,6 @@ namespace AppKit
 
 		public virtual void MenuWillOpen (NSMenu menu) { }
 
-		public virtual void MenuDidClose (NSMenu menu) { }
-
 		public virtual void NeedsUpdate (NSMenu menu) { }
 	}
 
@@ -231,11 +223,9 @@ namespace AppKit
 
 		public static NSStatusBar SystemStatusBar { get; } = new NSStatusBar ();
 
-		public virtual nfloat Thickness => 22;
-
 		public virtual NSStatusItem CreateStatusItem (nfloat length)
 		{
-			var item = new NSStatusItem { Length = length, StatusBar = this };
+			var item = new NSStatusItem { Length = length };
 			items.Add (item);
 			return item;
 		}
@@ -247,8 +237,6 @@ namespace AppKit
 
 	public class NSStatusItem : NSObject
 	{
-		public virtual NSStatusBar StatusBar { get; internal set; }
-
 		public virtual nfloat Length { get; set; }
 
 		public virtual NSMenu Menu { get; set; }
@@ -260,8 +248,6 @@ namespace AppKit
 		public virtual string Title { get; set; }
 
 		public virtual string ToolTip { get; set; }
-
-		public virtual bool HighlightMode { get; set; }
 
 		public virtual bool Visible { get; set; } = true;
 	}

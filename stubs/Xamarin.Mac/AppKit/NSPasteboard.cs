@@ -22,8 +22,6 @@ namespace AppKit
 
 		public static NSString NSStringType { get; } = new NSString ("NSStringPboardType");
 
-		public static NSString NSFilenamesType { get; } = new NSString ("NSFilenamesPboardType");
-
 		public static NSString NSPasteboardNameGeneral { get; } = new NSString ("Apple CFPasteboard general");
 
 		public static NSPasteboard GeneralPasteboard => FromName (NSPasteboardNameGeneral);
@@ -40,8 +38,6 @@ namespace AppKit
 		public virtual string Name { get; private set; }
 
 		public virtual nint ChangeCount { get; private set; }
-
-		public virtual NSPasteboardItem [] PasteboardItems => items.ToArray ();
 
 		public virtual string [] Types => items.SelectMany (i => i.Types).Distinct ().ToArray ();
 
@@ -63,14 +59,6 @@ namespace AppKit
 			foreach (var t in newTypes ?? new string [0])
 				item.Declare (t);
 			Add (item);
-			return ChangeCount;
-		}
-
-		public virtual nint AddTypes (string [] newTypes, NSObject newOwner)
-		{
-			var item = FirstItem ();
-			foreach (var t in newTypes ?? new string [0])
-				item.Declare (t);
 			return ChangeCount;
 		}
 
@@ -124,8 +112,6 @@ namespace AppKit
 		public virtual string GetStringForType (string dataType) => items.Select (i => i.GetStringForType (dataType)).FirstOrDefault (s => s != null);
 
 		public virtual NSData GetDataForType (string dataType) => items.Select (i => i.GetDataForType (dataType)).FirstOrDefault (d => d != null);
-
-		public virtual string GetAvailableTypeFromArray (string [] types) => types?.FirstOrDefault (t => Types.Contains (t));
 	}
 
 	public interface INSPasteboardWriting
@@ -234,8 +220,6 @@ namespace AppKit
 			fileType = Path.GetExtension (fullPath ?? string.Empty).TrimStart ('.');
 			return false;
 		}
-
-		public virtual NSRunningApplication [] RunningApplications => new [] { NSRunningApplication.CurrentApplication };
 	}
 
 	public partial class NSRunningApplication : NSObject
@@ -253,10 +237,6 @@ namespace AppKit
 
 		public virtual string BundleIdentifier { get; private set; }
 
-		public virtual string LocalizedName => Process.GetCurrentProcess ().ProcessName;
-
-		public virtual bool Terminated { get; private set; }
-
 		public virtual bool Active => this == CurrentApplication && NSApplication.SharedApplication.Active;
 
 		/// <summary>The running applications of a bundle identifier: only this one runs here.</summary>
@@ -265,13 +245,11 @@ namespace AppKit
 			return bundleIdentifier != null && bundleIdentifier == CurrentApplication.BundleIdentifier ? new [] { CurrentApplication } : new NSRunningApplication [0];
 		}
 
-		public static NSRunningApplication GetRunningApplication (int pid) => pid == CurrentApplication.ProcessIdentifier ? CurrentApplication : null;
-
 		public virtual bool Activate (NSApplicationActivationOptions options)
 		{
 			if (this == CurrentApplication)
 				NSApplication.SharedApplication.ActivateIgnoringOtherApps (true);
-			return !Terminated;
+			return true;
 		}
 
 		public virtual bool Terminate ()
@@ -282,7 +260,5 @@ namespace AppKit
 			}
 			return false;
 		}
-
-		public virtual bool ForceTerminate () => Terminate ();
 	}
 }

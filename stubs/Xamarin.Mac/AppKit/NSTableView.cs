@@ -31,15 +31,11 @@ namespace AppKit
 
 		public virtual nfloat Width { get; set; } = 100;
 
-		public virtual nfloat MinWidth { get; set; } = 10;
-
 		public virtual nfloat MaxWidth { get; set; } = 100000;
 
 		public virtual bool Editable { get; set; } = true;
 
 		public virtual bool Hidden { get; set; }
-
-		public virtual NSSortDescriptor SortDescriptorPrototype { get; set; }
 	}
 
 	public partial class NSTableHeaderCell : NSTextFieldCell
@@ -110,8 +106,6 @@ namespace AppKit
 
 		public virtual bool AllowsMultipleSelection { get; set; }
 
-		public virtual bool AllowsEmptySelection { get; set; } = true;
-
 		public virtual bool UsesAlternatingRowBackgroundColors { get; set; }
 
 		public virtual CGSize IntercellSpacing { get; set; } = new CGSize (3, 2);
@@ -131,8 +125,6 @@ namespace AppKit
 
 		public virtual nint ClickedRow { get; set; } = -1;
 
-		public virtual nint ClickedColumn { get; set; } = -1;
-
 		public virtual nint RowCount {
 			get {
 				if (!loaded)
@@ -140,8 +132,6 @@ namespace AppKit
 				return rows.Count;
 			}
 		}
-
-		public virtual nint ColumnCount => columns.Count;
 
 		public virtual NSTableColumn [] TableColumns () => columns.ToArray ();
 
@@ -151,15 +141,7 @@ namespace AppKit
 			tableColumn.TableView = this;
 		}
 
-		public virtual void RemoveColumn (NSTableColumn tableColumn)
-		{
-			columns.Remove (tableColumn);
-			tableColumn.TableView = null;
-		}
-
 		public virtual NSTableColumn FindTableColumn (NSString identifier) => columns.FirstOrDefault (c => c.Identifier == identifier?.ToString ());
-
-		public virtual nint FindColumn (NSString identifier) => columns.FindIndex (c => c.Identifier == identifier?.ToString ());
 
 		/// <summary>The number of rows: the data source's, or the bound controller's arranged objects.</summary>
 		internal virtual int CountRows () => (int) (DataSource?.GetRowCount (this) ?? 0);
@@ -246,8 +228,6 @@ namespace AppKit
 			}
 		}
 
-		public virtual bool IsRowSelected (nint row) => row >= 0 && selected.Contains ((nuint) (long) row);
-
 		internal virtual bool ShouldSelect (nint row) => Delegate?.ShouldSelectRow (this, row) ?? true;
 
 		public virtual void SelectRow (nint row, bool byExtendingSelection)
@@ -310,10 +290,6 @@ namespace AppKit
 		public virtual CGRect RectForRow (nint row) => new CGRect (0, row * (RowHeight + IntercellSpacing.Height), Frame.Width, RowHeight);
 
 		public virtual void ScrollRowToVisible (nint row) { }
-
-		public virtual void ScrollColumnToVisible (nint column) { }
-
-		public virtual void SetDraggingSourceOperationMask (NSDragOperation mask, bool isLocal) { }
 	}
 
 	public class NSTableViewDataSource : NSObject
@@ -325,10 +301,6 @@ namespace AppKit
 		public virtual nint GetRowCount (NSTableView tableView) => 0;
 
 		public virtual NSObject GetObjectValue (NSTableView tableView, NSTableColumn tableColumn, nint row) => null;
-
-		public virtual void SetObjectValue (NSTableView tableView, NSObject theObject, NSTableColumn tableColumn, nint row) { }
-
-		public virtual void SortDescriptorsChanged (NSTableView tableView, NSSortDescriptor [] oldDescriptors) { }
 	}
 
 	public class NSTableViewDelegate : NSObject
@@ -370,12 +342,6 @@ namespace AppKit
 		public new virtual NSOutlineViewDataSource DataSource { get; set; }
 
 		public new virtual NSOutlineViewDelegate Delegate { get; set; }
-
-		public virtual NSTableColumn OutlineTableColumn { get; set; }
-
-		public virtual nfloat IndentationPerLevel { get; set; } = 16;
-
-		public virtual bool AutoresizesOutlineColumn { get; set; }
 
 		nint ChildCount (NSObject item) => DataSource?.GetChildrenCount (this, item) ?? 0;
 
@@ -451,13 +417,9 @@ namespace AppKit
 			return item == null ? -1 : visible.IndexOf (item);
 		}
 
-		public virtual nint LevelForItem (NSObject item) => item != null && levels.TryGetValue (item, out var l) ? l : -1;
-
 		public virtual NSObject GetParent (NSObject item) => item != null && parents.TryGetValue (item, out var p) ? p : null;
 
 		public virtual bool IsItemExpanded (NSObject item) => item != null && expanded.Contains (item);
-
-		public virtual bool IsExpandable (NSObject item) => Expandable (item);
 
 		public virtual void ExpandItem (NSObject item) => ExpandItem (item, false);
 
@@ -488,10 +450,6 @@ namespace AppKit
 				return;
 			ReloadData ();
 		}
-
-		public virtual void ReloadItem (NSObject item) => ReloadData ();
-
-		public virtual void ReloadItem (NSObject item, bool reloadChildren) => ReloadData ();
 	}
 
 	public class NSOutlineViewDataSource : NSObject
@@ -547,8 +505,6 @@ namespace AppKit
 
 		NSDragOperation DraggingSourceOperationMask { get; }
 
-		CGPoint DraggingLocation { get; }
-
 		NSObject DraggingSource { get; }
 	}
 
@@ -566,8 +522,6 @@ namespace AppKit
 		public virtual NSPasteboard DraggingPasteboard { get; } = new NSPasteboard ();
 
 		public virtual NSDragOperation DraggingSourceOperationMask { get; }
-
-		public virtual CGPoint DraggingLocation { get; }
 
 		public virtual NSObject DraggingSource { get; }
 	}

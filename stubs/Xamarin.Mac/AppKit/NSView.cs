@@ -275,6 +275,9 @@ namespace AppKit
 					draggedTypes.Add (t);
 		}
 
+		/// <summary>Printing: there is no printer here.</summary>
+		public virtual void Print (NSObject sender) { }
+
 		public virtual void LockFocus () { }
 
 		public virtual void UnlockFocus () { }

@@ -34,8 +34,6 @@ namespace WebKit
 			set => MainFrame.LoadRequest (new NSUrlRequest (new NSUrl (value)));
 		}
 
-		public virtual string MainFrameTitle => MainFrame.DomDocument.Title;
-
 		public virtual string CustomUserAgent { get; set; }
 
 		public virtual WebPreferences Preferences { get; set; } = new WebPreferences ();
@@ -51,6 +49,10 @@ namespace WebKit
 		public virtual WebViewGetContextMenuItems UIGetContextMenuItems { get; set; }
 
 		public virtual bool IsLoading { get; internal set; }
+
+		public static void DecideUse (NSObject decisionToken) { }
+
+		public static void DecideIgnore (NSObject decisionToken) { }
 
 		public virtual bool CanGoBack () => current > 0;
 
@@ -108,13 +110,11 @@ namespace WebKit
 
 		public virtual string Name => string.Empty;
 
-		public virtual WebFrame ParentFrame => null;
-
-		public virtual WebFrame [] ChildFrames => new WebFrame [0];
-
 		public virtual WebFrameView FrameView { get; }
 
 		public virtual DomDocument DomDocument { get; private set; } = new DomDocument ();
+
+		public virtual WebDataSource DataSource => new WebDataSource (Url);
 
 		internal NSUrl Url { get; private set; }
 
@@ -159,18 +159,20 @@ namespace WebKit
 	{
 		public virtual bool JavaScriptEnabled { get; set; } = true;
 
-		public virtual bool JavaScriptCanOpenWindowsAutomatically { get; set; }
+		public virtual bool JavaEnabled { get; set; }
 
 		public virtual bool PlugInsEnabled { get; set; }
-
-		public virtual bool AutosaveEnabled { get; set; }
 	}
 
 	public partial class WebDataSource : NSObject
 	{
+		public WebDataSource () { }
+
+		internal WebDataSource (NSUrl url) { Request = url == null ? null : new NSUrlRequest (url); }
+
 		public virtual NSUrlRequest Request { get; }
 
-		public virtual WebFrame WebFrame { get; }
+		public virtual NSData Data => new NSData ();
 	}
 
 	public class WebFrameLoadDelegate : NSObject
@@ -180,10 +182,6 @@ namespace WebKit
 		public virtual void FinishedLoad (WebView sender, WebFrame forFrame) { }
 
 		public virtual void FailedProvisionalLoad (WebView sender, NSError error, WebFrame forFrame) { }
-
-		public virtual void FailedLoadWithError (WebView sender, NSError error, WebFrame forFrame) { }
-
-		public virtual void ReceivedTitle (WebView sender, string title, WebFrame forFrame) { }
 	}
 
 	public class WebPolicyDelegate : NSObject
@@ -196,8 +194,6 @@ namespace WebKit
 		public static void DecideUse (NSObject decisionToken) { }
 
 		public static void DecideIgnore (NSObject decisionToken) { }
-
-		public static void DecideDownload (NSObject decisionToken) { }
 	}
 
 	public class WebUIDelegate : NSObject
@@ -232,9 +228,7 @@ namespace WebKit
 
 		public virtual string NodeName => string.Empty;
 
-		public virtual string NodeValue { get; set; }
-
-		public virtual string TextContent { get; set; } = string.Empty;
+		public virtual string LocalName => NodeName.ToLowerInvariant ();
 
 		public virtual DomNodeList ChildNodes { get; } = new DomNodeList ();
 	}
@@ -254,10 +248,6 @@ namespace WebKit
 	{
 		public virtual string Title { get; set; } = string.Empty;
 
-		public virtual DomElement DocumentElement => null;
-
-		public virtual DomElement GetElementById (string elementId) => null;
-
 		public virtual DomNodeList GetElementsByTagName (string tagname) => new DomNodeList ();
 	}
 
@@ -265,13 +255,9 @@ namespace WebKit
 	{
 		readonly Dictionary<string, string> attributes = new Dictionary<string, string> (StringComparer.OrdinalIgnoreCase);
 
-		public virtual string TagName => string.Empty;
-
 		public virtual string GetAttribute (string name) => name != null && attributes.TryGetValue (name, out var v) ? v : string.Empty;
 
 		public virtual void SetAttribute (string name, string value) => attributes [name] = value;
-
-		public virtual bool HasAttribute (string name) => name != null && attributes.ContainsKey (name);
 
 		public virtual DomNodeList GetElementsByTagName (string name) => new DomNodeList ();
 	}
@@ -279,10 +265,6 @@ namespace WebKit
 	public partial class DomHtmlElement : DomElement
 	{
 		public virtual string IdName { get; set; } = string.Empty;
-
-		public virtual string InnerHTML { get; set; } = string.Empty;
-
-		public virtual string InnerText { get; set; } = string.Empty;
 
 		public virtual void Click () { }
 	}
@@ -296,6 +278,8 @@ namespace WebKit
 		public virtual string Type { get; set; } = "text";
 
 		public virtual DomHtmlFormElement Form { get; internal set; }
+
+		public virtual void Focus () { }
 	}
 
 	public partial class DomHtmlFormElement : DomHtmlElement
