@@ -95,6 +95,11 @@ namespace AppKit
 			set => ObjectValue = NSNumber.FromInt32 (value);
 		}
 
+		public virtual bool BoolValue {
+			get => IntValue != 0;
+			set => IntValue = value ? 1 : 0;
+		}
+
 		public virtual double DoubleValue {
 			get => ObjectValue is NSNumber n ? n.DoubleValue : double.TryParse (StringValue, out var d) ? d : 0;
 			set => ObjectValue = NSNumber.FromDouble (value);
