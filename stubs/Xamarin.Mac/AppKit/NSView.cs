@@ -279,7 +279,6 @@ namespace AppKit
 		}
 
 		/// <summary>Printing: there is no printer here.</summary>
-		public virtual void Print (NSObject sender) { }
 
 		public virtual void LockFocus () { }
 
