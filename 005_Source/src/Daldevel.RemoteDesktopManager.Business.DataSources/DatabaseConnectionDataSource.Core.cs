@@ -32,7 +32,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		private static readonly Regex BracketIdentifier = new Regex(@"\[(\w+)\]", RegexOptions.Compiled);
 		private static readonly Regex TopClause = new Regex(@"\bTop\s*\(?\s*(\d+)\s*\)?", RegexOptions.Compiled | RegexOptions.IgnoreCase);
 		private static readonly Regex NamedMarker = new Regex(@"(?<![@\w])[@?](?=[A-Za-z_])(\w+)", RegexOptions.Compiled);
-		private static readonly Regex PositionalMarker = new Regex(@"\?(?![\w])", RegexOptions.Compiled);
+		protected static readonly Regex PositionalMarker = new Regex(@"\?(?![\w])", RegexOptions.Compiled);
 
 		private Upgrader upgrader;
 		private bool schemaChecked;

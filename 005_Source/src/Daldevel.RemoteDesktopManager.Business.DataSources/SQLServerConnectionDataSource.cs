@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Security;
+using System.Text.RegularExpressions;
 using System.Xml.Serialization;
 using Daldevel.DatabaseUpgrade;
 using Daldevel.RemoteDesktopManager.Business.DataSources.SQLServer;
@@ -136,6 +137,30 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		protected override IDbDataAdapter CreateDbDataAdapter(IDbCommand dbCommand)
 		{
 			return new SqlDataAdapter((SqlCommand)dbCommand);
+		}
+
+		/// <summary>
+		/// SQL Server takes named parameters as they are written (@Name); a parameter that the text does not name takes
+		/// the place of the next bare "?" marker, in order.
+		/// </summary>
+		public override void PrepareDbCommand(IDbCommand dbCommand)
+		{
+			var text = dbCommand.CommandText ?? string.Empty;
+			foreach (IDbDataParameter parameter in dbCommand.Parameters)
+			{
+				if (Regex.IsMatch(text, Regex.Escape(parameter.ParameterName) + @"(?!\w)"))
+				{
+					continue;
+				}
+
+				text = PositionalMarker.Replace(text, parameter.ParameterName, 1);
+			}
+
+			dbCommand.CommandText = text;
+			if (CommandTimeout > dbCommand.CommandTimeout)
+			{
+				dbCommand.CommandTimeout = CommandTimeout;
+			}
 		}
 
 		/// <summary>The schema of a SQL Server data source is kept by the server's own tools; the program creates none.</summary>
