@@ -1,5 +1,4 @@
 using Daldevel.Cloud.ApiWrapper;
-using Daldevel.IdentityModel;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Forms;
 using static Daldevel.RemoteDesktopManager.Kernel;
@@ -7,9 +6,7 @@ using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.RDMOProxy;
 using Daldevel.Utils;
-using Daldevel.Utils.Mac;
 using Core.Graphics;
-using RdmxAddOn;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -13,9 +13,7 @@ namespace Daldevel.RemoteDesktopManager
 	using Client;
 	using Client.Scaffolds;
 	using Core;
-	using Core.Extensions;
 	using Core.Graphics;
-	using Core.Types;
 	using global::RemoteDesktopManager.AddOn;
 	using Business;
 	using Daldevel.RemoteDesktopManager.Managers;

@@ -7,12 +7,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     using System.Windows.Forms;
     using AppKit;
     using Client;
-    using Client.RemoteDesktopManager;
     using Core;
-    using Core.Collections;
-    using Core.Logs;
-    using Core.Types;
-    using Core.Types.Network;
     using Daldevel.RemoteDesktopManager.Business;
     using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
     using Daldevel.RemoteDesktopManager.Forms;

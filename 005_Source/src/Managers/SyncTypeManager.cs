@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using System.Timers;
 using Core;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Data.SqlServer;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;

@@ -12,7 +12,6 @@ using Daldevel.RemoteDesktopManager;
 using Client;
 using Client.Scaffolds;
 using System.Security.Cryptography;
-using Daldevel.RemoteDesktopManager.Security;
 using Daldevel.Sparkle;
 
 namespace Daldevel.RemoteDesktopManager

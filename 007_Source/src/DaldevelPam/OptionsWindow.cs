@@ -2,9 +2,7 @@ using System;
 
 using AppKit;
 using CoreGraphics;
-using Daldevel.RemoteDesktopManager.Data;
 using Daldevel.RemoteDesktopManager.Forms;
-using Daldevel.RemoteDesktopManager.Forms.Enums;
 using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 using Daldevel.RemoteDesktopManager.Business;

@@ -4,9 +4,7 @@ using System.Linq;
 
 using AppKit;
 using CoreGraphics;
-using Daldevel.RemoteDesktopManager.Data;
 using Daldevel.RemoteDesktopManager.Forms;
-using Daldevel.RemoteDesktopManager.Forms.Enums;
 using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 using Daldevel.RemoteDesktopManager.Business;

@@ -9,7 +9,6 @@ using Daldevel.Utils;
 using System;
 using IO = System.IO;
 using System.Security;
-using Daldevel.Licensing;
 using SecurityProviderConfigurationResult = Daldevel.RemoteDesktopManager.Business.SecurityProviderConfigurationResult;
 
 namespace Daldevel.RemoteDesktopManager.Services

@@ -9,10 +9,7 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.DataSources;
 using Daldevel.Utils;
-using Daldevel.RemoteDesktopManager.Business.Macros;
-using Daldevel.RemoteDesktopManager.Forms.OpenIn;
 using Daldevel.Protocols;
 
 namespace Daldevel.RemoteDesktopManager.Services

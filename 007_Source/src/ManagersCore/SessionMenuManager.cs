@@ -3,34 +3,14 @@ using System.Collections.Generic;
 using AppKit;
 
 using Core;
-using Core.Credentials;
-using Core.DataBinding;
-using Core.Menus;
-using Core.MultiLang;
-using Core.Structures;
-using Core.Types;
-using Core.Types.Batch;
-using Core.Types.Credentials;
-using Core.Types.Session;
 
 using Client;
-using Client.Network;
 
-using Daldevel.Proxy;
-using Daldevel.RemoteDesktopManager.Data;
-using Daldevel.RemoteDesktopManager.DataBinding;
 using Daldevel.RemoteDesktopManager.Forms;
-using Daldevel.RemoteDesktopManager.PlugIns;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.Utils;
 using Daldevel.RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.Forms.DataDisplayForms;
-using Daldevel.RemoteDesktopManager.Forms.DataDisplayForms.MIA;
-using Daldevel.RemoteDesktopManager.Forms.DataDisplayForms.Mia;
-using Daldevel.RemoteDesktopManager.Forms.DataEntries;
 using Daldevel.Utils;
 
-using FreeRDP;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {

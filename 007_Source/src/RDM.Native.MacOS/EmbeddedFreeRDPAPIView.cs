@@ -14,9 +14,7 @@ using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
 using Security;
-using Tie.Rdp;
 
-using Daldevel.FreeRDP.Wrapper;
 using Daldevel.NativeHelper;
 
 using Daldevel.RemoteDesktopManager.Business;
@@ -26,7 +24,6 @@ using Daldevel.RemoteDesktopManager.Services;
 
 using Daldevel.Utils;
 
-using Daldevel.RemoteConnections;
 
 using Client;
 using Client.Controls;

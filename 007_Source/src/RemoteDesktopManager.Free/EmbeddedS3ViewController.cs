@@ -12,7 +12,6 @@ using Daldevel.RemoteDesktopManager.Managers;
 using Amazon.S3;
 using Amazon;
 using Daldevel.RemoteDesktopManager.Services;
-using Daldevel.RemoteDesktopManager.Client;
 using Daldevel.Utils;
 using System.Linq;
 using Amazon.S3.Model;

@@ -3,18 +3,13 @@ using System.Collections.Generic;
 using Foundation;
 using AppKit;
 using Daldevel.RemoteDesktopManager.Managers;
-using PasswordManagement.Common;
-using Daldevel.RemoteDesktopManager.Presentation;
 using Client;
 using Client.Controls;
 using Core.Graphics;
 using System.Security.Cryptography.X509Certificates;
 using CoreGraphics;
-using Daldevel.RemoteDesktopManager.Controls;
-using Daldevel.RemoteDesktopManager.Dialogs;
 using Daldevel.NativeHelper;
 using System.Linq;
-using Daldevel.RemoteDesktopManager.Dialogs.ConnectionDialog;
 using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager

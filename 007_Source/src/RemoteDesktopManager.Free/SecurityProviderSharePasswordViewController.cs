@@ -2,13 +2,10 @@ using System;
 using Foundation;
 using AppKit;
 using Daldevel.RemoteDesktopManager.Managers;
-using PasswordManagement.Common;
-using Daldevel.RemoteDesktopManager.Presentation;
 using Client;
 using Client.Controls;
 using Core.Graphics;
 using CoreGraphics;
-using Daldevel.RemoteDesktopManager.Utils;
 using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager

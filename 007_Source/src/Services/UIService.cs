@@ -11,15 +11,11 @@ namespace Daldevel.RemoteDesktopManager.Services
     using Daldevel.RemoteDesktopManager.Business;
     using Daldevel.RemoteDesktopManager.Managers;
     using Daldevel.RemoteDesktopManager.Properties;
-    using Daldevel.RemoteDesktopManager.Updater;
     using Newtonsoft.Json;
     using static Layout.Layout;
     using AppKit;
     using Client;
-    using Daldevel.RemoteDesktopManager.Business.CredentialResolver;
     using Daldevel.RemoteDesktopManager.Business.DataSources;
-    using Daldevel.RemoteDesktopManager.Business.Models.DPS;
-    using Daldevel.RemoteDesktopManager.Business.Models.KeeperSecurity;
     using Daldevel.RemoteDesktopManager.Forms;
     using OnePassword.Ui;
     using Action = System.Action;

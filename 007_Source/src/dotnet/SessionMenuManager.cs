@@ -4,19 +4,9 @@ using Client;
 using Foundation;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Forms;
-using Daldevel.RemoteDesktopManager.InventoryPanel;
 using static Daldevel.RemoteDesktopManager.Kernel;
-using Daldevel.RemoteDesktopManager.Managers.SharpSSH;
-using Daldevel.RemoteDesktopManager.Mobile;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.Views;
-using Daldevel.Server.ApiWrapper.Api.DeletionRequest;
-using Daldevel.Server.ApiWrapper.Api.Extension;
-using Daldevel.Server.ApiWrapper.Api.Parameter;
-using Daldevel.Server.ApiWrapper.Api.Session;
-using Daldevel.Server.ApiWrapper.ModelObject;
 using Daldevel.Utils;
-using Daldevel.Utils.Http;
 using IServerExtension = Daldevel.Server.ApiWrapper.Api.Extension.IServerExtension;
 namespace Daldevel.RemoteDesktopManager.Managers
 {

@@ -6,7 +6,6 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Utils;
 using Client;
-using Client.Settings;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Net;
-using System.Web.Services.Protocols;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {

@@ -1,5 +1,3 @@
-using IdentityModel.Client;
-using IdentityModel.Jwk;
 
 namespace Daldevel.RemoteDesktopManager.Business.WebAuthentication
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IdentityModel.Tokens.Jwt;
 using System.Security.Claims;
-using IdentityModel;
-using IdentityModel.Jwk;
 using Microsoft.IdentityModel.Tokens;
 using System.Security.Cryptography;
 

@@ -5,15 +5,12 @@ using System.Net;
 using System.Net.Http;
 using System.Text;
 using Daldevel.RemoteDesktopManager.Managers;
-using IdentityModel;
-using IdentityModel.Client;
 #if __MACOS__ && __UNIFIED__
 using MonoMac.Foundation;
 #else
 using Foundation;
 #endif
 using Daldevel.Cloud.ApiWrapper;
-using Daldevel.IdentityModel;
 using Daldevel.RemoteDesktopManager.Services;
 using Newtonsoft.Json;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Daldevel.LastPassManagement;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 

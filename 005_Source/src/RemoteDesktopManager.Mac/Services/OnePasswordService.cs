@@ -1,4 +1,3 @@
-using OnePasswordManagement;
 using OnePassword;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;

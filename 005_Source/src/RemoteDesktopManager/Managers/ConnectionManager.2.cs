@@ -5,21 +5,14 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Security;
 using System.Threading;
-using Daldevel.FileImport;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.ConnectionDataSources;
 using Daldevel.RemoteDesktopManager.Business.Connectors;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
-using Daldevel.RemoteDesktopManager.Data;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.FileImport.Mac;
 using Daldevel.Utils;
 using Core;
-using Daldevel.Cloud.ApiWrapper.Responses;
-using Daldevel.Cloud.Exceptions;
-using Daldevel.RemoteDesktopManager.ConnectionIntf;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {

@@ -8,11 +8,7 @@ using AppKit;
 using Daldevel.Drawing;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Services;
-using Daldevel.RemoteDesktopManager.Utils.Services;
-using Daldevel.RemoteDesktopManager.Utils.Services.Svg;
-using Daldevel.Sparkle.Utils;
 using Daldevel.Utils;
-using Daldevel.Utils.Mac;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {

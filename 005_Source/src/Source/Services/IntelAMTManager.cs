@@ -1,11 +1,9 @@
 using System;
 using System.IO;
 using System.Net;
-using Daldevel.RemoteDesktopManager.Help;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
-using RemoteDesktopManager.BusinessLayer;
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Managers

@@ -1,17 +1,12 @@
 using System;
 using Core;
 using Core.Graphics;
-using Core.Presentation;
-using Core.Hardware.Mac;
 using AppKit;
 using Foundation;
 using CoreGraphics;
 using Daldevel.RemoteDesktopManager.Managers;
 using AVFoundation;
 using AppDelegate = Daldevel.RemoteDesktopManager.AppDelegate;
-using SegmentedController;
-using Core.Security;
-using RDM.Native.Client;
 using Client;
 
 namespace Daldevel.RemoteDesktopManager

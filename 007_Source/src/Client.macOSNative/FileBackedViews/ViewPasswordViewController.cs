@@ -2,24 +2,17 @@ using System;
 using System.Collections.Generic;
 using Core;
 using Core.Graphics;
-using Core.Presentation;
-using Core.Hardware.Mac;
 using AppKit;
 using Foundation;
 using Daldevel.RemoteDesktopManager.Managers;
 using AVFoundation;
-using SegmentedController;
-using Core.Security;
-using RDM.Native.Client.Helpers;
 using Client;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors;
 using Client.Scaffolds;
 using UI = Daldevel.RemoteDesktopManager.Managers.ImageResources;
-using Daldevel.RemoteDesktopManager.DbProvider;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.RemoteDesktopManager.Properties;
-using RDM.Native.Client;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -1,6 +1,5 @@
 using AppKit;
 using Client;
-using Client.SourceListView;
 using Core;
 using CoreGraphics;
 using Daldevel.RemoteDesktopManager.Business;

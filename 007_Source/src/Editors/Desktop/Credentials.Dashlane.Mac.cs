@@ -6,10 +6,8 @@ using Core;
 using Client;
 using Client.Controls;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.PasswordManagers;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.ViewModels;
 
 namespace Daldevel.RemoteDesktopManager
 {

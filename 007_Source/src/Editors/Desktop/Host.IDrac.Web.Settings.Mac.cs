@@ -8,8 +8,6 @@ using Daldevel.RemoteDesktopManager.Properties;
 using Client.Controls;
 using Client.Scaffolds;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Business.Connectors.Discoveries.Scan;
-using Daldevel.RemoteDesktopManager.User_Interfaces.Mac.Controller.Desktop.Host;
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Services;
 

@@ -1,7 +1,6 @@
 using AppKit;
 using CoreGraphics;
 using Core;
-using Daldevel.RemoteConnections;
 using Foundation;
 using System;
 using System.ComponentModel;

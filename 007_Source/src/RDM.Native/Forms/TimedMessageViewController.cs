@@ -1,7 +1,6 @@
 using System;
 using System.Timers;
 using AppKit;
-using Core.Enums;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Client;

@@ -1,6 +1,5 @@
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.UIGrid;
 using Daldevel.Utils;
 using System;
 using System.Globalization;

@@ -5,13 +5,10 @@ using Core;
 using Daldevel;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Password;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;
 using Foundation;
-using LastPassManagement;
 using OnePassword;
-using OnePasswordManagement;
 using System;
 using System.Linq;
 

@@ -3,8 +3,6 @@ using Foundation;
 using AppKit;
 using Client.Scaffolds;
 using Client;
-using Daldevel.Messaging.Business.CSharp;
-using Daldevel.RemoteDesktopManager.Localizations;
 using Daldevel.Utils;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,14 +1,10 @@
 using AppKit;
 using Client;
-using Client.RemoteDesktopManager;
 using Core.Graphics;
-using Daldevel.Proxy;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.WaykHelpers;
 using Daldevel.Sparkle;
-using Daldevel.UIGrid;
 using Daldevel.Utils;
 using RemoteDesktopManager.AddOn;
 using System;

@@ -7,11 +7,7 @@ using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Forms;
-using Services;
 using System.Collections.Generic;
-using Daldevel.RemoteDesktopManager.Decorators;
-using Daldevel.RemoteDesktopManager.Controls;
-using Daldevel.RemoteDesktopManager.Tools;
 using Daldevel.Utils;
 using Security;
 using AppKit;
@@ -25,8 +21,6 @@ using ColorWrapper = Client.ColorWrapper;
 using IO=System.IO;
 using Daldevel.Hub.Interoperability.Entities;
 using Newtonsoft.Json;
-using Daldevel.RemoteDesktopManager.UI.Controls;
-using Daldevel.Addon.Client.WebView;
 
 namespace Daldevel.RemoteDesktopManager.Services
 {

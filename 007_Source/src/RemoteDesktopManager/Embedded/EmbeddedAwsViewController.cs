@@ -10,7 +10,6 @@ using Daldevel.RemoteDesktopManager.Managers;
 using System.Timers;
 using System.ComponentModel;
 using System.Collections.Generic;
-using Amazon.EC2;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 
 namespace Daldevel.RemoteDesktopManager

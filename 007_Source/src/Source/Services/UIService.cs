@@ -12,17 +12,9 @@ using Client.Scaffolds;
 using Core;
 using Core.Graphics;
 using static Daldevel.RemoteDesktopManager.Kernel;
-using Daldevel.LastPassManagement.Ui;
-using Daldevel.SpiceworksManagement.Business;
 using System.Web;
 using Newtonsoft.Json;
-using Daldevel.RemoteDesktopManager.Services.Connections;
-using Client.RemoteDesktopManager;
 using Newtonsoft.Json.Linq;
-using KoenZomers.OneDrive.Api;
-using Microsoft.Azure.Storage.Auth;
-using Microsoft.Azure.Storage.Blob;
-using MarkdownSharp;
 
 namespace Daldevel.RemoteDesktopManager.Services
 {

@@ -1,6 +1,5 @@
 using AppKit;
 using Core;
-using Daldevel.FreeRDP.Lib;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Managers;

@@ -4,7 +4,6 @@ using static Daldevel.RemoteDesktopManager.Kernel;
 using Foundation;
 using System;
 using System.Runtime.InteropServices;
-using Daldevel.RemoteDesktopManager.Localization;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Business;

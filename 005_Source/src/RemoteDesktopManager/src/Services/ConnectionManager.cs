@@ -9,25 +9,12 @@ using System.Diagnostics;
 using System.IO;
 using System.Security;
 using System.Windows.Forms;
-using Daldevel.RemoteDesktopManager.Configurations;
-using Daldevel.RemoteDesktopManager.Enums;
-using Daldevel.RemoteDesktopManager.Security;
-using Daldevel.RemoteDesktopManager.Synchronization;
-using Daldevel.RemoteDesktopManager.Synchronization.SyncConfigs;
-using Daldevel.RemoteDesktopManager.Templates;
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using RemoteDesktopManager.AddOn;
-using Daldevel.RemoteDesktopManager.Business.Repositories;
-using Daldevel.RemoteDesktopManager.Credentials;
 using System.Timers;
-using Daldevel.RemoteDesktopManager.Business.Protocol;
-using Daldevel.RemoteDesktopManager.Threading;
-using Daldevel.RemoteDesktopManager.HistoryAndInformations;
-using Daldevel.RemoteDesktopManager.Logger;
 using static Daldevel.RemoteDesktopManager.Kernel;
-using Daldevel.UniversalStorage;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {

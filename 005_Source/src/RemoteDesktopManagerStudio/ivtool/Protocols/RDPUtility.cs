@@ -8,20 +8,13 @@ using Foundation;
 using Microsoft.Win32;
 
 using Daldevel.RemoteDesktopManager;
-using Daldevel.RemoteDesktopManager.AddOn;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.CommandLines;
-using Daldevel.RemoteDesktopManager.EventHelper;
-using Daldevel.RemoteDesktopManager.Factories;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.UI;
-using Daldevel.RemoteDesktopManager.Utils;
 using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.Utils;
 using Core;
-using Controller;
 using Client;
 
 namespace Daldevel.RemoteDesktopManager

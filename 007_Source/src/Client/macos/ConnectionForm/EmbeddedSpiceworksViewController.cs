@@ -1,7 +1,6 @@
 using System;
 using AppKit;
 using CoreGraphics;
-using DaldevelWrapper;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Services;
@@ -10,7 +9,6 @@ using ObjCRuntime;
 using WebKit;
 using AppKit;
 using Client.Controls;
-using Daldevel.hub.com;
 using System.Threading;
 
 namespace Daldevel.RemoteDesktopManager

@@ -2,10 +2,8 @@ using System;
 using Foundation;
 using Client;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Settings.UserSettings;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.Screens;
 using Core.Graphics;
 
 namespace Daldevel.RemoteDesktopManager

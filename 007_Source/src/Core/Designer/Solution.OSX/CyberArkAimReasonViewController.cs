@@ -4,7 +4,6 @@ using Client;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.Screens;
 using Core.Graphics;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,13 +1,9 @@
 using AppKit;
 using Client.Controls;
-using Core.Input;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Managers.Datasources;
-using Daldevel.RemoteDesktopManager.Models;
 using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
-using Daldevel.RemoteDesktopManager.Ribbons;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Client.Scaffolds;
 using Core.Graphics;

@@ -9,7 +9,6 @@ using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 using Core.Graphics;
 using Client.Scaffolds;
-using Client.Interfaces;
 using Client;
 
 namespace Daldevel.RemoteDesktopManager

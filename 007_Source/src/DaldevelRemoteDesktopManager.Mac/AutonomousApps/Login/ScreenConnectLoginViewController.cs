@@ -1,16 +1,10 @@
 using System;
 
 using Foundation;
-using Core.Extensions;
-using Core.Services;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using AppKit;
-using Client.Interfaces;
-using Core.Security;
 using Client;
-using Daldevel.RemoteDesktopManager.Extensions;
-using Daldevel.RemoteDesktopManager.Helpers;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -3,7 +3,6 @@ using Client;
 using Client.Scaffolds;
 using Daldevel.RemoteDesktopManager.Business;
 using Foundation;
-using RemoteDesktopManager.Business.Attributes;
 using System;
 using System.Linq;
 

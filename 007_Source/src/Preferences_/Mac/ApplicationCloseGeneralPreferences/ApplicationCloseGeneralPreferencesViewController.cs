@@ -3,10 +3,7 @@ using CoreGraphics;
 using AppKit;
 using Daldevel.RemoteDesktopManager.Properties;
 using Client;
-using Daldevel.UIGrid;
-using Client.Common.Hotkey;
 using static Daldevel.RemoteDesktopManager.Kernel;
-using Daldevel.RemoteDesktopManager.Appkit;
 
 namespace Daldevel.RemoteDesktopManager
 {

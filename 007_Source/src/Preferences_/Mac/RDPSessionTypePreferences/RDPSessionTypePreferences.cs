@@ -1,9 +1,7 @@
 using System.Linq;
 using AppKit;
 using Client;
-using Client.Common.Hotkey;
 using Client.Controls;
-using Daldevel.RemoteDesktopManager.Appkit;
 using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 using static Daldevel.RemoteDesktopManager.Kernel;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using AppKit;
 using Client;
-using Client.Common.Hotkey;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;

@@ -1,6 +1,5 @@
 using System;
 using AppKit;
-using Core.Enums;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Managers;
@@ -8,7 +7,6 @@ using Daldevel.RemoteDesktopManager.Properties;
 using Client;
 using Client.Controls;
 using Core.Graphics;
-using Core.Presentation;
 using Foundation;
 using System.Data.SQLite;
 using Exception = System.Exception;

@@ -1,5 +1,4 @@
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.DataModels;
 using Client;
 using Daldevel.RemoteDesktopManager.Services;
 using Foundation;
@@ -9,10 +8,8 @@ using AppKit;
 using ObjCRuntime;
 using CoreGraphics;
 using CoreImage;
-using Daldevel.RemoteDesktopManager.Business.Controls;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Business.Managers;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -1,5 +1,4 @@
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.DataModels;
 using Client;
 using Daldevel.RemoteDesktopManager.Services;
 using Foundation;
@@ -8,7 +7,6 @@ using System.Collections.Generic;
 using AppKit;
 using ObjCRuntime;
 using CoreGraphics;
-using Daldevel.RemoteDesktopManager.Business.Controls;
 using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager

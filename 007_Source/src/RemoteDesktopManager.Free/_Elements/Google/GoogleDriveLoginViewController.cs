@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Linq;
 using AppKit;
 using Core;
-using Core.Data;
-using Core.Interop.Extensions;
 using Client;
 using Client.Controls;
 using Foundation;

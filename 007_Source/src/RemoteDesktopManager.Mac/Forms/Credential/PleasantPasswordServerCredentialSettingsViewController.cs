@@ -5,7 +5,6 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
-using PassMan.Client.ServiceModels;
 
 namespace Daldevel.RemoteDesktopManager
 {

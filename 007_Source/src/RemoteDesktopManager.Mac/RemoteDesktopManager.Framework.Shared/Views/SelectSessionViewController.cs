@@ -6,7 +6,6 @@ using Client;
 using Foundation;
 using Core;
 using Core.Graphics;
-using Client.ModalWindow;
 using CoreGraphics;
 using ObjCRuntime;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,5 +1,4 @@
 using Daldevel.Protocols;
-using Daldevel.RemoteDesktopManager.Core.Helpers;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Client;

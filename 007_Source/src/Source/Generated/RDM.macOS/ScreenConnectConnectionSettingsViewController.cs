@@ -9,9 +9,6 @@ using ObjCRuntime;
 using Daldevel.RemoteDesktopManager.Business;
 using Client;
 using Client.Controls;
-using Client.Domain;
-using Daldevel.RemoteDesktopManager.Data;
-using Daldevel.RemoteDesktopManager.Business.Helpers.ScreenConnect;
 using Client.Scaffolds;
 using RemoteDesktopManager.AddOn;
 

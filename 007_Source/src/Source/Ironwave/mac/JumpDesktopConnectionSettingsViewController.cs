@@ -5,12 +5,10 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using static Daldevel.RemoteDesktopManager.Kernel;
-using Velthuis.Sorter;
 using Client;
 using Daldevel.RemoteDesktopManager.Services;
 using Client.Controls;
 using Core.Graphics;
-using Core.Environments;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -5,7 +5,6 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using static Daldevel.RemoteDesktopManager.Kernel;
-using Velthuis.Sorter;
 using Client;
 using Daldevel.RemoteDesktopManager.Services;
 using Core.Graphics;

@@ -9,7 +9,6 @@ using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using AppKit;
 using Foundation;
-using Logging;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -1,14 +1,10 @@
-using Daldevel.Hub.Interoperability.Common;
 using Daldevel.Hub.Interoperability.Entities.Entries;
-using Daldevel.Hub.Interoperability.Entities.Entries.Property;
 using Daldevel.Hub.Interoperability.Entries;
-using Daldevel.Hub.Interoperability.Manager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.RDMOProxy;
-using Daldevel.RemoteDesktopManager.Controls;
 using Daldevel.Utils;
 using System;
 using System.Collections.Generic;

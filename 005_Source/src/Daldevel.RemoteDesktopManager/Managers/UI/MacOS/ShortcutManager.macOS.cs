@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AppKit;
-using Daldevel.RemoteDesktopManager.Managers.Shortcuts;
 
 namespace Daldevel.RemoteDesktopManager.Services
 {

@@ -3,7 +3,6 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.Server.ApiWrapper;
 using Daldevel.Utils;
 using MySql.Data.MySqlClient;
 using Rebex.Net;
@@ -15,7 +14,6 @@ using System.Linq;
 using System.Net;
 using System.Runtime.InteropServices;
 using System.Threading;
-using System.Web.Services.Protocols;
 using System.Windows.Forms;
 using Application = System.Windows.Forms.Application;
 

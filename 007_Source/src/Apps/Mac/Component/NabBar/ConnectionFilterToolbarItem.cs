@@ -7,7 +7,6 @@ using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Utils;
 using Daldevel.RemoteDesktopManager.Forms;
 using static Daldevel.RemoteDesktopManager.Kernel;
-using Daldevel.RemoteDesktopManager.Events;
 using CoreGraphics;
 
 namespace Daldevel.RemoteDesktopManager

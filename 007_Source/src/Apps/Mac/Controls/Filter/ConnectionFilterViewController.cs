@@ -9,10 +9,8 @@ using Daldevel.Utils;
 using System.Linq;
 using System.Timers;
 using Daldevel.RemoteDesktopManager.Business;
-using Utils;
 using Daldevel.RemoteDesktopManager.Forms;
 using CoreGraphics;
-using Daldevel.RemoteDesktopManager.Decorators;
 using ObjCRuntime;
 
 namespace Daldevel.RemoteDesktopManager

@@ -14,8 +14,6 @@ namespace Daldevel.RemoteDesktopManager
     using Daldevel.RemoteDesktopManager.Managers;
     using Daldevel.RemoteDesktopManager.Properties;
     using Daldevel.RemoteDesktopManager.Services;
-    using Daldevel.RemoteDesktopManager.Services.Entities;
-    using Daldevel.UIGrid;
     using Daldevel.Utils;
     using Foundation;
 

@@ -4,23 +4,17 @@ using Foundation;
 using Client;
 using System.Collections.Generic;
 using System.Linq;
-using Client.UI.Controls.GenuineChartsDotNet;
-using Client.UI.Controls.TreeListView;
-using Client.UI.Controls;
 using Array = System.Array;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.UI;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Client.Scaffolds;
-using Daldevel.RemoteDesktopManager.Utils;
 using Daldevel.RemoteDesktopManager.Properties;
 using QuickAccessService = Client.QuickAccessService;
 using Action = System.Action;
 using Console = System.Console;
 using Tuple = System.Tuple;
 using Image = System.Drawing.Image;
-using WizardCore;
 
 namespace Daldevel.RemoteDesktopManager
 {

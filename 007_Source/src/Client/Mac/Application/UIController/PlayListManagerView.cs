@@ -2,24 +2,18 @@ using System;
 using AppKit;
 using Client;
 using Foundation;
-using Client.UI.Controls.GenuineChartsDotNet;
-using Client.UI.Controls.TreeListView;
-using Client.UI.Controls;
 using Array = System.Array;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Services;
-using Daldevel.RemoteDesktopManager.UI;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Client.Scaffolds;
-using Daldevel.RemoteDesktopManager.Utils;
 using Daldevel.RemoteDesktopManager.Properties;
 using QuickAccessService = Client.QuickAccessService;
 using Action = System.Action;
 using Console = System.Console;
 using Tuple = System.Tuple;
 using Image = System.Drawing.Image;
-using WizardCore;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -8,7 +8,6 @@ using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Properties;
 using Client;
-using Daldevel.RemoteDesktopManager.Business.Plugins.Security;
 
 namespace Daldevel.RemoteDesktopManager
 {

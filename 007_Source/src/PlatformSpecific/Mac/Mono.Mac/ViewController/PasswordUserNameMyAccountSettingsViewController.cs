@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using AppKit;
 using Core.Graphics;
-using Core.Models.Credential;
 using Foundation;
 using Client;
 using Client.Controls;

@@ -1,6 +1,5 @@
 using AppKit;
 using Client;
-using Client.RemoteDesktopManager;
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Managers;

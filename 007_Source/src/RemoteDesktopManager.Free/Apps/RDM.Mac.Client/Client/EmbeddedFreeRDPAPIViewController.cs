@@ -8,12 +8,9 @@ using CoreGraphics;
 using AppKit;
 using ObjCRuntime;
 using Foundation;
-using Daldevel.Mac.Controls;
-using Daldevel.Mac.Controls.Ribbon;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
-using Daldevel.RemoteConnections;
 using Client;
 
 namespace Daldevel.RemoteDesktopManager

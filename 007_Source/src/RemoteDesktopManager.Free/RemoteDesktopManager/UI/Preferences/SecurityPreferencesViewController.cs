@@ -8,8 +8,6 @@ namespace Daldevel.RemoteDesktopManager
 {
     using System.Windows.Forms;
     using Managers;
-    using Plugins;
-    using Plugins.Communication;
     using Services;
     using CoreGraphics;
     using Daldevel.Utils;

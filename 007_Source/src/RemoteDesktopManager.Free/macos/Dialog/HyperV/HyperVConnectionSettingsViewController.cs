@@ -8,11 +8,8 @@ using Client;
 using Client.Controls;
 using Client.Scaffolds;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Scaffolds;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.Wayk;
 using Exception = System.Exception;
-using Daldevel.RemoteDesktopManager.Generic.Session.Wayk;
 using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager

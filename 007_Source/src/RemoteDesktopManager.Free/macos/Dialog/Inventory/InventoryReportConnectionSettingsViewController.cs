@@ -7,9 +7,7 @@ using Client;
 using Client.Controls;
 using Client.Scaffolds;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Scaffolds;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Utils;
 using Exception = System.Exception;
 using Daldevel.RemoteDesktopManager.Properties;
 

@@ -9,8 +9,6 @@ using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Services;
-using Daldevel.RemoteDesktopManager.Services.Repositories;
-using Daldevel.RemoteDesktopManager.UI.Repositories;
 using Foundation;
 using Kernel = Daldevel.RemoteDesktopManager.Kernel;
 

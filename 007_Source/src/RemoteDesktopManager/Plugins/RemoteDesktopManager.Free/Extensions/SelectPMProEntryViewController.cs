@@ -9,7 +9,6 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 using ObjCRuntime;
-using Core.Attributes.Model;
 
 namespace Daldevel.RemoteDesktopManager
 {

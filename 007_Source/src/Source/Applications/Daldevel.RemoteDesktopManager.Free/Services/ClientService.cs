@@ -2,12 +2,9 @@ using System;
 using System.Linq;
 using AppKit;
 using Client;
-using Class.UI;
-using Daldevel.RemoteDesktopManager.Decorators;
 using Daldevel.RemoteDesktopManager.Managers;
 using Foundation;
 using RemoteDesktopManager;
-using RemoteDesktopManager.DotNet;
 
 namespace Daldevel.RemoteDesktopManager.Services
 {

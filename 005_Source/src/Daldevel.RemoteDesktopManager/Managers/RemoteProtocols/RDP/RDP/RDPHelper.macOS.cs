@@ -1,6 +1,5 @@
 using System;
 using Daldevel.RemoteDesktopManager.Managers;
-using MicrosoftRdp;
 namespace Daldevel.RemoteDesktopManager.Services
 {
     public static class RDPHelper

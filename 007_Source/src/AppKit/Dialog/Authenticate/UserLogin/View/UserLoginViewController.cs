@@ -5,7 +5,6 @@ using AppKit;
 
 using Client.Controls;
 using Client;
-using Client.Tools;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -5,7 +5,6 @@ using Client;
 using AppKit;
 
 using Client.Controls;
-using Client.Tools;
 
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;

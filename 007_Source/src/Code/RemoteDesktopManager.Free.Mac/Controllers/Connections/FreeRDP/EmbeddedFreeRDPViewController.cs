@@ -6,7 +6,6 @@ using System.Timers;
 using AppKit;
 using CoreGraphics;
 using Daldevel.FreeRDP;
-using Daldevel.FreeRDP.Wrapper;
 using Daldevel.NativeHelper;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;

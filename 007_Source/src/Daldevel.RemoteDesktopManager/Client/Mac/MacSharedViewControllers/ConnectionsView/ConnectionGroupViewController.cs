@@ -13,7 +13,6 @@ using Foundation;
 using Daldevel.RemoteDesktopManager;
 using Client;
 using Client.Scaffolds;
-using Daldevel.RemoteDesktopManager.Mac.Win;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -2,13 +2,10 @@ using System;
 using System.Threading.Tasks;
 using AppKit;
 using CoreGraphics;
-using Mono.Unix.Native;
 using Foundation;
 using Daldevel.FreeRDP;
-using Daldevel.FreeRDP.Wrapper;
 using Daldevel.RemoteDesktopManager;
 using static Daldevel.RemoteDesktopManager.Kernel;
-using Daldevel.RemoteDesktopManager.Service;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.Utils;
 

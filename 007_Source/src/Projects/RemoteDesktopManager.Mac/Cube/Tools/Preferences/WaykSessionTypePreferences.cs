@@ -3,9 +3,7 @@ using AppKit;
 using CoreGraphics;
 using Foundation;
 using Client;
-using Daldevel.AppUtils;
 using System.IO;
-using Daldevel.UIGrid;
 using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager

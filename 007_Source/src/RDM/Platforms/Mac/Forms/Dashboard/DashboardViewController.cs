@@ -1,10 +1,8 @@
 using AppKit;
 using Client;
-using Client.Business.Identities;
 using Client.Controls;
 using Daldevel.RemoteDesktopManager.Managers;
 using Foundation;
-using RemoteDesktopManager.Plugin;
 using System;
 using static Client.DashboardTabView;
 

@@ -7,7 +7,6 @@ using Client.Controls;
 using Foundation;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Business.Internal;
 using Daldevel.Utils;
 #endregion
 

@@ -6,7 +6,6 @@ using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;
 using Client;
 using Client.Controls;
-using Client.Mac;
 using Client.Scaffolds;
 using Foundation;
 

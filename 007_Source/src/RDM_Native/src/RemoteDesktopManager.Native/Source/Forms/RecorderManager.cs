@@ -9,11 +9,9 @@ using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using CoreGraphics;
-using ImageIO;
 using System.IO;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using System.Timers;
-using Client.Utils;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -3,11 +3,8 @@ using AppKit;
 using Client;
 using Client.Controls;
 using Foundation;
-using Daldevel.AppUtils;
-using Daldevel.AppUtils.Mac;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.Business.EmailDataEntry;
 
 namespace Daldevel.RemoteDesktopManager.EmailDataEntrySettings
 {

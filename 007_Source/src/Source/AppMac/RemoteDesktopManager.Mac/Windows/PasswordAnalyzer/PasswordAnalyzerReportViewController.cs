@@ -3,12 +3,10 @@ using AppKit;
 using Client;
 using Client.Scaffolds;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Settings;
 using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 using System.Collections.Generic;
 using System.Linq;
-using Daldevel.RemoteDesktopManager.Utils;
 using Daldevel.Utils;
 using WebKit;
 

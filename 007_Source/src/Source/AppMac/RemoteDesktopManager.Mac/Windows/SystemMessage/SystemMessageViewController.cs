@@ -3,12 +3,10 @@
 using System;
 using AppKit;
 using Client;
-using Client.Services.Frontend;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 using System.Collections.Generic;
-using Daldevel.RemoteDesktopManager.Business.Managers;
 
 #endregion
 

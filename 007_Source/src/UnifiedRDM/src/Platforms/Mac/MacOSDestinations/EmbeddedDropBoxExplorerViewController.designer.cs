@@ -10,7 +10,6 @@ using Dropbox.Api.Files;
 using Dropbox.Api;
 using Dropbox.Api.Users;
 using System.IO;
-using Dropbox.Api.Team;
 using ObjCRuntime;
 using Daldevel.Utils;
 using System.Collections.Generic;

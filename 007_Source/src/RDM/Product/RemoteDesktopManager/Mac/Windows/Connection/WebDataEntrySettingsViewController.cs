@@ -4,7 +4,6 @@ using Client;
 using Client.Controls;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Services;
-using Daldevel.RemoteDesktopManager.Services.Controllers;
 using Foundation;
 using System.Linq;
 
