@@ -95,6 +95,11 @@ namespace AppKit
 			set => ObjectValue = NSNumber.FromInt32 (value);
 		}
 
+		public virtual bool BoolValue {
+			get => IntValue != 0;
+			set => IntValue = value ? 1 : 0;
+		}
+
 		public virtual double DoubleValue {
 			get => ObjectValue is NSNumber n ? n.DoubleValue : double.TryParse (StringValue, out var d) ? d : 0;
 			set => ObjectValue = NSNumber.FromDouble (value);
@@ -544,8 +549,6 @@ namespace AppKit
 			segments [(int) segment] = (label, segments [(int) segment].image);
 		}
 
-		public virtual string GetLabel (nint segment) => segments [(int) segment].label;
-
 		public virtual void SetImage (NSImage image, nint segment)
 		{
 			if (segment >= SegmentCount)
@@ -609,13 +612,9 @@ namespace AppKit
 
 		public virtual double MaxValue { get; set; } = 100;
 
-		public virtual bool Indeterminate { get; set; } = true;
+		public virtual void StartAnimation (NSObject sender) { }
 
-		public virtual bool IsAnimating { get; private set; }
-
-		public virtual void StartAnimation (NSObject sender) => IsAnimating = true;
-
-		public virtual void StopAnimation (NSObject sender) => IsAnimating = false;
+		public virtual void StopAnimation (NSObject sender) { }
 	}
 
 	public partial class NSCell : NSObject

@@ -1,7 +1,7 @@
 using Client;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Screens;
+using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 using AppKit;
 using System;
