@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using AppKit;
 using CoreGraphics;
+using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Services;
 using Core.Graphics;
 

@@ -1,7 +1,6 @@
 #nullable enable
 
 using System;
-using Daldevel.RemoteDesktopManager.Data;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 

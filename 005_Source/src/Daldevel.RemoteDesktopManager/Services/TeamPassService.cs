@@ -2,8 +2,6 @@ using System;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.Extentions;
-using Daldevel.RemoteDesktopManager.Managers.LocalSettings;
 using System.Threading.Tasks;
 
 namespace Daldevel.RemoteDesktopManager.Services

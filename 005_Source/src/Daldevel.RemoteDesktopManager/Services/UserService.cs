@@ -2,7 +2,6 @@ using System;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
-using Daldevel.RemoteDesktopManager.Converter;
 using System.Data;
 using System.Collections.Generic;
 
