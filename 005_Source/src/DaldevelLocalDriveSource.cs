@@ -225,7 +225,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     return false;
                 }
 
-                return !string.IsNullOrEmpty(MasterKey);
+                return !StringUtils.IsNullOrEmpty(MasterKey);
             }
         }
 

@@ -117,7 +117,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public virtual OfflineMode OfflineMode { get; set; }
 
-		public DataSourceType BackupConnectionType { get; set; }
+		public BackupConnectionType BackupConnectionType { get; set; }
 
 		[XmlIgnore]
 		public string ConnectionUserName { get; set; }
@@ -423,6 +423,15 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			}
 
 			return list.RemoveAll(item => item != null && item.ID == connection.ID) > 0;
+		}
+
+		/// <summary>Adds the entry to the list (after DoRemove took out its previous version).</summary>
+		public static void DoAdd(List<Connection> list, Connection connection)
+		{
+			if (list != null && connection != null)
+			{
+				list.Add(connection);
+			}
 		}
 
 		public virtual void BeginBatch()

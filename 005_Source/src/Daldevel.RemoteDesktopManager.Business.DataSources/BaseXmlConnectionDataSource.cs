@@ -1,9 +1,12 @@
 // A data source kept whole in one document (a local file, a Dropbox file, the online drive): the entries are
-// serialized together, and encrypted with the master key when there is one.
+// serialized together, compressed when the source asks it, and encrypted with the master key when there is one.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Security;
+using System.Text;
 using System.Xml.Serialization;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Utils;
@@ -14,8 +17,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 	public abstract class BaseXmlConnectionDataSource : BaseConnectionDataSource
 	{
 		private const string EncryptedMark = "ENCRYPTED:";
+		private const string CompressedMark = "COMPRESSED:";
 
 		private DataSourceSettings dataSourceSettings;
+
+		/// <summary>The document is kept compressed (gzip, in Base64).</summary>
+		public bool CompressContent { get; set; }
 
 		/// <summary>The master key kept (encrypted) with the source's settings when the user is not asked for it.</summary>
 		public string SafeMasterKeyPassword { get; set; }
@@ -66,6 +73,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 				data = DecryptDocument(data.Substring(EncryptedMark.Length));
 			}
 
+			if (data.StartsWith(CompressedMark, StringComparison.Ordinal))
+			{
+				data = Decompress(data.Substring(CompressedMark.Length));
+			}
+
 			List<Connection> connections;
 			try
 			{
@@ -88,6 +100,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 				return data;
 			}
 
+			if (CompressContent)
+			{
+				data = CompressedMark + Compress(data);
+			}
+
 			var key = CurrentMasterKey;
 			if (!string.IsNullOrEmpty(key))
 			{
@@ -95,6 +112,29 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			}
 
 			return SecondPassEncrypt(data);
+		}
+
+		private static string Compress(string text)
+		{
+			using (var memory = new MemoryStream())
+			{
+				using (var gzip = new GZipStream(memory, CompressionMode.Compress))
+				{
+					var bytes = Encoding.UTF8.GetBytes(text);
+					gzip.Write(bytes, 0, bytes.Length);
+				}
+
+				return Convert.ToBase64String(memory.ToArray());
+			}
+		}
+
+		private static string Decompress(string base64)
+		{
+			using (var gzip = new GZipStream(new MemoryStream(Convert.FromBase64String(base64)), CompressionMode.Decompress))
+			using (var reader = new StreamReader(gzip, Encoding.UTF8))
+			{
+				return reader.ReadToEnd();
+			}
 		}
 
 		/// <summary>Decrypts with the current master key, or with the previous one while the document still has it.</summary>

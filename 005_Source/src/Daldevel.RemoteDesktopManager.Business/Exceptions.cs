@@ -29,6 +29,15 @@ namespace Daldevel.RemoteDesktopManager.Business
 		}
 	}
 
+	/// <summary>The computer has no Internet connection, which the data source needs.</summary>
+	[Serializable]
+	public class NoInternetException : Exception
+	{
+		public NoInternetException() : base("The Internet is not available.")
+		{
+		}
+	}
+
 	/// <summary>An action (a login) failed in a way that the caller handles by asking again.</summary>
 	[Serializable]
 	public class ActionFailedRetryException : Exception
