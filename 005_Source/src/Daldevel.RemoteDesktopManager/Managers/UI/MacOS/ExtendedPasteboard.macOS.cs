@@ -25,7 +25,7 @@ namespace Daldevel.RemoteDesktopManager.Services
             if (_pasteOnceData.Count < 1) return;
             var value = StringUtils.FromSecureString(_pasteOnceData.Pop());
             var result = item.SetStringForType(value, NSPasteboard.NSPasteboardTypeString.ToString());
-            Managers.ThreadManager.Push(action: ClearClipboard, seconds: _clearDelay);
+            ThreadManager.Push(action: ClearClipboard, seconds: _clearDelay);
         }
 
         public void SetPasteOnceClipboardData(string[] values, int clearDelay = 10)
