@@ -1,4 +1,4 @@
-// The user's private vault beside a shared data source: a local file, or a file on the online drive.
+// The user's private vault beside a shared data source, kept in a local file.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -35,16 +35,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		{
 			EnsureFileName();
 			return base.SaveData(list);
-		}
-	}
-
-	/// <summary>The private vault kept on the online drive, in the private folder of the user.</summary>
-	[Serializable]
-	public class PrivateVaultDaldevelOnlineDriveConnectionDataSource : DaldevelOnlineDriveConnectionDataSource
-	{
-		public PrivateVaultDaldevelOnlineDriveConnectionDataSource()
-		{
-			PrivateVaultMode = true;
 		}
 	}
 }
