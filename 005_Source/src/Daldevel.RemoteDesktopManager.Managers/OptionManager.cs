@@ -23,6 +23,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			{
 				Options = Load<Options>(FileManager.CurrentOptionFileName) ?? new Options();
 				OptionExtension = Load<OptionExtension>(FileManager.CurrentOptionExtensionFileName) ?? new OptionExtension();
+				DataSourceStore.Load(Options.DataSourceList);
 			}
 		}
 
@@ -49,6 +50,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			lock (sync)
 			{
 				SerializationManager.SaveObjectToFile(FileManager.CurrentOptionFileName, Options);
+				DataSourceStore.Save(Options.DataSourceList);
 
 				if (saveExtension)
 					SaveOptionExtension();
