@@ -28,10 +28,14 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public static readonly PropertyInfo PropertyConnectionID = typeof(Connection).GetProperty("ID");
 		public static readonly PropertyInfo PropertyDataSource = typeof(Connection).GetProperty("DataSourceID");
 		public static readonly PropertyInfo PropertyDepartment = typeof(Connection).GetProperty("Group");
+		public static readonly PropertyInfo PropertyDomain = typeof(Connection).GetProperty("HostDomain");
 		public static readonly PropertyInfo PropertyHost = typeof(Connection).GetProperty("Host");
+		public static readonly PropertyInfo PropertyPassword = typeof(Connection).GetProperty("HostPassword");
+		public static readonly PropertyInfo PropertyPort = typeof(Connection).GetProperty("HostPort");
 		public static readonly PropertyInfo PropertyTabPageText = typeof(Connection).GetProperty("TabPage");
 		public static readonly PropertyInfo PropertyTabTitle = typeof(Connection).GetProperty("TabTitle");
 		public static readonly PropertyInfo PropertyTemplateID = typeof(Connection).GetProperty("TemplateID");
+		public static readonly PropertyInfo PropertyUserName = typeof(Connection).GetProperty("HostUserName");
 
 		public Connection()
 		{

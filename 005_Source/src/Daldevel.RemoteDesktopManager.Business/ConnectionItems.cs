@@ -23,9 +23,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 	[Serializable]
 	public partial class ConnectionPlayListItem
 	{
-		public Guid? ConnectionID { get; set; }
+		public Guid ConnectionID { get; set; }
 
-		public string DataSourceID { get; set; } = string.Empty;
+		public Guid DataSourceID { get; set; }
 	}
 
 	[Serializable]

@@ -51,5 +51,22 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				}
 			}
 		}
+
+		/// <summary>
+		/// Whether a typing macro can be handed to the built-in terminal as a script instead of being typed; the built-in
+		/// terminal takes its input from the keyboard only, so macros are typed through the keyboard simulator.
+		/// </summary>
+		public static bool IsTerminalScriptSupported(Connection connection)
+		{
+			return false;
+		}
+
+		/// <summary>
+		/// Runs script lines in the built-in terminal of the entry; false, as it takes keyboard input only (see IsTerminalScriptSupported).
+		/// </summary>
+		public static bool ExecuteTerminalScript(Connection connection, string[] lines, int delay)
+		{
+			return false;
+		}
 	}
 }

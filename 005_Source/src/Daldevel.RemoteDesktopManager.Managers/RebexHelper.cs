@@ -34,5 +34,22 @@ namespace Daldevel.RemoteDesktopManager
 
 			return credential;
 		}
+
+		/// <summary>
+		/// Whether a typing macro can be handed to the entry's Rebex terminal as a script; this client has no Rebex terminal,
+		/// so macros are typed through the keyboard simulator.
+		/// </summary>
+		public static bool IsTerminalScriptSupported(Business.Connection connection)
+		{
+			return false;
+		}
+
+		/// <summary>
+		/// Runs script lines in the entry's Rebex terminal; false, as there is none (see IsTerminalScriptSupported).
+		/// </summary>
+		public static bool ExecuteTerminalsScript(Business.Connection connection, string[] lines)
+		{
+			return false;
+		}
 	}
 }

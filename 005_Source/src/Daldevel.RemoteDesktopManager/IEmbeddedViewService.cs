@@ -17,5 +17,6 @@ namespace Daldevel.RemoteDesktopManager
 		void FocusDashboard();
 		IBaseEmbeddedView GetEmbeddedView(Connection connection);
 		IBaseEmbeddedView GetEmbeddedView(EmbeddedConnectionResult embeddedConnectionResult);
+		void OpenReportViewer(ReportDescriptor descriptor, ReportResult reportResult, IImage image);
 	}
 }

@@ -12,6 +12,7 @@ namespace Client
 
 		protected virtual void OnRegisterServices()
 		{
+			ServiceContainer.Register(typeof(BaseKeyboardSimulator), new MacKeyboardSimulator());
 		}
 
 		protected static void Startup<T>(string[] args) where T : BaseMacClient, new()

@@ -215,6 +215,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string NoSessionSelected => "No session selected";
         public static string NoValidConnectionFound => "No valid connection found";
         public static string OneEntryAddedToY => "One entry added to {0}";
+        public static string OnlineBackupIsNotAvailable => "The online backup needs Remote Desktop Manager Online, which this client cannot reach";
         public static string OpenMultipleSessions => "Open multiple sessions";
         public static string OutgoingTunnelEstablished => "Outgoing tunnel established";
         public static string OverwriteTheExistingFile => "Overwrite the existing file";

@@ -107,7 +107,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// <summary>
 	/// A report the program can produce.
 	/// </summary>
-	public abstract class ReportDescriptor
+	public abstract partial class ReportDescriptor
 	{
 		public abstract Guid ReportID { get; }
 

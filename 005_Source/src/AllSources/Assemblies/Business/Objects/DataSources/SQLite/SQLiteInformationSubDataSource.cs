@@ -50,7 +50,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources.SQLite
                 LocalizationManager.GetEnumText(DataSourceManager.DataSource.DataSourceType));
             DataSourceInformationManager.AddRow(sb, UIResources.lblRequiresPassword, sqLiteSource.RequiresPassword);
 
-            DataSourceInformationManager.AddRow(sb, UIResources.lblBackupConfigured, DataSourceManager.DataSource.BackupConnectionType != DataSourceType.Unknown);
+            DataSourceInformationManager.AddRow(sb, UIResources.lblBackupConfigured, DataSourceManager.DataSource.BackupConnectionType != BackupConnectionType.None);
             DataSourceInformationManager.EndTable(sb);
         }
     }
