@@ -329,7 +329,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return new TodoSubDataSource();
 		}
 
-		private T Adopt<T>(T subDataSource) where T : BaseSubDataSource
+		private T Adopt<T>(T subDataSource) where T : SubDataSource
 		{
 			if (subDataSource != null)
 			{

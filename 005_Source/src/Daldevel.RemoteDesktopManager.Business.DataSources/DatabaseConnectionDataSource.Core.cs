@@ -371,7 +371,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return (T)Convert.ChangeType(value, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T));
 		}
 
-		public virtual IDataReader ExecuteReader(string sql, IDbConnection dbConnection, IDbDataParameter[] parameters)
+		public virtual IDataReader ExecuteReader(string sql, IDbConnection dbConnection, IDbDataParameter[] parameters = null)
 		{
 			var command = NewCommand(sql, dbConnection, null, parameters, -1);
 			return command.ExecuteReader();

@@ -57,6 +57,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		[XmlIgnore]
 		public string ResolvedDatabase => Environment.ExpandEnvironmentVariables(Database ?? string.Empty);
 
+		/// <summary>The security manager to ask instead of the source's own security (a Devolutions Server manages it).</summary>
+		[XmlIgnore]
+		public ISecurityManager SecurityManagerOverride { get; set; }
+
 		/// <summary>True once the source is opened and online: the database can be asked.</summary>
 		[XmlIgnore]
 		public bool ReadyToQueryDatabase => Loaded && !IsOffline;

@@ -11,7 +11,7 @@ using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
-	public abstract class BaseSubDataSource
+	public abstract class SubDataSource
 	{
 		/// <summary>The data source that owns this part; set when the data source creates it.</summary>
 		public BaseConnectionDataSource Parent { get; set; }
@@ -25,7 +25,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 	}
 
 	/// <summary>Describes the data source for the "data source information" page.</summary>
-	public class InformationSubDataSource : BaseSubDataSource
+	public class InformationSubDataSource : SubDataSource
 	{
 		public override bool IsSupported => true;
 
@@ -67,7 +67,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 	}
 
 	/// <summary>Check-outs, edit locks and running-session marks of the entries.</summary>
-	public class StateSubDataSource : BaseSubDataSource
+	public class StateSubDataSource : SubDataSource
 	{
 		public virtual bool IsSupportedMarkAsClosedRunnings => false;
 
@@ -123,7 +123,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 	}
 
 	/// <summary>The to-dos attached to the entries.</summary>
-	public class TodoSubDataSource : BaseSubDataSource
+	public class TodoSubDataSource : SubDataSource
 	{
 		public virtual void DeleteTodos(Connection connection, IDbTransaction transaction)
 		{
@@ -145,7 +145,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 	}
 
 	/// <summary>The handbook pages of the entries; a source that keeps none has no pages and no history.</summary>
-	public class HandbookSubDataSource : BaseSubDataSource
+	public class HandbookSubDataSource : SubDataSource
 	{
 		public virtual ConnectionHandbookPage[] GetHandbookPages(Connection connection)
 		{
@@ -169,7 +169,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 	}
 
 	/// <summary>The files attached to the entries.</summary>
-	public class AttachmentSubDataSource : BaseSubDataSource
+	public class AttachmentSubDataSource : SubDataSource
 	{
 		public virtual bool IsPrivateAttachmentSupported => false;
 
@@ -233,7 +233,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 	}
 
 	/// <summary>Users, roles, vaults and the rights of the logged user.</summary>
-	public class SecuritySubDataSource : BaseSubDataSource
+	public class SecuritySubDataSource : SubDataSource
 	{
 		/// <summary>What the user editor asks of the database login that goes with a new user.</summary>
 		public class SaveUserInfoCustomData
@@ -241,6 +241,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			public bool CreateLogin { get; set; }
 
 			public bool IntegratedSecurity { get; set; }
+		}
+
+		/// <summary>The same, for the sources that create the database login with the user (SQL Server).</summary>
+		public class SaveUserInfoAdvancedCustomData : SaveUserInfoCustomData
+		{
 		}
 
 		public virtual string ConnectionProtocol => string.Empty;
@@ -378,6 +383,17 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return false;
 		}
 
+		/// <summary>True when the password gives the hash kept for offline use (the hash of the last login's password).</summary>
+		public virtual bool ValidateOfflinePassword(string offlineHash, SecureString password)
+		{
+			if (string.IsNullOrEmpty(offlineHash) || password == null)
+			{
+				return false;
+			}
+
+			return string.Equals(offlineHash, EncryptionManager.CreateHash(Daldevel.Utils.StringUtils.FromSecureString(password)), StringComparison.OrdinalIgnoreCase);
+		}
+
 		internal virtual string ModifyDatatbaseUserName(string fullUserName)
 		{
 			return fullUserName;
@@ -418,7 +434,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 	}
 
 	/// <summary>The history of the entries and the log of the opened sessions; a source without a log keeps none.</summary>
-	public class LogSubDataSource : BaseSubDataSource
+	public class LogSubDataSource : SubDataSource
 	{
 		public virtual bool IsVersionHistorySupported => false;
 
