@@ -101,10 +101,20 @@ CREATE TABLE IF NOT EXISTS {0}ConnectionState (
 	CreationLoggedUserName VARCHAR(255) NULL);
 CREATE TABLE IF NOT EXISTS {0}_permission (id VARCHAR(36) NOT NULL, type INT NOT NULL)";
 
+		private const string Version2 = @"
+CREATE TABLE IF NOT EXISTS UserConfigurationInformation (
+	LoggedUserName VARCHAR(255) NULL,
+	WindowsUserName VARCHAR(255) NULL,
+	DataSourceName VARCHAR(255) NULL,
+	RepositoryID VARCHAR(36) NULL,
+	SettingType INT NOT NULL,
+	SettingValue TEXT NULL)";
+
 		/// <summary>The upgrade actions of the data source, with its table prefix.</summary>
 		public static IEnumerable<DatabaseUpgradeAction> For(DatabaseConnectionDataSource dataSource)
 		{
 			yield return new DatabaseUpgradeAction(1, Version1.Replace("{0}", dataSource.SQLTablePrefix));
+			yield return new DatabaseUpgradeAction(2, Version2);
 		}
 	}
 }
