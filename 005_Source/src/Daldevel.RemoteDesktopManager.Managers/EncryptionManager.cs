@@ -30,6 +30,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return CalculateMD5(Encoding.UTF8.GetBytes(value ?? string.Empty));
 		}
 
+		/// <summary>Hex digest of salt and password with the named algorithm (the legacy form of user passwords).</summary>
+		public static string HashPassword(string password, string salt, string hashType)
+		{
+			return Daldevel.Utils.EncryptionUtils.HashPassword(password, salt, hashType);
+		}
+
 		public static string CreateHash(string value)
 		{
 			using (var sha = SHA256.Create())

@@ -1,0 +1,69 @@
+// AdvancedEncryptionManager: salted password hashes (PBKDF2 with HMAC-SHA1, 1000 rounds, a 16-byte salt and a 32-byte
+// key, the salt and key after a format byte 0, in Base64) and their check.
+using System;
+using System.Security.Cryptography;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static class AdvancedEncryptionManager
+	{
+		private const int SaltSize = 16;
+		private const int KeySize = 32;
+		private const int Rounds = 1000;
+
+		public static string HashPassword(string password)
+		{
+			if (password == null)
+			{
+				throw new ArgumentNullException(nameof(password));
+			}
+
+			using (var derive = new Rfc2898DeriveBytes(password, SaltSize, Rounds))
+			{
+				var result = new byte[1 + SaltSize + KeySize];
+				Buffer.BlockCopy(derive.Salt, 0, result, 1, SaltSize);
+				Buffer.BlockCopy(derive.GetBytes(KeySize), 0, result, 1 + SaltSize, KeySize);
+				return Convert.ToBase64String(result);
+			}
+		}
+
+		/// <summary>True when the password gives the hash; false for a wrong password or a hash in another form.</summary>
+		public static bool VerifyHashedPassword(string hashedPassword, string password)
+		{
+			if (string.IsNullOrEmpty(hashedPassword) || password == null)
+			{
+				return false;
+			}
+
+			byte[] stored;
+			try
+			{
+				stored = Convert.FromBase64String(hashedPassword);
+			}
+			catch (FormatException)
+			{
+				return false;
+			}
+
+			if (stored.Length != 1 + SaltSize + KeySize || stored[0] != 0)
+			{
+				return false;
+			}
+
+			var salt = new byte[SaltSize];
+			Buffer.BlockCopy(stored, 1, salt, 0, SaltSize);
+
+			using (var derive = new Rfc2898DeriveBytes(password, salt, Rounds))
+			{
+				var key = derive.GetBytes(KeySize);
+				var difference = 0;
+				for (var i = 0; i < KeySize; i++)
+				{
+					difference |= key[i] ^ stored[1 + SaltSize + i];
+				}
+
+				return difference == 0;
+			}
+		}
+	}
+}
