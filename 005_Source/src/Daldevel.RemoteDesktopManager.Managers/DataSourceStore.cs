@@ -69,6 +69,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			}
 		}
 
+		/// <summary>The data sources of a file written by Save (a data source exported from another computer).</summary>
+		public static BaseConnectionDataSource[] LoadFile(string fileName)
+		{
+			var document = XDocument.Load(fileName);
+			return document.Root.Elements().Select(Read).Where(d => d != null).ToArray();
+		}
+
 		public static void Save(IEnumerable<BaseConnectionDataSource> dataSources)
 		{
 			var root = new XElement("DataSources");

@@ -23,7 +23,7 @@ namespace Daldevel.RemoteDesktopManager
 
 		public abstract string DefaultExtension { get; }
 
-		public string DefaultFilter => string.Format("{0} (*{1})|*{1}", ApplicationName, DefaultExtension);
+		public string[] DefaultFilter => new[] { DefaultExtension.TrimStart('.') };
 
 		public abstract IImage ApplicationLarge { get; }
 

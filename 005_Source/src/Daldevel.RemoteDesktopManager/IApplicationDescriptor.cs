@@ -10,7 +10,7 @@ namespace Daldevel.RemoteDesktopManager
 		string ApplicationTag { get; }
 		ApplicationType ApplicationType { get; }
 		string DefaultExtension { get; }
-		string DefaultFilter { get; }
+		string[] DefaultFilter { get; }
 		IImage ApplicationLarge { get; }
 		IImage ApplicationSmall { get; }
 		IImage ApplicationTrayIcon { get; }

@@ -189,7 +189,7 @@ namespace Daldevel.RemoteDesktopManager.Services
                             if (string.IsNullOrEmpty(failureReason))
                                 failureReason = MsgResources.BiometryAuthenticationFailed;
 
-                            UIService.ShowErrorMessage(failureReason, evaluateResult.LocalizedDescription, false);
+                            Kernel.UIService.ShowErrorMessage(failureReason, evaluateResult.LocalizedDescription, false);
                         }
                         return false;
                     }
@@ -214,7 +214,7 @@ namespace Daldevel.RemoteDesktopManager.Services
                             if (string.IsNullOrEmpty(unlockFailureReason))
                                 unlockFailureReason = MsgResources.FailedToUnlockBiometryAuthentication;
 
-                            UIService.ShowErrorMessage(unlockFailureReason, unlockResult.LocalizedDescription, false);
+                            Kernel.UIService.ShowErrorMessage(unlockFailureReason, unlockResult.LocalizedDescription, false);
                         }
                         return false;
                     }
@@ -223,7 +223,7 @@ namespace Daldevel.RemoteDesktopManager.Services
                     if (string.IsNullOrEmpty(reason))
                         reason = MsgResources.CantAuthenticateWithBiometrics;
 
-                    UIService.ShowErrorMessage(reason, canEvaluateResult.LocalizedDescription, false);
+                    Kernel.UIService.ShowErrorMessage(reason, canEvaluateResult.LocalizedDescription, false);
                     return false;
                 }
             }
