@@ -406,7 +406,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 	}
 
 	/// <summary>Security of a data source kept in a database: the logged user is the database login.</summary>
-	public class DatabaseSecuritySubDataSource : SecuritySubDataSource
+	public partial class DatabaseSecuritySubDataSource : SecuritySubDataSource
 	{
 		public override string CurrentLoggedUserName
 		{
