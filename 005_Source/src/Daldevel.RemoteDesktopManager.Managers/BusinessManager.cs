@@ -1,0 +1,12 @@
+// BusinessManager: the services that the business code (data sources, entries) reaches without the UI, as the start registers them.
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static class BusinessManager
+	{
+		public static IApplicationService ApplicationService => Kernel.ApplicationService;
+
+		public static IEncryptionService EncryptionService => Kernel.EncryptionService;
+
+		public static IOptionService OptionService => Kernel.OptionService;
+	}
+}
