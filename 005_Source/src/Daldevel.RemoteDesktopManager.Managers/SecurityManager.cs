@@ -41,6 +41,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
+		/// The key that encrypts the second copy of an entry's password that the data source keeps for outside tools;
+		/// none (no copy kept) until the data source gives one.
+		/// </summary>
+		public static string ConnectionUnsafePassword { get; set; }
+
+		/// <summary>
 		/// The ID of the current user in the data source's users; null for a source without users.
 		/// </summary>
 		public static Guid? UserInfoID
