@@ -104,6 +104,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		protected virtual bool SupportTodoOpenCount => false;
 
+		/// <summary>The source can empty its connection history table when the schema check finds it broken (ResetConnectionHistorySQL); none does by default.</summary>
+		public virtual bool SupportResetConnectionHistorySQL => false;
+
 		/// <summary>A shared database is an Enterprise data source.</summary>
 		public override bool IsEnterpriseDataSource => true;
 
