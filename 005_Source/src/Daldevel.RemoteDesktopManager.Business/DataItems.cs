@@ -396,6 +396,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string OfflineHash { get; set; }
 
 		public string OfflineUser { get; set; }
+
+		/// <summary>The user record of the offline user, kept to check its rights offline.</summary>
+		public Entities.UserEntity OfflineUserEntity { get; set; }
 	}
 
 	[Serializable]

@@ -71,6 +71,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public static bool DisableDataSourceChanged { get; set; }
 
+		/// <summary>The current data source keeps the former versions of its settings.</summary>
+		public static bool AllowDataSourceSettingsHistory
+		{
+			get { return DataSource != null && DataSource.AllowDataSourceSettingsHistory; }
+		}
+
 		public static DataSourceState? PreviousDataSourceState { get; set; }
 
 		/// <summary>
@@ -274,6 +280,24 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public static string ProcessDataSourceSettingSerial()
 		{
 			return DataSourceSettings != null ? DataSourceSettings.Serial : null;
+		}
+
+		/// <summary>
+		/// The credentials that the PowerShell module hands to a data source it opens. The cmdlets run in their own
+		/// host, not in this application, so none are ever handed here.
+		/// </summary>
+		public static DataSourceCredentials FindPowerShellCredentials(string dataSourceID)
+		{
+			return null;
+		}
+
+		/// <summary>Forgets what was kept in memory for the session of that data source (the user's settings).</summary>
+		public static void RemoveSessionState(string dataSourceID)
+		{
+			if (DataSource != null && string.Equals(DataSource.ID.ToString(), dataSourceID, StringComparison.OrdinalIgnoreCase))
+			{
+				userSettings = null;
+			}
 		}
 
 		public static void SaveUserSettings()

@@ -32,6 +32,16 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			public string OfflineUserName { get; set; }
 
 			public string PasswordHash { get; set; }
+
+			/// <summary>The state of the data source the cache was taken from (its connection cache ID and version).</summary>
+			public Guid CacheID { get; set; }
+
+			public byte[] Version { get; set; }
+
+			/// <summary>When the cache was last written (UTC).</summary>
+			public DateTime SavedDate { get; set; }
+
+			public SecurityInfo SecurityInfo { get; set; }
 		}
 
 		private readonly object sync = new object();
@@ -58,6 +68,41 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		{
 			get { return Cache.OfflineUserName; }
 			set { Cache.OfflineUserName = value; }
+		}
+
+		/// <summary>The hash of the password of the last online login, to check the password offline.</summary>
+		public string OfflineHash
+		{
+			get { return Cache.PasswordHash; }
+			set { Cache.PasswordHash = value; }
+		}
+
+		public Guid CacheID
+		{
+			get { return Cache.CacheID; }
+			set { Cache.CacheID = value; }
+		}
+
+		public byte[] Version
+		{
+			get { return Cache.Version; }
+			set { Cache.Version = value; }
+		}
+
+		public SecurityInfo SecurityInfoObject
+		{
+			get { return Cache.SecurityInfo; }
+			set { Cache.SecurityInfo = value; }
+		}
+
+		/// <summary>True when the data source's settings limit offline use and the cache is older than that (in days).</summary>
+		public bool IsExpired
+		{
+			get
+			{
+				var expiration = Cache.DataSourceSettings != null ? Cache.DataSourceSettings.OfflineModeExpiration : 0;
+				return expiration > 0 && Cache.SavedDate.AddDays(expiration) < DateTime.UtcNow;
+			}
 		}
 
 		public bool Exists
@@ -113,6 +158,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			lock (sync)
 			{
 				Directory.CreateDirectory(Path.GetDirectoryName(FileName));
+				Cache.SavedDate = DateTime.UtcNow;
 				var xml = SerializationManager.SaveObjectToString(Cache);
 				File.WriteAllText(FileName, EncryptionManager.EncryptBasic(xml, Key));
 			}
