@@ -42,10 +42,30 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string Title { get; set; }
 	}
 
+	// The values a user (or this computer) puts in place of an entry's own: host and credentials; empty ones leave the entry's.
 	[Serializable]
 	public class BaseConnectionOverride
 	{
 		public Guid ConnectionID { get; set; }
+
+		public string Host { get; set; } = string.Empty;
+
+		public string UserName { get; set; } = string.Empty;
+
+		public string Domain { get; set; } = string.Empty;
+
+		/// <summary>The password, encrypted with the entry's ID.</summary>
+		public string SafePassword { get; set; } = string.Empty;
+
+		public bool HasCredentials
+		{
+			get { return !string.IsNullOrEmpty(UserName) || !string.IsNullOrEmpty(Domain) || !string.IsNullOrEmpty(SafePassword); }
+		}
+
+		public BaseConnectionOverride Clone()
+		{
+			return (BaseConnectionOverride)MemberwiseClone();
+		}
 	}
 
 	[Serializable]
