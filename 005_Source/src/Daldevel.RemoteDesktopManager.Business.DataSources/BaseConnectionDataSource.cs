@@ -215,6 +215,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public virtual bool IsAutoRefreshSupported => false;
 
+		/// <summary>The source keeps data-source settings that an administrator edits (a database source).</summary>
+		public virtual bool IsDataSourceSettingsSupported => false;
+
+		/// <summary>The source's file can be compacted (the SQLite file).</summary>
+		public virtual bool SupportPackDataSource => false;
+
 		/// <summary>Seconds between two checks of a source that refreshes itself (IsAutoRefreshSupported).</summary>
 		public int AutoRefreshInterval { get; set; }
 
@@ -327,6 +333,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		protected virtual TodoSubDataSource CreateTodoSubDataSource()
 		{
 			return new TodoSubDataSource();
+		}
+
+		/// <summary>Forgets the security part (the rights of the logged user); the next use reads it again.</summary>
+		public virtual void ClearSecurityProvider()
+		{
+			security = null;
 		}
 
 		private T Adopt<T>(T subDataSource) where T : SubDataSource

@@ -12,5 +12,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		public string[] CurrentFilter => (DepartmentCommandLine ?? new string[0]).Where(d => !string.IsNullOrWhiteSpace(d)).ToArray();
 
 		public bool HasFilters => CurrentFilter.Length > 0;
+
+		/// <summary>The entries are narrowed to departments.</summary>
+		public bool HasDepartments => HasFilters;
 	}
 }

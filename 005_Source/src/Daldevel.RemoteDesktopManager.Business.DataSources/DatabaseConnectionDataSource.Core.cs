@@ -107,6 +107,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		/// <summary>The source can empty its connection history table when the schema check finds it broken (ResetConnectionHistorySQL); none does by default.</summary>
 		public virtual bool SupportResetConnectionHistorySQL => false;
 
+		public override bool IsDataSourceSettingsSupported => SupportStoredDataSourceSettings;
+
 		/// <summary>A shared database is an Enterprise data source.</summary>
 		public override bool IsEnterpriseDataSource => true;
 

@@ -2,6 +2,7 @@
 // client for: the login is refused with a message, as on any server that cannot be reached, and nothing is read or written.
 using System;
 using System.Xml.Serialization;
+using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Managers;
 using static Daldevel.RemoteDesktopManager.Kernel;
 
@@ -95,6 +96,13 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		public override string GetErrorMessageInformation()
 		{
 			return string.Format("{0} - {1}", TypeName, Server);
+		}
+
+		/// <summary>Lets the user pick one of the server's vaults; the server cannot be reached, so the login is refused first.</summary>
+		public RepositoryEntity SelectRepository(bool includeAll)
+		{
+			Login();
+			throw new InvalidOperationException(string.Format("Not connected to the Devolutions Server {0}.", Server));
 		}
 
 		public override void Assign(BaseConnectionDataSource dataSource)

@@ -56,6 +56,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public override bool SupportOfflineMode => false;
 
+		/// <summary>The file is compacted with VACUUM.</summary>
+		public override bool SupportPackDataSource => true;
+
 		/// <summary>A local file: open to every edition.</summary>
 		public override bool IsEnterpriseDataSource => false;
 

@@ -363,6 +363,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		{
 		}
 
+		/// <summary>The number of vaults of the source: its vaults where it keeps them, else its one default vault.</summary>
+		public virtual int GetRepositoryCount()
+		{
+			return IsRepositorySupported ? RepositoryManager.Repositories.Length : 1;
+		}
+
 		public virtual ServerUserType[] SupportedServerUserTypes()
 		{
 			return new ServerUserType[0];
