@@ -1,6 +1,8 @@
 // RDMOManager: the session of the maker's cloud (Remote Desktop Manager Online, the online drive, the Hub). This build
 // cannot sign in to that cloud, so no session is ever open and what needs one is refused with a message.
+using System.Collections.Generic;
 using Daldevel.Cloud.ApiWrapper;
+using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.RDMOProxy;
 
 namespace Daldevel.RemoteDesktopManager.Managers
@@ -38,7 +40,48 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// <summary>Sends the database schema to the maker's support through the cloud; not sent without a session.</summary>
 		public static bool SendSchemaMessage(string schema, string body)
 		{
-			const string message = "The database schema cannot be sent: no session with the Remote Desktop Manager cloud is open.";
+			return Refuse("The database schema cannot be sent");
+		}
+
+		/// <summary>Signs in to the cloud: refused, the cloud cannot be reached from this build.</summary>
+		public static bool Login(bool forcePrompt, bool silent)
+		{
+			var loginInfo = WebProxy.Login(null, silent);
+			ProcessMessages(loginInfo);
+			if (!silent)
+			{
+				Kernel.UIService?.ShowErrorMessage(loginInfo.Message);
+			}
+
+			return false;
+		}
+
+		public static void Logout(bool resetCredentials)
+		{
+			WebProxy.ResetWebClient();
+		}
+
+		/// <summary>Opens a ticket with the maker's support through the cloud; not opened without a session.</summary>
+		public static bool OpenTicket(string tag)
+		{
+			return Refuse("The ticket cannot be opened");
+		}
+
+		/// <summary>Sends a message (and files) to the maker's support through the cloud; not sent without a session.</summary>
+		public static bool SendSupportMessage(string subject, string body, bool showResult, IEnumerable<RDMOEmailAttachment> attachments = null)
+		{
+			return Refuse("The message cannot be sent");
+		}
+
+		/// <summary>Applies the user's cloud subscription as the licence: none without a session, so the licence is not changed.</summary>
+		public static bool ApplyUserLicense()
+		{
+			return Refuse("The subscription cannot be applied");
+		}
+
+		private static bool Refuse(string what)
+		{
+			var message = what + ": no session with the Remote Desktop Manager cloud is open.";
 			LogManager.LogError(message);
 			Kernel.UIService?.ShowErrorMessage(message);
 			return false;
