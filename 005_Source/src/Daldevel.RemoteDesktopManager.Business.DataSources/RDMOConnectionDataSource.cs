@@ -80,6 +80,16 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		}
 	}
 
+	/// <summary>What the service answers to a subscription key.</summary>
+	public enum RDMOApplyLicenseResult
+	{
+		Success,
+		InvalidKey,
+		AlreadyUsed,
+		Expired,
+		Error,
+	}
+
 	/// <summary>
 	/// The calls a Remote Desktop Manager Online data source makes to the service. No session with the service is ever
 	/// opened in this build (the login is refused), so every call reports that it is not connected.

@@ -733,16 +733,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Telnet,
 	}
 
-	/// <summary>What the cloud answers to a subscription key.</summary>
-	public enum RDMOApplyLicenseResult
-	{
-		Success,
-		InvalidKey,
-		AlreadyUsed,
-		Expired,
-		Error,
-	}
-
 	public enum RDMOSubscriptionType
 	{
 		Standard,
