@@ -117,4 +117,32 @@ namespace Daldevel.Utils
 			dictionary[key] = value;
 		}
 	}
+
+	public static class ByteArrayExtensions
+	{
+		/// <summary>The bytes as upper-case hexadecimal digits, two per byte.</summary>
+		public static string ByteArrayToHexString(this byte[] bytes)
+		{
+			if (bytes == null)
+			{
+				return string.Empty;
+			}
+
+			return BitConverter.ToString(bytes).Replace("-", string.Empty);
+		}
+	}
+
+	public static class TextExtensions
+	{
+		/// <summary>The lines of the text, whatever the line ends (CR LF, LF or CR).</summary>
+		public static string[] SplitLines(this string value)
+		{
+			if (value == null)
+			{
+				return new string[0];
+			}
+
+			return value.Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.None);
+		}
+	}
 }

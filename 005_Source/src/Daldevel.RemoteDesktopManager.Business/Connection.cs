@@ -177,7 +177,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool IsExternalRepository { get; set; }
 
-		public bool IsLoading { get; set; }
+		// True while the entries of a data source are being loaded.
+		public static bool IsLoading { get; set; }
 
 		public bool IsPrivate { get; set; }
 

@@ -222,6 +222,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 		[XmlIgnore]
 		public DataSourceLicense[] Licenses { get; set; } = new DataSourceLicense[0];
 
+		public string MaximalMacVersionMessage { get; set; }
+
 		public string MinimalMacVersionMessage { get; set; }
 
 		public OfflineMode OfflineMode { get; set; } = OfflineMode.ReadOnly;
@@ -242,6 +244,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string SecurityProviderSettings { get; set; }
 
 		public string Serial { get; set; }
+
+		// The message the administrator shows to every user who opens the data source.
+		public string SystemMessage { get; set; }
 
 		// A deep copy through the XML form the data sources store.
 		public DataSourceSettings Clone()
@@ -278,6 +283,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string PleasantPasswordServerUserName { get; set; }
 
 		public string PleasantPasswordServerWebUrl { get; set; }
+
+		// The data source's system message the user has already seen (shown again when it changes).
+		public string SeenSystemMessage { get; set; }
 	}
 
 	[Serializable]

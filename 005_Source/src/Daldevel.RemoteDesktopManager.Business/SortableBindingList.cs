@@ -21,6 +21,14 @@ namespace Daldevel.RemoteDesktopManager.Business
 		{
 		}
 
+		public void AddRange(IEnumerable<T> items)
+		{
+			foreach (var item in items)
+			{
+				this.Add(item);
+			}
+		}
+
 		protected override bool IsSortedCore
 		{
 			get { return this.isSorted; }

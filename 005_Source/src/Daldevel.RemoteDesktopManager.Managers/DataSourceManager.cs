@@ -275,6 +275,49 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
+		/// The policies of the current data source's settings that bind this computer: no offline cache when the
+		/// administrator forbids it.
+		/// </summary>
+		public static void ProcesDataSourceSettingsPolicies()
+		{
+			var settings = DataSourceSettings;
+
+			if (DataSource == null || settings == null)
+			{
+				return;
+			}
+
+			if (!settings.AllowOfflineMode && DataSource.OfflineMode != OfflineMode.OfflineNotSupported)
+			{
+				DataSource.OfflineMode = OfflineMode.Disabled;
+			}
+		}
+
+		/// <summary>
+		/// Shows the system message of the data source's settings once; a changed message is shown again.
+		/// </summary>
+		public static void ProcessDataSourceSystemMessage(DataSourceSettings dataSourceSettings, IDataSource dataSource)
+		{
+			if (dataSourceSettings == null || dataSource == null || string.IsNullOrEmpty(dataSourceSettings.SystemMessage))
+			{
+				return;
+			}
+
+			if (DataSource == null || DataSource.ID != dataSource.ID || UserSettings.SeenSystemMessage == dataSourceSettings.SystemMessage)
+			{
+				return;
+			}
+
+			if (Kernel.UIService != null)
+			{
+				Kernel.UIService.ShowMessage(dataSourceSettings.SystemMessage, dataSource.Name);
+			}
+
+			UserSettings.SeenSystemMessage = dataSourceSettings.SystemMessage;
+			SaveUserSettings();
+		}
+
+		/// <summary>
 		/// The serial that the data source's settings hand to the users.
 		/// </summary>
 		public static string ProcessDataSourceSettingSerial()

@@ -7,15 +7,21 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public sealed class DebugStopwatch : IDisposable
 	{
-		private readonly Stopwatch stopwatch = Stopwatch.StartNew();
+		private readonly Stopwatch stopwatch = new Stopwatch();
 		private readonly string name;
 		private readonly bool logStart;
 		private readonly ProfilerLevel profilerLevel;
 		private bool disposed;
 
 		internal DebugStopwatch(string name, bool logStart, ProfilerLevel profilerLevel)
+			: this(name, null, logStart, true, profilerLevel)
 		{
-			this.name = name;
+		}
+
+		// A part of the parent's work, timed only while it runs (Run/Pause); its total is logged when disposed.
+		internal DebugStopwatch(string name, DebugStopwatch parent, bool logStart, bool start, ProfilerLevel profilerLevel)
+		{
+			this.name = parent != null ? parent.name + "/" + name : name;
 			this.logStart = logStart;
 			this.profilerLevel = profilerLevel;
 
@@ -23,11 +29,28 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				LogManager.LogDebug(DebugStopwatchManager.IndentMessage("Start {0}", name), DebugLevel.Debug);
 
 			DebugStopwatchManager.Depth++;
+
+			if (start)
+				stopwatch.Start();
 		}
 
 		public TimeSpan Elapsed
 		{
 			get { return stopwatch.Elapsed; }
+		}
+
+		/// <summary>Times the next stretch of the work (added to the stretches before).</summary>
+		public void Run(bool restart)
+		{
+			if (restart)
+				stopwatch.Reset();
+
+			stopwatch.Start();
+		}
+
+		public void Pause()
+		{
+			stopwatch.Stop();
 		}
 
 		public void Dispose()
@@ -56,6 +79,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public static DebugStopwatch Create(string name, bool logStart = false, ProfilerLevel profilerLevel = ProfilerLevel.Normal)
 		{
 			return new DebugStopwatch(name, logStart, profilerLevel);
+		}
+
+		public static DebugStopwatch Create(string name, DebugStopwatch parent, bool logStart, bool start, ProfilerLevel profilerLevel = ProfilerLevel.Normal)
+		{
+			return new DebugStopwatch(name, parent, logStart, start, profilerLevel);
 		}
 
 		public static string IndentMessage(string format, params object[] args)

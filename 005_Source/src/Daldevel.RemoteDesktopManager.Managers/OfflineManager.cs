@@ -79,6 +79,26 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return Current != null && AllowOffline(Current);
 		}
 
+		/// <summary>
+		/// The current data source allows this offline mode: any cache for the read-only modes, a writable cache
+		/// (its entries kept on this computer) for Local.
+		/// </summary>
+		public static bool AllowOffline(OfflineMode mode)
+		{
+			if (!AllowOffline())
+			{
+				return false;
+			}
+
+			var settings = ConnectionManager.DataSourceSettings;
+			if (settings != null && !settings.AllowOfflineMode)
+			{
+				return false;
+			}
+
+			return mode != OfflineMode.Local || Current.OfflineMode == OfflineMode.Local;
+		}
+
 		private static bool AllowOffline(BaseConnectionDataSource dataSource)
 		{
 			return dataSource.SupportOfflineMode && dataSource.OfflineMode != OfflineMode.Disabled && dataSource.OfflineMode != OfflineMode.OfflineNotSupported;

@@ -34,6 +34,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 				return rootConnection ?? (rootConnection = new Connection { ID = Guid.NewGuid(), ConnectionType = ConnectionType.Root, Name = "Root" });
 			}
+			set { rootConnection = value; }
 		}
 
 		/// <summary>
