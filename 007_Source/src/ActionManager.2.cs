@@ -103,28 +103,29 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
         }
 
-        private static void CopySerial(Connection value)
-        {
-            if (!CanCopySerial(value))
-                return;
-
-            if (!ConnectionTypeService.IsSupported(value))
-                return;
-
-            if (value.ConnectionType != ConnectionType.DataEntry)
-                return;
-
-            if (!ConnectionStatusUIManager.ProcessStatus(value, false))
-                return;
-
-            var message = ConnectionManager.GetMessageOpenSession(value, out var isCancelled);
-            if (isCancelled)
-                return;
-
-            var serial = ConnectionManager.ExtractSerial(value);
-
-            var isEmpty = string.IsNullOrEmpty(serial);
-        }
+        // Repeat of the public CopySerial in Managers/ActionManager.cs, kept there: callers outside reach it and it copies the serial.
+        //private static void CopySerial(Connection value)
+        //{
+        //    if (!CanCopySerial(value))
+        //        return;
+        //
+        //    if (!ConnectionTypeService.IsSupported(value))
+        //        return;
+        //
+        //    if (value.ConnectionType != ConnectionType.DataEntry)
+        //        return;
+        //
+        //    if (!ConnectionStatusUIManager.ProcessStatus(value, false))
+        //        return;
+        //
+        //    var message = ConnectionManager.GetMessageOpenSession(value, out var isCancelled);
+        //    if (isCancelled)
+        //        return;
+        //
+        //    var serial = ConnectionManager.ExtractSerial(value);
+        //
+        //    var isEmpty = string.IsNullOrEmpty(serial);
+        //}
 
         #endregion
 

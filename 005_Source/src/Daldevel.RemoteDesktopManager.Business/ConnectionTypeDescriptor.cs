@@ -48,6 +48,21 @@ namespace Daldevel.RemoteDesktopManager.Business
         }
 
         /// <summary>
+        /// The extra "copy to clipboard" commands this type offers (the entry menu shows up to three); none by default.
+        /// </summary>
+        public virtual string[] CustomClipboardNames
+        {
+            get { return new string[0]; }
+        }
+
+        /// <summary>
+        /// Copies what the custom clipboard command at the given index (1 to 3) names.
+        /// </summary>
+        public virtual void ExecuteCustomClipboard(Connection connection, int index)
+        {
+        }
+
+        /// <summary>
         /// The sub-types that have their own image (add-ons...).
         /// </summary>
         public virtual IEnumerable<string> ConnectionSubTypeValues

@@ -38,6 +38,51 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
+		/// A right on the data source itself: managing it is for administrators, adding and editing for users who may
+		/// change entries, using tools and reading for everyone.
+		/// </summary>
+		public static bool HasAccess(SecurityRoleDataSourceRight right)
+		{
+			if (!IsSupported || SecurityManager.IsAdministrator)
+			{
+				return true;
+			}
+
+			switch (right)
+			{
+				case SecurityRoleDataSourceRight.BuiltIn:
+				case SecurityRoleDataSourceRight.DataSourceSettings:
+				case SecurityRoleDataSourceRight.EditDataSourceSettings:
+				case SecurityRoleDataSourceRight.EditRootSettings:
+				case SecurityRoleDataSourceRight.RootEdit:
+				case SecurityRoleDataSourceRight.ManageLicense:
+				case SecurityRoleDataSourceRight.ManageRepositories:
+				case SecurityRoleDataSourceRight.ManageRoles:
+				case SecurityRoleDataSourceRight.ManageSecurityGroups:
+				case SecurityRoleDataSourceRight.ManageTemplates:
+				case SecurityRoleDataSourceRight.ManageUserSecurityGroup:
+				case SecurityRoleDataSourceRight.ManageUsers:
+				case SecurityRoleDataSourceRight.DataSourceCanOverrideCheckOutCheckIn:
+				case SecurityRoleDataSourceRight.AllowCheckInOthersCheckOut:
+				case SecurityRoleDataSourceRight.ForceCheckInFrom:
+				case SecurityRoleDataSourceRight.ViewDeletedItems:
+				case SecurityRoleDataSourceRight.ViewDeletedSession:
+				case SecurityRoleDataSourceRight.ReadActivityLogs:
+				case SecurityRoleDataSourceRight.ViewDataSourceLog:
+					return false;
+				case SecurityRoleDataSourceRight.AddChild:
+				case SecurityRoleDataSourceRight.DataSourceCanAddTemplate:
+				case SecurityRoleDataSourceRight.Import:
+					return SecurityManager.UserSecurity.CanAdd;
+				case SecurityRoleDataSourceRight.EntryTemplateEdit:
+				case SecurityRoleDataSourceRight.PasswordTemplateEdit:
+					return SecurityManager.UserSecurity.CanEdit;
+				default:
+					return true;
+			}
+		}
+
+		/// <summary>
 		/// The entry may be seen when its own rights allow it or when it takes them from a parent that allows it.
 		/// </summary>
 		public static bool CanView(Connection connection, bool inheritedView)

@@ -854,6 +854,16 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string mnuViewOnly => "View only";
         public static string mnuViewSessionLogs => "View session logs";
         public static string mnuViewTodoGlobal => "View todo global";
+        public static string mnuViewRemotePrinter => "Printers";
+        public static string mnuViewRemoteProcess => "Processes";
+        public static string mnuViewRemoteProgram => "Programs";
+        public static string mnuViewRemoteRegistry => "Registry";
+        public static string mnuViewRemoteService => "Services";
+        public static string mnuViewRemoteShare => "Shares";
+        public static string mnuViewRemoteTask => "Scheduled tasks";
+        public static string mnuViewRemoteTools => "Remote tools";
+        public static string mnuViewTerminalServer => "Terminal sessions";
+        public static string mnuViewTodo => "Todo";
         public static string mnuVisitWebsite => "Visit website: {0}";
         public static string mnuWakeOnLan => "Wake on lan";
         public static string mnuWindow => "Window";

@@ -7,7 +7,6 @@ using Daldevel.RemoteDesktopManager.Forms;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;
-using IServerExtension = Daldevel.Server.ApiWrapper.Api.Extension.IServerExtension;
 namespace Daldevel.RemoteDesktopManager.Managers
 {
     public partial class SessionMenuManager : BaseMenuManager

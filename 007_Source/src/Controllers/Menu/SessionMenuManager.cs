@@ -12,10 +12,7 @@ using Client;
 #if XAMARIN||X_MAC
 using AppKit;
 #endif
-using Attachment = Business.Attachment;
 using System.Text.RegularExpressions;
-using Authentication = Business.Authentication;
-using ToolStrip = Core.ToolStrip;
 using ToolStripMenuItem = Client.ToolStripMenuItem;
 
 public partial class SessionMenuManager : BaseMenuManager

@@ -4,8 +4,6 @@ using Client;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using static Daldevel.RemoteDesktopManager.Kernel;
-using SessionLog = Daldevel.RemoteDesktopManager.Business.SessionLog;
-using Utils = Daldevel.RemoteDesktopManager.Business.Utils;
 using Daldevel.Utils;
 
 namespace Daldevel.RemoteDesktopManager.Managers
@@ -23,8 +21,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             ConnectionControlStates connectionControlStates = new ConnectionControlStates(connectionSource);
 
-            bool isReady = this.IsReady;
-            bool isReadyOrOffline = this.IsReadyOrOffline;
+            bool isReady = IsReady;
+            bool isReadyOrOffline = IsReadyOrOffline;
 
             // per type
             SetControlLabels(connectionControlStates.CurrentConnections, connectionControlStates);
@@ -39,8 +37,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
             bool canDataEntryOrCredentialsCopyUserName = (connectionControlStates.IsDataEntry || connectionControlStates.IsCredentials) && connectionControlStates.IsSingle ? ActionManager.CanCopyUserName(connectionControlStates.SingleConnection) : false;
             bool canDataEntryOrCredentialsCopyPassword = ActionManager.CanCopyPassword(connectionControlStates.SingleConnection);
 
-            bool isReadyAndLicense = isReady && this.LicenseNotExpired;
-            bool isReadyOrOfflineAndLicense = isReadyOrOffline && this.LicenseNotExpired;
+            bool isReadyAndLicense = isReady && LicenseNotExpired;
+            bool isReadyOrOfflineAndLicense = isReadyOrOffline && LicenseNotExpired;
 
             bool containsCheckedOutOneConnection = connectionControlStates.ContainsCheckedOut;
             bool fulfillCheckOutRequired = !connectionControlStates.ContainsCheckedOutByOtherUser || connectionControlStates.IsGroupSelected || connectionControlStates.IsRootSelected ? connectionControlStates.IsRequiredCheckOutFulfilled : false;

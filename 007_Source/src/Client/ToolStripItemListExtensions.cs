@@ -1,0 +1,13 @@
+// Adding several menu items to a drop-down list in one call, as the menu managers write it.
+using System.Collections.Generic;
+
+namespace Client
+{
+	public static class ToolStripItemListExtensions
+	{
+		public static void AddRange(this List<IToolStripMenuItem> items, params IToolStripMenuItem[] added)
+		{
+			items.AddRange((IEnumerable<IToolStripMenuItem>)added);
+		}
+	}
+}

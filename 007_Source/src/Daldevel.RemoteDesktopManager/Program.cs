@@ -1,0 +1,13 @@
+// The running program as some windows and menus name it: Program.MainForm is the main window.
+using Daldevel.RemoteDesktopManager.Forms;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public static class Program
+	{
+		public static MainForm MainForm
+		{
+			get { return MainForm.Instance; }
+		}
+	}
+}
