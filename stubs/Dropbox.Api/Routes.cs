@@ -1,6 +1,7 @@
-// Stands in for Dropbox.Api's users and files routes and their results: the current account, and a file's
-// metadata, download and upload.
+// Stands in for Dropbox.Api's users and files routes and their results: the current account; a file's metadata,
+// download and upload; folder listing, creation; copy, move and delete.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
@@ -19,21 +20,34 @@ namespace Dropbox.Api.Users
 		public async Task<FullAccount> GetCurrentAccountAsync()
 		{
 			var json = await client.Rpc<GetAccountError>("users/get_current_account", null).ConfigureAwait(false);
-			return new FullAccount((string)json["account_id"], (string)json["email"]);
+			return new FullAccount((string)json["account_id"], (string)json["email"], new Name((string)json["name"]?["display_name"]));
 		}
 	}
 
 	public class FullAccount
 	{
-		public FullAccount(string accountId, string email)
+		public FullAccount(string accountId, string email, Name name)
 		{
 			AccountId = accountId;
 			Email = email;
+			Name = name;
 		}
 
 		public string AccountId { get; }
 
 		public string Email { get; }
+
+		public Name Name { get; }
+	}
+
+	public class Name
+	{
+		public Name(string displayName)
+		{
+			DisplayName = displayName ?? string.Empty;
+		}
+
+		public string DisplayName { get; }
 	}
 
 	public class GetAccountError
@@ -56,6 +70,60 @@ namespace Dropbox.Api.Files
 		{
 			var json = await client.Rpc<GetMetadataError>("files/get_metadata", new { path }).ConfigureAwait(false);
 			return Metadata.FromJson(json);
+		}
+
+		/// <summary>The entries of a folder ("" or "/" for the root), all pages of the listing.</summary>
+		public async Task<ListFolderResult> ListFolderAsync(string path, bool recursive = false, bool includeMediaInfo = false, bool includeDeleted = false, bool includeHasExplicitSharedMembers = false)
+		{
+			var result = new ListFolderResult();
+			var json = await client.Rpc<ListFolderError>("files/list_folder", new JObject
+			{
+				["path"] = path == "/" ? string.Empty : path ?? string.Empty,
+				["recursive"] = recursive,
+				["include_media_info"] = includeMediaInfo,
+				["include_deleted"] = includeDeleted,
+				["include_has_explicit_shared_members"] = includeHasExplicitSharedMembers
+			}).ConfigureAwait(false);
+
+			while (true)
+			{
+				foreach (JObject entry in (JArray)json["entries"] ?? new JArray())
+				{
+					result.Entries.Add(Metadata.FromJson(entry));
+				}
+
+				result.Cursor = (string)json["cursor"];
+				if (!((bool?)json["has_more"] ?? false))
+				{
+					return result;
+				}
+
+				json = await client.Rpc<ListFolderContinueError>("files/list_folder/continue", new { cursor = result.Cursor }).ConfigureAwait(false);
+			}
+		}
+
+		public async Task<Metadata> CreateFolderAsync(string path, bool autorename = false)
+		{
+			var json = await client.Rpc<CreateFolderError>("files/create_folder_v2", new { path, autorename }).ConfigureAwait(false);
+			return Metadata.FromJson((JObject)json["metadata"], "folder");
+		}
+
+		public async Task<Metadata> DeleteAsync(string path)
+		{
+			var json = await client.Rpc<DeleteError>("files/delete_v2", new { path }).ConfigureAwait(false);
+			return Metadata.FromJson((JObject)json["metadata"]);
+		}
+
+		public async Task<Metadata> CopyAsync(string fromPath, string toPath, bool allowSharedFolder = false, bool autorename = false)
+		{
+			var json = await client.Rpc<RelocationError>("files/copy_v2", new { from_path = fromPath, to_path = toPath, allow_shared_folder = allowSharedFolder, autorename }).ConfigureAwait(false);
+			return Metadata.FromJson((JObject)json["metadata"]);
+		}
+
+		public async Task<Metadata> MoveAsync(string fromPath, string toPath, bool allowSharedFolder = false, bool autorename = false)
+		{
+			var json = await client.Rpc<RelocationError>("files/move_v2", new { from_path = fromPath, to_path = toPath, allow_shared_folder = allowSharedFolder, autorename }).ConfigureAwait(false);
+			return Metadata.FromJson((JObject)json["metadata"]);
 		}
 
 		public async Task<IDownloadResponse<FileMetadata>> DownloadAsync(string path)
@@ -145,22 +213,35 @@ namespace Dropbox.Api.Files
 
 		public FolderMetadata AsFolder => this as FolderMetadata;
 
+		/// <summary>A date of the API (ISO 8601, UTC); MinValue when absent.</summary>
+		private static DateTime ReadDate(JToken value)
+		{
+			if (value == null || value.Type == JTokenType.Null)
+			{
+				return DateTime.MinValue;
+			}
+
+			return value.Type == JTokenType.Date
+				? ((DateTime)value).ToUniversalTime()
+				: DateTime.Parse((string)value, null, System.Globalization.DateTimeStyles.AdjustToUniversal | System.Globalization.DateTimeStyles.AssumeUniversal);
+		}
+
 		internal static Metadata FromJson(JObject json, string defaultTag = null)
 		{
+			if (json == null)
+			{
+				return new Metadata();
+			}
+
 			var tag = (string)json[".tag"] ?? defaultTag;
 			Metadata result;
 			if (tag == "file")
 			{
 				var file = new FileMetadata();
-				var serverModified = json["server_modified"];
-				if (serverModified != null && serverModified.Type != JTokenType.Null)
-				{
-					file.ServerModified = serverModified.Type == JTokenType.Date
-						? ((DateTime)serverModified).ToUniversalTime()
-						: DateTime.Parse((string)serverModified, null, System.Globalization.DateTimeStyles.AdjustToUniversal | System.Globalization.DateTimeStyles.AssumeUniversal);
-				}
+				file.ServerModified = ReadDate(json["server_modified"]);
 
 				file.Size = (ulong?)json["size"] ?? 0;
+				file.ClientModified = ReadDate(json["client_modified"]);
 				result = file;
 			}
 			else if (tag == "folder")
@@ -182,6 +263,8 @@ namespace Dropbox.Api.Files
 	public class FileMetadata : Metadata
 	{
 		public DateTime ServerModified { get; internal set; }
+
+		public DateTime ClientModified { get; internal set; }
 
 		public ulong Size { get; internal set; }
 	}
@@ -212,6 +295,33 @@ namespace Dropbox.Api.Files
 	}
 
 	public class GetMetadataError
+	{
+	}
+
+	public class ListFolderResult
+	{
+		public List<Metadata> Entries { get; } = new List<Metadata>();
+
+		public string Cursor { get; internal set; }
+	}
+
+	public class ListFolderError
+	{
+	}
+
+	public class ListFolderContinueError
+	{
+	}
+
+	public class CreateFolderError
+	{
+	}
+
+	public class DeleteError
+	{
+	}
+
+	public class RelocationError
 	{
 	}
 
