@@ -199,6 +199,15 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string Password { get; set; }
 	}
 
+	public partial class SecurityConnection
+	{
+		// The security settings in their stored form: two stamps differ when a permission changed.
+		public string GetPermissionStamp()
+		{
+			return SettingsCopy.ToXml(this);
+		}
+	}
+
 	public partial class VPNConnection
 	{
 		public VPNConnection Clone()

@@ -125,6 +125,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 	public enum ConnectionStatus
 	{
+		Default,
 		Expire,
 	}
 

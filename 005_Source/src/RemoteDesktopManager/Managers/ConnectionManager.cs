@@ -58,7 +58,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                             if (connection.MetaInformation.IsExpired && ConnectionStatusManager.IsDefault(connection))
                             {
-                                connection.Status = "Expired";
+                                connection.Status = ConnectionStatus.Expire;
                             }
                             if (string.IsNullOrEmpty(connection.CreatedBy))
                             {
