@@ -44,6 +44,14 @@ namespace Daldevel.RemoteDesktopManager.Services
 			return ConnectionTypeManager.Find(connectionType, connectionSubType);
 		}
 
+		/// <summary>
+		/// The descriptor of the entry's type and sub-type.
+		/// </summary>
+		public ConnectionTypeDescriptor Find(Connection connection)
+		{
+			return ConnectionTypeManager.Find(connection);
+		}
+
 		public string GetTypeID(ConnectionType connectionType, string connectionSubType)
 		{
 			var descriptor = Find(connectionType, connectionSubType);

@@ -426,6 +426,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			IntelAMTManager.RequestPowerStateChange(Source.CurrentConnection, state, item != null ? item.Text : string.Empty);
 		}
 
+		private void ShowCantEditConnectionMessage(CanSaveResult result)
+		{
+			UIHelper.ShowCanSaveReasonMessage(result);
+		}
+
 		private void MnuAddFromTemplateOnDropDownOpening(object sender, EventArgs e)
 		{
 			MnuAddFromTemplate.DropDownItems.Clear();

@@ -319,7 +319,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 					{
 						if (currentSelectedNode.Tag is Connection c)
 						{
-							this.MoveSessionToAnotherGroup(newGroup, c, movedConnections);
+							MoveSessionToAnotherGroup(newGroup, c, movedConnections);
 						}
 					}
 				}
@@ -328,7 +328,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			{
 				foreach (Connection c in currentConnections)
 				{
-					this.MoveSessionToAnotherGroup(newGroup, c, movedConnections);
+					MoveSessionToAnotherGroup(newGroup, c, movedConnections);
 				}
 			}
 

@@ -686,7 +686,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         }
         private void MnuIntelAMTPowerDown_Click(object sender, EventArgs e)
         {
-            IntelAMTManager.RequestPowerStateChange(this.Source.CurrentConnection, PowerState.Off, ((Client.ToolStripMenuItem)sender).Text);
+            IntelAMTManager.RequestPowerStateChange(this.Source.CurrentConnection, Business.PowerState.Off, ((Client.ToolStripMenuItem)sender).Text);
         }
 
         [Export("MnuIntelAMTPowerUp_Click:")]
@@ -696,7 +696,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         }
         private void MnuIntelAMTPowerUp_Click(object sender, EventArgs e)
         {
-            IntelAMTManager.RequestPowerStateChange(this.Source.CurrentConnection, PowerState.On, ((Client.ToolStripMenuItem)sender).Text);
+            IntelAMTManager.RequestPowerStateChange(this.Source.CurrentConnection, Business.PowerState.On, ((Client.ToolStripMenuItem)sender).Text);
         }
 
         [Export("MnuIntelAMTReboot_Click:")]
