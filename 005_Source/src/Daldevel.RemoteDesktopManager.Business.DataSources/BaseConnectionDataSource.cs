@@ -14,7 +14,7 @@ using Daldevel.Utils;
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
 	[Serializable]
-	public abstract class BaseConnectionDataSource : IDisposable, IDataSource
+	public abstract class BaseConnectionDataSource : IDisposable, IConnectionDataSource
 	{
 		#region Variables
 
@@ -215,6 +215,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public virtual bool IsAutoRefreshSupported => false;
 
+		/// <summary>The source keeps data-source settings that an administrator edits (a database source).</summary>
+		public virtual bool IsDataSourceSettingsSupported => false;
+
+		/// <summary>The source's file can be compacted (the SQLite file).</summary>
+		public virtual bool SupportPackDataSource => false;
+
 		/// <summary>Seconds between two checks of a source that refreshes itself (IsAutoRefreshSupported).</summary>
 		public int AutoRefreshInterval { get; set; }
 
@@ -329,7 +335,13 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return new TodoSubDataSource();
 		}
 
-		private T Adopt<T>(T subDataSource) where T : BaseSubDataSource
+		/// <summary>Forgets the security part (the rights of the logged user); the next use reads it again.</summary>
+		public virtual void ClearSecurityProvider()
+		{
+			security = null;
+		}
+
+		private T Adopt<T>(T subDataSource) where T : SubDataSource
 		{
 			if (subDataSource != null)
 			{

@@ -104,6 +104,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		protected virtual bool SupportTodoOpenCount => false;
 
+		/// <summary>The source can empty its connection history table when the schema check finds it broken (ResetConnectionHistorySQL); none does by default.</summary>
+		public virtual bool SupportResetConnectionHistorySQL => false;
+
+		public override bool IsDataSourceSettingsSupported => SupportStoredDataSourceSettings;
+
 		/// <summary>A shared database is an Enterprise data source.</summary>
 		public override bool IsEnterpriseDataSource => true;
 
@@ -371,7 +376,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return (T)Convert.ChangeType(value, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T));
 		}
 
-		public virtual IDataReader ExecuteReader(string sql, IDbConnection dbConnection, IDbDataParameter[] parameters)
+		public virtual IDataReader ExecuteReader(string sql, IDbConnection dbConnection, IDbDataParameter[] parameters = null)
 		{
 			var command = NewCommand(sql, dbConnection, null, parameters, -1);
 			return command.ExecuteReader();

@@ -42,10 +42,30 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string Title { get; set; }
 	}
 
+	// The values a user (or this computer) puts in place of an entry's own: host and credentials; empty ones leave the entry's.
 	[Serializable]
 	public class BaseConnectionOverride
 	{
 		public Guid ConnectionID { get; set; }
+
+		public string Host { get; set; } = string.Empty;
+
+		public string UserName { get; set; } = string.Empty;
+
+		public string Domain { get; set; } = string.Empty;
+
+		/// <summary>The password, encrypted with the entry's ID.</summary>
+		public string SafePassword { get; set; } = string.Empty;
+
+		public bool HasCredentials
+		{
+			get { return !string.IsNullOrEmpty(UserName) || !string.IsNullOrEmpty(Domain) || !string.IsNullOrEmpty(SafePassword); }
+		}
+
+		public BaseConnectionOverride Clone()
+		{
+			return (BaseConnectionOverride)MemberwiseClone();
+		}
 	}
 
 	[Serializable]
@@ -202,6 +222,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 		[XmlIgnore]
 		public DataSourceLicense[] Licenses { get; set; } = new DataSourceLicense[0];
 
+		public string MaximalMacVersionMessage { get; set; }
+
 		public string MinimalMacVersionMessage { get; set; }
 
 		public OfflineMode OfflineMode { get; set; } = OfflineMode.ReadOnly;
@@ -222,6 +244,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string SecurityProviderSettings { get; set; }
 
 		public string Serial { get; set; }
+
+		// The message the administrator shows to every user who opens the data source.
+		public string SystemMessage { get; set; }
 
 		// A deep copy through the XML form the data sources store.
 		public DataSourceSettings Clone()
@@ -258,6 +283,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string PleasantPasswordServerUserName { get; set; }
 
 		public string PleasantPasswordServerWebUrl { get; set; }
+
+		// The data source's system message the user has already seen (shown again when it changes).
+		public string SeenSystemMessage { get; set; }
 	}
 
 	[Serializable]
@@ -396,6 +424,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string OfflineHash { get; set; }
 
 		public string OfflineUser { get; set; }
+
+		/// <summary>The user record of the offline user, kept to check its rights offline.</summary>
+		public Entities.UserEntity OfflineUserEntity { get; set; }
 	}
 
 	[Serializable]

@@ -71,6 +71,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public static bool DisableDataSourceChanged { get; set; }
 
+		/// <summary>The current data source keeps the former versions of its settings.</summary>
+		public static bool AllowDataSourceSettingsHistory
+		{
+			get { return DataSource != null && DataSource.AllowDataSourceSettingsHistory; }
+		}
+
 		public static DataSourceState? PreviousDataSourceState { get; set; }
 
 		/// <summary>
@@ -269,11 +275,72 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
+		/// The policies of the current data source's settings that bind this computer: no offline cache when the
+		/// administrator forbids it.
+		/// </summary>
+		public static void ProcesDataSourceSettingsPolicies()
+		{
+			var settings = DataSourceSettings;
+
+			if (DataSource == null || settings == null)
+			{
+				return;
+			}
+
+			if (!settings.AllowOfflineMode && DataSource.OfflineMode != OfflineMode.OfflineNotSupported)
+			{
+				DataSource.OfflineMode = OfflineMode.Disabled;
+			}
+		}
+
+		/// <summary>
+		/// Shows the system message of the data source's settings once; a changed message is shown again.
+		/// </summary>
+		public static void ProcessDataSourceSystemMessage(DataSourceSettings dataSourceSettings, IDataSource dataSource)
+		{
+			if (dataSourceSettings == null || dataSource == null || string.IsNullOrEmpty(dataSourceSettings.SystemMessage))
+			{
+				return;
+			}
+
+			if (DataSource == null || DataSource.ID != dataSource.ID || UserSettings.SeenSystemMessage == dataSourceSettings.SystemMessage)
+			{
+				return;
+			}
+
+			if (Kernel.UIService != null)
+			{
+				Kernel.UIService.ShowMessage(dataSourceSettings.SystemMessage, dataSource.Name);
+			}
+
+			UserSettings.SeenSystemMessage = dataSourceSettings.SystemMessage;
+			SaveUserSettings();
+		}
+
+		/// <summary>
 		/// The serial that the data source's settings hand to the users.
 		/// </summary>
 		public static string ProcessDataSourceSettingSerial()
 		{
 			return DataSourceSettings != null ? DataSourceSettings.Serial : null;
+		}
+
+		/// <summary>
+		/// The credentials that the PowerShell module hands to a data source it opens. The cmdlets run in their own
+		/// host, not in this application, so none are ever handed here.
+		/// </summary>
+		public static DataSourceCredentials FindPowerShellCredentials(string dataSourceID)
+		{
+			return null;
+		}
+
+		/// <summary>Forgets what was kept in memory for the session of that data source (the user's settings).</summary>
+		public static void RemoveSessionState(string dataSourceID)
+		{
+			if (DataSource != null && string.Equals(DataSource.ID.ToString(), dataSourceID, StringComparison.OrdinalIgnoreCase))
+			{
+				userSettings = null;
+			}
 		}
 
 		public static void SaveUserSettings()
