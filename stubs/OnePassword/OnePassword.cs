@@ -24,6 +24,16 @@ namespace OnePassword
 		public string Uuid { get; set; }
 
 		public string Title { get; set; }
+
+		public string Id
+		{
+			get { return Uuid; }
+		}
+
+		public string Name
+		{
+			get { return Title; }
+		}
 	}
 
 	/// <summary>A 1Password web account.</summary>

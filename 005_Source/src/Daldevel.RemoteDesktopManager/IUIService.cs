@@ -90,6 +90,7 @@ namespace Daldevel.RemoteDesktopManager
 		void ShowWaitProgress(string message, int delay);
 		void ShowWaitProgress(string message, Action action, Core.IWindow window = null);
 		void ShowWaitProgress(string message, int maxProgress, Action<IWaitProgressWindow> action, Core.IWindow window = null);
+		void UpdateWaitProgress(string message, int progress, string detail);
 		void ShowWarningMessage(string message, bool forceModal = false);
 		void ShowWarningMessage(string message, string additionalInformation);
 		void ShowWarningMessage(string message, Core.IWindow window);

@@ -28,7 +28,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
             if (DialogHelper.RunSheetForController(form) == DialogResult.OK)
             {
-                Sender = (CredentialsConnection)form.SelectedConnection;
+                Sender = form.SelectedConnection.Credentials;
             }
             else
             {
@@ -36,17 +36,18 @@ namespace Daldevel.RemoteDesktopManager.Services
             }
         }
 
-        public ISharePasswordResult ShowSharePasswordPrompt()
-        {
-            var form = new SharePasswordViewController();
-            DialogHelper.RunSheetForController(form);
+        // Repeat of ShowSharePasswordPrompt (UIService.2.cs keeps the fuller one, with both outcomes): left out.
+        // public ISharePasswordResult ShowSharePasswordPrompt()
+        // {
+        //     var form = new SharePasswordViewController();
+        //     DialogHelper.RunSheetForController(form);
 
-            return new Kernel.UIService.SharePasswordResult()
-            {
-                Passphrase = form.Password,
-                Canceled = form.DialogResult == DialogResult.Cancel
-            };
-        }
+        //     return new SharePasswordResult()
+        //     {
+        //         Passphrase = form.Password,
+        //         Canceled = form.DialogResult == DialogResult.Cancel
+        //     };
+        // }
 
         public IExportModeResult ShowSelectExportMode(Action<IExportModeResult> done)
         {
@@ -69,7 +70,7 @@ namespace Daldevel.RemoteDesktopManager.Services
                 {
                     var dialogResult = DialogHelper.RunSheetForController(form);
 
-                    return new Kernel.UIService.SelectTrueKeyEntryResult()
+                    return new SelectTrueKeyEntryResult()
                     {
                         PasswordName = form.PasswordName,
                         Cancel = dialogResult == DialogResult.Cancel
@@ -105,7 +106,7 @@ namespace Daldevel.RemoteDesktopManager.Services
             var shutDownAgentProcessResult = false;
             hubManagerService.TryKillAgentProcess();
             shutDownAgentProcessResult = agentSupervisor.IsAgentAlive == false;
-            return new Kernel.UIService.ShutDownAgentProcessResult() { ProcessShutDown = shutDownAgentProcessResult };
+            return new ShutDownAgentProcessResult() { ProcessShutDown = shutDownAgentProcessResult };
         }
 
         IOpenVpnAutocloseConnectionResult IUIService.ShowVPNAutoClose(Connection connection)
@@ -118,7 +119,7 @@ namespace Daldevel.RemoteDesktopManager.Services
                 var vpnForm = new VPNAutocloseConfirmationViewController(connection);
                 result = DialogHelper.RunSheetForController(vpnForm);
             };
-            return new Kernel.UIService.OpenVpnAutocloseConnectionResult { Cancel = result == DialogResult.No };
+            return new OpenVpnAutocloseConnectionResult { Cancel = result == DialogResult.No };
         }
 
         void IUIService.ShowSpawningDisconnectedView(CGRect toolbarRect)
@@ -135,7 +136,7 @@ namespace Daldevel.RemoteDesktopManager.Services
                 var form = new WaitingForVPNViewController(timerMinutes);
                 var dialogResult = DialogHelper.RunSheetForController(form);
             };
-            return new Kernel.UIService.WaitingForVPNResult { Cancel = false };
+            return new WaitingForVPNResult { Cancel = false };
         }
 
         Action<Connection> IUIService.AfterOpeningEmbeddedConnection { get; set; }
@@ -216,7 +217,7 @@ namespace Daldevel.RemoteDesktopManager.Services
             return result;
         }
 
-        void IUIService.OnConnectionStateChanged(Connection Connection, ConnectionState NewState)
+        void IUIService.OnConnectionStateChanged(Connection Connection, System.Data.ConnectionState NewState)
         {
         }
 

@@ -33,7 +33,6 @@ namespace Daldevel.RemoteDesktopManager.Services
     using TrueKeyManagement;
     using VMware;
     using Foundation;
-    using SQLConstants = Terminals.SQLConstants;
 	public partial class UIService : IUIService, IService
 	{
 		private class SkipStopReplaceResult : ISkipStopReplaceResult
@@ -371,7 +370,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 			}
 		}
 
-		private class SQLServerLoginResult : ISQLServerLoginResult
+		private partial class SQLServerLoginResult : ISQLServerLoginResult
 		{
 			private bool cancel;
 

@@ -8,7 +8,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 {
     public partial class UIService : IUIService, IService
     {
-        private class OpenTrueKeyResult : Core.IOpenTrueKeyResult
+        private partial class OpenTrueKeyResult : Core.IOpenTrueKeyResult
         {
             private bool canceled;
 
@@ -43,7 +43,7 @@ namespace Daldevel.RemoteDesktopManager.Services
             }
         }
 
-        private class MySQLLoginResult : IMySQLLoginResult
+        private partial class MySQLLoginResult : IMySQLLoginResult
         {
             private bool cancel;
 

@@ -12,7 +12,6 @@ namespace Daldevel.RemoteDesktopManager.Services
     using Daldevel.RemoteDesktopManager.Managers;
     using Daldevel.RemoteDesktopManager.Properties;
     using Newtonsoft.Json;
-    using static Layout.Layout;
     using AppKit;
     using Client;
     using Daldevel.RemoteDesktopManager.Business.DataSources;
@@ -23,13 +22,13 @@ namespace Daldevel.RemoteDesktopManager.Services
 
     public partial class UIService : IUIService, IService
     {
-        public Managers.IWaitingForAgent ShowWaitingForAgent(int delay)
+        public Daldevel.RemoteDesktopManager.Managers.IWaitingForAgent ShowWaitingForAgent(int delay)
         {
             WaitingForAgentViewController vc = null;
 
             try
             {
-                ThreadManager.Invoke(() => { vc = WaitingForAgentViewController.Create(); }, false);
+                ThreadManager.Invoke(() => { vc = new WaitingForAgentViewController(); }, false);
 
                 return vc;
             }
@@ -41,7 +40,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         public void ShowWaitingForVPN(int waitTime)
         {
-            ThreadManager.Invoke(() => { WaitingForVPNViewController.Instance().Show(waitTime); }, false);
+            ThreadManager.Invoke(() => { DialogHelper.RunSheetForController(new WaitingForVPNViewController(waitTime)); }, false);
         }
 
         public void ShowWaitProgress(string message)
@@ -230,7 +229,7 @@ namespace Daldevel.RemoteDesktopManager.Services
             {
                 foreach (Forms.IForm subForm in form.MdiChildren)
                 {
-                    if (subForm is Managers.IEmbeddedContainerView containerView)
+                    if (subForm is Daldevel.RemoteDesktopManager.Managers.IEmbeddedContainerView containerView)
                     {
                         if (containerView.IsEmbeddedConnection)
                         {
@@ -238,7 +237,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
                             if (connection?.ID == connectionID)
                             {
-                                Managers.EmbeddedViewManager.Close(containerView);
+                                Daldevel.RemoteDesktopManager.Managers.EmbeddedViewManager.Close(containerView);
                                 return;
                             }
                         }

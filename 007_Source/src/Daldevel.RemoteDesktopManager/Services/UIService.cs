@@ -750,7 +750,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 			}
 		}
 
-		private class SelectTrueKeyEntryResult : Core.ISelectTrueKeyEntryResult
+		private partial class SelectTrueKeyEntryResult : Core.ISelectTrueKeyEntryResult
 		{
 			private bool canceled;
 

@@ -15,8 +15,6 @@ using Newtonsoft.Json;
 using Rebex;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 
-using Device = Daldevel.RemoteDesktopManager.Business.Device;
-using SmartDevice = Daldevel.RemoteDesktopManager.Business.SmartDevice;
 using System.Collections;
 using System.Runtime.InteropServices;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
@@ -40,13 +38,13 @@ namespace Daldevel.RemoteDesktopManager.Services
 			SelectPleasantPasswordServerEntryViewController c = new SelectPleasantPasswordServerEntryViewController(connection);
 			if (DialogHelper.RunSheetForController(c) != DialogResult.OK)
 			{
-				return new PleasantPasswordServerEntry
+				return new SelectPleasantPasswordServerEntry
 				{
 					Canceled = true
 
 				};
 			}
-            return new PleasantPasswordServerEntry
+            return new SelectPleasantPasswordServerEntry
             {
                 Canceled = false,
                 ID = c.PleasantPasswordServerId,
@@ -66,12 +64,12 @@ namespace Daldevel.RemoteDesktopManager.Services
 			SelectPMProEntryViewController c = new SelectPMProEntryViewController(connection);
 			if (DialogHelper.RunSheetForController(c) != DialogResult.OK)
 			{
-				return new PMProEntry
+				return new SelectPMProEntry
 				{
 					Canceled = true
 				};
 			}
-			return new PMProEntry
+			return new SelectPMProEntry
 			{
 				Canceled = false,
 				ResourceName = c.ResourceName,
@@ -95,12 +93,12 @@ namespace Daldevel.RemoteDesktopManager.Services
             {
                 if (DialogHelper.RunSheetForController(c) != DialogResult.OK)
                 {
-                    return new SelectRepository
+                    return new SelectRepositoryResult
                     {
                         Canceled = true
                     };
                 }
-                return new SelectRepository
+                return new SelectRepositoryResult
                 {
                     Canceled = false,
                     Repository = c.Current
@@ -111,7 +109,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         public ISelectRoboFormPasswordEntryResult ShowSelectRobotoRepository(string roboFormEmail, string password, string roboFormUsernameKey)
 		{
-			return new SelectRoboFormPasswordEntry()
+			return new SelectRoboFormPasswordEntryResult()
 			{
 				Canceled = true
 			};
@@ -228,7 +226,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 			selector.Width = 695f;
 			DialogResult dialogResult = DialogHelper.RunSheetForController(selector);
 
-            return new SelectTemplate
+            return new SelectTemplateResult
             {
                 Result = dialogResult,
                 TemplateId = (dialogResult != DialogResult.Cancel && selector.ListModel.CurrentRow != null) ? selector.ListModel.CurrentRow[ColumnConstant.Id.ToString()].ToString() : null,
@@ -261,13 +259,13 @@ namespace Daldevel.RemoteDesktopManager.Services
             });
 			if (DialogHelper.RunSheetForController(viewController) != DialogResult.OK || viewController.SelectedAccount == null)
 			{
-				return new SelectTrueKeyEntry
+				return new SelectTrueKeyEntryResult
 				{
 					Canceled = true
 				};
 			}
 
-			return new SelectTrueKeyEntry
+			return new SelectTrueKeyEntryResult
 			{
 				Canceled = false,
 				SelectedAccount = viewController.SelectedAccount,

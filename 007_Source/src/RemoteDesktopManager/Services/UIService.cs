@@ -476,7 +476,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 				};
 			}
 
-			public ISelectOnePasswordEntryResult ShowSelectOnePasswordEntry(string database, Keychain keyChain)
+			public ISelectOnePasswordEntryResult ShowSelectOnePasswordEntry(string database, OnePassword.Keychain keyChain)
 			{
 				SelectOnePasswordEntryViewController selectOnePasswordEntryViewController;
 				selectOnePasswordEntryViewController = new SelectOnePasswordEntryViewController(database, keyChain);

@@ -13,7 +13,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         public Business.Connection SelectCredential()
         {
-            var form = new SelectCredentialViewController(Managers.ConnectionManager.CredentialsAndCredentialDataEntries, showExternalFileManagers: !Managers.PrivateConnectionManager.IsSupported);
+            var form = new SelectCredentialViewController(Daldevel.RemoteDesktopManager.Managers.ConnectionManager.CredentialsAndCredentialDataEntries, showExternalFileManagers: !Daldevel.RemoteDesktopManager.Managers.PrivateConnectionManager.IsSupported);
 
             return DialogHelper.RunSheetForController(form) switch
             {
@@ -118,7 +118,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         public void SelectImportSessionList(Business.Connection[] connections, Business.Importers.CsvPasswordImporter importer = null)
         {
-            Managers.SessionMenuManager.SelectImportSessionList(null, connections, importer);
+            Daldevel.RemoteDesktopManager.Managers.SessionMenuManager.SelectImportSessionList(null, connections, importer);
         }
 
         public global::Core.ISelectPasswordSafeEntryResult SelectPasswordSafeEntry(Business.CredentialsConnection credentialsConnection)
@@ -240,7 +240,7 @@ namespace Daldevel.RemoteDesktopManager.Services
             };
         }
 
-        public DialogResult ShowAwsQuickConnect(Business.Aws.AwsInstance awsInstance, Business.Connection connection)
+        public DialogResult ShowAwsQuickConnect(Business.AwsInstance awsInstance, Business.Connection connection)
         {
             return DialogHelper.RunSheetForController(new AwsQuickConnectViewController(awsInstance, connection));
         }
@@ -319,7 +319,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
             var result = new ConnectionEditorResult();
 
-            result.Edited = Managers.ActionManager.EditConnection(parameters.Connection, parameters.IsNew, parameters.ShowSidebar, parameters.ConnectionEditMode, parameters.ShowGeneralTab, parameters.CanChangeType, parameters.IsMyDefaultPrivateKeyMode) == DialogResult.OK;
+            result.Edited = Daldevel.RemoteDesktopManager.Managers.ActionManager.EditConnection(parameters.Connection, parameters.IsNew, parameters.ShowSidebar, parameters.ConnectionEditMode, parameters.ShowGeneralTab, parameters.CanChangeType, parameters.IsMyDefaultPrivateKeyMode) == DialogResult.OK;
 
             return result;
         }

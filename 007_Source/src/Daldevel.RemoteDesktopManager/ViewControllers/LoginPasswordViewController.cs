@@ -1,0 +1,66 @@
+// The dialog that asks for a password.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using AppKit;
+using Client;
+using Foundation;
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("LoginPasswordViewController")]
+	public class LoginPasswordViewController : BaseViewController
+	{
+		private string _password;
+
+		private readonly string _title;
+
+		#region Constructors
+
+		public LoginPasswordViewController(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public LoginPasswordViewController(NSCoder coder) : base(coder)
+		{
+		}
+
+		public LoginPasswordViewController(string nibName, NSBundle bundle) : base(nibName, bundle)
+		{
+		}
+
+		public LoginPasswordViewController(string title = null, Core.Graphics.IImage icon = null) : base(nameof(LoginPasswordViewController), NSBundle.MainBundle)
+		{
+			_title = title;
+			Icon = icon;
+		}
+
+		#endregion
+
+		public Core.Graphics.IImage Icon { get; set; }
+
+		[Export("password")]
+		public string Password
+		{
+			get { return _password; }
+			set
+			{
+				WillChangeValue("password");
+				_password = value;
+				DidChangeValue("password");
+			}
+		}
+
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			if (!string.IsNullOrEmpty(_title))
+			{
+				Title = _title;
+			}
+		}
+	}
+}

@@ -1,0 +1,63 @@
+// The dialog that registers the free edition (or lets the user quit the application).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using AppKit;
+using Client;
+using Foundation;
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("RegistrationFreeOptionsViewController")]
+	public class RegistrationFreeOptionsViewController : BaseViewController
+	{
+		private string _email;
+		private bool _shouldClose;
+
+		#region Constructors
+
+		public RegistrationFreeOptionsViewController(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public RegistrationFreeOptionsViewController(NSCoder coder) : base(coder)
+		{
+		}
+
+		public RegistrationFreeOptionsViewController(string nibName, NSBundle bundle) : base(nibName, bundle)
+		{
+		}
+
+		public RegistrationFreeOptionsViewController() : base(nameof(RegistrationFreeOptionsViewController), NSBundle.MainBundle)
+		{
+		}
+
+		#endregion
+
+		[Export("email")]
+		public string Email
+		{
+			get { return _email; }
+			set
+			{
+				WillChangeValue("email");
+				_email = value;
+				DidChangeValue("email");
+			}
+		}
+
+		[Export("shouldClose")]
+		public bool ShouldClose
+		{
+			get { return _shouldClose; }
+			set
+			{
+				WillChangeValue("shouldClose");
+				_shouldClose = value;
+				DidChangeValue("shouldClose");
+			}
+		}
+	}
+}

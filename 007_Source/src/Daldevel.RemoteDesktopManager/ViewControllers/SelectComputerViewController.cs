@@ -1,0 +1,55 @@
+// The dialog that asks for a host name or address.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using AppKit;
+using Client;
+using Foundation;
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("SelectComputerViewController")]
+	public class SelectComputerViewController : BaseViewController
+	{
+		private string _computer;
+
+		#region Constructors
+
+		public SelectComputerViewController(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public SelectComputerViewController(NSCoder coder) : base(coder)
+		{
+		}
+
+		public SelectComputerViewController(string nibName, NSBundle bundle) : base(nibName, bundle)
+		{
+		}
+
+		public SelectComputerViewController() : base(nameof(SelectComputerViewController), NSBundle.MainBundle)
+		{
+		}
+
+		#endregion
+
+		[Export("computer")]
+		public string Computer
+		{
+			get { return _computer; }
+			set
+			{
+				WillChangeValue("computer");
+				_computer = value;
+				DidChangeValue("computer");
+			}
+		}
+
+		public override bool OnBeforeOKClick()
+		{
+			return !string.IsNullOrWhiteSpace(Computer);
+		}
+	}
+}

@@ -1,0 +1,45 @@
+// The dialog that picks one entry in a tree of entries.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using AppKit;
+using Client;
+using Foundation;
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("SelectEntryViewController")]
+	public class SelectEntryViewController : BaseViewController
+	{
+		#region Constructors
+
+		public SelectEntryViewController(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public SelectEntryViewController(NSCoder coder) : base(coder)
+		{
+		}
+
+		public SelectEntryViewController(string nibName, NSBundle bundle) : base(nibName, bundle)
+		{
+		}
+
+		public SelectEntryViewController() : base(nameof(SelectEntryViewController), NSBundle.MainBundle)
+		{
+		}
+
+		#endregion
+
+		public Connection[] Connections { get; set; } = new Connection[0];
+
+		public ITreeListNode[] SelectedNodes { get; set; } = new ITreeListNode[0];
+
+		public void LoadConnectionList(Connection[] connections)
+		{
+			Connections = connections ?? new Connection[0];
+		}
+	}
+}

@@ -1,0 +1,95 @@
+// The dialog that picks one row (or several) of a table.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using AppKit;
+using Client;
+using Foundation;
+using Daldevel.RemoteDesktopManager.Business;
+using System.Windows.Forms;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("SelectFromListViewController")]
+	public class SelectFromListViewController : BaseViewController
+	{
+		private bool _multiSelect;
+		private float _width = 600;
+
+		private readonly Core.DataTable _values;
+
+		#region Constructors
+
+		public SelectFromListViewController(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public SelectFromListViewController(NSCoder coder) : base(coder)
+		{
+		}
+
+		public SelectFromListViewController(string nibName, NSBundle bundle) : base(nibName, bundle)
+		{
+		}
+
+		public SelectFromListViewController(Core.DataTable values, ColumnBinding[] bindings, bool multiSelect = false) : base(nameof(SelectFromListViewController), NSBundle.MainBundle)
+		{
+			_values = values;
+			Bindings = bindings;
+			MultiSelect = multiSelect;
+		}
+
+		#endregion
+
+		public DataTableModel ListModel { get; set; }
+
+		public ColumnBinding[] Bindings { get; set; }
+
+		[Export("multiSelect")]
+		public bool MultiSelect
+		{
+			get { return _multiSelect; }
+			set
+			{
+				WillChangeValue("multiSelect");
+				_multiSelect = value;
+				DidChangeValue("multiSelect");
+			}
+		}
+
+		[Export("width")]
+		public float Width
+		{
+			get { return _width; }
+			set
+			{
+				WillChangeValue("width");
+				_width = value;
+				DidChangeValue("width");
+			}
+		}
+
+		public DialogResult DialogResult { get; set; }
+
+		private readonly List<NSButton> _additionalDialogControls = new List<NSButton>();
+
+		public override IEnumerable<NSControl> AdditionalDialogControls
+		{
+			get { return _additionalDialogControls; }
+		}
+
+		public void AddAdditionalButton(string text, EventHandler clickEvent)
+		{
+			var button = new NSButton();
+			button.Title = text;
+			button.Activated += clickEvent;
+			_additionalDialogControls.Add(button);
+		}
+
+		public override bool OnBeforeOKClick()
+		{
+			return ListModel.HasSelection;
+		}
+	}
+}
