@@ -21,6 +21,15 @@ namespace Daldevel.Sparkle
 		{
 			Delegate = value;
 		}
+
+		/// <summary>Checks the feed for a newer version: the appcast holds no item, so the delegate is told it
+		/// loaded an empty one and no update is offered.</summary>
+		public void CheckForUpdates (NSObject sender)
+		{
+			var selector = new ObjCRuntime.Selector ("updater:didFinishLoadingAppcast:");
+			if (Delegate != null && Delegate.RespondsToSelector (selector))
+				Delegate.PerformSelector (selector, this, new SUAppcast ());
+		}
 	}
 
 	public class SUAppcast : NSObject

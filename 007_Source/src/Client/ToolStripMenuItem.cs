@@ -188,9 +188,9 @@ namespace Client
 			set { base.Submenu = value; }
 		}
 
-		public override bool HasSubmenu
+		public bool HasSubmenu
 		{
-			get { return _dropDownItems.Count > 0 || base.HasSubmenu; }
+			get { return _dropDownItems.Count > 0 || base.Submenu != null; }
 		}
 
 		#endregion

@@ -15,7 +15,7 @@ namespace Daldevel.RemoteDesktopManager.Forms
 		private static MainForm instance;
 
 		private readonly ConnectionListViewController navigation;
-		private readonly DashboardGroupViewController dashboard;
+		private readonly NSViewController dashboard;
 		private readonly NSSplitView splitView;
 		private readonly NSTabView tabView;
 		private readonly NSTabViewItem dashboardTab;
@@ -28,7 +28,7 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			instance = this;
 
 			navigation = new ConnectionListViewController();
-			dashboard = new DashboardGroupViewController(navigation);
+			dashboard = CreateDashboard(navigation);
 
 			searchField = new NSSearchField(new CGRect(0, 0, 200, 22));
 			searchField.Activated += (sender, e) => ApplyFilter();
@@ -110,10 +110,15 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			get { return navigation; }
 		}
 
-		public DashboardGroupViewController Dashboard
+		public NSViewController Dashboard
 		{
 			get { return dashboard; }
 		}
+
+		/// <summary>
+		/// Makes the dashboard that shows the navigation's selection.
+		/// </summary>
+		protected abstract NSViewController CreateDashboard(ConnectionListViewController navigation);
 
 		public NSTabView TabView
 		{

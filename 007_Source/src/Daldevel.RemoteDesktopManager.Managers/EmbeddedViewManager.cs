@@ -12,7 +12,7 @@ using Daldevel.RemoteDesktopManager.Services;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-	public static class EmbeddedViewManager
+	public static partial class EmbeddedViewManager
 	{
 		private static readonly object Lock_ = new object();
 		private static readonly List<IEmbeddedContainerView> Containers_ = new List<IEmbeddedContainerView>();
@@ -121,11 +121,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return form != null ? form.View : null;
 			}
 		}
-
-		/// <summary>
-		/// The dashboard of the main window, set when the main window creates it.
-		/// </summary>
-		public static DashboardConnectionViewController FreEmbeddedDashboard { get; set; }
 
 		/// <summary>
 		/// The menu items the selected view offers for itself (none when it offers none).
@@ -248,7 +243,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			var connection = CurrentConnection;
 			if (connection != null)
 			{
-				ConnectionManager.OpenConnection(connection, new OpenConnectionParameter { Mode = OpenConnectionMode.ForceNewSession });
+				ConnectionManager.OpenConnection(connection, OpenConnectionMode.ForceNewSession);
 			}
 		}
 

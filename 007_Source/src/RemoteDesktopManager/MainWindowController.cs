@@ -40,6 +40,11 @@ namespace RemoteDesktopManager
 			NSApplication.SharedApplication.MainMenu = mainMenu;
 		}
 
+		protected override NSViewController CreateDashboard(ConnectionListViewController navigation)
+		{
+			return new DashboardGroupViewController(navigation);
+		}
+
 		/// <summary>
 		/// The window the main window controller shows.
 		/// </summary>

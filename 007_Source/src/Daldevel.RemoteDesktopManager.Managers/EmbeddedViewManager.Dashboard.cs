@@ -1,0 +1,11 @@
+// EmbeddedViewManager's link to the dashboard of the selected entry (kept apart so that the tabs do not need the dashboard views).
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static partial class EmbeddedViewManager
+	{
+		/// <summary>
+		/// The dashboard of the main window, set when the main window creates it.
+		/// </summary>
+		public static DashboardConnectionViewController FreEmbeddedDashboard { get; set; }
+	}
+}

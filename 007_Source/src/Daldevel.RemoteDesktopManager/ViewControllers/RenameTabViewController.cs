@@ -1,0 +1,95 @@
+// The popover that renames the selected tab: a field holding the tab's title, OK keeps the typed name, Cancel (or closing) keeps the old one.
+using System;
+using AppKit;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("RenameTabViewController")]
+	public class RenameTabViewController : NSViewController
+	{
+		private readonly NSPopover popover;
+		private readonly string initialName;
+
+		#region Constructors
+
+		public RenameTabViewController(IntPtr handle) : base(handle)
+		{
+			Canceled = true;
+		}
+
+		[Export("initWithCoder:")]
+		public RenameTabViewController(NSCoder coder) : base(coder)
+		{
+			Canceled = true;
+		}
+
+		public RenameTabViewController(NSPopover popover, string name) : base("RenameTabViewController", NSBundle.MainBundle)
+		{
+			this.popover = popover;
+			initialName = name ?? string.Empty;
+			Canceled = true;
+		}
+
+		#endregion
+
+		#region Outlets
+
+		[Outlet]
+		NSTextField txtName { get; set; }
+
+		[Outlet]
+		NSButton btnOk { get; set; }
+
+		[Outlet]
+		NSButton btnCancel { get; set; }
+
+		#endregion
+
+		/// <summary>
+		/// True unless the user confirmed the new name.
+		/// </summary>
+		public bool Canceled { get; private set; }
+
+		/// <summary>
+		/// The name typed in the field.
+		/// </summary>
+		public string Name
+		{
+			get { return txtName != null ? txtName.StringValue : initialName; }
+		}
+
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			if (txtName != null)
+			{
+				txtName.StringValue = initialName ?? string.Empty;
+				txtName.Activated += (sender, e) => Confirm();
+			}
+
+			if (btnOk != null)
+			{
+				btnOk.Activated += (sender, e) => Confirm();
+			}
+
+			if (btnCancel != null)
+			{
+				btnCancel.Activated += (sender, e) => Cancel();
+			}
+		}
+
+		private void Confirm()
+		{
+			Canceled = false;
+			popover?.PerformClose(this);
+		}
+
+		private void Cancel()
+		{
+			Canceled = true;
+			popover?.PerformClose(this);
+		}
+	}
+}
