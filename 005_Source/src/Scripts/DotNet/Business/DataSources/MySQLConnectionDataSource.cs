@@ -315,14 +315,14 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public override object ConvertVersionFromBytes(byte[] bytes)
         {
-            return BitConverter.ToUInt64(bytes.Reverse().ToArray(), 0);
+            return BitConverter.ToUInt64(Enumerable.Reverse(bytes).ToArray(), 0);
         }
 
         public override byte[] ConvertVersionToBytes(object value)
         {
             if (value is UInt64)
             {
-                return BitConverter.GetBytes((UInt64)value).Reverse().ToArray();
+                return Enumerable.Reverse(BitConverter.GetBytes((UInt64)value)).ToArray();
             }
 
             return base.ConvertVersionToBytes(value);
