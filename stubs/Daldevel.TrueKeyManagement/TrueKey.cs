@@ -51,6 +51,11 @@ namespace Daldevel.TrueKeyManagement
 	/// <summary>An entry of the vault.</summary>
 	public class TrueKeyAccount
 	{
+		public string AccountName { get; set; }
+
+		public string Password { get; set; }
+
+		public string Url { get; set; }
 	}
 
 	public class Vault

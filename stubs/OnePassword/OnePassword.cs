@@ -96,7 +96,19 @@ namespace OnePassword.Ui
 	/// <summary>The second-factor code the user types for a 1Password sign-in.</summary>
 	public class Passcode
 	{
+		public Passcode()
+		{
+		}
+
+		public Passcode(string code, bool rememberMe)
+		{
+			Code = code;
+			RememberMe = rememberMe;
+		}
+
 		public string Code { get; set; }
+
+		public bool RememberMe { get; set; }
 
 		public bool Canceled { get; set; }
 	}

@@ -266,6 +266,20 @@ namespace Daldevel.RemoteDesktopManager.Business
 	[Serializable]
 	public class DataSourceUserSettings
 	{
+		public string DPSPassword { get; set; }
+
+		public string DPSUsername { get; set; }
+
+		public string KeeperPassword { get; set; }
+
+		public string KeeperUsername { get; set; }
+
+		public string OnePasswordPassword { get; set; }
+
+		public string OnePasswordSecretKey { get; set; }
+
+		public string OnePasswordUsername { get; set; }
+
 		public string CyberArkAimUsername { get; set; }
 
 		public string CyberArkPassword { get; set; }

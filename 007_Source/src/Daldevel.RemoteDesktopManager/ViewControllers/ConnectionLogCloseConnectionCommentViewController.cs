@@ -90,11 +90,11 @@ namespace Daldevel.RemoteDesktopManager
 			}
 		}
 
-		public void LoadDataInControls(string connectionName, DateTime startDate, DateTime endDate)
+		public void LoadDataInControls(string connectionName, DateTime? startDate, DateTime? endDate)
 		{
 			ConnectionName = connectionName;
-			StartDate = startDate;
-			EndDate = endDate;
+			StartDate = startDate ?? DateTime.MinValue;
+			EndDate = endDate ?? DateTime.Now;
 		}
 
 		public void ReadOnly()

@@ -25,16 +25,11 @@ namespace Daldevel.RemoteDesktopManager
 		{
 		}
 
-		[Export("initWithCoder:")]
-		public EmbeddedTerminalSessionsViewController(NSCoder coder) : base(coder)
+		public EmbeddedTerminalSessionsViewController(string nibName) : base(nibName)
 		{
 		}
 
-		public EmbeddedTerminalSessionsViewController(string nibName, NSBundle bundle) : base(nibName, bundle)
-		{
-		}
-
-		public EmbeddedTerminalSessionsViewController() : base(nameof(EmbeddedTerminalSessionsViewController), NSBundle.MainBundle)
+		public EmbeddedTerminalSessionsViewController() : base(nameof(EmbeddedTerminalSessionsViewController))
 		{
 		}
 

@@ -38,7 +38,7 @@ namespace Daldevel.RemoteDesktopManager
 
 		public override bool OnBeforeOKClick()
 		{
-			return Questions.All(q => q.Answer != null);
+			return Questions.ToManagedArray().All(q => q.Answer != null);
 		}
 	}
 }

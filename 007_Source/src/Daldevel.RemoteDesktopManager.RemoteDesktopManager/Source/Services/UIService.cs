@@ -46,15 +46,15 @@ namespace Daldevel.RemoteDesktopManager.Services
 
             return DialogHelper.RunSheetForController(form) switch
             {
-                DialogResult.Cancel => new SelectCredentialTypeResult
+                DialogResult.Cancel => new CredentialTypeResult
                 {
                     Canceled = true,
                 },
-                _ when form.CurrentConnections.Length == 0 => new SelectCredentialTypeResult
+                _ when form.CurrentConnections.Length == 0 => new CredentialTypeResult
                 {
                     Canceled = true,
                 },
-                _ => new SelectCredentialTypeResult
+                _ => new CredentialTypeResult
                 {
                     Canceled = false,
                     CredentialType = form.CurrentConnections[0].Credentials.CredentialType,

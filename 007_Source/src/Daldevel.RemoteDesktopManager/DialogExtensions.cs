@@ -2,9 +2,9 @@
 using System;
 using System.Windows.Forms;
 using AppKit;
-using Daldevel.RemoteDesktopManager;
+using Client;
 
-namespace Client
+namespace Daldevel.RemoteDesktopManager
 {
 	public static class DialogExtensions
 	{
