@@ -1,4 +1,4 @@
-// ActionManager as the entry menus call it from a background task or without a mode: the copies go through the main thread.
+// ActionManager as the menus call it: copies from a background task (through the main thread), runs without a mode.
 using AppKit;
 using Daldevel.RemoteDesktopManager.Business;
 
@@ -23,6 +23,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public static void CopyUserNameAndPasswordAsync(Connection connection)
 		{
 			NSApplication.SharedApplication.InvokeOnMainThread(() => CopyUserNameAndPassword(connection));
+		}
+
+		/// <summary>
+		/// The password generator opened from the Tools menu, without a button to choose the password for a field.
+		/// </summary>
+		public static string ShowPasswordGenerator()
+		{
+			return ShowPasswordGenerator(false);
 		}
 
 		public static void ExecuteMacroScript(Connection currentConnection, Connection sessionTool)

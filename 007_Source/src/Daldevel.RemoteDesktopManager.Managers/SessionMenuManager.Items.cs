@@ -719,10 +719,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			string host = hosts[0];
 			if (hosts.Length > 1)
 			{
-				// The first three hosts are the alert's buttons; the others follow as extra buttons.
-				nint choice = DialogHelper.RunAlert(AppKit.NSAlertStyle.Informational, UIResources.mnuOpenPromptAlternateHost,
-					hosts[0], hosts[1], hosts.Length > 2 ? hosts[2] : null, hosts.Skip(3).ToArray());
-				int index = (int)choice - 1000;
+				// One button per host, then Cancel; the alert gives the index of the button pressed.
+				string[] buttons = hosts.Concat(new[] { UIResources.butCancel }).ToArray();
+				int index = (int)DialogHelper.RunAlert(AppKit.NSAlertStyle.Informational, UIResources.mnuOpenPromptAlternateHost,
+					buttons[0], buttons[1], buttons[2], buttons.Skip(3).ToArray());
 				if (index < 0 || index >= hosts.Length)
 				{
 					return;
@@ -866,10 +866,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			Connection target = opened[0];
 			if (opened.Length > 1)
 			{
-				string[] names = opened.Select(c => c.Name).ToArray();
-				nint choice = DialogHelper.RunAlert(AppKit.NSAlertStyle.Informational, UIResources.mnuDataEntryRunTypingMacroFromList,
-					names[0], names[1], names.Length > 2 ? names[2] : null, names.Skip(3).ToArray());
-				int index = (int)choice - 1000;
+				string[] buttons = opened.Select(c => c.Name).Concat(new[] { UIResources.butCancel }).ToArray();
+				int index = (int)DialogHelper.RunAlert(AppKit.NSAlertStyle.Informational, UIResources.mnuDataEntryRunTypingMacroFromList,
+					buttons[0], buttons[1], buttons[2], buttons.Skip(3).ToArray());
 				if (index < 0 || index >= opened.Length)
 				{
 					return;

@@ -345,6 +345,8 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string TheSessionXIsCurrentlyBeingEditedByY => "The session {0} is currently being edited by {1}";
         public static string TheSubscriptionIsAlreadyUsed => "The subscription is already used";
         public static string TheSubscriptionIsExpired => "The subscription is expired";
+        public static string TheEntryXIsExpiredOpenItAnyway => "The entry {0} is expired. Do you want to open it anyway?";
+        public static string TheEntryXIsExpiredUseItAnyway => "The entry {0} is expired. Do you want to use it anyway?";
         public static string TheSubscriptionKeyIsInvalid => "The subscription key is invalid";
         public static string TheTemplateNameIsRequired => "The template name is required";
         public static string TheTrustRelationshipCouldntBeEstablishedWithTheRemoteHost => "The trust relationship couldnt be established with the remote host";

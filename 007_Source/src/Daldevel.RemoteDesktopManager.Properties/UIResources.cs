@@ -814,6 +814,8 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string mnuSplitHorizontally => "Split horizontally";
         public static string mnuSplitVertically => "Split vertically";
         public static string mnuStatus => "Status";
+        public static string lblStatusDefault => "Default";
+        public static string lblStatusExpired => "Expired";
         public static string mnuSubmitTicket => "Submit ticket";
         public static string mnuSupport => "Support";
         public static string mnuSwitchConnectionRepository => "Switch connection repository";
