@@ -1,4 +1,5 @@
-// The statuses an entry can carry (default, expired): their names and images, as the Status menu lists them.
+// ConnectionStatusManager: the status of an entry (default, expired...) as the loading of entries sets it, and the
+// statuses with their names and images as the Status menu lists them.
 using System.Linq;
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Business;
@@ -53,9 +54,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return ConnectionStatusDecriptors.FirstOrDefault(d => d.Status == status);
 		}
 
+		/// <summary>
+		/// The entry has no status of its own (the loading may mark it expired).
+		/// </summary>
 		public static bool IsDefault(Connection connection)
 		{
-			return connection == null || connection.Status == ConnectionStatus.Default;
+			return connection != null && connection.Status == ConnectionStatus.Default;
 		}
 	}
 }
