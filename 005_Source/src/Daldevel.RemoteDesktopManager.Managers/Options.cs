@@ -66,7 +66,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public bool ContextMenuIncludeProperties { get; set; } = true;
 		public bool CopyOptionResolveVariables { get; set; }
 		public CredentialCopyOptionMode CredentialCopyOption { get; set; }
-		public string DataSourceLocation { get; set; }
+		public DataSourceLocation DataSourceLocation { get; set; }
 		public DebugLevel DebugLevel { get; set; }
 		public string DefaultAWSConsoleRegion { get; set; }
 		public FtpApplication DefaultFtpApplication { get; set; }
