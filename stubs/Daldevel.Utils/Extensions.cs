@@ -99,17 +99,20 @@ namespace Daldevel.Utils
 			return items == null || !items.GetEnumerator().MoveNext();
 		}
 
-		public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+		/// <summary>Runs the action on each item; returns the items, for chaining.</summary>
+		public static IEnumerable<T> ForEach<T>(this IEnumerable<T> items, Action<T> action)
 		{
 			if (items == null)
 			{
-				return;
+				return items;
 			}
 
 			foreach (var item in items)
 			{
 				action(item);
 			}
+
+			return items;
 		}
 
 		public static void AddOrUpdate<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue value)

@@ -78,9 +78,9 @@ namespace Daldevel.RemoteDesktopManager.Services
 			ConnectionManager.ResetCache();
 		}
 
-		public void SaveConnection(BaseConnectionDataSource dataSource, Connection connection, Connection original = null)
+		public void SaveConnection(BaseConnectionDataSource dataSource, Connection connection, Connection original = null, ConnectionDataSourceDestination destination = ConnectionDataSourceDestination.Current)
 		{
-			ConnectionManager.SaveConnection(dataSource, connection, original);
+			ConnectionManager.SaveConnection(dataSource, connection, original, destination);
 		}
 
 		public void SaveDataSourceSettings(DataSourceSettings dataSourceSettings)

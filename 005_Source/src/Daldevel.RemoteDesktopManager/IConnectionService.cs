@@ -24,7 +24,7 @@ namespace Daldevel.RemoteDesktopManager
 		bool RefreshConnections();
 		void RefreshDataSourceSettings();
 		void ResetCache();
-		void SaveConnection(BaseConnectionDataSource dataSource, Connection connection, Connection original = null);
+		void SaveConnection(BaseConnectionDataSource dataSource, Connection connection, Connection original = null, ConnectionDataSourceDestination destination = ConnectionDataSourceDestination.Current);
 		void SaveDataSourceSettings(DataSourceSettings dataSourceSettings);
 	}
 }

@@ -234,8 +234,8 @@ namespace Daldevel.RemoteDesktopManager.Forms
 
 		public void RefreshAllConnectionView(bool saveState, bool checkOnline)
 		{
+			// The navigation's own RefreshView hands on to this window: reloading it is the refresh.
 			LoadAllConnectionView(saveState);
-			navigation.RefreshView(checkOnline);
 		}
 
 		public void RefreshView(bool checkOnline = false)
