@@ -9,7 +9,7 @@ using Foundation;
 
 namespace AppKit
 {
-	public static class AppKitExtensions
+	public static partial class AppKitExtensions
 	{
 		#region Outline views
 
@@ -96,17 +96,6 @@ namespace AppKit
 			embedded.TranslatesAutoresizingMaskIntoConstraints = true;
 			embedded.Frame = container.Bounds;
 			embedded.AutoresizingMask = NSViewResizingMask.WidthSizable | NSViewResizingMask.HeightSizable;
-		}
-
-		/// <summary>
-		/// The look of the action boxes of the dashboards: a plain box filled with <paramref name="fillColor"/> (clear by default).
-		/// </summary>
-		public static void SetActionPanelBoxAttributes(this NSBox box, NSColor fillColor = null)
-		{
-			box.BoxType = NSBoxType.Custom;
-			box.FillColor = fillColor ?? NSColor.Clear;
-			box.BorderColor = NSColor.Clear;
-			box.ContentViewMargins = new CGSize(0, 0);
 		}
 
 		/// <summary>

@@ -39,11 +39,11 @@ namespace Foundation
 		/// </summary>
 		public static void CollapseAll(this AppKit.NSOutlineView outlineView)
 		{
-			// Deepest items first, so that each collapse leaves the rows of the items above in place.
+			// Last rows first: an item's children come after it, so each collapse leaves the rows above in place.
 			var items = Enumerable.Range(0, (int)outlineView.RowCount)
+				.Reverse()
 				.Select(row => outlineView.ItemAtRow(row))
 				.Where(item => item != null && outlineView.IsItemExpanded(item))
-				.OrderByDescending(item => (long)outlineView.LevelForItem(item))
 				.ToList();
 
 			foreach (var item in items)
