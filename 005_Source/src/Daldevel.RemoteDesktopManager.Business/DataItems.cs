@@ -134,6 +134,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public bool ContainedDatabaseUser { get; set; }
 
 		public bool IntegratedSecurity { get; set; }
+
+		/// <summary>How the user may go offline; None: as the data source says.</summary>
+		public OfflineMode OfflineMode { get; set; } = OfflineMode.None;
 	}
 
 	[Serializable]

@@ -95,6 +95,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			set { Cache.SecurityInfo = value; }
 		}
 
+		/// <summary>The record of the user the cache was taken for; null when the cache holds none.</summary>
+		public UserEntity User
+		{
+			get { return Cache.SecurityInfo != null ? Cache.SecurityInfo.OfflineUserEntity : null; }
+		}
+
 		/// <summary>True when the data source's settings limit offline use and the cache is older than that (in days).</summary>
 		public bool IsExpired
 		{

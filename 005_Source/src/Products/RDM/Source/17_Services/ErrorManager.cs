@@ -14,6 +14,7 @@ using System.Linq;
 using System.Net;
 using System.Runtime.InteropServices;
 using System.Threading;
+using System.Web.Services.Protocols;
 using System.Windows.Forms;
 using Application = System.Windows.Forms.Application;
 
