@@ -15,6 +15,7 @@ namespace Daldevel.RemoteDesktopManager.Forms
 		void RefreshDataSources();
 		void RefreshRepositories();
 		void SelectConnections(Connection connection);
+		void SelectConnections(Connection[] connections);
 		void SelectDataSource(System.Guid dataSourceId);
 		void SetControlStates();
 		bool Unlock();

@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Web.Services.Protocols;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {

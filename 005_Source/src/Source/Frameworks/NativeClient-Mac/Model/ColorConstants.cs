@@ -1,4 +1,3 @@
-using A = YY8wrl88N2YHg5XNr5;
 
 
 using AppKit;
