@@ -74,6 +74,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return new RDMSAttachmentSubDataSource();
 		}
 
+		protected override SecuritySubDataSource CreateSecuritySubDataSource()
+		{
+			return new RDMSSecuritySubDataSource();
+		}
+
 		public override Connection[] GetConnections()
 		{
 			if (!IsLogged)
@@ -180,6 +185,24 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		public void UploadAttachmentDocument(Guid? attachmentID, byte[] data)
 		{
 			throw NotConnected();
+		}
+
+		public bool ChangePassword(Guid userID, string newPassword)
+		{
+			throw NotConnected();
+		}
+	}
+
+	/// <summary>The users of a Devolutions Server; a password is changed by the server through its web API.</summary>
+	public class RDMSSecuritySubDataSource : SecuritySubDataSource
+	{
+		public override bool IsChangePasswordAllowed => true;
+
+		/// <summary>Asks the server to change the password of the user; throws while the server is not connected.</summary>
+		public bool ChangePassword(Guid userID, string newPassword)
+		{
+			var dataSource = (RDMSConnectionDataSource)Parent;
+			return dataSource.Client.ChangePassword(userID, newPassword);
 		}
 	}
 }
