@@ -211,6 +211,26 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			}
 		}
 
+		/// <summary>The user groups of the user, from [UserGroupInfoUser] (groups are not nested here, so inherited adds none).</summary>
+		public override Guid[] GetUserGroupInfos(Guid userInfoID, bool includeInherited)
+		{
+			var database = Database;
+			var groups = new List<Guid>();
+			using (var dbConnection = database.CreateDbConnection())
+			{
+				database.OpenConnection(dbConnection);
+				using (var reader = database.ExecuteReader("SELECT [UserGroupInfoID] FROM [UserGroupInfoUser] WHERE [UserInfoID] = @UserInfoID", dbConnection, new[] { database.CreateParameter("@UserInfoID", userInfoID) }))
+				{
+					while (reader.Read())
+					{
+						groups.Add(Daldevel.Utils.DataReaderUtils.ReadGuid(reader, 0));
+					}
+				}
+			}
+
+			return groups.ToArray();
+		}
+
 		protected SaveDataRowResult ProcessUnableToSaveUserInfo(IDbTransaction dbTransaction, Exception ex)
 		{
 			try

@@ -321,6 +321,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return null;
 		}
 
+		/// <summary>The user groups the user belongs to; none where the source has no user groups.</summary>
+		public virtual Guid[] GetUserGroupInfos(Guid userInfoID, bool includeInherited)
+		{
+			return new Guid[0];
+		}
+
 		public virtual Guid[] GetUsersWithSubscription()
 		{
 			return new Guid[0];

@@ -75,7 +75,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return true;
 		}
 
-		public static bool LogSilentError(Exception exception)
+		public static bool LogSilentError(this Exception exception)
 		{
 			return exception != null && LogSilentError(exception.ToString());
 		}

@@ -25,6 +25,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			get { return ConnectionManager.DataSource != null ? ConnectionManager.DataSource.Security : null; }
 		}
 
+		/// <summary>The user groups of the user in the current data source.</summary>
+		public static Guid[] GetUserGroupInfos(Guid userInfoID, bool includeInherited)
+		{
+			var security = SecurityDataSource;
+			return security != null ? security.GetUserGroupInfos(userInfoID, includeInherited) : new Guid[0];
+		}
+
 		public static ISecurityManager DefaultManager
 		{
 			get { return defaultManager; }
