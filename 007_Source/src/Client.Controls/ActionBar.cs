@@ -1,0 +1,96 @@
+// A row of small image buttons under a list (add, remove, edit, ...), and buttons that open a menu of actions.
+using System;
+using AppKit;
+using CoreGraphics;
+using Foundation;
+
+namespace Client.Controls
+{
+	[Register("ActionBar")]
+	public class ActionBar : Client.BaseView
+	{
+		/// <summary>One entry of a menu button's menu.</summary>
+		public class MenuItem
+		{
+			public MenuItem(string title, EventHandler onClick = null)
+			{
+				NativeItem = new NSMenuItem(title);
+				if (onClick != null)
+				{
+					NativeItem.Activated += onClick;
+				}
+			}
+
+			public NSMenuItem NativeItem { get; }
+
+			public bool Hidden
+			{
+				get { return NativeItem.Hidden; }
+				set { NativeItem.Hidden = value; }
+			}
+		}
+
+		#region Constructors
+
+		public ActionBar()
+		{
+		}
+
+		public ActionBar(CGRect frame)
+			: base(frame)
+		{
+		}
+
+		public ActionBar(IntPtr handle)
+			: base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public ActionBar(NSCoder coder)
+			: base(coder)
+		{
+		}
+
+		#endregion
+
+		/// <summary>Adds a button showing the image, with the text as tool tip, that calls onClick when pressed.</summary>
+		public NSButton AddActionButton(EventHandler onClick, NSImage image, string toolTip)
+		{
+			var button = CreateButton(image, toolTip);
+			if (onClick != null)
+			{
+				button.Activated += onClick;
+			}
+
+			return button;
+		}
+
+		/// <summary>Adds a button showing the image that opens a menu of the given items when pressed.</summary>
+		public NSButton AddMenuButton(NSImage image, params MenuItem[] items)
+		{
+			var button = CreateButton(image, null);
+			var menu = new NSMenu();
+			foreach (var item in items)
+			{
+				menu.AddItem(item.NativeItem);
+			}
+
+			button.Menu = menu;
+			return button;
+		}
+
+		private NSButton CreateButton(NSImage image, string toolTip)
+		{
+			var button = new NSButton
+			{
+				Image = image,
+				Title = string.Empty,
+				ToolTip = toolTip,
+				Bordered = false
+			};
+			AddSubview(button);
+			return button;
+		}
+	}
+}
