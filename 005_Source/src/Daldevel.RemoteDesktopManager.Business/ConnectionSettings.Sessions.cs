@@ -50,9 +50,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string AfterConnectionTypingMacro { get; set; } = string.Empty;
 
-		public string AfterConnectionTypingMacroCommandDelayValue { get; set; } = string.Empty;
+		public int AfterConnectionTypingMacroCommandDelayValue { get; set; }
 
-		public string AfterConnectionTypingMacroDelayValue { get; set; } = string.Empty;
+		public int AfterConnectionTypingMacroDelayValue { get; set; }
 
 		public bool AfterConnectionTypingMacroEnabled { get; set; }
 
