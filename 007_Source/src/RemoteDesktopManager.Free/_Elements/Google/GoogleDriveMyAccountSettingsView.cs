@@ -5,7 +5,7 @@ using Foundation;
 namespace Daldevel.RemoteDesktopManager
 {
     [Register("GoogleDriveMyAccountSettingsView")]
-    public class GoogleDriveMyAccountSettingsView : BaseView
+    public partial class GoogleDriveMyAccountSettingsView : BaseView
     {
         #region Constructors
 

@@ -3,7 +3,6 @@ using System.CodeDom.Compiler;
 
 namespace Daldevel.RemoteDesktopManager
 {
-	[Register ("GoogleDriveMyAccountSettingsView")]
 	partial class GoogleDriveMyAccountSettingsView
 	{
 		

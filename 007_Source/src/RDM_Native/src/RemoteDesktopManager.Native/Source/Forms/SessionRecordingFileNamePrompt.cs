@@ -6,7 +6,6 @@ using Client;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.Dialog;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -1,0 +1,32 @@
+// The text view of the log and diagnostic windows: a plain NSTextView that the nibs name under its own class.
+using System;
+using AppKit;
+using CoreGraphics;
+using Foundation;
+
+namespace Client.Controls
+{
+	[Register("RDMTextView")]
+	public class RDMTextView : NSTextView
+	{
+		public RDMTextView()
+		{
+		}
+
+		public RDMTextView(CGRect frame)
+			: base(frame)
+		{
+		}
+
+		public RDMTextView(IntPtr handle)
+			: base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public RDMTextView(NSCoder coder)
+			: base(coder)
+		{
+		}
+	}
+}
