@@ -223,6 +223,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return found[0];
 		}
 
+		// The loaded entries (folders excepted) that sit directly in this folder.
+		public static Connection[] FindConnectionsInGroup(string groupName)
+		{
+			return Connections.Where(c => c != null && c.ConnectionType != ConnectionType.Group
+				&& string.Equals(c.Group ?? string.Empty, groupName ?? string.Empty, StringComparison.OrdinalIgnoreCase)).ToArray();
+		}
+
 		private static void ClearConnections(bool dispose)
 		{
 			if (dispose)

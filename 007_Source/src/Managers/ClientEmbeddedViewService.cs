@@ -8,7 +8,7 @@ using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;
 using Foundation;
-using Application = Daldevel.RemoteDesktopManager.Business.Application;
+using Application = Daldevel.RemoteDesktopManager.Services.Application;
 
 namespace Daldevel.RemoteDesktopManager.Services
 {
