@@ -15,6 +15,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public static CultureInfo InitialCultureInfo { get; private set; } = CultureInfo.CurrentUICulture;
 
 		/// <summary>
+		/// The strings that callers read through the manager (labels of the installation paths).
+		/// </summary>
+		public static LocalizedResources Resources { get; } = new LocalizedResources();
+
+		/// <summary>
 		/// Records the culture of the system as the program starts; the strings of the program are English.
 		/// </summary>
 		public static void Initialize()
@@ -68,5 +73,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			return Regex.Replace(name, "(?<=[a-z0-9])(?=[A-Z])", " ").Replace('_', ' ').Trim();
 		}
+	}
+
+	public class LocalizedResources
+	{
+		public string MstscInstallationPathLabel => "Remote Desktop Connection path";
 	}
 }

@@ -1,0 +1,16 @@
+// ClientForConnectionTypeAttribute: marks an installation path as the client program of a type descriptor.
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = true)]
+	public class ClientForConnectionTypeAttribute : Attribute
+	{
+		public ClientForConnectionTypeAttribute(Type descriptorType)
+		{
+			DescriptorType = descriptorType;
+		}
+
+		public Type DescriptorType { get; private set; }
+	}
+}
