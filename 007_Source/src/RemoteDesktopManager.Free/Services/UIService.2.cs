@@ -236,7 +236,7 @@ namespace Daldevel.RemoteDesktopManager.Services
                     if(multiSelect)
                     {
                         var selectedRows = selector.ListModel.RowsReadOnly.ToArray();
-                        for (var i = 0; i <= selector.ListModel.SelectionIndexes.Count - 1; i++)
+                        for (var i = 0; i <= (int)selector.ListModel.SelectionIndexes.Count - 1; i++)
                         {
                             result.Add(new Guid(selectedRows[selector.ListModel.SelectionIndexes.ElementAt(i)][ColumnConstant.Id.ToString()].ToString()));
                         }

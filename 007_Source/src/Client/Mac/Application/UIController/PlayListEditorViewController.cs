@@ -10,7 +10,6 @@ using Daldevel.RemoteDesktopManager.Managers;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Client.Scaffolds;
 using Daldevel.RemoteDesktopManager.Properties;
-using QuickAccessService = Client.QuickAccessService;
 using Action = System.Action;
 using Console = System.Console;
 using Tuple = System.Tuple;
