@@ -885,5 +885,12 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string rdbYes => "Yes";
         public static string sh_SQLite => "Sh SQ lite";
         public static string tpToolOpSate => "Tool op sate";
+        public static string lblCompany => "Company";
+        public static string lblContactName => "Contact";
+        public static string lblDomainName => "Domain";
+        public static string lblEmailAddress => "Email";
+        public static string lblIPAddress => "IP address";
+        public static string lblMACAddress => "MAC address";
+        public static string lblSerialNumber => "Serial number";
     }
 }

@@ -54,6 +54,12 @@ namespace Daldevel.RemoteDesktopManager
 			}
 		}
 
+		/// <summary>An entry is shown.</summary>
+		public bool IsConnectionSelected
+		{
+			get { return _connectionModel != null && _connectionModel.Connection != null; }
+		}
+
 		#endregion
 
 		#region Virtuals
@@ -61,6 +67,12 @@ namespace Daldevel.RemoteDesktopManager
 		/// <summary>Called after another entry is shown.</summary>
 		protected virtual void ConnectionDidChange()
 		{
+		}
+
+		/// <summary>Lays the pane out again, when it is shown (its tab selected).</summary>
+		public virtual void UpdateLayout()
+		{
+			View.NeedsDisplay = true;
 		}
 
 		/// <summary>Keeps the pane's layout (selected tab, splitter) in the options; called when the pane goes away.</summary>

@@ -1,0 +1,51 @@
+// Fonts of the views: a font by name and size, and the smaller font of the dashboards' action lists.
+using System;
+using AppKit;
+
+namespace Client
+{
+	public static class FontHelper
+	{
+		/// <summary>
+		/// The font of that name and size (the system font when no name is given or the font is not installed).
+		/// </summary>
+		public static NSFont GetFont(string fontName, nfloat fontSize)
+		{
+			NSFont font = null;
+			if (!string.IsNullOrEmpty(fontName))
+			{
+				font = NSFont.FromFontName(fontName, fontSize);
+			}
+
+			return font ?? NSFont.SystemFontOfSize(fontSize);
+		}
+
+		/// <summary>
+		/// Gives the controls in the view (the action lists of a dashboard) the small system font, except those whose
+		/// font was set to something else than the system font.
+		/// </summary>
+		public static void ChangeResultFontSmallIfNotCustomized(NSView view)
+		{
+			if (view == null)
+			{
+				return;
+			}
+
+			var control = view as NSControl;
+			if (control != null && IsDefaultFont(control.Font))
+			{
+				control.Font = NSFont.SystemFontOfSize(NSFont.SmallSystemFontSize);
+			}
+
+			foreach (var subview in view.Subviews)
+			{
+				ChangeResultFontSmallIfNotCustomized(subview);
+			}
+		}
+
+		private static bool IsDefaultFont(NSFont font)
+		{
+			return font == null || font.Equals(NSFont.SystemFontOfSize(NSFont.SystemFontSize));
+		}
+	}
+}
