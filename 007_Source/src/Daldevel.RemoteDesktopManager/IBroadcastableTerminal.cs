@@ -1,0 +1,16 @@
+// The terminals that the input broadcast can type into: the iTerm view takes raw input, the managed SSH terminal keystrokes.
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IBroadcastableTerminal
+	{
+		void SendInput(NSData data);
+	}
+
+	public interface IManagedBroadcastableTerminal
+	{
+		void Send(IntPtr text, int textSize, byte isNumPad, byte isCtrl, int keyCode);
+	}
+}
