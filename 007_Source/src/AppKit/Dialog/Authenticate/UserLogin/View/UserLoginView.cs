@@ -1,0 +1,19 @@
+// The view of the user login dialog, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("UserLoginView")]
+	public class UserLoginView : Client.BaseView
+	{
+		public UserLoginView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public UserLoginView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

@@ -1,0 +1,19 @@
+// The view of the connection error dialog, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("ConnectionErrorView")]
+	public class ConnectionErrorView : Client.BaseView
+	{
+		public ConnectionErrorView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public ConnectionErrorView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}
