@@ -1,0 +1,28 @@
+// AppKitHelper: a message box shown with an alert, over a window as a sheet when one is given.
+using AppKit;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public static class AppKitHelper
+	{
+		/// <summary>Shows the message with an OK button; the title, when given, goes under it as the informative text.</summary>
+		public static void ShowMessageBox(string message, string title, NSWindow window)
+		{
+			var alert = new NSAlert
+			{
+				MessageText = message ?? string.Empty,
+				InformativeText = title ?? string.Empty,
+			};
+			alert.AddButton("OK");
+
+			if (window != null)
+			{
+				alert.BeginSheetModalForWindow(window, response => { });
+			}
+			else
+			{
+				alert.RunModal();
+			}
+		}
+	}
+}
