@@ -63,6 +63,15 @@ namespace Client
 
 		#endregion
 
+		#region Methods
+
+		/// <summary>Where a view sets itself up once created (from a nib or in code); a view that needs it overrides this.</summary>
+		protected virtual void Initialize()
+		{
+		}
+
+		#endregion
+
 		#region NSView
 
 		public override void ViewDidMoveToWindow()
