@@ -60,6 +60,12 @@ namespace Daldevel.RemoteDesktopManager
 			get { return _connectionModel != null && _connectionModel.Connection != null; }
 		}
 
+		/// <summary>The entry shown is a folder.</summary>
+		public bool IsGroupSelected
+		{
+			get { return IsConnectionSelected && _connectionModel.Connection.ConnectionType == Business.ConnectionType.Group; }
+		}
+
 		#endregion
 
 		#region Virtuals
