@@ -472,6 +472,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			}
 		}
 
+		public static void SetOfflinePasswordHash(SecureString newPassword)
+		{
+			SetOfflinePasswordHash(newPassword == null ? null : Daldevel.Utils.StringUtils.FromSecureString(newPassword));
+		}
+
 		#endregion
 
 		#region Logs
