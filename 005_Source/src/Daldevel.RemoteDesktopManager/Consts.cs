@@ -17,8 +17,6 @@ namespace Daldevel.RemoteDesktopManager
 		public static class FileExtensions
 		{
 			public const string XmlExtension = "xml";
-
-			public const string ConnectionExtension = "rdm";
 		}
 	}
 }
