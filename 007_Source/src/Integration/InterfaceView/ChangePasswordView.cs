@@ -8,7 +8,7 @@ using Foundation;
 namespace Daldevel.RemoteDesktopManager
 {
 	[Register("ChangePasswordView")]
-	public class ChangePasswordView : Client.BaseView
+	public partial class ChangePasswordView : Client.BaseView
 	{
 		public ChangePasswordView(IntPtr handle) : base(handle)
 		{

@@ -1,0 +1,8 @@
+// Nib name of the ChangePasswordView, as its controller loads it.
+namespace Daldevel.RemoteDesktopManager
+{
+	public partial class ChangePasswordView
+	{
+		public const string IdName = "ChangePasswordView";
+	}
+}
