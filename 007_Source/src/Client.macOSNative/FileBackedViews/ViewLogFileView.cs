@@ -1,0 +1,19 @@
+// The view of ViewLogFile, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("ViewLogFileView")]
+	public class ViewLogFileView : Client.BaseView
+	{
+		public ViewLogFileView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public ViewLogFileView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

@@ -1,0 +1,19 @@
+// The view of NavigationEntryState, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("NavigationEntryStateView")]
+	public class NavigationEntryStateView : Client.BaseView
+	{
+		public NavigationEntryStateView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public NavigationEntryStateView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

@@ -1,0 +1,19 @@
+// The view of OneDriveConnectionSettings, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("OneDriveConnectionSettingsView")]
+	public class OneDriveConnectionSettingsView : Client.BaseView
+	{
+		public OneDriveConnectionSettingsView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public OneDriveConnectionSettingsView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

@@ -1,0 +1,19 @@
+// The view of ConnectionRoot, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("ConnectionRootView")]
+	public class ConnectionRootView : Client.BaseView
+	{
+		public ConnectionRootView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public ConnectionRootView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

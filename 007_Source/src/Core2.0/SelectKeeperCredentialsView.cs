@@ -1,0 +1,19 @@
+// The view of SelectKeeperCredentials, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("SelectKeeperCredentialsView")]
+	public class SelectKeeperCredentialsView : Client.BaseView
+	{
+		public SelectKeeperCredentialsView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public SelectKeeperCredentialsView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

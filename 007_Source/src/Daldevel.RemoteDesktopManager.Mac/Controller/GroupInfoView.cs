@@ -1,0 +1,19 @@
+// The view of GroupInfo, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("GroupInfoView")]
+	public class GroupInfoView : Client.BaseView
+	{
+		public GroupInfoView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public GroupInfoView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

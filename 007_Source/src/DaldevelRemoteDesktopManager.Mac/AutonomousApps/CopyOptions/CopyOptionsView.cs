@@ -1,0 +1,19 @@
+// The view of CopyOptions, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("CopyOptionsView")]
+	public class CopyOptionsView : Client.BaseView
+	{
+		public CopyOptionsView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public CopyOptionsView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

@@ -1,0 +1,19 @@
+// The view of FtpConnectionSettings, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("FtpConnectionSettingsView")]
+	public class FtpConnectionSettingsView : Client.BaseView
+	{
+		public FtpConnectionSettingsView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public FtpConnectionSettingsView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

@@ -1,0 +1,19 @@
+// The view of OnePasswordCredentialSettings, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("OnePasswordCredentialSettingsView")]
+	public class OnePasswordCredentialSettingsView : Client.BaseView
+	{
+		public OnePasswordCredentialSettingsView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public OnePasswordCredentialSettingsView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

@@ -1,0 +1,19 @@
+// The view of DPSCredentialsSetting, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("DPSCredentialsSettingView")]
+	public class DPSCredentialsSettingView : Client.BaseView
+	{
+		public DPSCredentialsSettingView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public DPSCredentialsSettingView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

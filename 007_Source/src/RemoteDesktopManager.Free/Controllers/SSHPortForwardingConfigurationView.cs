@@ -1,0 +1,19 @@
+// The view of SSHPortForwardingConfiguration, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("SSHPortForwardingConfigurationView")]
+	public class SSHPortForwardingConfigurationView : Client.BaseView
+	{
+		public SSHPortForwardingConfigurationView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public SSHPortForwardingConfigurationView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

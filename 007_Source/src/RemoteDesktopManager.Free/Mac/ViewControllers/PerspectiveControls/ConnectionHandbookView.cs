@@ -1,0 +1,19 @@
+// The view of ConnectionHandbook, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("ConnectionHandbookView")]
+	public class ConnectionHandbookView : Client.BaseView
+	{
+		public ConnectionHandbookView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public ConnectionHandbookView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

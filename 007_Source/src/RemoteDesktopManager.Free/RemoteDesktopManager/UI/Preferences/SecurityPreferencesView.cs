@@ -1,0 +1,19 @@
+// The view of SecurityPreferences, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("SecurityPreferencesView")]
+	public class SecurityPreferencesView : Client.BaseView
+	{
+		public SecurityPreferencesView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public SecurityPreferencesView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

@@ -1,0 +1,19 @@
+// The view of CredentialDataEntrySettings, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("CredentialDataEntrySettingsView")]
+	public class CredentialDataEntrySettingsView : Client.BaseView
+	{
+		public CredentialDataEntrySettingsView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public CredentialDataEntrySettingsView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

@@ -1,0 +1,19 @@
+// The view of PleasantPasswordServerCredentialSettings, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("PleasantPasswordServerCredentialSettingsView")]
+	public class PleasantPasswordServerCredentialSettingsView : Client.BaseView
+	{
+		public PleasantPasswordServerCredentialSettingsView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public PleasantPasswordServerCredentialSettingsView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

@@ -1,0 +1,19 @@
+// The view of EmbeddedAws, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("EmbeddedAwsView")]
+	public class EmbeddedAwsView : Client.Controls.RDMBaseView
+	{
+		public EmbeddedAwsView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public EmbeddedAwsView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

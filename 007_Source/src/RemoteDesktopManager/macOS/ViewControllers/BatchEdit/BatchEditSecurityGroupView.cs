@@ -1,0 +1,19 @@
+// The view of BatchEditSecurityGroup, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("BatchEditSecurityGroupView")]
+	public class BatchEditSecurityGroupView : Client.BaseView
+	{
+		public BatchEditSecurityGroupView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public BatchEditSecurityGroupView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

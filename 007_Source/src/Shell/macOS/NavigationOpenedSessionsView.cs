@@ -1,0 +1,19 @@
+// The view of NavigationOpenedSessions, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("NavigationOpenedSessionsView")]
+	public class NavigationOpenedSessionsView : Client.BaseView
+	{
+		public NavigationOpenedSessionsView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public NavigationOpenedSessionsView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

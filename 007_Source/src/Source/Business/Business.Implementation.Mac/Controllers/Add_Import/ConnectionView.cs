@@ -1,0 +1,19 @@
+// The view of Connection, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("ConnectionView")]
+	public class ConnectionView : Client.BaseView
+	{
+		public ConnectionView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public ConnectionView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

@@ -1,0 +1,19 @@
+// The view of ScreenConnectConnectionSettings, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("ScreenConnectConnectionSettingsView")]
+	public class ScreenConnectConnectionSettingsView : Client.BaseView
+	{
+		public ScreenConnectConnectionSettingsView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public ScreenConnectConnectionSettingsView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

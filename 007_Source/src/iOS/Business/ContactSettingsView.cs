@@ -1,0 +1,19 @@
+// The view of ContactSettings, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("ContactSettingsView")]
+	public class ContactSettingsView : Client.BaseView
+	{
+		public ContactSettingsView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public ContactSettingsView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

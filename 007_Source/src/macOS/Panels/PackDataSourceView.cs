@@ -1,0 +1,19 @@
+// The view of PackDataSource, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("PackDataSourceView")]
+	public class PackDataSourceView : Client.BaseView
+	{
+		public PackDataSourceView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public PackDataSourceView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

@@ -1,0 +1,19 @@
+// The view of BatchEditChangeCredential, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("BatchEditChangeCredentialView")]
+	public class BatchEditChangeCredentialView : Client.BaseView
+	{
+		public BatchEditChangeCredentialView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public BatchEditChangeCredentialView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}

@@ -1,0 +1,19 @@
+// The view of RDMOExpiredSubscription, as its controller loads it (its controls are the controller's outlets).
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("RDMOExpiredSubscriptionView")]
+	public class RDMOExpiredSubscriptionView : Client.BaseView
+	{
+		public RDMOExpiredSubscriptionView(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public RDMOExpiredSubscriptionView(NSCoder coder) : base(coder)
+		{
+		}
+	}
+}
