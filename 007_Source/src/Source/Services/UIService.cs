@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using AppKit;
+using Foundation;
 using Daldevel.RemoteDesktopManager.Business;
 using Client;
 using System.Windows.Forms;
