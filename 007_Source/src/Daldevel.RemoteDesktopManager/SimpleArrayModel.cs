@@ -4,8 +4,8 @@ using Foundation;
 
 namespace Daldevel.RemoteDesktopManager
 {
-	[Register("SimpleArrayModel")]
-	public class SimpleArrayModel : NSObject
+	[Register("BaseArrayModel")]
+	public class BaseArrayModel : NSObject
 	{
 		private NSMutableArray _contentArray = new NSMutableArray();
 		private NSIndexSet _selectionIndexes = new NSIndexSet();
@@ -85,6 +85,14 @@ namespace Daldevel.RemoteDesktopManager
 		protected virtual void SelectionIndexDidChange()
 		{
 		}
+	}
+
+	/// <summary>
+	/// The list model the views make and bind to.
+	/// </summary>
+	[Register("SimpleArrayModel")]
+	public class SimpleArrayModel : BaseArrayModel
+	{
 	}
 
 	/// <summary>
