@@ -14,6 +14,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		bool CanClose { get; }
 
+		/// <summary>The session is connected.</summary>
+		bool Connected { get; }
+
+		/// <summary>The view shows a remote desktop (RDP) session.</summary>
+		bool IsRDP { get; }
+
 		bool Setup(Connection connection, OpenConnectionMode openConnectionMode);
 
 		bool Connect();

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using AppKit;
 using Client;
+using Daldevel.RemoteDesktopManager.Business;
 using Foundation;
 
 namespace Daldevel.RemoteDesktopManager.Managers
