@@ -198,7 +198,7 @@ namespace Daldevel.RemoteDesktopManager
 
             void Item_VisibilityChanged(string keyPath, NSObject ofObject, NSDictionary change)
             {
-                var items = models.ToArray().Reverse();
+                var items = Enumerable.Reverse(models.ToArray());
                 var hasVisibleItem = false;
                 foreach (var model in items)
                 {
