@@ -24,6 +24,16 @@ namespace OnePassword
 		public string Uuid { get; set; }
 
 		public string Title { get; set; }
+
+		public string Id
+		{
+			get { return Uuid; }
+		}
+
+		public string Name
+		{
+			get { return Title; }
+		}
 	}
 
 	/// <summary>A 1Password web account.</summary>
@@ -86,7 +96,19 @@ namespace OnePassword.Ui
 	/// <summary>The second-factor code the user types for a 1Password sign-in.</summary>
 	public class Passcode
 	{
+		public Passcode()
+		{
+		}
+
+		public Passcode(string code, bool rememberMe)
+		{
+			Code = code;
+			RememberMe = rememberMe;
+		}
+
 		public string Code { get; set; }
+
+		public bool RememberMe { get; set; }
 
 		public bool Canceled { get; set; }
 	}

@@ -134,6 +134,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public bool ContainedDatabaseUser { get; set; }
 
 		public bool IntegratedSecurity { get; set; }
+
+		/// <summary>How the user may go offline; None: as the data source says.</summary>
+		public OfflineMode OfflineMode { get; set; } = OfflineMode.None;
 	}
 
 	[Serializable]
@@ -266,6 +269,20 @@ namespace Daldevel.RemoteDesktopManager.Business
 	[Serializable]
 	public class DataSourceUserSettings
 	{
+		public string DPSPassword { get; set; }
+
+		public string DPSUsername { get; set; }
+
+		public string KeeperPassword { get; set; }
+
+		public string KeeperUsername { get; set; }
+
+		public string OnePasswordPassword { get; set; }
+
+		public string OnePasswordSecretKey { get; set; }
+
+		public string OnePasswordUsername { get; set; }
+
 		public string CyberArkAimUsername { get; set; }
 
 		public string CyberArkPassword { get; set; }

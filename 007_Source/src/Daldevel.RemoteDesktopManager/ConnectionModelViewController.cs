@@ -54,6 +54,18 @@ namespace Daldevel.RemoteDesktopManager
 			}
 		}
 
+		/// <summary>An entry is shown.</summary>
+		public bool IsConnectionSelected
+		{
+			get { return _connectionModel != null && _connectionModel.Connection != null; }
+		}
+
+		/// <summary>The entry shown is a folder.</summary>
+		public bool IsGroupSelected
+		{
+			get { return IsConnectionSelected && _connectionModel.Connection.ConnectionType == Business.ConnectionType.Group; }
+		}
+
 		#endregion
 
 		#region Virtuals
@@ -61,6 +73,12 @@ namespace Daldevel.RemoteDesktopManager
 		/// <summary>Called after another entry is shown.</summary>
 		protected virtual void ConnectionDidChange()
 		{
+		}
+
+		/// <summary>Lays the pane out again, when it is shown (its tab selected).</summary>
+		public virtual void UpdateLayout()
+		{
+			View.NeedsDisplay = true;
 		}
 
 		/// <summary>Keeps the pane's layout (selected tab, splitter) in the options; called when the pane goes away.</summary>
