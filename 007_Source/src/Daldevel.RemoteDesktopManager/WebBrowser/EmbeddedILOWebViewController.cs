@@ -6,12 +6,10 @@ using Foundation;
 namespace Daldevel.RemoteDesktopManager
 {
 	[Register("EmbeddedILOWebViewController")]
-	public class EmbeddedILOWebViewController : EmbeddedWebBrowserPagerViewController
+	public class EmbeddedILOWebViewController : EmbeddedWebLoginViewController
 	{
-		private bool _isLoginFilled;
-
 		public EmbeddedILOWebViewController(EmbeddedConnectionResult embeddedConnectionResult)
-			: base(embeddedConnectionResult, embeddedConnectionResult.Connection)
+			: base(embeddedConnectionResult)
 		{
 		}
 
@@ -24,42 +22,6 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			base.Setup(connection, openConnectionMode);
 			return SetupUrl(Connection.ILO.Url, Connection.Url);
-		}
-
-		public override bool Connect()
-		{
-			if (WebBrowser == null)
-			{
-				OpenNewTab(Url);
-				WebBrowser.FrameLoadDelegate = new EmbeddedWebBrowserFrameLoadDelegate(this, 500);
-			}
-			else
-			{
-				WebBrowser.Navigate(Url);
-			}
-
-			IsConnected = true;
-			return true;
-		}
-
-		public override void Reconnect()
-		{
-			_isLoginFilled = false;
-			Connect();
-		}
-
-		public override void ProcessAction()
-		{
-			base.ProcessAction();
-
-			var webConnection = WebConnection;
-			if (_isLoginFilled || webConnection == null || !webConnection.AutoFillLogin || WebBrowser == null)
-			{
-				return;
-			}
-
-			bool submited;
-			_isLoginFilled = WebBrowserManager.FillAutoLogin(WebBrowser, webConnection, false, out submited);
 		}
 	}
 }
