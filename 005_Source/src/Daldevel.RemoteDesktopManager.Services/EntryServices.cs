@@ -269,19 +269,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
 		public int GetColorIntValue(ScreenColor screenColor)
 		{
-			switch (screenColor)
-			{
-				case ScreenColor.Color_256:
-					return 8;
-				case ScreenColor.HighColor_15:
-					return 15;
-				case ScreenColor.HighColor_16:
-					return 16;
-				case ScreenColor.TrueColor_24:
-					return 24;
-				default:
-					return 32;
-			}
+			return RDPUtility.ScreenColorToInt(screenColor);
 		}
 
 		/// <summary>
