@@ -1,19 +1,14 @@
 // The dialog that picks an entry of a LastPass account.
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using AppKit;
-using Client;
 using Foundation;
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager
 {
 	[Register("SelectLastPassEntryViewController")]
-	public class SelectLastPassEntryViewController : BaseViewController
+	public class SelectLastPassEntryViewController : BaseSelectAccountEntryViewController<LastPassManagement.Account>
 	{
-		private string _accountName;
-
 		#region Constructors
 
 		public SelectLastPassEntryViewController(IntPtr handle) : base(handle)
@@ -29,36 +24,15 @@ namespace Daldevel.RemoteDesktopManager
 		{
 		}
 
-		public SelectLastPassEntryViewController(IEnumerable<LastPassManagement.Account> accounts, string accountName) : base(nameof(SelectLastPassEntryViewController), NSBundle.MainBundle)
+		public SelectLastPassEntryViewController(IEnumerable<LastPassManagement.Account> accounts, string accountName) : base(accounts, accountName, nameof(SelectLastPassEntryViewController))
 		{
-			Accounts = accounts;
-			AccountName = accountName;
 		}
 
-		public SelectLastPassEntryViewController(CredentialsConnection credentialsConnection) : base(nameof(SelectLastPassEntryViewController), NSBundle.MainBundle)
+		public SelectLastPassEntryViewController(CredentialsConnection credentialsConnection) : base(credentialsConnection, nameof(SelectLastPassEntryViewController))
 		{
-			CredentialsConnection = credentialsConnection;
 		}
 
 		#endregion
-
-		public IEnumerable<LastPassManagement.Account> Accounts { get; set; }
-
-		[Export("accountName")]
-		public string AccountName
-		{
-			get { return _accountName; }
-			set
-			{
-				WillChangeValue("accountName");
-				_accountName = value;
-				DidChangeValue("accountName");
-			}
-		}
-
-		public CredentialsConnection CredentialsConnection { get; set; }
-
-		public LastPassManagement.Account SelectedAccount { get; set; }
 
 		public string LastPassEntryTitle
 		{

@@ -1,19 +1,14 @@
 // The dialog that picks an entry of a PasswordBox account.
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using AppKit;
-using Client;
 using Foundation;
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager
 {
 	[Register("SelectPasswordBoxEntryViewController")]
-	public class SelectPasswordBoxEntryViewController : BaseViewController
+	public class SelectPasswordBoxEntryViewController : BaseSelectAccountEntryViewController<PasswordBoxManagement.Account>
 	{
-		private string _accountName;
-
 		#region Constructors
 
 		public SelectPasswordBoxEntryViewController(IntPtr handle) : base(handle)
@@ -29,36 +24,15 @@ namespace Daldevel.RemoteDesktopManager
 		{
 		}
 
-		public SelectPasswordBoxEntryViewController(IEnumerable<PasswordBoxManagement.Account> accounts, string accountName) : base(nameof(SelectPasswordBoxEntryViewController), NSBundle.MainBundle)
+		public SelectPasswordBoxEntryViewController(IEnumerable<PasswordBoxManagement.Account> accounts, string accountName) : base(accounts, accountName, nameof(SelectPasswordBoxEntryViewController))
 		{
-			Accounts = accounts;
-			AccountName = accountName;
 		}
 
-		public SelectPasswordBoxEntryViewController(CredentialsConnection credentialsConnection) : base(nameof(SelectPasswordBoxEntryViewController), NSBundle.MainBundle)
+		public SelectPasswordBoxEntryViewController(CredentialsConnection credentialsConnection) : base(credentialsConnection, nameof(SelectPasswordBoxEntryViewController))
 		{
-			CredentialsConnection = credentialsConnection;
 		}
 
 		#endregion
-
-		public IEnumerable<PasswordBoxManagement.Account> Accounts { get; set; }
-
-		[Export("accountName")]
-		public string AccountName
-		{
-			get { return _accountName; }
-			set
-			{
-				WillChangeValue("accountName");
-				_accountName = value;
-				DidChangeValue("accountName");
-			}
-		}
-
-		public CredentialsConnection CredentialsConnection { get; set; }
-
-		public PasswordBoxManagement.Account SelectedAccount { get; set; }
 
 		public string PasswordBoxEntryTitle
 		{
