@@ -1,4 +1,4 @@
-// Key-value-observable wrappers of the data source entities shown in tables: entry versions, license and role assignments.
+// Key-value-observable wrappers of the data source entities shown in tables: entry versions, license and role assignments, security groups, repositories.
 namespace Client.Scaffolds
 {
 	using System;
@@ -73,5 +73,55 @@ namespace Client.Scaffolds
 
 		[Export("UserName")]
 		public string UserName => this.RoleAssignment.UserName;
+	}
+
+	public class GroupInfoEntityModel : ObservableModel
+	{
+		public GroupInfoEntityModel(GroupInfoEntity groupInfoEntity)
+		{
+			this.GroupInfoEntity = groupInfoEntity ?? new GroupInfoEntity();
+		}
+
+		public GroupInfoEntity GroupInfoEntity { get; private set; }
+
+		[Export("Name")]
+		public string Name
+		{
+			get { return this.GroupInfoEntity.Name; }
+			set { this.Change("Name", () => this.GroupInfoEntity.Name = value); }
+		}
+
+		[Export("Description")]
+		public string Description
+		{
+			get { return this.GroupInfoEntity.Description; }
+			set { this.Change("Description", () => this.GroupInfoEntity.Description = value); }
+		}
+	}
+
+	public class RepositoryEntityModel : ObservableModel
+	{
+		public RepositoryEntityModel(RepositoryEntity repository)
+		{
+			this.Repository = repository ?? new RepositoryEntity();
+		}
+
+		public RepositoryEntity Repository { get; private set; }
+
+		public string ID => this.Repository.IDString;
+
+		[Export("Name")]
+		public string Name
+		{
+			get { return this.Repository.Name; }
+			set { this.Change("Name", () => this.Repository.Name = value); }
+		}
+
+		[Export("Description")]
+		public string Description
+		{
+			get { return this.Repository.Description; }
+			set { this.Change("Description", () => this.Repository.Description = value); }
+		}
 	}
 }

@@ -47,7 +47,7 @@ namespace Daldevel.RemoteDesktopManager
         {
             get
             {
-                return this.Statuses.ToManagedArray().FirstOrDefault(s => s.Value == (int) this.status);
+                return this.Statuses.ToManagedArray<EnumValueModel>().FirstOrDefault(s => s.Value == (int) this.status);
             }
             set
             {

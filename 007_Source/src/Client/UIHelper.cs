@@ -26,6 +26,13 @@ namespace Client
 			return NSArray<EnumValueModel>.FromNSObjects(models);
 		}
 
+		/// <summary>The values of the enum <typeparamref name="T"/> as an array of EnumValueModel, leaving out the <paramref name="excluded"/> values.</summary>
+		public static NSArray<EnumValueModel> GetEnumValues<T>(T[] excluded)
+			where T : struct
+		{
+			return GetEnumValues<T>(m => excluded == null || !excluded.Contains((T)(object)m.EnumValue));
+		}
+
 		public static DialogResult ShowMessage(string message)
 		{
 			return ShowMessage(message, null);
