@@ -86,6 +86,15 @@ namespace Client
 			}
 		}
 
+		/// <summary>The root nodes, as a tree controller's content.</summary>
+		public NSArray TreeNodes
+		{
+			get
+			{
+				return Children;
+			}
+		}
+
 		#endregion
 
 		#region Methods
@@ -179,6 +188,33 @@ namespace Client
 			get
 			{
 				return Nodes.Count == 0;
+			}
+		}
+
+		/// <summary>Has no child node.</summary>
+		public bool Leaf
+		{
+			get
+			{
+				return IsLeaf;
+			}
+		}
+
+		private bool _selected;
+
+		/// <summary>The node's check box is ticked.</summary>
+		[Export("Selected")]
+		public bool Selected
+		{
+			get
+			{
+				return _selected;
+			}
+			set
+			{
+				WillChangeValue("Selected");
+				_selected = value;
+				DidChangeValue("Selected");
 			}
 		}
 
