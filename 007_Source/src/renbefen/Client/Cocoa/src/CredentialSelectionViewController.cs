@@ -213,7 +213,7 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			base.AwakeFromNib();
 
-            hvHeaderView.Image = (Core.Graphics.IImage)ImageResources.RibbonCredentialsLarge;
+            hvHeaderView.Image = ImageResources.RibbonCredentialsLarge;
             hvHeaderView.Title = UIResources.FrmSelectCredential_WizardTitle;
 
             this.txtSearchCredentials.Delegate = new SearchDelegate(this.ovConnections);
