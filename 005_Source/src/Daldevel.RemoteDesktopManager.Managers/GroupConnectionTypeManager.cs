@@ -110,6 +110,41 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
+		/// Takes away from the folder paths of the entries the folders above the selection, so that the selected
+		/// entries and folders stand at the top (as a copy of the selection lists them).
+		/// </summary>
+		public static void TrimGroupsFromSelection(Connection[] connections, Connection[] selection)
+		{
+			if (connections == null || selection == null)
+			{
+				return;
+			}
+
+			// The folder that holds each selected item: its parent folder for a folder entry, its folder for an entry.
+			var tops = selection.Where(c => c != null)
+				.Select(c => IsFolder(c) ? ParentPath(c.Group) : SanitizeGroup(c.Group))
+				.Distinct(StringComparer.OrdinalIgnoreCase)
+				.OrderBy(p => p.Length)
+				.ToArray();
+
+			foreach (var connection in connections.Where(c => c != null))
+			{
+				var group = SanitizeGroup(connection.Group);
+				var top = tops.FirstOrDefault(p => p.Length == 0
+					|| string.Equals(group, p, StringComparison.OrdinalIgnoreCase)
+					|| group.StartsWith(p + Separator, StringComparison.OrdinalIgnoreCase));
+
+				if (string.IsNullOrEmpty(top))
+				{
+					continue;
+				}
+
+				connection.Group = group.Substring(top.Length).TrimStart(Separator);
+				connection.GroupMain = connection.Group;
+			}
+		}
+
+		/// <summary>
 		/// The folder entries above the entry, from the top one down to its own folder (the root entry first when asked;
 		/// the entry itself last when it is a folder and asked).
 		/// </summary>
