@@ -242,6 +242,32 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string RDMMinimalVersionMac { get; set; }
 
+		public string RDMInstallerPath { get; set; }
+
+		public string RDMMaximalVersion { get; set; }
+
+		public string RDMMinimalVersion { get; set; }
+
+		public string PVMInstallerPath { get; set; }
+
+		public string PVMInstallerPathMac { get; set; }
+
+		public string PVMMaximalVersion { get; set; }
+
+		public string PVMMaximalVersionMac { get; set; }
+
+		public string PVMMinimalVersion { get; set; }
+
+		public string PVMMinimalVersionMac { get; set; }
+
+		// The tags (space separated) proposed for new entries.
+		public string DefaultTags { get; set; }
+
+		public bool AutoLockOnIdle { get; set; }
+
+		// Minutes of inactivity before the data source locks (0: never).
+		public int AutoLockTimeOut { get; set; }
+
 		public string SecurityProviderName { get; set; }
 
 		public string SecurityProviderSettings { get; set; }
@@ -300,6 +326,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string PleasantPasswordServerUserName { get; set; }
 
 		public string PleasantPasswordServerWebUrl { get; set; }
+
+		/// <summary>The user's Password Manager Pro account tokens.</summary>
+		public PMProToken[] PMProTokenArray { get; set; } = new PMProToken[0];
 
 		// The data source's system message the user has already seen (shown again when it changes).
 		public string SeenSystemMessage { get; set; }

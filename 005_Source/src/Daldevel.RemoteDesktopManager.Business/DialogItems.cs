@@ -200,6 +200,10 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string Url { get; set; }
 
 		public string Token { get; set; }
+
+		public string UserName { get; set; }
+
+		public string Workstation { get; set; }
 	}
 
 	/// <summary>An entry of a vault of the server data source, as the entry pickers list it.</summary>

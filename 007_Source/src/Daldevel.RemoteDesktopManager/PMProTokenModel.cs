@@ -49,5 +49,29 @@ namespace Daldevel.RemoteDesktopManager
 				DidChangeValue("token");
 			}
 		}
+
+		[Export("UserName")]
+		public string UserName
+		{
+			get { return PmProToken.UserName; }
+			set
+			{
+				WillChangeValue("UserName");
+				PmProToken.UserName = value;
+				DidChangeValue("UserName");
+			}
+		}
+
+		[Export("Workstation")]
+		public string Workstation
+		{
+			get { return PmProToken.Workstation; }
+			set
+			{
+				WillChangeValue("Workstation");
+				PmProToken.Workstation = value;
+				DidChangeValue("Workstation");
+			}
+		}
 	}
 }
