@@ -149,7 +149,7 @@ namespace Daldevel.RemoteDesktopManager
             Kernel.ConnectionService.SaveDataSourceSettings(DataSourceSettingsModel.DataSourceSettings);
             Kernel.UIService.RefreshNavigationToolbar();
             Kernel.UIService.RefreshView(true);
-            Decorators.DecoratorManager.NavBarControlDecorator.NavigationViewController.ReloadViews();
+            Managers.DecoratorManager.NavBarControlDecorator.NavigationViewController.ReloadViews();
                 
             return base.OnBeforeOKClick();
         }
