@@ -660,6 +660,17 @@ namespace Daldevel.RemoteDesktopManager.Business
 		LocalConnection,
 	}
 
+	// Where a new play list is kept: a temporary list, the open sessions, the private vault (asked), or as an entry.
+	public enum PlayListSaveLocation
+	{
+		Temporary,
+		OpenSessions,
+		PrivateSessionsPrompt,
+		Local,
+		PrivateVault,
+		Shared,
+	}
+
 	// The encoding a VNC session asks the server for first.
 	public enum PreferredEncodingEnum
 	{
