@@ -208,6 +208,55 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			}
 		}
 
+		/// <summary>The path of the cache file.</summary>
+		public string OfflineFileName
+		{
+			get { return FileName; }
+		}
+
+		/// <summary>
+		/// Reads the cache file and reports, a line at a time, what it finds: the file, its size, whether it opens with the
+		/// current key, when it was written, and how many entries, edits and repositories it holds.
+		/// </summary>
+		public void PerformCacheAnalysis(Action<string> output)
+		{
+			if (output == null)
+			{
+				return;
+			}
+
+			output("Cache file: " + FileName);
+			if (!File.Exists(FileName))
+			{
+				output("The cache file does not exist.");
+				return;
+			}
+
+			output("Size: " + new FileInfo(FileName).Length + " bytes");
+
+			var loaded = Load();
+			if (loaded == null)
+			{
+				output("The cache file cannot be read with the current key.");
+				return;
+			}
+
+			output("Saved: " + loaded.SavedDate.ToLocalTime());
+			output("Entries: " + loaded.Connections.Count);
+			output("Entries changed offline: " + loaded.Edits.Count);
+			output("Repositories: " + loaded.Repositories.Count);
+			output("User: " + (loaded.OfflineUserName ?? string.Empty));
+			output("Data source settings: " + (loaded.DataSourceSettings != null ? "present" : "none"));
+
+			var missing = loaded.Edits.Count(id => loaded.Connections.All(c => c.ID != id));
+			if (missing > 0)
+			{
+				output("Edits without their entry: " + missing);
+			}
+
+			output("Analysis completed.");
+		}
+
 		public void Delete()
 		{
 			lock (sync)

@@ -115,7 +115,7 @@ namespace Daldevel.RemoteDesktopManager
         {
             base.AwakeFromNib();
 
-            this.hvHeader.Image = (IImage)ImageResources.RibbonCleanUpLogsLarge;
+            this.hvHeader.Image = ImageResources.RibbonCleanUpLogsLarge;
             this.hvHeader.Title = UIResources.FrmDiagnoseMCDFOfflineCache_WizardTitle;
 
             if (this.DialogHost != null)

@@ -1,0 +1,14 @@
+// ModalHelper: a modal Yes/No question for the diagnostic dialogs.
+using System.Windows.Forms;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public static class ModalHelper
+	{
+		/// <summary>Asks a Yes/No question (Yes as the default button); true for Yes.</summary>
+		public static bool Question(string message)
+		{
+			return MessageBox.ShowYesNoQuestionMessage(message, true) == DialogResult.Yes;
+		}
+	}
+}
