@@ -234,6 +234,10 @@ namespace Daldevel.RemoteDesktopManager.Business
 		// Days an offline cache stays usable (0: no limit).
 		public int OfflineModeExpiration { get; set; }
 
+		public TimeBasedUsageDays TimeBasedUsageDays { get; set; }
+
+		public TimeBasedUsageHours TimeBasedUsageHours { get; set; }
+
 		public PasswordHistoryHandlingMode PasswordHistory { get; set; }
 
 		public string RDMInstallerPathMac { get; set; }

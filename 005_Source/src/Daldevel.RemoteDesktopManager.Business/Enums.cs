@@ -621,6 +621,28 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Remote,
 	}
 
+	// The days of the week a data source may be used (Custom: the days ticked one by one).
+	public enum TimeBasedUsageDays
+	{
+		Always = 0,
+		MondayToFriday = 1,
+		MondayToSaturday = 2,
+		SundayToThursday = 3,
+		SundayToFriday = 4,
+		Weekend = 5,
+		Custom = 6,
+	}
+
+	// The hours of the day a data source may be used (Custom: the hours set by hand).
+	public enum TimeBasedUsageHours
+	{
+		Always = 0,
+		BusinessHours = 1,
+		Day = 2,
+		Night = 3,
+		Custom = 4,
+	}
+
 	public enum OfflineSecurity
 	{
 		DefaultSecurity,

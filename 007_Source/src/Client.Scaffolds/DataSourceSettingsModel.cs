@@ -52,6 +52,28 @@ namespace Client.Scaffolds
 			}
 		}
 
+		[Export("SelectedTimeBasedUsageDays")]
+		public EnumValueModel SelectedTimeBasedUsageDays
+		{
+			get { return new EnumValueModel(this.DataSourceSettings.TimeBasedUsageDays); }
+			set
+			{
+				if (value != null)
+					this.Change(nameof(this.SelectedTimeBasedUsageDays), () => this.DataSourceSettings.TimeBasedUsageDays = (TimeBasedUsageDays)value.EnumValue);
+			}
+		}
+
+		[Export("SelectedTimeBasedUsageHours")]
+		public EnumValueModel SelectedTimeBasedUsageHours
+		{
+			get { return new EnumValueModel(this.DataSourceSettings.TimeBasedUsageHours); }
+			set
+			{
+				if (value != null)
+					this.Change(nameof(this.SelectedTimeBasedUsageHours), () => this.DataSourceSettings.TimeBasedUsageHours = (TimeBasedUsageHours)value.EnumValue);
+			}
+		}
+
 		[Export("RDMInstallerPath")]
 		public string RDMInstallerPath
 		{
