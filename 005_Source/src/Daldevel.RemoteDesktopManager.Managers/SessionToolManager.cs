@@ -15,6 +15,19 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public static class SessionToolManager
 	{
+		private static readonly System.Collections.Generic.Dictionary<Guid, global::RemoteDesktopManager.AddOn.ISessionToolAddOn> addOns = new System.Collections.Generic.Dictionary<Guid, global::RemoteDesktopManager.AddOn.ISessionToolAddOn>();
+
+		/// <summary>
+		/// Keeps a session tool add-on that was loaded (one per add-on ID).
+		/// </summary>
+		public static void RegisterAddOn(global::RemoteDesktopManager.AddOn.ISessionToolAddOn sessionToolAddOn)
+		{
+			if (sessionToolAddOn != null)
+			{
+				addOns[sessionToolAddOn.AddOnID] = sessionToolAddOn;
+			}
+		}
+
 		/// <summary>
 		/// The entry as a tool sees it: its variables applied, and its credentials resolved when asked.
 		/// </summary>
