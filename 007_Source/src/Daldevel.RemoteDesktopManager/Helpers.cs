@@ -1,0 +1,13 @@
+// Helpers: short ways for the dialogs to tell the user something through the UI service.
+using static Daldevel.RemoteDesktopManager.Kernel;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public static class Helpers
+	{
+		public static void ShowMessage(string message)
+		{
+			UIService.ShowMessage(message);
+		}
+	}
+}
