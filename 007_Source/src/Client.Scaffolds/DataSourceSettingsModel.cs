@@ -157,5 +157,12 @@ namespace Client.Scaffolds
 			get { return this.DataSourceSettings.PVMMinimalVersionMac; }
 			set { this.Change(nameof(this.PVMMinimalVersionMac), () => this.DataSourceSettings.PVMMinimalVersionMac = value); }
 		}
+
+		/// <summary>The custom variables of the data source, each in its observable wrapper; setting them puts them back in the settings.</summary>
+		public DataSourceVariableModel[] DataSourceVariableModels
+		{
+			get { return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(this.DataSourceSettings.DataSourceVariables ?? new DataSourceVariable[0], v => new DataSourceVariableModel(v))); }
+			set { this.DataSourceSettings.DataSourceVariables = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(value ?? new DataSourceVariableModel[0], m => m.DataSourceVariable)); }
+		}
 	}
 }
