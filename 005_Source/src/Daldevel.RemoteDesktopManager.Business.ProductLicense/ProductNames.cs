@@ -17,6 +17,9 @@ namespace Daldevel.RemoteDesktopManager.Business.ProductLicense
 			this.IsFree = isFree;
 		}
 
+		// When the license ends (null: it does not end).
+		public System.DateTime? ExpirationDate { get; set; }
+
 		public bool IsFree { get; private set; }
 
 		public string ProductName { get; private set; }

@@ -169,6 +169,10 @@ namespace Daldevel.RemoteDesktopManager.Business
 		[XmlIgnore]
 		public bool IsExpired => !this.IsValid;
 
+		// The status light the license screens show: unavailable while expired, available else.
+		[XmlIgnore]
+		public AppKit.NSImage IsExpiredImage => AppKit.NSImage.ImageNamed(this.IsExpired ? "NSStatusUnavailable" : "NSStatusAvailable");
+
 		[XmlIgnore]
 		public bool IsValid => false;
 
