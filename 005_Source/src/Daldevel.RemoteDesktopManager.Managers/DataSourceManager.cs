@@ -190,6 +190,17 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
+		/// Shows the entries of the current data source again (after entries changed), with their saved view state.
+		/// </summary>
+		public static void ShowConnections()
+		{
+			if (Kernel.UIService != null)
+			{
+				Kernel.UIService.RefreshAllConnectionView(true, false);
+			}
+		}
+
+		/// <summary>
 		/// Opens the current data source (the first configured one when none is chosen): reads its settings and its
 		/// entries, from the offline cache when the source cannot be reached.
 		/// </summary>
