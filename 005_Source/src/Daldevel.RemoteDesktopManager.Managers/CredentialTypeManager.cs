@@ -1,0 +1,40 @@
+// CredentialTypeManager: the credential entry types, found by type or by entry, and the credentials an entry takes from them.
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Services;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static class CredentialTypeManager
+	{
+		public static CredentialResolverConnectionTypeDescriptor[] Descriptors
+		{
+			get { return Kernel.CredentialTypeService.Descriptors; }
+		}
+
+		public static CredentialResolverConnectionTypeDescriptor Find(CredentialResolverConnectionType connectionType, string connectionSubType)
+		{
+			return TypeNames.Find(Descriptors, connectionType, connectionSubType);
+		}
+
+		public static CredentialResolverConnectionTypeDescriptor Find(Connection connection)
+		{
+			return Kernel.CredentialTypeService.Find(connection);
+		}
+
+		/// <summary>
+		/// A credential entry has no action of its own on open: the program's default (show the entry) applies.
+		/// </summary>
+		public static OpenConnectionMode GetDefaultAction(Connection connection)
+		{
+			return OpenConnectionMode.Default;
+		}
+
+		/// <summary>
+		/// Fills the credentials of the entry for one destination (session, VPN, gateway, ...) from the credential entry it names.
+		/// </summary>
+		public static void PrepareCredentials(Connection connection, string credentialConnectionID, CredentialRepositoryDestination destination, Connection parentConnection, CredentialResolveMode resolveMode)
+		{
+			Kernel.CredentialTypeService.PrepareCredentials(connection, credentialConnectionID, destination, parentConnection, resolveMode);
+		}
+	}
+}
