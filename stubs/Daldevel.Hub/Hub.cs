@@ -6,7 +6,10 @@ namespace Daldevel.Hub.Interoperability.Entities.Entries
 	/// <summary>One entry of a Hub vault.</summary>
 	public class HubEntry
 	{
-		public Guid Id { get; set; }
+		public Guid ID { get; set; }
+
+		/// <summary>The key of the entry's kind (credential, secret, ...).</summary>
+		public string EntryDefinitionKey { get; set; }
 
 		public Guid VaultId { get; set; }
 
@@ -21,7 +24,7 @@ namespace Daldevel.Hub.Interoperability.Entries
 	/// <summary>A vault of the Hub.</summary>
 	public class HubVault
 	{
-		public Guid Id { get; set; }
+		public Guid ID { get; set; }
 
 		public string Name { get; set; }
 	}
