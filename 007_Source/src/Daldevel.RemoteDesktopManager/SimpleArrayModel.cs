@@ -57,11 +57,13 @@ namespace Daldevel.RemoteDesktopManager
 			}
 		}
 
-		public void InsertObject(NSObject item)
+		/// <summary>Adds the item at the end; returns its index.</summary>
+		public int InsertObject(NSObject item)
 		{
 			WillChangeValue("ContentArray");
 			_contentArray.Add(item);
 			DidChangeValue("ContentArray");
+			return (int)_contentArray.Count - 1;
 		}
 
 		public void InsertObjects(NSObject[] items)
