@@ -8,5 +8,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public static IEncryptionService EncryptionService => Kernel.EncryptionService;
 
 		public static IOptionService OptionService => Kernel.OptionService;
+
+		// Set by the client at start: how a security provider is configured on this platform.
+		public static IBusinessSecurityProviderService SecurityProviderService { get; set; }
 	}
 }
