@@ -148,6 +148,11 @@ namespace Daldevel.RemoteDesktopManager
 			get { return ServiceContainer.Resolve<IOptionService>(); }
 		}
 
+		public static IPlayListService PlayList
+		{
+			get { return ServiceContainer.Resolve<IPlayListService>(); }
+		}
+
 		public static IPrivateConnectionService PrivateConnectionService
 		{
 			get { return ServiceContainer.Resolve<IPrivateConnectionService>(); }
