@@ -18,12 +18,6 @@ namespace Daldevel.RemoteDesktopManager
 			return DialogHelper.RunSheetForController(controller, window);
 		}
 
-		/// <summary>A Yes/No question; <paramref name="defaultYes"/> makes Yes the default button.</summary>
-		public static DialogResult ShowYesNoQuestionMessage(this IUIService uiService, string message, bool defaultYes)
-		{
-			return MessageBox.ShowYesNoQuestionMessage(message, defaultYes);
-		}
-
 		/// <summary>The controller's dialog as something that can be cancelled (closes it with Cancel).</summary>
 		public static CancelButtonController AsCancelButtonController(this INSWindowController controller)
 		{
