@@ -6,7 +6,7 @@ namespace Daldevel.RemoteDesktopManager.Forms
 	public interface IMainForm
 	{
 		string Filter { get; set; }
-		IConnectionSource TreeSource { get; }
+		ITreeConnectionSource TreeSource { get; }
 		void ApplyFilter();
 		void CheckForUpdate();
 		void LoadAllConnectionView(bool saveState);

@@ -135,7 +135,7 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			get { return this; }
 		}
 
-		IConnectionSource IMainForm.TreeSource
+		ITreeConnectionSource IMainForm.TreeSource
 		{
 			get { return this; }
 		}

@@ -267,7 +267,7 @@ public partial class SessionMenuManager : BaseMenuManager
         this.MnuAddDocument.Command = new Command { Target = this, Handler = this.MnuAddDocument_Click };
 
         this.MnuAddContact.SvgName = SvgNames.Contact;
-        this.MnuAddContact.TemplateImage = Core.Graphics.Image.ImageNamed(nameof(SvgNames.Contact));
+        this.MnuAddContact.TemplateImage = ImageResources.Named(nameof(SvgNames.Contact));
         this.MnuAddContact.Name = "mnuAddCredential";
         this.MnuAddContact.Text = UIResources.mnuAddContact;
         this.MnuAddContact.Command = new Command { Target = this, Handler = this.MnuAddContact_Click };
