@@ -179,6 +179,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			get { return OfflineManager.AllowExport && (IsAdministrator || UserSecurity.CanEdit); }
 		}
 
+		public static bool CanMove
+		{
+			get { return IsWritable && UserSecurity.CanEdit; }
+		}
+
 		public static bool AllowDragAndDrop
 		{
 			get { return IsWritable && UserSecurity.CanEdit; }

@@ -290,7 +290,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         public void ClipboardCopy()
         {
             var connections = Source.CurrentConnectionsWithGroups
-                .Where(c => KernelService.IsInstanceTypeAllowedValidate(c.Type))
+                .Where(c => KernelService.IsInstanceTypeAllowedValidate(c.ConnectionType))
                 .Select(c => c.Clone(true, true))
                 .ToArray();
             

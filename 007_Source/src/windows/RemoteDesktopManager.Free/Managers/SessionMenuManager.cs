@@ -44,7 +44,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             bool fulfillCheckOutRequired = !connectionControlStates.ContainsCheckedOutByOtherUser || connectionControlStates.IsGroupSelected || connectionControlStates.IsRootSelected ? connectionControlStates.IsRequiredCheckOutFulfilled : false;
             bool isOnlinePolicy = connectionControlStates.IsAllowOffline && OfflineManager.IsOffline || !OfflineManager.IsOffline;
 
-            ConnectionBase selectedConnectionByGroup = connectionControlStates.ConnectionWithGroup;
+            Connection selectedConnectionByGroup = connectionControlStates.ConnectionWithGroup;
             if (selectedConnectionByGroup != null && connectionControlStates.SingleConnection != selectedConnectionByGroup)
             {
                 bool canCopyPassword = ActionManager.CanCopyPassword(selectedConnectionByGroup);

@@ -1,0 +1,16 @@
+// MacMainWindow: the main window (App.FrmMain) as the entry menus ask about it.
+namespace Daldevel.RemoteDesktopManager
+{
+	public static class MacMainWindow
+	{
+		/// <summary>True when the main window exists and is shown.</summary>
+		public static bool IsVisible
+		{
+			get
+			{
+				var mainForm = App.FrmMain;
+				return mainForm != null && mainForm.Window != null && mainForm.Window.IsVisible;
+			}
+		}
+	}
+}
