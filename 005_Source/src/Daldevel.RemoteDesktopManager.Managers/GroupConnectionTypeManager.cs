@@ -110,6 +110,36 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
+		/// Adds a shortcut folder to the entry: it then shows in that folder too (its main folder stays the first one).
+		/// </summary>
+		public static void MergeMultiGroups(Connection connection, string group)
+		{
+			if (connection == null)
+			{
+				return;
+			}
+
+			group = SanitizeGroup(group);
+			var groups = new List<string>();
+			if (connection.Groups != null && connection.Groups.Length > 0)
+			{
+				groups.AddRange(connection.Groups);
+			}
+			else
+			{
+				groups.Add(connection.Group ?? string.Empty);
+			}
+
+			if (!groups.Contains(group, StringComparer.OrdinalIgnoreCase))
+			{
+				groups.Add(group);
+			}
+
+			connection.Groups = groups.ToArray();
+			NormalizeGroup(connection);
+		}
+
+		/// <summary>
 		/// Takes away from the folder paths of the entries the folders above the selection, so that the selected
 		/// entries and folders stand at the top (as a copy of the selection lists them).
 		/// </summary>

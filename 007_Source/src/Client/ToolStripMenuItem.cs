@@ -91,6 +91,9 @@ namespace Client
 
 		public event EventHandler SubMenuDidNeedsUpdate;
 
+		/// <summary>Raised when the item is chosen (before its command runs), with the item as sender.</summary>
+		public event EventHandler Click;
+
 		#region Properties
 
 		public string Name
@@ -202,12 +205,18 @@ namespace Client
 		/// </summary>
 		public void PerformAction(object sender)
 		{
-			if (!Enabled || Command == null)
+			if (!Enabled)
 			{
 				return;
 			}
 
-			Command.Execute(sender is IToolStripMenuItem ? sender : this);
+			var source = sender is IToolStripMenuItem ? sender : this;
+			Click?.Invoke(source, EventArgs.Empty);
+
+			if (Command != null)
+			{
+				Command.Execute(source);
+			}
 		}
 
 		private void FillSubmenu(NSMenu menu)
