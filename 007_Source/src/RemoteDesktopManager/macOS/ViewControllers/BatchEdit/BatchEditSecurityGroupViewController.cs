@@ -12,7 +12,7 @@ namespace Daldevel.RemoteDesktopManager
     /// Batch edit security group view controller.
     /// </summary>
     [Register("BatchEditSecurityGroupViewController")]
-    public class BatchEditSecurityGroupViewController : BaseViewController
+    public partial class BatchEditSecurityGroupViewController : BaseViewController
     {
         private NSArrayController securityGroupsController;
         private readonly Guid securityGroup;

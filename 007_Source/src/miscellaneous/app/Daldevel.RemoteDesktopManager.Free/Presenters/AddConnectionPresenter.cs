@@ -14,7 +14,7 @@ using Foundation;
 namespace Daldevel.RemoteDesktopManager
 {
     [Register("BatchEditChangeCredentialViewController")]
-    public class BatchEditChangeCredentialViewController : BaseViewController
+    public partial class BatchEditChangeCredentialViewController : BaseViewController
     {
         #region Constructions
 
