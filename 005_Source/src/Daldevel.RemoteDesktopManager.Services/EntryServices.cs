@@ -126,6 +126,65 @@ namespace Daldevel.RemoteDesktopManager.Services
 			SerializationManager.SaveObjectToFile(fileName, (connections ?? new Connection[0]).ToList());
 		}
 
+		/// <summary>
+		/// Imports the entries of the files into the current data source, under the folder selected in the source: new
+		/// entries are added (Merge), entries already there (same name and folder) are updated (Overwrite).
+		/// </summary>
+		public void Import(IConnectionSource source, ConnectionImportOperation operation, string[] files, ImportMode mode)
+		{
+			var dataSource = ConnectionManager.DataSource;
+			if (files == null || dataSource == null)
+			{
+				return;
+			}
+
+			var folder = source != null ? source.CurrentGroup : null;
+
+			foreach (var file in files.Where(f => !string.IsNullOrEmpty(f) && File.Exists(f)))
+			{
+				Connection[] imported;
+				switch (mode)
+				{
+					case ImportMode.Vision:
+						imported = Business.Importers.VisionAppImporter.Import(file);
+						break;
+					default:
+						imported = new Connection[0];
+						break;
+				}
+
+				foreach (var connection in imported)
+				{
+					if (!string.IsNullOrEmpty(folder))
+					{
+						connection.Group = string.IsNullOrEmpty(connection.Group) ? folder : folder + "\\" + connection.Group;
+					}
+
+					var existing = ConnectionManager.Connections.FirstOrDefault(c => c.ConnectionType == connection.ConnectionType
+						&& string.Equals(c.Name, connection.Name, StringComparison.OrdinalIgnoreCase)
+						&& string.Equals(c.Group ?? string.Empty, connection.Group ?? string.Empty, StringComparison.OrdinalIgnoreCase));
+
+					if (existing == null)
+					{
+						if ((operation & ConnectionImportOperation.Merge) == ConnectionImportOperation.Merge || operation == ConnectionImportOperation.None)
+						{
+							Kernel.ConnectionService.AddConnection(dataSource, connection);
+						}
+					}
+					else if ((operation & ConnectionImportOperation.Overwrite) == ConnectionImportOperation.Overwrite)
+					{
+						var original = existing.Clone(false, true);
+						existing.Host = connection.Host;
+						existing.HostPort = connection.HostPort;
+						existing.Description = connection.Description;
+						existing.SetUserName(connection.HostUserName);
+						existing.SetDomain(connection.HostDomain);
+						Kernel.ConnectionService.SaveConnection(dataSource, existing, original);
+					}
+				}
+			}
+		}
+
 		public Connection[] ReadConnectionsFromRDMFile(string fileName)
 		{
 			var connections = SerializationManager.LoadObjectFromFile<List<Connection>>(fileName, false);

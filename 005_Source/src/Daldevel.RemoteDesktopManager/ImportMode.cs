@@ -1,0 +1,9 @@
+// ImportMode: the kind of file an import reads.
+namespace Daldevel.RemoteDesktopManager
+{
+	public enum ImportMode
+	{
+		/// <summary>visionapp Remote Desktop exports (.vre, .vrd, .rde) and their CSV lists.</summary>
+		Vision,
+	}
+}
