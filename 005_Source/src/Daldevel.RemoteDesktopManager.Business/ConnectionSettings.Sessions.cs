@@ -1466,9 +1466,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool CloseTargetConnectionAfterExecution { get; set; }
 
-		public bool ConnectionSubType { get; set; }
+		public string ConnectionSubType { get; set; } = string.Empty;
 
-		public ConnectionType ConnectionType { get; set; }
+		public SessionToolConnectionType ConnectionType { get; set; }
 
 		public bool IntelAMTIsSupported { get; set; }
 

@@ -54,7 +54,7 @@ namespace Daldevel.RemoteDesktopManager
 
 		void SelectConnections(Connection[] connections);
 
-		void SelectGroup(string groupName, ConnectionRootType connectionRootType);
+		void SelectGroup(string groupName, ConnectionRootType connectionRootType = ConnectionRootType.Navigation);
 	}
 
 	/// <summary>
@@ -62,6 +62,12 @@ namespace Daldevel.RemoteDesktopManager
 	/// </summary>
 	public interface ITreeConnectionSource : IConnectionSource
 	{
-		void ExpandGroup(string groupName, ConnectionRootType connectionRootType);
+		/// <summary>The nodes selected in the tree.</summary>
+		Client.ITreeListNode[] CurrentSelectedNodes { get; }
+
+		void ExpandGroup(string groupName, ConnectionRootType connectionRootType = ConnectionRootType.Navigation);
+
+		/// <summary>The entries in the folder the node stands for (and in its sub-folders when recursive).</summary>
+		Connection[] GetGroupConnections(Client.ITreeListNode groupNode, bool recursive);
 	}
 }

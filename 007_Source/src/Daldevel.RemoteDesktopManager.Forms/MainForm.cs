@@ -418,6 +418,25 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			navigation.ExpandGroup(groupName, connectionRootType);
 		}
 
+		public Client.ITreeListNode[] CurrentSelectedNodes
+		{
+			get { return navigation.CurrentSelectedNodes ?? new Client.ITreeListNode[0]; }
+		}
+
+		/// <summary>The loaded entries in the folder the node stands for (its Tag is the folder path).</summary>
+		public Connection[] GetGroupConnections(Client.ITreeListNode groupNode, bool recursive)
+		{
+			var group = groupNode != null && groupNode.Tag != null ? groupNode.Tag.ToString() : string.Empty;
+			var connections = PrivateConnectionManager.IsCurrent ? PrivateConnectionManager.Connections : ConnectionManager.Connections;
+
+			return (connections ?? new Connection[0]).Where(c =>
+			{
+				var entryGroup = c.Group ?? string.Empty;
+				return string.Equals(entryGroup, group, StringComparison.OrdinalIgnoreCase)
+					|| (recursive && (group.Length == 0 || entryGroup.StartsWith(group + "\\", StringComparison.OrdinalIgnoreCase)));
+			}).ToArray();
+		}
+
 		#endregion
 
 		private Connection[] FilterConnections(Connection[] connections)

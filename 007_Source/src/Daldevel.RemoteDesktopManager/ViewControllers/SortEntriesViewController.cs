@@ -1,0 +1,158 @@
+// The dialog that puts the entries of a folder in the order they show: the selected entry moves up or down, or the
+// entries are sorted by name; OK saves the order as the entries' sort priority.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using AppKit;
+using Client;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("SortEntriesViewController")]
+	public class SortEntriesViewController : BaseViewController
+	{
+		#region Fields
+
+		/// <summary>The most entries the dialog sorts at once.</summary>
+		public const int MaxConnections = 500;
+
+		private int _selectedIndex = -1;
+
+		#endregion
+
+		#region Constructors
+
+		public SortEntriesViewController(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public SortEntriesViewController(NSCoder coder) : base(coder)
+		{
+		}
+
+		/// <summary>Sorts the entries in the folder of the group entry; without a group entry, the given entries.</summary>
+		public SortEntriesViewController(Connection[] connections, Connection groupConnection) : base("SortEntriesViewController", NSBundle.MainBundle)
+		{
+			IEnumerable<Connection> entries = connections ?? new Connection[0];
+
+			if (groupConnection != null)
+			{
+				var folder = groupConnection.Group ?? string.Empty;
+				var loaded = PrivateConnectionManager.IsCurrent ? PrivateConnectionManager.Connections : ConnectionManager.Connections;
+				entries = (loaded ?? new Connection[0]).Where(c => c != null && c != groupConnection && c.ConnectionType != ConnectionType.Group
+					&& string.Equals(c.Group ?? string.Empty, folder, StringComparison.OrdinalIgnoreCase));
+			}
+
+			Connections = entries.Where(c => c != null)
+				.OrderBy(c => c.SortPriority)
+				.ThenBy(c => c.Name, StringComparer.CurrentCultureIgnoreCase)
+				.ToList();
+		}
+
+		#endregion
+
+		#region Properties
+
+		/// <summary>The entries in the order they will show.</summary>
+		public List<Connection> Connections { get; private set; } = new List<Connection>();
+
+		/// <summary>True when there are too many entries to sort here.</summary>
+		public bool ConnectionsOverflow
+		{
+			get { return Connections.Count > MaxConnections; }
+		}
+
+		/// <summary>The row of the selected entry; -1 when none is selected.</summary>
+		[Export("selectedIndex")]
+		public int SelectedIndex
+		{
+			get { return _selectedIndex; }
+			set
+			{
+				WillChangeValue("selectedIndex");
+				_selectedIndex = value;
+				DidChangeValue("selectedIndex");
+			}
+		}
+
+		#endregion
+
+		#region Actions
+
+		[Action("butUp_Click:")]
+		private void ButUp_Click(NSObject sender)
+		{
+			Move(-1);
+		}
+
+		[Action("butDown_Click:")]
+		private void ButDown_Click(NSObject sender)
+		{
+			Move(1);
+		}
+
+		[Action("butSortByName_Click:")]
+		private void ButSortByName_Click(NSObject sender)
+		{
+			Connections = Connections.OrderBy(c => c.Name, StringComparer.CurrentCultureIgnoreCase).ToList();
+			SelectedIndex = -1;
+		}
+
+		#endregion
+
+		#region Methods
+
+		/// <summary>Saves the order: each entry whose place changed gets its new sort priority.</summary>
+		public override bool OnBeforeOKClick()
+		{
+			var dataSource = ConnectionManager.DataSource;
+			if (dataSource == null)
+			{
+				return true;
+			}
+
+			dataSource.BeginBatch();
+			try
+			{
+				for (var i = 0; i < Connections.Count; i++)
+				{
+					var connection = Connections[i];
+					if (connection.SortPriority == i)
+					{
+						continue;
+					}
+
+					var original = connection.Clone(false, true);
+					connection.SortPriority = i;
+					ConnectionManager.SaveConnection(connection, original, dataSource);
+				}
+			}
+			finally
+			{
+				dataSource.EndBatch();
+			}
+
+			return true;
+		}
+
+		private void Move(int offset)
+		{
+			var target = SelectedIndex + offset;
+			if (SelectedIndex < 0 || SelectedIndex >= Connections.Count || target < 0 || target >= Connections.Count)
+			{
+				return;
+			}
+
+			var connection = Connections[SelectedIndex];
+			Connections.RemoveAt(SelectedIndex);
+			Connections.Insert(target, connection);
+			SelectedIndex = target;
+		}
+
+		#endregion
+	}
+}
