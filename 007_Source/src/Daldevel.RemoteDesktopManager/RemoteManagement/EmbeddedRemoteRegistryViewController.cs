@@ -1,0 +1,76 @@
+// The registry of the host: the sub-keys of a key (with how many sub-keys and values each holds); a sub-key can be opened
+// and the parent key gone back to.
+using System;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Properties;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("EmbeddedRemoteRegistryViewController")]
+	public class EmbeddedRemoteRegistryViewController : EmbeddedRemoteManagementViewController
+	{
+		public const string DefaultKeyPath = "HKLM:\\SOFTWARE";
+
+		public EmbeddedRemoteRegistryViewController(IntPtr handle)
+			: base(handle)
+		{
+		}
+
+		public EmbeddedRemoteRegistryViewController(Connection connection)
+			: base(connection)
+		{
+		}
+
+		/// <summary>The key whose sub-keys are listed.</summary>
+		public string KeyPath { get; private set; } = DefaultKeyPath;
+
+		protected override string ListTitle
+		{
+			get { return UIResources.mnuViewRemoteRegistry; }
+		}
+
+		protected override string Query
+		{
+			get
+			{
+				return "Get-ChildItem -Path '" + KeyPath.Replace("'", "''") + "' | ForEach-Object { [pscustomobject]@{ Name = $_.PSChildName; SubKeyCount = $_.SubKeyCount; ValueCount = $_.ValueCount } }";
+			}
+		}
+
+		public override string[] Columns
+		{
+			get { return new[] { "Name", "SubKeyCount", "ValueCount" }; }
+		}
+
+		/// <summary>Lists the sub-keys of a sub-key of the current key.</summary>
+		public void OpenKey(string subKeyName)
+		{
+			if (string.IsNullOrEmpty(subKeyName))
+			{
+				return;
+			}
+
+			KeyPath = KeyPath.TrimEnd('\\') + "\\" + subKeyName;
+			Refresh();
+		}
+
+		/// <summary>Lists the sub-keys of the parent of the current key.</summary>
+		public void OpenParentKey()
+		{
+			var index = KeyPath.LastIndexOf('\\');
+			if (index <= 0 || KeyPath.EndsWith(":", StringComparison.Ordinal))
+			{
+				return;
+			}
+
+			KeyPath = KeyPath.Substring(0, index);
+			if (KeyPath.EndsWith(":", StringComparison.Ordinal))
+			{
+				KeyPath += "\\";
+			}
+
+			Refresh();
+		}
+	}
+}
