@@ -1,4 +1,5 @@
-// ConnectionManager: the warning shown when an action needs a data source whose subscription has expired; the focus on an entry.
+// ConnectionManager: the warning shown when an action needs a data source whose subscription has expired; the folder
+// above a folder; the focus on an entry.
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public static partial class ConnectionManager
@@ -6,6 +7,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public static void ShowWarningExpirationDataSource()
 		{
 			Kernel.UIService.ShowRDMOExpiredSubscriptionMessage(Properties.MsgResources.TheSubscriptionIsExpired);
+		}
+
+		/// <summary>The folder path above a folder path ("A\B" gives "A"; a top folder gives the root, empty).</summary>
+		public static string FindParentGroup(string group)
+		{
+			group = GroupConnectionTypeManager.SanitizeGroup(group);
+			var index = group.LastIndexOf('\\');
+			return index > 0 ? group.Substring(0, index) : string.Empty;
 		}
 
 		/// <summary>Selects the entry in the navigation of the main window.</summary>

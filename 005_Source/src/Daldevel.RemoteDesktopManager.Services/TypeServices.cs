@@ -59,11 +59,24 @@ namespace Daldevel.RemoteDesktopManager.Services
 		}
 
 		/// <summary>
-		/// The type an entry stands for in the tree: a shortcut's own type, else the entry's.
+		/// The root of the tree an entry stands under: the credentials, the session tools, else the entries.
 		/// </summary>
-		public ConnectionType GetConnectionRootType(Connection connection)
+		public ConnectionRootType GetConnectionRootType(Connection connection)
 		{
-			return connection == null ? ConnectionType.Group : connection.ConnectionType;
+			if (connection == null)
+			{
+				return ConnectionRootType.None;
+			}
+
+			switch (connection.ConnectionType)
+			{
+				case ConnectionType.Credential:
+					return ConnectionRootType.OnlyCredentials;
+				case ConnectionType.SessionTool:
+					return ConnectionRootType.OnlySessionTools;
+				default:
+					return ConnectionRootType.Connection;
+			}
 		}
 
 		public bool IsSupported(Connection connection)

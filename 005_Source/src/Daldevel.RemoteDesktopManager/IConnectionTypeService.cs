@@ -6,7 +6,7 @@ namespace Daldevel.RemoteDesktopManager
 	public interface IConnectionTypeService : IBaseConnectionTypeService<ConnectionType, Daldevel.RemoteDesktopManager.Business.ConnectionTypeDescriptor>
 	{
 		ConnectionTypeDescriptor Find(Connection connection);
-		ConnectionType GetConnectionRootType(Connection connection);
+		ConnectionRootType GetConnectionRootType(Connection connection);
 		bool IsSupported(Connection connection);
 		bool SupportBatchEdit(ConnectionType connectionType, string connectionSubType);
 		bool SupportConnectionString(Connection connection);

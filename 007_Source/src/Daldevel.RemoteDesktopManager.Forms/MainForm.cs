@@ -418,6 +418,21 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			navigation.ExpandGroup(groupName, connectionRootType);
 		}
 
+		/// <summary>Tells the user why the security refused the action on an entry.</summary>
+		public void DisplaySecurityError(CanSaveResult result)
+		{
+			Client.UIHelper.ShowCanSaveReasonMessage(result);
+		}
+
+		/// <summary>Runs the action on the main thread and waits for it.</summary>
+		public void Invoke(Action action)
+		{
+			if (action != null)
+			{
+				InvokeOnMainThread(action);
+			}
+		}
+
 		public Client.ITreeListNode[] CurrentSelectedNodes
 		{
 			get { return navigation.CurrentSelectedNodes ?? new Client.ITreeListNode[0]; }

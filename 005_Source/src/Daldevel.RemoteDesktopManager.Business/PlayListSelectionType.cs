@@ -1,0 +1,12 @@
+// PlayListSelectionType: the entries a new play list starts with.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public enum PlayListSelectionType
+	{
+		/// <summary>The session entries selected in the navigation.</summary>
+		Favorites,
+
+		/// <summary>The sessions open in tabs.</summary>
+		Opened,
+	}
+}

@@ -1,0 +1,18 @@
+// Log: the short form the managers write errors to the application log with (LogManager).
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static class Log
+	{
+		public static void Error(Exception exception)
+		{
+			LogManager.LogError(exception);
+		}
+
+		public static void Error(string message)
+		{
+			LogManager.LogError(message);
+		}
+	}
+}
