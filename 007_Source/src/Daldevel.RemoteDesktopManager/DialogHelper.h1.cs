@@ -1,4 +1,5 @@
-// DialogHelper: the message shown when the security refuses an action (the groups the user may not change, else access denied).
+// DialogHelper: the message shown when the security refuses an action (the groups the user may not change, else access
+// denied); the folder panel opening in a given directory.
 using Daldevel.RemoteDesktopManager.Business;
 using Client;
 
@@ -9,6 +10,12 @@ namespace Daldevel.RemoteDesktopManager
 		public static void ShowPermissionError(CanSaveResult result)
 		{
 			UIHelper.ShowCanSaveReasonMessage(result);
+		}
+
+		/// <summary>Chooses folders, the panel opening in the directory given (when one is).</summary>
+		public static void ShowOpenDirectoryPanel(bool allowsMultipleSelection, bool canCreateDirectories, System.Action<string[]> directoriesSelected, string directory, bool asynchronous)
+		{
+			ShowOpenPanel(null, allowsMultipleSelection, canCreateDirectories, true, false, directory, directoriesSelected, asynchronous);
 		}
 	}
 }
