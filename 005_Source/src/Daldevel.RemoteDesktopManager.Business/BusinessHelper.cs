@@ -6,7 +6,7 @@ using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public static class BusinessHelper
+	public static partial class BusinessHelper
 	{
 		/// <summary>The memory of this process in MB.</summary>
 		public static long CurrentMemoryUsage

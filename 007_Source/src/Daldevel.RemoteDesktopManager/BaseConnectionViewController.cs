@@ -11,7 +11,7 @@ using Foundation;
 namespace Daldevel.RemoteDesktopManager
 {
 	[Register("BaseConnectionViewController")]
-	public class BaseConnectionViewController : BaseViewController
+	public partial class BaseConnectionViewController : BaseViewController
 	{
 		#region Fields
 

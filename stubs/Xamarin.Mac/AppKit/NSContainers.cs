@@ -35,6 +35,8 @@ namespace AppKit
 
 		public virtual NSColor BorderColor { get; set; }
 
+		public virtual CGSize ContentViewMargins { get; set; } = new CGSize (5, 5);
+
 		public virtual NSView ContentView {
 			get => contentView;
 			set {

@@ -650,6 +650,8 @@ namespace AppKit
 		public virtual NSControlSize ControlSize { get; set; }
 
 		public virtual NSFormatter Formatter { get; set; }
+
+		public virtual NSMenu Menu { get; set; }
 	}
 
 	public partial class NSActionCell : NSCell

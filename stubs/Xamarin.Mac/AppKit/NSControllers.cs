@@ -440,6 +440,14 @@ namespace AppKit
 
 		public virtual NSIndexPath [] SelectionIndexPaths => selection.ToArray ();
 
+		public virtual bool SetSelectionIndexPath (NSIndexPath indexPath) => SetSelectionIndexPaths (indexPath != null ? new [] { indexPath } : new NSIndexPath [0]);
+
+		public virtual bool SetSelectionIndexPaths (NSIndexPath [] indexPaths)
+		{
+			SetSelection ((indexPaths ?? new NSIndexPath [0]).Where (p => p != null));
+			return true;
+		}
+
 		/// <summary>Adds an object at the top level.</summary>
 		public virtual void AddObject (NSObject obj)
 		{

@@ -289,6 +289,27 @@ namespace AppKit
 
 		public virtual CGRect RectForRow (nint row) => new CGRect (0, row * (RowHeight + IntercellSpacing.Height), Frame.Width, RowHeight);
 
+		// rowAtPoint: the row under a point of the view, -1 if none.
+		public virtual nint GetRow (CGPoint point)
+		{
+			var pitch = RowHeight + IntercellSpacing.Height;
+			if (point.Y < 0 || pitch <= 0)
+				return -1;
+			var row = (nint) (long) Math.Floor ((double) (point.Y / pitch));
+			return row < RowCount ? row : -1;
+		}
+
+		// frameOfCellAtColumn:row: the columns side by side, each as wide as it is set.
+		public virtual CGRect GetCellFrame (nint column, nint row)
+		{
+			var rowRect = RectForRow (row);
+			nfloat x = 0;
+			for (var i = 0; i < column && i < columns.Count; i++)
+				x += columns [i].Width + IntercellSpacing.Width;
+			var width = column >= 0 && column < columns.Count ? columns [(int) column].Width : 0;
+			return new CGRect (x, rowRect.Y, width, rowRect.Height);
+		}
+
 		public virtual void ScrollRowToVisible (nint row) { }
 	}
 

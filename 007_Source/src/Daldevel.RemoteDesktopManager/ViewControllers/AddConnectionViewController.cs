@@ -10,7 +10,7 @@ using Daldevel.RemoteDesktopManager.Business;
 namespace Daldevel.RemoteDesktopManager
 {
 	[Register("AddConnectionViewController")]
-	public class AddConnectionViewController : BaseViewController
+	public partial class AddConnectionViewController : BaseViewController
 	{
 		#region Constructors
 

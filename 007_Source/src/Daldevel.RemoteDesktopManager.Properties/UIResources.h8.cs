@@ -1,0 +1,9 @@
+// Stands in for the localized user interface strings: the ones of helper h8's dialogs.
+
+namespace Daldevel.RemoteDesktopManager.Properties
+{
+    public static partial class UIResources
+    {
+        public static string SelectGroupController_Root => "Root";
+    }
+}

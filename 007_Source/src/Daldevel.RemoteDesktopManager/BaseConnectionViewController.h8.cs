@@ -1,0 +1,17 @@
+// Base of an entry's general page: whether the edited entry is a template (the page then edits the template's name and skips the entry checks).
+using System;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public partial class BaseConnectionViewController
+	{
+		/// <summary>The edited entry is a template.</summary>
+		public bool IsTemplateMode
+		{
+			get
+			{
+				return ConnectionModel != null && ConnectionModel.IsTemplate;
+			}
+		}
+	}
+}
