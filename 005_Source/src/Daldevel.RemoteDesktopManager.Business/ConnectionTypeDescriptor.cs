@@ -25,6 +25,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         public ConnectionType ConnectionType { get; private set; }
 
+        public object TypeValue
+        {
+            get { return ConnectionType; }
+        }
+
         private readonly string _name;
 
         public virtual string Name

@@ -34,6 +34,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         public DocumentConnectionType ConnectionType { get; private set; }
 
+        public object TypeValue
+        {
+            get { return ConnectionType; }
+        }
+
         public string Name { get; private set; }
 
         public virtual string SubType

@@ -274,16 +274,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 		None,
 	}
 
-	public enum ContactTypeDescriptor
-	{
-		ConnectionSubTypeValues,
-		ConnectionType,
-		GetLargeImage,
-		GetSmallImage,
-		SubType,
-		ToContactConnectionType,
-	}
-
 	public enum CredentialCopyOptionMode
 	{
 		NoCredential,

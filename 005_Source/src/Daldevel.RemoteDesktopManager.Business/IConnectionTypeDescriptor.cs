@@ -12,6 +12,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         string TypeID { get; }
 
+        /// <summary>The type's value in its own enumeration (ConnectionType, DocumentConnectionType, ContactConnectionType...).</summary>
+        object TypeValue { get; }
+
         int SortPriority { get; }
 
         IEnumerable<string> ConnectionSubTypeValues { get; }

@@ -5,6 +5,7 @@ namespace Daldevel.RemoteDesktopManager
 	using Client;
 	using Daldevel.RemoteDesktopManager.Business;
 	using Daldevel.RemoteDesktopManager.Services;
+	using Daldevel.Utils;
 	using Foundation;
 
 	[ViewForConnectionType((ConnectionType)92)]

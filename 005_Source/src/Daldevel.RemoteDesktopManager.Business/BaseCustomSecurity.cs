@@ -1,0 +1,12 @@
+// The rights a user's security settings grant beyond the entries' own permissions (kept with the user's custom security).
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	using System;
+
+	[Serializable]
+	public class BaseCustomSecurity
+	{
+		/// <summary>The user may see the logs of every user (the global logs), not only his own.</summary>
+		public bool CanViewGlobalLogs { get; set; }
+	}
+}

@@ -1,0 +1,35 @@
+// The general page of a credential entry (and of the credentials embedded in another entry): the entry's credential model.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Client;
+using Daldevel.RemoteDesktopManager.Business;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("ConnectionCredentialsViewController")]
+	[ViewForConnectionType(ConnectionType.Credential)]
+	public class ConnectionCredentialsViewController : BaseConnectionViewController
+	{
+		#region Constructors
+
+		public ConnectionCredentialsViewController(IntPtr handle)
+			: base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public ConnectionCredentialsViewController(NSCoder coder)
+			: base(coder)
+		{
+		}
+
+		public ConnectionCredentialsViewController(Connection connection)
+			: base(connection, "ConnectionCredentialsViewController", NSBundle.MainBundle)
+		{
+		}
+
+		#endregion
+	}
+}
