@@ -8,7 +8,7 @@ using Foundation;
 namespace Daldevel.RemoteDesktopManager
 {
 	[Register("BaseSettingsViewController")]
-	public class BaseSettingsViewController : BaseViewController
+	public partial class BaseSettingsViewController : BaseViewController
 	{
 		#region Fields
 
