@@ -3,6 +3,7 @@ using System;
 using AppKit;
 using CoreGraphics;
 using Foundation;
+using Daldevel;
 
 namespace Client
 {
@@ -61,7 +62,21 @@ namespace Client
 			}
 		}
 
-		public NSImage Image
+		/// <summary>The image, as the app's images (IImage) are given.</summary>
+		public Core.Graphics.IImage Image
+		{
+			get
+			{
+				return _imageView.Image == null ? null : new Daldevel.Drawing.Image(_imageView.Image);
+			}
+			set
+			{
+				_imageView.Image = value.ToNSImage();
+			}
+		}
+
+		/// <summary>The same image as <see cref="Image"/>, as an NSImage.</summary>
+		public NSImage NSImage
 		{
 			get
 			{
@@ -70,19 +85,6 @@ namespace Client
 			set
 			{
 				_imageView.Image = value;
-			}
-		}
-
-		/// <summary>The same image as <see cref="Image"/>.</summary>
-		public NSImage NSImage
-		{
-			get
-			{
-				return Image;
-			}
-			set
-			{
-				Image = value;
 			}
 		}
 

@@ -12,7 +12,7 @@ using AppKit;
 namespace Daldevel.RemoteDesktopManager
 {
     [Register("ConnectionHistoryViewController")]
-    public class ConnectionHistoryViewController: Client.BaseViewController
+    public partial class ConnectionHistoryViewController: Client.BaseViewController
 	{
         private bool _canCompare;
         private Client.Scaffolds.ConnectionHistoryEntityModel _currentConnectionHistory;
