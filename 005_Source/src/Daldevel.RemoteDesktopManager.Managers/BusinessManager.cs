@@ -7,6 +7,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public static IEncryptionService EncryptionService => Kernel.EncryptionService;
 
+		public static IImageService ImageService => Kernel.ImageService;
+
 		public static IOptionService OptionService => Kernel.OptionService;
 
 		// Set by the client at start: how a security provider is configured on this platform.

@@ -61,6 +61,12 @@ namespace Daldevel.RemoteDesktopManager.Services
 			}
 		}
 
+		public int GetImageIndex(Connection connection)
+		{
+			var descriptor = ConnectionTypeManager.Find(connection);
+			return descriptor == null ? -1 : Array.IndexOf(ConnectionTypeManager.Descriptors, descriptor);
+		}
+
 		public IImage GetDefaultLargeImage(ConnectionType connectionType, string connectionSubType)
 		{
 			var descriptor = ConnectionTypeManager.Find(connectionType, connectionSubType);

@@ -12,5 +12,8 @@ namespace Daldevel.RemoteDesktopManager
 		IImage GetDefaultLargeImage(GroupConnectionType connectionType, string connectionSubType);
 		IImage GetDefaultLargeImage(VPNApplication connectionType, string connectionSubType);
 		IImage GetLargeImage(Connection connection);
+
+		/// <summary>The index in SmallImageList of the image of the entry's type; -1 when its type has none.</summary>
+		int GetImageIndex(Connection connection);
 	}
 }

@@ -8,12 +8,14 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Services;
 using Foundation;
+using MainWindowController = global::RemoteDesktopManager.MainWindowController;
+using AllConnectionView = Daldevel.RemoteDesktopManager.ConnectionListViewController;
 
 namespace Daldevel.RemoteDesktopManager
 {
 
     [Register("NavigationEntryStateViewController")]
-    public class NavigationEntryStateViewController : BaseViewController
+    public partial class NavigationEntryStateViewController : BaseViewController
     {
 
 

@@ -1,0 +1,13 @@
+// ActionManager: checking an entry in by hand (not on the close of its session).
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static partial class ActionManager
+	{
+		public static void CheckIn(Connection connection)
+		{
+			CheckIn(connection, false);
+		}
+	}
+}
