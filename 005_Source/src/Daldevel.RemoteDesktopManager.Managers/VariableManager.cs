@@ -4,7 +4,7 @@ using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-	public static class VariableManager
+	public static partial class VariableManager
 	{
 		/// <summary>
 		/// A copy of the entry whose values have their variables replaced; level is the depth of the entry under the one exported.
