@@ -174,9 +174,10 @@ namespace AppKit
 		[Export ("selectedObjects")]
 		NSArray SelectedObjectsArray () => NSArray.FromNSObjects (SelectedObjects);
 
-		public virtual nuint SelectionIndex {
-			get => selection.Count > 0 ? selection.Min : (nuint) (ulong) NSRange.NotFound;
-			set => Select (new [] { value });
+		// As the classic binding has it: a 64-bit index (a nuint converts to it, and so does a ulong).
+		public virtual ulong SelectionIndex {
+			get => selection.Count > 0 ? (ulong) selection.Min : (ulong) NSRange.NotFound;
+			set => Select (new [] { (nuint) value });
 		}
 
 		public virtual NSIndexSet SelectionIndexes {
