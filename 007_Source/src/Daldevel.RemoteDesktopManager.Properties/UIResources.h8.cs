@@ -5,5 +5,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
     public static partial class UIResources
     {
         public static string SelectGroupController_Root => "Root";
+        public static string ReportItemTypeListViewModel_AllReports => "All reports";
+        public static string ReportItemTypeListViewModel_CustomizableReports => "Customizable reports";
     }
 }
