@@ -174,9 +174,10 @@ namespace AppKit
 		[Export ("selectedObjects")]
 		NSArray SelectedObjectsArray () => NSArray.FromNSObjects (SelectedObjects);
 
-		public virtual nuint SelectionIndex {
-			get => selection.Count > 0 ? selection.Min : (nuint) (ulong) NSRange.NotFound;
-			set => Select (new [] { value });
+		// As the classic binding has it: a 64-bit index (a nuint converts to it, and so does a ulong).
+		public virtual ulong SelectionIndex {
+			get => selection.Count > 0 ? (ulong) selection.Min : (ulong) NSRange.NotFound;
+			set => Select (new [] { (nuint) value });
 		}
 
 		public virtual NSIndexSet SelectionIndexes {
@@ -439,6 +440,14 @@ namespace AppKit
 		public virtual NSIndexPath SelectionIndexPath => selection.FirstOrDefault ();
 
 		public virtual NSIndexPath [] SelectionIndexPaths => selection.ToArray ();
+
+		public virtual bool SetSelectionIndexPath (NSIndexPath indexPath) => SetSelectionIndexPaths (indexPath != null ? new [] { indexPath } : new NSIndexPath [0]);
+
+		public virtual bool SetSelectionIndexPaths (NSIndexPath [] indexPaths)
+		{
+			SetSelection ((indexPaths ?? new NSIndexPath [0]).Where (p => p != null));
+			return true;
+		}
 
 		/// <summary>Adds an object at the top level.</summary>
 		public virtual void AddObject (NSObject obj)
