@@ -245,6 +245,39 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public DateTime ModifiedDate { get; set; }
 
 		public bool IsDeleted { get; set; }
+
+		/// <summary>The entry as edited offline (its OfflineAction tells add, edit or delete).</summary>
+		public Connection Offline { get; set; }
+
+		/// <summary>The entry as it is now in the live data source; null when it isn't there.</summary>
+		public Connection Live { get; set; }
+
+		/// <summary>The entry as it was before the offline edit.</summary>
+		public Connection Original { get; set; }
+
+		/// <summary>Whether the offline change is sent (true), dropped (false) or still undecided (null).</summary>
+		public bool? Accept { get; set; }
+
+		public string OfflineXml => ToXml(this.Offline);
+
+		public string LiveXml => ToXml(this.Live);
+
+		public string OriginalXml => ToXml(this.Original);
+
+		private static string ToXml(Connection connection)
+		{
+			if (connection == null)
+			{
+				return null;
+			}
+
+			var serializer = new System.Xml.Serialization.XmlSerializer(typeof(Connection));
+			using (var writer = new System.IO.StringWriter())
+			{
+				serializer.Serialize(writer, connection);
+				return writer.ToString();
+			}
+		}
 	}
 
 	/// <summary>A virtual machine of an AWS account.</summary>
