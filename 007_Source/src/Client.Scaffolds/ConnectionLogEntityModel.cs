@@ -15,6 +15,9 @@ namespace Client.Scaffolds
 
 		public ConnectionLogEntity ConnectionLogEntity { get; private set; }
 
+		[Export("ConnectionID")]
+		public string ConnectionID => this.ConnectionLogEntity.ConnectionID?.ToString();
+
 		[Export("ConnectionName")]
 		public string ConnectionName => this.ConnectionLogEntity.ConnectionName;
 

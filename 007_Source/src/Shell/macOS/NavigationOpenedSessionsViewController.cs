@@ -282,7 +282,7 @@ namespace Daldevel.RemoteDesktopManager
 
                 var indiceSet = acListGlobal.SelectionIndexes;
                 var items = new List<ConnectionLogEntity>();
-                for (var index = 0; index < indiceSet.Count; index++)
+                for (var index = 0; index < (int)indiceSet.Count; index++)
                 {
                     items.Add(((ConnectionLogEntityModel)acListGlobal.ArrangedObjects()[indiceSet.ElementAt(index)]).ConnectionLogEntity);
                 }
@@ -338,7 +338,7 @@ namespace Daldevel.RemoteDesktopManager
 
                 var indiceSet = ListModel.SelectionIndexes;
                 var items = new List<DataRow>();
-                for (var index = 0; index < indiceSet.Count; index++)
+                for (var index = 0; index < (int)indiceSet.Count; index++)
                 {
                     var rowIndex = (int)indiceSet.ElementAt(index);
                     items.Add(ListModel.RowsReadOnly.ElementAt(rowIndex));
@@ -367,7 +367,7 @@ namespace Daldevel.RemoteDesktopManager
             if (this.acListGlobal.SelectedObjects.Any())
             {
                 var indices = acListGlobal.SelectionIndexes;
-                for (var index = 0; index < indices.Count; index++)
+                for (var index = 0; index < (int)indices.Count; index++)
                 {
                     selected.Add((ConnectionLogEntityModel)acListGlobal.ArrangedObjects()[(int)indices.ElementAt(index)]);
                 }
