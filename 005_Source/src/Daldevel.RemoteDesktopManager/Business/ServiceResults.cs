@@ -176,5 +176,10 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public bool Response { get; set; }
 
 		public string Message { get; set; }
+
+		/// <summary>The API key and secret the server gives the signed-in user, to ask for access tokens.</summary>
+		public string Key { get; set; }
+
+		public string Secret { get; set; }
 	}
 }

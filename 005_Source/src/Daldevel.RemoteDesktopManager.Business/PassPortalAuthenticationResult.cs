@@ -1,0 +1,14 @@
+// The answer of a Passportal server to a request for an access token: the token and the user it was given to.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class PassPortalAuthenticationResult
+	{
+		public bool Response { get; set; }
+
+		public string Message { get; set; }
+
+		public string Token { get; set; }
+
+		public int UserId { get; set; }
+	}
+}

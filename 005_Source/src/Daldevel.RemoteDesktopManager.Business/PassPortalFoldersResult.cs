@@ -1,0 +1,12 @@
+// The folders of the clients' vaults on a Passportal server.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class PassPortalFoldersResult
+	{
+		public bool Response { get; set; }
+
+		public string Message { get; set; }
+
+		public PassPortalFolder[] Folders { get; set; }
+	}
+}
