@@ -160,6 +160,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		public virtual void DeleteHandbookPageHistory(ConnectionHandbookPageHistory history)
 		{
 		}
+
+		/// <summary>Keeps the pages as the whole handbook of the entry (a source that keeps none drops them).</summary>
+		public virtual void SaveHandbookPages(Connection connection, ConnectionHandbookPage[] pages)
+		{
+		}
 	}
 
 	/// <summary>Handbook pages kept in the data source's database.</summary>

@@ -1,10 +1,22 @@
-// ConnectionManager (focus): brings forward the tab of an opened entry.
+// ConnectionManager (focus): brings forward the tab of an opened entry, and tells the views that the current entry changes.
+using System;
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public static partial class ConnectionManager
 	{
+		/// <summary>
+		/// The entry the user works on is about to change (another one is selected in the navigation): the views that
+		/// edit it save or drop their changes.
+		/// </summary>
+		public static event Action CurrentConnectionChanged;
+
+		public static void OnCurrentConnectionChanged()
+		{
+			CurrentConnectionChanged?.Invoke();
+		}
+
 		/// <summary>
 		/// Selects the tab opened on the entry; nothing happens when the entry has no opened tab.
 		/// </summary>
