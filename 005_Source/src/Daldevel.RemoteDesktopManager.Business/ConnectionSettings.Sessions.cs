@@ -1258,7 +1258,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string PasswordComplexityId { get; set; } = string.Empty;
 
-		public string PasswordComplexityUsageOverride { get; set; } = string.Empty;
+		public PasswordComplexityUsage PasswordComplexityUsageOverride { get; set; }
 	}
 
 	[Serializable]

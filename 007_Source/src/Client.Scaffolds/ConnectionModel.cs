@@ -380,10 +380,10 @@ namespace Client.Scaffolds
 
 		[Export("PinEmbeddedMode")]
 		[Export("pinEmbeddedMode")]
-		public DefaultBoolean PinEmbeddedMode
+		public bool PinEmbeddedMode
 		{
-			get { return this.Connection.PinEmbeddedMode; }
-			set { this.Change("PinEmbeddedMode", () => this.Connection.PinEmbeddedMode = value); }
+			get { return this.Connection.PinEmbeddedMode == DefaultBoolean.True; }
+			set { this.Change("PinEmbeddedMode", () => this.Connection.PinEmbeddedMode = value ? DefaultBoolean.True : DefaultBoolean.False); }
 		}
 
 		[Export("ProxyServer")]

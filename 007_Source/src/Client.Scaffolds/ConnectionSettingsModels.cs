@@ -54,10 +54,10 @@ namespace Client.Scaffolds
 
 		[Export("Expiration")]
 		[Export("expiration")]
-		public DateTime? Expiration
+		public NSDate Expiration
 		{
-			get { return this.ConnectionMetaInformation.Expiration; }
-			set { this.Change("Expiration", () => this.ConnectionMetaInformation.Expiration = value); }
+			get { return this.ConnectionMetaInformation.Expiration?.ToNSDate(); }
+			set { this.Change("Expiration", () => this.ConnectionMetaInformation.Expiration = value == null ? (DateTime?)null : value.ToDateTime()); }
 		}
 
 		[Export("FirstName")]

@@ -1,0 +1,29 @@
+// ConnectionModel (security group): the security group of the entry as a pop-up of groups binds it; its Tag is the group's ID.
+namespace Client.Scaffolds
+{
+	using Foundation;
+
+	public partial class ConnectionModel
+	{
+		private ListItem securityGroup;
+
+		[Export("SecurityGroup")]
+		[Export("securityGroup")]
+		public ListItem SecurityGroup
+		{
+			get
+			{
+				if (this.securityGroup == null)
+				{
+					this.securityGroup = new ListItem(this.Connection.SecurityGroupName, this.Connection.SecurityGroup.ToString(), 0);
+				}
+
+				return this.securityGroup;
+			}
+			set
+			{
+				this.Change("SecurityGroup", () => this.securityGroup = value);
+			}
+		}
+	}
+}
