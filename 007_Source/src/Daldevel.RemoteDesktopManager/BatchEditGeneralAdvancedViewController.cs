@@ -1,0 +1,40 @@
+// The advanced section of the batch edit: opening more than once, the user name format.
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("BatchEditGeneralAdvancedViewController")]
+	public class BatchEditGeneralAdvancedViewController : BaseBatchEditGeneralViewController
+	{
+		private bool overrideAllowOpenMultiple;
+		private bool overrideUsernameFormat;
+
+		public BatchEditGeneralAdvancedViewController(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public BatchEditGeneralAdvancedViewController(NSCoder coder) : base(coder)
+		{
+		}
+
+		public BatchEditGeneralAdvancedViewController() : base(nameof(BatchEditGeneralAdvancedViewController))
+		{
+		}
+
+		[Export("overrideAllowOpenMultiple")]
+		public bool OverrideAllowOpenMultiple
+		{
+			get { return this.overrideAllowOpenMultiple; }
+			set { this.SetOverride(ref this.overrideAllowOpenMultiple, value, "overrideAllowOpenMultiple"); }
+		}
+
+		[Export("overrideUsernameFormat")]
+		public bool OverrideUsernameFormat
+		{
+			get { return this.overrideUsernameFormat; }
+			set { this.SetOverride(ref this.overrideUsernameFormat, value, "overrideUsernameFormat"); }
+		}
+	}
+}

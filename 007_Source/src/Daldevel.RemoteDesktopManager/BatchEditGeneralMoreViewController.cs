@@ -1,0 +1,57 @@
+// The More section of the batch edit: description, keywords, expiration.
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("BatchEditGeneralMoreViewController")]
+	public class BatchEditGeneralMoreViewController : BaseBatchEditGeneralViewController
+	{
+		private bool overrideDescription;
+		private bool overrideKeywords;
+		private bool overrideExpiration;
+		private bool expires = true;
+
+		public BatchEditGeneralMoreViewController(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public BatchEditGeneralMoreViewController(NSCoder coder) : base(coder)
+		{
+		}
+
+		public BatchEditGeneralMoreViewController() : base(nameof(BatchEditGeneralMoreViewController))
+		{
+		}
+
+		[Export("overrideDescription")]
+		public bool OverrideDescription
+		{
+			get { return this.overrideDescription; }
+			set { this.SetOverride(ref this.overrideDescription, value, "overrideDescription"); }
+		}
+
+		[Export("overrideKeywords")]
+		public bool OverrideKeywords
+		{
+			get { return this.overrideKeywords; }
+			set { this.SetOverride(ref this.overrideKeywords, value, "overrideKeywords"); }
+		}
+
+		[Export("overrideExpiration")]
+		public bool OverrideExpiration
+		{
+			get { return this.overrideExpiration; }
+			set { this.SetOverride(ref this.overrideExpiration, value, "overrideExpiration"); }
+		}
+
+		/// <summary>True to give the entries the expiration date; false to take their expiration off.</summary>
+		[Export("expires")]
+		public bool Expires
+		{
+			get { return this.expires; }
+			set { this.SetOverride(ref this.expires, value, "expires"); }
+		}
+	}
+}
