@@ -1,15 +1,10 @@
-// NavigationOpenedSessionsViewController (loading): fills the list of the chosen source, and tells in which view the main window is.
+// NavigationOpenedSessionsViewController (loading): fills the list of the chosen source.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager
 {
     public partial class NavigationOpenedSessionsViewController
     {
-        /// <summary>
-        /// Which list the navigation of the main window shows.
-        /// </summary>
-        public ViewMode ViewMode => App.ViewMode;
-
         /// <summary>
         /// Loads again the list of the chosen source: the sessions of this application, the opened sessions of the
         /// data source's log, or its state entries.
