@@ -1,0 +1,28 @@
+// NavigationOpenedSessionsViewController (loading): fills the list of the chosen source.
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager
+{
+    public partial class NavigationOpenedSessionsViewController
+    {
+        /// <summary>
+        /// Loads again the list of the chosen source: the sessions of this application, the opened sessions of the
+        /// data source's log, or its state entries.
+        /// </summary>
+        public void LoadOpenedConnections()
+        {
+            switch (OpenedConnectionSource)
+            {
+                case OpenedConnectionSource.Session:
+                    UpdateEntries();
+                    break;
+                case OpenedConnectionSource.Log:
+                    UpdateEntriesGlobal();
+                    break;
+                case OpenedConnectionSource.State:
+                    _stateEntryViewController?.LoadStateConnections();
+                    break;
+            }
+        }
+    }
+}
