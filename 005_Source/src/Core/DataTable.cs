@@ -82,6 +82,13 @@ namespace Core
 			return column;
 		}
 
+		public DataColumn Add(string columnName, Type dataType)
+		{
+			var column = new DataColumn(columnName, dataType);
+			Add(column);
+			return column;
+		}
+
 		public DataColumn this[string columnName]
 		{
 			get { return this.FirstOrDefault(c => string.Equals(c.ColumnName, columnName, StringComparison.OrdinalIgnoreCase)); }

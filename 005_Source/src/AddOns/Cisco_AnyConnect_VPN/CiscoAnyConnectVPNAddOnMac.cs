@@ -129,7 +129,7 @@ namespace RemoteDesktopManager.AddOn
 
             if (error != null)
             {
-                string errorMessage = error.ValueForKey(Client.FoundationConstants.NSAppleScriptErrorBriefMessage).ToString();
+                string errorMessage = error.ValueForKey(global::Client.FoundationConstants.NSAppleScriptErrorBriefMessage).ToString();
                 UIService.ShowErrorMessage(errorMessage);
             }
 
@@ -277,7 +277,7 @@ namespace RemoteDesktopManager.AddOn
 
             if (error != null)
             {
-                string errorMessage = error.ValueForKey(Client.FoundationConstants.NSAppleScriptErrorBriefMessage).ToString();
+                string errorMessage = error.ValueForKey(global::Client.FoundationConstants.NSAppleScriptErrorBriefMessage).ToString();
                 UIService.ShowErrorMessage(errorMessage);
             }
             return null;

@@ -1,0 +1,14 @@
+// RDPGatewayCredentialsSource: how the credentials of an RD Gateway are obtained ("gatewaycredentialssource" of a
+// .rdp file, whose number each value carries).
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public enum RDPGatewayCredentialsSource
+	{
+		AskForPassword = 0,
+		SmartCard = 1,
+		CurrentUser = 2,
+		Basic = 3,
+		SelectLater = 4,
+		Cookie = 5,
+	}
+}
