@@ -12,49 +12,85 @@ namespace Core.Graphics
 		}
 
 		public ImageCollection Images { get; private set; }
+	}
 
-		public class ImageCollection
+	public class ImageCollection
+	{
+		private readonly List<IImage> images = new List<IImage>();
+
+		public int Count
 		{
-			private readonly List<IImage> images = new List<IImage>();
+			get { return this.images.Count; }
+		}
 
-			public int Count
+		public IImage this[int index]
+		{
+			get { return index >= 0 && index < this.images.Count ? this.images[index] : null; }
+			set { this.images[index] = value; }
+		}
+
+		/// <summary>
+		/// The image of this name; null when none has it.
+		/// </summary>
+		public IImage this[string key]
+		{
+			get { return this[this.IndexOfKey(key)]; }
+		}
+
+		public void Add(IImage image, Func<IImage, IImage> modifier)
+		{
+			this.images.Add(modifier != null && image != null ? modifier(image) : image);
+		}
+
+		public void AddRange(IImage[] images, Func<IImage, IImage> modifier)
+		{
+			foreach (var image in images)
 			{
-				get { return this.images.Count; }
+				this.Add(image, modifier);
 			}
+		}
 
-			public IImage this[int index]
+		/// <summary>
+		/// Adds the images, each passed through the modifiers in turn.
+		/// </summary>
+		public void AddRange(IImage[] images, Func<IImage, IImage>[] modifiers)
+		{
+			foreach (var image in images)
 			{
-				get { return index >= 0 && index < this.images.Count ? this.images[index] : null; }
-				set { this.images[index] = value; }
-			}
-
-			public void Add(IImage image, Func<IImage, IImage> modifier)
-			{
-				this.images.Add(modifier != null && image != null ? modifier(image) : image);
-			}
-
-			public void AddRange(IImage[] images, Func<IImage, IImage> modifier)
-			{
-				foreach (var image in images)
+				var modified = image;
+				if (modifiers != null)
 				{
-					this.Add(image, modifier);
+					foreach (var modifier in modifiers)
+					{
+						if (modifier != null && modified != null)
+						{
+							modified = modifier(modified);
+						}
+					}
 				}
-			}
 
-			public void Clear()
-			{
-				this.images.Clear();
+				this.images.Add(modified);
 			}
+		}
 
-			public bool ContainsKey(string key)
-			{
-				return this.IndexOfKey(key) >= 0;
-			}
+		public void Clear()
+		{
+			this.images.Clear();
+		}
 
-			public int IndexOfKey(string key)
-			{
-				return this.images.FindIndex(image => image != null && string.Equals(image.ImageName, key, StringComparison.OrdinalIgnoreCase));
-			}
+		public bool ContainsKey(string key)
+		{
+			return this.IndexOfKey(key) >= 0;
+		}
+
+		public int IndexOf(IImage image)
+		{
+			return this.images.IndexOf(image);
+		}
+
+		public int IndexOfKey(string key)
+		{
+			return this.images.FindIndex(image => image != null && string.Equals(image.ImageName, key, StringComparison.OrdinalIgnoreCase));
 		}
 	}
 }

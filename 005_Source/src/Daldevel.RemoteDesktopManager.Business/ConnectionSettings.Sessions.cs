@@ -1310,11 +1310,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		public bool AutomaticSync { get; set; }
 
-		public bool ConnectionSubType { get; set; }
+		public string ConnectionSubType { get; set; } = string.Empty;
 
 		public bool IsSilent { get; set; }
 
-		public string SyncType { get; set; }
+		public SyncConnectionType SyncType { get; set; }
 	}
 
 	[Serializable]
@@ -1460,15 +1460,15 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		public bool AlwaysRequireHost { get; set; }
 
-		public string ApplicationToolConnectionType { get; set; }
+		public ApplicationToolConnectionType ApplicationToolConnectionType { get; set; }
 
 		public bool AutomaticallyOpenTargetConnection { get; set; }
 
 		public bool CloseTargetConnectionAfterExecution { get; set; }
 
-		public bool ConnectionSubType { get; set; }
+		public string ConnectionSubType { get; set; } = string.Empty;
 
-		public ConnectionType ConnectionType { get; set; }
+		public SessionToolConnectionType ConnectionType { get; set; }
 
 		public bool IntelAMTIsSupported { get; set; }
 

@@ -121,6 +121,9 @@ namespace AppKit
 
 		public virtual NSObject Copy () => new NSImage (Size) { Data = Data, CGImage = CGImage, Template = Template };
 
+		/// <summary>The image as TIFF data: here the bytes it was made from (no encoder); empty for an image only drawn.</summary>
+		public virtual NSData AsTiff () => Data ?? NSData.FromArray (new byte [0]);
+
 		public virtual void LockFocus () { }
 
 		public virtual void UnlockFocus () { }

@@ -10,6 +10,7 @@ namespace CoreImage
 	{
 		internal readonly bool [,] modules;
 		internal readonly CGAffineTransform transform;
+		internal readonly CGImage cgImage;
 
 		internal CIImage (bool [,] modules, CGAffineTransform transform)
 		{
@@ -17,8 +18,18 @@ namespace CoreImage
 			this.transform = transform;
 		}
 
+		public CIImage (CGImage image)
+		{
+			cgImage = image;
+			transform = CGAffineTransform.MakeIdentity ();
+		}
+
+		public static CIImage FromCGImage (CGImage image) => image == null ? null : new CIImage (image);
+
 		public CGRect Extent {
 			get {
+				if (cgImage != null)
+					return new CGRect (0, 0, cgImage.Width, cgImage.Height);
 				var w = modules.GetLength (0);
 				var h = modules.GetLength (1);
 				var p0 = transform.TransformPoint (new CGPoint (0, 0));
@@ -32,6 +43,8 @@ namespace CoreImage
 		/// <summary>Renders the image into a bitmap of its extent (each module scaled by the transform).</summary>
 		public CGImage ToCGImage ()
 		{
+			if (cgImage != null)
+				return cgImage;
 			var e = Extent;
 			int w = Math.Max (1, (int) Math.Round ((double) e.Width)), h = Math.Max (1, (int) Math.Round ((double) e.Height));
 			using (var cs = CGColorSpace.CreateDeviceRGB ())

@@ -250,5 +250,26 @@ namespace Daldevel.RemoteDesktopManager.Business.VPNTypeDescriptors
 			: base(connectionType, name, imageName)
 		{
 		}
+
+		/// <summary>The VPN application this type opens (its connection type).</summary>
+		public VPNApplication Application
+		{
+			get { return ConnectionType; }
+		}
+
+		public string ApplicationSubType
+		{
+			get { return SubType; }
+		}
+
+		public IImage SmallImage
+		{
+			get { return DefaultSmallImage; }
+		}
+
+		public IImage LargeImage
+		{
+			get { return DefaultLargeImage; }
+		}
 	}
 }
