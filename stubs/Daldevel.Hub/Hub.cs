@@ -11,11 +11,33 @@ namespace Daldevel.Hub.Interoperability.Entities.Entries
 		/// <summary>The key of the entry's kind (credential, secret, ...).</summary>
 		public string EntryDefinitionKey { get; set; }
 
-		public Guid VaultId { get; set; }
+		public Guid VaultID { get; set; }
+
+		public Guid VaultId
+		{
+			get { return VaultID; }
+			set { VaultID = value; }
+		}
 
 		public string Name { get; set; }
 
 		public string Group { get; set; }
+
+		public string Description { get; set; }
+
+		public string[] Tags { get; set; } = new string[0];
+
+		/// <summary>The user name, password and domain the entry signs in with.</summary>
+		public HubEntryCredential Credential { get; set; } = new HubEntryCredential();
+	}
+
+	public class HubEntryCredential
+	{
+		public string Username { get; set; }
+
+		public string Password { get; set; }
+
+		public string Domain { get; set; }
 	}
 }
 

@@ -176,6 +176,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public DataEntryConnectionType DataEntryConnectionType { get; set; }
 
 		public string SubConnectionType { get; set; } = string.Empty;
+
+		/// <summary>The alarm codes of an alarm type.</summary>
+		public DataEntryAlarmValue[] AlarmValues { get; set; }
 	}
 
 	public partial class DocumentConnection

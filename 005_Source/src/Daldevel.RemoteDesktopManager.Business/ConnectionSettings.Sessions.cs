@@ -358,7 +358,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public WebBrowserApplication BrowserApplication { get; set; }
 
-		public string BrowserExtensionLinkerCompareTypeWeb { get; set; } = string.Empty;
+		public BrowserExtensionLinkerCompareType BrowserExtensionLinkerCompareTypeWeb { get; set; }
 
 		public WebBrowserSubApplication BrowserSubApplication { get; set; }
 
@@ -426,7 +426,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string Email { get; set; } = string.Empty;
 
-		public string EmailIMAPAuthentication { get; set; } = string.Empty;
+		public int EmailIMAPAuthentication { get; set; }
 
 		public string EmailIMAPHostName { get; set; } = string.Empty;
 
@@ -438,7 +438,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string EmailIMAPUserName { get; set; } = string.Empty;
 
-		public string EmailPOP3Authentication { get; set; } = string.Empty;
+		public int EmailPOP3Authentication { get; set; }
 
 		public string EmailPOP3HostName { get; set; } = string.Empty;
 
@@ -452,7 +452,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string EmailSMIME { get; set; } = string.Empty;
 
-		public string EmailSMTPAuthentication { get; set; } = string.Empty;
+		public int EmailSMTPAuthentication { get; set; }
 
 		public string EmailSMTPHostName { get; set; } = string.Empty;
 
@@ -482,7 +482,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string PassportFirstName { get; set; } = string.Empty;
 
-		public string PassportGender { get; set; } = string.Empty;
+		public int PassportGender { get; set; }
 
 		public string PassportLastName { get; set; } = string.Empty;
 
@@ -568,7 +568,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string WalletSocialSecurityNumber { get; set; } = string.Empty;
 
-		public string WalletType { get; set; } = string.Empty;
+		public DataEntryWalletType WalletType { get; set; }
 
 		public string WebBrowserApplication { get; set; } = string.Empty;
 
@@ -622,7 +622,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string WifiWirelessNetworkPassword { get; set; } = string.Empty;
 
-		public string WifiWirelessSecurity { get; set; } = string.Empty;
+		public int WifiWirelessSecurity { get; set; }
 	}
 
 	[Serializable]
@@ -1392,7 +1392,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string ProxyCredentialConnectionID { get; set; } = string.Empty;
 
-		public string ProxyDnsLookupType { get; set; } = string.Empty;
+		public TelnetTerminalDnsLookupType ProxyDnsLookupType { get; set; }
 
 		public string ProxyExcludedHosts { get; set; } = string.Empty;
 
@@ -1606,7 +1606,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string FriendlyName { get; set; } = string.Empty;
 
-		public string PreferredAuthType { get; set; } = string.Empty;
+		public int PreferredAuthType { get; set; }
 
 		public bool UseWaykDen { get; set; }
 
@@ -1622,7 +1622,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool AutoFillLogin { get; set; }
 
-		public string BrowserExtensionLinkerCompareType { get; set; } = string.Empty;
+		public BrowserExtensionLinkerCompareType BrowserExtensionLinkerCompareType { get; set; }
 
 		public WebCustomAutoFillHtmlItem[] CustomAutoFillHtmlItems { get; set; }
 

@@ -60,6 +60,9 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 
 		void ResetWebClient();
 
+		/// <summary>Drops the token of the session so that the next call asks the service for a new one.</summary>
+		void ForceTokenRefresh();
+
 		string GetDriveConnectionsFileUrl(string fileName);
 	}
 
@@ -94,6 +97,12 @@ namespace Daldevel.RemoteDesktopManager.RDMOProxy
 		public void ResetWebClient()
 		{
 			UserCanceled = false;
+		}
+
+		/// <summary>No session is ever open in this build, so there is no token to drop.</summary>
+		public void ForceTokenRefresh()
+		{
+			LogManager.LogDebug(NoSession);
 		}
 
 		/// <summary>Needs an open session, which this build never has.</summary>

@@ -836,10 +836,15 @@ namespace Client.Scaffolds
 
 		[Export("WalletType")]
 		[Export("walletType")]
-		public string WalletType
+		public EnumValueModel WalletType
 		{
-			get { return this.DataEntryConnection.WalletType; }
-			set { this.Change("WalletType", () => this.DataEntryConnection.WalletType = value); }
+			get { return new EnumValueModel(this.DataEntryConnection.WalletType); }
+
+			set
+			{
+				if (value != null)
+					this.Change("WalletType", () => this.DataEntryConnection.WalletType = (DataEntryWalletType)value.Value);
+			}
 		}
 
 		[Export("WebDomain")]

@@ -1,0 +1,16 @@
+// DataEntryWalletType: the card a wallet data entry holds.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public enum DataEntryWalletType
+	{
+		DriverLicense,
+		SocialSecurityNumber,
+		MembershipCard,
+
+		/// <summary>The same card as SocialSecurityNumber, as the wallet editor names it.</summary>
+		SocialSecurity = SocialSecurityNumber,
+
+		/// <summary>The same card as MembershipCard, as the wallet editor names it.</summary>
+		Membership = MembershipCard,
+	}
+}
