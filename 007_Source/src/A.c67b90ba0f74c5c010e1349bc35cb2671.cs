@@ -7,6 +7,8 @@ using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.Utils;
+using Foundation;
+using A;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {

@@ -42,6 +42,12 @@ namespace Client
 			_owner = owner;
 		}
 
+		/// <summary>The nodes of the collection, in order.</summary>
+		public List<ITreeListNode> Nodes
+		{
+			get { return this; }
+		}
+
 		/// <summary>Adds a new node with these column values under <paramref name="parentNode"/> (this collection's owner when null).</summary>
 		public ITreeListNode AppendNode(object[] values, ITreeListNode parentNode)
 		{

@@ -77,6 +77,9 @@ namespace Daldevel.RemoteDesktopManager
 			App.FrmMain?.LoadAllConnectionView(true);
 		}
 
+		/// <summary>The panel that lists the checked-out entries.</summary>
+		public static CheckOutStatePanel CheckOutStatePanel { get; } = new CheckOutStatePanel();
+
 		/// <summary>
 		/// The data source's licence has expired: says so and offers to renew it.
 		/// </summary>

@@ -85,6 +85,19 @@ namespace Foundation
 		}
 
 		/// <summary>
+		/// The date in universal time.
+		/// </summary>
+		public static DateTime ToDateTimeUtc(this NSDate date)
+		{
+			if (date == null)
+			{
+				return DateTime.MinValue;
+			}
+
+			return DateTime.SpecifyKind((DateTime)date, DateTimeKind.Utc);
+		}
+
+		/// <summary>
 		/// A date without kind is taken as local time.
 		/// </summary>
 		public static NSDate ToNSDate(this DateTime date)
