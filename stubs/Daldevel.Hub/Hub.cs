@@ -49,5 +49,10 @@ namespace Daldevel.Hub.Interoperability.Entries
 		public Guid ID { get; set; }
 
 		public string Name { get; set; }
+
+		public string Description { get; set; }
+
+		/// <summary>The keys of the rights the user has on the vault's folders ("Add", "Edit", ...).</summary>
+		public string[] FolderSecurityRightKeys { get; set; } = new string[0];
 	}
 }

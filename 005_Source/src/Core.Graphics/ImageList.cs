@@ -42,18 +42,10 @@ namespace Core.Graphics
 			this.images.Add(modifier != null && image != null ? modifier(image) : image);
 		}
 
-		public void AddRange(IImage[] images, Func<IImage, IImage> modifier)
-		{
-			foreach (var image in images)
-			{
-				this.Add(image, modifier);
-			}
-		}
-
 		/// <summary>
-		/// Adds the images, each passed through the modifiers in turn.
+		/// Adds the images, each passed through the modifiers in turn (none when null).
 		/// </summary>
-		public void AddRange(IImage[] images, Func<IImage, IImage>[] modifiers)
+		public void AddRange(IImage[] images, params Func<IImage, IImage>[] modifiers)
 		{
 			foreach (var image in images)
 			{

@@ -85,6 +85,14 @@ namespace Foundation
 		}
 
 		/// <summary>
+		/// The image encoded as TIFF data (what the bitmap readers take); null for no image.
+		/// </summary>
+		public static NSData ToNSData(this AppKit.NSImage image)
+		{
+			return image == null ? null : image.AsTiff();
+		}
+
+		/// <summary>
 		/// The date in universal time.
 		/// </summary>
 		public static DateTime ToDateTimeUtc(this NSDate date)

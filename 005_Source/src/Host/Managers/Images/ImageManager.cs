@@ -1158,7 +1158,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             if (extension == ".png" || extension == ".jpg" || extension == ".jpeg" || extension == ".ico")
             {
-                return BitmapWrapperUtils.FromStream(new MemoryStream(Services.Extensions.ToNSData(
+                return BitmapWrapperUtils.FromStream(new MemoryStream(Foundation.Extensions.ToNSData(
                     ImageHelper.CreateFileThumbnail(new NSImage(fileName), defaultWidth)).ToArray()));
             }
 

@@ -8,16 +8,19 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
     public static partial class DaldevelHubManager
     {
+        /// <summary>
+        /// The vaults of the connected Hub; none when the Hub refuses the call (the reason is logged).
+        /// </summary>
         public static HubVault[] GetVaults()
         {
             var result = HubManager.GetVaults();
             if (result.Result != SaveResult.Success)
             {
                 LogManager.LogDebug(string.Format(MsgResources.AnErrorOccuredX, result.DetailedMessage));
-                return null;
+                return new HubVault[0];
             }
 
-            return result.Data;
+            return result.Data ?? new HubVault[0];
         }
 
         /// <summary>
