@@ -17,6 +17,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 		Error,
 		Fail,
 		GeneralFailure,
+		Added,
+		Edited,
+		Failed,
 	}
 
 	[Flags]

@@ -6,7 +6,7 @@ using Daldevel.RemoteDesktopManager.Business.Entities;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-	public interface ISecurityManager
+	public partial interface ISecurityManager
 	{
 		TwoFactorAuthenticationType DefaultTwoFactorAuthentication { get; }
 		bool IsCreateDatabaseLoginSupported { get; }

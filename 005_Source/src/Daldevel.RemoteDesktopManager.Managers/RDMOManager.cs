@@ -79,6 +79,17 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return Refuse("The subscription cannot be applied");
 		}
 
+		/// <summary>The names of the online backups of the user's cloud account: none without a session.</summary>
+		public static string[] GetBackupDataSourceNames()
+		{
+			if (!IsLogged)
+			{
+				Refuse("The online backups cannot be listed");
+			}
+
+			return new string[0];
+		}
+
 		private static bool Refuse(string what)
 		{
 			var message = what + ": no session with the Remote Desktop Manager cloud is open.";

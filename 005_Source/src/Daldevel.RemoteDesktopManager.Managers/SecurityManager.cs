@@ -270,7 +270,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 	/// The security screens' view of the current data source's users, roles and groups, through its security part;
 	/// what the source does not support it has none of.
 	/// </summary>
-	public class DataSourceSecurityManager : ISecurityManager
+	public partial class DataSourceSecurityManager : ISecurityManager
 	{
 		private static SecuritySubDataSource Security
 		{

@@ -33,6 +33,17 @@ namespace Daldevel.RemoteDesktopManager
 		/// </summary>
 		public SecurityManagementViewController Parent { get; private set; }
 
+		private Managers.ISecurityManager _securityManager;
+
+		/// <summary>
+		/// The security of the current data source, as the tab reads and changes it.
+		/// </summary>
+		protected Managers.ISecurityManager SecurityManager
+		{
+			get { return _securityManager ?? (_securityManager = Managers.SecurityManager.DefaultManager); }
+			set { _securityManager = value; }
+		}
+
 		/// <summary>
 		/// The tab's array controller (its outlet in the subclass).
 		/// </summary>

@@ -141,6 +141,12 @@ namespace AppKit
 			tableColumn.TableView = this;
 		}
 
+		public virtual void RemoveColumn (NSTableColumn tableColumn)
+		{
+			if (columns.Remove (tableColumn))
+				tableColumn.TableView = null;
+		}
+
 		public virtual NSTableColumn FindTableColumn (NSString identifier) => columns.FirstOrDefault (c => c.Identifier == identifier?.ToString ());
 
 		/// <summary>The number of rows: the data source's, or the bound controller's arranged objects.</summary>

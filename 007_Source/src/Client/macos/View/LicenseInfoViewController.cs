@@ -16,7 +16,7 @@ using Foundation;
 namespace Daldevel.RemoteDesktopManager
 {
     [Register("LicenseInfoViewController")]
-    public class LicenseInfoViewController : Client.BaseViewController
+    public partial class LicenseInfoViewController : Client.BaseViewController
     {
         private readonly NSDictionary[] tabs = new[]
         {

@@ -5,6 +5,7 @@ using Client;
 using Client.Controls;
 using Client.Scaffolds;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using AppKit;

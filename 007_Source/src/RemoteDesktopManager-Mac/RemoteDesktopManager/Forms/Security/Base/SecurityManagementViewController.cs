@@ -8,6 +8,7 @@ using Foundation;
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using Daldevel.RemoteDesktopManager.Managers;
 using DaldevelSecurityManager = Daldevel.RemoteDesktopManager.Managers.SecurityManager;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,0 +1,33 @@
+// ISecurityManager: what the security management tabs (groups, repositories, licences) do with the data source.
+using System;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Entities;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public partial interface ISecurityManager
+	{
+		bool IsDataSourceExpired { get; }
+
+		SaveDataRowResult SaveGroupInfo(GroupInfoEntity groupInfo);
+		bool DeleteGroupInfo(Guid groupInfoId);
+		void LogGroupAdded(GroupInfoEntity groupInfo);
+		void LogGroupEdited(GroupInfoEntity groupInfo);
+		void LogGroupDeleted(GroupInfoEntity groupInfo);
+
+		SaveDataRowResult SaveRepository(RepositoryEntity repository);
+		bool IsRepositoryEmpty(Guid repositoryId);
+		bool DeleteRepository(Guid repositoryId, Guid? targetRepositoryId);
+		void LogRepositoryAdded(RepositoryEntity repository);
+		void LogRepositoryEdited(RepositoryEntity repository);
+		void LogRepositoryDeleted(RepositoryEntity repository);
+
+		DataSourceLicense[] GetLicenses();
+		SaveDataRowResult SaveLicense(DataSourceLicense license);
+		bool DeleteLicense(DataSourceLicense license);
+		void UpdateLicenseUsers(string serial, LicenseAssignmentEntity[] users);
+		void LogLicenseAdded(DataSourceLicense license);
+		void LogLicenseEdited(DataSourceLicense license);
+		void LogLicenseDeleted(DataSourceLicense license);
+	}
+}
