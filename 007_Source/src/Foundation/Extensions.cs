@@ -26,6 +26,17 @@ namespace Foundation
 			return array.OfType<T>().ToArray();
 		}
 
+		public static NSMutableArray ToNSMutableArray<T>(this System.Collections.Generic.IEnumerable<T> items) where T : NSObject
+		{
+			var array = new NSMutableArray();
+			if (items != null)
+			{
+				array.AddObjects(items.Cast<NSObject>().ToArray());
+			}
+
+			return array;
+		}
+
 		/// <summary>
 		/// Expands every item of the outline, children included.
 		/// </summary>

@@ -1,0 +1,13 @@
+// StringUrlExtensions: a text made safe to stand in a URL (query values, otpauth:// labels).
+using System;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public static class StringUrlExtensions
+	{
+		public static string EncodeURL(this string value)
+		{
+			return string.IsNullOrEmpty(value) ? string.Empty : Uri.EscapeDataString(value);
+		}
+	}
+}
