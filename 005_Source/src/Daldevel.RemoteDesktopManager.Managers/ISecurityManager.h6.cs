@@ -14,6 +14,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		void LogGroupAdded(GroupInfoEntity groupInfo);
 		void LogGroupEdited(GroupInfoEntity groupInfo);
 		void LogGroupDeleted(GroupInfoEntity groupInfo);
+		RoleAssignment[] GetGroupAssignments(Guid groupInfoId);
+		void UpdateGroupUsers(Guid groupInfoId, RoleAssignment[] assignments);
 
 		SaveDataRowResult SaveRepository(RepositoryEntity repository);
 		bool IsRepositoryEmpty(Guid repositoryId);
@@ -21,6 +23,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		void LogRepositoryAdded(RepositoryEntity repository);
 		void LogRepositoryEdited(RepositoryEntity repository);
 		void LogRepositoryDeleted(RepositoryEntity repository);
+		RoleAssignment[] GetRepositoryAssignments(Guid repositoryId, bool roleMode);
+		void UpdateRepositoryAssignments(Guid repositoryId, bool roleMode, RoleAssignment[] assignments);
 
 		DataSourceLicense[] GetLicenses();
 		SaveDataRowResult SaveLicense(DataSourceLicense license);

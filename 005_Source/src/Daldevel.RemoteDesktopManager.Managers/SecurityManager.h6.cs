@@ -61,6 +61,24 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			LogActivity("Security group deleted", groupInfo?.Name);
 		}
 
+		/// <summary>
+		/// The users, each marked when a member of the group: the sources of this program keep no groups, so none.
+		/// </summary>
+		public RoleAssignment[] GetGroupAssignments(Guid groupInfoId)
+		{
+			return new RoleAssignment[0];
+		}
+
+		public void UpdateGroupUsers(Guid groupInfoId, RoleAssignment[] assignments)
+		{
+			if (assignments == null || assignments.Length == 0)
+			{
+				return;
+			}
+
+			LogManager.LogError("The members of the security group cannot be saved: this data source does not store security groups.");
+		}
+
 		#endregion
 
 		#region Repositories
@@ -110,6 +128,25 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public void LogRepositoryDeleted(RepositoryEntity repository)
 		{
 			LogActivity("Repository deleted", repository?.Name);
+		}
+
+		/// <summary>
+		/// The users (or roles, in role mode) given access to the repository: the sources of this program keep no
+		/// repositories of their own, so none.
+		/// </summary>
+		public RoleAssignment[] GetRepositoryAssignments(Guid repositoryId, bool roleMode)
+		{
+			return new RoleAssignment[0];
+		}
+
+		public void UpdateRepositoryAssignments(Guid repositoryId, bool roleMode, RoleAssignment[] assignments)
+		{
+			if (assignments == null || assignments.Length == 0)
+			{
+				return;
+			}
+
+			LogManager.LogError("The access to the repository cannot be saved: this data source does not store repositories.");
 		}
 
 		#endregion
