@@ -138,6 +138,7 @@ namespace AppKit
 		public static string AddTemplate => "NSAddTemplate";
 		public static string RemoveTemplate => "NSRemoveTemplate";
 		public static string RefreshTemplate => "NSRefreshTemplate";
+		public static string LockUnlockedTemplate => "NSLockUnlockedTemplate";
 		public static string Folder => "NSFolder";
 		public static string Network => "NSNetwork";
 		public static string Computer => "NSComputer";
