@@ -1,6 +1,5 @@
 // Helpers of the WebKit views the embedded browsers use: opening an address, telling the frames of a page apart.
 using System;
-using System.Collections.Generic;
 using Foundation;
 using WebKit;
 
@@ -22,54 +21,6 @@ namespace Daldevel.RemoteDesktopManager
 			}
 
 			return false;
-		}
-
-		/// <summary>
-		/// The elements of type <typeparamref name="T"/> of the frame's document and of the frames inside it, in document order.
-		/// </summary>
-		public static IEnumerable<T> GetAllElements<T>(this WebFrame webFrame) where T : DomElement
-		{
-			if (webFrame == null)
-			{
-				yield break;
-			}
-
-			var pending = new Stack<DomNode>();
-			if (webFrame.DomDocument != null)
-			{
-				pending.Push(webFrame.DomDocument);
-			}
-
-			while (pending.Count > 0)
-			{
-				var node = pending.Pop();
-				if (node is T element)
-				{
-					yield return element;
-				}
-
-				var children = node.ChildNodes;
-				for (int i = children == null ? -1 : children.Count - 1; i >= 0; i--)
-				{
-					pending.Push(children[i]);
-				}
-			}
-
-			foreach (var child in webFrame.ChildFrames ?? new WebFrame[0])
-			{
-				foreach (var element in child.GetAllElements<T>())
-				{
-					yield return element;
-				}
-			}
-		}
-
-		/// <summary>
-		/// Clicks the element of the page shown in <paramref name="webView"/>.
-		/// </summary>
-		public static void Click(this DomHtmlElement element, WebView webView)
-		{
-			element?.Click();
 		}
 	}
 }
