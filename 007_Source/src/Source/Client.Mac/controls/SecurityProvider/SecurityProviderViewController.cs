@@ -118,7 +118,7 @@ namespace Daldevel.RemoteDesktopManager
                 this.DialogHost.OKButton.Title = UIResources.butClose;
 			}
 
-            this._hvHeaderView.Image = (Core.Graphics.IImage)ImageResources.RibbonSecurityProviderLarge;
+            this._hvHeaderView.Image = ImageResources.RibbonSecurityProviderLarge;
             this._hvHeaderView.Title = UIResources.FrmSecurityProvider_WizardTitle;
         }
 
