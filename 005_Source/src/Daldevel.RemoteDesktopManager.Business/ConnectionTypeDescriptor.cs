@@ -10,7 +10,7 @@ using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-    public abstract class ConnectionTypeDescriptor : IConnectionTypeDescriptor
+    public abstract partial class ConnectionTypeDescriptor : IConnectionTypeDescriptor
     {
         private readonly string _imageName;
 
