@@ -190,7 +190,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 	// The settings shared by every user of a data source (stored in the data source).
 	[Serializable]
-	public class DataSourceSettings
+	public partial class DataSourceSettings
 	{
 		public bool AllowAccessMacRDM { get; set; } = true;
 

@@ -1,0 +1,7 @@
+namespace Daldevel.RemoteDesktopManager.Properties
+{
+    public static partial class MsgResources
+    {
+        public static string SelectAtLeastOneRoleOrKeepTheDefault => "Select at least one role for \"{0}\", or keep its default permission.";
+    }
+}
