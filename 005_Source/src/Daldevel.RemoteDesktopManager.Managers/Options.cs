@@ -40,7 +40,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public string CssFilename { get; set; }
 	}
 
-	public class Options
+	public partial class Options
 	{
 		public IntelAMTWebSecurityType AMTWebSecurityType { get; set; }
 		public RenderingEngine ARDRenderingEngine { get; set; }

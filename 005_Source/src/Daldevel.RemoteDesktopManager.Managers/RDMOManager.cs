@@ -79,6 +79,16 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return Refuse("The subscription cannot be applied");
 		}
 
+		/// <summary>
+		/// Registers an enterprise serial with the vendor's service: it cannot be reached from this build, so the serial
+		/// is not validated and is refused.
+		/// </summary>
+		public static ValidateLicenseOnlineResult SendRegistrationEnterprise(string serial, string email)
+		{
+			LogManager.LogError("The serial cannot be validated online: the registration service cannot be reached.");
+			return ValidateLicenseOnlineResult.InvalidSerial;
+		}
+
 		/// <summary>The names of the online backups of the user's cloud account: none without a session.</summary>
 		public static string[] GetBackupDataSourceNames()
 		{

@@ -34,29 +34,40 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			get { return OptionManager.Options.RegistrationSerial; }
 		}
 
-		public static bool IsValidLicense
+		private static bool HasValidLicense
 		{
 			get { return lastError == RegistrationError.NoError; }
 		}
 
+		/// <summary>
+		/// The serial is the registered one and was verified; any other serial can't be verified by this code.
+		/// </summary>
+		public static bool IsValidLicense(string serial)
+		{
+			return !string.IsNullOrWhiteSpace(serial) && string.Equals(serial, Serial, StringComparison.Ordinal) && HasValidLicense;
+		}
+
 		public static bool IsEnterpriseEdition
 		{
-			get { return !IsFreeEdition && IsValidLicense && !SubscriptionExpired; }
+			get { return !IsFreeEdition && HasValidLicense && !SubscriptionExpired; }
 		}
 
 		public static bool IsTrial
 		{
-			get { return IsTrialLicense && !IsTrialExpired; }
+			get { return IsTrialLicense(Serial) && !IsTrialExpired; }
 		}
 
-		public static bool IsTrialLicense
+		/// <summary>
+		/// The serial is a valid one registered as a trial.
+		/// </summary>
+		public static bool IsTrialLicense(string serial)
 		{
-			get { return IsValidLicense && string.Equals(OptionManager.Options.RegistrationName, "Trial", StringComparison.OrdinalIgnoreCase); }
+			return IsValidLicense(serial) && string.Equals(OptionManager.Options.RegistrationName, "Trial", StringComparison.OrdinalIgnoreCase);
 		}
 
 		public static bool IsTrialExpired
 		{
-			get { return IsTrialLicense && SubscriptionExpired; }
+			get { return IsTrialLicense(Serial) && SubscriptionExpired; }
 		}
 
 		public static bool SubscriptionExpired
@@ -96,7 +107,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public static DateTime? GetExpirationDateFromSerial(string serial, bool registered = true)
 		{
-			if (string.IsNullOrWhiteSpace(serial) || (registered && !IsValidLicense))
+			if (string.IsNullOrWhiteSpace(serial) || (registered && !HasValidLicense))
 			{
 				return null;
 			}
@@ -137,13 +148,51 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public static string GetTrialRemainingDaysLabel()
 		{
 			var expiration = UpgradeExpiration;
-			if (!IsTrialLicense || !expiration.HasValue)
+			if (!IsTrialLicense(Serial) || !expiration.HasValue)
 			{
 				return string.Empty;
 			}
 
 			var days = Math.Max(0, (int)Math.Ceiling((expiration.Value - DateTime.Now).TotalDays));
 			return string.Format("{0} day(s) remaining", days);
+		}
+
+		/// <summary>
+		/// The data source whose licence the user is registered with (Guid.Empty: the registration is the user's own).
+		/// </summary>
+		public static Guid LicenseDatasourceID
+		{
+			get { return OptionManager.Options.LicenseDataSourceID; }
+			set { OptionManager.Options.LicenseDataSourceID = value; }
+		}
+
+		/// <summary>
+		/// The product and edition a serial stands for; null, as the vendor's serial format is not part of this code.
+		/// </summary>
+		public static ProductLicense GetProductLicense(string serial)
+		{
+			return null;
+		}
+
+		/// <summary>
+		/// Registers the user with a licence of the data source: a valid, current licence among those its settings hold.
+		/// </summary>
+		public static bool TrySetSerialFromUser(Daldevel.RemoteDesktopManager.Business.DataSources.BaseConnectionDataSource dataSource)
+		{
+			var settings = dataSource?.GetDataSourceSettings();
+			var licenses = settings?.Licenses ?? new Daldevel.RemoteDesktopManager.Business.DataSourceLicense[0];
+			foreach (var license in licenses)
+			{
+				if (license == null || !license.IsValid || license.IsExpired || !IsValidLicense(license.Serial))
+				{
+					continue;
+				}
+
+				LicenseDatasourceID = dataSource.ID;
+				return true;
+			}
+
+			return false;
 		}
 
 		public static bool ShowFeatureNotSupported(string message)
