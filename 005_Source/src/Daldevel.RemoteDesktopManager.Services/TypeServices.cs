@@ -492,7 +492,33 @@ namespace Daldevel.RemoteDesktopManager.Services
 
 		public string ServiceName => "Data Source Type Service";
 
-		public DataSourceTypeDescriptor[] DataSourceTypes => dataSourceTypes;
+		/// <summary>
+		/// A new data source of each type that has a class in this build.
+		/// </summary>
+		public BaseConnectionDataSource[] DataSourceTypes
+		{
+			get
+			{
+				return dataSourceTypes
+					.Where(d => d.IsAvailable)
+					.Select(d => CreateDataSource(d.DataSourceClass))
+					.Where(ds => ds != null)
+					.ToArray();
+			}
+		}
+
+		private static BaseConnectionDataSource CreateDataSource(Type dataSourceClass)
+		{
+			try
+			{
+				return (BaseConnectionDataSource)Activator.CreateInstance(dataSourceClass);
+			}
+			catch (Exception exception)
+			{
+				LogManager.LogError(exception);
+				return null;
+			}
+		}
 
 		/// <summary>
 		/// One descriptor per data source type, with the data source class of this build that serves it, found by name.

@@ -1,10 +1,13 @@
 // IDataSourceTypeService: the service interface that DataSourceTypeService implements and callers reach through Kernel.DataSourceTypeService.
-using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
 
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IDataSourceTypeService : IService
 	{
-		DataSourceTypeDescriptor[] DataSourceTypes { get; }
+		/// <summary>
+		/// One new data source of each type this build serves, as the dialogs that add a data source offer them.
+		/// </summary>
+		BaseConnectionDataSource[] DataSourceTypes { get; }
 	}
 }
