@@ -27,6 +27,33 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			}
 		}
 
+		/// <summary>
+		/// A 32-byte key derived from the password alone (no salt, so the same password gives the same key on every
+		/// device): SHA-256 of its UTF-8 bytes, hashed again with the password the number of rounds.
+		/// </summary>
+		public static byte[] DerivePasswordWithoutSalt(string password)
+		{
+			if (password == null)
+			{
+				throw new ArgumentNullException(nameof(password));
+			}
+
+			var bytes = System.Text.Encoding.UTF8.GetBytes(password);
+			using (var sha = SHA256.Create())
+			{
+				var key = sha.ComputeHash(bytes);
+				var buffer = new byte[key.Length + bytes.Length];
+				for (var i = 0; i < Rounds; i++)
+				{
+					Buffer.BlockCopy(key, 0, buffer, 0, key.Length);
+					Buffer.BlockCopy(bytes, 0, buffer, key.Length, bytes.Length);
+					key = sha.ComputeHash(buffer);
+				}
+
+				return key;
+			}
+		}
+
 		/// <summary>True when the password gives the hash; false for a wrong password or a hash in another form.</summary>
 		public static bool VerifyHashedPassword(string hashedPassword, string password)
 		{

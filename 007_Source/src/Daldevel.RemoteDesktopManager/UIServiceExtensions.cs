@@ -1,4 +1,4 @@
-// UIServiceExtensions: the UI service's Yes/No question with a chosen default button.
+// UIServiceExtensions: the UI service's Yes/No question with a chosen default button, and a message told only to a user who is there.
 using System.Windows.Forms;
 
 namespace Daldevel.RemoteDesktopManager
@@ -9,6 +9,19 @@ namespace Daldevel.RemoteDesktopManager
 		public static DialogResult ShowYesNoQuestionMessage(this IUIService uiService, string message, bool defaultYes)
 		{
 			return MessageBox.ShowYesNoQuestionMessage(message, defaultYes);
+		}
+
+		/// <summary>Tells the message to the user when someone is there to read it; else writes it to the log.</summary>
+		public static void UserInteractive(this IUIService uiService, string message)
+		{
+			if (System.Environment.UserInteractive)
+			{
+				uiService.ShowWarningMessage(message);
+			}
+			else
+			{
+				Kernel.LogService.LogSilentError(message);
+			}
 		}
 	}
 }

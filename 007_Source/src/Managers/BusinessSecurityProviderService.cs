@@ -9,6 +9,7 @@ using Daldevel.Utils;
 using System;
 using IO = System.IO;
 using System.Security;
+using Core;
 using SecurityProviderConfigurationResult = Daldevel.RemoteDesktopManager.Business.SecurityProviderConfigurationResult;
 
 namespace Daldevel.RemoteDesktopManager.Services
