@@ -272,16 +272,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 	public enum ContactConnectionType
 	{
 		None,
-	}
-
-	public enum ContactTypeDescriptor
-	{
-		ConnectionSubTypeValues,
-		ConnectionType,
-		GetLargeImage,
-		GetSmallImage,
-		SubType,
-		ToContactConnectionType,
+		Default,
+		Employee,
+		Company,
+		Customer,
+		Supplier,
+		Familly,
+		Support,
 	}
 
 	public enum CredentialCopyOptionMode

@@ -1,0 +1,11 @@
+// The "Company" contact type.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    public class ContactTypeCompanyDescriptor : ContactTypeDescriptor
+    {
+        public ContactTypeCompanyDescriptor()
+            : base(ContactConnectionType.Company, "Company", "ContactCompany")
+        {
+        }
+    }
+}

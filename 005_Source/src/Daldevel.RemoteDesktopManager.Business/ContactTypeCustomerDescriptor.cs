@@ -1,0 +1,11 @@
+// The "Customer" contact type.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    public class ContactTypeCustomerDescriptor : ContactTypeDescriptor
+    {
+        public ContactTypeCustomerDescriptor()
+            : base(ContactConnectionType.Customer, "Customer", "ContactCustomer")
+        {
+        }
+    }
+}

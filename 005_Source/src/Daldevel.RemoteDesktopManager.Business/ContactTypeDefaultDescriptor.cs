@@ -1,0 +1,11 @@
+// The "Contact" contact type.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    public class ContactTypeDefaultDescriptor : ContactTypeDescriptor
+    {
+        public ContactTypeDefaultDescriptor()
+            : base(ContactConnectionType.Default, "Contact", "ContactDefault")
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+// The "Employee" contact type.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    public class ContactTypeEmployeeDescriptor : ContactTypeDescriptor
+    {
+        public ContactTypeEmployeeDescriptor()
+            : base(ContactConnectionType.Employee, "Employee", "ContactEmployee")
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+// The "Family" contact type.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    public class ContactTypeFamillyDescriptor : ContactTypeDescriptor
+    {
+        public ContactTypeFamillyDescriptor()
+            : base(ContactConnectionType.Familly, "Family", "ContactFamilly")
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+// The "Supplier" contact type.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    public class ContactTypeSupplierDescriptor : ContactTypeDescriptor
+    {
+        public ContactTypeSupplierDescriptor()
+            : base(ContactConnectionType.Supplier, "Supplier", "ContactSupplier")
+        {
+        }
+    }
+}

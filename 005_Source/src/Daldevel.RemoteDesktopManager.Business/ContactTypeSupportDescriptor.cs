@@ -1,0 +1,11 @@
+// The "Support" contact type.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    public class ContactTypeSupportDescriptor : ContactTypeDescriptor
+    {
+        public ContactTypeSupportDescriptor()
+            : base(ContactConnectionType.Support, "Support", "ContactSupport")
+        {
+        }
+    }
+}
