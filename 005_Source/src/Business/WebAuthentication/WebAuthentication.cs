@@ -261,7 +261,7 @@ namespace Daldevel.RemoteDesktopManager.Business.WebAuthentication
 
             if (foundationCookies.Any())
             {
-                var cookieVal = string.Join<string>(',', foundationCookies.Select(x => string.Format("{0}={1}", x.Name, x.Value)));
+                var cookieVal = string.Join<string>(",", foundationCookies.Select(x => string.Format("{0}={1}", x.Name, x.Value)));
                 cookieJar.SetCookies(new Uri(url), cookieVal);
             }
 
