@@ -133,6 +133,12 @@ namespace Daldevel.Utils
 
 			return BitConverter.ToString(bytes).Replace("-", string.Empty);
 		}
+
+		/// <summary>The bytes as lower-case hexadecimal digits, two per byte.</summary>
+		public static string ToHex(this byte[] bytes)
+		{
+			return ByteArrayToHexString(bytes).ToLowerInvariant();
+		}
 	}
 
 	public static class TextExtensions

@@ -36,6 +36,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
+		/// The kind of local cache the offline mode uses, as the options choose it.
+		/// </summary>
+		public static OfflineEngineType OfflineEngineType
+		{
+			get { return OptionManager.Options.OfflineEngineType; }
+		}
+
+		/// <summary>
 		/// Offline edits are kept only by the sources whose entries live on this computer.
 		/// </summary>
 		public static bool AllowOfflineEdit
