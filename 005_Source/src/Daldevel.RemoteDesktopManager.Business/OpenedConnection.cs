@@ -1,4 +1,4 @@
-// One line of the opened sessions list: the session, its entry, its title, when and how it was opened.
+// One line of the opened sessions list: the session, its entry, its title and image, when and how it was opened.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business
@@ -20,5 +20,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public DateTime StartTime { get; set; }
 
 		public string Title { get; set; }
+
+		/// <summary>The small image of the session's entry.</summary>
+		public Core.Graphics.IImage Image { get; set; }
 	}
 }

@@ -11,6 +11,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		private readonly string name;
 		private readonly bool logStart;
 		private readonly ProfilerLevel profilerLevel;
+		private readonly bool logEnd;
 		private bool disposed;
 
 		internal DebugStopwatch(string name, bool logStart, ProfilerLevel profilerLevel)
@@ -19,8 +20,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		// A part of the parent's work, timed only while it runs (Run/Pause); its total is logged when disposed.
-		internal DebugStopwatch(string name, DebugStopwatch parent, bool logStart, bool start, ProfilerLevel profilerLevel)
+		internal DebugStopwatch(string name, DebugStopwatch parent, bool logStart, bool start, ProfilerLevel profilerLevel, bool logEnd = true)
 		{
+			this.logEnd = logEnd;
 			this.name = parent != null ? parent.name + "/" + name : name;
 			this.logStart = logStart;
 			this.profilerLevel = profilerLevel;
@@ -61,7 +63,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			disposed = true;
 			stopwatch.Stop();
 			DebugStopwatchManager.Depth--;
-			LogManager.LogDebug(DebugStopwatchManager.IndentMessage("{0} {1} ({2}): {3} ms", logStart ? "End" : string.Empty, name, profilerLevel, stopwatch.ElapsedMilliseconds), DebugLevel.Debug);
+			if (logEnd)
+				LogManager.LogDebug(DebugStopwatchManager.IndentMessage("{0} {1} ({2}): {3} ms", logStart ? "End" : string.Empty, name, profilerLevel, stopwatch.ElapsedMilliseconds), DebugLevel.Debug);
 		}
 	}
 
@@ -81,9 +84,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return new DebugStopwatch(name, logStart, profilerLevel);
 		}
 
-		public static DebugStopwatch Create(string name, DebugStopwatch parent, bool logStart, bool start, ProfilerLevel profilerLevel = ProfilerLevel.Normal)
+		/// <summary>
+		/// A part of the parent's work, timed only between Run and Pause. topLevel logs its start; showInProfiler logs
+		/// its total when it is disposed.
+		/// </summary>
+		public static DebugStopwatch Create(string name, DebugStopwatch parent, bool topLevel, bool showInProfiler, ProfilerLevel profilerLevel = ProfilerLevel.Normal)
 		{
-			return new DebugStopwatch(name, parent, logStart, start, profilerLevel);
+			return new DebugStopwatch(name, parent, topLevel, false, profilerLevel, showInProfiler);
 		}
 
 		public static string IndentMessage(string format, params object[] args)

@@ -27,6 +27,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 					Title = w.Connection != null ? w.Connection.Name : string.Empty,
 					StartTime = w.ConnectionResult.OpenedDate,
 					OpenedMode = w.ConnectionResult.OpenConnectionMode.ToString(),
+					Image = w.Connection != null ? w.Connection.SmallImage : null,
 				}).ToArray();
 			}
 		}

@@ -1,0 +1,26 @@
+// FilterPromptHelper: the quick search prompt (a filter box over the list of the entries), shown as a dialog when the
+// main window's own filter box cannot take the focus (from the status menu, or with the navigation hidden).
+using AppKit;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public static class FilterPromptHelper
+	{
+		/// <summary>
+		/// Shows the prompt, the filter focused; <paramref name="activateApplication"/> first brings the application
+		/// to the front (when the prompt is asked from outside its windows).
+		/// </summary>
+		public static void ShowFilterPrompt(bool activateApplication)
+		{
+			if (activateApplication)
+			{
+				NSApplication.SharedApplication.ActivateIgnoringOtherApps(true);
+			}
+
+			var prompt = new ConnectionFilterPromptViewController();
+			prompt.LoadData();
+			prompt.FocusFilter();
+			DialogHelper.RunSheetForController(prompt);
+		}
+	}
+}
