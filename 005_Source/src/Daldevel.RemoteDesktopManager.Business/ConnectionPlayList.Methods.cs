@@ -71,15 +71,14 @@ namespace Daldevel.RemoteDesktopManager.Business
 		{
 		}
 
-		public ConnectionPlayListItem(string dataSourceID, Guid connectionID, string groupMain)
+		public ConnectionPlayListItem(Guid dataSourceID, Guid connectionID, string groupMain)
 		{
-			Guid id;
-			DataSourceID = Guid.TryParse(dataSourceID, out id) ? id : Guid.Empty;
+			DataSourceID = dataSourceID;
 			ConnectionID = connectionID;
 			GroupMain = groupMain ?? string.Empty;
 		}
 
-		public ConnectionPlayListItem(string dataSourceID, Guid connectionID, OpenConnectionMode openConnectionMode, string groupMain, int index)
+		public ConnectionPlayListItem(Guid dataSourceID, Guid connectionID, OpenConnectionMode openConnectionMode, string groupMain, int index)
 			: this(dataSourceID, connectionID, groupMain)
 		{
 			OpenConnectionMode = openConnectionMode;
