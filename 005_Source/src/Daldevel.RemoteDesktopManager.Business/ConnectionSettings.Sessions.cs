@@ -1510,7 +1510,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string CustomCompressionLevel { get; set; } = string.Empty;
 
-		public string DisableClipboard { get; set; } = string.Empty;
+		public bool DisableClipboard { get; set; }
 
 		public string EmulateThreeButton { get; set; } = string.Empty;
 

@@ -106,6 +106,14 @@ namespace Daldevel.RemoteDesktopManager.Business
             get { return SupportExternal; }
         }
 
+        /// <summary>
+        /// The session can log off the user of the remote computer (Remote Desktop).
+        /// </summary>
+        public virtual bool SupportLogoff
+        {
+            get { return false; }
+        }
+
         public IImage DefaultSmallImage
         {
             get { return GetSmallImage(); }

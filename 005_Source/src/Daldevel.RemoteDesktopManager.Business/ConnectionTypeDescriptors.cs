@@ -12,6 +12,11 @@ namespace Daldevel.RemoteDesktopManager.Business
         {
             get { return 3389; }
         }
+
+        public override bool SupportLogoff
+        {
+            get { return true; }
+        }
     }
 
     public class VNCConnectionTypeDescriptor : ConnectionTypeDescriptor

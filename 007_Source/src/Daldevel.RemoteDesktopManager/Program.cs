@@ -1,4 +1,4 @@
-// The running program as some windows and menus name it: Program.MainForm is the main window.
+// The running program as some windows and menus name it: Program.MainForm is the main window, Program.Globals its shared state.
 using Daldevel.RemoteDesktopManager.Forms;
 
 namespace Daldevel.RemoteDesktopManager
@@ -9,5 +9,7 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			get { return MainForm.Instance; }
 		}
+
+		public static ProgramGlobals Globals { get; } = new ProgramGlobals();
 	}
 }

@@ -1,0 +1,27 @@
+// Connection (kind): whether the entry is a session, as opposed to a folder, a credential, a data entry, a document,
+// a contact, or (unless asked for) a macro/script/tool.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public partial class Connection
+	{
+		public bool IsSessionType(bool includeSessionTools)
+		{
+			switch (ConnectionType)
+			{
+				case ConnectionType.Group:
+				case ConnectionType.Credential:
+				case ConnectionType.DataEntry:
+				case ConnectionType.Document:
+				case ConnectionType.Contact:
+					return false;
+				case ConnectionType.Macro:
+				case ConnectionType.MacroMac:
+				case ConnectionType.MacroSession:
+				case ConnectionType.SessionTool:
+					return includeSessionTools;
+				default:
+					return true;
+			}
+		}
+	}
+}
