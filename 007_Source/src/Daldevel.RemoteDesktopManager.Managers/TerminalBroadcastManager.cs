@@ -69,6 +69,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			}
 		}
 
+		/// <summary>Shows the open terminals and lets the user choose those that take part in the broadcast.</summary>
+		public static void ShowManageBroadcastWindow()
+		{
+			DialogHelper.RunSheetForController(new TerminalBroadcastViewController(terminals.ToArray()));
+		}
+
 		/// <summary>Sends the input typed in a broadcasting iTerm terminal to the other broadcasting iTerm terminals.</summary>
 		public static void Broadcast(NSData data, IBroadcastableTerminal source)
 		{
