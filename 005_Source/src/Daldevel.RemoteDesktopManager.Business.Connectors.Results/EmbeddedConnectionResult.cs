@@ -11,6 +11,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Connectors.Results
             : base(connectionType, connection, openConnectionMode)
         {
             RepositoryID = connection != null ? connection.RepositoryID : string.Empty;
+            DataSourceID = connection != null ? connection.DataSourceID : Guid.Empty;
         }
 
         public IFormConnectionContainer EmbeddedContainer { get; set; }
@@ -25,7 +26,17 @@ namespace Daldevel.RemoteDesktopManager.Business.Connectors.Results
         /// </summary>
         public string RepositoryID { get; set; }
 
+        /// <summary>
+        /// The data source the entry was opened from.
+        /// </summary>
+        public Guid DataSourceID { get; set; }
+
         public bool HasSessionRecording { get; set; }
+
+        /// <summary>
+        /// Whether the session must be recorded (Mandatory: it is not opened when its recording cannot start).
+        /// </summary>
+        public SessionRecordingMode SessionRecordingMode { get; set; }
 
         public Guid SessionRecordingID { get; set; }
 

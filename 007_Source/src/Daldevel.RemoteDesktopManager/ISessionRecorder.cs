@@ -1,0 +1,22 @@
+// ISessionRecorder: a recording of a session's screen, fed one frame at a time while its timer runs.
+using CoreGraphics;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface ISessionRecorder
+	{
+		RecorderTimer Timer { get; }
+
+		int Width { get; }
+
+		int Height { get; }
+
+		bool StartRecording();
+
+		void RecordFrame(CGBitmapContext frame);
+
+		void UpdateRecordingTime();
+
+		void EndRecording();
+	}
+}
