@@ -87,6 +87,22 @@ namespace Client
 			Text = text;
 		}
 
+		/// <summary>
+		/// An item drawn as a separator line when <paramref name="isSeparator"/> is true.
+		/// </summary>
+		public ToolStripMenuItem(bool isSeparator)
+			: this()
+		{
+			separator = isSeparator;
+		}
+
+		private readonly bool separator;
+
+		public override bool IsSeparatorItem
+		{
+			get { return separator || base.IsSeparatorItem; }
+		}
+
 		public event EventHandler SubMenuWillNeedsUpdate;
 
 		public event EventHandler SubMenuDidNeedsUpdate;

@@ -11,6 +11,15 @@ namespace Daldevel.RemoteDesktopManager
 			return MessageBox.ShowYesNoQuestionMessage(message, defaultYes);
 		}
 
+		extension(IUIService uiService)
+		{
+			/// <summary>The message boxes of the service (UIService.Dialogs.ShowMessage): the service shows them itself.</summary>
+			public IUIService Dialogs
+			{
+				get { return uiService; }
+			}
+		}
+
 		/// <summary>Tells the message to the user when someone is there to read it; else writes it to the log.</summary>
 		public static void UserInteractive(this IUIService uiService, string message)
 		{

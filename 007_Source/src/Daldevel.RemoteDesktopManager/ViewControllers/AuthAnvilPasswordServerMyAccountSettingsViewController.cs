@@ -32,6 +32,13 @@ namespace Daldevel.RemoteDesktopManager
 		{
 		}
 
+		/// <summary>
+		/// The account of the user's own settings (no credential entry).
+		/// </summary>
+		public AuthAnvilPasswordServerMyAccountSettingsViewController() : this((CredentialsConnection)null)
+		{
+		}
+
 		public AuthAnvilPasswordServerMyAccountSettingsViewController(CredentialsConnection connection) : base(nameof(AuthAnvilPasswordServerMyAccountSettingsViewController), NSBundle.MainBundle)
 		{
 			Connection = connection;

@@ -47,6 +47,10 @@ namespace Daldevel.RemoteDesktopManager
 		{
 		}
 
+		public PleasantPasswordServerMyAccountSettingsViewController() : this((Business.CredentialsConnection)null)
+		{
+		}
+
 		public PleasantPasswordServerMyAccountSettingsViewController(Business.CredentialsConnection connection) : base("PleasantPasswordServerMyAccountSettings")
 		{
 			if (connection == null)
