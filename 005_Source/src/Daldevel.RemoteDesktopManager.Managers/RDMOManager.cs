@@ -24,6 +24,17 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public static string LoggedUserName => string.Empty;
 
+		/// <summary>The account of the open session; null when none is open.</summary>
+		public static RDMOAccountInfo GetAccountInfo()
+		{
+			if (!IsLogged)
+			{
+				return null;
+			}
+
+			return new RDMOAccountInfo { Email = LoggedUserName, FirstName = LoggedUserName, LastName = string.Empty };
+		}
+
 		public static IRDMOClient WebProxy => webProxy ?? (webProxy = new RDMOWebApiClient(new CloudManagerWrapper()));
 
 		/// <summary>Shows what the cloud said about a refused login.</summary>
