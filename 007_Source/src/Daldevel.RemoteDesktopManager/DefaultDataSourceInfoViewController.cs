@@ -1,0 +1,21 @@
+// DefaultDataSourceInfoViewController: the information page of a data source that has no page of its own; it follows
+// the current data source of the application.
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public class DefaultDataSourceInfoViewController : DataSourceInfoViewController
+	{
+		public DefaultDataSourceInfoViewController(BaseConnectionDataSource dataSource)
+			: base(dataSource)
+		{
+		}
+
+		public override void SetControlStates()
+		{
+			base.SetControlStates();
+			DataSource = ConnectionManager.DataSource;
+		}
+	}
+}
