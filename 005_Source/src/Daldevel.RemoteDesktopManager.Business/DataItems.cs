@@ -335,6 +335,16 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string PleasantPasswordServerWebUrl { get; set; }
 
+		public string SecretServerDomain { get; set; }
+
+		public string SecretServerPassword { get; set; }
+
+		public string SecretServerUsername { get; set; }
+
+		public string TeamPassApiKey { get; set; }
+
+		public string TeamPassUrl { get; set; }
+
 		/// <summary>The user's Password Manager Pro account tokens.</summary>
 		public PMProToken[] PMProTokenArray { get; set; } = new PMProToken[0];
 
