@@ -171,6 +171,61 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			});
 		}
 
+		/// <summary>
+		/// The inventory report of a computer (name, system, processors, memory, addresses): the local computer when
+		/// <paramref name="local"/> is true or no host is given, else the host, read over ssh as the user.
+		/// </summary>
+		public static void StartInventoryReport(string title, string scriptName, string host, string userName, string password, string domain, bool local, RemoteCommandConnection remoteCommand)
+		{
+			string report = null;
+			UIService.ShowWaitProgress(title, () =>
+			{
+				if (local || string.IsNullOrEmpty(host))
+				{
+					report = LocalInventory();
+				}
+				else
+				{
+					var target = string.IsNullOrEmpty(userName) ? host : userName + "@" + host;
+					report = Run("ssh", "-o BatchMode=yes " + target + " \"hostname; uname -a; nproc; grep MemTotal /proc/meminfo; hostname -I\"");
+				}
+			});
+
+			UIService.ShowMessage(title + " (" + scriptName + ")" + Environment.NewLine + report);
+		}
+
+		private static string LocalInventory()
+		{
+			var sb = new StringBuilder();
+			sb.AppendLine("Computer: " + Environment.MachineName);
+			sb.AppendLine("User: " + Environment.UserName);
+			sb.AppendLine("System: " + Environment.OSVersion + (Environment.Is64BitOperatingSystem ? " (64-bit)" : " (32-bit)"));
+			sb.AppendLine("Processors: " + Environment.ProcessorCount);
+
+			const string memInfo = "/proc/meminfo";
+			if (System.IO.File.Exists(memInfo))
+			{
+				var total = System.IO.File.ReadAllLines(memInfo).FirstOrDefault(l => l.StartsWith("MemTotal:", StringComparison.Ordinal));
+				if (total != null)
+				{
+					sb.AppendLine("Memory: " + total.Substring("MemTotal:".Length).Trim());
+				}
+			}
+
+			try
+			{
+				foreach (var address in Dns.GetHostAddresses(Dns.GetHostName()))
+				{
+					sb.AppendLine("Address: " + address);
+				}
+			}
+			catch (SocketException)
+			{
+			}
+
+			return sb.ToString();
+		}
+
 		private static string[] HostsOf(IConnectionSource source)
 		{
 			return source.CurrentConnections
