@@ -7,5 +7,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// Splits the tab area around the selected tab: <paramref name="vertical"/> puts the halves one above the other.
 		/// </summary>
 		void SplitTabView(bool vertical);
+
+		/// <summary>
+		/// The tab area of the window, as it is split now.
+		/// </summary>
+		SplitableTabContainer SplitableTabContainer { get; }
 	}
 }

@@ -106,6 +106,11 @@ namespace RemoteDesktopManager
 			get { return embeddedMenuManager; }
 		}
 
+		/// <summary>
+		/// The tab area of the window.
+		/// </summary>
+		public SplitableTabContainerViewController SplitableTabContainerViewController { get; } = new SplitableTabContainerViewController();
+
 		public NSSearchField tbSearch
 		{
 			get { return searchField; }

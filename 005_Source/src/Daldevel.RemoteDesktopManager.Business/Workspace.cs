@@ -1,0 +1,22 @@
+// Workspace: a named layout of the tab area (its split areas and the entries of their tabs) that can be opened again.
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	[Serializable]
+	public class Workspace
+	{
+		public Workspace()
+		{
+		}
+
+		public Workspace(WorkspaceSplitItem root)
+		{
+			Root = root;
+		}
+
+		public string Name { get; set; }
+
+		public WorkspaceSplitItem Root { get; set; }
+	}
+}
