@@ -69,11 +69,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
-		/// True when unlocking is the program's business (a password, a key or Touch ID), not the data source's.
+		/// True when unlocking is the program's business (a password, a key or Touch ID), not the data source's, or when
+		/// the data source left it to the program.
 		/// </summary>
 		public static bool DelegateUnlockToApplication
 		{
-			get { return CanLockApplication || OptionManager.Options.ApplicationPasswordEncrypt; }
+			get { return CanLockApplication || OptionManager.Options.ApplicationPasswordEncrypt || Functions.DelegateUnlockToApplication; }
 		}
 
 		public static string GoogleAuthenticatorKey

@@ -1,0 +1,24 @@
+// CloudManager: the web client and the sign-in settings of the maker's cloud, for the data sources kept there (the
+// online drive). This build cannot sign in to that cloud: the client it gives refuses logins (see RDMOWebApiClient).
+using Daldevel.Cloud.ApiWrapper;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.RDMOProxy;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static class CloudManager
+	{
+		private static readonly RDMOManager.CloudManagerWrapper wrapper = new RDMOManager.CloudManagerWrapper();
+
+		/// <summary>The web client of the data source's cloud account (the user name it signs in with).</summary>
+		public static IRDMOClient CreateWebClient(BaseConnectionDataSource dataSource, string userName)
+		{
+			return new RDMOWebApiClient(wrapper);
+		}
+
+		public static DaldevelAuthenticationContext CreateAuthenticationContext()
+		{
+			return wrapper.CreateAuthenticationContext();
+		}
+	}
+}
