@@ -33,6 +33,17 @@ namespace Client
 			return GetEnumValues<T>(m => excluded == null || !excluded.Contains((T)(object)m.EnumValue));
 		}
 
+		/// <summary>The given values of the enum <typeparamref name="T"/>, in this order, as an array of EnumValueModel.</summary>
+		public static NSArray<EnumValueModel> GetEnumValues<T>(T value, params T[] values)
+			where T : struct
+		{
+			var models = new[] { value }.Concat(values ?? new T[0])
+				.Select(v => new EnumValueModel(v))
+				.ToArray();
+
+			return NSArray<EnumValueModel>.FromNSObjects(models);
+		}
+
 		public static DialogResult ShowMessage(string message)
 		{
 			return ShowMessage(message, null);
