@@ -272,6 +272,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 	public enum ContactConnectionType
 	{
 		None,
+		Default,
+		Employee,
+		Company,
+		Customer,
+		Supplier,
+		Familly,
+		Support,
 	}
 
 	public enum CredentialCopyOptionMode
