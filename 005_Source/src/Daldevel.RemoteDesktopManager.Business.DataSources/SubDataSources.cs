@@ -311,6 +311,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return false;
 		}
 
+		/// <summary>The users the source keeps; none where it keeps no users.</summary>
+		public virtual UserEntity[] GetAllUsers()
+		{
+			return new UserEntity[0];
+		}
+
 		public virtual SubscriptionEntity[] GetSubscriptions(Guid userId)
 		{
 			return new SubscriptionEntity[0];

@@ -1,0 +1,31 @@
+// A folder of the local favorites: its path (empty for the root) and the IDs of the entries flagged in it.
+using System;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	[Serializable]
+	public class FavoriteFolder : ICustomConnectionFolder
+	{
+		public FavoriteFolder()
+		{
+		}
+
+		public FavoriteFolder(string name)
+		{
+			Name = name ?? string.Empty;
+		}
+
+		public string Name { get; set; } = string.Empty;
+
+		[XmlArrayItem("ID")]
+		public List<string> IDs { get; set; } = new List<string>();
+
+		[XmlIgnore]
+		public bool IsRoot
+		{
+			get { return string.IsNullOrEmpty(Name); }
+		}
+	}
+}

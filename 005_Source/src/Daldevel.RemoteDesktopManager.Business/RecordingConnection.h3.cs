@@ -1,0 +1,8 @@
+// The recording mode of the entry, beside the destination of its recordings.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public partial class RecordingConnection
+	{
+		public SessionRecordingMode Mode { get; set; }
+	}
+}
