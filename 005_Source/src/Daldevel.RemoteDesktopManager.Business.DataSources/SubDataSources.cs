@@ -317,6 +317,22 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return new UserEntity[0];
 		}
 
+		/// <summary>The roles the source keeps; none where it keeps no roles.</summary>
+		public virtual RoleEntity[] GetAllRoles()
+		{
+			return new RoleEntity[0];
+		}
+
+		public virtual bool DeleteRole(RoleEntity role)
+		{
+			return false;
+		}
+
+		public virtual SaveDataRowResult SaveRole(RoleEntity role, Guid[] userGroupInfos, SaveRoleElement saveElement)
+		{
+			return SaveDataRowResult.Fail;
+		}
+
 		public virtual SubscriptionEntity[] GetSubscriptions(Guid userId)
 		{
 			return new SubscriptionEntity[0];

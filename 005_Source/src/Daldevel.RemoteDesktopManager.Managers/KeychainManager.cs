@@ -5,7 +5,7 @@ using Security;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-	public static class KeychainManager
+	public static partial class KeychainManager
 	{
 		private const char SaltSeparator = '\n';
 

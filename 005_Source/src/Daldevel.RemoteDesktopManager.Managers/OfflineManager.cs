@@ -13,7 +13,7 @@ using Daldevel.RemoteDesktopManager.Business.Entities;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-	public static class OfflineManager
+	public static partial class OfflineManager
 	{
 		private static readonly Dictionary<Guid, BaseOfflineEngine> engines = new Dictionary<Guid, BaseOfflineEngine>();
 		private static SecureString password;

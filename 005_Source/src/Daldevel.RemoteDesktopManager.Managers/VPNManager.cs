@@ -9,7 +9,7 @@ using RemoteDesktopManager.AddOn;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-	public static class VPNManager
+	public static partial class VPNManager
 	{
 		private static readonly Dictionary<Guid, IVPNAddOn> addOns = new Dictionary<Guid, IVPNAddOn>();
 		private static readonly Dictionary<Guid, VPNOpenResult> opened = new Dictionary<Guid, VPNOpenResult>();

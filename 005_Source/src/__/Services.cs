@@ -107,7 +107,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         #region IBaseConnectionTypeService
 
-        Daldevel.RemoteDesktopManager.Business.ContactTypeDescriptor[] Daldevel.RemoteDesktopManager.IBaseConnectionTypeService<Daldevel.RemoteDesktopManager.ContactConnectionType, Daldevel.RemoteDesktopManager.Business.ContactTypeDescriptor>.Descriptors
+        Daldevel.RemoteDesktopManager.Business.ContactTypeDescriptor[] Daldevel.RemoteDesktopManager.IBaseConnectionTypeService<Daldevel.RemoteDesktopManager.Business.ContactConnectionType, Daldevel.RemoteDesktopManager.Business.ContactTypeDescriptor>.Descriptors
         {
             get { return (Daldevel.RemoteDesktopManager.Business.ContactTypeDescriptor[])Descriptors; }
         }
@@ -134,7 +134,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         #region IContactTypeService
 
-        public Daldevel.RemoteDesktopManager.Business.ContactTypeDescriptor Find(Daldevel.RemoteDesktopManager.ContactConnectionType connectionType, string connectionSubType)
+        public Daldevel.RemoteDesktopManager.Business.ContactTypeDescriptor Find(Daldevel.RemoteDesktopManager.Business.ContactConnectionType connectionType, string connectionSubType)
         {
             return Daldevel.RemoteDesktopManager.Managers.ContactTypeManager.Find(connectionType, connectionSubType);
         }
@@ -143,7 +143,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         #region IContactTypeService
 
-        public string GetTypeID(Daldevel.RemoteDesktopManager.ContactConnectionType connectionType, string connectionSubType)
+        public string GetTypeID(Daldevel.RemoteDesktopManager.Business.ContactConnectionType connectionType, string connectionSubType)
         {
             return Daldevel.RemoteDesktopManager.Managers.ContactTypeManager.GetTypeID(connectionType, connectionSubType);
         }
@@ -336,7 +336,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
                 return null == connection
                             ? null
-                            : new Daldevel.RemoteDesktopManager.Business.Connectors.Results.ConnectionResult(Daldevel.RemoteDesktopManager.ConnectionType.Web, connection, openConnectionMode, process);
+                            : new Daldevel.RemoteDesktopManager.Business.Connectors.Results.ConnectionResult(Daldevel.RemoteDesktopManager.Business.ConnectionType.Web, connection, openConnectionMode, process);
             }
             catch (System.Exception ex)
             {
@@ -423,7 +423,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         #region IVPNService
 
-        public Daldevel.RemoteDesktopManager.Business.VPNTypeDescriptors.VPNTypeDescriptor Find(Daldevel.RemoteDesktopManager.VPNApplication connectionType, string connectionSubType)
+        public Daldevel.RemoteDesktopManager.Business.VPNTypeDescriptors.VPNTypeDescriptor Find(Daldevel.RemoteDesktopManager.Business.VPNApplication connectionType, string connectionSubType)
         {
             return Daldevel.RemoteDesktopManager.Managers.VPNManager.Find(connectionType, connectionSubType);
         }

@@ -1,0 +1,21 @@
+// What the log of a data source keeps when the VPN of an entry is opened.
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class LogVPNOpenedInfo
+	{
+		public LogVPNOpenedInfo(Connection connection, string dataSourceID, Guid sessionID)
+		{
+			this.Connection = connection;
+			this.DataSourceID = dataSourceID;
+			this.SessionID = sessionID;
+		}
+
+		public Connection Connection { get; private set; }
+
+		public string DataSourceID { get; private set; }
+
+		public Guid SessionID { get; private set; }
+	}
+}

@@ -1,0 +1,14 @@
+// What a save of a role writes: its properties, its members (user groups), or both.
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business.Entities
+{
+	[Flags]
+	public enum SaveRoleElement
+	{
+		None = 0,
+		Properties = 1,
+		Members = 2,
+		All = Properties | Members,
+	}
+}

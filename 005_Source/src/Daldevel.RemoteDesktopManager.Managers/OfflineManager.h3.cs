@@ -1,0 +1,48 @@
+// The events of the sessions that the log keeps while the data source is offline.
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static partial class OfflineManager
+	{
+		public static void LogConnectionClosed(LogConnectionClosedInfo logConnectionClosedInfo)
+		{
+			if (logConnectionClosedInfo != null)
+			{
+				LogManager.LogConnectionClosedManual(logConnectionClosedInfo.Connection != null ? logConnectionClosedInfo.Connection.ID : logConnectionClosedInfo.SessionID);
+			}
+		}
+
+		public static void LogCredentialsSentToPlugin(LogCredentialsSentToPluginInfo logCredentialsSentToPluginInfo)
+		{
+			if (logCredentialsSentToPluginInfo != null && logCredentialsSentToPluginInfo.Connection != null)
+			{
+				LogManager.LogConnectionInformation(logCredentialsSentToPluginInfo.Connection, logCredentialsSentToPluginInfo.ToString());
+			}
+		}
+
+		public static void LogMacroScriptToolExecution(LogMacroScriptToolExecutionInfo logMacroScriptToolExecutionInfo)
+		{
+			if (logMacroScriptToolExecutionInfo != null)
+			{
+				LogManager.LogMacroScriptToolExecution(logMacroScriptToolExecutionInfo.Connection, logMacroScriptToolExecutionInfo.SessionTool);
+			}
+		}
+
+		public static void LogVPNClosed(LogVPNClosedInfo logVpnClosedInfo)
+		{
+			if (logVpnClosedInfo != null && logVpnClosedInfo.Connection != null)
+			{
+				LogManager.LogConnectionInformation(logVpnClosedInfo.Connection, "VPN closed");
+			}
+		}
+
+		public static void LogVPNOpened(LogVPNOpenedInfo logVpnOpenedInfo)
+		{
+			if (logVpnOpenedInfo != null && logVpnOpenedInfo.Connection != null)
+			{
+				LogManager.LogConnectionInformation(logVpnOpenedInfo.Connection, "VPN opened");
+			}
+		}
+	}
+}
