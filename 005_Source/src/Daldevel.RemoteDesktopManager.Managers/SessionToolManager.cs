@@ -13,7 +13,7 @@ using static Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-	public static class SessionToolManager
+	public static partial class SessionToolManager
 	{
 		private static readonly System.Collections.Generic.Dictionary<Guid, global::RemoteDesktopManager.AddOn.ISessionToolAddOn> addOns = new System.Collections.Generic.Dictionary<Guid, global::RemoteDesktopManager.AddOn.ISessionToolAddOn>();
 

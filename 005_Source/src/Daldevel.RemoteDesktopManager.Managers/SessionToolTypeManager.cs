@@ -6,7 +6,7 @@ using Daldevel.RemoteDesktopManager.Services;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-	public static class SessionToolTypeManager
+	public static partial class SessionToolTypeManager
 	{
 		private static readonly SessionToolConnectionTypeDescriptor[] descriptors = Enum.GetValues(typeof(SessionToolConnectionType))
 			.Cast<SessionToolConnectionType>()
