@@ -49,6 +49,11 @@ namespace Daldevel.RemoteDesktopManager.Business.Connectors.Results
 
         public DateTime OpenedDate { get; private set; }
 
+        /// <summary>
+        /// When the opening completed; null until then.
+        /// </summary>
+        public DateTime? ConnectedDate { get; private set; }
+
         public int VpnDynamicPort { get; set; }
 
         public DefaultBoolean ForceLocalhost { get; set; }
@@ -61,6 +66,14 @@ namespace Daldevel.RemoteDesktopManager.Business.Connectors.Results
         #endregion
 
         #region Methods
+
+        /// <summary>
+        /// The opening went through (events run, session logged): the result records when the session came up.
+        /// </summary>
+        public virtual void AfterConnect()
+        {
+            ConnectedDate = DateTime.Now;
+        }
 
         /// <summary>
         /// Gives the result an ID of its own (a host opening one of its entries reports it as a new session).

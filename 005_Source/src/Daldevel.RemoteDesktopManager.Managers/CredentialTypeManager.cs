@@ -1,4 +1,6 @@
 // CredentialTypeManager: the credential entry types, found by type or by entry, and the credentials an entry takes from them.
+using System;
+using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Services;
 
@@ -30,11 +32,23 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
-		/// Fills the credentials of the entry for one destination (session, VPN, gateway, ...) from the credential entry it names.
+		/// Fills the credentials of the entry for one destination (session, VPN, gateway, ...) from the credential entry it names;
+		/// with none named, the first credential entry of the private vault whose name holds the search text gives them.
 		/// </summary>
-		public static void PrepareCredentials(Connection connection, string credentialConnectionID, CredentialRepositoryDestination destination, Connection parentConnection, CredentialResolveMode resolveMode)
+		public static void PrepareCredentials(Connection connection, string credentialConnectionID, CredentialRepositoryDestination destination, string privateVaultSearchString, CredentialResolveMode resolveMode)
 		{
-			Kernel.CredentialTypeService.PrepareCredentials(connection, credentialConnectionID, destination, parentConnection, resolveMode);
+			if (string.IsNullOrEmpty(credentialConnectionID) && !string.IsNullOrEmpty(privateVaultSearchString) && PrivateConnectionManager.IsLoaded)
+			{
+				var found = PrivateConnectionManager.Connections.FirstOrDefault(c => c != null && c.ConnectionType == ConnectionType.Credential
+					&& c.Name != null && c.Name.IndexOf(privateVaultSearchString, StringComparison.CurrentCultureIgnoreCase) >= 0);
+
+				if (found != null)
+				{
+					credentialConnectionID = found.ID.ToString();
+				}
+			}
+
+			Kernel.CredentialTypeService.PrepareCredentials(connection, credentialConnectionID, destination, null, resolveMode);
 		}
 	}
 }

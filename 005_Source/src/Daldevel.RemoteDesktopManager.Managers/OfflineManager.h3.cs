@@ -1,10 +1,17 @@
 // The events of the sessions that the log keeps while the data source is offline.
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public static partial class OfflineManager
 	{
+		/// <summary>Goes offline without telling the user (the entry asked for it as it opened).</summary>
+		public static void GoOffline(BaseConnectionDataSource connectionDataSource)
+		{
+			GoOffline(connectionDataSource, false);
+		}
+
 		public static void LogConnectionClosed(LogConnectionClosedInfo logConnectionClosedInfo)
 		{
 			if (logConnectionClosedInfo != null)

@@ -77,7 +77,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public string DefaultPlayList { get; set; }
 		public RDPClientSpec DefaultRDPClientSpec { get; set; }
 		public string DefaultSaveAsDocumentPath { get; set; }
-		public VNCApplication DefaultVNCApplication { get; set; }
+		public VNCType DefaultVNCApplication { get; set; }
 		public WebBrowserApplication DefaultWebBrowserApplication { get; set; }
 		public bool DisableAppleScript { get; set; }
 		public bool DisableCustomImages { get; set; }

@@ -29,6 +29,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return deleted;
 		}
 
+		public static void ResetCache()
+		{
+			cachedRoles = null;
+		}
+
 		public static string[] GetAllRoleNames()
 		{
 			return GetAllRoles().Select(RoleName).Where(n => !string.IsNullOrEmpty(n)).ToArray();

@@ -13,10 +13,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return tool != null ? SessionToolTypeManager.GetDefaultVisibility(tool) : MacroScriptToolVisibility.Contextual;
 		}
 
-		/// <summary>A macro/script tool that runs no application of its own.</summary>
+		/// <summary>A macro/script tool that only runs its script, without opening the target session first.</summary>
 		public static bool IsMacroOrScriptOnly(Connection connection)
 		{
-			return IsMacroScriptTool(connection) && string.IsNullOrEmpty(connection.Tools.ApplicationToolConnectionType);
+			return IsMacroScriptTool(connection) && !connection.Tools.AutomaticallyOpenTargetConnection;
 		}
 
 		public static bool IsMacroScriptTool(Connection connection)

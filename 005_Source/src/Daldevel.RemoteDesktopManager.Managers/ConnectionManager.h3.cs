@@ -1,0 +1,404 @@
+// ConnectionManager (opening and saving steps): the checks and preparations an entry goes through before its session
+// opens (mode, shortcut, message, VPN, alternate host, host, gateway, tools), what is logged when it closes, the save
+// while offline, and the caches of the data source.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.Utils;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static partial class ConnectionManager
+	{
+		/// <summary>The data source is being left (the user logs off): a refresh only empties the caches.</summary>
+		public static bool IsInLogOffState { get; set; }
+
+		/// <summary>The entries loaded from the data source.</summary>
+		public static IEnumerable<Connection> ConnectionsCache
+		{
+			get { return cc3291676fb2607708e59139c9f07e179.Items; }
+		}
+
+		#region Opening
+
+		// The mode asks for something of the entry first (credentials typed by the user, a custom open, a copy).
+		private static bool ResolveOpenConnectionMode(Connection connection, ref OpenConnectionMode mode)
+		{
+			return ManageConnectionOpenError(connection, ref mode);
+		}
+
+		// A shortcut opens the entry it points to, as loaded from the data source.
+		private static Connection ResolveConnection(Connection connection)
+		{
+			if (connection == null || !connection.IsShortcut)
+			{
+				return connection;
+			}
+
+			var target = FindConnection(connection.ID);
+			return target != null && !ReferenceEquals(target, connection) ? target.Clone(true, true) : connection;
+		}
+
+		// Another user may already have the session open: the entry asks to be warned.
+		private static bool CheckOpenConnection(Connection connection)
+		{
+			return ManageWarnIfAlreadyOpener(connection);
+		}
+
+		// In these modes the user typed the credentials: the overrides don't replace them.
+		private static bool SkipOverrideCredentials(OpenConnectionMode mode)
+		{
+			switch (mode)
+			{
+				case OpenConnectionMode.Fulfill:
+				case OpenConnectionMode.RemoteDesktopProcess:
+				case OpenConnectionMode.SolutionLaunch:
+				case OpenConnectionMode.FileTransferReadWrite:
+					return true;
+				default:
+					return false;
+			}
+		}
+
+		// Opened as a tab while the entry already has an embedded session: that session's tab is shown instead.
+		private static bool CheckNewTabOverNotebook(Connection connection, OpenConnectionParameter parameter, out ConnectionResult connectionResult)
+		{
+			connectionResult = null;
+
+			if (connection == null || parameter == null || parameter.Mode != OpenConnectionMode.Tab)
+			{
+				return false;
+			}
+
+			var watcher = OpenedConnectionManager.Find(connection.ID);
+			if (watcher == null || !watcher.IsEmbedded || watcher.IsClosed)
+			{
+				return false;
+			}
+
+			connectionResult = watcher.ConnectionResult;
+			return true;
+		}
+
+		private static void OpenNewTabOverNotebook(OpenConnectionParameter parameter, ConnectionResult connectionResult)
+		{
+			var embedded = connectionResult as EmbeddedConnectionResult;
+			if (embedded == null || embedded.EmbeddedContainer == null || Kernel.UIService == null || Kernel.UIService.FrmMain == null)
+			{
+				return;
+			}
+
+			Kernel.UIService.FrmMain.SelectConnections(embedded.Connection);
+		}
+
+		// The message the entry shows before it opens, and the comment it asks for (kept in the log); cancel when the
+		// user declines or leaves a required comment empty.
+		private static string GetMessageOpenSession(Connection connection, out bool cancel)
+		{
+			cancel = false;
+
+			if (connection == null || connection.Events == null || Kernel.UIService == null)
+			{
+				return null;
+			}
+
+			var message = connection.Events.BeforeConnectionPromptMessage;
+			if (!string.IsNullOrEmpty(message) && !Kernel.UIService.ShowConfirmationMessage(message, false, MessageBoxIcon.Question))
+			{
+				cancel = true;
+				return null;
+			}
+
+			if (string.IsNullOrEmpty(connection.Events.OpenCommentPrompt) && !connection.Events.OpenCommentIsRequired)
+			{
+				return null;
+			}
+
+			var title = string.IsNullOrEmpty(connection.Events.OpenCommentPrompt) ? connection.Name : connection.Events.OpenCommentPrompt;
+			var comment = Kernel.UIService.ShowTextFieldDialog(title);
+
+			if (comment == null || (connection.Events.OpenCommentIsRequired && string.IsNullOrWhiteSpace(comment)))
+			{
+				cancel = true;
+				return null;
+			}
+
+			return comment;
+		}
+
+		private static bool NeedToOpenVPN(Connection connection, ref VpnResult vpnResult)
+		{
+			return VPNConnect(connection, ref vpnResult);
+		}
+
+		// The host the session opens on, among the entry's alternate hosts: the one the user picks, or the first that
+		// answers; false when the user cancels or none answers.
+		private static bool GetAlternateHost(Connection connection)
+		{
+			if (connection == null || connection.AlternateHostList == null || connection.AlternateHostList.Length == 0)
+			{
+				return true;
+			}
+
+			var hosts = new[] { connection.Host }.Concat(connection.AlternateHostList).Where(h => !string.IsNullOrWhiteSpace(h)).Distinct(StringComparer.OrdinalIgnoreCase).ToArray();
+
+			switch (connection.AlternateHostMode)
+			{
+				case AlternateHostMode.Dialog:
+				{
+					var selected = Kernel.UIService.ShowSelectFromStringList(connection.Name, connection.Name, hosts);
+					if (string.IsNullOrEmpty(selected))
+					{
+						return false;
+					}
+
+					connection.Host = selected;
+					return true;
+				}
+				case AlternateHostMode.AutoDetect:
+				case AlternateHostMode.FirstOnline:
+				{
+					foreach (var host in hosts)
+					{
+						var address = PingManager.ResolveHostIP(host);
+						if (address != null && PingManager.ExecutePing(address))
+						{
+							connection.Host = host;
+							return true;
+						}
+					}
+
+					LogManager.LogInfo("No host of " + connection.Name + " answers.");
+					return false;
+				}
+				default:
+					return true;
+			}
+		}
+
+		// The %VARIABLES% of the system in the host, the user name and the address of the entry.
+		private static void ApplyEnvironmentVariables(Connection connection)
+		{
+			if (connection == null)
+			{
+				return;
+			}
+
+			connection.Host = VariableManager.ExpandEnvironmentVariables(connection.Host);
+			connection.HostUserName = VariableManager.ExpandEnvironmentVariables(connection.HostUserName);
+			connection.HostDomain = VariableManager.ExpandEnvironmentVariables(connection.HostDomain);
+			connection.Url = VariableManager.ExpandEnvironmentVariables(connection.Url);
+		}
+
+		// The program can tell a session ended when it runs in a tab or in a process it started.
+		private static AllowedClosePopup SupportClose(Connection connection, ConnectionResult connectionResult)
+		{
+			if (connection == null || connectionResult == null)
+			{
+				return AllowedClosePopup.None;
+			}
+
+			if (!(connectionResult is EmbeddedConnectionResult) && connectionResult.Process == null && !(connectionResult is CustomConnectionResult))
+			{
+				return AllowedClosePopup.None;
+			}
+
+			return connection.Events != null && !string.IsNullOrEmpty(connection.Events.CloseCommentPrompt) ? AllowedClosePopup.CloseWithComment : AllowedClosePopup.Close;
+		}
+
+		// Each entry opened in an external window of its own; null when none remains.
+		private static Connection[] ResolveMultiExternalWindow(Connection[] connectionList)
+		{
+			if (connectionList == null)
+			{
+				return null;
+			}
+
+			var list = connectionList.Where(c => c != null && c.ConnectionType != ConnectionType.Group).Select(c =>
+			{
+				var copy = c.Clone(true, true);
+				copy.DisplayMode = ConnectionDisplayMode.External;
+				copy.OpenEmbedded = false;
+				return copy;
+			}).ToArray();
+
+			return list.Length == 0 ? null : list;
+		}
+
+		// A host written "host:port" gives its port to the entry.
+		private static void PrepareHost(Connection connection)
+		{
+			var host = StringUtils.NullToEmpty(connection.Host).Trim();
+			var colon = host.LastIndexOf(':');
+			int port;
+
+			if (colon > 0 && host.IndexOf(':') == colon && int.TryParse(host.Substring(colon + 1), out port) && port > 0 && port <= 65535)
+			{
+				connection.HostPort = port;
+				host = host.Substring(0, colon);
+			}
+
+			connection.Host = host;
+		}
+
+		// The credentials of the prepared copy are never null.
+		private static void PrepareSecurity(Connection connection)
+		{
+			connection.HostUserName = StringUtils.NullToEmpty(connection.HostUserName);
+			connection.HostDomain = StringUtils.NullToEmpty(connection.HostDomain);
+			connection.HostPassword = StringUtils.NullToEmpty(connection.HostPassword);
+		}
+
+		// A gateway that is not used leaves no host behind.
+		private static void PrepareGateway(Connection connection)
+		{
+			if (connection.RDP == null)
+			{
+				return;
+			}
+
+			if (connection.RDP.GatewayUsageMethod == RDPGatewayUsageMethod.DontUseGateway || connection.RDP.GatewayUsageMethod == RDPGatewayUsageMethod.NoneDirect)
+			{
+				connection.RDP.GatewayHostname = string.Empty;
+			}
+			else
+			{
+				connection.RDP.GatewayHostname = VariableManager.ExpandEnvironmentVariables(connection.RDP.GatewayHostname);
+			}
+		}
+
+		// The tools that run on the session take its resolved credentials.
+		private static void PrepareTools(Connection connection)
+		{
+			SessionToolManager.PrepareCredentials(connection);
+		}
+
+		#endregion
+
+		#region Saving
+
+		// While offline, the entry goes into the offline cache and is marked as an edit to send once online.
+		private static void SaveOffline(BaseConnectionDataSource dataSource, Connection connection, bool refreshTree)
+		{
+			if (!OfflineManager.AllowOfflineEdit)
+			{
+				Kernel.UIService.ShowErrorMessage(Properties.MsgResources.ThisDataSourceIsReadOnlyAndCannotBeModified);
+				return;
+			}
+
+			var engine = OfflineManager.GetOfflineEngine(dataSource ?? DataSource);
+			if (engine == null)
+			{
+				return;
+			}
+
+			engine.Cache.Connections.RemoveAll(c => c != null && c.ID == connection.ID);
+			engine.Cache.Connections.Add(connection);
+
+			if (!engine.Cache.Edits.Contains(connection.ID))
+			{
+				engine.Cache.Edits.Add(connection.ID);
+			}
+
+			engine.Save();
+
+			cc3291676fb2607708e59139c9f07e179.RemoveAll(c => c != null && c.ID == connection.ID);
+			cc3291676fb2607708e59139c9f07e179.Add(connection);
+			ClearCaches();
+
+			OpenedConnectionManager.UpdateConnectionInfo(connection);
+
+			if (refreshTree && Kernel.UIService != null)
+			{
+				Kernel.UIService.RefreshView();
+			}
+		}
+
+		// The data source keeps the former password in the history of the entry when its settings ask for it.
+		private static void ApplyPolicies(Connection connection, Connection original, BaseConnectionDataSource dataSource)
+		{
+			var settings = DataSourceSettings;
+			if (connection == null || original == null || settings == null || settings.PasswordHistory == PasswordHistoryHandlingMode.Disabled)
+			{
+				return;
+			}
+
+			var oldPassword = ConnectionTypeManager.GetHostPassword(original, false);
+			var newPassword = ConnectionTypeManager.GetHostPassword(connection, false);
+
+			if (!string.IsNullOrEmpty(oldPassword) && oldPassword != newPassword)
+			{
+				connection.MetaInformation.SavePasswordHistory(oldPassword, true, SecurityManager.CurrentWindowsUserName, string.Empty);
+			}
+		}
+
+		private static void RefreshAfterSave()
+		{
+			ReloadDataSourcesAndRefreshView();
+		}
+
+		#endregion
+
+		#region Caches and settings
+
+		public static void ResetCache(bool clearConnections)
+		{
+			if (clearConnections)
+			{
+				ResetGlobalConnection(false);
+			}
+
+			ccb10a169b7475de481592d4594ad78f2 = null;
+
+			if (DataSource != null)
+			{
+				DataSource.ResetConnectionCache();
+			}
+
+			GroupInfoManager.ResetCache();
+			RoleManager.ResetCache();
+		}
+
+		private static void RefreshDataSourceCounts()
+		{
+			SubConnectionCount = cc3291676fb2607708e59139c9f07e179.Items.Count(c => c != null && c.Parent != null);
+		}
+
+		// The settings in force when the restored entries were saved go back to the data source with them.
+		private static void SaveRestoredDataSourceSettings(BaseConnectionDataSource dataSource, Connection[] newConnections)
+		{
+			if (dataSource == null || !dataSource.IsDataSourceSettingsSupported || DataSourceSettings == null)
+			{
+				return;
+			}
+
+			dataSource.SaveDataSourceSettings(DataSourceSettings);
+		}
+
+		private static void ResetDataSourceCache(BaseConnectionDataSource dataSource)
+		{
+			if (dataSource != null)
+			{
+				dataSource.ResetConnectionCache();
+			}
+
+			ClearCaches();
+		}
+
+		private static void LoadDataSourceSettings(BaseConnectionDataSource dataSource)
+		{
+			if (dataSource == null)
+			{
+				return;
+			}
+
+			DataSourceSettings = dataSource.IsDataSourceSettingsSupported ? dataSource.GetDataSourceSettings() ?? new DataSourceSettings() : new DataSourceSettings();
+		}
+
+		#endregion
+	}
+}
