@@ -910,7 +910,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		public Guid? ConnectionID { get; set; }
 
-		public string JumpType { get; set; } = string.Empty;
+		public JumpType JumpType { get; set; }
 	}
 
 	[Serializable]

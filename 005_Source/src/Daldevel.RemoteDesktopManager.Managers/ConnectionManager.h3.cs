@@ -400,5 +400,78 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		#endregion
+
+		#region Loading
+
+		/// <summary>The entries of the data source are being loaded.</summary>
+		public static bool IsLoading { get; private set; }
+
+		private static void SetLoadingState(bool loading)
+		{
+			IsLoading = loading;
+		}
+
+		private static bool HasHost(Connection connection)
+		{
+			return connection != null && !string.IsNullOrEmpty(ConnectionTypeManager.GetHost(connection));
+		}
+
+		// The entries under a folder whose security group the user is not in go away (keep false); with keep, they take
+		// the folder's security group as inherited.
+		private static void UpdateInherited(Connection group, List<Connection> list, bool keep)
+		{
+			if (group == null || list == null || string.IsNullOrEmpty(group.Group))
+			{
+				return;
+			}
+
+			var path = group.Group;
+			Func<Connection, bool> under = c => c != null && c.ID != group.ID && !string.IsNullOrEmpty(c.Group)
+				&& (string.Equals(c.Group, path, StringComparison.OrdinalIgnoreCase) || c.Group.StartsWith(path + "\\", StringComparison.OrdinalIgnoreCase));
+
+			if (!keep)
+			{
+				list.RemoveAll(c => under(c));
+				return;
+			}
+
+			foreach (var connection in list.Where(under).Where(c => c.SecurityGroupInherited))
+			{
+				connection.SecurityGroup = group.SecurityGroup;
+			}
+		}
+
+		private static void UpdateInherited(Connection group, ConnectionList list, bool keep)
+		{
+			UpdateInherited(group, list.Connections, keep);
+		}
+
+		private static bool PingVPNHost(Connection connection, ref VpnResult vpnResult)
+		{
+			return c9d0e108d1ad829c3ca1fd3108c5b5bcb(connection, ref vpnResult);
+		}
+
+		private static Connection[] RemoveInvalidConnections(Connection[] connections)
+		{
+			return ValidateConnections(connections, true);
+		}
+
+		// The entries of the types the data source settings leave out are not shown.
+		private static Connection[] RemoveHiddenConnections(Connection[] connections)
+		{
+			var excluded = DataSourceSettings != null && DataSourceSettings.ExcludedTypes != null ? DataSourceSettings.ExcludedTypes : new string[0];
+			if (connections == null || excluded.Length == 0)
+			{
+				return connections;
+			}
+
+			return connections.Where(c =>
+			{
+				var descriptor = ConnectionTypeManager.Find(c.ConnectionType, c.ConnectionSubType);
+				return descriptor == null || !excluded.Contains(descriptor.TypeID, StringComparer.OrdinalIgnoreCase);
+			}).ToArray();
+		}
+
+		#endregion
 	}
 }

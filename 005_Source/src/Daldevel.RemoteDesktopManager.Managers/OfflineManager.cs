@@ -264,15 +264,30 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			AddOrUpdate(connection, connectionDataSource);
 		}
 
-		public static Connection[] GetOfflineEdits(BaseConnectionDataSource dataSource)
+		/// <summary>
+		/// The entries added, edited or deleted while offline, as the synchronization lists them.
+		/// </summary>
+		public static List<OfflineChange> GetOfflineEdits(BaseConnectionDataSource dataSource)
 		{
-			return dataSource == null ? new Connection[0] : GetOfflineEngine(dataSource).GetEdits();
+			if (dataSource == null)
+			{
+				return new List<OfflineChange>();
+			}
+
+			return GetOfflineEngine(dataSource).GetEdits().Where(c => c != null).Select(c => new OfflineChange
+			{
+				ConnectionID = c.ID,
+				Name = c.Name,
+				Group = c.Group,
+				ModifiedDate = c.UpdateDateTime ?? c.CreationDateTime ?? DateTime.Now,
+				IsDeleted = c.OfflineAction == OfflineAction.Delete,
+			}).ToList();
 		}
 
 		/// <summary>
-		/// Saves to the online data source the entries edited offline.
+		/// Saves to the online data source the entries of these offline changes (deletes the deleted ones).
 		/// </summary>
-		public static void SyncOfflineChanges(Connection[] offlineChanges, bool clear)
+		public static void SyncOfflineChanges(List<OfflineChange> offlineChanges, bool clear)
 		{
 			if (Current == null || Current.IsOffline || offlineChanges == null)
 			{
@@ -283,14 +298,29 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			try
 			{
-				foreach (var connection in offlineChanges)
+				var engine = GetOfflineEngine(Current);
+				var edits = engine.GetEdits().Where(c => c != null).ToDictionary(c => c.ID);
+
+				foreach (var change in offlineChanges)
 				{
-					Current.SaveConnection(connection);
+					Connection connection;
+					if (!edits.TryGetValue(change.ConnectionID, out connection))
+					{
+						continue;
+					}
+
+					if (change.IsDeleted)
+					{
+						Current.DeleteConnection(connection);
+					}
+					else
+					{
+						Current.SaveConnection(connection);
+					}
 				}
 
 				if (clear)
 				{
-					var engine = GetOfflineEngine(Current);
 					engine.ClearEdits();
 					engine.Save();
 				}

@@ -1,4 +1,5 @@
 // The events of the sessions that the log keeps while the data source is offline.
+using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 
@@ -10,6 +11,23 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public static void GoOffline(BaseConnectionDataSource connectionDataSource)
 		{
 			GoOffline(connectionDataSource, false);
+		}
+
+		/// <summary>The folders of the offline cache that a security group protects.</summary>
+		public static Connection[] GetSecureConnectionGroups()
+		{
+			if (Current == null)
+			{
+				return new Connection[0];
+			}
+
+			var engine = GetOfflineEngine(Current);
+			if (engine == null || engine.Cache == null || engine.Cache.Connections == null)
+			{
+				return new Connection[0];
+			}
+
+			return engine.Cache.Connections.Where(c => c != null && c.ConnectionType == ConnectionType.Group && c.SecurityGroup != System.Guid.Empty).ToArray();
 		}
 
 		public static void LogConnectionClosed(LogConnectionClosedInfo logConnectionClosedInfo)

@@ -1,0 +1,10 @@
+// The ID the session opened by a jump command is known by.
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public partial class JumpCommandConnection
+	{
+		public Guid ID { get; set; } = Guid.NewGuid();
+	}
+}

@@ -1,0 +1,9 @@
+// SessionOptions: the options of this session of the program that are not saved with the user options.
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static class SessionOptions
+	{
+		/// <summary>The folder (under "Legacy\") where the entries of an older data source are saved; empty for none.</summary>
+		public static string LegacyFolderLocation { get; set; } = string.Empty;
+	}
+}
