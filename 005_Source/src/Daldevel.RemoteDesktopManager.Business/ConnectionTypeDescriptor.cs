@@ -214,6 +214,14 @@ namespace Daldevel.RemoteDesktopManager.Business
             return new string[0];
         }
 
+        /// <summary>
+        /// The style of the HTML export for the entries of this type: the type's image, under the class name those entries take.
+        /// </summary>
+        public virtual string GetHtmlStyle(HtmlExportMode mode, HtmlExportAppearance appearance)
+        {
+            return HtmlExportManager.GetDefaultHtmlStyle(DefaultLargeImage, ConnectionType.ToString() + SubType, mode, appearance);
+        }
+
         public virtual string ExportToHtml(Connection connection, HtmlExportParameters parameters)
         {
             var body = new StringBuilder();

@@ -10,6 +10,7 @@ namespace Client
 			ServiceContainer.Register(typeof(Core.Graphics.IImageFactory), new Daldevel.Graphics.ImageFactory());
 			ServiceContainer.Register(typeof(Core.Graphics.IBitmapWrapperFactory), new Daldevel.Graphics.BitmapWrapperFactory());
 			ServiceContainer.Register(typeof(IWebBrowserService), new Daldevel.RemoteDesktopManager.Services.MacWebBrowserService());
+			ServiceContainer.Register(typeof(IImageUtilsService), new Daldevel.RemoteDesktopManager.Services.ImageUtilsService());
 		}
 	}
 }

@@ -150,6 +150,11 @@ namespace AppKit
 
 		public NSImageRep (IntPtr handle) : base (handle) { }
 
+		/// <summary>The appearance (light, dark) this representation is drawn for; null for any.</summary>
+		public NSString AppearanceName { get; private set; }
+
+		public void SetAppearanceName (NSString appearanceName) { AppearanceName = appearanceName; }
+
 		public virtual CGSize Size { get; set; }
 
 		public virtual nint PixelsWide { get; set; }

@@ -159,6 +159,28 @@ namespace Daldevel.RemoteDesktopManager.Business
 		{
 			get { return true; }
 		}
+
+		/// <summary>
+		/// The style of the HTML export for the data entries of this type: the type's image, under the class name those entries take.
+		/// </summary>
+		public virtual string GetHtmlStyle(HtmlExportMode mode, HtmlExportAppearance appearance)
+		{
+			return Managers.HtmlExportManager.GetDefaultHtmlStyle(DefaultLargeImage, Business.ConnectionType.DataEntry.ToString() + this.ConnectionType, mode, appearance);
+		}
+
+		/// <summary>
+		/// The rows of the HTML export for a data entry of this type: its type, user name and address.
+		/// </summary>
+		public virtual string ExportToHtml(Connection connection, HtmlExportParameters parameters)
+		{
+			var body = new System.Text.StringBuilder();
+
+			Managers.HtmlExportManager.WriteLabelRow("divReportRowData", "Type", Name, body);
+			Managers.HtmlExportManager.WriteLabelRow("divReportRowData", "Username", Managers.ConnectionTypeManager.GetHostUserName(connection, false), body);
+			Managers.HtmlExportManager.WriteLabelRow("divReportRowData", "URL", Managers.ConnectionTypeManager.GetUrl(connection), body);
+
+			return body.ToString();
+		}
 	}
 
 	public class GroupConnectionTypeDescriptor : BaseEntryTypeDescriptor<GroupConnectionType>

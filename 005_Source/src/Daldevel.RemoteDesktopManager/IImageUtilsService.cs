@@ -1,0 +1,13 @@
+// IImageUtilsService: the service interface that ImageUtilsService implements and callers reach through Kernel.ImageUtilsService.
+using System.Drawing.Imaging;
+using Core.Graphics;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IImageUtilsService : IService
+	{
+		IImage ResizeImage(IImage image, int width, int height);
+
+		string ImageToBase64(IImage image, ImageFormat format);
+	}
+}

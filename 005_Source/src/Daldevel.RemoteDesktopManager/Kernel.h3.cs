@@ -1,0 +1,11 @@
+// Kernel: the image utilities service.
+namespace Daldevel.RemoteDesktopManager
+{
+	public static partial class Kernel
+	{
+		public static IImageUtilsService ImageUtilsService
+		{
+			get { return ServiceContainer.Resolve<IImageUtilsService>(); }
+		}
+	}
+}
