@@ -97,7 +97,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		// The message the entry shows before it opens, and the comment it asks for (kept in the log); cancel when the
 		// user declines or leaves a required comment empty.
-		private static string GetMessageOpenSession(Connection connection, out bool cancel)
+		public static string GetMessageOpenSession(Connection connection, out bool cancel)
 		{
 			cancel = false;
 
@@ -470,6 +470,26 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				var descriptor = ConnectionTypeManager.Find(c.ConnectionType, c.ConnectionSubType);
 				return descriptor == null || !excluded.Contains(descriptor.TypeID, StringComparer.OrdinalIgnoreCase);
 			}).ToArray();
+		}
+
+		#endregion
+
+		#region Credentials
+
+		// The entry with the credentials of the credential entry it names (a copy); the entry itself when it names none
+		// or already carries them. Null when the credential entry can't give them and asking is allowed to stop.
+		private static Connection ApplyCredentialEntry(Connection connection, bool prompt, bool resolveHost)
+		{
+			if (connection == null || string.IsNullOrEmpty(connection.CredentialConnectionID))
+			{
+				return connection;
+			}
+
+			var prepared = connection.Clone(false, true);
+			CredentialTypeManager.PrepareCredentials(prepared, connection.CredentialConnectionID, CredentialRepositoryDestination.Default, null,
+				prompt ? CredentialResolveMode.Ask : (resolveHost ? CredentialResolveMode.FullHost : CredentialResolveMode.Default));
+
+			return prepared;
 		}
 
 		#endregion

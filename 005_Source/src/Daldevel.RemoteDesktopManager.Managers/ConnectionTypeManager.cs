@@ -11,7 +11,7 @@ using RemoteDesktopManager.AddOn;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-    public static class ConnectionTypeManager
+    public static partial class ConnectionTypeManager
     {
         /// <summary>
         /// One connector class registered for one descriptor by one attribute.

@@ -1,0 +1,35 @@
+// The user's own default credentials ("My Personal Credentials") as an entry resolves them: the credential entry kept
+// for the user, and the user name, domain and password it gives.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class CredentialMyPersonalCredentialResolver
+	{
+		public CredentialMyPersonalCredentialResolver(Connection credentials)
+		{
+			this.Credentials = credentials;
+		}
+
+		/// <summary>The credential entry; null when the user has saved none.</summary>
+		public Connection Credentials { get; private set; }
+
+		public bool IsConfigured
+		{
+			get { return this.Credentials != null && !string.IsNullOrEmpty(this.Credentials.HostUserName); }
+		}
+
+		public string UserName
+		{
+			get { return this.Credentials != null ? this.Credentials.HostUserName : string.Empty; }
+		}
+
+		public string Domain
+		{
+			get { return this.Credentials != null ? this.Credentials.HostDomain : string.Empty; }
+		}
+
+		public string Password
+		{
+			get { return this.Credentials != null ? this.Credentials.HostPassword : string.Empty; }
+		}
+	}
+}
