@@ -1310,11 +1310,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		public bool AutomaticSync { get; set; }
 
-		public bool ConnectionSubType { get; set; }
+		public string ConnectionSubType { get; set; } = string.Empty;
 
 		public bool IsSilent { get; set; }
 
-		public string SyncType { get; set; }
+		public SyncConnectionType SyncType { get; set; }
 	}
 
 	[Serializable]

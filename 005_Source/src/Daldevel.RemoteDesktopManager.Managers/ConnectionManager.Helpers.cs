@@ -65,9 +65,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				get { return ToArray(); }
 			}
 
-			public Connection[] CachedLoadedConnections
+			public List<Connection> CachedLoadedConnections
 			{
-				get { return ToArray(); }
+				get { return ToArray().ToList(); }
 			}
 
 			/// <summary>How many times the user changed the selection since the list was loaded.</summary>

@@ -232,6 +232,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 		{
 			get { return string.IsNullOrEmpty(SubType) ? "SYNC_" + ConnectionType : "SYNC_" + ConnectionType + SubType; }
 		}
+
+		/// <summary>
+		/// Reads the source the synchronizer entry names and completes the result with what to add, delete or move.
+		/// </summary>
+		public abstract void Sync(SyncConnectionResult result, Connection connection);
 	}
 
 	public class DataSourceTypeDescriptor
