@@ -369,6 +369,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return false;
 		}
 
+		/// <summary>Checks the code of the second factor (the one sent by SMS) of the logged user; false where the source checks none.</summary>
+		public virtual bool ValidateTwoFactorCode(string code)
+		{
+			return false;
+		}
+
 		public virtual SaveDataRowResult SaveUser(UserEntity user, bool editMode, string password, SaveUserInfoCustomData saveUserInfoCustomData, Guid[] userGroupInfos, SaveUserElement saveElement)
 		{
 			return SaveDataRowResult.Fail;

@@ -493,5 +493,175 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		#endregion
+
+		#region Loading a data source
+
+		private const int LogRetentionDays = 30;
+
+		// Where the data source keeps its files on this computer.
+		private static string GetCurrentLocationPath()
+		{
+			return FileManager.GetDataSourceDirectory(DataSource);
+		}
+
+		// The entries kept in the offline cache of the data source become the loaded ones; false when it has none.
+		private static bool LoadCachedConnections(BaseConnectionDataSource dataSource, bool offline)
+		{
+			if (dataSource == null || !System.IO.File.Exists(OfflineManager.OfflineFileName(dataSource)))
+			{
+				return false;
+			}
+
+			ApplyDataSourceSettingsWithConnectionCache(dataSource);
+
+			var cached = OfflineManager.PreloadConnections(dataSource).Where(c => c != null).ToList();
+			if (cached.Count == 0)
+			{
+				return false;
+			}
+
+			LoadConnections(dataSource, ValidateConnections(cached.Select(ConvertDVLSConnections).ToArray(), true));
+
+			if (offline)
+			{
+				IsReady = true;
+			}
+
+			return true;
+		}
+
+		// What was read for the former session of the data source (users, roles, groups, lookups) is read again.
+		private static void ResetSession()
+		{
+			ClearCaches();
+			GroupInfoManager.ResetCache();
+			UserManager.ResetCache();
+			RoleManager.ResetCache();
+		}
+
+		// The first load of a database data source in this run (its user and security are read for the first time).
+		private static bool IsFirstDbConnection(BaseConnectionDataSource dataSource)
+		{
+			return c1f700930bf08c14c5262be32c4bfadce && dataSource != null && dataSource.IsAdvancedDataSource;
+		}
+
+		// The entries must be read again: no cache is kept, the cache version is unknown, or the overrides changed.
+		private static bool RequiresReload(BaseConnectionDataSource dataSource)
+		{
+			return dataSource != null
+				&& (!dataSource.CachingEnabled || dataSource.VersionEqual(BaseConnectionDataSource.MinVersion) || dataSource.HasConnectionOverridesChanged());
+		}
+
+		// The changes made offline are taken before the entries of the data source are read again.
+		private static List<OfflineChange> ImportBeforeDataSourceSwitch(BaseConnectionDataSource dataSource)
+		{
+			return GetOfflineChanges(dataSource);
+		}
+
+		// The wait window while the entries load (not in console mode); true when it is shown.
+		private static bool ShowWaitProgress()
+		{
+			if (ConsoleManager.ConsoleMode || Kernel.UIService == null)
+			{
+				return false;
+			}
+
+			Kernel.UIService.ShowWaitProgress(Properties.MsgResources.PleaseWaitWhileTheClientsAndPasswordsAreLoading);
+			return true;
+		}
+
+		// The settings the cache keeps for the data source, and whether this program may open it with them.
+		private static bool ConfigureCredentialsForDataSource(BaseConnectionDataSource dataSource)
+		{
+			ApplyDataSourceSettingsWithConnectionCache(dataSource);
+			return DataSourceSettingsCheck(dataSource);
+		}
+
+		private static void ApplyPoliciesForDataSource(BaseConnectionDataSource dataSource)
+		{
+			ApplyDataSourceSettings(dataSource);
+		}
+
+		// The synchronizers stay only for those who may run them (administrators, or all users when the settings allow).
+		private static Connection[] HandleSyncConnections(Connection[] connections)
+		{
+			if (connections == null || SecurityManager.IsAdministrator || (DataSourceSettings != null && DataSourceSettings.EnableSynchronizationByNonAdministrators))
+			{
+				return connections;
+			}
+
+			return connections.Where(c => c.ConnectionType != ConnectionType.Synchronization).ToArray();
+		}
+
+		// The views show the entries just loaded.
+		private static void TriggerUpdateEvents()
+		{
+			if (Kernel.UIService != null)
+			{
+				ThreadManager.Invoke(() => Kernel.UIService.RefreshView(), true);
+			}
+		}
+
+		// The session logs older than the retention go.
+		private static void ClearOldLogs()
+		{
+			try
+			{
+				var directory = FileManager.CurrentDataSourceSessionLogsDirectory;
+				var limit = DateTime.Now.AddDays(-LogRetentionDays);
+
+				foreach (var file in System.IO.Directory.GetFiles(directory).Where(f => System.IO.File.GetLastWriteTime(f) < limit))
+				{
+					System.IO.File.Delete(file);
+				}
+			}
+			catch (Exception ex)
+			{
+				LogManager.LogDebug(ex);
+			}
+		}
+
+		// A data source whose offline cache it manages itself.
+		private static bool IsCustomDataSource(BaseConnectionDataSource dataSource)
+		{
+			return dataSource != null && dataSource.IsCustomOffline;
+		}
+
+		// The cache is read again in full on this load, and the login of the data source is kept for the next start.
+		private static void UpdateConnectionCacheAndSaveLogin(BaseConnectionDataSource dataSource)
+		{
+			if (dataSource == null)
+			{
+				return;
+			}
+
+			dataSource.ResetConnectionCache();
+			DataSourceManager.SaveUserSettings();
+		}
+
+		// The entries read from a caching data source: all of them replace the loaded ones, or each is merged in.
+		private static void OverrideCachedConnections(BaseConnectionDataSource dataSource, Connection[] connections, bool replace)
+		{
+			if (replace)
+			{
+				LoadConnections(dataSource, connections ?? new Connection[0]);
+				return;
+			}
+
+			foreach (var connection in connections ?? new Connection[0])
+			{
+				if (connection != null)
+				{
+					c5c1775c35522c1ae8ac967b42a340bbf(connection, false, FindConnection(connection.ID) == null);
+				}
+			}
+		}
+
+		private static void LoadConnectionsIntoDb(BaseConnectionDataSource dataSource, Connection[] connections)
+		{
+			LoadConnections(dataSource, connections ?? new Connection[0]);
+		}
+
+		#endregion
 	}
 }

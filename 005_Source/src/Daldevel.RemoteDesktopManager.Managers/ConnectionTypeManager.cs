@@ -235,16 +235,16 @@ namespace Daldevel.RemoteDesktopManager.Managers
             return descriptor != null && descriptor.SupportOpen;
         }
 
-        public static bool SupportLogCloseEmbedded(ConnectionType connectionType, string connectionSubType)
+        public static global::RemoteDesktopManager.AddOn.ConnectionLogCloseMode SupportLogCloseEmbedded(ConnectionType connectionType, string connectionSubType)
         {
             var descriptor = Find(connectionType, connectionSubType);
-            return descriptor != null && descriptor.SupportLogCloseEmbedded;
+            return descriptor != null && descriptor.SupportLogCloseEmbedded ? global::RemoteDesktopManager.AddOn.ConnectionLogCloseMode.Automatic : global::RemoteDesktopManager.AddOn.ConnectionLogCloseMode.None;
         }
 
-        public static bool SupportLogCloseExternal(ConnectionType connectionType, string connectionSubType)
+        public static global::RemoteDesktopManager.AddOn.ConnectionLogCloseMode SupportLogCloseExternal(ConnectionType connectionType, string connectionSubType)
         {
             var descriptor = Find(connectionType, connectionSubType);
-            return descriptor != null && descriptor.SupportLogCloseExternal;
+            return descriptor != null && descriptor.SupportLogCloseExternal ? global::RemoteDesktopManager.AddOn.ConnectionLogCloseMode.Automatic : global::RemoteDesktopManager.AddOn.ConnectionLogCloseMode.None;
         }
 
         /// <summary>

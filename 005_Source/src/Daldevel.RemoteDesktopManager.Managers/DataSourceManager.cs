@@ -8,7 +8,7 @@ using Daldevel.RemoteDesktopManager.Business.DataSources;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-	public static class DataSourceManager
+	public static partial class DataSourceManager
 	{
 		private static DataSourceUserSettings userSettings;
 		private static Guid userSettingsID;

@@ -13,6 +13,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			GoOffline(connectionDataSource, false);
 		}
 
+		/// <summary>The data source is loaded online: its cache takes what was just read, for the next offline use.</summary>
+		public static void ProcessOfflineData()
+		{
+			if (Current != null && !Current.IsOffline)
+			{
+				Save(Current);
+			}
+		}
+
 		/// <summary>The folders of the offline cache that a security group protects.</summary>
 		public static Connection[] GetSecureConnectionGroups()
 		{

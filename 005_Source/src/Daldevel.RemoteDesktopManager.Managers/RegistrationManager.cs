@@ -6,7 +6,7 @@ using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-	public static class RegistrationManager
+	public static partial class RegistrationManager
 	{
 		private static bool isFreeEdition = true;
 

@@ -10,7 +10,7 @@ using Daldevel.RemoteDesktopManager.Business.Entities;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-	public static class SecurityManager
+	public static partial class SecurityManager
 	{
 		private static UserSecurityEntity userSecurity;
 		private static Guid? userInfoID;

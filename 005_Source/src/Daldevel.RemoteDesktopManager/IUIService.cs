@@ -81,6 +81,7 @@ namespace Daldevel.RemoteDesktopManager
 		ISQLServerLoginResult ShowSQLServerLogin(string userName, bool userNameEditable, string database, string domain, bool integratedSecurity, bool isOfflinePrompt = false, bool isUnlockMode = false, bool RememberCredentialsVisible = true);
 		string ShowTextFieldDialog(string title, string defaultValue = null, IWindow window = null);
 		Core.ISelectTemplateResult ShowSelectTemplate(Connection[] templates, bool addBlankTemplateButton = false, bool multiSelect = false);
+		void BeginDataSourceChange(Guid repositoryId, Guid dataSourceId);
 		DialogResult ShowUnableToConnectToDataSource( BaseConnectionDataSource connectionDataSource, string message, bool offlineModeAvailable = true);
 		DialogResult ShowUnableToConnectToDataSource( BaseConnectionDataSource connectionDataSource, Exception ex, string message, bool offlineModeAvailable = true, bool largeMode = false);
 		IUserLoginResult ShowUserLogin(string userName, string domain, string password);

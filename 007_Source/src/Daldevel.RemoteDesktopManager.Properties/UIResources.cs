@@ -4,7 +4,7 @@ using System.Resources;
 
 namespace Daldevel.RemoteDesktopManager.Properties
 {
-    public static class UIResources
+    public static partial class UIResources
     {
         public static ResourceManager ResourceManager { get; } = new StaticResourceManager(typeof(UIResources));
 

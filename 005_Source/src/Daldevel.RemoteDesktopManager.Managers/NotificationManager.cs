@@ -1,0 +1,18 @@
+// NotificationManager: the notices of the data source shown to the user once its entries are loaded (the system message
+// its settings hold).
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static class NotificationManager
+	{
+		public static void Refresh()
+		{
+			var dataSource = ConnectionManager.DataSource;
+			if (dataSource == null || !ConnectionManager.IsReady)
+			{
+				return;
+			}
+
+			DataSourceManager.ProcessDataSourceSystemMessage(ConnectionManager.DataSourceSettings, dataSource);
+		}
+	}
+}

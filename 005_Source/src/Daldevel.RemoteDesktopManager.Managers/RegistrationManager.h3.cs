@@ -1,0 +1,13 @@
+// The name of the edition the features of the enterprise data sources need.
+using Daldevel.RemoteDesktopManager.Properties;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static partial class RegistrationManager
+	{
+		public static string EnterpriseLabel
+		{
+			get { return BusinessResources.ApplicationEdition_Enterprise; }
+		}
+	}
+}
