@@ -70,7 +70,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool BeforeConnectionPromptMessageLate { get; set; }
 
-		public string CloseCommentIsRequired { get; set; } = string.Empty;
+		public bool CloseCommentIsRequired { get; set; }
 
 		public string CloseCommentPrompt { get; set; } = string.Empty;
 

@@ -663,5 +663,39 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		#endregion
+
+		#region Lists and features for the views
+
+		/// <summary>The credential entries, and the data entries of the credential kind.</summary>
+		public static Connection[] CredentialsAndCredentialDataEntries
+		{
+			get
+			{
+				return Connections.Where(c => c != null && (c.ConnectionType == ConnectionType.Credential
+					|| (c.ConnectionType == ConnectionType.DataEntry && c.DataEntry != null && c.DataEntry.HasType(DataEntryConnectionType.Credential)))).ToArray();
+			}
+		}
+
+		/// <summary>
+		/// The credentials of the current system session are never offered: this program does not run in a Windows session.
+		/// </summary>
+		public static bool FeatureIgnoreCurrentSession
+		{
+			get { return true; }
+		}
+
+		/// <summary>The private vault can be offered as a source of credentials.</summary>
+		public static bool EnablePrivateSession
+		{
+			get { return PrivateConnectionManager.IsSupported; }
+		}
+
+		/// <summary>The entries whose session is open in a tab (and so could be moved to a window of its own).</summary>
+		public static Connection[] OpenedUndockableEmbeddedConnections
+		{
+			get { return Connections.Where(OpenedConnectionManager.IsOpenedEmbedded).ToArray(); }
+		}
+
+		#endregion
 	}
 }
