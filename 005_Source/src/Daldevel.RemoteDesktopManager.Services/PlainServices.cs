@@ -59,6 +59,24 @@ namespace Daldevel.RemoteDesktopManager.Services
 	public class TrayNotifierService : ITrayNotifierService
 	{
 		public string ServiceName => "Tray Notifier Service";
+
+		/// <summary>The user clicked a notice of the program: the program comes to the front, or its entries are read again.</summary>
+		public void ExecuteNotificationAction(NotificationAction action)
+		{
+			switch (action)
+			{
+				case NotificationAction.ActivateApplication:
+					AppKit.NSApplication.SharedApplication.ActivateIgnoringOtherApps(true);
+					break;
+				case NotificationAction.RefreshConnections:
+					if (Daldevel.RemoteDesktopManager.Managers.ConnectionManager.RefreshConnections() && Kernel.UIService != null)
+					{
+						Kernel.UIService.RefreshView();
+					}
+
+					break;
+			}
+		}
 	}
 
 	public class ZohoVaultService : IZohoVaultService

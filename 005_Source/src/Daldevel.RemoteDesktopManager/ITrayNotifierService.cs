@@ -3,5 +3,6 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public interface ITrayNotifierService : IService
 	{
+		void ExecuteNotificationAction(NotificationAction action);
 	}
 }
