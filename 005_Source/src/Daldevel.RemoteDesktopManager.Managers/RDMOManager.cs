@@ -7,7 +7,7 @@ using Daldevel.RemoteDesktopManager.RDMOProxy;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-	public static class RDMOManager
+	public static partial class RDMOManager
 	{
 		private static IRDMOClient webProxy;
 

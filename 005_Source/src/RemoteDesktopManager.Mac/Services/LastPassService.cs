@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using LastPassManagement;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 
