@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-	public static class PMProManager
+	public static partial class PMProManager
 	{
 		/// <summary>The token is already one of the user's account tokens (case ignored).</summary>
 		public static bool IsAuthTokenAlreadyInSettings(string token)
