@@ -8,6 +8,16 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public static partial class SecurityManager
 	{
+		public static Business.BaseTwoFactorDescriptor YubikeyDescriptor
+		{
+			get { return TwoFactorManager.Find(Business.TwoFactorAuthenticationType.Yubikey); }
+		}
+
+		public static Business.BaseTwoFactorDescriptor GoogleAuthenticatorDescriptor
+		{
+			get { return TwoFactorManager.Find(Business.TwoFactorAuthenticationType.GoogleAuthenticator); }
+		}
+
 		/// <summary>The users and roles are read again under the data source settings just loaded.</summary>
 		public static void ApplyDataSourceSettings()
 		{
