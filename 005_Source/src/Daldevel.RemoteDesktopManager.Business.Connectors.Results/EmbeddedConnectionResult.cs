@@ -27,6 +27,11 @@ namespace Daldevel.RemoteDesktopManager.Business.Connectors.Results
 
         public bool HasSessionRecording { get; set; }
 
+        /// <summary>
+        /// Whether the session must be recorded (a session whose recording is mandatory can't go on unrecorded).
+        /// </summary>
+        public SessionRecordingMode SessionRecordingMode { get; set; }
+
         public Guid SessionRecordingID { get; set; }
 
         public string SessionRecordingFileName { get; set; }
