@@ -21,6 +21,36 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			StartTime = DateTime.Now;
 		}
 
+		#region Docking
+
+		/// <summary>The tab goes back among the tabs of the main window (its own window closes).</summary>
+		public void Dock()
+		{
+			var window = UndockedWindow;
+			if (window == null)
+			{
+				return;
+			}
+
+			UndockedWindow = null;
+			window.Close();
+			EmbeddedViewManager.FocusEmbeddedView(v => v == EmbeddedView);
+		}
+
+		/// <summary>The tab moves to a window of its own.</summary>
+		public void Undock()
+		{
+			if (UndockedWindow != null)
+			{
+				return;
+			}
+
+			UndockedWindow = EmbeddedViewManager.OpenUndockedContainer(new CoreGraphics.CGSize(1024, 768));
+			EmbeddedViewManager.UpdateContainerWindow(UndockedWindow.Window, this);
+		}
+
+		#endregion
+
 		#region Properties
 
 		public Connection Connection { get; private set; }

@@ -1,0 +1,16 @@
+// PopoutTrayManager: the tabs of the sessions, found wherever they are (main window or a window of their own) to be
+// docked or popped out.
+using System;
+using System.Linq;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static class PopoutTrayManager
+	{
+		/// <summary>The first tab that matches; null when none does.</summary>
+		public static EmbeddedContainerView FindEmbeddedForm(Func<EmbeddedContainerView, bool> match)
+		{
+			return EmbeddedViewManager.Children.OfType<EmbeddedContainerView>().FirstOrDefault(match);
+		}
+	}
+}
