@@ -316,6 +316,28 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return false;
 		}
 
+		/// <summary>The users the source keeps; none where it keeps no users.</summary>
+		public virtual UserEntity[] GetAllUsers()
+		{
+			return new UserEntity[0];
+		}
+
+		/// <summary>The roles the source keeps; none where it keeps no roles.</summary>
+		public virtual RoleEntity[] GetAllRoles()
+		{
+			return new RoleEntity[0];
+		}
+
+		public virtual bool DeleteRole(RoleEntity role)
+		{
+			return false;
+		}
+
+		public virtual SaveDataRowResult SaveRole(RoleEntity role, Guid[] userGroupInfos, SaveRoleElement saveElement)
+		{
+			return SaveDataRowResult.Fail;
+		}
+
 		public virtual SubscriptionEntity[] GetSubscriptions(Guid userId)
 		{
 			return new SubscriptionEntity[0];
@@ -348,6 +370,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		}
 
 		public virtual bool SaveTwoFactorInfo(string userSecurityEntityID, TwoFactorInfo twoFactorInfo)
+		{
+			return false;
+		}
+
+		/// <summary>Checks the code of the second factor (the one sent by SMS) of the logged user; false where the source checks none.</summary>
+		public virtual bool ValidateTwoFactorCode(string code)
 		{
 			return false;
 		}
