@@ -1,5 +1,5 @@
 // ConnectionManager: the warning shown when an action needs a data source whose subscription has expired; the folder
-// above a folder; the focus on an entry.
+// above a folder.
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public static partial class ConnectionManager
@@ -15,16 +15,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			group = GroupConnectionTypeManager.SanitizeGroup(group);
 			var index = group.LastIndexOf('\\');
 			return index > 0 ? group.Substring(0, index) : string.Empty;
-		}
-
-		/// <summary>Selects the entry in the navigation of the main window.</summary>
-		public static void FocusConnection(Business.Connection connection)
-		{
-			var mainForm = Kernel.UIService.FrmMain;
-			if (connection != null && mainForm != null)
-			{
-				mainForm.SelectConnections(connection);
-			}
 		}
 	}
 }
