@@ -1,0 +1,9 @@
+// The factories that make the view controllers the app opens by kind of object.
+namespace Daldevel.RemoteDesktopManager
+{
+	public static class ViewControllerFactories
+	{
+		/// <summary>Makes the editing page of an entry, by the entry's type.</summary>
+		public static ConnectionViewControllerFactory ConnectionView { get; } = new ConnectionViewControllerFactory();
+	}
+}
