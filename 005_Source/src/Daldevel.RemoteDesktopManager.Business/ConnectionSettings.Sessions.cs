@@ -416,7 +416,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string CreditCardVerifiedBy { get; set; } = string.Empty;
 
-		public string CustomAutoFillHtmlItems { get; set; } = string.Empty;
+		public WebCustomAutoFillHtmlItem[] CustomAutoFillHtmlItems { get; set; }
 
 		public string Domain { get; set; } = string.Empty;
 
@@ -570,9 +570,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string WalletType { get; set; } = string.Empty;
 
-		public string WebBrowserApplication { get; set; } = string.Empty;
+		public WebBrowserApplication WebBrowserApplication { get; set; }
 
-		public string WebBrowserSubApplication { get; set; } = string.Empty;
+		public WebBrowserSubApplication WebBrowserSubApplication { get; set; }
 
 		public string WebDomain { get; set; } = string.Empty;
 
@@ -1662,6 +1662,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string UserNameControlId { get; set; } = string.Empty;
 
-		public string WebBrowserSubApplication { get; set; } = string.Empty;
+		public WebBrowserSubApplication WebBrowserSubApplication { get; set; }
 	}
 }

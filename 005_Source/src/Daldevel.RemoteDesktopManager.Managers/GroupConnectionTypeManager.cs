@@ -262,5 +262,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			yield return path;
 		}
+
+		/// <summary>
+		/// A folder has no action of its own on open: the program's default (show the folder) applies.
+		/// </summary>
+		public static OpenConnectionMode GetDefaultAction(Connection connection)
+		{
+			return OpenConnectionMode.Default;
+		}
 	}
 }

@@ -1,0 +1,23 @@
+// The messages the app shows the user (information, warning, error), through the UI service.
+namespace Daldevel.RemoteDesktopManager
+{
+	public class MessageService
+	{
+		public static MessageService Instance { get; } = new MessageService();
+
+		public void Information(string message)
+		{
+			Kernel.UIService.ShowMessage(message);
+		}
+
+		public void Warning(string message)
+		{
+			Kernel.UIService.ShowWarningMessage(message);
+		}
+
+		public void Error(string message)
+		{
+			Kernel.UIService.ShowErrorMessage(message);
+		}
+	}
+}
