@@ -60,6 +60,14 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			get { return instance; }
 		}
 
+		/// <summary>
+		/// The window of the main form, to give the focus back to it after a dialog.
+		/// </summary>
+		public NSWindow ActiveWindow
+		{
+			get { return Window; }
+		}
+
 		public static bool MainFormCreated
 		{
 			get { return App.MainFormCreated; }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using AppKit;
 using Client;
+using Daldevel.RemoteDesktopManager.Business;
 using Core;
 using Foundation;
 using RemoteDesktopManager.AddOn;
