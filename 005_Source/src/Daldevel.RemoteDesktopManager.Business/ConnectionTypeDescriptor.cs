@@ -91,6 +91,14 @@ namespace Daldevel.RemoteDesktopManager.Business
         }
 
         /// <summary>
+        /// The type is offered to the user (in the type lists and the default settings): a session type that can be opened.
+        /// </summary>
+        public virtual bool IsUserVisible
+        {
+            get { return SupportOpen; }
+        }
+
+        /// <summary>
         /// Closing a tab is a real end of session that the log records.
         /// </summary>
         public virtual bool SupportLogCloseEmbedded

@@ -49,6 +49,14 @@ namespace Daldevel.RemoteDesktopManager.Business
 			get { return 0; }
 		}
 
+		/// <summary>
+		/// The type is offered to the user (in the type lists and the default settings); a type kept for the program only is not.
+		/// </summary>
+		public virtual bool IsUserVisible
+		{
+			get { return true; }
+		}
+
 		public virtual IEnumerable<string> ConnectionSubTypeValues
 		{
 			get { return Enumerable.Empty<string>(); }
@@ -110,6 +118,14 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public CredentialResolverConnectionTypeDescriptor(CredentialResolverConnectionType connectionType, string name, string imageName)
 			: base(connectionType, name, imageName)
 		{
+		}
+
+		/// <summary>
+		/// The name of the source, as shown to the user.
+		/// </summary>
+		public string GetTranslatedSourceName()
+		{
+			return string.IsNullOrEmpty(Name) ? ConnectionType.ToString() : Name;
 		}
 
 		/// <summary>
