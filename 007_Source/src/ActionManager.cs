@@ -13,6 +13,7 @@ using RemoteDesktopManager.AddOn;
 using Daldevel.RemoteDesktopManager;
 using Client;
 using Client.Scaffolds;
+using Foundation;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {

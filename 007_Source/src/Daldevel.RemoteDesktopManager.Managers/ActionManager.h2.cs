@@ -7,6 +7,9 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+using Daldevel.RemoteDesktopManager.Properties;
+using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Forms;
 
 namespace Daldevel.RemoteDesktopManager.Managers
@@ -19,6 +22,114 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		private static MainForm Windows
 		{
 			get { return Kernel.UIService.FrmMain as MainForm; }
+		}
+
+		#endregion
+
+		#region Open
+
+		/// <summary>
+		/// How an entry opens when no mode is asked: a folder, a data entry or a credential by its type's default action,
+		/// a session by its display mode (tab, window, embedded).
+		/// </summary>
+		private static OpenConnectionMode GetDefaultOpenConnectionMode(Connection connection)
+		{
+			if (connection == null)
+			{
+				return OpenConnectionMode.Default;
+			}
+
+			if (ConnectionDefinitionManager.IsGroupType(connection) || ConnectionDefinitionManager.IsDataEntryType(connection) || ConnectionDefinitionManager.IsCredentialType(connection))
+			{
+				return GetConnectionDefaultAction(connection);
+			}
+
+			switch (connection.DisplayMode)
+			{
+				case ConnectionDisplayMode.Tab:
+					return OpenConnectionMode.Tab;
+				case ConnectionDisplayMode.Window:
+					return OpenConnectionMode.Popup;
+				case ConnectionDisplayMode.Embedded:
+					return OpenConnectionMode.EmbeddedIntoMain;
+				default:
+					return OpenConnectionMode.Default;
+			}
+		}
+
+		/// <summary>Opens the entry; the comment the user gave on opening (when the entry asks one) goes to the entry's log.</summary>
+		private static ConnectionResult OpenConnectionWithMessage(Connection connection, string message)
+		{
+			if (connection == null)
+			{
+				return null;
+			}
+
+			if (!string.IsNullOrEmpty(message))
+			{
+				LogManager.LogConnectionInformation(connection, message);
+			}
+
+			return ConnectionManager.OpenConnection(connection, OpenConnectionMode.Default);
+		}
+
+		private static ConnectionResult OpenConnection(Connection connection, string message)
+		{
+			return OpenConnectionWithMessage(connection, message);
+		}
+
+		/// <summary>
+		/// Opens a meta entry: its sub-entries one after the other (openIndividualConnections), or the meta entry itself in the mode given.
+		/// </summary>
+		private static void OpenConnectionForSequential(Connection metaConnection, bool openIndividualConnections, OpenConnectionMode mode)
+		{
+			if (metaConnection == null)
+			{
+				return;
+			}
+
+			if (!openIndividualConnections)
+			{
+				ConnectionManager.OpenConnection(metaConnection, mode);
+				return;
+			}
+
+			foreach (var child in metaConnection.Children ?? new Connection[0])
+			{
+				if (child != null && ConnectionTypeService.IsSupported(child))
+				{
+					ConnectionManager.OpenConnection(child, OpenConnectionMode.Default);
+				}
+			}
+		}
+
+		/// <summary>Shows the entry in the navigation tree of the main window.</summary>
+		private static void BrowseToConnection(Connection connection)
+		{
+			var window = Windows;
+			if (connection == null || window == null)
+			{
+				return;
+			}
+
+			window.SelectConnection(connection, false);
+		}
+
+		/// <summary>Tells the user the entry may not be run by them; false: the action stops.</summary>
+		private static bool ShowInsufficientRights(Connection connection)
+		{
+			var message = connection == null ? MsgResources.AccessDenied : MsgResources.AccessDenied + ": " + connection.Name;
+			Kernel.UIService.ShowErrorMessage(message);
+			return false;
+		}
+
+		#endregion
+
+		#region Batch
+
+		private static bool ExecuteBatchAction(BaseBatchAction action, Connection[] connections)
+		{
+			return ExecuteBatchConnection(action, connections);
 		}
 
 		#endregion

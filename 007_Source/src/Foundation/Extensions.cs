@@ -6,6 +6,12 @@ namespace Foundation
 {
 	public static class Extensions
 	{
+		/// <summary>Shows the controller as a modal dialog over the window (the main window when null) and returns how it ended.</summary>
+		public static System.Windows.Forms.DialogResult ShowDialog(global::Client.BaseViewController controller, AppKit.NSWindow window)
+		{
+			return global::Daldevel.RemoteDesktopManager.DialogHelper.RunSheetForController(controller, window);
+		}
+
 		public static NSString ToNSString(this string value)
 		{
 			return value == null ? null : new NSString(value);

@@ -37,6 +37,12 @@ namespace Daldevel.RemoteDesktopManager
 
 		public ITreeListNode[] SelectedNodes { get; set; } = new ITreeListNode[0];
 
+		/// <summary>The entry the user picked; null when none.</summary>
+		public Connection SelectedConnection
+		{
+			get { return SelectedNodes != null && SelectedNodes.Length > 0 ? SelectedNodes[0].Tag as Connection : null; }
+		}
+
 		public void LoadConnectionList(Connection[] connections)
 		{
 			Connections = connections ?? new Connection[0];
