@@ -175,6 +175,23 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return connectionId.HasValue ? ConnectionWithSubConnections.FirstOrDefault(c => c.ID == connectionId.Value) : null;
 		}
 
+		/// <summary>The private entry with this ID; with a folder given, the one in that folder first.</summary>
+		public static Connection FindConnection(Guid id, string groupMain)
+		{
+			var found = ConnectionWithSubConnections.Where(c => c != null && c.ID == id).ToArray();
+			if (found.Length == 0)
+			{
+				return null;
+			}
+
+			if (!string.IsNullOrEmpty(groupMain))
+			{
+				return found.FirstOrDefault(c => string.Equals(c.GroupMain, groupMain, StringComparison.OrdinalIgnoreCase)) ?? found[0];
+			}
+
+			return found[0];
+		}
+
 		public static string FindConnectionIDByName(string name, bool checkGlobalAvailability)
 		{
 			var found = Connections.FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase));

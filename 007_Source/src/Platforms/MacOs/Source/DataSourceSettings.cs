@@ -7,7 +7,7 @@ using Foundation;
 namespace Daldevel.RemoteDesktopManager
 {
     [Register("DataSourceSettingsViewController")]
-    public class DataSourceSettingsViewController : BaseDataSourceSettingsViewController
+    public partial class DataSourceSettingsViewController : BaseDataSourceSettingsViewController
     {
         public DataSourceSettingsViewController(IntPtr handle) : base(handle)
         { }
