@@ -354,6 +354,83 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		#endregion
 
+		#region My personal credentials
+
+		/// <summary>The file of this computer that keeps the user's personal credentials.</summary>
+		public static string MyPersonalCredentialsFileName
+		{
+			get { return Path.Combine(FileManager.LocalApplicationDirectory, "MyPersonalCredentials.xml"); }
+		}
+
+		/// <summary>The file of this computer that keeps the user's default private key.</summary>
+		public static string MyPersonalPrivateKeyFileName
+		{
+			get { return Path.Combine(FileManager.LocalApplicationDirectory, "MyPersonalPrivateKey.xml"); }
+		}
+
+		/// <summary>The user's personal credentials; a new empty credential entry when none are kept and null is not allowed.</summary>
+		public static Connection CreateMyPersonalCredentials(bool allowNull = false)
+		{
+			return LoadPersonalEntry(MyPersonalCredentialsFileName, "My Personal Credentials", allowNull);
+		}
+
+		/// <summary>The user's default private key; a new empty credential entry when none is kept and null is not allowed.</summary>
+		public static Connection CreateMyPersonalPrivateKey(bool allowNull = false)
+		{
+			return LoadPersonalEntry(MyPersonalPrivateKeyFileName, "My Default Private Key", allowNull);
+		}
+
+		public static void EditMyPersonalCredentials()
+		{
+			EditPersonalEntry(CreateMyPersonalCredentials(false), MyPersonalCredentialsFileName, false);
+		}
+
+		public static void EditMyPersonalPrivateKey()
+		{
+			EditPersonalEntry(CreateMyPersonalPrivateKey(false), MyPersonalPrivateKeyFileName, true);
+		}
+
+		private static Connection LoadPersonalEntry(string fileName, string name, bool allowNull)
+		{
+			var loaded = File.Exists(fileName) ? SerializationManager.LoadObjectFromFile<Connection>(fileName, false) : null;
+			if (loaded != null || allowNull)
+			{
+				return loaded;
+			}
+
+			var entry = NewEntry(ConnectionType.Credential, string.Empty, string.Empty);
+			entry.Name = name;
+			return entry;
+		}
+
+		/// <summary>Opens the entry in the entry editor (no folder, no type change) and keeps it when the user confirms.</summary>
+		private static void EditPersonalEntry(Connection entry, string fileName, bool isPrivateKey)
+		{
+			var uiService = Kernel.UIService as Services.UIService;
+			if (entry == null || uiService == null)
+			{
+				return;
+			}
+
+			var result = uiService.ShowConnectionEditor(new ConnectionEditorParameters
+			{
+				Connection = entry,
+				IsNew = !File.Exists(fileName),
+				ShowSidebar = false,
+				ShowGeneralTab = false,
+				ConnectionEditMode = ConnectionEditMode.Edit,
+				CanChangeType = false,
+				IsMyDefaultPrivateKeyMode = isPrivateKey,
+			});
+
+			if (result != null && result.Edited)
+			{
+				SerializationManager.SaveObjectToFile(fileName, entry);
+			}
+		}
+
+		#endregion
+
 		private static Connection FindDefaultTypeTemplate(string defaultTemplateTypeId, string subTemplateId)
 		{
 			return LocalTemplates.FirstOrDefault(t => IsDefaultTypeTemplate(t, defaultTemplateTypeId, subTemplateId));
