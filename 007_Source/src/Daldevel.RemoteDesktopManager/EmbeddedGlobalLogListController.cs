@@ -1,0 +1,19 @@
+// The global log tab as the View > Global log action opens it.
+using System;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("EmbeddedGlobalLogListController")]
+	public class EmbeddedGlobalLogListController : EmbeddedGlobalLogListView
+	{
+		public EmbeddedGlobalLogListController(IntPtr handle)
+			: base(handle)
+		{
+		}
+
+		public EmbeddedGlobalLogListController()
+		{
+		}
+	}
+}
