@@ -9,5 +9,8 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			get { return MainForm.Instance; }
 		}
+
+		/// <summary>Shows the messages and questions of the entry actions.</summary>
+		public static CommandInvoker CommandInvoker { get; } = new CommandInvoker();
 	}
 }
