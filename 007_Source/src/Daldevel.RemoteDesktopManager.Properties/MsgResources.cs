@@ -2,7 +2,7 @@
 
 namespace Daldevel.RemoteDesktopManager.Properties
 {
-    public static class MsgResources
+    public static partial class MsgResources
     {
         public static string ADatabaseUpgradeIsRequiredConnectTo => "A database upgrade is required connect to";
         public static string ADatabaseUpgradeIsRequiredIfYouDontUpgradeTheDataSourceWillNotBeAvailableUpgradeNow => "A database upgrade is required if you dont upgrade the data source will not be available upgrade now";
