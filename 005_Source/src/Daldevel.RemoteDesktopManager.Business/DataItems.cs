@@ -83,7 +83,18 @@ namespace Daldevel.RemoteDesktopManager.Business
 	[Serializable]
 	public class ConnectionStateInformation
 	{
+		/// <summary>The entry was checked out on opening it: closing it checks it in again.</summary>
+		public bool AllowsAutomaticCheckIn { get; set; }
+
 		public Guid ConnectionID { get; set; }
+
+		/// <summary>The entry's ID (ConnectionID), as the check-in actions name it.</summary>
+		[System.Xml.Serialization.XmlIgnore]
+		public Guid ID
+		{
+			get { return ConnectionID; }
+			set { ConnectionID = value; }
+		}
 
 		public DateTime? ExpirationDate { get; set; }
 
