@@ -71,7 +71,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public DataEntryConnection DataEntry { get; set; } = new DataEntryConnection();
 
-		public string DataSourceID { get; set; } = string.Empty;
+		public Guid DataSourceID { get; set; }
 
 		public DataSourceState DataSourceState { get; set; }
 
