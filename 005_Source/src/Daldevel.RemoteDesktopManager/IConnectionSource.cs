@@ -63,5 +63,11 @@ namespace Daldevel.RemoteDesktopManager
 	public interface ITreeConnectionSource : IConnectionSource
 	{
 		void ExpandGroup(string groupName, ConnectionRootType connectionRootType);
+
+		/// <summary>Opens every folder of the tree.</summary>
+		void ExpandAll();
+
+		/// <summary>Closes every folder of the tree.</summary>
+		void CollapseAll();
 	}
 }

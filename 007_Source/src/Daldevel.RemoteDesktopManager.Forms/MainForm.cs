@@ -426,6 +426,16 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			navigation.ExpandGroup(groupName, connectionRootType);
 		}
 
+		public void ExpandAll()
+		{
+			navigation.ExpandAll();
+		}
+
+		public void CollapseAll()
+		{
+			navigation.CollapseAll();
+		}
+
 		#endregion
 
 		private Connection[] FilterConnections(Connection[] connections)

@@ -1,0 +1,24 @@
+// ConnectionListViewController: every folder of the list opened or closed at once.
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+    public partial class ConnectionListViewController
+    {
+        public void ExpandAll()
+        {
+            if (ovItems != null)
+            {
+                ovItems.ExpandAll();
+            }
+        }
+
+        public void CollapseAll()
+        {
+            if (ovItems != null)
+            {
+                ovItems.CollapseAll();
+            }
+        }
+    }
+}
