@@ -1,10 +1,25 @@
-// UIService as the check-in/check-out actions call it: the state images of the entry list drawn again.
+// UIService as the check-in/check-out and session actions call it: the state images of the entry list drawn
+// again, the tab opened on an entry.
+using System.Linq;
+using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Forms;
+using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Services
 {
 	public partial class UIService
 	{
+		/// <summary>The first tab opened on the entry; null when none is.</summary>
+		public static IEmbeddedContainerView GetFirstEmbeddedContainerFromConnection(Connection connection)
+		{
+			if (connection == null)
+			{
+				return null;
+			}
+
+			return EmbeddedViewManager.Children.FirstOrDefault(c => c.Connection != null && c.Connection.ID == connection.ID);
+		}
+
 		/// <summary>Draws the state images (checked out, locked...) of the entry list again, after the states changed.</summary>
 		public void RefreshStateImageSmallList()
 		{
