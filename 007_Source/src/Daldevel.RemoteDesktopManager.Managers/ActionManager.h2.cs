@@ -125,6 +125,21 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		#endregion
 
+		#region Offline cache
+
+		/// <summary>Deletes the local copy of an online drive's file (its offline cache); true when it is gone.</summary>
+		private static bool DeleteOnlineDriveFileByName(string fileName)
+		{
+			if (string.IsNullOrEmpty(fileName))
+			{
+				return false;
+			}
+
+			return !File.Exists(fileName) || DeleteFileWithTry(fileName);
+		}
+
+		#endregion
+
 		#region Batch
 
 		private static bool ExecuteBatchAction(BaseBatchAction action, Connection[] connections)

@@ -1,0 +1,14 @@
+// The web pages of the online service (Daldevel Online) that the account actions open.
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public static class LinkConsts
+	{
+		public const string RDMOEditAccount = DaldevelOnlineDriveConnectionDataSource.DefaultServer + "/account";
+
+		public const string RDMOForgotPassword = DaldevelOnlineDriveConnectionDataSource.DefaultServer + "/account/forgot-password";
+
+		public const string RDMOExpressUrl = DaldevelOnlineDriveConnectionDataSource.DefaultServer + "/account/create";
+	}
+}
