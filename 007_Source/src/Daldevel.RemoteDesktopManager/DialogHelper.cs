@@ -8,7 +8,7 @@ using Foundation;
 
 namespace Daldevel.RemoteDesktopManager
 {
-	public static class DialogHelper
+	public static partial class DialogHelper
 	{
 		#region Constants
 

@@ -1,0 +1,54 @@
+// The dialog that shows a secret of an entry (its password) for the user to read: a title, the list of what can be
+// viewed (cbView) and the value shown (tbText), bound to the nib's pop-up button and text field.
+using System;
+using Client;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("ConsultationForm")]
+	public class ConsultationForm : BaseViewController
+	{
+		public ConsultationForm(IntPtr handle) : base(handle)
+		{
+		}
+
+		public ConsultationForm() : base(nameof(ConsultationForm), NSBundle.MainBundle)
+		{
+			cbView.SelectedIndexChanged += (sender, e) => { WillChangeValue("SelectedView"); DidChangeValue("SelectedView"); };
+			tbText.TextChanged += (sender, e) => { WillChangeValue("Value"); DidChangeValue("Value"); };
+		}
+
+		/// <summary>What can be viewed (password, user name...) and the one viewed.</summary>
+		public readonly ChoiceList cbView = new ChoiceList();
+
+		/// <summary>The value shown.</summary>
+		public readonly TextHolder tbText = new TextHolder();
+
+		/// <summary>The title of the dialog.</summary>
+		public string Text
+		{
+			get { return Title; }
+			set { Title = value; }
+		}
+
+		[Export("Value")]
+		public string Value
+		{
+			get { return tbText.Text; }
+		}
+
+		[Export("SelectedView")]
+		public int SelectedView
+		{
+			get { return cbView.SelectedIndex; }
+			set { cbView.SelectedIndex = value; }
+		}
+
+		[Export("Views")]
+		public string[] Views
+		{
+			get { return cbView.Items.ToArray(); }
+		}
+	}
+}
