@@ -24,6 +24,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			get { return Kernel.UIService.FrmMain as MainForm; }
 		}
 
+		/// <summary>The main window (null before it is created), under the name the session actions use.</summary>
+		private static MainForm MainForm
+		{
+			get { return Forms.MainForm.Instance; }
+		}
+
 		#endregion
 
 		#region Open

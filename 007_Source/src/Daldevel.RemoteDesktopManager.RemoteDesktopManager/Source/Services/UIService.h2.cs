@@ -20,6 +20,12 @@ namespace Daldevel.RemoteDesktopManager.Services
 			return EmbeddedViewManager.Children.FirstOrDefault(c => c.Connection != null && c.Connection.ID == connection.ID);
 		}
 
+		/// <summary>The first tab opened on the entry; null when none is.</summary>
+		public static IEmbeddedContainerView FindEmbededViewFromConnection(Connection connection)
+		{
+			return GetFirstEmbeddedContainerFromConnection(connection);
+		}
+
 		/// <summary>Draws the state images (checked out, locked...) of the entry list again, after the states changed.</summary>
 		public void RefreshStateImageSmallList()
 		{
