@@ -264,6 +264,16 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
+		/// The path of the folder that holds this folder; empty for a folder at the root.
+		/// </summary>
+		public static string GetParentGroup(string group)
+		{
+			var path = SanitizeGroup(group);
+			var index = path.LastIndexOf(Separator);
+			return index < 0 ? string.Empty : path.Substring(0, index);
+		}
+
+		/// <summary>
 		/// A folder has no action of its own on open: the program's default (show the folder) applies.
 		/// </summary>
 		public static OpenConnectionMode GetDefaultAction(Connection connection)
