@@ -1,0 +1,85 @@
+// The dialog that lists the play lists of the data source: the user picks one and what to do with it
+// (make it current, open its entries, or both).
+using System;
+using System.Linq;
+using Client;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("PlayListManagerViewController")]
+	public class PlayListManagerViewController : BaseViewController
+	{
+		private int selectedIndex = -1;
+		private PlayListActionType selectedActionType = PlayListActionType.Select;
+
+		#region Constructors
+
+		public PlayListManagerViewController(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public PlayListManagerViewController(NSCoder coder) : base(coder)
+		{
+		}
+
+		public PlayListManagerViewController() : base(nameof(PlayListManagerViewController), NSBundle.MainBundle)
+		{
+			PlayLists = PlayListManager.GetPlayLists() ?? new ConnectionPlayList[0];
+		}
+
+		#endregion
+
+		#region Properties
+
+		public ConnectionPlayList[] PlayLists { get; private set; } = new ConnectionPlayList[0];
+
+		[Export("PlayListNames")]
+		public string[] PlayListNames
+		{
+			get { return PlayLists.Select(p => p.Name).ToArray(); }
+		}
+
+		[Export("SelectedIndex")]
+		public int SelectedIndex
+		{
+			get { return selectedIndex; }
+			set
+			{
+				WillChangeValue("SelectedIndex");
+				selectedIndex = value;
+				DidChangeValue("SelectedIndex");
+			}
+		}
+
+		/// <summary>The play list picked; null when none is.</summary>
+		public ConnectionPlayList SelectedPlayList
+		{
+			get { return selectedIndex >= 0 && selectedIndex < PlayLists.Length ? PlayLists[selectedIndex] : null; }
+		}
+
+		/// <summary>What to do with the play list picked.</summary>
+		public PlayListActionType SelectedActionType
+		{
+			get { return selectedActionType; }
+			set
+			{
+				WillChangeValue("SelectedActionIndex");
+				selectedActionType = value;
+				DidChangeValue("SelectedActionIndex");
+			}
+		}
+
+		[Export("SelectedActionIndex")]
+		public int SelectedActionIndex
+		{
+			get { return (int)selectedActionType; }
+			set { SelectedActionType = (PlayListActionType)value; }
+		}
+
+		#endregion
+	}
+}
