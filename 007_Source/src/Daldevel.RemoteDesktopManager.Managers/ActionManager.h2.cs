@@ -109,6 +109,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			}
 		}
 
+		/// <summary>Opens the entries in the mode asked, from the window (or list) they were picked in.</summary>
+		private static ConnectionResult ConnectConnections(Connection[] connections, OpenConnectionMode mode, IConnectionSource source)
+		{
+			return OpenConnection(connections, mode, source);
+		}
+
 		/// <summary>Shows the entry in the navigation tree of the main window.</summary>
 		private static void BrowseToConnection(Connection connection)
 		{
