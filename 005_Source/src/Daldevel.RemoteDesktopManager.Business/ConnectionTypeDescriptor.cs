@@ -91,6 +91,14 @@ namespace Daldevel.RemoteDesktopManager.Business
         }
 
         /// <summary>
+        /// A session of this type reconnects in its own tab (the tab's view reconnects) rather than being closed and opened again.
+        /// </summary>
+        public virtual bool SupportReconnectEmbedded
+        {
+            get { return SupportEmbedded; }
+        }
+
+        /// <summary>
         /// The type is offered to the user (in the type lists and the default settings): a session type that can be opened.
         /// </summary>
         public virtual bool IsUserVisible

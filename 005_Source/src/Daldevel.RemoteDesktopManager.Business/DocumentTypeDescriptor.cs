@@ -56,6 +56,14 @@ namespace Daldevel.RemoteDesktopManager.Business
             get { return _extensions; }
         }
 
+        /// <summary>
+        /// The file types of the open and save panels: the extensions of the type, without their dot.
+        /// </summary>
+        public string[] Filter
+        {
+            get { return _extensions.Select(e => e.TrimStart('.')).Where(e => e.Length > 0).ToArray(); }
+        }
+
         public virtual IEnumerable<string> ConnectionSubTypeValues
         {
             get { return Enumerable.Empty<string>(); }
