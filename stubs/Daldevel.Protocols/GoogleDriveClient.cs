@@ -51,6 +51,12 @@ namespace Daldevel.Protocols
 
 		public event EventHandler Connected;
 
+		// Raised when a Connect fails.
+		public event EventHandler Disconnected;
+
+		// Asked when the server's certificate is not trusted; with no handler, the connection is refused.
+		public event SslCertificateVerifyEventHandler SslCertificateVerify;
+
 		// Fills the buffer with a PKCE code verifier: random characters among the 66 that RFC 7636 allows.
 		public void GenerateCodeVerifier(byte[] buffer)
 		{
@@ -65,6 +71,14 @@ namespace Daldevel.Protocols
 
 		// Exchanges the authorization code (or else the refresh token) for tokens; Connected follows a success.
 		public CompletionCode Connect()
+		{
+			var code = ConnectCore();
+			if (code != CompletionCode.Success)
+				Disconnected?.Invoke(this, EventArgs.Empty);
+			return code;
+		}
+
+		private CompletionCode ConnectCore()
 		{
 			var form = new Dictionary<string, string>
 			{
@@ -129,6 +143,18 @@ namespace Daldevel.Protocols
 		private HttpClientHandler CreateHandler()
 		{
 			var handler = new HttpClientHandler();
+			handler.ServerCertificateCustomValidationCallback = (message, certificate, chain, errors) =>
+			{
+				if (errors == System.Net.Security.SslPolicyErrors.None)
+					return true;
+				var verify = SslCertificateVerify;
+				if (verify == null)
+					return false;
+				var code = (errors & System.Net.Security.SslPolicyErrors.RemoteCertificateNameMismatch) != 0 ? SslCertificateVerifyCode.NameMismatch
+					: (errors & System.Net.Security.SslPolicyErrors.RemoteCertificateChainErrors) != 0 ? SslCertificateVerifyCode.Untrusted
+					: SslCertificateVerifyCode.Invalid;
+				return verify(this, code, certificate) != SslCertificateVerifyResponse.Disable;
+			};
 			if (ProxyType != ProxyType.None && !string.IsNullOrEmpty(ProxyHost))
 			{
 				if (ProxyType != ProxyType.Http && ProxyType != ProxyType.Http10 && ProxyType != ProxyType.HttpDigest)
