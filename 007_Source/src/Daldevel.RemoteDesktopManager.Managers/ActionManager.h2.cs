@@ -163,6 +163,22 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		#region Export
 
+		/// <summary>
+		/// Writes the entries to an .rdm file: encrypted with the password when encryptedWith64 (and a password is given),
+		/// else as plain XML; the user is told how many entries were written.
+		/// </summary>
+		private static void Export(string fileName, IEnumerable<Connection> connections, bool encryptedWith64, string password)
+		{
+			if (string.IsNullOrEmpty(fileName) || connections == null)
+			{
+				return;
+			}
+
+			var secure = encryptedWith64 && !string.IsNullOrEmpty(password);
+			ImportExportManager.ExportToRDMFile(fileName, connections.Where(c => c != null).ToArray(), secure, false, true,
+				secure ? Daldevel.Utils.StringUtils.ToSecureString(password) : null, true);
+		}
+
 		private static readonly string[] ExportColumns = { "Name", "Folder", "Type", "Host", "User name", "Domain", "Description" };
 
 		/// <summary>The columns of an exported entry, in the order of ExportColumns.</summary>
