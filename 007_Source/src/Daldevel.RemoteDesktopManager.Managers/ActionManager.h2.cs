@@ -109,6 +109,17 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			}
 		}
 
+		/// <summary>The entries to open: when asked to check, those already opened are left out (their tab is there).</summary>
+		private static Connection[] FilterByOpenConnectionMode(bool checkOpenedConnection, OpenConnectionMode mode, Connection[] connections)
+		{
+			if (connections == null || !checkOpenedConnection)
+			{
+				return connections;
+			}
+
+			return connections.Where(c => c != null && !OpenedConnectionManager.IsOpened(c)).ToArray();
+		}
+
 		/// <summary>Opens the entries in the mode asked, from the window (or list) they were picked in.</summary>
 		private static ConnectionResult ConnectConnections(Connection[] connections, OpenConnectionMode mode, IConnectionSource source)
 		{

@@ -607,7 +607,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				{
 					if (useParentCredentials)
 					{
-						child.CredentialConnectionID = parent.ID;
+						child.CredentialConnectionID = parent.ID.ToString();
 					}
 
 					if (useInheritedVPN)
