@@ -69,5 +69,11 @@ namespace Daldevel.RemoteDesktopManager
 
 		/// <summary>The entries in the folder the node stands for (and in its sub-folders when recursive).</summary>
 		Connection[] GetGroupConnections(Client.ITreeListNode groupNode, bool recursive);
+
+		/// <summary>Opens every folder of the tree.</summary>
+		void ExpandAll();
+
+		/// <summary>Closes every folder of the tree.</summary>
+		void CollapseAll();
 	}
 }

@@ -60,6 +60,14 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			get { return instance; }
 		}
 
+		/// <summary>
+		/// The window of the main form, to give the focus back to it after a dialog.
+		/// </summary>
+		public NSWindow ActiveWindow
+		{
+			get { return Window; }
+		}
+
 		public static bool MainFormCreated
 		{
 			get { return App.MainFormCreated; }
@@ -450,6 +458,16 @@ namespace Daldevel.RemoteDesktopManager.Forms
 				return string.Equals(entryGroup, group, StringComparison.OrdinalIgnoreCase)
 					|| (recursive && (group.Length == 0 || entryGroup.StartsWith(group + "\\", StringComparison.OrdinalIgnoreCase)));
 			}).ToArray();
+		}
+
+		public void ExpandAll()
+		{
+			navigation.ExpandAll();
+		}
+
+		public void CollapseAll()
+		{
+			navigation.CollapseAll();
 		}
 
 		#endregion

@@ -11,5 +11,8 @@ namespace Daldevel.RemoteDesktopManager
 		}
 
 		public static ProgramGlobals Globals { get; } = new ProgramGlobals();
+
+		/// <summary>Shows the messages and questions of the entry actions.</summary>
+		public static CommandInvoker CommandInvoker { get; } = new CommandInvoker();
 	}
 }
