@@ -85,20 +85,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 			Index = index;
 		}
 
-		public ConnectionPlayListItem(Guid dataSourceID, Guid connectionID, string groupMain)
-		{
-			DataSourceID = dataSourceID;
-			ConnectionID = connectionID;
-			GroupMain = groupMain ?? string.Empty;
-		}
-
-		public ConnectionPlayListItem(Guid dataSourceID, Guid connectionID, OpenConnectionMode openConnectionMode, string groupMain, int index)
-			: this(dataSourceID, connectionID, groupMain)
-		{
-			OpenConnectionMode = openConnectionMode;
-			Index = index;
-		}
-
 		/// <summary>
 		/// The folder of the entry when it was added.
 		/// </summary>
