@@ -30,6 +30,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         public ContactConnectionType ConnectionType { get; private set; }
 
+        public object TypeValue
+        {
+            get { return ConnectionType; }
+        }
+
         public string Name { get; private set; }
 
         public virtual string SubType
