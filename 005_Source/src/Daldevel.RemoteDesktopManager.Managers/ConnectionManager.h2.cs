@@ -25,35 +25,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
-		/// The comment the user gives when opening the entry, asked only when the entry requires one;
-		/// isCancelled when the user refused to give it (the action must then stop).
-		/// </summary>
-		public static string GetMessageOpenSession(Connection connection, out bool isCancelled)
-		{
-			isCancelled = false;
-
-			if (connection == null || connection.Events == null || !connection.Events.OpenCommentIsRequired)
-			{
-				return string.Empty;
-			}
-
-			var uiService = Kernel.UIService as Services.UIService;
-			if (uiService == null)
-			{
-				return string.Empty;
-			}
-
-			var message = uiService.ShowConnectionLogOpenConnectionCommentView(connection);
-			if (message == null)
-			{
-				isCancelled = true;
-				return string.Empty;
-			}
-
-			return message;
-		}
-
-		/// <summary>
 		/// The password of the entry, its credential entry applied.
 		/// </summary>
 		public static string ExtractPassword(Connection connection)

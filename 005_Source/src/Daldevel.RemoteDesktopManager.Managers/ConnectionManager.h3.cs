@@ -95,6 +95,41 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			Kernel.UIService.FrmMain.SelectConnections(embedded.Connection);
 		}
 
+		// The message the entry shows before it opens, and the comment it asks for (kept in the log); cancel when the
+		// user declines or leaves a required comment empty.
+		public static string GetMessageOpenSession(Connection connection, out bool cancel)
+		{
+			cancel = false;
+
+			if (connection == null || connection.Events == null || Kernel.UIService == null)
+			{
+				return null;
+			}
+
+			var message = connection.Events.BeforeConnectionPromptMessage;
+			if (!string.IsNullOrEmpty(message) && !Kernel.UIService.ShowConfirmationMessage(message, false, MessageBoxIcon.Question))
+			{
+				cancel = true;
+				return null;
+			}
+
+			if (string.IsNullOrEmpty(connection.Events.OpenCommentPrompt) && !connection.Events.OpenCommentIsRequired)
+			{
+				return null;
+			}
+
+			var title = string.IsNullOrEmpty(connection.Events.OpenCommentPrompt) ? connection.Name : connection.Events.OpenCommentPrompt;
+			var comment = Kernel.UIService.ShowTextFieldDialog(title);
+
+			if (comment == null || (connection.Events.OpenCommentIsRequired && string.IsNullOrWhiteSpace(comment)))
+			{
+				cancel = true;
+				return null;
+			}
+
+			return comment;
+		}
+
 		private static bool NeedToOpenVPN(Connection connection, ref VpnResult vpnResult)
 		{
 			return VPNConnect(connection, ref vpnResult);
