@@ -918,7 +918,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		public bool Console { get; set; }
 
-		public string Depth { get; set; } = string.Empty;
+		public int Depth { get; set; }
 
 		public string Domain { get; set; } = string.Empty;
 
@@ -1300,9 +1300,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 	[Serializable]
 	public partial class SpiceworksConnection
 	{
-		public bool AutoFillLogin { get; set; }
-
-		public bool AutoSubmit { get; set; }
 	}
 
 	[Serializable]
@@ -1332,7 +1329,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	[Serializable]
 	public partial class TerminalConnection
 	{
-		public string AllowAgentForwarding { get; set; } = string.Empty;
+		public bool AllowAgentForwarding { get; set; }
 
 		public bool AlwaysAcceptFingerprint { get; set; }
 
@@ -1342,7 +1339,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool EnableLogging { get; set; }
 
-		public string EnableTCPKeepalives { get; set; } = string.Empty;
+		public bool EnableTCPKeepalives { get; set; }
 
 		public string ExpectedPasswordPrompt { get; set; } = string.Empty;
 
@@ -1350,7 +1347,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string FontMac { get; set; } = string.Empty;
 
-		public string FontSizeMac { get; set; } = string.Empty;
+		public float FontSizeMac { get; set; }
 
 		public string Host { get; set; } = string.Empty;
 
@@ -1370,7 +1367,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string LogPath { get; set; } = string.Empty;
 
-		public string MaxScrollbackLines { get; set; } = string.Empty;
+		public int MaxScrollbackLines { get; set; }
 
 		public string Password { get; set; } = string.Empty;
 
@@ -1392,7 +1389,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string ProxyCredentialConnectionID { get; set; } = string.Empty;
 
-		public string ProxyDnsLookupType { get; set; } = string.Empty;
+		public TelnetTerminalDnsLookupType ProxyDnsLookupType { get; set; }
 
 		public string ProxyExcludedHosts { get; set; } = string.Empty;
 
@@ -1400,7 +1397,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public int ProxyHostPort { get; set; }
 
-		public string ProxyLocalHostConnections { get; set; } = string.Empty;
+		public bool ProxyLocalHostConnections { get; set; }
 
 		public ProxyMode ProxyMode { get; set; }
 
@@ -1418,7 +1415,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public int SSHGatewayPort { get; set; }
 
-		public Guid? SSHGatewayPrivateKeyConnectionID { get; set; }
+		public string SSHGatewayPrivateKeyConnectionID { get; set; } = string.Empty;
 
 		public string SSHGatewayPrivateKeyData { get; set; } = string.Empty;
 
@@ -1432,7 +1429,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool ShowLogs { get; set; }
 
-		public string TCPKeepaliveInterval { get; set; } = string.Empty;
+		public int TCPKeepaliveInterval { get; set; }
 
 		public bool TryAgent { get; set; }
 
@@ -1446,13 +1443,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool Verbose { get; set; }
 
-		public string VerbosityLevelMac { get; set; } = string.Empty;
+		public int VerbosityLevelMac { get; set; }
 
 		public string X11AuthorityFilePath { get; set; } = string.Empty;
 
 		public string X11DisplayLocation { get; set; } = string.Empty;
 
-		public string X11Protocol { get; set; } = string.Empty;
+		public X11AuthenticationProtocol X11Protocol { get; set; }
 	}
 
 	[Serializable]

@@ -356,6 +356,19 @@ namespace Daldevel.RemoteDesktopManager.Business
             : base(ConnectionType.JumpDesktop, "Jump Desktop", "SessionJumpDesktop")
         {
         }
+
+        // The names of the parameters of a jump:// link, as Jump Desktop reads them.
+        public const string DefaultIdentifier = "";
+        public const string IpAddressIdentifier = "host";
+        public const string PortIdentifier = "port";
+        public const string PasswordIdentifier = "password";
+        public const string ModeIdentifier = "mode";
+        public const string ProtocolIdentifier = "protocol";
+        public const string UserNameIdentifier = "username";
+        public const string DomainNameIdentifier = "domain";
+        public const string WidthIdentifier = "width";
+        public const string HeightIdentifier = "height";
+        public const string ConsoleIdentifier = "console";
     }
 
     public class ScreenConnectConnectionTypeDescriptor : ConnectionTypeDescriptor

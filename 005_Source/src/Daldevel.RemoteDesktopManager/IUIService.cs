@@ -128,6 +128,8 @@ namespace Daldevel.RemoteDesktopManager
 		void ShowMessage(string message);
 		void ShowMessage(string message, IWindow window);
 		void ShowMessage(string message, string informativeText);
+		void ShowMessageBox(string message, string informativeText, IWindow window);
+		bool ShowOkCancelDialog(string message, string informativeText);
 		IMySQLLoginResult ShowMySQLLogin(string userName, bool userNameEditable, string database, bool isOfflinePrompt = false);
 		IOfflinePasswordResult ShowOfflinePassword(string password, bool isForceClearVisible);
 		void ShowOpenPanel(string[] extensions, bool mutipleSelection, Action<string[]> action, bool asynchronous = true);

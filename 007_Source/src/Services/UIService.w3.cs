@@ -1,0 +1,28 @@
+// UIService: a plain message box (an external tool that failed to start) and an OK/Cancel question.
+namespace Daldevel.RemoteDesktopManager.Services
+{
+    using AppKit;
+
+    public partial class UIService
+    {
+        public void ShowMessageBox(string message, string informativeText, Core.IWindow window)
+        {
+            ThreadManager.Invoke(() =>
+            {
+                NSWindow nsWindow = window == null ? null : window.ToNSWindow();
+                DialogHelper.RunNSAlert(NSAlertStyle.Informational, message, informativeText, nsWindow, new[] { Properties.UIResources.butOk });
+            }, false);
+        }
+
+        public bool ShowOkCancelDialog(string message, string informativeText)
+        {
+            nint index = 1;
+            ThreadManager.Invoke(() =>
+            {
+                index = DialogHelper.RunNSAlert(NSAlertStyle.Warning, message, informativeText, null, new[] { Properties.UIResources.butOk, Properties.UIResources.butCancel });
+            }, false);
+
+            return index == 0;
+        }
+    }
+}
