@@ -47,6 +47,26 @@ namespace Daldevel.RemoteDesktopManager.Business
         {
         }
 
+        /// <summary>
+        /// Types the commands to run after connecting (the macros of the terminal settings) in the session, one after
+        /// the other, each followed by Enter if the entry asks for it and by the delay between commands.
+        /// </summary>
+        public static void SendCommands(Connection connection)
+        {
+            var terminal = connection == null ? null : connection.Terminal;
+            if (terminal == null || terminal.AfterConnectMacros == null || terminal.AfterConnectMacros.Length == 0)
+            {
+                return;
+            }
+
+            foreach (var command in terminal.AfterConnectMacros)
+            {
+                var text = terminal.AfterConnectMacroEnterAfterCommand ? command + "\r" : command;
+                Kernel.SendKeyService.Send(text, 200, terminal.AfterConnectMacroDelay, connection, connection.AllowPasswordVariable);
+                System.Threading.Thread.Sleep(terminal.AfterConnectMacroDelay);
+            }
+        }
+
         public override int DefaultPort
         {
             get { return 22; }

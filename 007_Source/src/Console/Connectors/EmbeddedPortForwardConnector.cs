@@ -1,4 +1,5 @@
 using Client;
+using Daldevel.Protocols;
 using System.Windows.Forms;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;

@@ -1,0 +1,13 @@
+// Result of a TeamViewer entry: the TeamViewer client started for the partner ID, watched as an external session.
+using System.Diagnostics;
+
+namespace Daldevel.RemoteDesktopManager.Business.Connectors.Results
+{
+    public class TeamViewerConnectionResult : ConnectionResult
+    {
+        public TeamViewerConnectionResult(ConnectionType connectionType, Connection connection, OpenConnectionMode openConnectionMode, Process process)
+            : base(connectionType, connection, openConnectionMode, process)
+        {
+        }
+    }
+}
