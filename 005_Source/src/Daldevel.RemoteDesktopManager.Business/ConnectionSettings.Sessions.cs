@@ -974,7 +974,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string ProxyHost { get; set; } = string.Empty;
 
-		public string ProxyPort { get; set; } = string.Empty;
+		public int ProxyPort { get; set; }
 
 		public ProxyTunnelType ProxyType { get; set; }
 
@@ -1505,7 +1505,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string CtrlKeySymbol { get; set; } = string.Empty;
 
-		public string CustomCompressionLevel { get; set; } = string.Empty;
+		public int CustomCompressionLevel { get; set; }
 
 		public string DisableClipboard { get; set; } = string.Empty;
 
@@ -1515,7 +1515,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string Host { get; set; } = string.Empty;
 
-		public string JPEGCompressionLevel { get; set; } = string.Empty;
+		public int JPEGCompressionLevel { get; set; }
 
 		public string MouseCursorMode { get; set; } = string.Empty;
 

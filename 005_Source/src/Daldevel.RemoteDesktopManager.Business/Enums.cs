@@ -1047,13 +1047,14 @@ namespace Daldevel.RemoteDesktopManager.Business
 		RSRemoteSupport,
 	}
 
+	// In PuTTY's order, the numbers the terminal reads: none, SOCKS 4, SOCKS 5, HTTP, Telnet.
 	public enum TelnetTerminalProxyType
 	{
-		HTTP,
 		None,
 		SOCKS4,
 		SOCKS5,
-		Value,
+		HTTP,
+		Telnet,
 	}
 
 	public enum TerminalColorMode

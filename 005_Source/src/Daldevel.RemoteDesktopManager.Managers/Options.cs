@@ -25,7 +25,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 	public class TerminalOption
 	{
 		public DefaultBoolean InteractiveAuthOnTerminal { get; set; }
-		public bool LogOverwriteMode { get; set; }
+		public Daldevel.RemoteDesktopManager.Business.TerminalLogOverwriteMode LogOverwriteMode { get; set; }
 	}
 
 	public class VariableOption

@@ -1475,7 +1475,7 @@ namespace Client.Scaffolds
 
 		[Export("ProxyPort")]
 		[Export("proxyPort")]
-		public string ProxyPort
+		public int ProxyPort
 		{
 			get { return this.ProxyTunnelConnection.ProxyPort; }
 			set { this.Change("ProxyPort", () => this.ProxyTunnelConnection.ProxyPort = value); }
@@ -1759,10 +1759,16 @@ namespace Client.Scaffolds
 
 		[Export("ProxyType")]
 		[Export("proxyType")]
-		public TelnetTerminalProxyType ProxyType
+		public EnumValueModel ProxyType
 		{
-			get { return this.TerminalConnection.ProxyType; }
-			set { this.Change("ProxyType", () => this.TerminalConnection.ProxyType = value); }
+			get { return new EnumValueModel(this.TerminalConnection.ProxyType); }
+			set
+			{
+				if (value != null)
+				{
+					this.Change("ProxyType", () => this.TerminalConnection.ProxyType = (TelnetTerminalProxyType)value.Value);
+				}
+			}
 		}
 
 		public TerminalConnection TerminalConnection
@@ -1782,7 +1788,7 @@ namespace Client.Scaffolds
 
 		[Export("CustomCompressionLevel")]
 		[Export("customCompressionLevel")]
-		public string CustomCompressionLevel
+		public int CustomCompressionLevel
 		{
 			get { return this.VNCConnection.CustomCompressionLevel; }
 			set { this.Change("CustomCompressionLevel", () => this.VNCConnection.CustomCompressionLevel = value); }
@@ -1798,7 +1804,7 @@ namespace Client.Scaffolds
 
 		[Export("JPEGCompressionLevel")]
 		[Export("jPEGCompressionLevel")]
-		public string JPEGCompressionLevel
+		public int JPEGCompressionLevel
 		{
 			get { return this.VNCConnection.JPEGCompressionLevel; }
 			set { this.Change("JPEGCompressionLevel", () => this.VNCConnection.JPEGCompressionLevel = value); }

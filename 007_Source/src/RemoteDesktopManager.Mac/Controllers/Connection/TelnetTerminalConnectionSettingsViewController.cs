@@ -4,6 +4,7 @@ using AppKit;
 using Client;
 using Client.Controls;
 using Client.Scaffolds;
+using Daldevel.Protocols;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;

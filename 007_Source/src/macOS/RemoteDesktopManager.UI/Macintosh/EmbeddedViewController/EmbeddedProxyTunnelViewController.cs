@@ -33,6 +33,22 @@ namespace Daldevel.RemoteDesktopManager
             _proxyTunnel = new ProxyTunnel();
         }
 
+        public EmbeddedProxyTunnelViewController(Business.Connectors.Results.EmbeddedConnectionResult embeddedConnectionResult)
+            : base(embeddedConnectionResult, "EmbeddedProxyTunnelViewController")
+        {
+            _logTextAttributes = NSDictionary.FromObjectsAndKeys(new NSObject[]
+            {
+                FontHelper.GetFont("Consolas", 11),
+                NSColor.White,
+            }, new NSString[]
+            {
+                AppkitConstants.NSFontAttributeName,
+                AppkitConstants.NSForegroundColorAttributeName,
+            });
+
+            _proxyTunnel = new ProxyTunnel();
+        }
+
 		#region Outlets
 
         [Outlet]
