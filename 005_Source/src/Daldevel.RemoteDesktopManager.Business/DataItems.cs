@@ -148,6 +148,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string PrivateKeyOverrideUsername { get; set; }
 
+		public string PrivateKeyOverridePassword { get; set; }
+
 		public string PrivateKeyPassPhrase { get; set; }
 
 		public bool PrivateKeyPromptForPassPhrase { get; set; }

@@ -5,6 +5,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 	{
 		public static IApplicationService ApplicationService => Kernel.ApplicationService;
 
+		public static IConnectionService ConnectionService => Kernel.ConnectionService;
+
 		public static IEncryptionService EncryptionService => Kernel.EncryptionService;
 
 		public static IImageService ImageService => Kernel.ImageService;

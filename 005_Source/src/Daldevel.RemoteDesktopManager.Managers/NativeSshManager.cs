@@ -68,5 +68,19 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		{
 			return false;
 		}
+
+		/// <summary>
+		/// Whether the terminal goes back to the bottom of its output when new text is shown (PuTTY's "Reset scrollback
+		/// on display activity"): on unless the entry turns it off.
+		/// </summary>
+		public static bool GetResetScrollOnDisplay(Connection connection)
+		{
+			if (connection == null || connection.Terminal == null)
+			{
+				return true;
+			}
+
+			return connection.Terminal.ResetScrollOnDisplay != DefaultBoolean.False;
+		}
 	}
 }

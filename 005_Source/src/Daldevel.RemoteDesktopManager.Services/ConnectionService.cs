@@ -7,7 +7,7 @@ using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Services
 {
-	public class ConnectionService : IConnectionService
+	public partial class ConnectionService : IConnectionService
 	{
 		public string ServiceName => "Connection Service";
 

@@ -19,6 +19,7 @@ namespace Daldevel.RemoteDesktopManager
 		Connection CreateConnectionInstance(ConnectionType connectionType, bool applyDefaultTemplate);
 		string CreateStamp(Connection[] connections);
 		CredentialInfo ExtractCredentials(Connection connection, bool resolveCredentials, bool promptForPassword);
+		CredentialInfo GetCredentialResolved(Connection connection, string credentialConnectionID);
 		Connection[] FindConnectionGroups(string groupName);
 		Connection Prepare(Connection connection, bool resolveCredentials);
 		bool RefreshConnections();

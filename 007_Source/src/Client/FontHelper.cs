@@ -43,6 +43,32 @@ namespace Client
 			}
 		}
 
+		/// <summary>Whether the font has all these traits (bold, italic, fixed pitch...).</summary>
+		public static bool HasTraits(this NSFont font, NSFontSymbolicTraits traits)
+		{
+			if (font == null)
+			{
+				return false;
+			}
+
+			NSFontSymbolicTraits fontTraits = 0;
+			var name = font.FontName ?? string.Empty;
+			if (font.IsFixedPitch)
+			{
+				fontTraits |= NSFontSymbolicTraits.MonoSpaceTrait;
+			}
+			if (name.IndexOf("Bold", StringComparison.OrdinalIgnoreCase) >= 0)
+			{
+				fontTraits |= NSFontSymbolicTraits.BoldTrait;
+			}
+			if (name.IndexOf("Italic", StringComparison.OrdinalIgnoreCase) >= 0 || name.IndexOf("Oblique", StringComparison.OrdinalIgnoreCase) >= 0)
+			{
+				fontTraits |= NSFontSymbolicTraits.ItalicTrait;
+			}
+
+			return (fontTraits & traits) == traits;
+		}
+
 		private static bool IsDefaultFont(NSFont font)
 		{
 			return font == null || font.Equals(NSFont.SystemFontOfSize(NSFont.SystemFontSize));

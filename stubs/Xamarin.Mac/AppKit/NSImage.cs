@@ -286,6 +286,19 @@ namespace AppKit
 
 		internal bool IsBold { get; }
 
+		// Whether every glyph has the same advance: told here by the family name of the usual fixed-pitch fonts.
+		public virtual bool IsFixedPitch
+		{
+			get
+			{
+				var name = (FontName ?? string.Empty).ToLowerInvariant ();
+				foreach (var family in new [] { "courier", "menlo", "monaco", "consolas", "mono", "andale", "fixed", "terminal" })
+					if (name.Contains (family))
+						return true;
+				return false;
+			}
+		}
+
 		public virtual string DisplayName => FontName;
 
 		public static nfloat SystemFontSize => 13;
