@@ -37,6 +37,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool PromptForVMName { get; set; }
 
+		// Opens the console in full screen (the add-on saves it under this name).
+		public bool Fullsreen { get; set; }
+
 		public string UserName { get; set; }
 
 		public string VMid { get; set; }

@@ -856,6 +856,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 	public enum RenderingEngine
 	{
 		Default,
+		CoreGraphics,
+		OpenGL,
 	}
 
 	public enum S3ProviderType

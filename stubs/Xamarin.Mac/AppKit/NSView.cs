@@ -65,6 +65,14 @@ namespace AppKit
 
 		public virtual NSMenu MenuForEvent (NSEvent theEvent) => Menu;
 
+		NSResponder nextResponder;
+
+		// The next responder of the chain: the one set, or for a view its superview.
+		public virtual NSResponder NextResponder {
+			get => nextResponder ?? (this as NSView)?.Superview;
+			set => nextResponder = value;
+		}
+
 	}
 
 	public partial class NSView : NSResponder
@@ -110,6 +118,9 @@ namespace AppKit
 		}
 
 		public virtual NSView Superview { get; private set; }
+
+		// Whether drawing into the view can take place now: it is shown in a window.
+		public virtual bool CanDraw () => !Hidden && Window != null;
 
 		NSWindow window;
 

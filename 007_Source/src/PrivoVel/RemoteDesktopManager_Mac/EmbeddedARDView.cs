@@ -12,6 +12,8 @@ using System.Threading;
 using System.Timers;
 using Client;
 using Client.Controls;
+using Daldevel.RemoteConnections;
+using Daldevel.RemoteDesktopManager.Business;
 using Microsoft.Win32;
 using Security;
 using System.Security.Cryptography.X509Certificates;
@@ -1105,7 +1107,7 @@ namespace Daldevel.RemoteDesktopManager
 
                 Managers.ThreadManager.Invoke(() =>
                 {
-                    var certPanel = NativeHelper.CertificateTrustPanel.SharedCertificateTrustPanel;
+                    var certPanel = CertificateTrustPanel.SharedCertificateTrustPanel;
 
                     certPanel.AlternateButtonTitle = Properties.UIResources.butCancel;
                     userResult = certPanel.RunModal(trust.Handle, String.Format(Properties.UIResources.lblTheCertificateForXCouldntBeVerifiedDoYouWantToContinue, _host)) - 1;

@@ -1,6 +1,7 @@
 namespace Daldevel.RemoteDesktopManager
 {
     using System;
+    using Foundation;
 
     public class EmbeddedVMRCViewController : BaseEmbeddedViewController, Daldevel.RemoteDesktopManager.Forms.IVNCView
     {
@@ -11,9 +12,9 @@ namespace Daldevel.RemoteDesktopManager
 
         public EmbeddedVMRCViewController(Daldevel.RemoteDesktopManager.Business.Connectors.Results.EmbeddedConnectionResult embeddedConnectionResult): base(embeddedConnectionResult)
         {
-            base.View.OnConnected += new EventHandler(this.OnViewConnected);
-            base.View.OnDisconnect += new EventHandler(this.OnViewDisconnect);
-            base.View.PromptForCredentialsEnabled = false;
+            this.View.OnConnected += new EventHandler(this.OnViewConnected);
+            this.View.OnDisconnect += new EventHandler(this.OnViewDisconnect);
+            this.View.PromptForCredentialsEnabled = false;
             this.Configuration = Daldevel.RemoteDesktopManager.Business.VmrcConfiguration.FromXml(embeddedConnectionResult.Connection.AddOn.Properties);
             if (this.Configuration.PromptForVMName)
             {
