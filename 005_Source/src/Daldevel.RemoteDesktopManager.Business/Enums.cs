@@ -1024,6 +1024,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	public enum SessionToolConnectionType
 	{
 		MacroCommand,
+		SSHCommandLine,
 	}
 
 	public enum SoundHook

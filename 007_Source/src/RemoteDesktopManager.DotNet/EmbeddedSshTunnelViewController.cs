@@ -6,7 +6,6 @@ using Client;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Services;
-using RemoteDesktopManager.Client.Lib;
 
 namespace Daldevel.RemoteDesktopManager
 {

@@ -29,7 +29,7 @@ namespace Daldevel.RemoteDesktopManager
             if (!base.OnBeforeOKClick())
                 return false;
 
-            if (ConnectionEditMode == Business.ConnectionEditMode.Add)
+            if (ConnectionEditMode == ConnectionEditMode.Add)
             {
                 if (string.IsNullOrEmpty(ConnectionModel.CommandLine))
                 {
