@@ -2,6 +2,7 @@
 namespace Daldevel.RemoteDesktopManager.Services
 {
     using AppKit;
+    using Daldevel.RemoteDesktopManager.Managers;
 
     public partial class UIService
     {
