@@ -1124,6 +1124,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 		PulseSecureConnect,
 		WebBrowser,
 		WireGuard,
+		ProxyTunnel,
 	}
 
 	public enum VPNCloseMode
