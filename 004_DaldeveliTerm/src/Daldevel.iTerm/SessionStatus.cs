@@ -3,6 +3,7 @@ namespace Daldevel.iTerm
 	public enum SessionStatus
 	{
 		Connected,
-		Disconnected
+		Disconnected,
+		Connecting
 	}
 }

@@ -768,7 +768,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool CloseWindowOnDisconnect { get; set; }
 
-		public string CursorType { get; set; } = string.Empty;
+		public int CursorType { get; set; }
 
 		public string CustomColorBackground { get; set; } = string.Empty;
 
@@ -822,7 +822,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool EnableXTermMouseReporting { get; set; }
 
-		public string Encoding { get; set; } = string.Empty;
+		public uint Encoding { get; set; } = 4;
 
 		public bool FontAntiAliased { get; set; }
 
@@ -830,7 +830,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string FontSize { get; set; } = string.Empty;
 
-		public string IdleCode { get; set; } = string.Empty;
+		public int IdleCode { get; set; }
 
 		public string LogDirectory { get; set; } = string.Empty;
 
@@ -838,9 +838,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool NonAsciiFontAntiAliased { get; set; }
 
-		public string OptionLeft { get; set; } = string.Empty;
+		public int OptionLeft { get; set; }
 
-		public string OptionRight { get; set; } = string.Empty;
+		public int OptionRight { get; set; }
 
 		public string Password { get; set; } = string.Empty;
 
@@ -856,7 +856,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public ITermProtocolType ProtocolType { get; set; }
 
-		public string ScrollbackLines { get; set; } = string.Empty;
+		public int ScrollbackLines { get; set; } = 1000;
 
 		public bool SendIdleCode { get; set; }
 

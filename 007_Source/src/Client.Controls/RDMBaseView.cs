@@ -96,6 +96,11 @@ namespace Client.Controls
 		/// <summary>Raised once the user has finished resizing the view.</summary>
 		public event Action DidEndLiveResize;
 
+		/// <summary>
+		/// Raised with a key equivalent (a shortcut) the view receives; a handler that takes it returns true.
+		/// </summary>
+		public event Func<NSEvent, bool> DidPerformKeyEquivalent;
+
 		/// <summary>The child view shown, or null.</summary>
 		public NSView CurrentChildView
 		{
@@ -119,6 +124,23 @@ namespace Client.Controls
 		{
 			base.ViewDidEndLiveResize();
 			DidEndLiveResize?.Invoke();
+		}
+
+		public override bool PerformKeyEquivalent(NSEvent theEvent)
+		{
+			var handlers = DidPerformKeyEquivalent;
+			if (handlers != null)
+			{
+				foreach (Func<NSEvent, bool> handler in handlers.GetInvocationList())
+				{
+					if (handler(theEvent))
+					{
+						return true;
+					}
+				}
+			}
+
+			return base.PerformKeyEquivalent(theEvent);
 		}
 
 		private void ShowStatus(NSView view, bool show)

@@ -11,6 +11,11 @@ namespace Foundation
 			return value == null ? null : new NSString(value);
 		}
 
+		public static NSValue ToNSValue(this CoreGraphics.CGSize size)
+		{
+			return NSValue.FromCGSize(size);
+		}
+
 		public static NSObject[] ToManagedArray(this NSArray array)
 		{
 			return ToManagedArray<NSObject>(array);
