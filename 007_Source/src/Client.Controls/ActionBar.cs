@@ -66,6 +66,15 @@ namespace Client.Controls
 			return button;
 		}
 
+		/// <summary>Adds a button showing the image, with the text as tool tip, that sends the action to the target.</summary>
+		public NSButton AddActionButton(NSObject target, ObjCRuntime.Selector action, NSImage image, string toolTip)
+		{
+			var button = CreateButton(image, toolTip);
+			button.Target = target;
+			button.Action = action;
+			return button;
+		}
+
 		/// <summary>Adds a button showing the image that opens a menu of the given items when pressed.</summary>
 		public NSButton AddMenuButton(NSImage image, params MenuItem[] items)
 		{

@@ -79,7 +79,7 @@ namespace Daldevel.RemoteDesktopManager
 			{
 				var newConnection =
 					ConnectionManager
-						.CreateConnectionDynamicInstance(Business.Connection.ConnectionType.VMWare, false);
+						.CreateConnectionDynamicInstance(Business.ConnectionType.VMWare, false);
 				newConnection.OpenEmbedded = Connection.VMWare.VMWareCategory ==
 				                             VMWareConsoleCategory.VMWareRemotePlayer;
 				newConnection.Name = guestVmMo.Name;
@@ -468,7 +468,7 @@ namespace Daldevel.RemoteDesktopManager
 					return;
 
 				var curConnection =
-					ConnectionManager.CreateConnectionInstance(Business.Connection.ConnectionType.VMWare, false);
+					ConnectionManager.CreateConnectionInstance(Business.ConnectionType.VMWare, false);
 				curConnection.ConnectionSubType = "";
 				curConnection.Name = virtualMachine.Name;
 				var addOnCfg = VmrcConfiguration.FromXml(curConnection.AddOn.Properties);

@@ -1,0 +1,14 @@
+// ConnectionManager: opening an entry the way its settings ask.
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static partial class ConnectionManager
+	{
+		public static ConnectionResult OpenConnection(Connection connection)
+		{
+			return OpenConnection(connection, OpenConnectionMode.Default);
+		}
+	}
+}
