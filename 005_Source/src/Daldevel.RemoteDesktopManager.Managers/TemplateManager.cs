@@ -8,7 +8,7 @@ using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-	public static class TemplateManager
+	public static partial class TemplateManager
 	{
 		private static SortableBindingList<Connection> localTemplates;
 		private static readonly SortableBindingList<Connection> sharedTemplates = new SortableBindingList<Connection>();
