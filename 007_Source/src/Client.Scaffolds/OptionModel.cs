@@ -4,7 +4,7 @@ namespace Client.Scaffolds
 	using Daldevel.RemoteDesktopManager.Managers;
 	using Foundation;
 
-	public class OptionModel : ObservableModel
+	public partial class OptionModel : ObservableModel
 	{
 		public OptionModel(Options options)
 		{

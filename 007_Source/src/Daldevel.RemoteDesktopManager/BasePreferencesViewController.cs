@@ -32,6 +32,25 @@ namespace Daldevel.RemoteDesktopManager
 			get { return NSImage.ImageNamed(AppkitConstants.NSImageNamePreferencesGeneral); }
 		}
 
+		private Client.Scaffolds.OptionModel _model;
+
+		/// <summary>
+		/// The options the page edits, bindable ("Model.&lt;option&gt;").
+		/// </summary>
+		[Export("Model")]
+		public Client.Scaffolds.OptionModel Model
+		{
+			get
+			{
+				if (_model == null)
+				{
+					_model = new Client.Scaffolds.OptionModel(Managers.OptionManager.Options);
+				}
+
+				return _model;
+			}
+		}
+
 		/// <summary>
 		/// The page holds changes not applied yet.
 		/// </summary>
