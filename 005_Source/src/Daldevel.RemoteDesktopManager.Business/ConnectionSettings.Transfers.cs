@@ -21,7 +21,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		public string AccessKeyId { get; set; } = string.Empty;
 
-		public string DefaultRegionEndpoint { get; set; } = string.Empty;
+		public AmazonRegionEndpoint DefaultRegionEndpoint { get; set; }
 
 		public string SecretAccessKey { get; set; } = string.Empty;
 	}

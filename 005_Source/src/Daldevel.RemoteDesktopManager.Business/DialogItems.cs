@@ -298,6 +298,45 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string State { get; set; }
 
 		public string Platform { get; set; }
+
+		public string InstanceType { get; set; }
+
+		public string KeyName { get; set; }
+
+		/// <summary>The security groups of the instance (their IDs, comma separated).</summary>
+		public string GroupId { get; set; }
+
+		/// <summary>The tags of the instance, "key=value" comma separated.</summary>
+		public string Tags { get; set; }
+
+		public string StateName
+		{
+			get { return State; }
+			set { State = value; }
+		}
+
+		public string IpAddress
+		{
+			get { return PublicIpAddress; }
+			set { PublicIpAddress = value; }
+		}
+
+		/// <summary>The name of the instance, else its public DNS name, else its ID.</summary>
+		public string NameOrDnsName
+		{
+			get
+			{
+				if (!string.IsNullOrEmpty(Name))
+					return Name;
+				return !string.IsNullOrEmpty(PublicDnsName) ? PublicDnsName : InstanceId;
+			}
+		}
+
+		/// <summary>Windows instances are reached by RDP, the others by SSH.</summary>
+		public bool IsWindows
+		{
+			get { return string.Equals(Platform, "windows", System.StringComparison.OrdinalIgnoreCase); }
+		}
 	}
 
 	/// <summary>Which fields the variable picker lists.</summary>

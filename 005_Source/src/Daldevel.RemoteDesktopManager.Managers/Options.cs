@@ -68,7 +68,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public CredentialCopyOptionMode CredentialCopyOption { get; set; }
 		public DataSourceLocation DataSourceLocation { get; set; }
 		public DebugLevel DebugLevel { get; set; }
-		public string DefaultAWSConsoleRegion { get; set; }
+		public AmazonRegionEndpoint DefaultAWSConsoleRegion { get; set; } = AmazonRegionEndpoint.USEast1;
 		public FtpApplication DefaultFtpApplication { get; set; }
 		public WebBrowserApplication DefaultLogMeInApplication { get; set; }
 		public string DefaultMailToBody { get; set; }

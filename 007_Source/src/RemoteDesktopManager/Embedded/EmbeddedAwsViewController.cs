@@ -10,6 +10,7 @@ using Daldevel.RemoteDesktopManager.Managers;
 using System.Timers;
 using System.ComponentModel;
 using System.Collections.Generic;
+using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 
 namespace Daldevel.RemoteDesktopManager
