@@ -958,7 +958,7 @@ namespace Client.Scaffolds
 
 		[Export("Data")]
 		[Export("data")]
-		public string Data
+		public byte[] Data
 		{
 			get { return this.DocumentConnection.Data; }
 			set { this.Change("Data", () => this.DocumentConnection.Data = value); }
