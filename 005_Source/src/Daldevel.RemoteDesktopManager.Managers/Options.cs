@@ -226,9 +226,17 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return DebugLevel != DebugLevel.None && DebugLevel >= level;
 		}
 
+		/// <summary>The colors of the built-in terminal for the entries without a palette of their own.</summary>
+		public TerminalColorList SSHTerminalColorList { get; set; }
+
 		public TerminalColorList GetSSHTerminalColorList()
 		{
-			return null;
+			if (SSHTerminalColorList == null)
+			{
+				SSHTerminalColorList = new TerminalColorList();
+			}
+
+			return SSHTerminalColorList;
 		}
 	}
 }
