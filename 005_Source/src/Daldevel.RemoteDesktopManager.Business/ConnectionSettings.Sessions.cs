@@ -768,7 +768,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool CloseWindowOnDisconnect { get; set; }
 
-		public string CursorType { get; set; } = string.Empty;
+		public int CursorType { get; set; }
 
 		public string CustomColorBackground { get; set; } = string.Empty;
 
@@ -822,7 +822,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool EnableXTermMouseReporting { get; set; }
 
-		public string Encoding { get; set; } = string.Empty;
+		public uint Encoding { get; set; } = 4;
 
 		public bool FontAntiAliased { get; set; }
 
@@ -830,7 +830,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string FontSize { get; set; } = string.Empty;
 
-		public string IdleCode { get; set; } = string.Empty;
+		public int IdleCode { get; set; }
 
 		public string LogDirectory { get; set; } = string.Empty;
 
@@ -838,9 +838,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool NonAsciiFontAntiAliased { get; set; }
 
-		public string OptionLeft { get; set; } = string.Empty;
+		public int OptionLeft { get; set; }
 
-		public string OptionRight { get; set; } = string.Empty;
+		public int OptionRight { get; set; }
 
 		public string Password { get; set; } = string.Empty;
 
@@ -856,7 +856,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public ITermProtocolType ProtocolType { get; set; }
 
-		public string ScrollbackLines { get; set; } = string.Empty;
+		public int ScrollbackLines { get; set; } = 1000;
 
 		public bool SendIdleCode { get; set; }
 
@@ -918,7 +918,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		public bool Console { get; set; }
 
-		public string Depth { get; set; } = string.Empty;
+		public int Depth { get; set; }
 
 		public string Domain { get; set; } = string.Empty;
 
@@ -974,7 +974,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string ProxyHost { get; set; } = string.Empty;
 
-		public string ProxyPort { get; set; } = string.Empty;
+		public int ProxyPort { get; set; }
 
 		public ProxyTunnelType ProxyType { get; set; }
 
@@ -1300,9 +1300,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 	[Serializable]
 	public partial class SpiceworksConnection
 	{
-		public bool AutoFillLogin { get; set; }
-
-		public bool AutoSubmit { get; set; }
 	}
 
 	[Serializable]
@@ -1326,13 +1323,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string Password { get; set; } = string.Empty;
 
-		public string WaitTime { get; set; } = string.Empty;
+		public int WaitTime { get; set; }
 	}
 
 	[Serializable]
 	public partial class TerminalConnection
 	{
-		public string AllowAgentForwarding { get; set; } = string.Empty;
+		public bool AllowAgentForwarding { get; set; }
 
 		public bool AlwaysAcceptFingerprint { get; set; }
 
@@ -1342,7 +1339,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool EnableLogging { get; set; }
 
-		public string EnableTCPKeepalives { get; set; } = string.Empty;
+		public bool EnableTCPKeepalives { get; set; }
 
 		public string ExpectedPasswordPrompt { get; set; } = string.Empty;
 
@@ -1350,7 +1347,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string FontMac { get; set; } = string.Empty;
 
-		public string FontSizeMac { get; set; } = string.Empty;
+		public float FontSizeMac { get; set; }
 
 		public string Host { get; set; } = string.Empty;
 
@@ -1370,7 +1367,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string LogPath { get; set; } = string.Empty;
 
-		public string MaxScrollbackLines { get; set; } = string.Empty;
+		public int MaxScrollbackLines { get; set; }
 
 		public string Password { get; set; } = string.Empty;
 
@@ -1400,7 +1397,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public int ProxyHostPort { get; set; }
 
-		public string ProxyLocalHostConnections { get; set; } = string.Empty;
+		public bool ProxyLocalHostConnections { get; set; }
 
 		public ProxyMode ProxyMode { get; set; }
 
@@ -1418,7 +1415,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public int SSHGatewayPort { get; set; }
 
-		public Guid? SSHGatewayPrivateKeyConnectionID { get; set; }
+		public string SSHGatewayPrivateKeyConnectionID { get; set; } = string.Empty;
 
 		public string SSHGatewayPrivateKeyData { get; set; } = string.Empty;
 
@@ -1432,7 +1429,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool ShowLogs { get; set; }
 
-		public string TCPKeepaliveInterval { get; set; } = string.Empty;
+		public int TCPKeepaliveInterval { get; set; }
 
 		public bool TryAgent { get; set; }
 
@@ -1446,13 +1443,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool Verbose { get; set; }
 
-		public string VerbosityLevelMac { get; set; } = string.Empty;
+		public int VerbosityLevelMac { get; set; }
 
 		public string X11AuthorityFilePath { get; set; } = string.Empty;
 
 		public string X11DisplayLocation { get; set; } = string.Empty;
 
-		public string X11Protocol { get; set; } = string.Empty;
+		public X11AuthenticationProtocol X11Protocol { get; set; }
 	}
 
 	[Serializable]
@@ -1508,7 +1505,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string CtrlKeySymbol { get; set; } = string.Empty;
 
-		public string CustomCompressionLevel { get; set; } = string.Empty;
+		public int CustomCompressionLevel { get; set; }
 
 		public bool DisableClipboard { get; set; }
 
@@ -1518,7 +1515,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string Host { get; set; } = string.Empty;
 
-		public string JPEGCompressionLevel { get; set; } = string.Empty;
+		public int JPEGCompressionLevel { get; set; }
 
 		public string MouseCursorMode { get; set; } = string.Empty;
 

@@ -52,6 +52,26 @@ namespace Daldevel.RemoteDesktopManager.Business
         {
         }
 
+        /// <summary>
+        /// Types the commands to run after connecting (the macros of the terminal settings) in the session, one after
+        /// the other, each followed by Enter if the entry asks for it and by the delay between commands.
+        /// </summary>
+        public static void SendCommands(Connection connection)
+        {
+            var terminal = connection == null ? null : connection.Terminal;
+            if (terminal == null || terminal.AfterConnectMacros == null || terminal.AfterConnectMacros.Length == 0)
+            {
+                return;
+            }
+
+            foreach (var command in terminal.AfterConnectMacros)
+            {
+                var text = terminal.AfterConnectMacroEnterAfterCommand ? command + "\r" : command;
+                Kernel.SendKeyService.Send(text, 200, terminal.AfterConnectMacroDelay, connection, connection.AllowPasswordVariable);
+                System.Threading.Thread.Sleep(terminal.AfterConnectMacroDelay);
+            }
+        }
+
         public override int DefaultPort
         {
             get { return 22; }
@@ -361,6 +381,19 @@ namespace Daldevel.RemoteDesktopManager.Business
             : base(ConnectionType.JumpDesktop, "Jump Desktop", "SessionJumpDesktop")
         {
         }
+
+        // The names of the parameters of a jump:// link, as Jump Desktop reads them.
+        public const string DefaultIdentifier = "";
+        public const string IpAddressIdentifier = "host";
+        public const string PortIdentifier = "port";
+        public const string PasswordIdentifier = "password";
+        public const string ModeIdentifier = "mode";
+        public const string ProtocolIdentifier = "protocol";
+        public const string UserNameIdentifier = "username";
+        public const string DomainNameIdentifier = "domain";
+        public const string WidthIdentifier = "width";
+        public const string HeightIdentifier = "height";
+        public const string ConsoleIdentifier = "console";
     }
 
     public class ScreenConnectConnectionTypeDescriptor : ConnectionTypeDescriptor

@@ -863,6 +863,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 	public enum RenderingEngine
 	{
 		Default,
+		CoreGraphics,
+		OpenGL,
 	}
 
 	public enum S3ProviderType
@@ -1029,6 +1031,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	public enum SessionToolConnectionType
 	{
 		MacroCommand,
+		SSHCommandLine,
 	}
 
 	public enum SoundHook
@@ -1054,13 +1057,14 @@ namespace Daldevel.RemoteDesktopManager.Business
 		RSRemoteSupport,
 	}
 
+	// In PuTTY's order, the numbers the terminal reads: none, SOCKS 4, SOCKS 5, HTTP, Telnet.
 	public enum TelnetTerminalProxyType
 	{
-		HTTP,
 		None,
 		SOCKS4,
 		SOCKS5,
-		Value,
+		HTTP,
+		Telnet,
 	}
 
 	public enum TerminalColorMode
@@ -1127,6 +1131,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 		PulseSecureConnect,
 		WebBrowser,
 		WireGuard,
+		ProxyTunnel,
 	}
 
 	public enum VPNCloseMode

@@ -25,7 +25,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 	public class TerminalOption
 	{
 		public DefaultBoolean InteractiveAuthOnTerminal { get; set; }
-		public bool LogOverwriteMode { get; set; }
+		public Daldevel.RemoteDesktopManager.Business.TerminalLogOverwriteMode LogOverwriteMode { get; set; }
 	}
 
 	public class VariableOption
@@ -68,7 +68,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public CredentialCopyOptionMode CredentialCopyOption { get; set; }
 		public DataSourceLocation DataSourceLocation { get; set; }
 		public DebugLevel DebugLevel { get; set; }
-		public string DefaultAWSConsoleRegion { get; set; }
+		public AmazonRegionEndpoint DefaultAWSConsoleRegion { get; set; } = AmazonRegionEndpoint.USEast1;
 		public FtpApplication DefaultFtpApplication { get; set; }
 		public WebBrowserApplication DefaultLogMeInApplication { get; set; }
 		public string DefaultMailToBody { get; set; }
@@ -226,9 +226,17 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return DebugLevel != DebugLevel.None && DebugLevel >= level;
 		}
 
+		/// <summary>The colors of the built-in terminal for the entries without a palette of their own.</summary>
+		public TerminalColorList SSHTerminalColorList { get; set; }
+
 		public TerminalColorList GetSSHTerminalColorList()
 		{
-			return null;
+			if (SSHTerminalColorList == null)
+			{
+				SSHTerminalColorList = new TerminalColorList();
+			}
+
+			return SSHTerminalColorList;
 		}
 	}
 }
