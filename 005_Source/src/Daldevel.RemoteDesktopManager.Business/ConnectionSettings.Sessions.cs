@@ -1056,9 +1056,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public RDPKeyMask ControlKeyMask { get; set; }
 
-		public string CustomHeight { get; set; } = string.Empty;
+		public int CustomHeight { get; set; }
 
-		public string CustomWidth { get; set; } = string.Empty;
+		public int CustomWidth { get; set; }
 
 		public string DesktopScalingLevel { get; set; } = string.Empty;
 

@@ -1,0 +1,8 @@
+// RemoteDesktopConnectorConstants: where the Microsoft Remote Desktop application keeps its executable in its bundle.
+namespace Daldevel.RemoteDesktopManager.Business.Connectors
+{
+	public static class RemoteDesktopConnectorConstants
+	{
+		public const string MsRemoteDesktopExecutable = "/Contents/MacOS/Microsoft Remote Desktop";
+	}
+}

@@ -1,0 +1,9 @@
+// ClientConstant: how the program starts an outside client application (an .app's executable with its arguments).
+namespace Daldevel.RemoteDesktopManager
+{
+	public static class ClientConstant
+	{
+		/// <summary>The command that runs the executable named in its first argument with the rest of the arguments.</summary>
+		public const string MacCommand = "/usr/bin/env";
+	}
+}
