@@ -1032,19 +1032,19 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public RDPKeyMask AlternateKeyMask { get; set; }
 
-		public string AudioCaptureRedirectionMode { get; set; } = string.Empty;
+		public bool AudioCaptureRedirectionMode { get; set; }
 
-		public string AudioQualityMode { get; set; } = string.Empty;
+		public int AudioQualityMode { get; set; }
 
 		public string AzureInstanceID { get; set; } = string.Empty;
 
 		public string AzureRoleName { get; set; } = string.Empty;
 
-		public string BandWidthAutoDetect { get; set; } = string.Empty;
+		public bool BandWidthAutoDetect { get; set; }
 
-		public string BarPinned { get; set; } = string.Empty;
+		public bool BarPinned { get; set; }
 
-		public string ClientSpec { get; set; } = string.Empty;
+		public RDPClientSpec ClientSpec { get; set; }
 
 		public RDPKeyMask CommandKeyMask { get; set; }
 
@@ -1060,9 +1060,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public int CustomWidth { get; set; }
 
-		public string DesktopScalingLevel { get; set; } = string.Empty;
+		public uint DesktopScalingLevel { get; set; }
 
-		public string DeviceScalingLevel { get; set; } = string.Empty;
+		public uint DeviceScalingLevel { get; set; }
 
 		public string Domain { get; set; } = string.Empty;
 
@@ -1108,7 +1108,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public int MinutesToIdleTimeout { get; set; }
 
-		public string MultiMonitors { get; set; } = string.Empty;
+		public bool MultiMonitors { get; set; }
 
 		public bool NetworkLevelAuthentication { get; set; }
 

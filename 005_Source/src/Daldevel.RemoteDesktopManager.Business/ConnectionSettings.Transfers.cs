@@ -123,7 +123,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 	public partial class RDPConnection
 	{
-		public int? AutoReconnectionAttempts { get; set; }
+		public int AutoReconnectionAttempts { get; set; } = 5;
 
 		public DefaultBoolean RDPLogOffWhenDisconnecting { get; set; }
 	}

@@ -414,6 +414,14 @@ namespace Daldevel.RemoteDesktopManager.Services
 		/// <summary>
 		/// 0 full mode, 1 thin client mode, 2 small cache mode.
 		/// </summary>
+		/// <summary>
+		/// The protocol mode for the client specification of an entry (all of them run the full mode).
+		/// </summary>
+		public int ToClientProtocolSpec(RDPClientSpec clientSpec)
+		{
+			return ToClientProtocolSpec(clientSpec.ToString());
+		}
+
 		public int ToClientProtocolSpec(string clientSpec)
 		{
 			int value;

@@ -13,5 +13,6 @@ namespace Daldevel.RemoteDesktopManager
 		string GetRdpPluginDlls();
 		int GetSoundHookIntValue(SoundHook soundHook);
 		int ToClientProtocolSpec(string clientSpec);
+		int ToClientProtocolSpec(Business.RDPClientSpec clientSpec);
 	}
 }

@@ -1,0 +1,19 @@
+// Part of the remote desktop client interface shaped after the Microsoft RDP ActiveX control (MSTSCLib), which the
+// embedded RDP sessions drive; the FreeRDP client implements it.
+
+namespace Core
+{
+	/// <summary>The first advanced settings of the client.</summary>
+	public interface IMsTscAdvancedSettings
+	{
+		int Compress { get; set; }
+
+		int BitmapPersistence { get; set; }
+
+		int allowBackgroundInput { get; set; }
+
+		string KeyBoardLayoutStr { get; set; }
+
+		string PluginDlls { get; set; }
+	}
+}
