@@ -1132,7 +1132,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string[] RedirectedDrives { get; set; }
 
-		public object RedirectedDrivesMac { get; set; }
+		public string[] RedirectedDrivesMac { get; set; }
 
 		public RenderingEngine RenderingEngineMac { get; set; }
 
@@ -1146,7 +1146,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public RDPKeyMask ShiftKeyMask { get; set; }
 
-		public string TlsSecurity { get; set; } = string.Empty;
+		public bool TlsSecurity { get; set; }
 
 		public bool UseEnhancedSessionMode { get; set; }
 

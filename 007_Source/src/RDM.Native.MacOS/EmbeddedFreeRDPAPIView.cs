@@ -16,6 +16,7 @@ using ObjCRuntime;
 using Security;
 
 using Daldevel.NativeHelper;
+using Daldevel.RemoteConnections;
 
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Options;

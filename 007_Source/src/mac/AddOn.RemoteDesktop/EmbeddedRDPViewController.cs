@@ -567,7 +567,7 @@ namespace Daldevel.RemoteDesktopManager
                 LateCloseTimer.Enabled = true;
             }
 
-            MainForm.SetControlStates();
+            ApplicationManager.MainForm?.SetControlStates();
         }
 
         protected virtual void RdpClient_OnFatalError(object sender, IMsTscAxEvents_OnFatalErrorEvent e)

@@ -1,0 +1,14 @@
+// MsgBoxService: short message boxes for the session views.
+using static Daldevel.RemoteDesktopManager.Kernel;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public static class MsgBoxService
+	{
+		/// <summary>Shows a warning message box with the message.</summary>
+		public static void Warn(string message)
+		{
+			UIService.ShowWarningMessage(message);
+		}
+	}
+}
