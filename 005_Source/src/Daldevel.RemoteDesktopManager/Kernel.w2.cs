@@ -1,4 +1,4 @@
-// Kernel: the credential store and screen services used by the embedded RDP sessions.
+// Kernel: the credential store, screen and window services used by the embedded RDP sessions.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static partial class Kernel
@@ -6,6 +6,11 @@ namespace Daldevel.RemoteDesktopManager
 		public static ICredentialService CredentialService
 		{
 			get { return ServiceContainer.Resolve<ICredentialService>(); }
+		}
+
+		public static IWindowService WindowService
+		{
+			get { return ServiceContainer.Resolve<IWindowService>(); }
 		}
 
 		public static IScreenHelperService ScreenHelperService

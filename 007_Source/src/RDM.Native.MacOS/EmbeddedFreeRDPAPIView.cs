@@ -33,7 +33,7 @@ using Core;
 
 namespace Daldevel.RemoteDesktopManager
 {
-    public class EmbeddedFreeRDPAPIView : RDMBaseView, IJumpClient
+    public partial class EmbeddedFreeRDPAPIView : RDMBaseView, IJumpClient
     {
         public delegate void DidConnectHandler();
 

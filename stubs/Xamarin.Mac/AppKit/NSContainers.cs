@@ -79,6 +79,11 @@ namespace AppKit
 
 		public virtual NSClipView ContentView { get; set; }
 
+		public virtual bool AllowsMagnification { get; set; }
+
+		/// <summary>The part of the document view shown: the clip view's bounds.</summary>
+		public virtual CGRect DocumentVisibleRect => ContentView != null ? ContentView.Bounds : CGRect.Empty;
+
 		public virtual NSView DocumentView {
 			get => ContentView?.DocumentView;
 			set {

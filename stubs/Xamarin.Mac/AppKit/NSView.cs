@@ -96,6 +96,8 @@ namespace AppKit
 
 		public void SetFrameSize (CGSize newSize) => Frame = new CGRect (Frame.Location, newSize);
 
+		public void SetBoundsOrigin (CGPoint newOrigin) => Bounds = new CGRect (newOrigin, Bounds.Size);
+
 		public virtual CGRect VisibleRect () => Bounds;
 
 		public virtual NSView [] Subviews {

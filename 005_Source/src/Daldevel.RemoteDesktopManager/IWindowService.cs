@@ -1,0 +1,9 @@
+// IWindowService: the windows of the program. Callers reach it through Kernel.WindowService.
+namespace Daldevel.RemoteDesktopManager
+{
+	public interface IWindowService : IService
+	{
+		/// <summary>The main window (a Forms.IMainForm), once created.</summary>
+		object MainWindow { get; }
+	}
+}

@@ -1,0 +1,30 @@
+// ServerCredential: the credentials of a server (or gateway) that the sandboxed FreeRDP helper asked for; exported to
+// the helper by key.
+using Foundation;
+
+namespace Daldevel.FreeRDP
+{
+	[Register("ServerCredential")]
+	public class ServerCredential : NSObject
+	{
+		public ServerCredential(string host, string domain, string username, string password)
+		{
+			Host = host;
+			Domain = domain;
+			Username = username;
+			Password = password;
+		}
+
+		[Export("host")]
+		public string Host { get; set; }
+
+		[Export("domain")]
+		public string Domain { get; set; }
+
+		[Export("username")]
+		public string Username { get; set; }
+
+		[Export("password")]
+		public string Password { get; set; }
+	}
+}

@@ -1,0 +1,18 @@
+// The window service of the Mac client: the main window is the one ApplicationManager holds.
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager.Services
+{
+	public class WindowService : IWindowService
+	{
+		public string ServiceName
+		{
+			get { return @"Window Service"; }
+		}
+
+		public object MainWindow
+		{
+			get { return ApplicationManager.MainForm; }
+		}
+	}
+}
