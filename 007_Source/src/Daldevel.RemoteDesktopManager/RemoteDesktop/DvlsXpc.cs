@@ -1,0 +1,9 @@
+// DvlsXpc: the names of the XPC services of the program's sandboxed helpers.
+namespace Daldevel.RemoteDesktopManager
+{
+	public static class DvlsXpc
+	{
+		/// <summary>The service of the FreeRDP helper (rdm.rdp).</summary>
+		public const string RdpIpcServiceName = "eu.daldevel.RemoteDesktopManager.rdp";
+	}
+}
