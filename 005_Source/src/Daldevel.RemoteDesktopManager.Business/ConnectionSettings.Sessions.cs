@@ -1074,7 +1074,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string GatewayCredentialConnectionID { get; set; } = string.Empty;
 
-		public string GatewayCredentialsSource { get; set; } = string.Empty;
+		public RDPGatewayCredentialsSource GatewayCredentialsSource { get; set; }
 
 		public string GatewayDomain { get; set; } = string.Empty;
 

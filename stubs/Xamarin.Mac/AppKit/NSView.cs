@@ -193,7 +193,10 @@ namespace AppKit
 		/// <summary>The print: action: runs a print operation for the view (there is no printer here).</summary>
 		public virtual void Print (NSObject sender) => NSPrintOperation.FromView (this).RunOperation ();
 
-		public virtual void ViewDidEndLiveResize () { }
+		/// <summary>Raised when a live resize of the view ends (by ViewDidEndLiveResize).</summary>
+		public event Action DidEndLiveResize;
+
+		public virtual void ViewDidEndLiveResize () => DidEndLiveResize?.Invoke ();
 
 		public virtual void ResetCursorRects () { }
 
