@@ -772,13 +772,14 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Undefined,
 	}
 
+	// In the order of the engines: the embedded RDP connector takes the older FreeRDP view below FreeRDPAPI.
 	public enum RDPEngineMac
 	{
-		FreeRDPAPI,
-		FreeRDPFinal,
 		FromApplicationOption,
-		MSTSC,
 		None,
+		FreeRDPFinal,
+		FreeRDPAPI,
+		MSTSC,
 	}
 
 	public enum RDPGatewayProfileUsageMethod
