@@ -2,6 +2,7 @@ using System.Linq;
 using AppKit;
 using Client;
 using Client.Controls;
+using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 using static Daldevel.RemoteDesktopManager.Kernel;
