@@ -6,7 +6,7 @@ using Foundation;
 
 namespace Daldevel.RemoteDesktopManager
 {
-	public class BasePreferencesViewController : BaseViewController
+	public partial class BasePreferencesViewController : BaseViewController
 	{
 		public BasePreferencesViewController(IntPtr handle)
 			: base(handle)
