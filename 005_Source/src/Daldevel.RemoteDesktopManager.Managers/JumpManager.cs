@@ -20,6 +20,24 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		private static readonly ConditionalWeakTable<IJumpClient, HashSet<string>> openedChannels = new ConditionalWeakTable<IJumpClient, HashSet<string>>();
 
+		/// <summary>The label of the jump host of an entry: the entry it names, the one its folders give, or none.</summary>
+		public static string GetJumpLabel(JumpConnection jump)
+		{
+			if (jump == null)
+				return Properties.UIResources.lblNone;
+
+			if (jump.ConnectionID.HasValue && jump.ConnectionID.Value != Guid.Empty)
+			{
+				var host = ConnectionManager.FindConnection(jump.ConnectionID);
+				return host != null ? host.Name : Properties.UIResources.lblNone;
+			}
+
+			if (string.Equals(jump.JumpType.ToString(), "Inherited", StringComparison.OrdinalIgnoreCase))
+				return Properties.UIResources.lblJumpInherited;
+
+			return Properties.UIResources.lblNone;
+		}
+
 		/// <summary>The agent's channel (or the named one) is open in the session.</summary>
 		public static bool IsChannelOpened(IJumpClient client, string channelName = "")
 		{

@@ -1,0 +1,8 @@
+// UIResources: the strings of the embedded RDP sessions and their settings.
+namespace Daldevel.RemoteDesktopManager.Properties
+{
+    public static partial class UIResources
+    {
+        public static string lblJumpInherited => "Inherited";
+    }
+}
