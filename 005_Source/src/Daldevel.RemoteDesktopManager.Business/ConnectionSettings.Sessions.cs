@@ -1326,7 +1326,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string Password { get; set; } = string.Empty;
 
-		public string WaitTime { get; set; } = string.Empty;
+		public int WaitTime { get; set; }
 	}
 
 	[Serializable]

@@ -12,5 +12,8 @@ namespace Daldevel.RemoteDesktopManager
 
 		/// <summary>Credentials are kept for the target.</summary>
 		bool TargetNameExists(string target);
+
+		/// <summary>The entries of the store, by name.</summary>
+		Managers.ICredentialEntry[] GetAvailableEntries();
 	}
 }

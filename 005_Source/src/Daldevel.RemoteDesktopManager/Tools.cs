@@ -1,4 +1,5 @@
-// Tools: small helpers for code that runs off the main thread.
+// Tools: small helpers for code that runs off the main thread or waits on an outside program.
+using System.Threading;
 using Core;
 using static Daldevel.RemoteDesktopManager.Kernel;
 
@@ -15,6 +16,15 @@ namespace Daldevel.RemoteDesktopManager
 			bool result = false;
 			UIService.Invoke(() => result = UIService.ShowErrorMessage(message, informativeText, window));
 			return result;
+		}
+
+		/// <summary>Waits the given number of seconds (none when zero or less), as after starting an outside client.</summary>
+		public static void WaitTime(int seconds)
+		{
+			if (seconds > 0)
+			{
+				Thread.Sleep(seconds * 1000);
+			}
 		}
 	}
 }

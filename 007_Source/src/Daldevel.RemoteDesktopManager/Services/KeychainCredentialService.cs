@@ -1,8 +1,5 @@
-// The credential store of the Mac client: generic passwords of the keychain, one per target (the service name),
-// holding the user name as the account and the password as the data.
-using System.Text;
-using Foundation;
-using Security;
+// The credential store of the Mac client: the keychain items named after their target, through MacCredentialManager.
+using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Services
 {
@@ -20,49 +17,31 @@ namespace Daldevel.RemoteDesktopManager.Services
 				return false;
 			}
 
-			SecStatusCode status;
-			SecRecord record = SecKeyChain.QueryAsRecord(new SecRecord(SecKind.GenericPassword) { Service = target }, out status);
-			if (status != SecStatusCode.Success || record == null)
+			string user;
+			string secret;
+			if (!MacCredentialManager.Read(target, out user, out secret))
 			{
 				return false;
 			}
 
-			username = record.Account ?? string.Empty;
-			password = record.ValueData != null ? Encoding.UTF8.GetString(record.ValueData.ToArray()) : string.Empty;
+			username = user;
+			password = secret;
 			return true;
 		}
 
 		public bool Write(string target, string username, string password, string comment)
 		{
-			if (string.IsNullOrEmpty(target))
-			{
-				return false;
-			}
-
-			var query = new SecRecord(SecKind.GenericPassword) { Service = target };
-			SecKeyChain.Remove(query);
-
-			var record = new SecRecord(SecKind.GenericPassword)
-			{
-				Service = target,
-				Label = target,
-				Account = username ?? string.Empty,
-				Comment = comment,
-				ValueData = NSData.FromArray(Encoding.UTF8.GetBytes(password ?? string.Empty))
-			};
-			return SecKeyChain.Add(record) == SecStatusCode.Success;
+			return !string.IsNullOrEmpty(target) && MacCredentialManager.Write(target, username, password, comment);
 		}
 
 		public bool TargetNameExists(string target)
 		{
-			if (string.IsNullOrEmpty(target))
-			{
-				return false;
-			}
+			return !string.IsNullOrEmpty(target) && MacCredentialManager.TargetNameExists(target);
+		}
 
-			SecStatusCode status;
-			SecKeyChain.QueryAsRecord(new SecRecord(SecKind.GenericPassword) { Service = target }, out status);
-			return status == SecStatusCode.Success;
+		public ICredentialEntry[] GetAvailableEntries()
+		{
+			return MacCredentialManager.GetAvailableEntries();
 		}
 	}
 }
