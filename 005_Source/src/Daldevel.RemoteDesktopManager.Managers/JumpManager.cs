@@ -109,7 +109,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			if (showWaitDialog)
 			{
-				Kernel.UserNotificationService.ShowStatusToolTip(connection.Name, "Opening the session from the jump host", null);
+				Kernel.UserNotificationService.ShowStatusToolTip(connection.Name, Properties.UIResources.lblOpeningSessionFromJumpHost, null);
 			}
 
 			SendJumpMessage(client, message);
