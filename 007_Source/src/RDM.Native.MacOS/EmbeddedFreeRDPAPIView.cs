@@ -16,6 +16,7 @@ using ObjCRuntime;
 using Security;
 
 using Daldevel.NativeHelper;
+using Daldevel.RemoteConnections;
 
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Options;
@@ -32,7 +33,7 @@ using Core;
 
 namespace Daldevel.RemoteDesktopManager
 {
-    public class EmbeddedFreeRDPAPIView : RDMBaseView, IJumpClient
+    public partial class EmbeddedFreeRDPAPIView : RDMBaseView, IJumpClient
     {
         public delegate void DidConnectHandler();
 

@@ -104,6 +104,8 @@ namespace AppKit
 
 		public void SetFrameSize (CGSize newSize) => Frame = new CGRect (Frame.Location, newSize);
 
+		public void SetBoundsOrigin (CGPoint newOrigin) => Bounds = new CGRect (newOrigin, Bounds.Size);
+
 		public virtual CGRect VisibleRect () => Bounds;
 
 		public virtual NSView [] Subviews {
@@ -194,12 +196,18 @@ namespace AppKit
 
 		public virtual void SetNeedsDisplayInRect (CGRect invalidRect) => NeedsDisplay = true;
 
+		/// <summary>The view can be drawn now: it is in a window and shown.</summary>
+		public virtual bool CanDraw () => Window != null && !Hidden;
+
 		public virtual void DrawRect (CGRect dirtyRect) { }
 
 		/// <summary>The print: action: runs a print operation for the view (there is no printer here).</summary>
 		public virtual void Print (NSObject sender) => NSPrintOperation.FromView (this).RunOperation ();
 
-		public virtual void ViewDidEndLiveResize () { }
+		/// <summary>Raised when a live resize of the view ends (by ViewDidEndLiveResize).</summary>
+		public event Action DidEndLiveResize;
+
+		public virtual void ViewDidEndLiveResize () => DidEndLiveResize?.Invoke ();
 
 		public virtual void ResetCursorRects () { }
 

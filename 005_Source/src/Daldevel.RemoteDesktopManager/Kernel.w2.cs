@@ -1,0 +1,21 @@
+// Kernel: the credential store, screen and window services used by the embedded RDP sessions.
+namespace Daldevel.RemoteDesktopManager
+{
+	public static partial class Kernel
+	{
+		public static ICredentialService CredentialService
+		{
+			get { return ServiceContainer.Resolve<ICredentialService>(); }
+		}
+
+		public static IWindowService WindowService
+		{
+			get { return ServiceContainer.Resolve<IWindowService>(); }
+		}
+
+		public static IScreenHelperService ScreenHelperService
+		{
+			get { return ServiceContainer.Resolve<IScreenHelperService>(); }
+		}
+	}
+}
