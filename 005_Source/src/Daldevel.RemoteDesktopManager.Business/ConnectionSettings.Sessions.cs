@@ -264,7 +264,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string PassPortalEndPoint { get; set; } = string.Empty;
 
-		public string PassPortalHostMode { get; set; } = string.Empty;
+		public PassPortalHostMode PassPortalHostMode { get; set; }
 
 		public string PassPortalOrganizationPassphrase { get; set; } = string.Empty;
 

@@ -312,6 +312,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 		SQLServer,
 		RandomOTPToken,
 		Template,
+		CyberArk,
+		CyberArkAim,
+		Default,
+		DPS,
+		PassPortal,
+		PasswordList,
+		PasswordVaultManager,
 	}
 
 	// The credential choice of the VPN and proxy tunnel editors; UseTheFollowing is CredentialSourceMode.Connection.
@@ -1120,6 +1127,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 		PulseSecureConnect,
 		WebBrowser,
 		WireGuard,
+		SonicWall,
 	}
 
 	public enum VPNCloseMode

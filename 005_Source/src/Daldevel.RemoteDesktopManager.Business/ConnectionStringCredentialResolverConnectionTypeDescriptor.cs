@@ -1,0 +1,11 @@
+// ConnectionStringCredentialResolverConnectionTypeDescriptor: a database connection string kept as a credential.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class ConnectionStringCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor
+	{
+		public ConnectionStringCredentialResolverConnectionTypeDescriptor()
+			: base(CredentialResolverConnectionType.ConnectionString, "Connection String", "Credential" + CredentialResolverConnectionType.ConnectionString)
+		{
+		}
+	}
+}

@@ -1,0 +1,11 @@
+// CyberArkAimCredentialResolverConnectionTypeDescriptor: credentials read from CyberArk's Application Identity Manager.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class CyberArkAimCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor
+	{
+		public CyberArkAimCredentialResolverConnectionTypeDescriptor()
+			: base(CredentialResolverConnectionType.CyberArkAim, "CyberArk AIM", "Credential" + CredentialResolverConnectionType.CyberArkAim)
+		{
+		}
+	}
+}

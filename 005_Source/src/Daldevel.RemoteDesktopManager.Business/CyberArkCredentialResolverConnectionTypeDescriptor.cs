@@ -1,0 +1,11 @@
+// CyberArkCredentialResolverConnectionTypeDescriptor: credentials read from a CyberArk vault (PVWA web services).
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class CyberArkCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor
+	{
+		public CyberArkCredentialResolverConnectionTypeDescriptor()
+			: base(CredentialResolverConnectionType.CyberArk, "CyberArk", "Credential" + CredentialResolverConnectionType.CyberArk)
+		{
+		}
+	}
+}

@@ -1,0 +1,11 @@
+// DaldevelHubCredentialResolverConnectionTypeDescriptor: credentials read from a Hub vault entry.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class DaldevelHubCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor
+	{
+		public DaldevelHubCredentialResolverConnectionTypeDescriptor()
+			: base(CredentialResolverConnectionType.Hub, "Hub", "Credential" + CredentialResolverConnectionType.Hub)
+		{
+		}
+	}
+}

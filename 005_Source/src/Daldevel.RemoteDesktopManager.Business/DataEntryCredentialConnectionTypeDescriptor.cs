@@ -1,0 +1,11 @@
+// DataEntryCredentialConnectionTypeDescriptor: the credential data entry type (user name, password, domain).
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class DataEntryCredentialConnectionTypeDescriptor : DataEntryConnectionTypeDescriptor
+	{
+		public DataEntryCredentialConnectionTypeDescriptor()
+			: base(DataEntryConnectionType.Credential, "Credential", "DataEntry" + DataEntryConnectionType.Credential)
+		{
+		}
+	}
+}

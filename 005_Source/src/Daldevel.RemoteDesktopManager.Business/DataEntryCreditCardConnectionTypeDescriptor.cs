@@ -1,0 +1,11 @@
+// DataEntryCreditCardConnectionTypeDescriptor: the credit card data entry type.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class DataEntryCreditCardConnectionTypeDescriptor : DataEntryConnectionTypeDescriptor
+	{
+		public DataEntryCreditCardConnectionTypeDescriptor()
+			: base(DataEntryConnectionType.CreditCard, "Credit Card", "DataEntry" + DataEntryConnectionType.CreditCard)
+		{
+		}
+	}
+}

@@ -1,0 +1,11 @@
+// DataEntrySecureNoteConnectionTypeDescriptor: the secure note data entry type.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class DataEntrySecureNoteConnectionTypeDescriptor : DataEntryConnectionTypeDescriptor
+	{
+		public DataEntrySecureNoteConnectionTypeDescriptor()
+			: base(DataEntryConnectionType.SecureNote, "Secure Note", "DataEntry" + DataEntryConnectionType.SecureNote)
+		{
+		}
+	}
+}

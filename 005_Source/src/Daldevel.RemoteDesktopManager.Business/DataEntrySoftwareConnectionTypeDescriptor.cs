@@ -1,0 +1,11 @@
+// DataEntrySoftwareConnectionTypeDescriptor: the software licence data entry type.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class DataEntrySoftwareConnectionTypeDescriptor : DataEntryConnectionTypeDescriptor
+	{
+		public DataEntrySoftwareConnectionTypeDescriptor()
+			: base(DataEntryConnectionType.Software, "Software", "DataEntry" + DataEntryConnectionType.Software)
+		{
+		}
+	}
+}

@@ -1,0 +1,11 @@
+// DefaultCredentialResolverConnectionTypeDescriptor: the plain credential entry, holding user name, password and domain itself.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class DefaultCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor
+	{
+		public DefaultCredentialResolverConnectionTypeDescriptor()
+			: base(CredentialResolverConnectionType.Default, "Username/Password", "Credential" + CredentialResolverConnectionType.Default)
+		{
+		}
+	}
+}

@@ -1,0 +1,11 @@
+// OnePasswordCredentialResolverConnectionTypeDescriptor: credentials read from a 1Password vault.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class OnePasswordCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor
+	{
+		public OnePasswordCredentialResolverConnectionTypeDescriptor()
+			: base(CredentialResolverConnectionType.OnePassword, "1Password", "Credential" + CredentialResolverConnectionType.OnePassword)
+		{
+		}
+	}
+}

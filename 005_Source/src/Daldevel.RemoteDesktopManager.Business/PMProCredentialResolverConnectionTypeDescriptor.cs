@@ -1,0 +1,11 @@
+// PMProCredentialResolverConnectionTypeDescriptor: credentials read from a Password Manager Pro server.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class PMProCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor
+	{
+		public PMProCredentialResolverConnectionTypeDescriptor()
+			: base(CredentialResolverConnectionType.PMPro, "Password Manager Pro", "Credential" + CredentialResolverConnectionType.PMPro)
+		{
+		}
+	}
+}

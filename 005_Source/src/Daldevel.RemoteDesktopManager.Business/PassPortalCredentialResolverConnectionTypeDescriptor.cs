@@ -1,0 +1,11 @@
+// PassPortalCredentialResolverConnectionTypeDescriptor: credentials read from a Passportal vault.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class PassPortalCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor
+	{
+		public PassPortalCredentialResolverConnectionTypeDescriptor()
+			: base(CredentialResolverConnectionType.PassPortal, "Passportal", "Credential" + CredentialResolverConnectionType.PassPortal)
+		{
+		}
+	}
+}

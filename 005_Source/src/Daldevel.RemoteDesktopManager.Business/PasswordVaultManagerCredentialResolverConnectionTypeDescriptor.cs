@@ -1,0 +1,11 @@
+// PasswordVaultManagerCredentialResolverConnectionTypeDescriptor: credentials read from a Password Vault Manager data source.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class PasswordVaultManagerCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor
+	{
+		public PasswordVaultManagerCredentialResolverConnectionTypeDescriptor()
+			: base(CredentialResolverConnectionType.PasswordVaultManager, "Password Vault Manager", "Credential" + CredentialResolverConnectionType.PasswordVaultManager)
+		{
+		}
+	}
+}

@@ -1,0 +1,11 @@
+// PleasantPasswordServerCredentialResolverConnectionTypeDescriptor: credentials read from a Pleasant Password Server.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class PleasantPasswordServerCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor
+	{
+		public PleasantPasswordServerCredentialResolverConnectionTypeDescriptor()
+			: base(CredentialResolverConnectionType.PleasantPasswordServer, "Pleasant Password Server", "Credential" + CredentialResolverConnectionType.PleasantPasswordServer)
+		{
+		}
+	}
+}

@@ -1,0 +1,11 @@
+// SonicWallVPNTypeDescriptor: the SonicWall NetExtender VPN type.
+namespace Daldevel.RemoteDesktopManager.Business.VPNTypeDescriptors
+{
+	public class SonicWallVPNTypeDescriptor : VPNTypeDescriptor
+	{
+		public SonicWallVPNTypeDescriptor()
+			: base(VPNApplication.SonicWall, "SonicWall", "VPN" + VPNApplication.SonicWall)
+		{
+		}
+	}
+}

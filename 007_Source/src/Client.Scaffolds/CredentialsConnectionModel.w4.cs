@@ -1,0 +1,19 @@
+// Key-value-observable settings of the Passportal credential entries that the settings editor binds beyond the stored ones.
+namespace Client.Scaffolds
+{
+	using Foundation;
+
+	public partial class CredentialsConnectionModel
+	{
+		/// <summary>
+		/// True when the entry keeps one chosen Passportal password instead of prompting with the list at open time.
+		/// </summary>
+		[Export("PassPortalPromptWithNoPasswordList")]
+		[Export("passPortalPromptWithNoPasswordList")]
+		public bool PassPortalPromptWithNoPasswordList
+		{
+			get { return !this.PassPortalPromptWithPasswordList; }
+			set { this.PassPortalPromptWithPasswordList = !value; }
+		}
+	}
+}
