@@ -294,7 +294,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public IEnumerable<PasswordListItem> PasswordList { get; set; }
 
-		public DateTime? PasswordListSortPriority { get; set; }
+		public PasswordListSortPriority PasswordListSortPriority { get; set; }
 
 		public string PasswordSafeDatabase { get; set; } = string.Empty;
 

@@ -509,10 +509,15 @@ namespace Client.Scaffolds
 
 		[Export("PasswordListSortPriority")]
 		[Export("passwordListSortPriority")]
-		public DateTime? PasswordListSortPriority
+		public EnumValueModel PasswordListSortPriority
 		{
-			get { return this.CredentialsConnection.PasswordListSortPriority; }
-			set { this.Change("PasswordListSortPriority", () => this.CredentialsConnection.PasswordListSortPriority = value); }
+			get { return new EnumValueModel(this.CredentialsConnection.PasswordListSortPriority); }
+
+			set
+			{
+				if (value != null)
+					this.Change("PasswordListSortPriority", () => this.CredentialsConnection.PasswordListSortPriority = (Daldevel.RemoteDesktopManager.Business.PasswordListSortPriority)value.Value);
+			}
 		}
 
 		[Export("PasswordVaultManagerName")]

@@ -41,7 +41,7 @@ namespace Daldevel.RemoteDesktopManager.EmailDataEntrySettings
 		}
 
 		[Outlet]
-		private PortSelectionView psPort { get; set; }
+		private PortSelectorView psPort { get; set; }
 
 		[Outlet]
 		private RDMPasswordView pvPassword { get; set; }

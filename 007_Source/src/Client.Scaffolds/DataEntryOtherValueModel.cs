@@ -1,0 +1,38 @@
+// Key-value-observable name/value pair of a data entry's other values, as its edit dialog binds it; a protected value
+// is hidden until the user asks to see it.
+namespace Client.Scaffolds
+{
+	using Foundation;
+
+	public class DataEntryOtherValueModel : ObservableModel
+	{
+		private string name = string.Empty;
+		private string value = string.Empty;
+		private bool isProtected;
+
+		public DataEntryOtherValueModel()
+		{
+		}
+
+		[Export("Name")]
+		public string Name
+		{
+			get { return this.name; }
+			set { this.Change("Name", () => this.name = value); }
+		}
+
+		[Export("Value")]
+		public string Value
+		{
+			get { return this.value; }
+			set { this.Change("Value", () => this.value = value); }
+		}
+
+		[Export("IsProtected")]
+		public bool IsProtected
+		{
+			get { return this.isProtected; }
+			set { this.Change("IsProtected", () => this.isProtected = value); }
+		}
+	}
+}
