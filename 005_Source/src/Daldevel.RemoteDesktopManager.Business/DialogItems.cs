@@ -209,7 +209,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// <summary>An entry of a vault of the server data source, as the entry pickers list it.</summary>
 	public class EntrySummary
 	{
-		public Guid ID { get; set; }
+		public Guid Id { get; set; }
 
 		public string Name { get; set; }
 

@@ -3,7 +3,7 @@ using System;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-	public class PleasantPasswordServerReader : IDisposable
+	public partial class PleasantPasswordServerReader : IDisposable
 	{
 		public PleasantPasswordServerReader(CredentialsConnection credentials)
 		{

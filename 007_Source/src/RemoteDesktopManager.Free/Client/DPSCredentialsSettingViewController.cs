@@ -1,4 +1,5 @@
 using System;
+using AppKit;
 using ndp = Daldevel.RemoteDesktopManager.Properties.BusinessResources;
 using nmm = Daldevel.RemoteDesktopManager.Managers;
 using n2 = Daldevel.RemoteDesktopManager.Business.DataSources;

@@ -1,0 +1,12 @@
+// SCredential: one credential of a Pleasant Password Server, as its REST API gives it.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class SCredential
+	{
+		public string Id { get; set; } = string.Empty;
+
+		public string Name { get; set; } = string.Empty;
+
+		public string Username { get; set; } = string.Empty;
+	}
+}
