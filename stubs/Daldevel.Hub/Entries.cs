@@ -299,7 +299,7 @@ namespace Daldevel.Hub.Interoperability.Entities.Entries
 	{
 		public string PropNote { get; set; }
 
-		public string StartHidden { get; set; }
+		public bool StartHidden { get; set; }
 	}
 
 	public class Passport : HubEntry

@@ -416,7 +416,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string CreditCardVerifiedBy { get; set; } = string.Empty;
 
-		public string CustomAutoFillHtmlItems { get; set; } = string.Empty;
+		public WebCustomAutoFillHtmlItem[] CustomAutoFillHtmlItems { get; set; }
 
 		public string Domain { get; set; } = string.Empty;
 
@@ -510,7 +510,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string SafeDepositPasscode { get; set; } = string.Empty;
 
-		public string SecureNoteIsProtected { get; set; } = string.Empty;
+		public bool SecureNoteIsProtected { get; set; }
 
 		public string SecureNoteRtf { get; set; } = string.Empty;
 
@@ -554,7 +554,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string UrlMain { get; set; } = string.Empty;
 
-		public System.IntPtr Urls { get; set; }
+		public string Urls { get; set; } = string.Empty;
 
 		public bool UseCredentialRepository { get; set; }
 
@@ -578,7 +578,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string WebDomainHtmlElementName { get; set; } = string.Empty;
 
-		public string WebEnableWebBrowserExtension { get; set; } = string.Empty;
+		public bool WebEnableWebBrowserExtension { get; set; }
 
 		public string WebFormIdHtmlElementName { get; set; } = string.Empty;
 
@@ -1632,7 +1632,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool EnableAutoFillDelay { get; set; }
 
-		public string EnableWebBrowserExtension { get; set; } = string.Empty;
+		public bool EnableWebBrowserExtension { get; set; }
 
 		public string FormId { get; set; } = string.Empty;
 

@@ -745,7 +745,7 @@ namespace Client.Scaffolds
 
 		[Export("SecureNoteIsProtected")]
 		[Export("secureNoteIsProtected")]
-		public string SecureNoteIsProtected
+		public bool SecureNoteIsProtected
 		{
 			get { return this.DataEntryConnection.SecureNoteIsProtected; }
 			set { this.Change("SecureNoteIsProtected", () => this.DataEntryConnection.SecureNoteIsProtected = value); }
@@ -785,7 +785,7 @@ namespace Client.Scaffolds
 
 		[Export("Urls")]
 		[Export("urls")]
-		public System.IntPtr Urls
+		public string Urls
 		{
 			get { return this.DataEntryConnection.Urls; }
 			set { this.Change("Urls", () => this.DataEntryConnection.Urls = value); }
@@ -870,7 +870,7 @@ namespace Client.Scaffolds
 
 		[Export("WebEnableWebBrowserExtension")]
 		[Export("webEnableWebBrowserExtension")]
-		public string WebEnableWebBrowserExtension
+		public bool WebEnableWebBrowserExtension
 		{
 			get { return this.DataEntryConnection.WebEnableWebBrowserExtension; }
 			set { this.Change("WebEnableWebBrowserExtension", () => this.DataEntryConnection.WebEnableWebBrowserExtension = value); }

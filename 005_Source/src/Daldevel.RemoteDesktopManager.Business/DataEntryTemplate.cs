@@ -1,0 +1,20 @@
+// DataEntryTemplate: a ready-made web data entry (a known site): its name, its addresses and its icon.
+using Core.Graphics;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class DataEntryTemplate
+	{
+		public string Name { get; set; } = string.Empty;
+
+		/// <summary>The site's addresses, the main one first.</summary>
+		public string[] Urls { get; set; } = new string[0];
+
+		public IImage Image { get; set; }
+
+		public override string ToString()
+		{
+			return Name;
+		}
+	}
+}
