@@ -570,7 +570,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public DataEntryWalletType WalletType { get; set; }
 
-		public string WebBrowserApplication { get; set; } = string.Empty;
+		public WebBrowserApplication WebBrowserApplication { get; set; }
 
 		public string WebBrowserSubApplication { get; set; } = string.Empty;
 

@@ -146,6 +146,20 @@ namespace AppKit
 					if (!(value is NSViewController) && !(value is NSWindowController))
 						Fill (value, made, depth + 1, null);
 				}
+				// some controllers declare their outlets as fields
+				foreach (var f in t.GetFields (InstanceMembers)) {
+					if (f.GetCustomAttribute<OutletAttribute> (true) == null || f.GetValue (owner) != null)
+						continue;
+					var value = Create (f.FieldType);
+					if (value == null)
+						continue;
+					f.SetValue (owner, value);
+					made.Add (value);
+					if (value is NSView v && root != null && v != root && v.Superview == null)
+						root.AddSubview (v);
+					if (!(value is NSViewController) && !(value is NSWindowController))
+						Fill (value, made, depth + 1, null);
+				}
 			}
 		}
 

@@ -25,7 +25,7 @@ namespace Foundation
 		public ArgumentSemantic ArgumentSemantic { get; set; }
 	}
 
-	[AttributeUsage (AttributeTargets.Property)]
+	[AttributeUsage (AttributeTargets.Property | AttributeTargets.Field)]
 	public sealed class OutletAttribute : ExportAttribute
 	{
 		public OutletAttribute () { }

@@ -4,7 +4,7 @@ using Client;
 
 namespace AppKit
 {
-    public static class NSObjectExtensions
+    public static partial class NSObjectExtensions
     {
         public static void Bind(this NSObject observer, string binding, NSObject observable, string keyPath, NSObjectExtensions.BindingOptions options = null)
         {

@@ -1,0 +1,42 @@
+// The advanced page of the VPN settings: when the VPN connects and closes, the network adapter it waits for, the
+// dynamic port and the unified VPN. Its fields are bound to the owner's model; on save it copies them into the entry.
+using System;
+using Daldevel.RemoteDesktopManager.Business;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("AdvancedVPNSettingsViewController")]
+	public class AdvancedVPNSettingsViewController : BaseSettingsViewController
+	{
+		public AdvancedVPNSettingsViewController(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public AdvancedVPNSettingsViewController(NSCoder coder) : base(coder)
+		{
+		}
+
+		public AdvancedVPNSettingsViewController(IConnectionTypeDescriptor descriptor)
+			: base(descriptor, "AdvancedVPNSettingsView", NSBundle.MainBundle)
+		{
+		}
+
+		public override void SaveConnectionFromControls(Connection connection)
+		{
+			var source = ConnectionModel != null ? ConnectionModel.Connection : null;
+			if (connection == null || source == null || source == connection || source.VPN == null || connection.VPN == null)
+			{
+				return;
+			}
+
+			connection.VPN.Mode = source.VPN.Mode;
+			connection.VPN.CloseMode = source.VPN.CloseMode;
+			connection.VPN.DetectNetworkAdapterName = source.VPN.DetectNetworkAdapterName;
+			connection.VPN.UseDynamicPort = source.VPN.UseDynamicPort;
+			connection.VPN.ForceLocalhostWithDynamicPort = source.VPN.ForceLocalhostWithDynamicPort;
+			connection.VPN.UseUnifiedVPN = source.VPN.UseUnifiedVPN;
+		}
+	}
+}

@@ -1,0 +1,25 @@
+// The Parameters tab of the command line settings (the five prompted parameters and their data types): bound in the tab's nib to the entry's model.
+using System;
+using Daldevel.RemoteDesktopManager.Business;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("CmdPrametersTabViewController")]
+	public class CmdPrametersTabViewController : BaseSettingsViewController
+	{
+		public CmdPrametersTabViewController(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public CmdPrametersTabViewController(NSCoder coder) : base(coder)
+		{
+		}
+
+		public CmdPrametersTabViewController(IConnectionTypeDescriptor descriptor)
+			: base(descriptor, "CmdPrametersTabView", NSBundle.MainBundle)
+		{
+		}
+	}
+}
