@@ -7,5 +7,10 @@ namespace Daldevel.RemoteDesktopManager.Forms
 		/// The entry under the keyboard focus.
 		/// </summary>
 		Daldevel.RemoteDesktopManager.Business.Connection CurrentFocusedConnection { get; }
+
+		/// <summary>
+		/// The model of the selected entry, as the detail panes bind it (key "ConnectionModel"); null when none is selected.
+		/// </summary>
+		Client.Scaffolds.ConnectionModel ConnectionModel { get; }
 	}
 }

@@ -380,6 +380,9 @@ namespace Daldevel.RemoteDesktopManager.Forms
 
 		public Connection CurrentFocusedConnection => navigation.CurrentFocusedConnection;
 
+		[Foundation.Export("ConnectionModel")]
+		public Client.Scaffolds.ConnectionModel ConnectionModel => navigation.ConnectionModel;
+
 		public string CurrentGroup => navigation.CurrentGroup;
 
 		public bool IsGroupSelected => navigation.IsGroupSelected;

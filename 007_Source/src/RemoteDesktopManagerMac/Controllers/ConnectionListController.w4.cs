@@ -1,0 +1,18 @@
+// The navigation list: the model of the selected entry, as the detail panes bind it.
+using Client.Scaffolds;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public partial class ConnectionListViewController
+	{
+		/// <summary>
+		/// The model of the selected entry; null when none is selected.
+		/// </summary>
+		[Export("ConnectionModel")]
+		public ConnectionModel ConnectionModel
+		{
+			get { return CurrentConnectionModel; }
+		}
+	}
+}
