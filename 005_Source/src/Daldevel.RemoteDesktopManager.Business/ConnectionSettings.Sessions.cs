@@ -160,9 +160,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool CyberArkAimUseMyAccountSettings { get; set; }
 
-		public string CyberArkApiVersion { get; set; } = string.Empty;
+		public CyberArkApiVersion CyberArkApiVersion { get; set; }
 
-		public string CyberArkAuthenticationMode { get; set; } = string.Empty;
+		public CyberArkAuthenticationMode CyberArkAuthenticationMode { get; set; }
 
 		public string CyberArkPassword { get; set; } = string.Empty;
 

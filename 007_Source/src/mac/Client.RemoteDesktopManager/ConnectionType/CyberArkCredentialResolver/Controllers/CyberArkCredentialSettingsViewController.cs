@@ -38,14 +38,14 @@ namespace Daldevel.RemoteDesktopManager
 
 			if (ConnectionModel.Credentials.CyberArkUseMyAccountSettings)
 			{
-				if (string.IsNullOrEmpty(global::Kernel.DataSourceService.UserSettings.CyberArkUsername))
+				if (string.IsNullOrEmpty(global::Daldevel.RemoteDesktopManager.Kernel.DataSourceService.UserSettings.CyberArkUsername))
 				{
 					var viewcontroller = new CyberArkMyAccountSettingsViewController();
 					var dialogResult = global::Daldevel.RemoteDesktopManager.DialogHelper.RunSheetForController(viewcontroller);
 				}
 
-				username = global::Kernel.DataSourceService.UserSettings.CyberArkUsername;
-				password = global::Kernel.DataSourceService.UserSettings.CyberArkPassword;
+				username = global::Daldevel.RemoteDesktopManager.Kernel.DataSourceService.UserSettings.CyberArkUsername;
+				password = global::Daldevel.RemoteDesktopManager.Kernel.DataSourceService.UserSettings.CyberArkPassword;
 			}
 			else
 			{
@@ -73,14 +73,14 @@ namespace Daldevel.RemoteDesktopManager
 				token = global::Daldevel.RemoteDesktopManager.Managers.CyberArkManager.Login(ConnectionModel.Credentials.CyberArkUrl, path, apiVersion, authMode, username, password);
 				if (string.IsNullOrEmpty(token))
 				{
-					bool ret = global::Kernel.UIService.ShowErrorMessage(global::Daldevel.RemoteDesktopManager.Properties.MsgResources.CyberArkUnableToConnectToServer, false);
+					bool ret = global::Daldevel.RemoteDesktopManager.Kernel.UIService.ShowErrorMessage(global::Daldevel.RemoteDesktopManager.Properties.MsgResources.CyberArkUnableToConnectToServer, false);
 					return;
 				}
 
 				var safes = global::Daldevel.RemoteDesktopManager.Managers.CyberArkManager.GetSafes(ConnectionModel.Credentials.CyberArkUrl, path, token);
 				if (safes == null)
 				{
-					bool ret = global::Kernel.UIService.ShowErrorMessage(global::Daldevel.RemoteDesktopManager.Properties.MsgResources.CyberArkAimUnableToGetSafePleaseVerifyTheNameIsValid, false);
+					bool ret = global::Daldevel.RemoteDesktopManager.Kernel.UIService.ShowErrorMessage(global::Daldevel.RemoteDesktopManager.Properties.MsgResources.CyberArkAimUnableToGetSafePleaseVerifyTheNameIsValid, false);
 					return;
 				}
 
@@ -88,7 +88,7 @@ namespace Daldevel.RemoteDesktopManager
 				var result = global::Daldevel.RemoteDesktopManager.DialogHelper.RunSheetForController(viewcontroller);
 				if (string.IsNullOrEmpty(viewcontroller.SafeName))
 				{
-					bool ret = global::Kernel.UIService.ShowErrorMessage(global::Daldevel.RemoteDesktopManager.Properties.MsgResources.CyberArkAimUnableToGetSafePleaseVerifyTheNameIsValid, false);
+					bool ret = global::Daldevel.RemoteDesktopManager.Kernel.UIService.ShowErrorMessage(global::Daldevel.RemoteDesktopManager.Properties.MsgResources.CyberArkAimUnableToGetSafePleaseVerifyTheNameIsValid, false);
 					return;
 				}
 
