@@ -35,6 +35,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 	{
 		public int DashboardConnectionSelectedTab { get; set; }
 		public int DashboardContactSelectedTab { get; set; }
+		public int DashboardDataEntrySelectedTab { get; set; }
 		public int DashboardDocumentSelectedTab { get; set; }
 		public int DashboardGroupSelectedTab { get; set; }
 		public float DashboardConnectionViewVerticalSplitterPosition { get; set; } = -1;

@@ -4,7 +4,6 @@ using Client.Controls;
 using CoreGraphics;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Managers.OptionManager;
 using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 using System;
@@ -91,9 +90,9 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			this.splitview.SetPositionOfDivider(this.splitview.MinPositionOfDivider(0) + 275, 0);
 
-			var selectedTab = OptionExtension.DashboardDataEntrySelectedTab;
+			var selectedTab = OptionManager.OptionExtension.DashboardDataEntrySelectedTab;
 
-			if (OptionExtension.DashboardDataEntrySelectedTab >= this.tabView.TabCount || selectedTab < 0)
+			if (OptionManager.OptionExtension.DashboardDataEntrySelectedTab >= this.tabView.TabCount || selectedTab < 0)
 				selectedTab = 0;
 
 			this.tabView.SelectedTab = selectedTab;
@@ -101,7 +100,7 @@ namespace Daldevel.RemoteDesktopManager
 
 		public override void SaveOptions()
 		{
-			OptionExtension.DashboardDataEntrySelectedTab = this.tabView.SelectedTab;
+			OptionManager.OptionExtension.DashboardDataEntrySelectedTab = this.tabView.SelectedTab;
 		}
         #endregion
 

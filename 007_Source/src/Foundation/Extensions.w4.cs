@@ -1,0 +1,16 @@
+// Extensions: a view drawn in the dark appearance whatever the system's (the dashboards' action boxes).
+using AppKit;
+
+namespace Foundation
+{
+	public static partial class Extensions
+	{
+		public static void switchToDarkMode(NSView view)
+		{
+			if (view != null)
+			{
+				view.Appearance = NSAppearance.GetAppearance(NSAppearance.NameDarkAqua);
+			}
+		}
+	}
+}
