@@ -41,6 +41,11 @@ namespace OnePassword
 	{
 		public string Uuid { get; set; }
 
+		public string Id
+		{
+			get { return Uuid; }
+		}
+
 		public string Name { get; set; }
 
 		public string Url { get; set; }

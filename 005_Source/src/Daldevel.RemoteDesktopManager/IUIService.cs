@@ -117,7 +117,7 @@ namespace Daldevel.RemoteDesktopManager
 		ISelectOnePasswordWebEntryResult ShowSelectOnePasswordWebEntry(OnePassword.Vault[] vaults);
 		ISelectPassPortalEntryResult ShowSelectPassPortalEntry(string url, string username, string password, string passphrase, PassPortalRequestUserResult requestUserResult);
 		ConnectionPlayList ShowEditPlayList(ConnectionPlayList playList);
-		bool ShowErrorMessage(string message, bool direct = false);
+		bool ShowErrorMessage(string message, bool showCancelButton = false);
 		bool ShowErrorMessage(string message, string informativeText, bool direct = false);
 		bool ShowErrorMessage(string message, IWindow inWindow, bool direct = false);
 		bool ShowErrorMessage(string message, string informativeText, IWindow inWindow, bool direct = false);
