@@ -93,6 +93,17 @@ namespace Daldevel.RemoteDesktopManager.Services
 			return descriptor != null ? descriptor.GetLargeImage(connectionSubType) : ImageResources.DashboardSessionLarge;
 		}
 
+		public IImage GetDefaultLargeImage(ContactConnectionType connectionType, string connectionSubType)
+		{
+			var descriptor = ContactTypeManager.Find(connectionType, connectionSubType);
+			return descriptor != null ? descriptor.GetLargeImage(connectionSubType) : ImageResources.DashboardSessionLarge;
+		}
+
+		public IImage GetFavicon(string website, IImage defaultImage, int timeout)
+		{
+			return ImageManager.GetFavicon(website, defaultImage, timeout);
+		}
+
 		/// <summary>
 		/// The large image of an entry: that of its type (group, document, data entry or session).
 		/// </summary>
