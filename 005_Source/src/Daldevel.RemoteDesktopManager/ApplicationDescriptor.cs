@@ -48,5 +48,26 @@ namespace Daldevel.RemoteDesktopManager
 		public virtual string UpdateFeedUrl => WebSiteHome + "update/" + ApplicationTag.ToLowerInvariant() + ".xml";
 
 		public virtual string UpdateFeedBetaUrl => WebSiteHome + "update/" + ApplicationTag.ToLowerInvariant() + "-beta.xml";
+
+		/// <summary>This client runs on macOS (the Mac client of the family).</summary>
+		public virtual Business.ClientPlatform ClientPlatform => Business.ClientPlatform.Mac;
+
+		public virtual Business.ClientApplication ClientApplication
+		{
+			get
+			{
+				switch (ApplicationType)
+				{
+					case ApplicationType.Agent:
+						return Business.ClientApplication.Agent;
+					case ApplicationType.BRAROVANConsole:
+						return Business.ClientApplication.Console;
+					case ApplicationType.DaldevelHub:
+						return Business.ClientApplication.Hub;
+					default:
+						return Business.ClientApplication.RemoteDesktopManager;
+				}
+			}
+		}
 	}
 }

@@ -23,5 +23,7 @@ namespace Daldevel.RemoteDesktopManager
 		string WebSiteChangeHistory { get; }
 		string UpdateFeedUrl { get; }
 		string UpdateFeedBetaUrl { get; }
+		Daldevel.RemoteDesktopManager.Business.ClientPlatform ClientPlatform { get; }
+		Daldevel.RemoteDesktopManager.Business.ClientApplication ClientApplication { get; }
 	}
 }

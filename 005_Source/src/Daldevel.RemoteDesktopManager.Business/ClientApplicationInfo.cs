@@ -1,0 +1,17 @@
+// ClientApplicationInfo: who a client is (application, platform, version) when it connects to one of the product's servers.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class ClientApplicationInfo
+	{
+		public string Version { get; set; } = string.Empty;
+
+		public ClientPlatform ApplicationPlatform { get; set; }
+
+		public ClientApplication ApplicationSource { get; set; }
+
+		public override string ToString()
+		{
+			return ApplicationSource + " " + Version + " (" + ApplicationPlatform + ")";
+		}
+	}
+}
