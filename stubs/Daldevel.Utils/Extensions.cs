@@ -15,6 +15,11 @@ namespace Daldevel.Utils
 			return string.IsNullOrEmpty(value);
 		}
 
+		public static bool IsNotNullOrEmpty(this string value)
+		{
+			return !string.IsNullOrEmpty(value);
+		}
+
 		public static string NullToEmpty(this string value)
 		{
 			return value ?? string.Empty;

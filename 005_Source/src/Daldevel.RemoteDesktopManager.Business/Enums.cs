@@ -294,6 +294,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 		RDMCredentials,
 		Session,
 		SingleSessionCredentials,
+		DDVaultMyAccount,
 	}
 
 	public enum CredentialResolverConnectionType

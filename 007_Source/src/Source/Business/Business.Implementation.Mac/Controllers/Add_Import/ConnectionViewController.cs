@@ -1150,12 +1150,12 @@ namespace Daldevel.RemoteDesktopManager
 
         private void UpdateCredentialSelection()
         {
-            bool hideCredentialSelection = ConnectionModel == null || ConnectionModel.CredentialSourceModeValue == null || ConnectionModel.CredentialSourceModeValue.Value != (int)Client.Scaffolds.CredentialMode.Session;
+            bool hideCredentialSelection = ConnectionModel == null || ConnectionModel.CredentialSourceModeValue == null || ConnectionModel.CredentialSourceModeValue.Value != (int)CredentialMode.Session;
 
             lblCredentialGroupName.Hidden = hideCredentialSelection || ConnectionModel.CredentialConnectionID != Guid.Empty.ToString();
             butChangeCredentialsGroup.Hidden = hideCredentialSelection || ConnectionModel.CredentialConnectionID != Guid.Empty.ToString();
 
-            if (ConnectionModel.CredentialSourceModeValue.Value == (int)Client.Scaffolds.CredentialMode.Session && Kernel.CredentialTypeService.SupportCredentialDynamicValue(ConnectionModel.CredentialConnectionID, false) &&
+            if (ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialMode.Session && Kernel.CredentialTypeService.SupportCredentialDynamicValue(ConnectionModel.CredentialConnectionID, false) &&
                 CredentialDynamicConnectionID == ConnectionModel.CredentialConnectionID)
             {
                 btnSelectFromList.Hidden = false;
@@ -1225,12 +1225,12 @@ namespace Daldevel.RemoteDesktopManager
 
         private void UpdateMyCredentials()
         {
-            this.butMyCredentials.Hidden = ConnectionModel.CredentialSourceModeValue.Value != (int)Client.Scaffolds.CredentialMode.DDVaultMyAccount;
+            this.butMyCredentials.Hidden = ConnectionModel.CredentialSourceModeValue.Value != (int)CredentialMode.DDVaultMyAccount;
         }
 
         private void UpdatePersonalCredential()
         {
-            bool showPersonalCredentials = ConnectionModel != null && ConnectionModel.CredentialSourceModeValue != null && ConnectionModel.CredentialSourceModeValue.Value == (int)Client.Scaffolds.CredentialMode.DDVault;
+            bool showPersonalCredentials = ConnectionModel != null && ConnectionModel.CredentialSourceModeValue != null && ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialMode.DDVault;
             this.cbPersonalCredential.Hidden = !showPersonalCredentials;
         }
 
