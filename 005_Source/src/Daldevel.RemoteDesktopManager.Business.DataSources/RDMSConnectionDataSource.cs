@@ -25,7 +25,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 	}
 
 	[Serializable]
-	public class RDMSConnectionDataSource : BaseConnectionDataSource, IRDMSConnectionDataSource
+	public partial class RDMSConnectionDataSource : BaseConnectionDataSource, IRDMSConnectionDataSource
 	{
 		private RDMSWebClient client;
 
@@ -130,7 +130,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 	/// The calls a Devolutions Server data source makes to the server. No session with the server is ever opened in this
 	/// build (the login is refused), so every call reports that the server is not connected.
 	/// </summary>
-	public class RDMSWebClient
+	public partial class RDMSWebClient
 	{
 		public RDMSWebClient(string server)
 		{

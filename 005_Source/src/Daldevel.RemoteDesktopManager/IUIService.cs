@@ -118,6 +118,13 @@ namespace Daldevel.RemoteDesktopManager
 		ISelectPassPortalEntryResult ShowSelectPassPortalEntry(string url, string username, string password, string passphrase, PassPortalRequestUserResult requestUserResult);
 		ConnectionPlayList ShowEditPlayList(ConnectionPlayList playList);
 		bool ShowErrorMessage(string message, bool showCancelButton = false);
+
+		/// <summary>Shows that a long operation is running, with its message, until RestoreOverrideCursor.</summary>
+		void LoadOverrideCursor(string message);
+
+		void RestoreOverrideCursor();
+
+		System.Windows.Forms.DialogResult ShowMessageBox(string message, Client.Enums.MessageDialogButtons buttons, Client.Enums.MessageDialogIcon icon);
 		bool ShowErrorMessage(string message, string informativeText, bool direct = false);
 		bool ShowErrorMessage(string message, IWindow inWindow, bool direct = false);
 		bool ShowErrorMessage(string message, string informativeText, IWindow inWindow, bool direct = false);

@@ -1,0 +1,20 @@
+// A Devolutions Server data source: the privileged access (PAM) accounts the server offers, asked through its web API.
+namespace Daldevel.RemoteDesktopManager.Business.DataSources
+{
+	public partial class RDMSConnectionDataSource
+	{
+		/// <summary>The root of the server's PAM tree.</summary>
+		public BrokeringTreeItem GetPamBrokeringTree()
+		{
+			return Client.GetPamBrokeringTree();
+		}
+	}
+
+	public partial class RDMSWebClient
+	{
+		public BrokeringTreeItem GetPamBrokeringTree()
+		{
+			throw NotConnected();
+		}
+	}
+}

@@ -1,0 +1,22 @@
+// BrokeringTreeItem: a node of the privileged access (PAM) tree of a Devolutions Server: a folder of accounts, or an
+// account (a leaf) that an entry can take its credentials from.
+using System.Collections.Generic;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class BrokeringTreeItem
+	{
+		public string ID { get; set; } = string.Empty;
+
+		public string Name { get; set; } = string.Empty;
+
+		public bool IsFolder { get; set; }
+
+		public List<BrokeringTreeItem> Children { get; set; } = new List<BrokeringTreeItem>();
+
+		public override string ToString()
+		{
+			return Name;
+		}
+	}
+}

@@ -1,0 +1,47 @@
+// UIService: the busy indicator of a long operation (the wait window) and a message box with the given buttons.
+using System.Windows.Forms;
+using Client.Enums;
+
+namespace Daldevel.RemoteDesktopManager.Services
+{
+    public partial class UIService
+    {
+        public void LoadOverrideCursor(string message)
+        {
+            WaitProgressWindowController.ShowWaitProgress(message);
+        }
+
+        public void RestoreOverrideCursor()
+        {
+            WaitProgressWindowController.HideWaitProgress();
+        }
+
+        public DialogResult ShowMessageBox(string message, MessageDialogButtons buttons, MessageDialogIcon icon)
+        {
+            switch (buttons)
+            {
+                case MessageDialogButtons.YesNo:
+                    return ShowYesNoQuestionMessage(message);
+                case MessageDialogButtons.YesNoCancel:
+                    return ShowYesNoCancelWarningMessage(message);
+                case MessageDialogButtons.OkCancel:
+                    return ShowConfirmationMessage(message) ? DialogResult.OK : DialogResult.Cancel;
+            }
+
+            switch (icon)
+            {
+                case MessageDialogIcon.Error:
+                    ShowErrorMessage(message);
+                    break;
+                case MessageDialogIcon.Warning:
+                    ShowWarningMessage(message);
+                    break;
+                default:
+                    ShowMessage(message);
+                    break;
+            }
+
+            return DialogResult.OK;
+        }
+    }
+}
