@@ -1228,6 +1228,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool SessionNameAsFilter { get; set; }
 
+		public SessionType SessionType { get; set; }
+
 		public string UseOneTimePassword { get; set; } = string.Empty;
 
 		public string UserDisplayName { get; set; } = string.Empty;
