@@ -125,6 +125,8 @@ namespace Daldevel.RemoteDesktopManager
 		void RestoreOverrideCursor();
 
 		System.Windows.Forms.DialogResult ShowMessageBox(string message, Client.Enums.MessageDialogButtons buttons, Client.Enums.MessageDialogIcon icon);
+
+		void ShowMessageBox(string message, string title, Core.IWindow window);
 		bool ShowErrorMessage(string message, string informativeText, bool direct = false);
 		bool ShowErrorMessage(string message, IWindow inWindow, bool direct = false);
 		bool ShowErrorMessage(string message, string informativeText, IWindow inWindow, bool direct = false);

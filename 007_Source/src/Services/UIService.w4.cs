@@ -1,4 +1,4 @@
-// UIService: the busy indicator of a long operation (the wait window) and a message box with the given buttons.
+// UIService: the busy indicator of a long operation (the wait window) and message boxes (with a title, or with the given buttons).
 using System.Windows.Forms;
 using Client.Enums;
 
@@ -14,6 +14,23 @@ namespace Daldevel.RemoteDesktopManager.Services
         public void RestoreOverrideCursor()
         {
             WaitProgressWindowController.HideWaitProgress();
+        }
+
+        /// <summary>A message with its title (the title above, the message below), over the given window when there is one.</summary>
+        public void ShowMessageBox(string message, string title, Core.IWindow window)
+        {
+            if (window != null)
+            {
+                ShowMessage(string.IsNullOrEmpty(title) ? message : title + System.Environment.NewLine + message, window);
+            }
+            else if (string.IsNullOrEmpty(title))
+            {
+                ShowMessage(message);
+            }
+            else
+            {
+                ShowMessage(title, message);
+            }
         }
 
         public DialogResult ShowMessageBox(string message, MessageDialogButtons buttons, MessageDialogIcon icon)
