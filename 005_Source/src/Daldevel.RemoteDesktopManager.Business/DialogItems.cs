@@ -334,6 +334,8 @@ namespace Daldevel.RemoteDesktopManager.Business.PasswordManagers
 	/// <summary>An entry of a Dashlane account.</summary>
 	public class DashlaneAccount
 	{
+		public string Id { get; set; }
+
 		public string Name { get; set; }
 
 		public string Url { get; set; }

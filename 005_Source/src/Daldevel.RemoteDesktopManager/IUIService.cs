@@ -127,6 +127,12 @@ namespace Daldevel.RemoteDesktopManager
 		System.Windows.Forms.DialogResult ShowMessageBox(string message, Client.Enums.MessageDialogButtons buttons, Client.Enums.MessageDialogIcon icon);
 
 		void ShowMessageBox(string message, string title, Core.IWindow window);
+
+		/// <summary>Lets the user pick an entry of the Dashlane vault; null when canceled.</summary>
+		Daldevel.RemoteDesktopManager.Business.PasswordManagers.DashlaneAccount SelectDashlaneEntry(string username, string password, string uki);
+
+		/// <summary>Asks for the code Dashlane sent by email to register a device; empty when canceled.</summary>
+		string ShowDashlaneUKIValidationCodeView();
 		bool ShowErrorMessage(string message, string informativeText, bool direct = false);
 		bool ShowErrorMessage(string message, IWindow inWindow, bool direct = false);
 		bool ShowErrorMessage(string message, string informativeText, IWindow inWindow, bool direct = false);
