@@ -160,9 +160,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool CyberArkAimUseMyAccountSettings { get; set; }
 
-		public string CyberArkApiVersion { get; set; } = string.Empty;
+		public CyberArkApiVersion CyberArkApiVersion { get; set; }
 
-		public string CyberArkAuthenticationMode { get; set; } = string.Empty;
+		public CyberArkAuthenticationMode CyberArkAuthenticationMode { get; set; }
 
 		public string CyberArkPassword { get; set; } = string.Empty;
 
@@ -264,7 +264,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string PassPortalEndPoint { get; set; } = string.Empty;
 
-		public string PassPortalHostMode { get; set; } = string.Empty;
+		public PassPortalHostMode PassPortalHostMode { get; set; }
 
 		public string PassPortalOrganizationPassphrase { get; set; } = string.Empty;
 
@@ -294,7 +294,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public IEnumerable<PasswordListItem> PasswordList { get; set; }
 
-		public DateTime? PasswordListSortPriority { get; set; }
+		public PasswordListSortPriority PasswordListSortPriority { get; set; }
 
 		public string PasswordSafeDatabase { get; set; } = string.Empty;
 
@@ -510,7 +510,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string SafeDepositPasscode { get; set; } = string.Empty;
 
-		public string SecureNoteIsProtected { get; set; } = string.Empty;
+		public bool SecureNoteIsProtected { get; set; }
 
 		public string SecureNoteRtf { get; set; } = string.Empty;
 
@@ -554,7 +554,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string UrlMain { get; set; } = string.Empty;
 
-		public System.IntPtr Urls { get; set; }
+		public string Urls { get; set; } = string.Empty;
 
 		public bool UseCredentialRepository { get; set; }
 
@@ -578,7 +578,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string WebDomainHtmlElementName { get; set; } = string.Empty;
 
-		public string WebEnableWebBrowserExtension { get; set; } = string.Empty;
+		public bool WebEnableWebBrowserExtension { get; set; }
 
 		public string WebFormIdHtmlElementName { get; set; } = string.Empty;
 
@@ -1228,6 +1228,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool SessionNameAsFilter { get; set; }
 
+		public SessionType SessionType { get; set; }
+
 		public string UseOneTimePassword { get; set; } = string.Empty;
 
 		public string UserDisplayName { get; set; } = string.Empty;
@@ -1629,7 +1631,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool EnableAutoFillDelay { get; set; }
 
-		public string EnableWebBrowserExtension { get; set; } = string.Empty;
+		public bool EnableWebBrowserExtension { get; set; }
 
 		public string FormId { get; set; } = string.Empty;
 

@@ -301,6 +301,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 		RDMCredentials,
 		Session,
 		SingleSessionCredentials,
+		DDVaultMyAccount,
 	}
 
 	public enum CredentialResolverConnectionType
@@ -319,6 +320,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 		SQLServer,
 		RandomOTPToken,
 		Template,
+		CyberArk,
+		CyberArkAim,
+		Default,
+		DPS,
+		PassPortal,
+		PasswordList,
+		PasswordVaultManager,
 	}
 
 	// The credential choice of the VPN and proxy tunnel editors; UseTheFollowing is CredentialSourceMode.Connection.
@@ -1133,6 +1141,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 		WebBrowser,
 		WireGuard,
 		ProxyTunnel,
+		SonicWall,
 	}
 
 	public enum VPNCloseMode

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace Foundation
 {
-	public static class Extensions
+	public static partial class Extensions
 	{
 		/// <summary>Shows the controller as a modal dialog over the window (the main window when null) and returns how it ended.</summary>
 		public static System.Windows.Forms.DialogResult ShowDialog(global::Client.BaseViewController controller, AppKit.NSWindow window)
