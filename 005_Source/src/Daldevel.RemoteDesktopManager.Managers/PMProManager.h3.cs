@@ -11,23 +11,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public static partial class PMProManager
 	{
-		/// <summary>The name of the account: the one the entry keeps, else the server's.</summary>
-		public static string GetAccountName(CredentialsConnection connection)
-		{
-			if (connection == null)
-			{
-				return null;
-			}
-
-			if (!string.IsNullOrEmpty(connection.PMProAccountName))
-			{
-				return connection.PMProAccountName;
-			}
-
-			var details = Get(connection, string.Empty);
-			return details != null ? (string)details["ACCOUNT NAME"] : null;
-		}
-
 		/// <summary>The password of the account, as the server gives it; null when it gives none.</summary>
 		public static string GetPassword(CredentialsConnection connection)
 		{

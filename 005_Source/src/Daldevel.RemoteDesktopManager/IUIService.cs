@@ -145,7 +145,6 @@ namespace Daldevel.RemoteDesktopManager
 		void ShowMessage(string message);
 		void ShowMessage(string message, IWindow window);
 		void ShowMessage(string message, string informativeText);
-		void ShowMessageBox(string message, string informativeText, IWindow window);
 		bool ShowOkCancelDialog(string message, string informativeText);
 		IMySQLLoginResult ShowMySQLLogin(string userName, bool userNameEditable, string database, bool isOfflinePrompt = false);
 		IOfflinePasswordResult ShowOfflinePassword(string password, bool isForceClearVisible);

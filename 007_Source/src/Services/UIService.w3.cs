@@ -6,15 +6,6 @@ namespace Daldevel.RemoteDesktopManager.Services
 
     public partial class UIService
     {
-        public void ShowMessageBox(string message, string informativeText, Core.IWindow window)
-        {
-            ThreadManager.Invoke(() =>
-            {
-                NSWindow nsWindow = window == null ? null : window.ToNSWindow();
-                DialogHelper.RunNSAlert(NSAlertStyle.Informational, message, informativeText, nsWindow, new[] { Properties.UIResources.butOk });
-            }, false);
-        }
-
         public bool ShowOkCancelDialog(string message, string informativeText)
         {
             nint index = 1;
