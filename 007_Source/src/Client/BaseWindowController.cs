@@ -6,7 +6,7 @@ using Foundation;
 namespace Client
 {
 	[Register("BaseWindowController")]
-	public class BaseWindowController : NSWindowController
+	public partial class BaseWindowController : NSWindowController
 	{
 		public BaseWindowController(IntPtr handle)
 			: base(handle)

@@ -157,6 +157,13 @@ namespace Client
 
 		public object Tag { get; set; }
 
+		/// <summary>The object the node shows (an entry, a folder's association...): its tag.</summary>
+		public object Data
+		{
+			get { return Tag; }
+			set { Tag = value; }
+		}
+
 		public ITreeListNode ParentNode { get; private set; }
 
 		public TreeListNodes Nodes { get; private set; }

@@ -10,7 +10,7 @@ using static Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Daldevel.RemoteDesktopManager.Forms
 {
-	public abstract class MainForm : NSWindowController, IMainForm, IFormMac, ITreeConnectionSource, IConnectionSourceMac
+	public abstract partial class MainForm : NSWindowController, IMainForm, IFormMac, ITreeConnectionSource, IConnectionSourceMac
 	{
 		private static MainForm instance;
 

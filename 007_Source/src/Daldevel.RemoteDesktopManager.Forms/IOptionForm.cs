@@ -1,0 +1,9 @@
+// IOptionForm: the options (preferences) window as the rest of the program sees it.
+namespace Daldevel.RemoteDesktopManager.Forms
+{
+	public interface IOptionForm
+	{
+		/// <summary>An option changed that takes effect only once the program restarts.</summary>
+		bool RestartRequired { get; }
+	}
+}
