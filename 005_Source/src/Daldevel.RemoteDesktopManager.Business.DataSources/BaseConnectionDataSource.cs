@@ -14,7 +14,7 @@ using Daldevel.Utils;
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
 	[Serializable]
-	public abstract class BaseConnectionDataSource : IDisposable, IConnectionDataSource
+	public abstract partial class BaseConnectionDataSource : IDisposable, IConnectionDataSource
 	{
 		#region Variables
 

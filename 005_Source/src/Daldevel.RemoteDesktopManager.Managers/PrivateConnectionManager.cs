@@ -79,6 +79,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 				return connections;
 			}
+			set
+			{
+				// The entries read back from the private data source after a change.
+				connections = value ?? new Connection[0];
+				IsLoaded = true;
+			}
 		}
 
 		public static Connection[] ConnectionsCache

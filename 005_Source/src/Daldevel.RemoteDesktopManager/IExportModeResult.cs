@@ -1,4 +1,11 @@
 // IExportModeResult: what the dialog behind UIService returns (ExportModeResult in UIService implements it).
+// The Mac ActionManager reads it in its own terms (Result, ExportFilePath, ExportMode, EncryptionWith64,
+// EncryptionPassword, ExportFilter): the same choice, seen from the export.
+using System;
+using System.Windows.Forms;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
+
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IExportModeResult
@@ -10,5 +17,22 @@ namespace Daldevel.RemoteDesktopManager
 		bool IncludeCredentials { get; set; }
 
 		string MasterKey { get; set; }
+
+		/// <summary>OK when a file was chosen, Cancel when the dialog was dismissed.</summary>
+		DialogResult Result { get; }
+
+		/// <summary>The file to export to (the FileName chosen).</summary>
+		string ExportFilePath { get; set; }
+
+		/// <summary>Selected: the entries given are exported; All: those of the data source that ExportFilter keeps.</summary>
+		ExportConnectionsMode ExportMode { get; }
+
+		/// <summary>The credentials are exported, encrypted with EncryptionPassword.</summary>
+		bool EncryptionWith64 { get; }
+
+		string EncryptionPassword { get; }
+
+		/// <summary>The entries kept by an export of ExportMode All; null when nothing filters.</summary>
+		Func<Connection, bool> ExportFilter { get; }
 	}
 }

@@ -101,6 +101,8 @@ namespace Daldevel.RemoteDesktopManager
 		System.Windows.Forms.DialogResult ShowYesNoCancelMessage(IImage largeImage, string message, string yesText, string noText, string cancelText);
 		System.Windows.Forms.DialogResult ShowYesNoCancelMessage(IImage largeImage, string message, string yesText, string noText, string cancelText, string informativeText);
 		System.Windows.Forms.DialogResult ShowYesNoCancelMessage(IImage largeImage, string message, string yesText, string noText, string cancelText, string informativeText, IWindow window);
+		void ShowNsSheet(string message, MessageBoxButtons buttons, Action<DialogResult> result, NSWindow window = null);
+		DialogResult ShowThreeButtonDecisionDialog(IWindow window, string message, string firstButton, string secondButton, string thirdButton, string informativeText = null);
 		System.Windows.Forms.DialogResult ShowYesNoCancelWarningMessage(string message);
 		System.Windows.Forms.DialogResult ShowYesNoQuestionMessage(string message);
 		void Sleep(int sleepTime);

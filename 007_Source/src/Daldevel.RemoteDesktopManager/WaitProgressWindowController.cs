@@ -9,7 +9,7 @@ using Foundation;
 namespace Daldevel.RemoteDesktopManager
 {
 	[Register("WaitProgressWindowController")]
-	public class WaitProgressWindowController : NSWindowController, IWaitProgressWindow
+	public partial class WaitProgressWindowController : NSWindowController, IWaitProgressWindow
 	{
 		private static readonly object sync = new object();
 		private static WaitProgressWindowController current;

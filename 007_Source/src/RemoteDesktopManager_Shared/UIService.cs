@@ -601,7 +601,7 @@ namespace Daldevel.RemoteDesktopManager.Services
             }
         }
 
-        private class ExportModeResult : IExportModeResult
+        private partial class ExportModeResult : IExportModeResult
         {
             private bool canceled;
 

@@ -159,7 +159,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		{
 			if (IsClosing || (MainForm != null && MainForm.CanQuit() == false))
 			{
-				c73f0c80dbb2cd34236078a8f8e4e9329.Play();
+				notificationSound.Play();
 				return;
 			}
 

@@ -1,0 +1,143 @@
+// The dialog that exports the entry selected: the entry with its sub-entries, or its sub-entries alone; the file, and
+// whether the credentials are kept, encrypted with a password.
+using System;
+using System.Linq;
+using AppKit;
+using Client;
+using Foundation;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	[Register("ExportSingleConnectionViewController")]
+	public class ExportSingleConnectionViewController : BaseViewController
+	{
+		private readonly Connection connection;
+		private bool _includeEntry = true;
+		private string _exportFilePath = string.Empty;
+		private bool _encryptedWith64;
+		private string _encryptedPassword = string.Empty;
+
+		#region Constructors
+
+		public ExportSingleConnectionViewController(IntPtr handle) : base(handle)
+		{
+		}
+
+		[Export("initWithCoder:")]
+		public ExportSingleConnectionViewController(NSCoder coder) : base(coder)
+		{
+		}
+
+		/// <summary>The dialog for the entry selected in the main window.</summary>
+		public ExportSingleConnectionViewController(ConnectionExportType exportType) : base(nameof(ExportSingleConnectionViewController), NSBundle.MainBundle)
+		{
+			ExportType = exportType;
+
+			var source = Forms.MainForm.Instance as IConnectionSource;
+			connection = source != null ? source.CurrentConnection : null;
+		}
+
+		#endregion
+
+		public ConnectionExportType ExportType { get; private set; }
+
+		/// <summary>Export the entry itself (with its sub-entries); unchecked, only its sub-entries go to the file.</summary>
+		[Export("includeEntry")]
+		public bool IncludeEntry
+		{
+			get { return _includeEntry; }
+			set
+			{
+				WillChangeValue("includeEntry");
+				_includeEntry = value;
+				DidChangeValue("includeEntry");
+			}
+		}
+
+		/// <summary>The entry exported whole; null when only its sub-entries are.</summary>
+		public Connection MainConnection
+		{
+			get { return IncludeEntry ? connection : null; }
+		}
+
+		/// <summary>The sub-entries of the entry, exported alone when the entry itself is not.</summary>
+		public Connection[] Connections
+		{
+			get
+			{
+				if (connection == null || connection.Children == null)
+				{
+					return new Connection[0];
+				}
+
+				return connection.Children.Where(c => c != null).ToArray();
+			}
+		}
+
+		[Export("exportFilePath")]
+		public string ExportFilePath
+		{
+			get { return _exportFilePath; }
+			set
+			{
+				WillChangeValue("exportFilePath");
+				_exportFilePath = value ?? string.Empty;
+				DidChangeValue("exportFilePath");
+			}
+		}
+
+		[Export("encryptedWith64")]
+		public bool EncryptedWith64
+		{
+			get { return _encryptedWith64; }
+			set
+			{
+				WillChangeValue("encryptedWith64");
+				_encryptedWith64 = value;
+				DidChangeValue("encryptedWith64");
+			}
+		}
+
+		[Export("encryptedPassword")]
+		public string EncryptedPassword
+		{
+			get { return _encryptedPassword; }
+			set
+			{
+				WillChangeValue("encryptedPassword");
+				_encryptedPassword = value ?? string.Empty;
+				DidChangeValue("encryptedPassword");
+			}
+		}
+
+		/// <summary>OK needs something to export, a file (asked for when none was typed) and, to encrypt, a password.</summary>
+		public override bool OnBeforeOKClick()
+		{
+			if (connection == null || (MainConnection == null && Connections.Length == 0))
+			{
+				return false;
+			}
+
+			if (EncryptedWith64 && string.IsNullOrEmpty(EncryptedPassword))
+			{
+				return false;
+			}
+
+			if (string.IsNullOrEmpty(ExportFilePath))
+			{
+				var name = FileManager.ReplaceInvalidChars(connection.Name ?? string.Empty);
+				DialogHelper.ShowSavePanel(ApplicationManager.Descriptor.DefaultFilter, name, false, true, path => ExportFilePath = path, false);
+			}
+
+			if (string.IsNullOrEmpty(ExportFilePath))
+			{
+				return false;
+			}
+
+			ExportFilePath = FileManager.EnsureConnectionFileExtension(ExportFilePath);
+			return base.OnBeforeOKClick();
+		}
+	}
+}

@@ -1,0 +1,24 @@
+// The steps a work reports to the wait window: one more step done, and the line naming the step under way.
+using Core;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public partial class WaitProgressWindowController
+	{
+		public string AdditionalStatus
+		{
+			get { return Detail; }
+			set { Detail = value; }
+		}
+
+		public void IncrementProgress()
+		{
+			if (MaxProgress > 0 && Progress >= MaxProgress)
+			{
+				return;
+			}
+
+			Progress = Progress + 1;
+		}
+	}
+}
