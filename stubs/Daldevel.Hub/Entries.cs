@@ -82,7 +82,7 @@ namespace Daldevel.Hub.Interoperability.Entities.Entries
 
 		public int ProxyHostPort { get; set; }
 
-		public string ProxyIncludeLocaleHostConnection { get; set; }
+		public bool ProxyIncludeLocaleHostConnection { get; set; }
 
 		public string ProxyPassword { get; set; }
 
@@ -109,7 +109,7 @@ namespace Daldevel.Hub.Interoperability.Entities.Entries
 
 		public int ProxyPort { get; set; }
 
-		public string ProxyIncludeLocaleHostConnection { get; set; }
+		public bool ProxyIncludeLocaleHostConnection { get; set; }
 
 		public string ProxyPassword { get; set; }
 

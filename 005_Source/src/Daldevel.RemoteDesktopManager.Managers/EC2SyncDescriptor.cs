@@ -30,7 +30,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			try
 			{
-				var region = string.IsNullOrEmpty(connection.Aws.DefaultRegionEndpoint) ? DefaultRegion : connection.Aws.DefaultRegionEndpoint;
+				var region = ToSystemName(connection.Aws.DefaultRegionEndpoint == AmazonRegionEndpoint.Default ? OptionManager.Options.DefaultAWSConsoleRegion : connection.Aws.DefaultRegionEndpoint);
 				var instances = DescribeInstances(connection.Aws.AccessKeyId, connection.Aws.SecretAccessKey, region);
 				var source = connection.ID.ToString();
 				var existing = ConnectionManager.Connections.Where(c => c != null && c.CreationSource == source).ToList();
@@ -84,6 +84,23 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		// The running and stopped instances of the region, every page of the answer.
+		// The region's system name, as the EC2 API takes it (USEast1 gives us-east-1).
+		private static string ToSystemName(AmazonRegionEndpoint endpoint)
+		{
+			switch (endpoint)
+			{
+				case AmazonRegionEndpoint.Default:
+					return DefaultRegion;
+				case AmazonRegionEndpoint.CNNorthWest1:
+					return "cn-northwest-1";
+				case AmazonRegionEndpoint.USGovCloudWest1:
+					return "us-gov-west-1";
+			}
+
+			var name = endpoint.ToString();
+			return System.Text.RegularExpressions.Regex.Replace(name.Substring(0, 2) + "-" + name.Substring(2), "(?<=[a-z])(?=[A-Z0-9])", "-").ToLowerInvariant();
+		}
+
 		private static List<Instance> DescribeInstances(string accessKeyId, string secretAccessKey, string region)
 		{
 			var instances = new List<Instance>();

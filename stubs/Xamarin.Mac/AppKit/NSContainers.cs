@@ -109,9 +109,6 @@ namespace AppKit
 		public virtual NSScrollerStyle ScrollerStyle { get; set; }
 
 		public virtual CGSize ContentSize => Frame.Size;
-
-		// The part of the document view that shows: the bounds of the clip view.
-		public virtual CGRect DocumentVisibleRect => ContentView == null ? CGRect.Empty : ContentView.Bounds;
 	}
 
 	public enum NSTabViewType : ulong

@@ -196,9 +196,6 @@ namespace AppKit
 
 		public virtual void SetNeedsDisplayInRect (CGRect invalidRect) => NeedsDisplay = true;
 
-		/// <summary>The view can be drawn now: it is in a window and shown.</summary>
-		public virtual bool CanDraw () => Window != null && !Hidden;
-
 		public virtual void DrawRect (CGRect dirtyRect) { }
 
 		/// <summary>The print: action: runs a print operation for the view (there is no printer here).</summary>
