@@ -72,11 +72,23 @@ namespace Daldevel.RemoteDesktopManager.Business
         #region Methods
 
         /// <summary>
-        /// The contact type of a stored type value; None for a value no contact type has.
+        /// The contact type a type value stands for (the type itself, its number or its name); None for a value no
+        /// contact type has.
         /// </summary>
-        public static ContactConnectionType ToContactConnectionType(int typeValue)
+        public static ContactConnectionType ToContactConnectionType(object typeValue)
         {
-            return Enum.IsDefined(typeof(ContactConnectionType), typeValue) ? (ContactConnectionType)typeValue : ContactConnectionType.None;
+            if (typeValue is ContactConnectionType)
+            {
+                return (ContactConnectionType)typeValue;
+            }
+
+            if (typeValue is int)
+            {
+                return Enum.IsDefined(typeof(ContactConnectionType), typeValue) ? (ContactConnectionType)typeValue : ContactConnectionType.None;
+            }
+
+            ContactConnectionType contactType;
+            return typeValue != null && Enum.TryParse(typeValue.ToString(), true, out contactType) ? contactType : ContactConnectionType.None;
         }
 
         public IImage GetSmallImage()

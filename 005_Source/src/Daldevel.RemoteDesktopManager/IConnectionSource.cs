@@ -22,6 +22,8 @@ namespace Daldevel.RemoteDesktopManager
 		Personnal,
 		Private,
 		Tree,
+		// A list shown as it is, outside the navigation's modes (the opened sessions).
+		Normal,
 	}
 
 	public interface IConnectionSource
