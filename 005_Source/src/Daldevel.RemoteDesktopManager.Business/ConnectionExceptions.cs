@@ -36,6 +36,14 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public DisconnectConnectionException(string message) : base(message)
 		{
 		}
+
+		public DisconnectConnectionException(string message, object value) : base(message)
+		{
+			Value = value;
+		}
+
+		/// <summary>What the connection was lost from (the data source), when known.</summary>
+		public object Value { get; private set; }
 	}
 
 	/// <summary>The data source is to be used offline; without a prompt when DisablePrompt is set.</summary>

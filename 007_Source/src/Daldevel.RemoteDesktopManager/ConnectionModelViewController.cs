@@ -7,7 +7,7 @@ using Foundation;
 namespace Daldevel.RemoteDesktopManager
 {
 	[Register("ConnectionModelViewController")]
-	public class ConnectionModelViewController : BaseViewController
+	public partial class ConnectionModelViewController : BaseViewController
 	{
 		#region Fields
 

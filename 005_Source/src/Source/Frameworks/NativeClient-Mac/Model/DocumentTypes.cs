@@ -1,7 +1,6 @@
 using AppKit;
 using Foundation;
 
-using A = YY8wrl88N2YHg5XNr5;
 
 namespace Client
 {

@@ -2,7 +2,6 @@ using System;
 using Foundation;
 using ObjCRuntime;
 
-using A = YY8wrl88N2YHg5XNr5;
 
 namespace Client
 {

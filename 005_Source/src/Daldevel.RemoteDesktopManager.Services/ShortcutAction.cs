@@ -1,0 +1,9 @@
+// ShortcutAction: the names of the system shortcut actions that ShortcutManager supports.
+namespace Daldevel.RemoteDesktopManager.Services
+{
+	public static class ShortcutAction
+	{
+		public const string Bluetooth = "Bluetooth";
+		public const string Settings = "Settings";
+	}
+}

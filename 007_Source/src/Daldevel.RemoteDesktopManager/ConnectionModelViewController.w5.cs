@@ -1,0 +1,52 @@
+// ConnectionModelViewController: which kind of entry is shown, for the dashboards that refresh only for their own kind.
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public partial class ConnectionModelViewController
+	{
+		/// <summary>The entry shown is a document.</summary>
+		public bool IsDocumentSelected
+		{
+			get { return IsConnectionType(ConnectionType.Document); }
+		}
+
+		/// <summary>The entry shown is a contact.</summary>
+		public bool IsContactSelected
+		{
+			get { return IsConnectionType(ConnectionType.Contact); }
+		}
+
+		/// <summary>The entry shown is a credential.</summary>
+		public bool IsCredentialSelected
+		{
+			get { return IsConnectionType(ConnectionType.Credential); }
+		}
+
+		/// <summary>The entry shown is a session tool (macro, script).</summary>
+		public bool IsSessionToolSelected
+		{
+			get { return IsConnectionType(ConnectionType.SessionTool); }
+		}
+
+		/// <summary>The entry shown is a smart folder: a folder that lists the entries matching its name or tags.</summary>
+		public bool IsSmartFolderSelected
+		{
+			get
+			{
+				if (!IsGroupSelected)
+				{
+					return false;
+				}
+
+				var smartFolder = ConnectionModel.Connection.SmartFolder;
+				return smartFolder != null && (!string.IsNullOrEmpty(smartFolder.NameToSearch) || !string.IsNullOrEmpty(smartFolder.TagsToSearch));
+			}
+		}
+
+		private bool IsConnectionType(ConnectionType connectionType)
+		{
+			return IsConnectionSelected && ConnectionModel.Connection.ConnectionType == connectionType;
+		}
+	}
+}
