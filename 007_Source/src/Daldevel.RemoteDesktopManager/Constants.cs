@@ -1,7 +1,7 @@
 // The names the Mac client shares between its parts: menu item keys, key-value paths and bindings, nib names, file formats.
 namespace Daldevel.RemoteDesktopManager
 {
-	public static class Constants
+	public static partial class Constants
 	{
 		public const string AboutKey = "About";
 		public const string AdminMenuNameKey = "mnuAdmin";

@@ -11,7 +11,6 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Options;
 using Daldevel.RemoteDesktopManager.Managers;
 using Client;
-using static Daldevel.RemoteDesktopManager.CredentialWithSecretViewController;
 using Client.Controls;
 using DialogResult = System.Windows.Forms.DialogResult;
 

@@ -135,7 +135,7 @@ namespace Foundation
 			throw new ObjCException (new NSException ("NSInvalidArgumentException", "-[" + Class.RegisteredName (GetType ()) + " mutableCopyWithZone:]: unrecognized selector sent to instance", null));
 		}
 
-		public void DangerousRetain () { }
+		public NSObject DangerousRetain () => this;
 
 		public void DangerousRelease () { }
 

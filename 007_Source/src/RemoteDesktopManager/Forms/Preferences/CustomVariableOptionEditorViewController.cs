@@ -30,7 +30,7 @@ namespace Daldevel.RemoteDesktopManager
 
 			_model = optionVariable;
 
-			CurrentVariable = new OptionVariableModel(new OptionVariable());
+			CurrentVariable = new OptionVariableModel(new Daldevel.RemoteDesktopManager.Managers.VariableOption());
 
 			if (optionVariable != null)
 			{
@@ -149,7 +149,7 @@ namespace Daldevel.RemoteDesktopManager
 
 			foreach (var item in input)
 			{
-				if (Client.Constants.EditVariables.VarNameCharacterString.IndexOf(item) < 0)
+				if (Constants.EditVariables.VarNameCharacterString.IndexOf(item) < 0)
 				{
 					return false;
 				}

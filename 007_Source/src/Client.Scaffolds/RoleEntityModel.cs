@@ -1,0 +1,28 @@
+// Key-value-observable wrapper of a role of the data source: its name and security settings.
+namespace Client.Scaffolds
+{
+	using Daldevel.RemoteDesktopManager.Business;
+	using Foundation;
+
+	public class RoleEntityModel : ObservableModel
+	{
+		public RoleEntityModel(RoleEntity roleEntity)
+		{
+			this.RoleEntity = roleEntity ?? new RoleEntity();
+		}
+
+		public RoleEntity RoleEntity { get; private set; }
+
+		public UserSecurityEntity UserSecurity
+		{
+			get { return this.RoleEntity.UserSecurity; }
+		}
+
+		[Export("Name")]
+		public string Name
+		{
+			get { return this.RoleEntity.UserSecurity.Name ?? string.Empty; }
+			set { this.Change(nameof(this.Name), () => this.RoleEntity.UserSecurity.Name = value); }
+		}
+	}
+}

@@ -1,0 +1,32 @@
+// Key-value-observable wrapper of a user of the data source: the account, the profile and the security settings.
+namespace Client.Scaffolds
+{
+	using Daldevel.RemoteDesktopManager.Business;
+	using Foundation;
+
+	public class UserEntityModel : ObservableModel
+	{
+		public UserEntityModel(UserEntity userEntity)
+		{
+			this.UserEntity = userEntity ?? new UserEntity();
+			this.UserSecurity = new UserSecurityModel(this.UserEntity.UserSecurity);
+		}
+
+		public UserEntity UserEntity { get; private set; }
+
+		[Export("UserAccount")]
+		public UserAccountEntity UserAccount
+		{
+			get { return this.UserEntity.UserAccount; }
+		}
+
+		[Export("UserProfile")]
+		public UserProfileEntity UserProfile
+		{
+			get { return this.UserEntity.UserProfile; }
+		}
+
+		[Export("UserSecurity")]
+		public UserSecurityModel UserSecurity { get; private set; }
+	}
+}
