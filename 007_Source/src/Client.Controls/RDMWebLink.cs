@@ -1,4 +1,5 @@
-// A link to a web page in a view (buy a subscription, more information): a label that the nib sets up with its text and address.
+// A link to a web page in a view (buy a subscription, more information): a label that opens its address, tagged with
+// the campaign it comes from, in the user's browser when clicked.
 using System;
 using AppKit;
 using Foundation;
@@ -19,6 +20,28 @@ namespace Client.Controls
 		[Export("initWithCoder:")]
 		public RDMWebLink(NSCoder coder) : base(coder)
 		{
+		}
+
+		/// <summary>The address the link opens.</summary>
+		public string NavigateUrl { get; set; }
+
+		/// <summary>The campaign the visit is counted for (added to the address as utm_campaign).</summary>
+		public string Campaign { get; set; }
+
+		public override void MouseDown(NSEvent theEvent)
+		{
+			if (string.IsNullOrEmpty(NavigateUrl))
+			{
+				return;
+			}
+
+			var address = NavigateUrl;
+			if (!string.IsNullOrEmpty(Campaign))
+			{
+				address += (address.Contains("?") ? "&" : "?") + "utm_campaign=" + Uri.EscapeDataString(Campaign);
+			}
+
+			NSWorkspace.SharedWorkspace.OpenUrl(new NSUrl(address));
 		}
 	}
 }

@@ -1,0 +1,26 @@
+// cff3d977db9f5aebff8dbbff0335012af: the resource reader of the obfuscated build. Its callers hand it a manifest
+// resource stream (an embedded assembly, the string table) and the build's key, and get the bytes back. The
+// obfuscator's encoding of those resources is not in the repository and this build embeds none encoded, so the
+// reader returns the stream's bytes as they are stored; a missing resource (no stream) gives null.
+using System.IO;
+
+namespace A
+{
+	internal static class cff3d977db9f5aebff8dbbff0335012af
+	{
+		internal static byte[] cd6e188549315df31078eb0cd6b50d1e0(long key, Stream stream)
+		{
+			if (stream == null)
+			{
+				return null;
+			}
+
+			using (stream)
+			using (var memory = new MemoryStream())
+			{
+				stream.CopyTo(memory);
+				return memory.ToArray();
+			}
+		}
+	}
+}
