@@ -1,0 +1,11 @@
+// RemoteMonitor: A monitor of an inventoried computer.
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	[Serializable]
+	public class RemoteMonitor
+	{
+		public string Name { get; set; }
+	}
+}

@@ -1,0 +1,11 @@
+// RemoteMotherboard: The motherboard of an inventoried computer.
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	[Serializable]
+	public class RemoteMotherboard
+	{
+		public string Name { get; set; }
+	}
+}

@@ -1,0 +1,27 @@
+// RemoteOperatingSystem: The operating system of an inventoried computer (as WMI Win32_OperatingSystem names it; memory sizes in kilobytes).
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	[Serializable]
+	public class RemoteOperatingSystem
+	{
+		public string Name { get; set; }
+
+		public string CSName { get; set; }
+
+		public string Manufacturer { get; set; }
+
+		public string Version { get; set; }
+
+		public ulong FreePhysicalMemory { get; set; }
+
+		public ulong FreeVirtualMemory { get; set; }
+
+		public ulong SizeStoredInPagingFiles { get; set; }
+
+		public ulong TotalVirtualMemorySize { get; set; }
+
+		public ulong TotalVisibleMemorySize { get; set; }
+	}
+}

@@ -1,0 +1,11 @@
+// RemoteShare: A folder shared by an inventoried computer.
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	[Serializable]
+	public class RemoteShare
+	{
+		public string Name { get; set; }
+	}
+}

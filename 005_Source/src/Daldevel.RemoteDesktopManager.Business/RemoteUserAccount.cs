@@ -1,0 +1,11 @@
+// RemoteUserAccount: A local account of an inventoried computer.
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	[Serializable]
+	public class RemoteUserAccount
+	{
+		public string Name { get; set; }
+	}
+}

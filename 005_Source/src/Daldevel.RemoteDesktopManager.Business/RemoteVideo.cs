@@ -1,0 +1,13 @@
+// RemoteVideo: A video card of an inventoried computer.
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	[Serializable]
+	public class RemoteVideo
+	{
+		public string Name { get; set; }
+
+		public string AdapterRam { get; set; }
+	}
+}
