@@ -1292,7 +1292,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool ShowSubConnections { get; set; }
 
-		public string SmartFolderSearchMode { get; set; } = string.Empty;
+		public SmartFolderSearchMode SmartFolderSearchMode { get; set; }
 
 		public string TagsToSearch { get; set; } = string.Empty;
 	}

@@ -31,7 +31,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 	}
 
-	public class OptionExtension
+	public partial class OptionExtension
 	{
 		public int DashboardConnectionSelectedTab { get; set; }
 		public int DashboardContactSelectedTab { get; set; }

@@ -1,10 +1,23 @@
 // ConnectionModelViewController: which kind of entry is shown, for the dashboards that refresh only for their own kind.
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager
 {
 	public partial class ConnectionModelViewController
 	{
+		/// <summary>The layout the dashboards keep between runs.</summary>
+		protected static OptionExtension OptionExtension
+		{
+			get { return OptionManager.OptionExtension; }
+		}
+
+		/// <summary>The main menu, whose items the dashboards show as actions.</summary>
+		protected static MainMenuManager MainMenuManager
+		{
+			get { return App.MainMenuManager; }
+		}
+
 		/// <summary>The entry shown is a document.</summary>
 		public bool IsDocumentSelected
 		{

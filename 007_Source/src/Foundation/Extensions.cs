@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace Foundation
 {
-	public static class Extensions
+	public static partial class Extensions
 	{
 		public static NSString ToNSString(this string value)
 		{

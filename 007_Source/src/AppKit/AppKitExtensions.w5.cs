@@ -1,0 +1,18 @@
+// AppKitExtensions' plain box of the client (a bordered box with no title), as the dashboards frame their action lists.
+using CoreGraphics;
+
+namespace AppKit
+{
+	public static partial class AppKitExtensions
+	{
+		/// <summary>Makes <paramref name="box"/> the client's plain box: custom drawn, a line border, no title, no margins.</summary>
+		public static void CreateRdmBoxWithoutTitle(this NSBox box)
+		{
+			box.BoxType = NSBoxType.Custom;
+			box.BorderType = NSBorderType.LineBorder;
+			box.TitlePosition = NSTitlePosition.NoTitle;
+			box.Title = string.Empty;
+			box.ContentViewMargins = new CGSize(0, 0);
+		}
+	}
+}
