@@ -145,6 +145,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 			get { return this.ID.ToString(); }
 		}
 
+		/// <summary>The vault may be used while the data source is offline.</summary>
+		public bool IsAllowedOffline { get; set; }
+
 		public string Name { get; set; }
 	}
 

@@ -2,6 +2,7 @@ using System.Linq;
 using Foundation;
 using AppKit;
 using Client;
+using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager {
     

@@ -1,0 +1,29 @@
+// CustomFolderManager: the folders of their own that a view lays the entries in (the favorites), apart from the groups
+// of the data source; a view's manager gives its folders, and finds the folder that holds an entry.
+using System;
+using System.Linq;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public abstract class CustomFolderManager
+	{
+		protected CustomFolderManager()
+		{
+		}
+
+		/// <summary>The folders of the view.</summary>
+		public abstract ICustomConnectionFolder[] Folders { get; }
+
+		/// <summary>The folder that holds <paramref name="connection"/>; null when none does.</summary>
+		public virtual ICustomConnectionFolder Find(Connection connection)
+		{
+			if (connection == null || Folders == null)
+			{
+				return null;
+			}
+
+			var id = connection.ID.ToString();
+			return Folders.FirstOrDefault(f => f.IDs != null && f.IDs.Contains(id, StringComparer.OrdinalIgnoreCase));
+		}
+	}
+}
