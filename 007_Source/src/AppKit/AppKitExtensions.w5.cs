@@ -1,4 +1,5 @@
-// AppKitExtensions' plain box of the client (a bordered box with no title), as the dashboards frame their action lists.
+// AppKitExtensions' plain box of the client (a bordered box with no title), as the dashboards frame their action lists;
+// whether a modal session goes on.
 using CoreGraphics;
 
 namespace AppKit
@@ -13,6 +14,12 @@ namespace AppKit
 			box.TitlePosition = NSTitlePosition.NoTitle;
 			box.Title = string.Empty;
 			box.ContentViewMargins = new CGSize(0, 0);
+		}
+
+		/// <summary>A modal session answered "continue": the session is still running.</summary>
+		public static bool CanContinue(this NSRunResponse response)
+		{
+			return response == NSRunResponse.Continues;
 		}
 	}
 }
