@@ -9,7 +9,7 @@ using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
-    public abstract class DocumentTypeDescriptor : IConnectionTypeDescriptor
+    public abstract partial class DocumentTypeDescriptor : IConnectionTypeDescriptor
     {
         private readonly string _imageName;
         private readonly string[] _extensions;
