@@ -10,7 +10,7 @@ using MainWindowController = global::RemoteDesktopManager.MainWindowController;
 
 namespace Daldevel.RemoteDesktopManager
 {
-	public static class App
+	public static partial class App
 	{
 		private static MainWindowController frmMain;
 		private static int updateCount;

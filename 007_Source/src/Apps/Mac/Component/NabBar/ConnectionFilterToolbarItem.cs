@@ -7,6 +7,7 @@ using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Utils;
 using Daldevel.RemoteDesktopManager.Forms;
 using static Daldevel.RemoteDesktopManager.Kernel;
+using UI = Daldevel.RemoteDesktopManager.App;
 using CoreGraphics;
 
 namespace Daldevel.RemoteDesktopManager

@@ -5,6 +5,7 @@ using AppKit;
 using Client;
 using Foundation;
 using static Daldevel.RemoteDesktopManager.Kernel;
+using UI = Daldevel.RemoteDesktopManager.App;
 using Daldevel.Utils;
 using System.Linq;
 using System.Timers;
