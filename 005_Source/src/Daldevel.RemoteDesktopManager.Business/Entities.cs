@@ -154,6 +154,12 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 	[Serializable]
 	public class RoleEntity
 	{
+		/// <summary>The key the security part of the source knows the role by: its ID.</summary>
+		public string Key
+		{
+			get { return this.UserSecurity != null ? this.UserSecurity.ID.ToString() : string.Empty; }
+		}
+
 		public UserAccountEntity UserAccount { get; set; } = new UserAccountEntity();
 
 		public UserSecurityEntity UserSecurity { get; set; } = new UserSecurityEntity();

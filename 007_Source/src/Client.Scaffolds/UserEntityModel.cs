@@ -2,6 +2,7 @@
 namespace Client.Scaffolds
 {
 	using Daldevel.RemoteDesktopManager.Business;
+	using Daldevel.RemoteDesktopManager.Business.Entities;
 	using Foundation;
 
 	public class UserEntityModel : ObservableModel

@@ -3,6 +3,7 @@ namespace Client.Scaffolds
 {
 	using System;
 	using Daldevel.RemoteDesktopManager.Business;
+	using Daldevel.RemoteDesktopManager.Business.Entities;
 	using Foundation;
 
 	public class UserSecurityModel : ObservableModel

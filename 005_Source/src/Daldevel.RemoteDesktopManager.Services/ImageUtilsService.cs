@@ -1,0 +1,70 @@
+// ImageUtilsService: images as the HTML exports embed them: a copy at another size, and the image encoded in base 64
+// (the bytes it was made from when they are in the format asked, else a blank image of its size in that format).
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using AppKit;
+using Core.Graphics;
+using CoreGraphics;
+
+namespace Daldevel.RemoteDesktopManager.Services
+{
+	public class ImageUtilsService : IImageUtilsService
+	{
+		private static readonly byte[] PngSignature = { 0x89, 0x50, 0x4E, 0x47 };
+
+		public string ServiceName => "ImageUtilsService";
+
+		public IImage ResizeImage(IImage image, int width, int height)
+		{
+			var native = (image as INativeImage)?.NativeImage;
+			if (native == null || width <= 0 || height <= 0)
+			{
+				return null;
+			}
+
+			var copy = (NSImage)native.Copy();
+			copy.Size = new CGSize(width, height);
+			return new Daldevel.Graphics.Image(copy) { ImageName = image.ImageName };
+		}
+
+		public string ImageToBase64(IImage image, ImageFormat format)
+		{
+			var native = (image as INativeImage)?.NativeImage;
+			if (native == null)
+			{
+				return string.Empty;
+			}
+
+			var data = native.Data?.ToArray();
+			if (data != null && data.Length > PngSignature.Length && format.Equals(ImageFormat.Png) && StartsWith(data, PngSignature))
+			{
+				return Convert.ToBase64String(data);
+			}
+
+			var width = Math.Max(1, (int)native.Size.Width);
+			var height = Math.Max(1, (int)native.Size.Height);
+
+			using (var bitmap = new Bitmap(width, height))
+			using (var stream = new MemoryStream())
+			{
+				bitmap.Save(stream, format);
+				return Convert.ToBase64String(stream.ToArray());
+			}
+		}
+
+		private static bool StartsWith(byte[] data, byte[] prefix)
+		{
+			for (var i = 0; i < prefix.Length; i++)
+			{
+				if (data[i] != prefix[i])
+				{
+					return false;
+				}
+			}
+
+			return true;
+		}
+	}
+}
