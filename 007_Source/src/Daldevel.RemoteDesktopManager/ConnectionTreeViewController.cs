@@ -260,6 +260,45 @@ namespace Daldevel.RemoteDesktopManager
 			SetSelection(AllNodes().Where(n => n.Tag is Connection && ids.Contains(((Connection)n.Tag).ID)).ToList());
 		}
 
+		/// <summary>Selects the node after the selected one (the first when none is); past the last, back to the first with <paramref name="wrap"/>.</summary>
+		public void SelectNext(bool wrap, NSWindow window)
+		{
+			MoveSelection(1, wrap, window);
+		}
+
+		/// <summary>Selects the node before the selected one (the last when none is); before the first, to the last with <paramref name="wrap"/>.</summary>
+		public void SelectPrevious(bool wrap, NSWindow window)
+		{
+			MoveSelection(-1, wrap, window);
+		}
+
+		private void MoveSelection(int step, bool wrap, NSWindow window)
+		{
+			var nodes = AllNodes().ToList();
+			if (nodes.Count == 0)
+			{
+				return;
+			}
+
+			var current = _selectedNodes.Count > 0 ? nodes.IndexOf(_selectedNodes[_selectedNodes.Count - 1]) : -1;
+			var next = current < 0 ? (step > 0 ? 0 : nodes.Count - 1) : current + step;
+			if (next < 0 || next >= nodes.Count)
+			{
+				if (!wrap)
+				{
+					return;
+				}
+
+				next = (next + nodes.Count) % nodes.Count;
+			}
+
+			SetSelection(new[] { nodes[next] });
+			if (window != null && View != null)
+			{
+				window.MakeFirstResponder(View);
+			}
+		}
+
 		public void SelectGroup(string groupName, ConnectionRootType connectionRootType = ConnectionRootType.Navigation)
 		{
 			SetSelection(AllNodes().Where(n => SameTag(n.Tag, (groupName ?? string.Empty).Trim('\\'))).Take(1).ToList());
