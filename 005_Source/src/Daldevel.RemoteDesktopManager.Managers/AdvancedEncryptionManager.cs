@@ -5,7 +5,7 @@ using System.Security.Cryptography;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-	public static class AdvancedEncryptionManager
+	public static partial class AdvancedEncryptionManager
 	{
 		private const int SaltSize = 16;
 		private const int KeySize = 32;
