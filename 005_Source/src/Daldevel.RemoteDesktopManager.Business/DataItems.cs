@@ -127,7 +127,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 	// The settings the SQL Server security provider keeps per user, stored as XML in the user's security entity.
 	[Serializable]
-	public class CustomSecurity : BaseCustomSecurity
+	public partial class CustomSecurity : BaseCustomSecurity
 	{
 		public string AzureADFederation { get; set; }
 

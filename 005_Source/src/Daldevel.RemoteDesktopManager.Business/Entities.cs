@@ -348,6 +348,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 	[Serializable]
 	public class UserSecurityEntity
 	{
+		/// <summary>How the user authenticates on the server; none until the user's type is set.</summary>
+		public ServerUserType? AuthenticationType { get; set; }
+
 		private List<RepositoryEntity> repositories = new List<RepositoryEntity>();
 
 		public bool CanAdd { get; set; }

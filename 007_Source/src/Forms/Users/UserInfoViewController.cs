@@ -1183,7 +1183,7 @@ namespace Daldevel.RemoteDesktopManager
 
 			if (this.Model.UserSecurity.Name.Contains(ArrayUtils.GetString(PathUtils.InvalidPathChars)))
 			{
-				Kernel.MessageBox.ShowWarning(string.Format(MsgResources.TheNameContainsTheFollowingInvalidCharacters, ArrayUtils.GetString(PathUtils.InvalidPathChars)));
+				MessageBox.ShowWarning(string.Format(MsgResources.TheNameContainsTheFollowingInvalidCharacters, ArrayUtils.GetString(PathUtils.InvalidPathChars)));
 				return false;
 			}
 
@@ -1193,7 +1193,7 @@ namespace Daldevel.RemoteDesktopManager
 				{
 					if (DataSourceManager.DataSource.DataSourceType == DataSourceType.RDMOnline || DataSourceManager.DataSource.DataSourceType == DataSourceType.SQLServer)
 					{
-						Kernel.MessageBox.ShowWarning(string.Format(MsgResources.TheNameContainsTheFollowingInvalidCharacters, "\\"));
+						MessageBox.ShowWarning(string.Format(MsgResources.TheNameContainsTheFollowingInvalidCharacters, "\\"));
 						return false;
 					}
 				}

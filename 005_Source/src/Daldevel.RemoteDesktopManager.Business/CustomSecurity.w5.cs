@@ -1,0 +1,26 @@
+// CustomSecurity: the rights of a user beyond add/edit/delete (import, export, details, information, drag and drop),
+// the folders where add, edit or delete are denied (their IDs), and the roles the user is a member of (their IDs);
+// kept as XML in the user's security settings.
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public partial class CustomSecurity
+	{
+		public bool AllowDragAndDrop { get; set; }
+
+		public bool CanExport { get; set; }
+
+		public bool CanImport { get; set; }
+
+		public bool CanViewDetails { get; set; }
+
+		public bool CanViewInformations { get; set; }
+
+		public string[] CustomRoles { get; set; } = new string[0];
+
+		public string[] DenyAdd { get; set; } = new string[0];
+
+		public string[] DenyDelete { get; set; } = new string[0];
+
+		public string[] DenyEdit { get; set; } = new string[0];
+	}
+}

@@ -1,0 +1,15 @@
+// UserServiceExtensions: the check for another user of the same name, asked with the user's ID itself.
+using System;
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public static class UserServiceExtensions
+	{
+		/// <summary>True when another user than <paramref name="existingID"/> has the name <paramref name="name"/>.</summary>
+		public static bool UserInfoDuplicateExists(this IUserService userService, string name, Guid existingID, ISecurityManager manager)
+		{
+			return userService.UserInfoDuplicateExists(name, existingID.ToString(), manager);
+		}
+	}
+}
