@@ -145,12 +145,21 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 			get { return this.ID.ToString(); }
 		}
 
+		/// <summary>The vault may be used while the data source is offline.</summary>
+		public bool IsAllowedOffline { get; set; }
+
 		public string Name { get; set; }
 	}
 
 	[Serializable]
 	public class RoleEntity
 	{
+		/// <summary>The key the security part of the source knows the role by: its ID.</summary>
+		public string Key
+		{
+			get { return this.UserSecurity != null ? this.UserSecurity.ID.ToString() : string.Empty; }
+		}
+
 		public UserAccountEntity UserAccount { get; set; } = new UserAccountEntity();
 
 		public UserSecurityEntity UserSecurity { get; set; } = new UserSecurityEntity();
@@ -339,6 +348,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 	[Serializable]
 	public class UserSecurityEntity
 	{
+		/// <summary>How the user authenticates on the server; none until the user's type is set.</summary>
+		public ServerUserType? AuthenticationType { get; set; }
+
 		private List<RepositoryEntity> repositories = new List<RepositoryEntity>();
 
 		public bool CanAdd { get; set; }
