@@ -1,0 +1,25 @@
+// KeeperManager: the records of the user's Keeper vault. Keeper is a remote service whose client no registry serves,
+// so this build cannot reach it: after the checks of the sign-in, reading the vault fails with an error.
+using System;
+using Daldevel.RemoteDesktopManager.Business;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+	public static class KeeperManager
+	{
+		public static KeeperRecord[] GetAccounts(string email, string password)
+		{
+			if (string.IsNullOrEmpty(email))
+			{
+				throw new ArgumentException("The Keeper e-mail is required.", nameof(email));
+			}
+
+			if (string.IsNullOrEmpty(password))
+			{
+				throw new ArgumentException("The Keeper master password is required.", nameof(password));
+			}
+
+			throw new NotSupportedException("The Keeper service cannot be reached: this build has no client for it.");
+		}
+	}
+}
