@@ -1,4 +1,4 @@
-
+using Microsoft.IdentityModel.Tokens;
 namespace Daldevel.RemoteDesktopManager.Business.WebAuthentication
 {
     public class Endpoints

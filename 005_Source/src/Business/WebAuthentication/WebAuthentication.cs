@@ -1,4 +1,6 @@
 using System;
+using IdentityModel;
+using IdentityModel.Client;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
