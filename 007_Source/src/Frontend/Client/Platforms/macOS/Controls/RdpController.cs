@@ -8,6 +8,7 @@ using Daldevel.RemoteDesktopManager;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.Utils;
+using Mono.Unix.Native;
 
 namespace Daldevel.RemoteDesktopManager
 {
