@@ -161,7 +161,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public int ProxyPort { get; set; }
 
-		public FtpProxyType ProxyType { get; set; }
+		public ProxyTunnelType ProxyType { get; set; }
 
 		public string ProxyUserName { get; set; } = string.Empty;
 

@@ -1,7 +1,7 @@
 // Kernel: the services of the program, as the start registered them in the ServiceContainer.
 namespace Daldevel.RemoteDesktopManager
 {
-	public static class Kernel
+	public static partial class Kernel
 	{
 		public static IActionService ActionService
 		{

@@ -1050,10 +1050,10 @@ namespace Client.Scaffolds
 
 		[Export("SelectedApplication")]
 		[Export("selectedApplication")]
-		public DateTime? SelectedApplication
+		public EnumValueModel SelectedApplication
 		{
-			get { return this.FtpConnection.SelectedApplication; }
-			set { this.Change("SelectedApplication", () => this.FtpConnection.SelectedApplication = value); }
+			get { return new EnumValueModel(this.Application); }
+			set { this.Change("SelectedApplication", () => this.Application = value != null ? (FtpApplication)value.EnumValue : FtpApplication.Default); }
 		}
 	}
 

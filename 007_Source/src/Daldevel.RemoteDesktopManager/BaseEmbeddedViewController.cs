@@ -11,7 +11,7 @@ using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager
 {
-	public class BaseEmbeddedViewController : NSViewController, IEmbeddedView
+	public partial class BaseEmbeddedViewController : NSViewController, IEmbeddedView
 	{
 		private string _text;
 

@@ -235,7 +235,7 @@ namespace Daldevel.RemoteDesktopManager
             }
             else
             {
-                CredentialInfo credentialInfo = Kernel.CredentialTypeService.GetCredentialResolved(ConnectionModel.Connection.Clone(), ConnectionModel.ID, CredentialRepositoryDestination.None, CredentialResolveMode.Force);
+                CredentialInfo credentialInfo = Kernel.CredentialTypeService.GetCredentialResolved(ConnectionModel.Connection.Clone(), ConnectionModel.ID.ToString(), CredentialRepositoryDestination.None, CredentialResolveMode.Force);
                 username = credentialInfo.UserName;
                 password = credentialInfo.Password;
             }

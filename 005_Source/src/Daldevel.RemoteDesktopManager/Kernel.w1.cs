@@ -1,0 +1,11 @@
+// Kernel: the program's identifier, the prefix of its own pasteboard and drag types.
+namespace Daldevel.RemoteDesktopManager
+{
+	public static partial class Kernel
+	{
+		public static string AppIdentifier
+		{
+			get { return MyUTTypes.UTTypeIdentifier; }
+		}
+	}
+}
