@@ -50,7 +50,7 @@ namespace Daldevel.RemoteDesktopManager
 		private Client.FileExplorerView feLocalFileExplorer { get; set; }
 
 		[Outlet]
-		private Daldevel.RemoteDesktopManager.Client.Controls.RDMOutlineView ovRemoteFiles { get; set; }
+		private Client.Controls.RDMOutlineView ovRemoteFiles { get; set; }
 
 		[Outlet]
 		private NSMenu ovRemoteMenu { get; set; }
