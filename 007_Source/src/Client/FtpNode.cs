@@ -197,6 +197,22 @@ namespace Client
 
 		#region Methods
 
+		/// <summary>Shows this name: through the rename handler when asked to rename, else as it is (the name put back after a failed rename).</summary>
+		public void SetName(string name, bool rename)
+		{
+			if (rename)
+			{
+				Name = name;
+				return;
+			}
+
+			WillChangeValue("Name");
+			WillChangeValue("title");
+			_name = name;
+			DidChangeValue("title");
+			DidChangeValue("Name");
+		}
+
 		/// <summary>Asks the refresh handler for the children again; it answers with RefreshChildren(nodes).</summary>
 		public void RefreshChildren()
 		{
