@@ -1278,7 +1278,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string MacroDelay { get; set; } = string.Empty;
 
-		public string OneDriveType { get; set; } = string.Empty;
+		public OneDriveType OneDriveType { get; set; }
 
 		public string Password { get; set; } = string.Empty;
 

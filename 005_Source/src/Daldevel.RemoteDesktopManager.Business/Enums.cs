@@ -343,6 +343,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 		PersonalCredentials,
 		PrivateVault,
 		Specify,
+		UseCustomCredentials = Specify,
 		Vault,
 	}
 

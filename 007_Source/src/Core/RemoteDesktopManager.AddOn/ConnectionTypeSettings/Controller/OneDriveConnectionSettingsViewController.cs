@@ -105,7 +105,7 @@ namespace Daldevel.RemoteDesktopManager
 			accountStatus = string.IsNullOrEmpty(ConnectionModel.SkyDrive.RefreshToken) ? global::Daldevel.RemoteDesktopManager.Properties.MsgResources.TheAccountNotValidatedYet : string.Format(global::Daldevel.RemoteDesktopManager.Properties.MsgResources.TheAccountHasBeenValidatedShouldWorkProperly, ConnectionModel.SkyDrive.LiveID);
 			accountValidated = !string.IsNullOrEmpty(ConnectionModel.SkyDrive.RefreshToken);
 
-			loginEnabled = this.ConnectionModel.CredentialSourceModeValue != null && this.ConnectionModel.CredentialSourceModeValue.Value == (int)global::RemoteDesktopManager.AddOn.CredentialSourceMode.UseCustomCredentials;
+			loginEnabled = this.ConnectionModel.CredentialSourceModeValue != null && this.ConnectionModel.CredentialSourceModeValue.Value == (int)global::Daldevel.RemoteDesktopManager.Business.CredentialSourceMode.UseCustomCredentials;
 
 			observing.StartObserving(ConnectionModel.SkyDrive, "RefreshToken", NSKeyValueObservingOptions.New, RefreshTokenObserver);
 			observing.StartObserving(ConnectionModel.SkyDrive, "OneDriveTypeValue", NSKeyValueObservingOptions.New, OneDriveTypeValueObserver);
@@ -133,7 +133,7 @@ namespace Daldevel.RemoteDesktopManager
 		public void CredentialSourceModeObserver(String keyPath, NSObject observable, NSDictionary change)
 		{
 			var enumValueModel = change[global::Client.AppkitConstants.NSKeyValueChangeNewKey] as global::Client.Scaffolds.EnumValueModel;
-			this.loginEnabled = enumValueModel != null && enumValueModel.Value == (int) global::RemoteDesktopManager.AddOn.CredentialSourceMode.UseCustomCredentials;
+			this.loginEnabled = enumValueModel != null && enumValueModel.Value == (int) global::Daldevel.RemoteDesktopManager.Business.CredentialSourceMode.UseCustomCredentials;
 		}
 
 		public override bool OnBeforeOKClick()
@@ -161,7 +161,7 @@ namespace Daldevel.RemoteDesktopManager
 			}
 			else
 			{
-				var credential = global::Kernel.CredentialTypeService.GetCredentialResolved(ConnectionModel.Connection.Clone(false, false), ConnectionModel.ID, global::RemoteDesktopManager.AddOn.CredentialRepositoryDestination.None, global::RemoteDesktopManager.AddOn.CredentialResolveMode.UserCredentialIfRequired);
+				var credential = global::Daldevel.RemoteDesktopManager.Kernel.CredentialTypeService.GetCredentialResolved(ConnectionModel.Connection.Clone(false, false), ConnectionModel.ID.ToString(), global::Daldevel.RemoteDesktopManager.CredentialRepositoryDestination.None, global::Daldevel.RemoteDesktopManager.CredentialResolveMode.UserCredentialIfRequired);
 				connection.LiveID = credential.UserName;
 				connection.Password = credential.Password;
 			}

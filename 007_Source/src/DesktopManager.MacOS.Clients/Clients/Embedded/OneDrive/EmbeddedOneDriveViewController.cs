@@ -6,6 +6,7 @@ using System.Threading;
 using AppKit;
 using Client;
 using Client.Controls;
+using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
