@@ -12,7 +12,7 @@ using System.Text;
 
 namespace Daldevel.Protocols
 {
-	public class GoogleDriveClient
+	public partial class GoogleDriveClient
 	{
 		// Google's OAuth 2.0 token endpoint.
 		public const string TokenEndpoint = "https://oauth2.googleapis.com/token";

@@ -2,7 +2,7 @@
 
 namespace Daldevel.RemoteDesktopManager.Properties
 {
-    public static class BusinessResources
+    public static partial class BusinessResources
     {
         public static string AddOnType_ApplicationTool => "Application tool";
         public static string AddOnType_DataEntry => "Data entry";

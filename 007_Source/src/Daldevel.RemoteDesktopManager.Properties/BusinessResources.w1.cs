@@ -1,0 +1,8 @@
+// BusinessResources: the names of the file-transfer entry types shown by their explorers.
+namespace Daldevel.RemoteDesktopManager.Properties
+{
+    public static partial class BusinessResources
+    {
+        public static string ConnectionType_GoogleDrive => "Google Drive Explorer";
+    }
+}
