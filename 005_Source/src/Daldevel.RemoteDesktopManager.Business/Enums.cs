@@ -348,6 +348,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 		PersonalCredentials,
 		PrivateVault,
 		Specify,
+		UseCustomCredentials = Specify,
 		Vault,
 	}
 
