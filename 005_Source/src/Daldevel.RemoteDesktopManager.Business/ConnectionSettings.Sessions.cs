@@ -886,17 +886,17 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string ParentConnectionID { get; set; } = string.Empty;
 
-		public string ShowLocalAccounts { get; set; } = string.Empty;
+		public bool ShowLocalAccounts { get; set; }
 
 		public bool ShowLogicalDrives { get; set; }
 
 		public bool ShowNetworkAdapters { get; set; }
 
-		public string ShowProducts { get; set; } = string.Empty;
+		public bool ShowProducts { get; set; }
 
 		public bool ShowSystemInformations { get; set; }
 
-		public string ShowWindowsHotFixs { get; set; } = string.Empty;
+		public bool ShowWindowsHotFixs { get; set; }
 	}
 
 	[Serializable]

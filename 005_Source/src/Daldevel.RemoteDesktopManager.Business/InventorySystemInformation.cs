@@ -5,7 +5,7 @@ using System;
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	[Serializable]
-	public class InventorySystemInformation
+	public partial class InventorySystemInformation
 	{
 		public string ComputerName { get; set; }
 

@@ -1305,7 +1305,7 @@ namespace Client.Scaffolds
 
 		[Export("ShowLocalAccounts")]
 		[Export("showLocalAccounts")]
-		public string ShowLocalAccounts
+		public bool ShowLocalAccounts
 		{
 			get { return this.InventoryReportConnection.ShowLocalAccounts; }
 			set { this.Change("ShowLocalAccounts", () => this.InventoryReportConnection.ShowLocalAccounts = value); }
@@ -1329,7 +1329,7 @@ namespace Client.Scaffolds
 
 		[Export("ShowProducts")]
 		[Export("showProducts")]
-		public string ShowProducts
+		public bool ShowProducts
 		{
 			get { return this.InventoryReportConnection.ShowProducts; }
 			set { this.Change("ShowProducts", () => this.InventoryReportConnection.ShowProducts = value); }
@@ -1345,7 +1345,7 @@ namespace Client.Scaffolds
 
 		[Export("ShowWindowsHotFixs")]
 		[Export("showWindowsHotFixs")]
-		public string ShowWindowsHotFixs
+		public bool ShowWindowsHotFixs
 		{
 			get { return this.InventoryReportConnection.ShowWindowsHotFixs; }
 			set { this.Change("ShowWindowsHotFixs", () => this.InventoryReportConnection.ShowWindowsHotFixs = value); }

@@ -1,0 +1,12 @@
+// RemoteCommandBatchContext: a batch of commands to run on a host: the host and account, and the commands in order.
+using System.Collections.Generic;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+	public class RemoteCommandBatchContext
+	{
+		public ConnectionContext ConnectionContext { get; set; } = new ConnectionContext();
+
+		public List<RemoteCommand> Commands { get; } = new List<RemoteCommand>();
+	}
+}

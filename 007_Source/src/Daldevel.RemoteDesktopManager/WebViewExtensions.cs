@@ -1,0 +1,16 @@
+// WebViewExtensions: the text of the page a web view shows (the document its main frame loaded), for saving a report.
+using Foundation;
+using WebKit;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public static class WebViewExtensions
+	{
+		/// <summary>The document of the main frame as text; empty before anything is loaded.</summary>
+		public static string GetDocumentText(this WebView webView)
+		{
+			var data = webView?.MainFrame?.DataSource?.Data;
+			return data == null ? string.Empty : data.ToString(NSStringEncoding.UTF8).ToString();
+		}
+	}
+}
