@@ -630,7 +630,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		public string ConnectionSubType { get; set; } = string.Empty;
 
-		public string Data { get; set; } = string.Empty;
+		public byte[] Data { get; set; }
 
 		public DocumentDataMode DocumentDataMode { get; set; }
 
@@ -644,7 +644,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool RunAsAdministrator { get; set; }
 
-		public int Size { get; set; }
+		public long Size { get; set; }
 
 		public bool UseDefaultWorkingDirectory { get; set; }
 

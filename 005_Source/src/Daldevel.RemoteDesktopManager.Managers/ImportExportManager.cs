@@ -40,7 +40,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			{
 				foreach (var connection in exported.Where(c => c.ConnectionType == ConnectionType.Document && c.Document != null))
 				{
-					connection.Document.Data = string.Empty;
+					connection.Document.Data = null;
 				}
 			}
 

@@ -236,7 +236,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
 				if (import)
 				{
-					document.Document.Data = File.ReadAllText(file);
+					document.Document.Data = File.ReadAllBytes(file);
 				}
 
 				Kernel.ConnectionService.AddConnection(dataSource, document);

@@ -466,9 +466,9 @@ namespace Daldevel.RemoteDesktopManager.Services
 				return string.Empty;
 			}
 
-			if (!string.IsNullOrEmpty(connection.Document.Data))
+			if (connection.Document.Data != null && connection.Document.Data.Length > 0)
 			{
-				return connection.Document.Data;
+				return System.Text.Encoding.UTF8.GetString(connection.Document.Data);
 			}
 
 			var fileName = PrepareDocument(connection);
@@ -487,14 +487,14 @@ namespace Daldevel.RemoteDesktopManager.Services
 
 			var document = connection.Document;
 
-			if (string.IsNullOrEmpty(document.Data))
+			if (document.Data == null || document.Data.Length == 0)
 			{
 				return string.IsNullOrEmpty(document.Filename) ? null : Kernel.VariableService.ExpandVariables(document.Filename);
 			}
 
 			var name = string.IsNullOrEmpty(document.Filename) ? connection.ID + ".txt" : Path.GetFileName(document.Filename);
 			var path = Path.Combine(FileManager.TempDirectory, FileManager.ReplaceInvalidChars(name));
-			File.WriteAllText(path, document.Data);
+			File.WriteAllBytes(path, document.Data);
 			return path;
 		}
 	}

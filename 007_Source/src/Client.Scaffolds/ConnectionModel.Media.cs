@@ -46,8 +46,8 @@ namespace Client.Scaffolds
 		[Export("TextAttributedString")]
 		public NSAttributedString TextAttributedString
 		{
-			get { return new NSAttributedString(this.Connection.Document.Data ?? string.Empty); }
-			set { this.Change("TextAttributedString", () => this.Connection.Document.Data = value?.Value ?? string.Empty); }
+			get { return new NSAttributedString(this.Connection.Document.Data != null ? System.Text.Encoding.UTF8.GetString(this.Connection.Document.Data) : string.Empty); }
+			set { this.Change("TextAttributedString", () => this.Connection.Document.Data = System.Text.Encoding.UTF8.GetBytes(value?.Value ?? string.Empty)); }
 		}
 	}
 

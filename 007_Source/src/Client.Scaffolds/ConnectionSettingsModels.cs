@@ -963,7 +963,7 @@ namespace Client.Scaffolds
 
 		[Export("Data")]
 		[Export("data")]
-		public string Data
+		public byte[] Data
 		{
 			get { return this.DocumentConnection.Data; }
 			set { this.Change("Data", () => this.DocumentConnection.Data = value); }
@@ -1008,7 +1008,7 @@ namespace Client.Scaffolds
 
 		[Export("Size")]
 		[Export("size")]
-		public int Size
+		public long Size
 		{
 			get { return this.DocumentConnection.Size; }
 			set { this.Change("Size", () => this.DocumentConnection.Size = value); }
