@@ -14,7 +14,7 @@ using Client.Controls;
 namespace Daldevel.RemoteDesktopManager
 {
     [Register("OptionsWindow")]
-    public class OptionsWindow : BaseWindow
+    public partial class OptionsWindow : BaseWindow
     {
         public OptionsWindow(IntPtr handle) : base(handle) { }
 
