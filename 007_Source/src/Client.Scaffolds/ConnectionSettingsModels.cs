@@ -1013,7 +1013,7 @@ namespace Client.Scaffolds
 
 		[Export("Size")]
 		[Export("size")]
-		public int Size
+		public long Size
 		{
 			get { return this.DocumentConnection.Size; }
 			set { this.Change("Size", () => this.DocumentConnection.Size = value); }
@@ -1310,7 +1310,7 @@ namespace Client.Scaffolds
 
 		[Export("ShowLocalAccounts")]
 		[Export("showLocalAccounts")]
-		public string ShowLocalAccounts
+		public bool ShowLocalAccounts
 		{
 			get { return this.InventoryReportConnection.ShowLocalAccounts; }
 			set { this.Change("ShowLocalAccounts", () => this.InventoryReportConnection.ShowLocalAccounts = value); }
@@ -1334,7 +1334,7 @@ namespace Client.Scaffolds
 
 		[Export("ShowProducts")]
 		[Export("showProducts")]
-		public string ShowProducts
+		public bool ShowProducts
 		{
 			get { return this.InventoryReportConnection.ShowProducts; }
 			set { this.Change("ShowProducts", () => this.InventoryReportConnection.ShowProducts = value); }
@@ -1350,7 +1350,7 @@ namespace Client.Scaffolds
 
 		[Export("ShowWindowsHotFixs")]
 		[Export("showWindowsHotFixs")]
-		public string ShowWindowsHotFixs
+		public bool ShowWindowsHotFixs
 		{
 			get { return this.InventoryReportConnection.ShowWindowsHotFixs; }
 			set { this.Change("ShowWindowsHotFixs", () => this.InventoryReportConnection.ShowWindowsHotFixs = value); }
