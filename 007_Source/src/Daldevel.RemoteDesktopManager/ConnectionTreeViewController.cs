@@ -333,6 +333,13 @@ namespace Daldevel.RemoteDesktopManager
 			get { return CurrentConnection; }
 		}
 
+		/// <summary>The model of the selected entry, as the detail panes bind it; null when none is selected.</summary>
+		[Export("ConnectionModel")]
+		public Client.Scaffolds.ConnectionModel ConnectionModel
+		{
+			get { return CurrentConnection == null ? null : new Client.Scaffolds.ConnectionModel(CurrentConnection); }
+		}
+
 		/// <summary>The tree's folders are not entries of the data source: no folder entry is ever current.</summary>
 		public Connection CurrentGroupConnection
 		{

@@ -169,7 +169,7 @@ namespace Daldevel.RemoteDesktopManager
                 if (batchEditConnection.CredentialConnection == null)
                     return null;
 
-                return batchEditConnection.CredentialConnection.ID;
+                return batchEditConnection.CredentialConnection.ID.ToString();
             }
             set
             {
@@ -204,7 +204,7 @@ namespace Daldevel.RemoteDesktopManager
 
                 foreach (var content in batchEditConnection.AvailableCredentials.ToManagedArray())
                 {
-                    if (content.ID.ToUpper() == value.ToUpper())
+                    if (content.ID.ToString().ToUpper() == value.ToUpper())
                     {
                         this.credentialRepository = true;
                         batchEditConnection.CredentialConnection = content;
