@@ -1,5 +1,6 @@
 // SplitableTabContainerViewController: the tab area of the main window; after the options change it shows its tabs
 // again with the names and images of their entries.
+using System.Collections.Generic;
 using AppKit;
 using Daldevel.RemoteDesktopManager.Managers;
 
@@ -7,6 +8,32 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public class SplitableTabContainerViewController : NSViewController
 	{
+		private readonly TabContainerViewController tabContainer;
+
+		/// <summary>
+		/// The tab area of the main window.
+		/// </summary>
+		public SplitableTabContainerViewController()
+			: this(null)
+		{
+		}
+
+		/// <summary>
+		/// The tab area of an undocked window (of the main window when <paramref name="window"/> is null).
+		/// </summary>
+		public SplitableTabContainerViewController(UndockedContainerWindowController window)
+		{
+			tabContainer = new TabContainerViewController(window);
+		}
+
+		/// <summary>
+		/// Every area of tabs of the window (the tab area is not split: its one area).
+		/// </summary>
+		public IEnumerable<TabContainerViewController> GetAllTabContainers()
+		{
+			yield return tabContainer;
+		}
+
 		/// <summary>
 		/// The tab area as it is split now (one area holding the tabs of the window).
 		/// </summary>

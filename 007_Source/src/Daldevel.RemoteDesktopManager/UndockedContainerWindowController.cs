@@ -32,6 +32,16 @@ namespace Daldevel.RemoteDesktopManager
 		{
 		}
 
+		private SplitableTabContainerViewController splitableTabContainer;
+
+		/// <summary>
+		/// The tab area of the window.
+		/// </summary>
+		public SplitableTabContainerViewController SplitableTabContainer
+		{
+			get { return splitableTabContainer ?? (splitableTabContainer = new SplitableTabContainerViewController(this)); }
+		}
+
 		/// <summary>
 		/// The window fills the screen.
 		/// </summary>

@@ -1,0 +1,50 @@
+// TabContainerViewController: one area of tabs of a window (the main one or an undocked one): the tab bar over the
+// embedded views opened in that window.
+using System.Linq;
+using AppKit;
+using Daldevel.MMTabBar;
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public class TabContainerViewController : NSViewController
+	{
+		private readonly UndockedContainerWindowController window;
+
+		private MMTabBarView tabBarView;
+
+		/// <summary>
+		/// The tab area of an undocked window, or of the main window when <paramref name="window"/> is null.
+		/// </summary>
+		public TabContainerViewController(UndockedContainerWindowController window)
+		{
+			this.window = window;
+		}
+
+		/// <summary>
+		/// The bar of the tabs, made as the options of the tabs say.
+		/// </summary>
+		public MMTabBarView TabBarView
+		{
+			get
+			{
+				if (tabBarView == null)
+				{
+					tabBarView = new MMTabBarView();
+					tabBarView.ButtonMaxWidth = OptionManager.Options.TabMaxWidth;
+					tabBarView.HasBoldSelection = OptionManager.Options.BoldSelectedTab;
+				}
+
+				return tabBarView;
+			}
+		}
+
+		/// <summary>
+		/// The embedded views whose tab is in this area.
+		/// </summary>
+		public IEmbeddedContainerView[] EmbeddedViews
+		{
+			get { return EmbeddedViewManager.Children.Where(c => c.UndockedWindow == window).ToArray(); }
+		}
+	}
+}
