@@ -15,11 +15,11 @@ namespace Daldevel.RemoteDesktopManager.Forms
 		private static MainForm instance;
 
 		private readonly ConnectionListViewController navigation;
-		private readonly NSViewController dashboard;
-		private readonly NSSplitView splitView;
-		private readonly NSTabView tabView;
-		private readonly NSTabViewItem dashboardTab;
-		protected readonly NSSearchField searchField;
+		private NSViewController dashboard;
+		private NSSplitView splitView;
+		private NSTabView tabView;
+		private NSTabViewItem dashboardTab;
+		protected NSSearchField searchField;
 		private bool firstLoadDone;
 
 		protected MainForm(NSWindow window)
@@ -28,6 +28,15 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			instance = this;
 
 			navigation = new ConnectionListViewController();
+		}
+
+		/// <summary>
+		/// Lays out the window: the search field, the navigation, and the tabs with the dashboard. The subclass calls it
+		/// once its menus exist, which the dashboard's action panel takes its items from.
+		/// </summary>
+		protected void CreateContent()
+		{
+			var window = Window;
 			dashboard = CreateDashboard(navigation);
 
 			searchField = new NSSearchField(new CGRect(0, 0, 200, 22));

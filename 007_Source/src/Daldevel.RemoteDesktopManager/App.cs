@@ -38,7 +38,7 @@ namespace Daldevel.RemoteDesktopManager
 
 		public static MainMenuManager MainMenuManager
 		{
-			get { return frmMain?.MainMenuManager; }
+			get { return (frmMain ?? MainForm.Instance as MainWindowController)?.MainMenuManager; }
 		}
 
 		public static ITreeList TreeViewRDM

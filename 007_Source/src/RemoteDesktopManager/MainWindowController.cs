@@ -38,6 +38,8 @@ namespace RemoteDesktopManager
 			}
 
 			NSApplication.SharedApplication.MainMenu = mainMenu;
+
+			CreateContent();
 		}
 
 		protected override NSViewController CreateDashboard(ConnectionListViewController navigation)

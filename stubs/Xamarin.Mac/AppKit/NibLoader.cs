@@ -190,7 +190,13 @@ namespace AppKit
 				if (ctor == null)
 					continue;
 				try {
-					return (NSObject) ctor.Invoke (tries [i]);
+					var made = (NSObject) ctor.Invoke (tries [i]);
+					// a split view of a nib holds its two panes
+					if (made is NSSplitView split && split.Subviews.Length == 0) {
+						split.AddSubview (new NSView ());
+						split.AddSubview (new NSView ());
+					}
+					return made;
 				} catch (TargetInvocationException e) {
 					last = e.InnerException;
 				}
