@@ -18,7 +18,8 @@ namespace Daldevel.RemoteDesktopManager
 		private static bool setControlStatesPending;
 
 		/// <summary>
-		/// Creates the main window: its menus, the navigation, the tabs and the dashboard.
+		/// Creates the main window (its menus, the navigation, the tabs and the dashboard) and opens the current data
+		/// source, whose entries the window shows once it has loaded.
 		/// </summary>
 		public static void Initialize()
 		{
@@ -26,6 +27,7 @@ namespace Daldevel.RemoteDesktopManager
 			{
 				frmMain = new MainWindowController();
 				MainFormCreated = true;
+				DataSourceManager.SelectDataSource();
 			}
 
 			UIServiceInitialized = true;
