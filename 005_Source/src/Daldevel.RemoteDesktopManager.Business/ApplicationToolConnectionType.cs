@@ -4,5 +4,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 {
 	public enum ApplicationToolConnectionType
 	{
+		// No application tool: the value an entry keeps (and serializes) on the Mac.
+		None,
 	}
 }

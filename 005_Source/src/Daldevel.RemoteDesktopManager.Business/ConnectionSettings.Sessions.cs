@@ -292,7 +292,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string Password { get; set; } = string.Empty;
 
-		public IEnumerable<PasswordListItem> PasswordList { get; set; }
+		public PasswordListItem[] PasswordList { get; set; }
 
 		public PasswordListSortPriority PasswordListSortPriority { get; set; }
 

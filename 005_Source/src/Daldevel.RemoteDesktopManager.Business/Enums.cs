@@ -611,6 +611,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 	public enum OfflineEngineType
 	{
+		// The engine the data source's offline cache uses by default (the value the options keep and serialize).
+		Default,
 	}
 
 	public enum OfflineMode
