@@ -14,24 +14,44 @@ namespace RemoteDesktopManager.Tests
 {
 	public class StartTests
 	{
+		// The user answers Yes to the question whether to quit.
+		static void AnswerYes(object sender, ModalEventArgs e)
+		{
+			var buttons = e.Alert?.Buttons ?? new NSButton[0];
+			var yes = Array.FindIndex(buttons, b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butYes);
+			e.Result = yes >= 0 ? 1000 + yes : e.Result;
+		}
+
 		[Fact]
 		public void ProgramStartsOnItsLocalDataSourceAndQuits()
 		{
 			var config = Path.Combine(Path.GetTempPath(), "rdm-start-" + Guid.NewGuid().ToString("N"));
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
 			MainForm shown = null;
+			var ready = false;
 			MainThreadQueue.BeginInvoke(() =>
 			{
 				shown = MainForm.Instance;
-				NSApplication.SharedApplication.Terminate(NSApplication.SharedApplication);
+				ready = ApplicationManager.AllPhasesInitialized;
+				ActionManager.ExitApplication();
 			});
 
-			typeof(global::RemoteDesktopManager.Client).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] });
+			NSApplication.ModalShown += AnswerYes;
+			try
+			{
+				typeof(global::RemoteDesktopManager.Client).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] });
+			}
+			finally
+			{
+				NSApplication.ModalShown -= AnswerYes;
+			}
 
-			Assert.NotNull(shown);
+			Assert.True(ready);
 			Assert.True(shown.Window.IsVisible);
 			Assert.Equal(DataSourceStore.DefaultDataSourceName, DataSourceManager.DataSource.Name);
 			Assert.True(File.Exists(Path.Combine(config, "RemoteDesktopManager", "DataSources.xml")));
+			// the options are saved when the program quits
+			Assert.True(File.Exists(FileManager.CurrentOptionFileName));
 		}
 	}
 }
