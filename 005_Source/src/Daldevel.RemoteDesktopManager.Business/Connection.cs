@@ -29,7 +29,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool AutoReconnection { get; set; }
 
-		public Connection[] Children { get; set; }
+		public Connection[] Children { get; set; } = new Connection[0];
 
 		public CitrixConnection Citrix { get; set; } = new CitrixConnection();
 

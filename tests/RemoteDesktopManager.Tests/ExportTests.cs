@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
+using Xunit;
+
+namespace RemoteDesktopManager.Tests
+{
+	public class ExportTests
+	{
+		[Fact]
+		public void HtmlExportListsTheEntries()
+		{
+			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new global::RemoteDesktopManager.Client(), null);
+			var entries = new List<Connection>
+			{
+				new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured, Host = "web01.example" },
+				new Connection { ID = Guid.NewGuid(), Name = "db01", ConnectionType = ConnectionType.SSHShell, Host = "db01.example" },
+			};
+
+			var html = HtmlExportManager.Export(entries, "Servers", new HtmlExportParameters());
+
+			Assert.Contains("Servers", html);
+			Assert.Contains("web01.example", html);
+			Assert.Contains("db01.example", html);
+		}
+	}
+}
