@@ -41,5 +41,31 @@ namespace RemoteDesktopManager.Tests
 			Assert.True(Open(id, file).DeleteConnection(found));
 			Assert.DoesNotContain(Open(id, file).GetConnections(), c => c.ID == entry.ID);
 		}
+
+		// The server and database that .ci/run starts and creates on loopback; the environment may name others.
+		[Fact]
+		public void MariaDBKeepsItsEntriesAcrossOpenings()
+		{
+			RegisterServices();
+			var id = Guid.NewGuid();
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "web02", ConnectionType = ConnectionType.RDPConfigured, Host = "web02.example" };
+			MariaDBConnectionDataSource Open()
+			{
+				var dataSource = new MariaDBConnectionDataSource { ID = id, Name = "Tests",
+					Host = Environment.GetEnvironmentVariable("RDM_MARIADB_HOST") ?? "127.0.0.1", Database = Environment.GetEnvironmentVariable("RDM_MARIADB_DATABASE") ?? "rdm_tests",
+					User = Environment.GetEnvironmentVariable("RDM_MARIADB_USER") ?? "rdm", Password = Environment.GetEnvironmentVariable("RDM_MARIADB_PASSWORD") ?? "rdm" };
+				Assert.True(dataSource.Initialize());
+				return dataSource;
+			}
+
+			Open().SaveConnection(entry);
+
+			var found = Open().GetConnections().Single(c => c.ID == entry.ID);
+			Assert.Equal("web02", found.Name);
+			Assert.Equal("web02.example", found.Host);
+
+			Assert.True(Open().DeleteConnection(found));
+			Assert.DoesNotContain(Open().GetConnections(), c => c.ID == entry.ID);
+		}
 	}
 }
