@@ -67,5 +67,28 @@ namespace RemoteDesktopManager.Tests
 			Assert.True(Open().DeleteConnection(found));
 			Assert.DoesNotContain(Open().GetConnections(), c => c.ID == entry.ID);
 		}
+
+		[Fact]
+		public void XmlFileKeepsItsEntriesAcrossOpenings()
+		{
+			RegisterServices();
+			var id = Guid.NewGuid();
+			var file = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N") + ".xml");
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "web03", ConnectionType = ConnectionType.RDPConfigured, Host = "web03.example" };
+			XmlConnectionDataSource Open()
+			{
+				var dataSource = new XmlConnectionDataSource { ID = id, Name = "Tests", FileName = file };
+				Assert.True(dataSource.Initialize());
+				return dataSource;
+			}
+
+			Open().SaveConnection(entry);
+
+			var found = Open().GetConnections().Single(c => c.ID == entry.ID);
+			Assert.Equal("web03.example", found.Host);
+
+			Assert.True(Open().DeleteConnection(found));
+			Assert.DoesNotContain(Open().GetConnections(), c => c.ID == entry.ID);
+		}
 	}
 }
