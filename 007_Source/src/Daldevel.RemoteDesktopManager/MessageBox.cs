@@ -129,7 +129,7 @@ namespace Daldevel.RemoteDesktopManager
 			return index == 0 ? DialogResult.Yes : index == 1 ? DialogResult.No : DialogResult.Cancel;
 		}
 
-		private static DialogResult[] GetResults(MessageBoxButtons buttons)
+		internal static DialogResult[] GetResults(MessageBoxButtons buttons)
 		{
 			switch (buttons)
 			{
@@ -148,7 +148,7 @@ namespace Daldevel.RemoteDesktopManager
 			}
 		}
 
-		private static string GetText(DialogResult result)
+		internal static string GetText(DialogResult result)
 		{
 			switch (result)
 			{

@@ -16,11 +16,11 @@ namespace Daldevel.RemoteDesktopManager.Services
         /// </summary>
         public void ShowNsSheet(string message, MessageBoxButtons buttons, Action<DialogResult> result, NSWindow window = null)
         {
-            var answers = GetSheetAnswers(buttons);
+            var answers = Daldevel.RemoteDesktopManager.MessageBox.GetResults(buttons);
             var texts = new List<string>();
             foreach (var answer in answers)
             {
-                texts.Add(GetAnswerText(answer));
+                texts.Add(Daldevel.RemoteDesktopManager.MessageBox.GetText(answer));
             }
 
             var index = (int)DialogHelper.RunNSAlert(NSAlertStyle.Informational, message, null, window, texts.ToArray());
@@ -63,46 +63,6 @@ namespace Daldevel.RemoteDesktopManager.Services
 
             texts.Add(text);
             answers.Add(answer);
-        }
-
-        private static DialogResult[] GetSheetAnswers(MessageBoxButtons buttons)
-        {
-            switch (buttons)
-            {
-                case MessageBoxButtons.OKCancel:
-                    return new[] { DialogResult.OK, DialogResult.Cancel };
-                case MessageBoxButtons.AbortRetryIgnore:
-                    return new[] { DialogResult.Abort, DialogResult.Retry, DialogResult.Ignore };
-                case MessageBoxButtons.YesNoCancel:
-                    return new[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel };
-                case MessageBoxButtons.YesNo:
-                    return new[] { DialogResult.Yes, DialogResult.No };
-                case MessageBoxButtons.RetryCancel:
-                    return new[] { DialogResult.Retry, DialogResult.Cancel };
-                default:
-                    return new[] { DialogResult.OK };
-            }
-        }
-
-        private static string GetAnswerText(DialogResult answer)
-        {
-            switch (answer)
-            {
-                case DialogResult.Cancel:
-                    return UIResources.butCancel;
-                case DialogResult.Yes:
-                    return UIResources.butYes;
-                case DialogResult.No:
-                    return UIResources.butNo;
-                case DialogResult.Abort:
-                    return "Abort";
-                case DialogResult.Retry:
-                    return "Retry";
-                case DialogResult.Ignore:
-                    return UIResources.butIgnore;
-                default:
-                    return UIResources.butOk;
-            }
         }
     }
 }
