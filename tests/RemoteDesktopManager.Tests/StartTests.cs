@@ -33,6 +33,7 @@ namespace RemoteDesktopManager.Tests
 			{
 				shown = MainForm.Instance;
 				ready = ApplicationManager.AllPhasesInitialized;
+				OptionManager.Options.PortGeneratorFrom = 4242;
 				ActionManager.ExitApplication();
 			});
 
@@ -50,8 +51,10 @@ namespace RemoteDesktopManager.Tests
 			Assert.True(shown.Window.IsVisible);
 			Assert.Equal(DataSourceStore.DefaultDataSourceName, DataSourceManager.DataSource.Name);
 			Assert.True(File.Exists(Path.Combine(config, "RemoteDesktopManager", "DataSources.xml")));
-			// the options are saved when the program quits
-			Assert.True(File.Exists(FileManager.CurrentOptionFileName));
+			// the options saved when the program quits are there when it loads them at its next start
+			OptionManager.Options.PortGeneratorFrom = 0;
+			OptionManager.LoadOptions();
+			Assert.Equal(4242, OptionManager.Options.PortGeneratorFrom);
 		}
 	}
 }
