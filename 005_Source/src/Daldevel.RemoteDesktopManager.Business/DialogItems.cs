@@ -175,6 +175,14 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string Host { get; set; }
 
 		public int ServerVersion { get; set; }
+
+		/// <summary>The account the requests to the server authenticate with.</summary>
+		public string UserName { get; set; }
+
+		public string Password { get; set; }
+
+		/// <summary>The cookies of the login session (a login with a one-time password); null when each request sends the account.</summary>
+		public System.Net.CookieContainer Cookies { get; set; }
 	}
 
 	/// <summary>A session of a ScreenConnect server.</summary>
@@ -185,6 +193,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public string Name { get; set; }
 
 		public string GuestMachineName { get; set; }
+
+		/// <summary>The name of the session (the name the server lists it under).</summary>
+		public string SessionName
+		{
+			get { return Name; }
+			set { Name = value; }
+		}
 
 		public override string ToString()
 		{

@@ -1,11 +1,12 @@
-// IRecordingViewController: a session view whose screen can be recorded: the recorder asks it for a picture of the
-// session at the recording's size, once per frame.
-using Daldevel.RemoteDesktopManager.Managers;
+// IRecordingViewController: a session view whose screen can be recorded (see Daldevel.RemoteDesktopManager.IRecordingViewController,
+// what the recorder reads), which is also handed the result of its connection by the recorder's side.
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 
 namespace Client
 {
-	public interface IRecordingViewController : IEmbeddedView
+	public interface IRecordingViewController : Daldevel.RemoteDesktopManager.IRecordingViewController
 	{
-		Daldevel.RemoteDesktopManager.ThumbnailInfo GetThumbnailInfo(int recorderWidth, int recorderHeight);
+		/// <summary>Sets the result of the connection the view shows (read through IEmbeddedView.ConnectionResult).</summary>
+		new EmbeddedConnectionResult ConnectionResult { set; }
 	}
 }

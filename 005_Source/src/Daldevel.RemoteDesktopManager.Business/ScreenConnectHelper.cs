@@ -3,9 +3,9 @@
 using System;
 using System.Diagnostics;
 
-namespace Daldevel.RemoteDesktopManager.Business.Connectors
+namespace Daldevel.RemoteDesktopManager.Business
 {
-	public static class ScreenConnectHelper
+	public static partial class ScreenConnectHelper
 	{
 		/// <summary>
 		/// Asks which session to join (the entry's session name as the default, or as the filter to complete);
