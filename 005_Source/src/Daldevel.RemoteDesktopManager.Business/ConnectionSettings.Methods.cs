@@ -79,11 +79,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 	public partial class ConnectionEvents
 	{
-		public ConnectionEventInfo AfterConnectionEvent { get; set; }
+		public ConnectionEventInfo AfterConnectionEvent { get; set; } = new ConnectionEventInfo();
 
-		public ConnectionEventInfo AfterDisconnectionEvent { get; set; }
+		public ConnectionEventInfo AfterDisconnectionEvent { get; set; } = new ConnectionEventInfo();
 
-		public ConnectionEventInfo BeforeConnectionEvent { get; set; }
+		public ConnectionEventInfo BeforeConnectionEvent { get; set; } = new ConnectionEventInfo();
 
 		public int BeforeConnectionWOLPortScanTimeout { get; set; } = 1000;
 

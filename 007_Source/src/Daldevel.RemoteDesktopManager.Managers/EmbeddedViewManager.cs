@@ -206,6 +206,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				Containers_.Add(container);
 			}
 
+			// The tab holds the view controller's view: it is loaded (LoadView) before the view sets up and connects.
+			var viewController = view as NSViewController;
+			if (viewController != null)
+			{
+				var loadedView = viewController.View;
+			}
+
 			if (!view.Setup(connection, openConnectionMode) || !view.Connect())
 			{
 				Remove(container);

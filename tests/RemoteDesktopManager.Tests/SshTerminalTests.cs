@@ -1,0 +1,113 @@
+using System;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using AppKit;
+using Daldevel.Protocols;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+using Daldevel.RemoteDesktopManager.Managers;
+using Foundation;
+using Xunit;
+
+namespace RemoteDesktopManager.Tests
+{
+	// An SSH shell entry opened as the program opens it, on the sshd that .ci/run starts on loopback.
+	public class SshTerminalTests
+	{
+		static string Setting(string name, string value) => Environment.GetEnvironmentVariable("RDM_TEST_SSH_" + name) ?? value;
+
+		static Connection Entry(string password) => new Connection
+		{
+			ID = Guid.NewGuid(),
+			Name = "ssh01",
+			ConnectionType = ConnectionType.SSHShell,
+			Terminal = new TerminalConnection
+			{
+				Host = Setting("HOST", "127.0.0.1"),
+				HostPort = int.Parse(Setting("PORT", "2322")),
+				Username = Setting("USER", "rdmtest"),
+				Password = password,
+				AlwaysAcceptFingerprint = true,
+			},
+		};
+
+		// Runs the program's main-thread queue here while `user` acts from another thread, as a user would.
+		static void RunAsUser(Action user)
+		{
+			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new global::RemoteDesktopManager.Client(), null);
+			ExceptionDispatchInfo error = null;
+			var thread = new Thread(() =>
+			{
+				try { user(); }
+				catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
+				finally { MainThreadQueue.Stop(); }
+			});
+			MainThreadQueue.BeginInvoke(thread.Start);
+			MainThreadQueue.Run();
+			thread.Join();
+			error?.Throw();
+		}
+
+		// Opens the entry (double-click: the embedded SSH terminal in a tab) and gives its terminal.
+		static IDaldevelTerminal Open(Connection entry, out EmbeddedConnectionResult result)
+		{
+			EmbeddedConnectionResult opened = null;
+			MainThreadQueue.Invoke(() => opened = (EmbeddedConnectionResult)ConnectionManager.OpenConnection(entry, new OpenConnectionParameter(OpenConnectionMode.Embedded)));
+			result = opened;
+			return ((IDaldevelTerminalViewController)EmbeddedViewManager.GetEmbeddedView(opened)).Terminal;
+		}
+
+		static bool WaitFor(Func<bool> condition)
+		{
+			for (var end = DateTime.UtcNow.AddSeconds(30); !condition(); Thread.Sleep(100))
+			{
+				if (DateTime.UtcNow > end)
+					return false;
+			}
+			return true;
+		}
+
+		[Fact]
+		public void SshShellEntryShowsTheOutputOfACommand()
+		{
+			RunAsUser(() =>
+			{
+				var terminal = Open(Entry(Setting("PASSWORD", "rdm-Test-42")), out var result);
+				Assert.True(WaitFor(() => terminal.IsConnected), terminal.TerminalControl.Text);
+
+				terminal.TerminalControl.SendText("echo rdm-$((6*7))\r");
+
+				Assert.True(WaitFor(() => terminal.TerminalControl.Text.Contains("rdm-42")), terminal.TerminalControl.Text);
+
+				var disconnected = new ManualResetEventSlim();
+				((BaseTerminal)terminal).Disconnected += (sender, e) => disconnected.Set();
+				MainThreadQueue.Invoke(() => EmbeddedViewManager.Close(result.EmbeddedContainer));
+				Assert.True(disconnected.Wait(TimeSpan.FromSeconds(30)));
+			});
+		}
+
+		[Fact]
+		public void WrongPasswordIsRefused()
+		{
+			string shown = null;
+			EventHandler<ModalEventArgs> handler = (sender, e) => shown = e.Alert?.InformativeText;
+			NSApplication.ModalShown += handler;
+			try
+			{
+				RunAsUser(() =>
+				{
+					var terminal = Open(Entry("not-the-password"), out _);
+					Assert.True(WaitFor(() => shown != null));
+					Assert.False(terminal.IsConnected);
+				});
+			}
+			finally
+			{
+				NSApplication.ModalShown -= handler;
+			}
+			Assert.Contains(CompletionCode.AuthenticationFailed.ToString(), shown);
+		}
+	}
+}
