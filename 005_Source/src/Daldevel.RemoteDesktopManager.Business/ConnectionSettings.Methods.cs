@@ -89,6 +89,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public int BeforeConnectionWOLRetryCount { get; set; }
 
+		// An entry that sets no event has the one that does nothing.
+		private static ConnectionEventInfo NoEvent => new ConnectionEventInfo { EventType = ConnectionEventType.None };
+
 		public ConnectionEvents Clone()
 		{
 			return SettingsCopy.Of(this);
@@ -96,17 +99,17 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public ConnectionEventInfo GetAfterConnectEvent()
 		{
-			return this.AfterConnectionEvent;
+			return this.AfterConnectionEvent ?? NoEvent;
 		}
 
 		public ConnectionEventInfo GetAfterDisconnectEvent()
 		{
-			return this.AfterDisconnectionEvent;
+			return this.AfterDisconnectionEvent ?? NoEvent;
 		}
 
 		public ConnectionEventInfo GetBeforeConnectEvent(bool late)
 		{
-			return this.BeforeConnectionEvent;
+			return this.BeforeConnectionEvent ?? NoEvent;
 		}
 	}
 
