@@ -289,14 +289,81 @@ namespace Daldevel.RemoteDesktopManager.Managers
             return connection.HostPort > 0 ? connection.HostPort : GetDefaultPort(connection);
         }
 
+        /// <summary>The user name the entry logs in with: the one of its type's settings, else the entry's.</summary>
         public static string GetHostUserName(Connection connection, bool applyCredentials)
         {
-            return connection == null ? null : connection.HostUserName;
+            if (connection == null)
+            {
+                return null;
+            }
+
+            string userName;
+            switch (connection.ConnectionType)
+            {
+                case ConnectionType.RDPConfigured:
+                case ConnectionType.RDPConfigured2012:
+                    userName = connection.RDP.UserName;
+                    break;
+                case ConnectionType.SSHShell:
+                case ConnectionType.SSHTunnel:
+                case ConnectionType.SSHPortForward:
+                case ConnectionType.Telnet:
+                case ConnectionType.TelnetConfigured:
+                case ConnectionType.Terminal:
+                    userName = connection.Terminal.Username;
+                    break;
+                case ConnectionType.FTP:
+                    userName = connection.Ftp.UserName;
+                    break;
+                case ConnectionType.Credential:
+                    userName = connection.Credentials.UserName;
+                    break;
+                default:
+                    userName = null;
+                    break;
+            }
+
+            return string.IsNullOrEmpty(userName) ? connection.HostUserName : userName;
         }
 
+        /// <summary>The password the entry logs in with: the one of its type's settings, else the entry's.</summary>
         public static string GetHostPassword(Connection connection, bool applyCredentials)
         {
-            return connection == null ? null : connection.HostPassword;
+            if (connection == null)
+            {
+                return null;
+            }
+
+            string password;
+            switch (connection.ConnectionType)
+            {
+                case ConnectionType.RDPConfigured:
+                case ConnectionType.RDPConfigured2012:
+                    password = connection.RDP.Password;
+                    break;
+                case ConnectionType.SSHShell:
+                case ConnectionType.SSHTunnel:
+                case ConnectionType.SSHPortForward:
+                case ConnectionType.Telnet:
+                case ConnectionType.TelnetConfigured:
+                case ConnectionType.Terminal:
+                    password = connection.Terminal.Password;
+                    break;
+                case ConnectionType.VNC:
+                    password = connection.VNC.Password;
+                    break;
+                case ConnectionType.FTP:
+                    password = connection.Ftp.Password;
+                    break;
+                case ConnectionType.Credential:
+                    password = connection.Credentials.Password;
+                    break;
+                default:
+                    password = null;
+                    break;
+            }
+
+            return string.IsNullOrEmpty(password) ? connection.HostPassword : password;
         }
 
         public static string GetHostDomain(Connection connection, bool applyCredentials)
