@@ -748,7 +748,10 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         public void RefreshDataSources()
         {
-            this.FrmMain.RefreshDataSources();
+            if (this.HasMainForm == true)
+            {
+                this.FrmMain.RefreshDataSources();
+            }
         }
 
         public void RefreshNavigationToolbar()

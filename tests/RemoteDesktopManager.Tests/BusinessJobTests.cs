@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Managers;
+using Xunit;
+
+namespace RemoteDesktopManager.Tests
+{
+	public class BusinessJobTests
+	{
+		// The services as the program registers them at its start, its files in a folder of the test's own.
+		static void RegisterServices()
+		{
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "rdm-jobs-" + Guid.NewGuid().ToString("N")));
+			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new global::RemoteDesktopManager.Client(), null);
+		}
+
+		static Connection Entry(string name)
+		{
+			return new Connection { ID = Guid.NewGuid(), Name = name, ConnectionType = ConnectionType.RDPConfigured, Host = name + ".example" };
+		}
+
+		[Fact]
+		public void BackupRestoredIntoNewDataSourceHoldsTheSameEntries()
+		{
+			RegisterServices();
+			var source = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Servers", Database = Path.Combine(FileManager.DataSourceDefaultDirectory, "servers.db"), BackupConnectionType = BackupConnectionType.FileExport };
+			Assert.True(source.Initialize());
+			source.SaveConnection(Entry("web01"));
+			source.SaveConnection(Entry("db01"));
+			OptionManager.Options.DataSourceList.Add(source);
+			DataSourceManager.DataSource = source;
+
+			var entries = source.GetConnections();
+			BackupManager.BackupForce(source, entries, entries.Length);
+			var historyId = BackupManager.Current.GetHistory(source).Single();
+
+			Assert.True(BackupManager.RestoreToNewDatasource(source.Name, historyId, "Restored"));
+			var restored = DataSourceManager.DataSource;
+			Assert.NotEqual(source.ID, restored.ID);
+			Assert.Equal(new[] { "db01.example", "web01.example" }, restored.GetConnections().Select(c => c.Host).OrderBy(h => h));
+		}
+	}
+}
