@@ -44,5 +44,25 @@ namespace RemoteDesktopManager.Tests
 			Assert.NotEqual(source.ID, restored.ID);
 			Assert.Equal(new[] { "db01.example", "web01.example" }, restored.GetConnections().Select(c => c.Host).OrderBy(h => h));
 		}
+
+		[Fact]
+		public void EntryMadeFromTemplateTakesItsSettings()
+		{
+			RegisterServices();
+			DataSourceManager.DataSource = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Templates", Database = Path.Combine(FileManager.DataSourceDefaultDirectory, "templates.db") };
+			DataSourceManager.SelectDataSource();
+			var template = Entry("template01");
+			template.HostUserName = "admin";
+			Kernel.TemplateService.AddLocalTemplate(template);
+
+			var entry = ConnectionManager.CreateNewConnection("Servers", template.ID.ToString(), ConnectionType.RDPConfigured);
+
+			Assert.NotEqual(template.ID, entry.ID);
+			Assert.False(entry.IsTemplate);
+			Assert.Equal(ConnectionType.RDPConfigured, entry.ConnectionType);
+			Assert.Equal("template01.example", entry.Host);
+			Assert.Equal("admin", entry.HostUserName);
+			Assert.Equal("Servers", entry.Group);
+		}
 	}
 }
