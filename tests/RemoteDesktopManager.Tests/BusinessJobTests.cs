@@ -10,8 +10,14 @@ using Xunit;
 
 namespace RemoteDesktopManager.Tests
 {
-	public class BusinessJobTests
+	public class BusinessJobTests : IDisposable
 	{
+		// The data source a test opened is not the one the program's start finds.
+		public void Dispose()
+		{
+			DataSourceManager.DataSource = null;
+		}
+
 		// The services as the program registers them at its start, its files in a folder of the test's own.
 		static void RegisterServices()
 		{
@@ -63,6 +69,21 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("template01.example", entry.Host);
 			Assert.Equal("admin", entry.HostUserName);
 			Assert.Equal("Servers", entry.Group);
+		}
+
+		[Fact]
+		public void RdmFileImportAddsTheExportedEntries()
+		{
+			RegisterServices();
+			var file = Path.Combine(FileManager.LocalApplicationDirectory, "servers.rdm");
+			ImportExportManager.ExportToRDMFile(file, new[] { Entry("web04"), Entry("db04") }, false, false, true, null, false);
+			DataSourceManager.DataSource = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Imported", Database = Path.Combine(FileManager.DataSourceDefaultDirectory, "imported.db") };
+			DataSourceManager.SelectDataSource();
+
+			var result = ImportExportManager.ImportFromRDMFile(file, null);
+
+			Assert.Equal(2, result.Added.Length);
+			Assert.Equal(new[] { "db04.example", "web04.example" }, DataSourceManager.DataSource.GetConnections().Select(c => c.Host).OrderBy(h => h));
 		}
 	}
 }

@@ -46,7 +46,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public virtual string Description => Name;
 
-		public string RepositoryID { get; set; }
+		public string RepositoryID { get; set; } = string.Empty;
 
 		public string AdvancedParameters { get; set; }
 

@@ -198,7 +198,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 		public void ClearPasswordHistory()
 		{
 			if (this.MetaInformation != null)
-				this.MetaInformation.PasswordHistory = null;
+				this.MetaInformation.PasswordHistory = new PasswordHistory[0];
 		}
 
 		public void SetUserName(string userName)

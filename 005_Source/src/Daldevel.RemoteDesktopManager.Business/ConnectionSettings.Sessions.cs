@@ -130,7 +130,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string OS { get; set; } = string.Empty;
 
-		public PasswordHistory[] PasswordHistory { get; set; }
+		public PasswordHistory[] PasswordHistory { get; set; } = new PasswordHistory[0];
 
 		public string SerialNumber { get; set; } = string.Empty;
 

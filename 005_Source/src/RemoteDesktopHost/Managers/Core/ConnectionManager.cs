@@ -462,6 +462,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             ApplyPolicies(connection, original, connectionDataSource);
 
+            ManageConnectionChanged(connection, original, connectionDataSource);
+
             var result = SaveEmbeddedData(connection, connection.EmbeddedDataInfo, connectionDataSource);
 
             OpenedConnectionManager.UpdateConnectionInfo(connection);
