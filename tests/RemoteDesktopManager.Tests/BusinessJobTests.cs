@@ -6,6 +6,7 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Services;
 using Xunit;
 
 namespace RemoteDesktopManager.Tests
@@ -84,6 +85,30 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Equal(2, result.Added.Length);
 			Assert.Equal(new[] { "db04.example", "web04.example" }, DataSourceManager.DataSource.GetConnections().Select(c => c.Host).OrderBy(h => h));
+		}
+
+		[Fact]
+		public void LockedApplicationOpensWithTheRightPasswordOnly()
+		{
+			RegisterServices();
+			OptionManager.LoadOptions();
+			var lockService = (LockService)Kernel.LockService;
+			lockService.SaveApplicationLogon("S3cret!");
+			try
+			{
+				lockService.Lock(false);
+
+				Assert.False(lockService.EnsureApplicationUnlocked("wrong"));
+				Assert.True(lockService.IsLocked);
+				Assert.True(lockService.EnsureApplicationUnlocked("S3cret!"));
+				Assert.False(lockService.IsLocked);
+			}
+			finally
+			{
+				// the next start of the program is not locked
+				lockService.ClearApplicationLogon();
+				lockService.EnsureLockedIfNeeded();
+			}
 		}
 	}
 }

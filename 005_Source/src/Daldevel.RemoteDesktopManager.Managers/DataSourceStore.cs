@@ -76,6 +76,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return document.Root.Elements().Select(Read).Where(d => d != null).ToArray();
 		}
 
+		/// <summary>Writes the data sources, each stamped as saved by this version of the program.</summary>
 		public static void Save(IEnumerable<BaseConnectionDataSource> dataSources)
 		{
 			var root = new XElement("DataSources");
@@ -83,6 +84,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			{
 				try
 				{
+					dataSource.VersionStamp = ApplicationManager.Version;
 					root.Add(Write(dataSource));
 				}
 				catch (InvalidOperationException e)
