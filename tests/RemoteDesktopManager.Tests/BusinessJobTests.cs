@@ -1,0 +1,114 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Services;
+using Xunit;
+
+namespace RemoteDesktopManager.Tests
+{
+	public class BusinessJobTests : IDisposable
+	{
+		// The data source a test opened is not the one the program's start finds.
+		public void Dispose()
+		{
+			DataSourceManager.DataSource = null;
+		}
+
+		// The services as the program registers them at its start, its files in a folder of the test's own.
+		static void RegisterServices()
+		{
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "rdm-jobs-" + Guid.NewGuid().ToString("N")));
+			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new global::RemoteDesktopManager.Client(), null);
+		}
+
+		static Connection Entry(string name)
+		{
+			return new Connection { ID = Guid.NewGuid(), Name = name, ConnectionType = ConnectionType.RDPConfigured, Host = name + ".example" };
+		}
+
+		[Fact]
+		public void BackupRestoredIntoNewDataSourceHoldsTheSameEntries()
+		{
+			RegisterServices();
+			var source = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Servers", Database = Path.Combine(FileManager.DataSourceDefaultDirectory, "servers.db"), BackupConnectionType = BackupConnectionType.FileExport };
+			Assert.True(source.Initialize());
+			source.SaveConnection(Entry("web01"));
+			source.SaveConnection(Entry("db01"));
+			OptionManager.Options.DataSourceList.Add(source);
+			DataSourceManager.DataSource = source;
+
+			var entries = source.GetConnections();
+			BackupManager.BackupForce(source, entries, entries.Length);
+			var historyId = BackupManager.Current.GetHistory(source).Single();
+
+			Assert.True(BackupManager.RestoreToNewDatasource(source.Name, historyId, "Restored"));
+			var restored = DataSourceManager.DataSource;
+			Assert.NotEqual(source.ID, restored.ID);
+			Assert.Equal(new[] { "db01.example", "web01.example" }, restored.GetConnections().Select(c => c.Host).OrderBy(h => h));
+		}
+
+		[Fact]
+		public void EntryMadeFromTemplateTakesItsSettings()
+		{
+			RegisterServices();
+			DataSourceManager.DataSource = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Templates", Database = Path.Combine(FileManager.DataSourceDefaultDirectory, "templates.db") };
+			DataSourceManager.SelectDataSource();
+			var template = Entry("template01");
+			template.HostUserName = "admin";
+			Kernel.TemplateService.AddLocalTemplate(template);
+
+			var entry = ConnectionManager.CreateNewConnection("Servers", template.ID.ToString(), ConnectionType.RDPConfigured);
+
+			Assert.NotEqual(template.ID, entry.ID);
+			Assert.False(entry.IsTemplate);
+			Assert.Equal(ConnectionType.RDPConfigured, entry.ConnectionType);
+			Assert.Equal("template01.example", entry.Host);
+			Assert.Equal("admin", entry.HostUserName);
+			Assert.Equal("Servers", entry.Group);
+		}
+
+		[Fact]
+		public void RdmFileImportAddsTheExportedEntries()
+		{
+			RegisterServices();
+			var file = Path.Combine(FileManager.LocalApplicationDirectory, "servers.rdm");
+			ImportExportManager.ExportToRDMFile(file, new[] { Entry("web04"), Entry("db04") }, false, false, true, null, false);
+			DataSourceManager.DataSource = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Imported", Database = Path.Combine(FileManager.DataSourceDefaultDirectory, "imported.db") };
+			DataSourceManager.SelectDataSource();
+
+			var result = ImportExportManager.ImportFromRDMFile(file, null);
+
+			Assert.Equal(2, result.Added.Length);
+			Assert.Equal(new[] { "db04.example", "web04.example" }, DataSourceManager.DataSource.GetConnections().Select(c => c.Host).OrderBy(h => h));
+		}
+
+		[Fact]
+		public void LockedApplicationOpensWithTheRightPasswordOnly()
+		{
+			RegisterServices();
+			OptionManager.LoadOptions();
+			var lockService = (LockService)Kernel.LockService;
+			lockService.SaveApplicationLogon("S3cret!");
+			try
+			{
+				lockService.Lock(false);
+
+				Assert.False(lockService.EnsureApplicationUnlocked("wrong"));
+				Assert.True(lockService.IsLocked);
+				Assert.True(lockService.EnsureApplicationUnlocked("S3cret!"));
+				Assert.False(lockService.IsLocked);
+			}
+			finally
+			{
+				// the next start of the program is not locked
+				lockService.ClearApplicationLogon();
+				lockService.EnsureLockedIfNeeded();
+			}
+		}
+	}
+}
