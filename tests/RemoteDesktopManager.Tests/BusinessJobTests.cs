@@ -13,10 +13,12 @@ namespace RemoteDesktopManager.Tests
 {
 	public class BusinessJobTests : IDisposable
 	{
-		// The data source a test opened is not the one the program's start finds.
+		// The data source a test opens is not left to the other tests: the one current before it comes back.
+		readonly BaseConnectionDataSource previous = DataSourceManager.DataSource;
+
 		public void Dispose()
 		{
-			DataSourceManager.DataSource = null;
+			DataSourceManager.DataSource = previous;
 		}
 
 		// The services as the program registers them at its start, its files in a folder of the test's own.
