@@ -89,12 +89,12 @@ namespace Daldevel.RemoteDesktopManager
             if (_isFormatted)
             {
                 textView.RichText = true;
-                textView.Bind("AttributedString", this, "attributedText", null);
+                textView.Bind("attributedString", this, "attributedText", null);
             }
             else
             {
                 textView.RichText = false;
-                textView.Bind("StringValue", this, "simpleText", null);
+                textView.Bind("value", this, "simpleText", null);
             }
 
             textView.Bind("Editable", this, "isEditable", null);

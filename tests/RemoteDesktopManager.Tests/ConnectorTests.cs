@@ -1,0 +1,74 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Text;
+using System.Threading;
+using AppKit;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+using Daldevel.RemoteDesktopManager.Managers;
+using Foundation;
+using Xunit;
+
+namespace RemoteDesktopManager.Tests
+{
+	// Entries of other connector families opened as the program opens an entry (ConnectionManager.OpenConnection).
+	public class ConnectorTests
+	{
+		// Runs the program's main-thread queue here while `user` acts from another thread, as a user would.
+		static void RunAsUser(Action user)
+		{
+			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new global::RemoteDesktopManager.Client(), null);
+			ExceptionDispatchInfo error = null;
+			var thread = new Thread(() =>
+			{
+				try { user(); }
+				catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
+				finally { MainThreadQueue.Stop(); }
+			});
+			MainThreadQueue.BeginInvoke(thread.Start);
+			MainThreadQueue.Run();
+			thread.Join();
+			error?.Throw();
+		}
+
+		static NSView Find(NSView view, Func<NSView, bool> match)
+		{
+			if (match(view))
+				return view;
+			return (view.Subviews ?? new NSView[0]).Concat(view is NSScrollView scroll && scroll.DocumentView != null ? new[] { scroll.DocumentView } : new NSView[0])
+				.Select(v => Find(v, match)).FirstOrDefault(v => v != null);
+		}
+
+		// A text document whose text is embedded in the entry opens in a tab: its view shows the text.
+		[Fact]
+		public void TextDocumentEntryShowsItsTextInATab()
+		{
+			RunAsUser(() =>
+			{
+				const string text = "line one\nline two: ünïcode";
+				var entry = new Connection
+				{
+					ID = Guid.NewGuid(),
+					Name = "notes",
+					ConnectionType = ConnectionType.Document,
+					Document = new DocumentConnection { DocumentType = DocumentConnectionType.TextPlain, Data = Encoding.UTF8.GetBytes(text) },
+				};
+
+				string shown = null;
+				MainThreadQueue.Invoke(() =>
+				{
+					var result = (EmbeddedConnectionResult)ConnectionManager.OpenConnection(entry, new OpenConnectionParameter(OpenConnectionMode.Embedded));
+					var controller = Assert.IsType<EmbeddedTextViewController>(EmbeddedViewManager.GetEmbeddedView(result));
+					var textView = (NSTextView)Find(controller.View, v => v is NSTextView);
+					shown = textView.Value;
+					EmbeddedViewManager.Close(result.EmbeddedContainer);
+				});
+
+				Assert.Equal(text, shown);
+			});
+		}
+	}
+}
