@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
@@ -69,6 +71,49 @@ namespace RemoteDesktopManager.Tests
 
 				Assert.Equal(text, shown);
 			});
+		}
+
+		// An SSH entry opened outside the program (Putty type, SSH shell mode, in a new window) hands osascript (here a
+		// script first on PATH) the AppleScript its connector builds, which runs ssh on the entry's user, host and port.
+		[Fact]
+		public void ExternalSshEntryRunsSshThroughOsascript()
+		{
+			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new global::RemoteDesktopManager.Client(), null);
+			var dir = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			var output = Path.Combine(dir, "script");
+			var program = Path.Combine(dir, "osascript");
+			File.WriteAllText(program, "#!/bin/sh\nprintf '%s\\n' \"$@\" > \"" + output + ".part\" && mv \"" + output + ".part\" \"" + output + "\"\n");
+			Process.Start(new ProcessStartInfo("chmod", "+x \"" + program + "\"") { UseShellExecute = false }).WaitForExit();
+			var path = Environment.GetEnvironmentVariable("PATH");
+			Environment.SetEnvironmentVariable("PATH", dir + Path.PathSeparator + path);
+			try
+			{
+				var entry = new Connection
+				{
+					ID = Guid.NewGuid(),
+					Name = "ssh02",
+					ConnectionType = ConnectionType.Putty,
+					SubMode = 2,
+					Putty = new PuttyConnection { Host = "server.example", Port = 2222, LoginName = "admin", SshAgentForwardingMac = true },
+				};
+
+				var result = ConnectionManager.OpenConnection(entry, new OpenConnectionParameter(OpenConnectionMode.NewWindow));
+
+				Assert.NotNull(result);
+				for (var i = 0; i < 100 && !File.Exists(output); i++)
+				{
+					Thread.Sleep(100);
+				}
+				var script = File.ReadAllText(output);
+				// one argument a line (the AppleScript split into words), the last one the shell command that runs ssh
+				Assert.EndsWith("do\nshell\nscript\nssh \"admin@server.example -p 2222  -A ; exit; \"\n", script);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("PATH", path);
+				Directory.Delete(dir, true);
+			}
 		}
 	}
 }
