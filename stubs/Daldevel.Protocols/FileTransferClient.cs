@@ -1,6 +1,6 @@
 // Stands in for Daldevel.Protocols' file transfer client: the part shared by the FTP, SFTP, SCP and TFTP clients.
-// Connect is synchronous; downloads and uploads are queued and run one at a time on a worker thread, each known by
-// an id; Completed is raised when one ends and GetCompletedTransfers hands out the results since the last call.
+// Connect and List are synchronous; downloads and uploads are queued and run one at a time on a worker thread, each
+// known by an id; Completed is raised when one ends and GetCompletedTransfers hands out the results since the last call.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,6 +9,16 @@ using System.Threading;
 
 namespace Daldevel.Protocols
 {
+	// One file or folder of a remote folder's listing.
+	public sealed class FileTransferItem
+	{
+		public string Name { get; set; }
+		public string FullPath { get; set; }
+		public bool IsDirectory { get; set; }
+		public long Size { get; set; }
+		public DateTime Modified { get; set; }
+	}
+
 	public abstract class FileTransferClient : IDisposable
 	{
 		private sealed class Command : IDaldevelProtocolsResult
@@ -69,6 +79,14 @@ namespace Daldevel.Protocols
 		protected abstract void DownloadFile(string remotePath, string localPath, TransferMode mode, Action<ulong, ulong> progress, CancellationToken cancel);
 
 		protected abstract void UploadFile(string localPath, string remotePath, TransferMode mode, Action<ulong, ulong> progress, CancellationToken cancel);
+
+		// The items of a remote folder (empty: the session's current folder) and the folder's full path; null where the
+		// protocol cannot list. Throws on failure.
+		protected virtual FileTransferItem[] ListFolder(string remoteFolder, out string fullFolder)
+		{
+			fullFolder = remoteFolder;
+			return null;
+		}
 
 		// Whether the remote file exists; false where the protocol cannot tell.
 		protected virtual bool RemoteFileExists(string remotePath)
@@ -145,6 +163,28 @@ namespace Daldevel.Protocols
 			DisconnectionReason = CompletionCode.Success;
 			WriteLog(LogType.Info, LogLevel.Normal, "Disconnected from " + Host);
 			Disconnected?.Invoke(this, EventArgs.Empty);
+		}
+
+		// The folder last listed, as the server names it in full.
+		public string CurrentFolder { get; private set; }
+
+		// Lists a remote folder (empty: the session's current folder); null when it fails or the protocol cannot list.
+		public FileTransferItem[] List(string remoteFolder)
+		{
+			if (!IsConnected && Connect() != CompletionCode.Success)
+				return null;
+			try
+			{
+				var items = ListFolder(remoteFolder ?? string.Empty, out var fullFolder);
+				if (items != null)
+					CurrentFolder = fullFolder;
+				return items;
+			}
+			catch (Exception ex)
+			{
+				WriteLog(LogType.Error, LogLevel.Error, string.Format("List of {0} failed ({1}): {2}", remoteFolder, ToCompletionCode(ex), ex.Message));
+				return null;
+			}
 		}
 
 		// Downloads a remote file into the local folder; returns the transfer's id.

@@ -1,6 +1,7 @@
 // Stands in for Daldevel.Protocols' SSH file transfer clients: SftpClient and ScpClient, handing on to SSH.NET.
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Renci.SshNet;
 
@@ -85,6 +86,17 @@ namespace Daldevel.Protocols
 		protected override bool RemoteFileExists(string remotePath)
 		{
 			return m_client.Exists(remotePath);
+		}
+
+		protected override FileTransferItem[] ListFolder(string remoteFolder, out string fullFolder)
+		{
+			// Get gives the canonical path (a "..", a relative path or the empty one for the current folder resolved).
+			fullFolder = m_client.Get(string.IsNullOrEmpty(remoteFolder) ? m_client.WorkingDirectory : remoteFolder).FullName;
+			return m_client.ListDirectory(fullFolder)
+				.Where(f => f.Name != ".")
+				.Select(f => new FileTransferItem { Name = f.Name, FullPath = f.FullName, IsDirectory = f.IsDirectory, Size = f.Length, Modified = f.LastWriteTime })
+				.OrderBy(f => f.Name != "..").ThenBy(f => !f.IsDirectory).ThenBy(f => f.Name, StringComparer.Ordinal)
+				.ToArray();
 		}
 
 		protected override void DownloadFile(string remotePath, string localPath, TransferMode mode, Action<ulong, ulong> progress, CancellationToken cancel)

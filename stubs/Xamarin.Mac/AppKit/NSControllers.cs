@@ -63,7 +63,7 @@ namespace AppKit
 	{
 		readonly List<NSObject> content = new List<NSObject> ();
 		List<NSObject> arranged = new List<NSObject> ();
-		readonly SortedSet<nuint> selection = new SortedSet<nuint> ();
+		readonly SortedSet<nuint> selection = new SortedSet<nuint> (NSIndexSet.Order);
 		NSSortDescriptor [] sortDescriptors = new NSSortDescriptor [0];
 		NSPredicate filter;
 
@@ -153,7 +153,7 @@ namespace AppKit
 
 		void Select (IEnumerable<nuint> indexes)
 		{
-			var set = new SortedSet<nuint> (indexes.Where (i => i < (nuint) arranged.Count));
+			var set = new SortedSet<nuint> (indexes.Where (i => i < (nuint) arranged.Count), NSIndexSet.Order);
 			if (set.SetEquals (selection))
 				return;
 			WillChangeValue ("selectionIndexes");

@@ -87,7 +87,7 @@ namespace AppKit
 	{
 		readonly List<NSTableColumn> columns = new List<NSTableColumn> ();
 		readonly List<NSTableRowView> rows = new List<NSTableRowView> ();
-		readonly SortedSet<nuint> selected = new SortedSet<nuint> ();
+		readonly SortedSet<nuint> selected = new SortedSet<nuint> (NSIndexSet.Order);
 		bool loaded;
 
 		public NSTableView () { }

@@ -162,7 +162,7 @@ namespace Foundation
 
 		public void RemoveObjectsAtIndexes (NSIndexSet indexSet)
 		{
-			foreach (var i in indexSet.ToArray ().OrderByDescending (x => x))
+			foreach (var i in indexSet.ToArray ().Reverse ())
 				items.RemoveAt ((int) i);
 		}
 

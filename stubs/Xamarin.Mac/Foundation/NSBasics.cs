@@ -151,7 +151,10 @@ namespace Foundation
 
 	public class NSIndexSet : NSObject, IEnumerable<nuint>
 	{
-		internal readonly SortedSet<nuint> indexes = new SortedSet<nuint> ();
+		// nuint is UIntPtr, which is not comparable on .NET Framework: sets of indexes order them by this.
+		internal static readonly IComparer<nuint> Order = Comparer<nuint>.Create ((x, y) => ((ulong) x).CompareTo ((ulong) y));
+
+		internal readonly SortedSet<nuint> indexes = new SortedSet<nuint> (Order);
 
 		public NSIndexSet () { }
 

@@ -1,5 +1,7 @@
-// The file transfer session of an FTP/FTPS, SFTP or SCP entry, in a tab: connects the client the connector prepared,
-// downloads a remote file to a local folder, uploads local files to a remote folder, and shows (and may save) the log.
+// The file transfer session of an FTP/FTPS, SFTP or SCP entry, in a tab: connects the client the connector prepared
+// (on a worker thread, so that its prompts can show), lists the remote folder where the protocol can, downloads the
+// selected (or typed) remote files to a local folder, uploads local files to the remote folder, and shows (and may
+// save) the log.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,10 +25,15 @@ namespace Daldevel.RemoteDesktopManager
 		private readonly bool m_logToFile;
 		private readonly string m_logPath;
 		private readonly Dictionary<IntPtr, string> m_transfers = new Dictionary<IntPtr, string>();
+		private FileTransferItem[] m_remoteItems = new FileTransferItem[0];
+		private string m_remoteFolder = string.Empty;
+		private bool m_closing;
 
 		private NSTextField txtRemotePath;
 		private NSTextField txtLocalPath;
 		private NSTextView txtLogs;
+		private NSTableView tvRemoteFiles;
+		private NSButton butDownload;
 
 		#region Constructors
 
@@ -69,6 +76,32 @@ namespace Daldevel.RemoteDesktopManager
 			}
 		}
 
+		/// <summary>
+		/// The remote folder listed; empty before the first listing.
+		/// </summary>
+		public string RemoteFolder
+		{
+			get { return m_remoteFolder; }
+		}
+
+		/// <summary>
+		/// The files and folders of the remote folder, as the list shows them.
+		/// </summary>
+		public FileTransferItem[] RemoteItems
+		{
+			get { return m_remoteItems; }
+		}
+
+		public NSTableView RemoteFilesView
+		{
+			get { return tvRemoteFiles; }
+		}
+
+		public NSButton DownloadButton
+		{
+			get { return butDownload; }
+		}
+
 		#endregion
 
 		#region View
@@ -78,18 +111,24 @@ namespace Daldevel.RemoteDesktopManager
 			var view = new Client.BaseView(new CGRect(0, 0, 640, 400));
 
 			txtRemotePath = new NSTextField(new CGRect(8, 368, 440, 24)) { PlaceholderString = "Remote path" };
-			var butDownload = new NSButton(new CGRect(456, 368, 88, 24)) { Title = "Download" };
+			butDownload = new NSButton(new CGRect(456, 368, 88, 24)) { Title = "Download" };
 			var butUpload = new NSButton(new CGRect(548, 368, 88, 24)) { Title = "Upload..." };
 			txtLocalPath = new NSTextField(new CGRect(8, 336, 628, 24)) { PlaceholderString = "Local folder" };
-			txtLogs = new NSTextView(new CGRect(8, 8, 628, 320)) { Editable = false };
+			tvRemoteFiles = new NSTableView(new CGRect(8, 176, 628, 152)) { AllowsMultipleSelection = true, DataSource = new RemoteFilesDataSource(this) };
+			tvRemoteFiles.AddColumn(new NSTableColumn("name") { Title = "Name", Width = 440, Editable = false });
+			tvRemoteFiles.AddColumn(new NSTableColumn("size") { Title = "Size", Width = 180, Editable = false });
+			txtLogs = new NSTextView(new CGRect(8, 8, 628, 160)) { Editable = false };
 
-			butDownload.Activated += (sender, e) => Download(txtRemotePath.StringValue, LocalFolder);
+			txtRemotePath.Activated += (sender, e) => ListRemoteFolder(txtRemotePath.StringValue);
+			tvRemoteFiles.DoubleClick += (sender, e) => OpenRemoteItem(tvRemoteFiles.ClickedRow);
+			butDownload.Activated += (sender, e) => DownloadSelection();
 			butUpload.Activated += (sender, e) => ChooseAndUpload();
 
 			view.AddSubview(txtRemotePath);
 			view.AddSubview(butDownload);
 			view.AddSubview(butUpload);
 			view.AddSubview(txtLocalPath);
+			view.AddSubview(tvRemoteFiles);
 			if (m_showLogs)
 			{
 				view.AddSubview(txtLogs);
@@ -123,19 +162,54 @@ namespace Daldevel.RemoteDesktopManager
 			return base.Setup(connection, openConnectionMode);
 		}
 
+		// Connects on a worker thread: the host key, password and certificate prompts come from the client's threads
+		// and are shown on the main thread, which must stay free. A failure shows why and closes the tab.
 		public override bool Connect()
 		{
-			IsConnected = m_client.Connect() == CompletionCode.Success;
-			if (!IsConnected)
+			m_closing = false;
+			SetProcessing(true);
+			var thread = new System.Threading.Thread(() =>
 			{
-				Kernel.UIService.ShowErrorMessage(string.Format("Unable to connect to {0}: {1}", m_client.Host, m_client.DisconnectionReason));
+				var code = m_client.Connect();
+				Kernel.UIService.Invoke(() => OnConnected(code));
+			}) { IsBackground = true, Name = "File transfer connection" };
+			thread.Start();
+			return true;
+		}
+
+		private void OnConnected(CompletionCode code)
+		{
+			SetProcessing(false);
+			if (m_closing)
+			{
+				// The tab closed while connecting.
+				m_client.Disconnect();
+				return;
 			}
 
-			return IsConnected;
+			IsConnected = code == CompletionCode.Success;
+			if (!IsConnected)
+			{
+				Kernel.UIService.ShowErrorMessage(string.Format("Unable to connect to {0}: {1}", m_client.Host, code));
+				Close();
+				return;
+			}
+
+			// The server's current folder first (the user's home on SFTP).
+			ListRemoteFolder(m_remoteFolder);
+		}
+
+		private void SetProcessing(bool processing)
+		{
+			if (EmbeddedContainer != null)
+			{
+				EmbeddedContainer.IsProcessing = processing;
+			}
 		}
 
 		public override void Disconnecting()
 		{
+			m_closing = true;
 			if (m_client != null)
 			{
 				m_client.AbortAll();
@@ -161,6 +235,99 @@ namespace Daldevel.RemoteDesktopManager
 			}
 
 			base.Terminate();
+		}
+
+		#endregion
+
+		#region Remote folder
+
+		/// <summary>
+		/// Lists a remote folder (empty: the server's current folder) in the list; false when it cannot be listed.
+		/// </summary>
+		public bool ListRemoteFolder(string remoteFolder)
+		{
+			var items = m_client.List((remoteFolder ?? string.Empty).Trim());
+			if (items == null)
+			{
+				return false;
+			}
+
+			m_remoteItems = items;
+			m_remoteFolder = m_client.CurrentFolder ?? string.Empty;
+			if (txtRemotePath != null)
+			{
+				txtRemotePath.StringValue = m_remoteFolder;
+				tvRemoteFiles.DeselectAll(null);
+				tvRemoteFiles.ReloadData();
+			}
+
+			return true;
+		}
+
+		// A double-click: a folder opens in the list, a file downloads.
+		private void OpenRemoteItem(nint row)
+		{
+			if (row < 0 || row >= m_remoteItems.Length)
+			{
+				return;
+			}
+
+			var item = m_remoteItems[(int)row];
+			if (item.IsDirectory)
+			{
+				ListRemoteFolder(item.FullPath);
+			}
+			else
+			{
+				Download(item.FullPath, LocalFolder);
+			}
+		}
+
+		// Downloads the files selected in the list, or the typed remote path when none is.
+		private void DownloadSelection()
+		{
+			var files = tvRemoteFiles.SelectedRows.ToArray()
+				.Select(i => (long)i)
+				.Where(i => i < m_remoteItems.Length)
+				.Select(i => m_remoteItems[i])
+				.Where(x => !x.IsDirectory)
+				.ToArray();
+			if (files.Length == 0)
+			{
+				Download(txtRemotePath.StringValue, LocalFolder);
+				return;
+			}
+
+			foreach (var file in files)
+			{
+				Download(file.FullPath, LocalFolder);
+			}
+		}
+
+		private sealed class RemoteFilesDataSource : NSTableViewDataSource
+		{
+			private readonly EmbeddedFtpNativeViewController m_owner;
+
+			public RemoteFilesDataSource(EmbeddedFtpNativeViewController owner)
+			{
+				m_owner = owner;
+			}
+
+			public override nint GetRowCount(NSTableView tableView)
+			{
+				return m_owner.m_remoteItems.Length;
+			}
+
+			public override NSObject GetObjectValue(NSTableView tableView, NSTableColumn tableColumn, nint row)
+			{
+				var item = m_owner.m_remoteItems[(int)row];
+				if (tableColumn != null && tableColumn.Identifier == "size")
+				{
+					return new NSString(item.IsDirectory ? string.Empty : item.Size.ToString());
+				}
+
+				return new NSString(item.IsDirectory ? item.Name + "/" : item.Name);
+			}
 		}
 
 		#endregion
