@@ -7,6 +7,7 @@ using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Services;
+using RemoteDesktopManager.AddOn;
 using Xunit;
 
 namespace RemoteDesktopManager.Tests
@@ -87,6 +88,22 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Equal(2, result.Added.Length);
 			Assert.Equal(new[] { "db04.example", "web04.example" }, DataSourceManager.DataSource.GetConnections().Select(c => c.Host).OrderBy(h => h));
+		}
+
+		[Fact]
+		public void AddOnsAreListedAmongTheEntryTypes()
+		{
+			RegisterServices();
+			var addOns = new ISessionAddOn[] { new NoMachineAddOn(), new SecureCRTAddOn(), new VMwareVmrcAddOn(), new WindowsExplorerAddOn(), new TextAddOn(), new PDFAddOn() };
+
+			var types = Kernel.ConnectionTypeService.Descriptors.Where(d => d.ConnectionType == ConnectionType.AddOn).ToList();
+
+			Assert.Contains(addOns, a => a.SupportEmbedded || a.SupportExternal);
+			foreach (var addOn in addOns.Where(a => a.SupportEmbedded || a.SupportExternal))
+			{
+				Assert.Contains(types, d => d.Name == addOn.Name);
+				Assert.Equal(addOn.Name, Kernel.ConnectionTypeService.Find(ConnectionType.AddOn, addOn.AddOnID.ToString()).Name);
+			}
 		}
 
 		[Fact]

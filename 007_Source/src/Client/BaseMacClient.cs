@@ -1,4 +1,4 @@
-// The client's start: registers the services of the program, then runs the application.
+// The client's start: registers the services of the program and its add-ons, then runs the application.
 using AppKit;
 using Daldevel.RemoteDesktopManager;
 
@@ -13,6 +13,9 @@ namespace Client
 		protected virtual void OnRegisterServices()
 		{
 			ServiceContainer.Register(typeof(BaseKeyboardSimulator), new MacKeyboardSimulator());
+			// The integrated add-ons' entry, VPN and import types, once a process (Load gives the add-ons their services)
+			if (global::RemoteDesktopManager.AddOn.AddOnServices.Current == null)
+				Daldevel.RemoteDesktopManager.Managers.AddOnManager.Load();
 		}
 
 		protected static void Startup<T>(string[] args) where T : BaseMacClient, new()
