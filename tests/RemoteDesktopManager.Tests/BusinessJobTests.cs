@@ -91,6 +91,44 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		[Fact]
+		public void PlayListOpensItsEntries()
+		{
+			RegisterServices();
+			var source = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Sites", Database = Path.Combine(FileManager.DataSourceDefaultDirectory, "sites.db") };
+			var sites = new[] { "https://intranet.example/", "https://wiki.example/" }.Select(url => new Connection { ID = Guid.NewGuid(), Name = url, ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = url }).ToArray();
+			Assert.True(source.Initialize());
+			foreach (var site in sites)
+				source.SaveConnection(site);
+			DataSourceManager.DataSource = source;
+			DataSourceManager.SelectDataSource();
+			var playList = new Connection { ID = Guid.NewGuid(), Name = "Morning", ConnectionType = ConnectionType.PlayList };
+			playList.PlayList.ConnectionPlayList = new ConnectionPlayList("Morning", sites.Select(c => new ConnectionPlayListItem(source.ID, c.ID, null)).ToArray());
+
+			// the web entries hand their addresses to xdg-open: here a script first on PATH that notes them
+			var dir = Path.Combine(FileManager.LocalApplicationDirectory, "bin");
+			var opened = Path.Combine(dir, "opened");
+			Directory.CreateDirectory(dir);
+			File.WriteAllText(Path.Combine(dir, "xdg-open"), "#!/bin/sh\necho \"$1\" >> \"" + opened + "\"\n");
+			System.Diagnostics.Process.Start("chmod", "+x \"" + Path.Combine(dir, "xdg-open") + "\"").WaitForExit();
+			var path = Environment.GetEnvironmentVariable("PATH");
+			Environment.SetEnvironmentVariable("PATH", dir + Path.PathSeparator + path);
+			try
+			{
+				Assert.NotNull(ConnectionManager.OpenConnection(playList, new OpenConnectionParameter(OpenConnectionMode.Normal)));
+
+				for (var i = 0; i < 100 && (!File.Exists(opened) || File.ReadAllLines(opened).Length < 2); i++)
+				{
+					System.Threading.Thread.Sleep(100);
+				}
+				Assert.Equal(new[] { "https://intranet.example/", "https://wiki.example/" }, File.ReadAllLines(opened).OrderBy(u => u));
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("PATH", path);
+			}
+		}
+
+		[Fact]
 		public void AddOnsAreListedAmongTheEntryTypes()
 		{
 			RegisterServices();
