@@ -7,6 +7,7 @@ using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Services;
+using RemoteDesktopManager.AddOn;
 using Xunit;
 
 namespace RemoteDesktopManager.Tests
@@ -87,6 +88,60 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Equal(2, result.Added.Length);
 			Assert.Equal(new[] { "db04.example", "web04.example" }, DataSourceManager.DataSource.GetConnections().Select(c => c.Host).OrderBy(h => h));
+		}
+
+		[Fact]
+		public void PlayListOpensItsEntries()
+		{
+			RegisterServices();
+			var source = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Sites", Database = Path.Combine(FileManager.DataSourceDefaultDirectory, "sites.db") };
+			var sites = new[] { "https://intranet.example/", "https://wiki.example/" }.Select(url => new Connection { ID = Guid.NewGuid(), Name = url, ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = url }).ToArray();
+			Assert.True(source.Initialize());
+			foreach (var site in sites)
+				source.SaveConnection(site);
+			DataSourceManager.DataSource = source;
+			DataSourceManager.SelectDataSource();
+			var playList = new Connection { ID = Guid.NewGuid(), Name = "Morning", ConnectionType = ConnectionType.PlayList };
+			playList.PlayList.ConnectionPlayList = new ConnectionPlayList("Morning", sites.Select(c => new ConnectionPlayListItem(source.ID, c.ID, null)).ToArray());
+
+			// the web entries hand their addresses to xdg-open: here a script first on PATH that notes them
+			var dir = Path.Combine(FileManager.LocalApplicationDirectory, "bin");
+			var opened = Path.Combine(dir, "opened");
+			Directory.CreateDirectory(dir);
+			File.WriteAllText(Path.Combine(dir, "xdg-open"), "#!/bin/sh\necho \"$1\" >> \"" + opened + "\"\n");
+			System.Diagnostics.Process.Start("chmod", "+x \"" + Path.Combine(dir, "xdg-open") + "\"").WaitForExit();
+			var path = Environment.GetEnvironmentVariable("PATH");
+			Environment.SetEnvironmentVariable("PATH", dir + Path.PathSeparator + path);
+			try
+			{
+				Assert.NotNull(ConnectionManager.OpenConnection(playList, new OpenConnectionParameter(OpenConnectionMode.Normal)));
+
+				for (var i = 0; i < 100 && (!File.Exists(opened) || File.ReadAllLines(opened).Length < 2); i++)
+				{
+					System.Threading.Thread.Sleep(100);
+				}
+				Assert.Equal(new[] { "https://intranet.example/", "https://wiki.example/" }, File.ReadAllLines(opened).OrderBy(u => u));
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("PATH", path);
+			}
+		}
+
+		[Fact]
+		public void AddOnsAreListedAmongTheEntryTypes()
+		{
+			RegisterServices();
+			var addOns = new ISessionAddOn[] { new NoMachineAddOn(), new SecureCRTAddOn(), new VMwareVmrcAddOn(), new WindowsExplorerAddOn(), new TextAddOn(), new PDFAddOn() };
+
+			var types = Kernel.ConnectionTypeService.Descriptors.Where(d => d.ConnectionType == ConnectionType.AddOn).ToList();
+
+			Assert.Contains(addOns, a => a.SupportEmbedded || a.SupportExternal);
+			foreach (var addOn in addOns.Where(a => a.SupportEmbedded || a.SupportExternal))
+			{
+				Assert.Contains(types, d => d.Name == addOn.Name);
+				Assert.Equal(addOn.Name, Kernel.ConnectionTypeService.Find(ConnectionType.AddOn, addOn.AddOnID.ToString()).Name);
+			}
 		}
 
 		[Fact]
