@@ -1,9 +1,12 @@
 using System;
+using System.Data.Common;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Security.Cryptography;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.Utils;
 using Xunit;
 
 namespace RemoteDesktopManager.Tests
@@ -89,6 +92,30 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.True(Open().DeleteConnection(found));
 			Assert.DoesNotContain(Open().GetConnections(), c => c.ID == entry.ID);
+		}
+
+		// A protected file read with another master key fails its check; the server refuses another password.
+		[Fact]
+		public void WrongMasterKeyOrPasswordIsRefused()
+		{
+			RegisterServices();
+			var id = Guid.NewGuid();
+			var file = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N") + ".xml");
+			XmlConnectionDataSource Open(string masterKey)
+			{
+				var dataSource = new XmlConnectionDataSource { ID = id, Name = "Tests", FileName = file, MasterKey = masterKey.ToSecureString() };
+				Assert.True(dataSource.Initialize());
+				return dataSource;
+			}
+
+			Open("right key").SaveConnection(new Connection { ID = Guid.NewGuid(), Name = "web04", ConnectionType = ConnectionType.RDPConfigured, Host = "web04.example" });
+			Assert.Equal("web04.example", Open("right key").GetConnections().Single().Host);
+			Assert.Throws<CryptographicException>(() => Open("wrong key").GetConnections());
+
+			var mariaDB = new MariaDBConnectionDataSource { ID = Guid.NewGuid(), Name = "Tests",
+				Host = Environment.GetEnvironmentVariable("RDM_MARIADB_HOST") ?? "127.0.0.1", Database = Environment.GetEnvironmentVariable("RDM_MARIADB_DATABASE") ?? "rdm_tests",
+				User = Environment.GetEnvironmentVariable("RDM_MARIADB_USER") ?? "rdm", Password = "wrong password" };
+			Assert.Contains("Access denied", Assert.ThrowsAny<DbException>(() => mariaDB.Initialize()).Message);
 		}
 	}
 }
