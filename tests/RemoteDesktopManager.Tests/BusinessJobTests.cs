@@ -129,6 +129,45 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		[Fact]
+		public void HandlerUrlOpensItsEntry()
+		{
+			RegisterServices();
+			var source = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Links", Database = Path.Combine(FileManager.DataSourceDefaultDirectory, "links.db") };
+			var site = new Connection { ID = Guid.NewGuid(), Name = "Intranet", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://portal.example/" };
+			Assert.True(source.Initialize());
+			source.SaveConnection(site);
+			OptionManager.Options.DataSourceList.Add(source);
+			DataSourceManager.DataSource = source;
+			DataSourceManager.SelectDataSource();
+
+			// the web entry hands its address to xdg-open: here a script first on PATH that notes it
+			var dir = Path.Combine(FileManager.LocalApplicationDirectory, "bin");
+			var opened = Path.Combine(dir, "opened");
+			Directory.CreateDirectory(dir);
+			File.WriteAllText(Path.Combine(dir, "xdg-open"), "#!/bin/sh\necho \"$1\" >> \"" + opened + "\"\n");
+			System.Diagnostics.Process.Start("chmod", "+x \"" + Path.Combine(dir, "xdg-open") + "\"").WaitForExit();
+			var path = Environment.GetEnvironmentVariable("PATH");
+			Environment.SetEnvironmentVariable("PATH", dir + Path.PathSeparator + path);
+			try
+			{
+				// as the host hands a URL or an argument to the program, then opens what it names once the entries are loaded
+				Assert.Null(ConsoleManager.ProcessArguments(new[] { "remotedesktopmanager://open?datasourceid=" + source.ID + "&connectionid=" + site.ID }));
+				Assert.True(ConnectionManager.IsReadyOrOffline);
+				AutoOpenManager.Process();
+
+				for (var i = 0; i < 100 && !File.Exists(opened); i++)
+				{
+					System.Threading.Thread.Sleep(100);
+				}
+				Assert.Equal(new[] { "https://portal.example/" }, File.ReadAllLines(opened));
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("PATH", path);
+			}
+		}
+
+		[Fact]
 		public void AddOnsAreListedAmongTheEntryTypes()
 		{
 			RegisterServices();

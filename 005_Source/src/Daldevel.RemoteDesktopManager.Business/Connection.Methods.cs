@@ -24,18 +24,25 @@ namespace Daldevel.RemoteDesktopManager.Business
 			public const int ForceBypass = 2;
 		}
 
-		// Names of the values a protocol handler link carries (rdm://...?Host=...).
-		public static readonly PropertyInfo PropertyConnectionID = typeof(Connection).GetProperty("ID");
-		public static readonly PropertyInfo PropertyDataSource = typeof(Connection).GetProperty("DataSourceID");
-		public static readonly PropertyInfo PropertyDepartment = typeof(Connection).GetProperty("Group");
-		public static readonly PropertyInfo PropertyDomain = typeof(Connection).GetProperty("HostDomain");
-		public static readonly PropertyInfo PropertyHost = typeof(Connection).GetProperty("Host");
-		public static readonly PropertyInfo PropertyPassword = typeof(Connection).GetProperty("HostPassword");
-		public static readonly PropertyInfo PropertyPort = typeof(Connection).GetProperty("HostPort");
-		public static readonly PropertyInfo PropertyTabPageText = typeof(Connection).GetProperty("TabPage");
-		public static readonly PropertyInfo PropertyTabTitle = typeof(Connection).GetProperty("TabTitle");
-		public static readonly PropertyInfo PropertyTemplateID = typeof(Connection).GetProperty("TemplateID");
-		public static readonly PropertyInfo PropertyUserName = typeof(Connection).GetProperty("HostUserName");
+		// Names of the values a protocol handler link carries (rdmhandler://open?DataSourceID=...&ConnectionID=...&Host=...).
+		public sealed class LinkValue
+		{
+			public LinkValue(string name) { this.Name = name; }
+
+			public string Name { get; }
+		}
+
+		public static readonly LinkValue PropertyConnectionID = new LinkValue("ConnectionID");
+		public static readonly LinkValue PropertyDataSource = new LinkValue("DataSourceID");
+		public static readonly LinkValue PropertyDepartment = new LinkValue("Department");
+		public static readonly LinkValue PropertyDomain = new LinkValue("Domain");
+		public static readonly LinkValue PropertyHost = new LinkValue("Host");
+		public static readonly LinkValue PropertyPassword = new LinkValue("Password");
+		public static readonly LinkValue PropertyPort = new LinkValue("Port");
+		public static readonly LinkValue PropertyTabPageText = new LinkValue("TabPage");
+		public static readonly LinkValue PropertyTabTitle = new LinkValue("TabTitle");
+		public static readonly LinkValue PropertyTemplateID = new LinkValue("TemplateID");
+		public static readonly LinkValue PropertyUserName = new LinkValue("UserName");
 
 		public Connection()
 		{

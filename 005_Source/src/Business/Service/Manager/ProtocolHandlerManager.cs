@@ -125,6 +125,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         private static string DecodeArg(Dictionary<string, string> dict, string key, bool bDecode = true)
         {
+            key = key.ToUpper();
+
             if (!dict.ContainsKey(key))
                 return string.Empty;
 

@@ -330,7 +330,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     UIService.Sleep(waitInterval);
                 }
 
-                Application.DoEvents();
+                global::RemoteDesktopManager.Client.DoEvents(false);
             }
 
             return result;
