@@ -87,7 +87,13 @@ namespace Client.Scaffolds
 		public string CredentialDynamicValue
 		{
 			get { return this.Connection.CredentialDynamicValue; }
-			set { this.Change("CredentialDynamicValue", () => this.Connection.CredentialDynamicValue = value); }
+			set
+			{
+				// an unchanged value is not announced: the entry editor sets it again when told of a change
+				if (value == this.Connection.CredentialDynamicValue)
+					return;
+				this.Change("CredentialDynamicValue", () => this.Connection.CredentialDynamicValue = value);
+			}
 		}
 
 		[Export("CredentialPrivateVaultSearchString")]

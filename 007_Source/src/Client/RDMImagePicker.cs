@@ -54,7 +54,9 @@ namespace Client
 			{
 				WillChangeValue("image");
 				WillChangeValue("images");
+				WillChangeValue("imagePath");
 				_image = value;
+				DidChangeValue("imagePath");
 				DidChangeValue("images");
 				DidChangeValue("image");
 			}
@@ -63,6 +65,14 @@ namespace Client
 		/// <summary>The binding name of the chosen image.</summary>
 		[Export("images")]
 		public NSImage Images
+		{
+			get { return Image; }
+			set { Image = value; }
+		}
+
+		/// <summary>The binding name of the chosen image in the entry editor.</summary>
+		[Export("imagePath")]
+		public NSImage ImagePath
 		{
 			get { return Image; }
 			set { Image = value; }

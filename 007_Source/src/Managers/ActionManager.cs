@@ -414,7 +414,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 					}
 
 					connectionSource.RefreshView();
-					Kernel.UIService.FrmMain.LoadAllConnectionView(true);
+					Kernel.UIService.FrmMain?.LoadAllConnectionView(true);
 					connectionSource.SelectConnection(newConnection, false);
 				}
 			}

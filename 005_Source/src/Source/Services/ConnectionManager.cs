@@ -231,7 +231,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             if (connection == null)
                 return null;
 
-            return connection.Clone(false, cloneSubConnections);
+            return connection.Clone(true, cloneSubConnections);
         }
 
         public static void CloseConnection(Connection connection)

@@ -667,7 +667,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     }
                     else
                     {
-                        if (connection.Groups.Length > 1)
+                        if (connection.Groups != null && connection.Groups.Length > 1)
                         {
                             var groupCountText = string.Format(MsgResources.TheEntryXHasShortcutsItIsInYDifferentGroupsYouHaveToChooseToDeleteTheSelectedEntryOrAllOfThem,
                                 connection.Name, connection.Groups.Length);
@@ -698,7 +698,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             this.Source.SelectGroup(selectGroup, rootType);
 
-            Program.MainForm.RefreshView();
+            Program.MainForm?.RefreshView();
         }
     }
 }

@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using AppKit;
+using global::Client.Scaffolds;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Forms;
+using Daldevel.RemoteDesktopManager.Managers;
+using Xunit;
+
+namespace RemoteDesktopManager.Tests
+{
+	// The entry menu's jobs chosen as a user would, on an entry of the selected data source.
+	public class EntryJobTests : IDisposable
+	{
+		readonly BaseConnectionDataSource previous = DataSourceManager.DataSource;
+
+		public void Dispose()
+		{
+			DataSourceManager.DataSource = previous;
+		}
+
+		// The entry the user selected in the navigation.
+		sealed class Selection : IConnectionSourceMac
+		{
+			readonly Connection entry;
+			public Selection(Connection entry) { this.entry = entry; }
+			public Connection CurrentConnection => entry;
+			public Connection[] CurrentConnections => new[] { entry };
+			public Connection[] CurrentConnectionsWithGroups => new[] { entry };
+			public Connection CurrentConnectionWithGroup => entry;
+			public Connection CurrentGroupConnection => null;
+			public string CurrentGroup => entry.GroupMain;
+			public bool IsGroupSelected => false;
+			public bool IsConnectionRootSelected => false;
+			public ConnectionRootType RootType => ConnectionRootType.Navigation;
+			public Connection CurrentFocusedConnection => entry;
+			public ConnectionModel ConnectionModel => null;
+			public void BeginRename() { }
+			public void NotifyCurrentConnectionListChanged() { }
+			public void RefreshView(bool checkOnline = false) { }
+			public void SelectConnection(Connection connection, bool extendSelection = false) { }
+			public void SelectConnections(Connection[] connections) { }
+			public void SelectGroup(string groupName, ConnectionRootType connectionRootType = ConnectionRootType.Navigation) { }
+		}
+
+		// An SQLite data source holding one entry, selected as the program does; the entry menu acts on that entry.
+		static SessionMenuManager MenuOnNewEntry(out SQLiteConnectionDataSource source)
+		{
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "rdm-entries-" + Guid.NewGuid().ToString("N")));
+			// the client as the program's start makes it active and registers its services
+			var client = new global::RemoteDesktopManager.Client();
+			Daldevel.RemoteDesktopManager.Services.Application.ActiveClient = client;
+			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(client, null);
+			source = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Entries", Database = Path.Combine(FileManager.DataSourceDefaultDirectory, "entries.db") };
+			Assert.True(source.Initialize());
+			source.SaveConnection(new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured, Host = "web01.example" });
+			DataSourceManager.DataSource = source;
+			DataSourceManager.SelectDataSource();
+			var entry = DataSourceManager.DataSource.GetConnections().Single();
+			return new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(entry) };
+		}
+
+		// The user presses the button titled so, in the dialog or the alert shown.
+		static void Choose(global::Client.ToolStripMenuItem item, string button)
+		{
+			EventHandler<ModalEventArgs> press = (sender, e) =>
+			{
+				if (e.Alert != null)
+				{
+					var index = Array.FindIndex(e.Alert.Buttons, b => b.Title == button);
+					e.Result = index >= 0 ? 1000 + index : e.Result;
+				}
+				else
+				{
+					e.Window.ContentView.Subviews.OfType<NSButton>().FirstOrDefault(b => b.Title == button)?.PerformClick(null);
+				}
+			};
+			NSApplication.ModalShown += press;
+			try
+			{
+				item.PerformAction(item);
+			}
+			finally
+			{
+				NSApplication.ModalShown -= press;
+			}
+		}
+
+		[Fact]
+		public void DuplicateAddsASecondEntryWithTheSameHost()
+		{
+			var menu = MenuOnNewEntry(out var source);
+
+			Choose(menu.MnuCloneConnection, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
+
+			Assert.Equal(new[] { "web01.example", "web01.example" }, source.GetConnections().Select(c => c.Host));
+		}
+
+		[Fact]
+		public void DeleteConfirmedRemovesTheEntry()
+		{
+			var menu = MenuOnNewEntry(out var source);
+
+			Choose(menu.MnuDeleteConnection, Daldevel.RemoteDesktopManager.Properties.UIResources.butYes);
+
+			var reopened = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
+			Assert.True(reopened.Initialize());
+			Assert.Empty(reopened.GetConnections());
+		}
+	}
+}
