@@ -20,7 +20,7 @@ namespace RemoteDesktopManager.Tests
 	{
 		static string Setting(string name, string value) => Environment.GetEnvironmentVariable("RDM_TEST_SSH_" + name) ?? value;
 
-		static void RunAsUser(Action user)
+		internal static void RunAsUser(Action user)
 		{
 			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new global::RemoteDesktopManager.Client(), null);
 			ExceptionDispatchInfo error = null;
@@ -36,7 +36,7 @@ namespace RemoteDesktopManager.Tests
 			error?.Throw();
 		}
 
-		static bool WaitFor(Func<bool> condition)
+		internal static bool WaitFor(Func<bool> condition)
 		{
 			for (var end = DateTime.UtcNow.AddSeconds(30); !condition(); Thread.Sleep(100))
 			{
