@@ -111,5 +111,68 @@ namespace RemoteDesktopManager.Tests
 			Assert.True(reopened.Initialize());
 			Assert.Empty(reopened.GetConnections());
 		}
+			static System.Collections.Generic.IEnumerable<NSView> Descendants(NSView view) =>
+			view.Subviews.SelectMany(v => new[] { v }.Concat(Descendants(v)));
+
+		// Add entry chosen: the user adds it in the tree, picks the RDP type, types the name and host in the editor and
+		// presses OK (Cancel once the editor refuses); the alerts shown are collected.
+		static System.Collections.Generic.List<string> AddEntry(SessionMenuManager menu, string name, string host)
+		{
+			var alerts = new System.Collections.Generic.List<string>();
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				if (e.Alert != null)
+				{
+					alerts.Add(e.Alert.MessageText);
+					return;
+				}
+				var views = Descendants(e.Window.ContentView).ToList();
+				var controllers = views.Select(v => v.NextResponder).OfType<global::Client.BaseViewController>().ToList();
+				Func<string, NSButton> button = title => e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == title && !b.Hidden);
+				var chooser = controllers.OfType<AddConnectionViewController>().FirstOrDefault();
+				var editor = controllers.OfType<ConnectionHostViewController>().FirstOrDefault();
+				if (chooser != null)
+				{
+					chooser.TypeList.SelectItemWithTitle(nameof(ConnectionType.RDPConfigured));
+					button(Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
+				}
+				else if (editor != null)
+				{
+					editor.ConnectionViewController.ConnectionModel.Name = name;
+					editor.ConnectionViewController.Connection.Host = host;
+					button(Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
+					if (editor.DialogHost != null && !editor.DialogHost.IsClosed)
+						button(Daldevel.RemoteDesktopManager.Properties.UIResources.butCancel).PerformClick(null);
+				}
+				else
+				{
+					button(Daldevel.RemoteDesktopManager.Properties.UIResources.butNewEntry).PerformClick(null);
+				}
+			};
+			NSApplication.ModalShown += user;
+			try
+			{
+				menu.MnuAddEntry.PerformAction(menu.MnuAddEntry);
+			}
+			finally
+			{
+				NSApplication.ModalShown -= user;
+			}
+			return alerts;
+		}
+
+		[Fact]
+		public void AddEntrySavesTheTypedValuesAndRefusesAnEmptyName()
+		{
+			var menu = MenuOnNewEntry(out var source);
+
+			var refused = AddEntry(menu, "", "web03.example");
+			Assert.Equal(new[] { Daldevel.RemoteDesktopManager.Properties.MsgResources.TheSessionNameIsRequired }, refused);
+			Assert.Empty(AddEntry(menu, "web02", "web02.example"));
+
+			var reopened = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
+			Assert.True(reopened.Initialize());
+			Assert.Equal(new[] { "web01:web01.example", "web02:web02.example" }, reopened.GetConnections().Select(c => c.Name + ":" + c.Host).OrderBy(x => x));
+		}
 	}
 }

@@ -58,10 +58,23 @@ namespace AppKit
 				ViewDidLoad ();
 				return view;
 			}
-			set => view = value;
+			set => SetLoadedView (value);
 		}
 
-		internal void SetLoadedView (NSView loaded) => view = loaded;
+		// As on macOS, a controller's view has the controller as its next responder, and the controller the view's superview.
+		internal void SetLoadedView (NSView loaded)
+		{
+			view = loaded;
+			if (loaded != null)
+				loaded.NextResponder = this;
+		}
+
+		NSResponder controllerNextResponder;
+
+		public override NSResponder NextResponder {
+			get => controllerNextResponder ?? view?.Superview;
+			set => controllerNextResponder = value;
+		}
 
 		public virtual void LoadView ()
 		{
