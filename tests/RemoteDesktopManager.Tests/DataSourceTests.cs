@@ -41,6 +41,12 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("web01", found.Name);
 			Assert.Equal("web01.example", found.Host);
 
+			// Saved again with another host: the entry already in the file is updated.
+			found.Host = "web02.example";
+			Assert.True(Open(id, file).SaveConnection(found) == true);
+			found = Open(id, file).GetConnections().Single(c => c.ID == entry.ID);
+			Assert.Equal("web02.example", found.Host);
+
 			Assert.True(Open(id, file).DeleteConnection(found));
 			Assert.DoesNotContain(Open(id, file).GetConnections(), c => c.ID == entry.ID);
 		}

@@ -536,7 +536,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return ConvertVersionToBytes(value);
 		}
 
-		private void BumpVersion(IDbTransaction dbTransaction)
+		protected void BumpVersion(IDbTransaction dbTransaction)
 		{
 			ExecuteNonQuery($"UPDATE {SQLTablePrefix}ConnectionVersion SET MaxVersion = MaxVersion + 1", dbTransaction);
 		}

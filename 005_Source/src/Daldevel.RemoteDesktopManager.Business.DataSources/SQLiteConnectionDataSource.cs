@@ -92,6 +92,36 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return new SQLiteConnection(connectionString);
 		}
 
+		/// <summary>
+		/// Saves an entry that is already in the file over its row. The update that the database sources share names a
+		/// "_connection" table and has four "?" markers for the two parameters it gives (data, ID): the markers left without
+		/// a parameter stayed "@" and SQLite refused them ("unrecognized token"). The row is updated by ID as it was inserted.
+		/// </summary>
+		protected override void UpdateConnection(Connection connection, IDbTransaction dbTransaction, ISecurityProvider provider, Guid? repositoryID)
+		{
+			var data = provider.Encrypt(this, connection);
+			if (string.IsNullOrEmpty(data))
+			{
+				return;
+			}
+
+			var securityGroup = connection.SecurityGroup == Guid.Empty ? DBNull.Value : GetGuidValue(connection.SecurityGroup);
+			IDbDataParameter[] parameters =
+			{
+				CreateParameter("ConnectionTypeID", (int)connection.ConnectionType),
+				CreateParameter("Name", connection.Name),
+				CreateParameter("GroupName", connection.Group),
+				CreateParameter("Data", data),
+				CreateParameter("SecurityGroupID", securityGroup),
+				CreateParameter("UpdateDate", DateTime.UtcNow),
+				CreateParameter("LastUpdatedBy", ToDBString(SecurityManager.CurrentWindowsUserName)),
+				CreateParameter("ID", GetGuidValue(connection.ID))
+			};
+
+			ExecuteNonQuery($"UPDATE {SQLTablePrefix}Connection SET ConnectionTypeID = @ConnectionTypeID, Name = @Name, GroupName = @GroupName, Data = @Data, SecurityGroupID = @SecurityGroupID, UpdateDate = @UpdateDate, LastUpdatedBy = @LastUpdatedBy WHERE ID = @ID", dbTransaction, parameters);
+			BumpVersion(dbTransaction);
+		}
+
 		protected override IDbDataParameter CreateParameter()
 		{
 			return new SQLiteParameter();
