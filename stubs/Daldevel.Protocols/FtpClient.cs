@@ -1,6 +1,7 @@
 // Stands in for Daldevel.Protocols' FtpClient: FTP and FTPS (explicit TLS), handing on to FluentFTP.
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Authentication;
@@ -157,6 +158,35 @@ namespace Daldevel.Protocols
 					client.Disconnect();
 				client.Dispose();
 			}
+		}
+
+		protected override FileTransferItem[] ListFolder(string remoteFolder, out string fullFolder)
+		{
+			// The server resolves the folder (a "..", a relative path or the empty one for the current folder); the session's
+			// current folder is left as it was.
+			fullFolder = m_client.GetWorkingDirectory();
+			if (!string.IsNullOrEmpty(remoteFolder))
+			{
+				var previous = fullFolder;
+				m_client.SetWorkingDirectory(remoteFolder);
+				fullFolder = m_client.GetWorkingDirectory();
+				m_client.SetWorkingDirectory(previous);
+			}
+			var folder = fullFolder;
+			var items = m_client.GetListing(folder)
+				.Where(f => f.Name != "." && f.Name != "..")
+				.Select(f => new FileTransferItem { Name = f.Name, FullPath = f.FullName, IsDirectory = f.Type == Fluent.FtpObjectType.Directory, Size = f.Size, Modified = f.Modified });
+			// As the SFTP listing does, a ".." item leads to the parent folder.
+			if (folder != "/")
+				items = items.Concat(new[] { new FileTransferItem { Name = "..", FullPath = ParentFolder(folder), IsDirectory = true } });
+			return items.OrderBy(f => f.Name != "..").ThenBy(f => !f.IsDirectory).ThenBy(f => f.Name, StringComparer.Ordinal).ToArray();
+		}
+
+		private static string ParentFolder(string folder)
+		{
+			var trimmed = folder.TrimEnd('/');
+			var slash = trimmed.LastIndexOf('/');
+			return slash <= 0 ? "/" : trimmed.Substring(0, slash);
 		}
 
 		protected override bool RemoteFileExists(string remotePath)

@@ -17,7 +17,7 @@ namespace RemoteDesktopManager.Tests
 		static string Setting(string name, string value) => Environment.GetEnvironmentVariable("RDM_TEST_" + name) ?? value;
 
 		[Fact]
-		public void FtpEntryDownloadsATypedPath()
+		public void FtpEntryListsTheHomeFolderAndDownloadsAFile()
 		{
 			var user = Setting("SSH_USER", "rdmtest");
 			var name = "rdm-ftp-" + Guid.NewGuid().ToString("N") + ".bin";
@@ -42,10 +42,10 @@ namespace RemoteDesktopManager.Tests
 					MainThreadQueue.Invoke(() => result = (EmbeddedConnectionResult)ConnectionManager.OpenConnection(entry, new OpenConnectionParameter(OpenConnectionMode.Embedded)));
 					var explorer = (EmbeddedFtpNativeViewController)EmbeddedViewManager.GetEmbeddedView(result);
 
-					Assert.True(SftpTests.WaitFor(() => explorer.IsConnected));
+					Assert.True(SftpTests.WaitFor(() => explorer.RemoteItems.Any(x => x.Name == name)), explorer.RemoteFolder);
 					MainThreadQueue.Invoke(() =>
 					{
-						explorer.View.Subviews.OfType<NSTextField>().Single(x => x.PlaceholderString == "Remote path").StringValue = remote;
+						explorer.RemoteFilesView.SelectRow(Array.FindIndex(explorer.RemoteItems, x => x.Name == name), false);
 						explorer.DownloadButton.PerformClick(null);
 					});
 
