@@ -1,0 +1,76 @@
+using System;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using Daldevel.Protocols;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+using Daldevel.RemoteDesktopManager.Managers;
+using Foundation;
+using Xunit;
+
+namespace RemoteDesktopManager.Tests
+{
+	// A Telnet entry opened as the program opens it, on the telnetd that .ci/run starts on loopback (with login).
+	public class TelnetTests
+	{
+		static string Setting(string name, string value) => Environment.GetEnvironmentVariable("RDM_TEST_" + name) ?? value;
+
+		static bool WaitFor(Func<bool> condition)
+		{
+			for (var end = DateTime.UtcNow.AddSeconds(30); !condition(); Thread.Sleep(100))
+			{
+				if (DateTime.UtcNow > end)
+					return false;
+			}
+			return true;
+		}
+
+		[Fact]
+		public void TelnetEntryShowsTheOutputOfACommand()
+		{
+			var entry = new Connection
+			{
+				ID = Guid.NewGuid(),
+				Name = "telnet01",
+				ConnectionType = ConnectionType.Telnet,
+				Terminal = new TerminalConnection
+				{
+					Host = "127.0.0.1",
+					HostPort = int.Parse(Setting("TELNET_PORT", "2323")),
+					Username = Setting("SSH_USER", "rdmtest"),
+					Password = Setting("SSH_PASSWORD", "rdm-Test-42"),
+				},
+			};
+			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new global::RemoteDesktopManager.Client(), null);
+			ExceptionDispatchInfo error = null;
+			var thread = new Thread(() =>
+			{
+				try
+				{
+					EmbeddedConnectionResult result = null;
+					MainThreadQueue.Invoke(() => result = (EmbeddedConnectionResult)ConnectionManager.OpenConnection(entry, new OpenConnectionParameter(OpenConnectionMode.Embedded)));
+					var terminal = ((IDaldevelTerminalViewController)EmbeddedViewManager.GetEmbeddedView(result)).Terminal;
+					Assert.True(WaitFor(() => terminal.IsConnected), terminal.TerminalControl.Text);
+					// After the automatic login, the shell's prompt.
+					Assert.True(WaitFor(() => terminal.TerminalControl.Text.TrimEnd().EndsWith("$")), terminal.TerminalControl.Text);
+
+					terminal.TerminalControl.SendText("echo rdm-$((6*7))\r");
+					Assert.True(WaitFor(() => terminal.TerminalControl.Text.Contains("rdm-42")), terminal.TerminalControl.Text);
+
+					var disconnected = new ManualResetEventSlim();
+					((BaseTerminal)terminal).Disconnected += (sender, e) => disconnected.Set();
+					MainThreadQueue.Invoke(() => EmbeddedViewManager.Close(result.EmbeddedContainer));
+					Assert.True(disconnected.Wait(TimeSpan.FromSeconds(30)));
+				}
+				catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
+				finally { MainThreadQueue.Stop(); }
+			});
+			MainThreadQueue.BeginInvoke(thread.Start);
+			MainThreadQueue.Run();
+			thread.Join();
+			error?.Throw();
+		}
+	}
+}
