@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager;
@@ -26,12 +25,39 @@ namespace RemoteDesktopManager.Tests
 		static void RegisterServices()
 		{
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "rdm-jobs-" + Guid.NewGuid().ToString("N")));
-			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new global::RemoteDesktopManager.Client(), null);
+			ProgramServices.Register();
 		}
 
 		static Connection Entry(string name)
 		{
 			return new Connection { ID = Guid.NewGuid(), Name = name, ConnectionType = ConnectionType.RDPConfigured, Host = name + ".example" };
+		}
+
+		// The addresses handed to xdg-open while the action runs: a script first on PATH notes them; waits (10 s at most)
+		// for the count expected.
+		static string[] OpenedThroughXdgOpen(int count, Action open)
+		{
+			var dir = Path.Combine(FileManager.LocalApplicationDirectory, "bin");
+			var opened = Path.Combine(dir, "opened");
+			Directory.CreateDirectory(dir);
+			File.WriteAllText(Path.Combine(dir, "xdg-open"), "#!/bin/sh\necho \"$1\" >> \"" + opened + "\"\n");
+			System.Diagnostics.Process.Start("chmod", "+x \"" + Path.Combine(dir, "xdg-open") + "\"").WaitForExit();
+			var path = Environment.GetEnvironmentVariable("PATH");
+			Environment.SetEnvironmentVariable("PATH", dir + Path.PathSeparator + path);
+			try
+			{
+				open();
+
+				for (var i = 0; i < 100 && (!File.Exists(opened) || File.ReadAllLines(opened).Length < count); i++)
+				{
+					System.Threading.Thread.Sleep(100);
+				}
+				return File.ReadAllLines(opened);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("PATH", path);
+			}
 		}
 
 		[Fact]
@@ -104,28 +130,10 @@ namespace RemoteDesktopManager.Tests
 			var playList = new Connection { ID = Guid.NewGuid(), Name = "Morning", ConnectionType = ConnectionType.PlayList };
 			playList.PlayList.ConnectionPlayList = new ConnectionPlayList("Morning", sites.Select(c => new ConnectionPlayListItem(source.ID, c.ID, null)).ToArray());
 
-			// the web entries hand their addresses to xdg-open: here a script first on PATH that notes them
-			var dir = Path.Combine(FileManager.LocalApplicationDirectory, "bin");
-			var opened = Path.Combine(dir, "opened");
-			Directory.CreateDirectory(dir);
-			File.WriteAllText(Path.Combine(dir, "xdg-open"), "#!/bin/sh\necho \"$1\" >> \"" + opened + "\"\n");
-			System.Diagnostics.Process.Start("chmod", "+x \"" + Path.Combine(dir, "xdg-open") + "\"").WaitForExit();
-			var path = Environment.GetEnvironmentVariable("PATH");
-			Environment.SetEnvironmentVariable("PATH", dir + Path.PathSeparator + path);
-			try
-			{
-				Assert.NotNull(ConnectionManager.OpenConnection(playList, new OpenConnectionParameter(OpenConnectionMode.Normal)));
+			// the web entries hand their addresses to xdg-open
+			var opened = OpenedThroughXdgOpen(2, () => Assert.NotNull(ConnectionManager.OpenConnection(playList, new OpenConnectionParameter(OpenConnectionMode.Normal))));
 
-				for (var i = 0; i < 100 && (!File.Exists(opened) || File.ReadAllLines(opened).Length < 2); i++)
-				{
-					System.Threading.Thread.Sleep(100);
-				}
-				Assert.Equal(new[] { "https://intranet.example/", "https://wiki.example/" }, File.ReadAllLines(opened).OrderBy(u => u));
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("PATH", path);
-			}
+			Assert.Equal(new[] { "https://intranet.example/", "https://wiki.example/" }, opened.OrderBy(u => u));
 		}
 
 		[Fact]
@@ -140,32 +148,17 @@ namespace RemoteDesktopManager.Tests
 			DataSourceManager.DataSource = source;
 			DataSourceManager.SelectDataSource();
 
-			// the web entry hands its address to xdg-open: here a script first on PATH that notes it
-			var dir = Path.Combine(FileManager.LocalApplicationDirectory, "bin");
-			var opened = Path.Combine(dir, "opened");
-			Directory.CreateDirectory(dir);
-			File.WriteAllText(Path.Combine(dir, "xdg-open"), "#!/bin/sh\necho \"$1\" >> \"" + opened + "\"\n");
-			System.Diagnostics.Process.Start("chmod", "+x \"" + Path.Combine(dir, "xdg-open") + "\"").WaitForExit();
-			var path = Environment.GetEnvironmentVariable("PATH");
-			Environment.SetEnvironmentVariable("PATH", dir + Path.PathSeparator + path);
-			try
+			// the web entry hands its address to xdg-open; as the host hands a URL or an argument to the program, then
+			// opens what it names once the entries are loaded
+			var opened = OpenedThroughXdgOpen(1, () =>
 			{
-				// as the host hands a URL or an argument to the program, then opens what it names once the entries are loaded
 				Assert.Null(ConsoleManager.ProcessArguments(new[] { "remotedesktopmanager://open?datasourceid=" + source.ID + "&connectionid=" + site.ID }));
 				Assert.True(ConnectionManager.IsReadyOrOffline);
 				AutoOpenManager.Process();
+			});
 
-				for (var i = 0; i < 100 && !File.Exists(opened); i++)
-				{
-					System.Threading.Thread.Sleep(100);
-				}
-				// (the start test's program may have left its auto-open timer armed in this process: it opens the same)
-				Assert.All(File.ReadAllLines(opened), url => Assert.Equal("https://portal.example/", url));
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("PATH", path);
-			}
+			// (the start test's program may have left its auto-open timer armed in this process: it opens the same)
+			Assert.All(opened, url => Assert.Equal("https://portal.example/", url));
 		}
 
 		[Fact]

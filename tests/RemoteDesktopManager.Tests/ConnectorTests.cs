@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Text;
 using System.Threading;
@@ -22,7 +21,7 @@ namespace RemoteDesktopManager.Tests
 		// Runs the program's main-thread queue here while `user` acts from another thread, as a user would.
 		static void RunAsUser(Action user)
 		{
-			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new global::RemoteDesktopManager.Client(), null);
+			ProgramServices.Register();
 			ExceptionDispatchInfo error = null;
 			var thread = new Thread(() =>
 			{
@@ -78,7 +77,7 @@ namespace RemoteDesktopManager.Tests
 		[Fact]
 		public void ExternalSshEntryRunsSshThroughOsascript()
 		{
-			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new global::RemoteDesktopManager.Client(), null);
+			ProgramServices.Register();
 			var dir = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
 			var output = Path.Combine(dir, "script");

@@ -2,7 +2,6 @@ using System;
 using System.Data.Common;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Security.Cryptography;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
@@ -13,12 +12,6 @@ namespace RemoteDesktopManager.Tests
 {
 	public class DataSourceTests
 	{
-		// The services as the program registers them at its start (the upgrade of a database shows its progress).
-		static void RegisterServices()
-		{
-			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new global::RemoteDesktopManager.Client(), null);
-		}
-
 		// The data source as the program opens it again: its settings (ID, file) kept, a new object.
 		static SQLiteConnectionDataSource Open(Guid id, string file)
 		{
@@ -30,7 +23,8 @@ namespace RemoteDesktopManager.Tests
 		[Fact]
 		public void SQLiteFileKeepsItsEntriesAcrossOpenings()
 		{
-			RegisterServices();
+			// the services as the program registers them (the upgrade of a database shows its progress)
+			ProgramServices.Register();
 			var id = Guid.NewGuid();
 			var file = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N") + ".db");
 			var entry = new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured, Host = "web01.example" };
@@ -55,7 +49,7 @@ namespace RemoteDesktopManager.Tests
 		[Fact]
 		public void MariaDBKeepsItsEntriesAcrossOpenings()
 		{
-			RegisterServices();
+			ProgramServices.Register();
 			var id = Guid.NewGuid();
 			var entry = new Connection { ID = Guid.NewGuid(), Name = "web02", ConnectionType = ConnectionType.RDPConfigured, Host = "web02.example" };
 			MariaDBConnectionDataSource Open()
@@ -80,7 +74,7 @@ namespace RemoteDesktopManager.Tests
 		[Fact]
 		public void XmlFileKeepsItsEntriesAcrossOpenings()
 		{
-			RegisterServices();
+			ProgramServices.Register();
 			var id = Guid.NewGuid();
 			var file = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N") + ".xml");
 			var entry = new Connection { ID = Guid.NewGuid(), Name = "web03", ConnectionType = ConnectionType.RDPConfigured, Host = "web03.example" };
@@ -104,7 +98,7 @@ namespace RemoteDesktopManager.Tests
 		[Fact]
 		public void WrongMasterKeyOrPasswordIsRefused()
 		{
-			RegisterServices();
+			ProgramServices.Register();
 			var id = Guid.NewGuid();
 			var file = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N") + ".xml");
 			XmlConnectionDataSource Open(string masterKey)

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using AppKit;
 using global::Client.Scaffolds;
 using Daldevel.RemoteDesktopManager;
@@ -54,7 +53,7 @@ namespace RemoteDesktopManager.Tests
 			// the client as the program's start makes it active and registers its services
 			var client = new global::RemoteDesktopManager.Client();
 			Daldevel.RemoteDesktopManager.Services.Application.ActiveClient = client;
-			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(client, null);
+			ProgramServices.Register(client);
 			source = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Entries", Database = Path.Combine(FileManager.DataSourceDefaultDirectory, "entries.db") };
 			Assert.True(source.Initialize());
 			source.SaveConnection(new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured, Host = "web01.example" });

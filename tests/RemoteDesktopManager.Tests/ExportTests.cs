@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 using Xunit;
@@ -12,7 +11,7 @@ namespace RemoteDesktopManager.Tests
 		[Fact]
 		public void HtmlExportListsTheEntries()
 		{
-			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new global::RemoteDesktopManager.Client(), null);
+			ProgramServices.Register();
 			var entries = new List<Connection>
 			{
 				new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured, Host = "web01.example" },

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using AppKit;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
@@ -12,7 +11,7 @@ namespace RemoteDesktopManager.Tests
 		[Fact]
 		public void CopyPasswordPutsTheEntrysPasswordOnThePasteboard()
 		{
-			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new global::RemoteDesktopManager.Client(), null);
+			ProgramServices.Register();
 			var entry = new Connection { ID = Guid.NewGuid(), Name = "db01", ConnectionType = ConnectionType.SSHShell };
 			entry.Terminal.Host = "db01.example";
 			entry.Terminal.Username = "admin";

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
@@ -17,7 +16,7 @@ namespace RemoteDesktopManager.Tests
 		[Fact]
 		public void WebEntryOpensItsAddressThroughXdgOpen()
 		{
-			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new global::RemoteDesktopManager.Client(), null);
+			ProgramServices.Register();
 			var dir = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
 			var output = Path.Combine(dir, "opened");

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using AppKit;
@@ -22,7 +21,7 @@ namespace RemoteDesktopManager.Tests
 
 		internal static void RunAsUser(Action user)
 		{
-			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new global::RemoteDesktopManager.Client(), null);
+			ProgramServices.Register();
 			ExceptionDispatchInfo error = null;
 			var thread = new Thread(() =>
 			{

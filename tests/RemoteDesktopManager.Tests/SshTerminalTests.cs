@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using AppKit;
@@ -36,7 +35,7 @@ namespace RemoteDesktopManager.Tests
 		// Runs the program's main-thread queue here while `user` acts from another thread, as a user would.
 		static void RunAsUser(Action user)
 		{
-			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new global::RemoteDesktopManager.Client(), null);
+			ProgramServices.Register();
 			ExceptionDispatchInfo error = null;
 			var thread = new Thread(() =>
 			{

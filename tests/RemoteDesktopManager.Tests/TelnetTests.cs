@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using Daldevel.Protocols;
@@ -43,7 +42,7 @@ namespace RemoteDesktopManager.Tests
 					Password = Setting("SSH_PASSWORD", "rdm-Test-42"),
 				},
 			};
-			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new global::RemoteDesktopManager.Client(), null);
+			ProgramServices.Register();
 			ExceptionDispatchInfo error = null;
 			var thread = new Thread(() =>
 			{
