@@ -79,6 +79,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 	public partial class ConnectionEvents
 	{
+		// An entry that sets no event has the one that does nothing (EventType None).
 		public ConnectionEventInfo AfterConnectionEvent { get; set; } = new ConnectionEventInfo();
 
 		public ConnectionEventInfo AfterDisconnectionEvent { get; set; } = new ConnectionEventInfo();
@@ -89,9 +90,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public int BeforeConnectionWOLRetryCount { get; set; }
 
-		// An entry that sets no event has the one that does nothing.
-		private static ConnectionEventInfo NoEvent => new ConnectionEventInfo { EventType = ConnectionEventType.None };
-
 		public ConnectionEvents Clone()
 		{
 			return SettingsCopy.Of(this);
@@ -99,17 +97,17 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public ConnectionEventInfo GetAfterConnectEvent()
 		{
-			return this.AfterConnectionEvent ?? NoEvent;
+			return this.AfterConnectionEvent;
 		}
 
 		public ConnectionEventInfo GetAfterDisconnectEvent()
 		{
-			return this.AfterDisconnectionEvent ?? NoEvent;
+			return this.AfterDisconnectionEvent;
 		}
 
 		public ConnectionEventInfo GetBeforeConnectEvent(bool late)
 		{
-			return this.BeforeConnectionEvent ?? NoEvent;
+			return this.BeforeConnectionEvent;
 		}
 	}
 
