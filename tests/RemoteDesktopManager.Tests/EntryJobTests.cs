@@ -160,6 +160,32 @@ namespace RemoteDesktopManager.Tests
 			return alerts;
 		}
 
+		// Edit chosen: the user changes the host in the editor and presses OK; the entry keeps its identity.
+		[Fact]
+		public void EditSavesTheChangedHostOnTheSameEntry()
+		{
+			var menu = MenuOnNewEntry(out var source);
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				var editor = Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<ConnectionHostViewController>().First();
+				editor.ConnectionViewController.Connection.Host = "web01.example.net";
+				e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
+			};
+			NSApplication.ModalShown += user;
+			try
+			{
+				menu.MnuEditConnection.PerformAction(menu.MnuEditConnection);
+			}
+			finally
+			{
+				NSApplication.ModalShown -= user;
+			}
+
+			var reopened = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
+			Assert.True(reopened.Initialize());
+			Assert.Equal(new[] { "web01:web01.example.net" }, reopened.GetConnections().Select(c => c.Name + ":" + c.Host));
+		}
+
 		[Fact]
 		public void AddEntrySavesTheTypedValuesAndRefusesAnEmptyName()
 		{

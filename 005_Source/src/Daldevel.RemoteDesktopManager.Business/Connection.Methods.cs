@@ -95,16 +95,18 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public Connection Clone()
 		{
-			return this.Clone(false, true);
+			return this.CloneCore(false, true);
 		}
 
-		public Connection Clone(bool newID)
+		// The copy an editor or an open works on: the same ID when cloneId is set (a new one for a duplicate), its
+		// sub-entries too when withChildren is set.
+		public Connection Clone(bool cloneId, bool withChildren)
 		{
-			return this.Clone(newID, true);
+			return this.CloneCore(!cloneId, withChildren);
 		}
 
 		// A deep copy through the XML form (the same form the data sources store); children are copied too when asked.
-		public Connection Clone(bool newID, bool withChildren)
+		private Connection CloneCore(bool newID, bool withChildren)
 		{
 			var serializer = new XmlSerializer(typeof(Connection));
 			Connection copy;
@@ -117,7 +119,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 			copy.Parent = this.Parent;
 			copy.Children = withChildren && this.Children != null
-				? this.Children.Select(x => { var c = x.Clone(newID, true); c.Parent = copy; return c; }).ToArray()
+				? this.Children.Select(x => { var c = x.CloneCore(newID, true); c.Parent = copy; return c; }).ToArray()
 				: null;
 			if (newID)
 				copy.ID = System.Guid.NewGuid();
@@ -127,7 +129,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 		// A copy with a new identity, placed in the given group (or the same group when null).
 		public Connection Copy(string group = null)
 		{
-			var copy = this.Clone(true, true);
+			var copy = this.CloneCore(true, true);
 			if (group != null)
 				copy.Group = group;
 			return copy;

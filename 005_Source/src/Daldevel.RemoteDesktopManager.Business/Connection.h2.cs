@@ -4,11 +4,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 	public partial class Connection
 	{
 		/// <summary>
-		/// A deep copy; includeChildData copies the sub-entries too (when withChildren allows), newID gives the copy a new identity.
+		/// A deep copy with the same ID; includeChildData copies the sub-entries too.
 		/// </summary>
-		public Connection Clone(bool includeChildData, bool newID = false, bool withChildren = true)
+		public Connection Clone(bool includeChildData)
 		{
-			return this.Clone(newID, includeChildData && withChildren);
+			return this.CloneCore(false, includeChildData);
 		}
 	}
 }

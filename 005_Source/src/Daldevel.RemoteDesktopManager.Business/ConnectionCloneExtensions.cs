@@ -7,7 +7,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	{
 		public static Connection Clone(this Connection connection, bool cloneId, bool detachCacheUnmanager)
 		{
-			return connection.Clone(!cloneId, true);
+			return connection.Clone(cloneId, true);
 		}
 	}
 }

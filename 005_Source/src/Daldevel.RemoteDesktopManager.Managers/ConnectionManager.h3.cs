@@ -40,7 +40,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			}
 
 			var target = FindConnection(connection.ID);
-			return target != null && !ReferenceEquals(target, connection) ? target.Clone(true, true) : connection;
+			return target != null && !ReferenceEquals(target, connection) ? target.Clone(false, true) : connection;
 		}
 
 		// Another user may already have the session open: the entry asks to be warned.
@@ -220,7 +220,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			var list = connectionList.Where(c => c != null && c.ConnectionType != ConnectionType.Group).Select(c =>
 			{
-				var copy = c.Clone(true, true);
+				var copy = c.Clone(false, true);
 				copy.DisplayMode = ConnectionDisplayMode.External;
 				copy.OpenEmbedded = false;
 				return copy;
@@ -485,7 +485,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return connection;
 			}
 
-			var prepared = connection.Clone(false, true);
+			var prepared = connection.Clone(true, true);
 			CredentialTypeManager.PrepareCredentials(prepared, connection.CredentialConnectionID, CredentialRepositoryDestination.Default, null,
 				prompt ? CredentialResolveMode.Ask : (resolveHost ? CredentialResolveMode.FullHost : CredentialResolveMode.Default));
 

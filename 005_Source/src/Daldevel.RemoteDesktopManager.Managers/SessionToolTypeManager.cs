@@ -34,7 +34,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return null;
 			}
 
-			var prepared = sessionTool.Clone(false, false);
+			var prepared = sessionTool.Clone(true, false);
 			if (connection == null)
 			{
 				return prepared;

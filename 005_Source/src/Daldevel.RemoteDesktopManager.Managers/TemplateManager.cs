@@ -284,7 +284,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return allowNull || !Enum.TryParse(defaultTemplateTypeId, true, out connectionType) ? null : NewEntry(connectionType, subTemplateId, currentGroup);
 			}
 
-			var instance = template.Clone(true, true);
+			var instance = template.Clone(false, true);
 			InitializeTemplateInstance(instance);
 			instance.Group = currentGroup ?? instance.Group;
 			return instance;

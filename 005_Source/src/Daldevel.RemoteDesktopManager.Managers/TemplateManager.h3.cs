@@ -79,7 +79,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public static bool EditDefaultTypeTemplate(string defaultTemplateTypeId, string subTemplateId = null)
 		{
 			var existing = FindDefaultTypeTemplate(defaultTemplateTypeId, subTemplateId);
-			var template = existing != null ? existing.Clone(false, true) : CreateDefaultTypeTemplate(defaultTemplateTypeId, subTemplateId, false, string.Empty);
+			var template = existing != null ? existing.Clone(true, true) : CreateDefaultTypeTemplate(defaultTemplateTypeId, subTemplateId, false, string.Empty);
 
 			if (template == null || Kernel.ActionService == null)
 			{

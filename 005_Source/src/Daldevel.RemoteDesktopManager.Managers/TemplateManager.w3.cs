@@ -44,7 +44,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				}
 			}
 
-			var instance = template.Clone(true, true);
+			var instance = template.Clone(false, true);
 			InitializeTemplateInstance(instance);
 			return instance;
 		}

@@ -75,7 +75,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
 			return connections.Select(c =>
 			{
-				var pasted = c.Clone(true, true);
+				var pasted = c.Clone(false, true);
 				pasted.Group = string.IsNullOrEmpty(group) ? pasted.Group : group;
 				return pasted;
 			}).ToArray();

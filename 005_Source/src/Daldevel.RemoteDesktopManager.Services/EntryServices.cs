@@ -190,7 +190,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 					}
 					else if ((operation & ConnectionImportOperation.Overwrite) == ConnectionImportOperation.Overwrite)
 					{
-						var original = existing.Clone(false, true);
+						var original = existing.Clone(true, true);
 						existing.Host = connection.Host;
 						existing.HostPort = connection.HostPort;
 						existing.Description = connection.Description;
@@ -227,7 +227,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 				{
 					foreach (var connection in ReadConnectionsFromRDMFile(file))
 					{
-						var imported = connection.Clone(true, true);
+						var imported = connection.Clone(false, true);
 						imported.Group = string.IsNullOrEmpty(folder) ? imported.Group : folder;
 						Kernel.ConnectionService.AddConnection(dataSource, imported);
 					}

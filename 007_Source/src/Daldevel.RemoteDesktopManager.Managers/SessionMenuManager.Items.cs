@@ -405,7 +405,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return;
 			}
 
-			Connection copy = connection.Clone(false, false);
+			Connection copy = connection.Clone(true, false);
 			change(copy);
 			ActionManager.OpenConnection(copy, OpenConnectionMode.Default);
 		}
@@ -749,7 +749,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return;
 			}
 
-			Connection copy = template.Clone(false, false);
+			Connection copy = template.Clone(true, false);
 			copy.Name = connection.Name;
 			copy.Host = connection.Host;
 			ActionManager.OpenConnection(copy, OpenConnectionMode.Default);

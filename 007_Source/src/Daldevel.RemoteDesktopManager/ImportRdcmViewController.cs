@@ -75,7 +75,7 @@ namespace Daldevel.RemoteDesktopManager
 			{
 				foreach (var connection in connections.Where(c => c != null))
 				{
-					var imported = connection.Clone(true, true);
+					var imported = connection.Clone(false, true);
 					imported.Group = string.IsNullOrEmpty(folder)
 						? imported.Group
 						: (string.IsNullOrEmpty(imported.Group) ? folder : folder + "\\" + imported.Group);

@@ -231,7 +231,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             if (connection == null)
                 return null;
 
-            return connection.Clone(true, cloneSubConnections);
+            return connection.Clone(false, cloneSubConnections);
         }
 
         public static void CloseConnection(Connection connection)

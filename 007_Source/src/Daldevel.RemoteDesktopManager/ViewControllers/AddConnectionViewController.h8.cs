@@ -12,7 +12,7 @@ namespace Daldevel.RemoteDesktopManager
 		/// <summary>New entries of the kinds chosen: each call gives fresh copies (new IDs), so that every batch adds its own entries.</summary>
 		public Connection[] GetList()
 		{
-			return (CurrentConnections ?? new Connection[0]).Where(c => c != null).Select(c => c.Clone(true, true)).ToArray();
+			return (CurrentConnections ?? new Connection[0]).Where(c => c != null).Select(c => c.Clone(false, true)).ToArray();
 		}
 	}
 }

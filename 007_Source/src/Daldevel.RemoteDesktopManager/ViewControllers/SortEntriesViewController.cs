@@ -126,7 +126,7 @@ namespace Daldevel.RemoteDesktopManager
 						continue;
 					}
 
-					var original = connection.Clone(false, true);
+					var original = connection.Clone(true, true);
 					connection.SortPriority = i;
 					ConnectionManager.SaveConnection(connection, original, dataSource);
 				}
