@@ -162,7 +162,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return null;
 			}
 
-			var instance = template.Clone(newID, true);
+			var instance = template.Clone(!newID, true);
 			InitializeTemplateInstance(instance);
 			return instance;
 		}

@@ -149,7 +149,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return null;
 			}
 
-			var instance = template.Clone(!keepId, true);
+			var instance = template.Clone(keepId, true);
 			InitializeTemplateInstance(instance);
 			instance.TemplateSourceID = template.ID.ToString();
 			return instance;

@@ -32,7 +32,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
 			foreach (var connection in source.Where(c => c != null))
 			{
-				var copy = connection.Clone(parameters.ChangeID, parameters.IncludeSubConnections);
+				var copy = connection.Clone(!parameters.ChangeID, parameters.IncludeSubConnections);
 
 				if (parameters.ResolveVariables)
 				{
