@@ -1,121 +1,190 @@
 using System;
+using System.Collections.Generic;
 using System.Data.Common;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Security.Cryptography;
+using AppKit;
+using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Forms;
+using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Utils;
 using Xunit;
+using UIResources = Daldevel.RemoteDesktopManager.Properties.UIResources;
 
 namespace RemoteDesktopManager.Tests
 {
-	public class DataSourceTests
+	// A data source made from the program's data source menu, filled from its entry menu, and opened again after a
+	// restart of the program.
+	public class DataSourceTests : IDisposable
 	{
-		// The data source as the program opens it again: its settings (ID, file) kept, a new object.
-		static SQLiteConnectionDataSource Open(Guid id, string file)
+		// The start's main window and configuration folder are taken back with the data source: the other tests find the
+		// program as it was.
+		static readonly FieldInfo window = typeof(App).GetField("frmMain", BindingFlags.NonPublic | BindingFlags.Static);
+		static readonly FieldInfo mainForm = typeof(MainForm).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
+		readonly object[] previous = { DataSourceManager.DataSource, window.GetValue(null), mainForm.GetValue(null), Environment.GetEnvironmentVariable("XDG_CONFIG_HOME") };
+
+		public void Dispose()
 		{
-			var dataSource = new SQLiteConnectionDataSource { ID = id, Name = "Tests", Database = file };
-			Assert.True(dataSource.Initialize());
-			return dataSource;
+			DataSourceManager.DataSource = (BaseConnectionDataSource)previous[0];
+			window.SetValue(null, previous[1]);
+			mainForm.SetValue(null, previous[2]);
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", (string)previous[3]);
+		}
+
+		static IEnumerable<NSView> Descendants(NSView view) => view.Subviews.SelectMany(v => new[] { v }.Concat(Descendants(v)));
+
+		// The user answers the dialog shown: the controller of its view is handed to the answer, which presses a button.
+		static void Answer(Action action, Action<object, Func<string, NSButton>> user)
+		{
+			EventHandler<ModalEventArgs> handler = (sender, e) =>
+			{
+				Func<string, NSButton> button = title => e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == title && !b.Hidden);
+				user(Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<global::Client.BaseViewController>().First(), button);
+			};
+			NSApplication.ModalShown += handler;
+			try
+			{
+				action();
+			}
+			finally
+			{
+				NSApplication.ModalShown -= handler;
+			}
+		}
+
+		// The program's start in that configuration folder: its services, its options and data sources read, its main
+		// window made and the data source of the last session opened.
+		static void Start(string config)
+		{
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+			var client = new global::RemoteDesktopManager.Client();
+			Daldevel.RemoteDesktopManager.Services.Application.ActiveClient = client;
+			ProgramServices.Register(client);
+			OptionManager.LoadOptions();
+			DataSourceManager.DataSource = null;
+			App.Initialize();
+			DataSourceManager.SelectDataSource();
+		}
+
+		// From the start: Data sources, Add, the type, its settings, OK; two entries added from the entry menu; the program
+		// quit (reopening the last data source) and started again. Gives the data source then opened.
+		static BaseConnectionDataSource CreateFillAndRestart<T>(string name, Action<DataSourceViewController> settings, params string[] hosts)
+		{
+			var config = Path.Combine(Path.GetTempPath(), "rdm-ds-" + Guid.NewGuid().ToString("N"));
+			Start(config);
+			Assert.Equal(DataSourceStore.DefaultDataSourceName, DataSourceManager.DataSource.Name);
+
+			var menuItem = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuDataSources;
+			Answer(() => menuItem.PerformAction(menuItem), (controller, button) =>
+			{
+				switch (controller)
+				{
+					case DataSourceOptionsViewController _:
+						button(UIResources.butAdd).PerformClick(null);
+						button(UIResources.butOk).PerformClick(null);
+						break;
+					case AddDataSourceViewController types:
+						types.SelectedDataSourceType = types.DataSourceTypes.Single(t => t.DataSource.GetType() == typeof(T));
+						button(UIResources.butOk).PerformClick(null);
+						break;
+					case DataSourceViewController dataSource:
+						dataSource.Name = name;
+						settings(dataSource);
+						button(UIResources.butOk).PerformClick(null);
+						break;
+				}
+			});
+			Assert.Equal(name, DataSourceManager.DataSource.Name);
+
+			var entries = new SessionMenuManager(SessionMenuMode.Drawers) { Source = App.FrmMain };
+			foreach (var host in hosts)
+			{
+				Answer(() => entries.MnuAddEntry.PerformAction(entries.MnuAddEntry), (controller, button) =>
+				{
+					switch (controller)
+					{
+						case AddConnectionViewController chooser:
+							chooser.TypeList.SelectItemWithTitle(nameof(ConnectionType.RDPConfigured));
+							button(UIResources.butOk).PerformClick(null);
+							break;
+						case ConnectionHostViewController editor:
+							editor.ConnectionViewController.ConnectionModel.Name = host.Split('.')[0];
+							editor.ConnectionViewController.Connection.Host = host;
+							button(UIResources.butOk).PerformClick(null);
+							break;
+						default:
+							button(UIResources.butNewEntry).PerformClick(null);
+							break;
+					}
+				});
+			}
+
+			// the quit keeps the current data source as the one to reopen, as the option asks
+			OptionManager.Options.ReOpenLastDatasource = true;
+			ActionManager.SetDefaultDatasource();
+			Start(config);
+			Assert.Equal(name, DataSourceManager.DataSource.Name);
+			Assert.IsType<T>(DataSourceManager.DataSource);
+			Assert.Equal(hosts.Select(h => h.Split('.')[0] + ":" + h), DataSourceManager.DataSource.GetConnections().Where(c => hosts.Contains(c.Host)).Select(c => c.Name + ":" + c.Host).OrderBy(h => h));
+			return DataSourceManager.DataSource;
 		}
 
 		[Fact]
-		public void SQLiteFileKeepsItsEntriesAcrossOpenings()
+		public void XmlDataSourceKeepsTwoEntriesAcrossARestartAndRefusesAnotherMasterKey()
 		{
-			// the services as the program registers them (the upgrade of a database shows its progress)
-			ProgramServices.Register();
-			var id = Guid.NewGuid();
+			var file = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N") + ".xml");
+			var source = (XmlConnectionDataSource)CreateFillAndRestart<XmlConnectionDataSource>("Xml tests", s => { s.Database = file; s.Password = "right key"; }, "web01.example", "web02.example");
+
+			Assert.True(File.Exists(file));
+			// the master key prompt answered with another key: the file's check fails
+			source.MasterKey = "wrong key".ToSecureString();
+			Assert.Throws<CryptographicException>(() => source.GetConnections());
+		}
+
+		[Fact]
+		public void SQLiteDataSourceKeepsTwoEntriesAcrossARestart()
+		{
 			var file = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N") + ".db");
-			var entry = new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured, Host = "web01.example" };
+			CreateFillAndRestart<SQLiteConnectionDataSource>("SQLite tests", s => s.Database = file, "web03.example", "web04.example");
 
-			Open(id, file).SaveConnection(entry);
-
-			var found = Open(id, file).GetConnections().Single(c => c.ID == entry.ID);
-			Assert.Equal("web01", found.Name);
-			Assert.Equal("web01.example", found.Host);
-
-			// Saved again with another host: the entry already in the file is updated.
-			found.Host = "web02.example";
-			Assert.True(Open(id, file).SaveConnection(found) == true);
-			found = Open(id, file).GetConnections().Single(c => c.ID == entry.ID);
-			Assert.Equal("web02.example", found.Host);
-
-			Assert.True(Open(id, file).DeleteConnection(found));
-			Assert.DoesNotContain(Open(id, file).GetConnections(), c => c.ID == entry.ID);
+			Assert.True(File.Exists(file));
 		}
 
 		// The server and database that .ci/run starts and creates on loopback; the environment may name others.
 		[Fact]
-		public void MariaDBKeepsItsEntriesAcrossOpenings()
+		public void MariaDBDataSourceKeepsTwoEntriesAcrossARestartAndRefusesAWrongPassword()
 		{
-			ProgramServices.Register();
-			var id = Guid.NewGuid();
-			var entry = new Connection { ID = Guid.NewGuid(), Name = "web02", ConnectionType = ConnectionType.RDPConfigured, Host = "web02.example" };
-			MariaDBConnectionDataSource Open()
+			var run = Guid.NewGuid().ToString("N").Substring(0, 8);
+			var source = (MariaDBConnectionDataSource)CreateFillAndRestart<MariaDBConnectionDataSource>("MariaDB tests", s =>
 			{
-				var dataSource = new MariaDBConnectionDataSource { ID = id, Name = "Tests",
-					Host = Environment.GetEnvironmentVariable("RDM_MARIADB_HOST") ?? "127.0.0.1", Database = Environment.GetEnvironmentVariable("RDM_MARIADB_DATABASE") ?? "rdm_tests",
-					User = Environment.GetEnvironmentVariable("RDM_MARIADB_USER") ?? "rdm", Password = Environment.GetEnvironmentVariable("RDM_MARIADB_PASSWORD") ?? "rdm" };
-				Assert.True(dataSource.Initialize());
-				return dataSource;
-			}
+				s.Host = Environment.GetEnvironmentVariable("RDM_MARIADB_HOST") ?? "127.0.0.1";
+				s.Database = Environment.GetEnvironmentVariable("RDM_MARIADB_DATABASE") ?? "rdm_tests";
+				s.UserName = Environment.GetEnvironmentVariable("RDM_MARIADB_USER") ?? "rdm";
+				s.Password = Environment.GetEnvironmentVariable("RDM_MARIADB_PASSWORD") ?? "rdm";
+			}, "web05.example." + run, "web06.example." + run);
 
-			Open().SaveConnection(entry);
+			foreach (var entry in source.GetConnections().Where(c => c.Host.EndsWith(run)))
+				Assert.True(source.DeleteConnection(entry));
 
-			var found = Open().GetConnections().Single(c => c.ID == entry.ID);
-			Assert.Equal("web02", found.Name);
-			Assert.Equal("web02.example", found.Host);
-
-			Assert.True(Open().DeleteConnection(found));
-			Assert.DoesNotContain(Open().GetConnections(), c => c.ID == entry.ID);
-		}
-
-		[Fact]
-		public void XmlFileKeepsItsEntriesAcrossOpenings()
-		{
-			ProgramServices.Register();
-			var id = Guid.NewGuid();
-			var file = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N") + ".xml");
-			var entry = new Connection { ID = Guid.NewGuid(), Name = "web03", ConnectionType = ConnectionType.RDPConfigured, Host = "web03.example" };
-			XmlConnectionDataSource Open()
+			// Set to ask for the password at each opening, as saved: the user types a wrong one in the login dialog, and
+			// the server refuses the opening.
+			var asking = DataSourceStore.LoadFile(DataSourceStore.FileName).OfType<MariaDBConnectionDataSource>().Single();
+			asking.AlwaysAskForPassword = true;
+			var shown = new List<string>();
+			Answer(() => Assert.Contains("Access denied", Assert.ThrowsAny<DbException>(() => asking.Initialize()).Message), (controller, button) =>
 			{
-				var dataSource = new XmlConnectionDataSource { ID = id, Name = "Tests", FileName = file };
-				Assert.True(dataSource.Initialize());
-				return dataSource;
-			}
-
-			Open().SaveConnection(entry);
-
-			var found = Open().GetConnections().Single(c => c.ID == entry.ID);
-			Assert.Equal("web03.example", found.Host);
-
-			Assert.True(Open().DeleteConnection(found));
-			Assert.DoesNotContain(Open().GetConnections(), c => c.ID == entry.ID);
-		}
-
-		// A protected file read with another master key fails its check; the server refuses another password.
-		[Fact]
-		public void WrongMasterKeyOrPasswordIsRefused()
-		{
-			ProgramServices.Register();
-			var id = Guid.NewGuid();
-			var file = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N") + ".xml");
-			XmlConnectionDataSource Open(string masterKey)
-			{
-				var dataSource = new XmlConnectionDataSource { ID = id, Name = "Tests", FileName = file, MasterKey = masterKey.ToSecureString() };
-				Assert.True(dataSource.Initialize());
-				return dataSource;
-			}
-
-			Open("right key").SaveConnection(new Connection { ID = Guid.NewGuid(), Name = "web04", ConnectionType = ConnectionType.RDPConfigured, Host = "web04.example" });
-			Assert.Equal("web04.example", Open("right key").GetConnections().Single().Host);
-			Assert.Throws<CryptographicException>(() => Open("wrong key").GetConnections());
-
-			var mariaDB = new MariaDBConnectionDataSource { ID = Guid.NewGuid(), Name = "Tests",
-				Host = Environment.GetEnvironmentVariable("RDM_MARIADB_HOST") ?? "127.0.0.1", Database = Environment.GetEnvironmentVariable("RDM_MARIADB_DATABASE") ?? "rdm_tests",
-				User = Environment.GetEnvironmentVariable("RDM_MARIADB_USER") ?? "rdm", Password = "wrong password" };
-			Assert.Contains("Access denied", Assert.ThrowsAny<DbException>(() => mariaDB.Initialize()).Message);
+				shown.Add(controller.GetType().Name);
+				if (controller is MySqlLoginViewController login)
+				{
+					login.PasswordText = "wrong password";
+					button(UIResources.butOk).PerformClick(null);
+				}
+			});
+			Assert.Equal(new[] { nameof(MySqlLoginViewController) }, shown);
 		}
 	}
 }

@@ -201,12 +201,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
-		/// Opens the current data source (the first configured one when none is chosen): reads its settings and its
-		/// entries, from the offline cache when the source cannot be reached.
+		/// Opens the current data source (at the start, the default one, which the quit marks as the last used when the
+		/// options ask to reopen it; else the first configured one): reads its settings and its entries, from the
+		/// offline cache when the source cannot be reached.
 		/// </summary>
 		public static void SelectDataSource()
 		{
-			var dataSource = DataSource ?? DataSources.FirstOrDefault();
+			var dataSource = DataSource ?? DataSources.FirstOrDefault(d => d.IsDefault) ?? DataSources.FirstOrDefault();
 
 			if (dataSource == null)
 			{

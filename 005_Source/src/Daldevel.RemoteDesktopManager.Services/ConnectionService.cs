@@ -22,7 +22,15 @@ namespace Daldevel.RemoteDesktopManager.Services
 		public BaseConnectionDataSource DataSource
 		{
 			get { return ConnectionManager.DataSource; }
-			set { ConnectionManager.DataSource = value; }
+			set
+			{
+				// Another data source chosen: it becomes the current one and is opened, its entries loaded.
+				if (ConnectionManager.DataSource != value)
+				{
+					DataSourceManager.DataSource = value;
+					DataSourceManager.SelectDataSource();
+				}
+			}
 		}
 
 		public DataSourceSettings DataSourceSettings => ConnectionManager.DataSourceSettings;

@@ -534,7 +534,8 @@ namespace Daldevel.RemoteDesktopManager.Services
 		}
 
 		/// <summary>
-		/// One descriptor per data source type, with the data source class of this build that serves it, found by name.
+		/// One descriptor per data source type, with the data source class of this build that serves it, found by name, else
+		/// the class that declares the type as its own (the XML file serves the Json type).
 		/// </summary>
 		private static DataSourceTypeDescriptor[] Build()
 		{
@@ -544,8 +545,16 @@ namespace Daldevel.RemoteDesktopManager.Services
 
 			return Enum.GetValues(typeof(DataSourceType)).Cast<DataSourceType>()
 				.Where(t => t != DataSourceType.Unknown)
-				.Select(t => new DataSourceTypeDescriptor(t, TypeNames.Of(t), classes.FirstOrDefault(c => c.Name.StartsWith(t.ToString(), StringComparison.OrdinalIgnoreCase))))
+				.Select(t => new DataSourceTypeDescriptor(t, TypeNames.Of(t), classes.FirstOrDefault(c => c.Name.StartsWith(t.ToString(), StringComparison.OrdinalIgnoreCase))
+					?? Declaring(classes, t)))
 				.ToArray();
+		}
+
+		/// <summary>The class that declares the type as its own, not one derived from it (the private vault's XML file).</summary>
+		private static Type Declaring(List<Type> classes, DataSourceType dataSourceType)
+		{
+			var declaring = classes.Where(c => CreateDataSource(c)?.DataSourceType == dataSourceType).ToList();
+			return declaring.FirstOrDefault(c => !declaring.Any(c.IsSubclassOf));
 		}
 	}
 }

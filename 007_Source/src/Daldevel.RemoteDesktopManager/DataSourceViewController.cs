@@ -1,4 +1,6 @@
-// The dialog that edits a data source before it is added or saved: its name and the user it connects as.
+// The dialog that edits a data source before it is added or saved: its name, the user it connects as and the settings
+// of its type (the file of an XML or SQLite source, the server, database and password of a MySQL/MariaDB one, the
+// master key of an XML file).
 using System;
 using AppKit;
 using Client;
@@ -14,6 +16,9 @@ namespace Daldevel.RemoteDesktopManager
 		private readonly BaseConnectionDataSource _dataSource;
 		private string _name;
 		private string _userName;
+		private string _host;
+		private string _database;
+		private string _password;
 
 		public DataSourceViewController(IntPtr handle) : base(handle)
 		{
@@ -29,6 +34,21 @@ namespace Daldevel.RemoteDesktopManager
 			_dataSource = dataSource;
 			_name = dataSource?.Name ?? string.Empty;
 			_userName = dataSource?.ConnectionUserName ?? string.Empty;
+
+			switch (dataSource)
+			{
+				case MySQLConnectionDataSource mySql:
+					_host = mySql.Host;
+					_database = mySql.Database;
+					_userName = mySql.User ?? _userName;
+					break;
+				case DatabaseConnectionDataSource database:
+					_database = database.Database;
+					break;
+				case XmlConnectionDataSource xml:
+					_database = xml.FileName;
+					break;
+			}
 		}
 
 		public BaseConnectionDataSource DataSource => _dataSource;
@@ -60,6 +80,45 @@ namespace Daldevel.RemoteDesktopManager
 			}
 		}
 
+		/// <summary>The server of a database data source.</summary>
+		[Export("host")]
+		public string Host
+		{
+			get { return _host; }
+			set
+			{
+				WillChangeValue("host");
+				_host = value;
+				DidChangeValue("host");
+			}
+		}
+
+		/// <summary>The database of a server, or the file of a file data source.</summary>
+		[Export("database")]
+		public string Database
+		{
+			get { return _database; }
+			set
+			{
+				WillChangeValue("database");
+				_database = value;
+				DidChangeValue("database");
+			}
+		}
+
+		/// <summary>The password of the server's user, or the master key of an XML file.</summary>
+		[Export("password")]
+		public string Password
+		{
+			get { return _password; }
+			set
+			{
+				WillChangeValue("password");
+				_password = value;
+				DidChangeValue("password");
+			}
+		}
+
 		/// <summary>
 		/// A data source needs a name; the edits go to the data source only when the dialog is accepted.
 		/// </summary>
@@ -78,6 +137,24 @@ namespace Daldevel.RemoteDesktopManager
 
 			_dataSource.Name = Name.Trim();
 			_dataSource.ConnectionUserName = UserName ?? string.Empty;
+
+			switch (_dataSource)
+			{
+				case MySQLConnectionDataSource mySql:
+					mySql.Host = Host;
+					mySql.Database = Database;
+					mySql.User = UserName;
+					mySql.Password = Password;
+					break;
+				case DatabaseConnectionDataSource database:
+					database.Database = Database;
+					break;
+				case XmlConnectionDataSource xml:
+					xml.FileName = Database;
+					xml.MasterKeyPassword = Password;
+					break;
+			}
+
 			return true;
 		}
 	}

@@ -1,11 +1,14 @@
 // The dialog that edits the list of data sources: it works on copies of the configured data sources, and tells
-// which one is current; the caller writes the list back on OK.
+// which one is current; the caller writes the list back on OK. Add makes a new data source: its type, then its settings.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Forms;
+using AppKit;
 using Client;
 using Client.Scaffolds;
 using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 
 namespace Daldevel.RemoteDesktopManager
@@ -14,6 +17,8 @@ namespace Daldevel.RemoteDesktopManager
 	public class DataSourceOptionsViewController : BaseViewController
 	{
 		private readonly List<BaseConnectionDataSourceModel> dataSources = new List<BaseConnectionDataSourceModel>();
+
+		private readonly NSButton addButton = new NSButton { Title = UIResources.butAdd };
 
 		private BaseConnectionDataSourceModel currentDataSource;
 
@@ -41,6 +46,8 @@ namespace Daldevel.RemoteDesktopManager
 					currentDataSource = model;
 				}
 			}
+
+			addButton.Activated += (sender, e) => AddDataSource();
 		}
 
 		#endregion
@@ -78,6 +85,41 @@ namespace Daldevel.RemoteDesktopManager
 			set { CurrentDataSource = value >= 0 && value < dataSources.Count ? dataSources[value] : null; }
 		}
 
+		public override IEnumerable<NSControl> AdditionalDialogControls => new NSControl[] { addButton };
+
 		#endregion
+
+		/// <summary>
+		/// The user picks the type of the new data source, then gives its name and settings; it becomes the current one.
+		/// </summary>
+		private void AddDataSource()
+		{
+			Business.DataSources.BaseConnectionDataSource dataSource;
+			using (var typeController = new AddDataSourceViewController(Kernel.DataSourceTypeService.DataSourceTypes))
+			{
+				if (DialogHelper.RunSheetForController(typeController) != DialogResult.OK)
+				{
+					return;
+				}
+
+				dataSource = typeController.CurrentDataSourceType.Clone();
+				dataSource.ID = Guid.NewGuid();
+				dataSource.SetDefaultSettings();
+			}
+
+			using (var settingsController = new DataSourceViewController(dataSource))
+			{
+				if (DialogHelper.RunSheetForController(settingsController) != DialogResult.OK)
+				{
+					return;
+				}
+			}
+
+			WillChangeValue("DataSourceNames");
+			var model = new BaseConnectionDataSourceModel(dataSource);
+			dataSources.Add(model);
+			DidChangeValue("DataSourceNames");
+			CurrentDataSource = model;
+		}
 	}
 }
