@@ -37,13 +37,15 @@ namespace RemoteDesktopManager.Tests
 
 		static IEnumerable<NSView> Descendants(NSView view) => view.Subviews.SelectMany(v => new[] { v }.Concat(Descendants(v)));
 
-		// The user answers the dialog shown: the controller of its view is handed to the answer, which presses a button.
-		static void Answer(Action action, Action<object, Func<string, NSButton>> user)
+		// The user answers the dialog shown: acts on its controller, then presses the button it names (none: Cancel).
+		static void Answer(Action action, Func<object, Func<string, NSButton>, string> user)
 		{
 			EventHandler<ModalEventArgs> handler = (sender, e) =>
 			{
 				Func<string, NSButton> button = title => e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == title && !b.Hidden);
-				user(Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<global::Client.BaseViewController>().First(), button);
+				var press = user(Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<global::Client.BaseViewController>().First(), button);
+				if (press != null)
+					button(press).PerformClick(null);
 			};
 			NSApplication.ModalShown += handler;
 			try
@@ -81,22 +83,16 @@ namespace RemoteDesktopManager.Tests
 			var menuItem = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuDataSources;
 			Answer(() => menuItem.PerformAction(menuItem), (controller, button) =>
 			{
-				switch (controller)
+				if (controller is DataSourceOptionsViewController)
+					button(UIResources.butAdd).PerformClick(null);
+				if (controller is AddDataSourceViewController types)
+					types.SelectedDataSourceType = types.DataSourceTypes.Single(t => t.DataSource.GetType() == typeof(T));
+				if (controller is DataSourceViewController dataSource)
 				{
-					case DataSourceOptionsViewController _:
-						button(UIResources.butAdd).PerformClick(null);
-						button(UIResources.butOk).PerformClick(null);
-						break;
-					case AddDataSourceViewController types:
-						types.SelectedDataSourceType = types.DataSourceTypes.Single(t => t.DataSource.GetType() == typeof(T));
-						button(UIResources.butOk).PerformClick(null);
-						break;
-					case DataSourceViewController dataSource:
-						dataSource.Name = name;
-						settings(dataSource);
-						button(UIResources.butOk).PerformClick(null);
-						break;
+					dataSource.Name = name;
+					settings(dataSource);
 				}
+				return UIResources.butOk;
 			});
 			Assert.Equal(name, DataSourceManager.DataSource.Name);
 
@@ -105,21 +101,16 @@ namespace RemoteDesktopManager.Tests
 			{
 				Answer(() => entries.MnuAddEntry.PerformAction(entries.MnuAddEntry), (controller, button) =>
 				{
-					switch (controller)
+					if (controller is AddConnectionViewController chooser)
+						chooser.TypeList.SelectItemWithTitle(nameof(ConnectionType.RDPConfigured));
+					else if (controller is ConnectionHostViewController editor)
 					{
-						case AddConnectionViewController chooser:
-							chooser.TypeList.SelectItemWithTitle(nameof(ConnectionType.RDPConfigured));
-							button(UIResources.butOk).PerformClick(null);
-							break;
-						case ConnectionHostViewController editor:
-							editor.ConnectionViewController.ConnectionModel.Name = host.Split('.')[0];
-							editor.ConnectionViewController.Connection.Host = host;
-							button(UIResources.butOk).PerformClick(null);
-							break;
-						default:
-							button(UIResources.butNewEntry).PerformClick(null);
-							break;
+						editor.ConnectionViewController.ConnectionModel.Name = host;
+						editor.ConnectionViewController.Connection.Host = host;
 					}
+					else
+						return UIResources.butNewEntry;
+					return UIResources.butOk;
 				});
 			}
 
@@ -129,7 +120,7 @@ namespace RemoteDesktopManager.Tests
 			Start(config);
 			Assert.Equal(name, DataSourceManager.DataSource.Name);
 			Assert.IsType<T>(DataSourceManager.DataSource);
-			Assert.Equal(hosts.Select(h => h.Split('.')[0] + ":" + h), DataSourceManager.DataSource.GetConnections().Where(c => hosts.Contains(c.Host)).Select(c => c.Name + ":" + c.Host).OrderBy(h => h));
+			Assert.Equal(hosts, DataSourceManager.DataSource.GetConnections().Where(c => hosts.Contains(c.Name)).Select(c => c.Host).OrderBy(h => h));
 			return DataSourceManager.DataSource;
 		}
 
@@ -174,17 +165,14 @@ namespace RemoteDesktopManager.Tests
 			// the server refuses the opening.
 			var asking = DataSourceStore.LoadFile(DataSourceStore.FileName).OfType<MariaDBConnectionDataSource>().Single();
 			asking.AlwaysAskForPassword = true;
-			var shown = new List<string>();
+			var asked = 0;
 			Answer(() => Assert.Contains("Access denied", Assert.ThrowsAny<DbException>(() => asking.Initialize()).Message), (controller, button) =>
 			{
-				shown.Add(controller.GetType().Name);
-				if (controller is MySqlLoginViewController login)
-				{
-					login.PasswordText = "wrong password";
-					button(UIResources.butOk).PerformClick(null);
-				}
+				asked++;
+				((MySqlLoginViewController)controller).PasswordText = "wrong password";
+				return UIResources.butOk;
 			});
-			Assert.Equal(new[] { nameof(MySqlLoginViewController) }, shown);
+			Assert.Equal(1, asked);
 		}
 	}
 }

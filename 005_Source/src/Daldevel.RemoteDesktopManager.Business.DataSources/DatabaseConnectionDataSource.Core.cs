@@ -35,7 +35,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		protected static readonly Regex PositionalMarker = new Regex(@"\?(?![\w])", RegexOptions.Compiled);
 
 		private Upgrader upgrader;
-		private DatabaseConnectionDataSource upgraderSource;
 		private bool schemaChecked;
 
 		#endregion
@@ -61,23 +60,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		public RepositoryEntity Repository { get; set; }
 
 		[XmlIgnore]
-		/// <summary>
-		/// The upgrader of this source; a copy (Clone) makes its own, as the one it would share opens the original's
-		/// connection (its server, user and password).
-		/// </summary>
-		public override Upgrader Upgrader
-		{
-			get
-			{
-				if (upgrader == null || upgraderSource != this)
-				{
-					upgrader = new Upgrader(this, GetUpgradeActions());
-					upgraderSource = this;
-				}
-
-				return upgrader;
-			}
-		}
+		public override Upgrader Upgrader => upgrader ?? (upgrader = new Upgrader(this, GetUpgradeActions()));
 
 		/// <summary>The schema versions that the program creates in the database; none where the server's own tools keep the schema.</summary>
 		protected virtual IEnumerable<DatabaseUpgradeAction> GetUpgradeActions()
