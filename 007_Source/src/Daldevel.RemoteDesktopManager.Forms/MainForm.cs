@@ -289,9 +289,12 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			navigation.SelectConnection(connection);
 		}
 
+		// The data source of that ID becomes the current one and is opened (ActionManager.SelectDataSource hands it here).
 		public void SelectDataSource(Guid dataSourceId)
 		{
-			ActionService.SelectDataSource(dataSourceId);
+			var dataSource = DataSourceManager.DataSources.FirstOrDefault(d => d.ID == dataSourceId);
+			if (dataSource != null)
+				Kernel.ConnectionService.DataSource = dataSource;
 			RefreshDataSources();
 		}
 
