@@ -1,49 +1,107 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Managers;
 using Xunit;
 
 namespace RemoteDesktopManager.Tests
 {
-	public class OpenEntryTests
+	// The entry menu's Open chosen as a user would, on an entry of the selected data source.
+	static class OpenFromMenu
 	{
-		// A web entry opened as the program opens an entry: ConnectionManager.OpenConnection finds its type, creates its
-		// connector, and the connector hands the address through NSWorkspace to xdg-open (here a script first on PATH).
-		[Fact]
-		public void WebEntryOpensItsAddressThroughXdgOpen()
+		// The entry the user selected in the navigation.
+		sealed class Selection : IConnectionSourceMac
 		{
-			ProgramServices.Register();
+			readonly Connection entry;
+			public Selection(Connection entry) { this.entry = entry; }
+			public Connection CurrentConnection => entry;
+			public Connection[] CurrentConnections => new[] { entry };
+			public Connection[] CurrentConnectionsWithGroups => new[] { entry };
+			public Connection CurrentConnectionWithGroup => entry;
+			public Connection CurrentGroupConnection => null;
+			public string CurrentGroup => entry.GroupMain;
+			public bool IsGroupSelected => false;
+			public bool IsConnectionRootSelected => false;
+			public ConnectionRootType RootType => ConnectionRootType.Navigation;
+			public Connection CurrentFocusedConnection => entry;
+			public global::Client.Scaffolds.ConnectionModel ConnectionModel => null;
+			public void BeginRename() { }
+			public void NotifyCurrentConnectionListChanged() { }
+			public void RefreshView(bool checkOnline = false) { }
+			public void SelectConnection(Connection connection, bool extendSelection = false) { }
+			public void SelectConnections(Connection[] connections) { }
+			public void SelectGroup(string groupName, ConnectionRootType connectionRootType = ConnectionRootType.Navigation) { }
+		}
+
+		// An SQLite data source holding the entries is selected as the program does; the user selects the first entry
+		// and chooses Open in the entry menu (SessionMenuManager.MnuOpenConnection).
+		internal static void Open(params Connection[] entries)
+		{
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "rdm-open-" + Guid.NewGuid().ToString("N")));
+			var client = new global::RemoteDesktopManager.Client();
+			Daldevel.RemoteDesktopManager.Services.Application.ActiveClient = client;
+			ProgramServices.Register(client);
+			var source = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Entries", Database = Path.Combine(FileManager.DataSourceDefaultDirectory, "entries.db") };
+			Assert.True(source.Initialize());
+			foreach (var entry in entries)
+				source.SaveConnection(entry);
+			DataSourceManager.DataSource = source;
+			DataSourceManager.SelectDataSource();
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(ConnectionManager.Connections.Single(c => c.ID == entries[0].ID)) };
+			menu.MnuOpenConnection.PerformAction(menu.MnuOpenConnection);
+		}
+
+		// What the action hands to the outside programs named: each one, a script first on PATH, writes its name and
+		// its arguments (one a line); waits 10 s at most for the first to run.
+		internal static string Launched(Action action, params string[] programs)
+		{
 			var dir = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
-			var output = Path.Combine(dir, "opened");
-			var script = Path.Combine(dir, "xdg-open");
-			File.WriteAllText(script, "#!/bin/sh\nprintf '%s' \"$1\" > \"" + output + ".part\" && mv \"" + output + ".part\" \"" + output + "\"\n");
-			Process.Start(new ProcessStartInfo("chmod", "+x \"" + script + "\"") { UseShellExecute = false }).WaitForExit();
+			var output = Path.Combine(dir, "launched");
+			foreach (var program in programs)
+			{
+				File.WriteAllText(Path.Combine(dir, program), "#!/bin/sh\nprintf '%s\\n' " + program + " \"$@\" > \"" + output + ".part\" && mv \"" + output + ".part\" \"" + output + "\"\n");
+				Process.Start(new ProcessStartInfo("chmod", "+x \"" + Path.Combine(dir, program) + "\"") { UseShellExecute = false }).WaitForExit();
+			}
 			var path = Environment.GetEnvironmentVariable("PATH");
 			Environment.SetEnvironmentVariable("PATH", dir + Path.PathSeparator + path);
 			try
 			{
-				var entry = new Connection { ID = Guid.NewGuid(), Name = "intranet", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example/start?a=1" };
-
-				var result = ConnectionManager.OpenConnection(entry, new OpenConnectionParameter(OpenConnectionMode.Normal));
-
-				Assert.NotNull(result);
-
+				action();
 				for (var i = 0; i < 100 && !File.Exists(output); i++)
-				{
 					Thread.Sleep(100);
-				}
-				Assert.Equal("https://intranet.example/start?a=1", File.ReadAllText(output));
+				return File.Exists(output) ? File.ReadAllText(output) : null;
 			}
 			finally
 			{
 				Environment.SetEnvironmentVariable("PATH", path);
 				Directory.Delete(dir, true);
 			}
+		}
+	}
+
+	public class OpenEntryTests : IDisposable
+	{
+		readonly BaseConnectionDataSource previous = DataSourceManager.DataSource;
+
+		public void Dispose()
+		{
+			DataSourceManager.DataSource = previous;
+		}
+
+		// A web entry: its connector hands the address through NSWorkspace to xdg-open.
+		[Fact]
+		public void WebEntryOpensItsAddressThroughXdgOpen()
+		{
+			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(new Connection { ID = Guid.NewGuid(), Name = "intranet", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example/start?a=1" }), "xdg-open");
+
+			Assert.Equal("xdg-open\nhttps://intranet.example/start?a=1\n", launched);
 		}
 	}
 }
