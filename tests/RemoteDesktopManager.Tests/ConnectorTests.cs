@@ -1,6 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Text;
@@ -8,16 +6,23 @@ using System.Threading;
 using AppKit;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Managers;
 using Foundation;
 using Xunit;
 
 namespace RemoteDesktopManager.Tests
 {
-	// Entries of other connector families opened as the program opens an entry (ConnectionManager.OpenConnection).
-	public class ConnectorTests
+	// Entries of other connector families opened from the entry menu (OpenFromMenu).
+	public class ConnectorTests : IDisposable
 	{
+		readonly BaseConnectionDataSource previous = DataSourceManager.DataSource;
+
+		public void Dispose()
+		{
+			DataSourceManager.DataSource = previous;
+		}
+
 		// Runs the program's main-thread queue here while `user` acts from another thread, as a user would.
 		static void RunAsUser(Action user)
 		{
@@ -61,58 +66,34 @@ namespace RemoteDesktopManager.Tests
 				string shown = null;
 				MainThreadQueue.Invoke(() =>
 				{
-					var result = (EmbeddedConnectionResult)ConnectionManager.OpenConnection(entry, new OpenConnectionParameter(OpenConnectionMode.Embedded));
-					var controller = Assert.IsType<EmbeddedTextViewController>(EmbeddedViewManager.GetEmbeddedView(result));
-					var textView = (NSTextView)Find(controller.View, v => v is NSTextView);
-					shown = textView.Value;
-					EmbeddedViewManager.Close(result.EmbeddedContainer);
+					OpenFromMenu.Open(entry);
+					var controller = Assert.IsType<EmbeddedTextViewController>(EmbeddedViewManager.GetEmbeddedView(entry));
+					shown = ((NSTextView)Find(controller.View, v => v is NSTextView)).Value;
+					EmbeddedViewManager.Close(controller.EmbeddedContainer);
 				});
 
 				Assert.Equal(text, shown);
 			});
 		}
 
-		// An SSH entry opened outside the program (Putty type, SSH shell mode, in a new window) hands osascript (here a
-		// script first on PATH) the AppleScript its connector builds, which runs ssh on the entry's user, host and port.
+		// An SSH entry opened in an external window (Putty type, SSH shell mode) hands osascript the AppleScript its
+		// connector builds, which runs ssh on the entry's user, host and port.
 		[Fact]
 		public void ExternalSshEntryRunsSshThroughOsascript()
 		{
-			ProgramServices.Register();
-			var dir = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			var output = Path.Combine(dir, "script");
-			var program = Path.Combine(dir, "osascript");
-			File.WriteAllText(program, "#!/bin/sh\nprintf '%s\\n' \"$@\" > \"" + output + ".part\" && mv \"" + output + ".part\" \"" + output + "\"\n");
-			Process.Start(new ProcessStartInfo("chmod", "+x \"" + program + "\"") { UseShellExecute = false }).WaitForExit();
-			var path = Environment.GetEnvironmentVariable("PATH");
-			Environment.SetEnvironmentVariable("PATH", dir + Path.PathSeparator + path);
-			try
+			var entry = new Connection
 			{
-				var entry = new Connection
-				{
-					ID = Guid.NewGuid(),
-					Name = "ssh02",
-					ConnectionType = ConnectionType.Putty,
-					SubMode = 2,
-					Putty = new PuttyConnection { Host = "server.example", Port = 2222, LoginName = "admin", SshAgentForwardingMac = true },
-				};
+				ID = Guid.NewGuid(),
+				Name = "ssh02",
+				ConnectionType = ConnectionType.Putty,
+				SubMode = 2,
+				Putty = new PuttyConnection { Host = "server.example", Port = 2222, LoginName = "admin", SshAgentForwardingMac = true },
+			};
 
-				var result = ConnectionManager.OpenConnection(entry, new OpenConnectionParameter(OpenConnectionMode.NewWindow));
+			var script = OpenFromMenu.Launched(() => OpenFromMenu.Open(entry, external: true), "osascript");
 
-				Assert.NotNull(result);
-				for (var i = 0; i < 100 && !File.Exists(output); i++)
-				{
-					Thread.Sleep(100);
-				}
-				var script = File.ReadAllText(output);
-				// one argument a line (the AppleScript split into words), the last one the shell command that runs ssh
-				Assert.EndsWith("do\nshell\nscript\nssh \"admin@server.example -p 2222  -A ; exit; \"\n", script);
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("PATH", path);
-				Directory.Delete(dir, true);
-			}
+			// one argument a line (the AppleScript split into words), the last one the shell command that runs ssh
+			Assert.EndsWith("do\nshell\nscript\nssh \"admin@server.example -p 2222  -A ; exit; \"\n", script);
 		}
 	}
 }

@@ -39,9 +39,9 @@ namespace RemoteDesktopManager.Tests
 			public void SelectGroup(string groupName, ConnectionRootType connectionRootType = ConnectionRootType.Navigation) { }
 		}
 
-		// An SQLite data source holding the entries is selected as the program does; the user selects the first entry
-		// and chooses Open in the entry menu (SessionMenuManager.MnuOpenConnection).
-		internal static void Open(params Connection[] entries)
+		// An SQLite data source holding the entry is selected as the program does; the user selects the entry and
+		// chooses Open in the entry menu (SessionMenuManager.MnuOpenConnection), or Open in external window.
+		internal static void Open(Connection entry, bool external = false)
 		{
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "rdm-open-" + Guid.NewGuid().ToString("N")));
 			var client = new global::RemoteDesktopManager.Client();
@@ -49,12 +49,12 @@ namespace RemoteDesktopManager.Tests
 			ProgramServices.Register(client);
 			var source = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Entries", Database = Path.Combine(FileManager.DataSourceDefaultDirectory, "entries.db") };
 			Assert.True(source.Initialize());
-			foreach (var entry in entries)
-				source.SaveConnection(entry);
+			source.SaveConnection(entry);
 			DataSourceManager.DataSource = source;
 			DataSourceManager.SelectDataSource();
-			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(ConnectionManager.Connections.Single(c => c.ID == entries[0].ID)) };
-			menu.MnuOpenConnection.PerformAction(menu.MnuOpenConnection);
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(ConnectionManager.Connections.Single(c => c.ID == entry.ID)) };
+			var item = external ? menu.MnuOpenExternalConnection : menu.MnuOpenConnection;
+			item.PerformAction(item);
 		}
 
 		// What the action hands to the outside programs named: each one, a script first on PATH, writes its name and
@@ -102,6 +102,35 @@ namespace RemoteDesktopManager.Tests
 			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(new Connection { ID = Guid.NewGuid(), Name = "intranet", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example/start?a=1" }), "xdg-open");
 
 			Assert.Equal("xdg-open\nhttps://intranet.example/start?a=1\n", launched);
+		}
+
+		// A VNC entry (and an Apple Remote Desktop one, same connector): the Mac's open command gets its vnc:// address.
+		[Fact]
+		public void VncEntryHandsItsAddressToOpen()
+		{
+			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(new Connection { ID = Guid.NewGuid(), Name = "mac01", ConnectionType = ConnectionType.VNC, VNC = new VNCConnection { Host = "mac01.example", Password = "p w" } }), "open");
+
+			Assert.Equal("open\nvnc://:p+w@mac01.example\n", launched);
+		}
+
+		// A document entry on a file: the Mac's open command gets the file.
+		[Fact]
+		public void DocumentEntryHandsItsFileToOpen()
+		{
+			var file = Path.GetTempFileName();
+			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(new Connection { ID = Guid.NewGuid(), Name = "manual", ConnectionType = ConnectionType.Document, Document = new DocumentConnection { DocumentType = DocumentConnectionType.PDF, Filename = file } }), "open");
+
+			Assert.Equal("open\n" + file + "\n", launched);
+		}
+
+		// A command line entry: osascript gets the AppleScript that runs the command's program with its arguments.
+		[Fact]
+		public void CommandLineEntryRunsItsCommandThroughOsascript()
+		{
+			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(new Connection { ID = Guid.NewGuid(), Name = "backup", ConnectionType = ConnectionType.CommandLine, CommandLine = "/usr/bin/rsync -a /home /backup" }), "osascript");
+
+			Assert.Contains("set exe to text 1 thru -2 of \\/usr/bin/rsync\\\n", launched);
+			Assert.Contains("\\-a\\ \\/home\\ \\/backup\\ ", launched);
 		}
 	}
 }
