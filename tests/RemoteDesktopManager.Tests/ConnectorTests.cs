@@ -7,6 +7,7 @@ using AppKit;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Managers;
 using Foundation;
 using Xunit;
@@ -48,7 +49,7 @@ namespace RemoteDesktopManager.Tests
 				.Select(v => Find(v, match)).FirstOrDefault(v => v != null);
 		}
 
-		// A text document whose text is embedded in the entry opens in a tab: its view shows the text.
+		// A text document whose text is embedded in the entry opens in a tab of the main window: its view shows the text.
 		[Fact]
 		public void TextDocumentEntryShowsItsTextInATab()
 		{
@@ -68,8 +69,11 @@ namespace RemoteDesktopManager.Tests
 				{
 					OpenFromMenu.Open(entry);
 					var controller = Assert.IsType<EmbeddedTextViewController>(EmbeddedViewManager.GetEmbeddedView(entry));
+					var tab = MainForm.Instance.TabView.Selected;
+					Assert.Equal(new object[] { "notes", controller.View }, new object[] { tab.Label, tab.View });
 					shown = ((NSTextView)Find(controller.View, v => v is NSTextView)).Value;
 					EmbeddedViewManager.Close(controller.EmbeddedContainer);
+					Assert.DoesNotContain(tab, MainForm.Instance.TabView.Items);
 				});
 
 				Assert.Equal(text, shown);

@@ -52,6 +52,8 @@ namespace RemoteDesktopManager.Tests
 			source.SaveConnection(entry);
 			DataSourceManager.DataSource = source;
 			DataSourceManager.SelectDataSource();
+			if (MainForm.Instance == null)
+				new global::RemoteDesktopManager.MainWindowController(); // the main window, as the program's start makes it
 			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(ConnectionManager.Connections.Single(c => c.ID == entry.ID)) };
 			var item = external ? menu.MnuOpenExternalConnection : menu.MnuOpenConnection;
 			item.PerformAction(item);
@@ -131,6 +133,24 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Contains("set exe to text 1 thru -2 of \\/usr/bin/rsync\\\n", launched);
 			Assert.Contains("\\-a\\ \\/home\\ \\/backup\\ ", launched);
+		}
+
+		// A data source entry: opening it makes the data source it names the current one.
+		[Fact]
+		public void DataSourceEntrySwitchesToItsDataSource()
+		{
+			var other = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Other", Database = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db") };
+			OptionManager.Options.DataSourceList.Add(other);
+			try
+			{
+				OpenFromMenu.Open(new Connection { ID = Guid.NewGuid(), Name = "other", ConnectionType = ConnectionType.DataSource, SwitchDataSourceID = other.ID.ToString() });
+
+				Assert.Same(other, DataSourceManager.DataSource);
+			}
+			finally
+			{
+				OptionManager.Options.DataSourceList.Remove(other);
+			}
 		}
 	}
 }

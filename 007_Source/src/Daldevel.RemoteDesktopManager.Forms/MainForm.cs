@@ -289,9 +289,17 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			navigation.SelectConnection(connection);
 		}
 
+		/// <summary>Makes the data source the current one (ActionManager.SelectDataSource hands on to this) and shows its entries.</summary>
 		public void SelectDataSource(Guid dataSourceId)
 		{
-			ActionService.SelectDataSource(dataSourceId);
+			var dataSource = DataSourceManager.FindDataSource(dataSourceId);
+			if (dataSource == null)
+			{
+				return;
+			}
+
+			DataSourceManager.DataSource = dataSource;
+			DataSourceManager.SelectDataSource();
 			RefreshDataSources();
 		}
 

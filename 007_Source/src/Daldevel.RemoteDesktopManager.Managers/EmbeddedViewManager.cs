@@ -17,6 +17,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		private static readonly object Lock_ = new object();
 		private static readonly List<IEmbeddedContainerView> Containers_ = new List<IEmbeddedContainerView>();
 		private static readonly List<UndockedContainerWindowController> UndockedWindows_ = new List<UndockedContainerWindowController>();
+		private static readonly Dictionary<IEmbeddedContainerView, NSTabViewItem> TabItems_ = new Dictionary<IEmbeddedContainerView, NSTabViewItem>();
 		private static IEmbeddedContainerView _current;
 
 		#region Properties
@@ -219,6 +220,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return null;
 			}
 
+			// A docked tab shows among the tabs of the main window.
+			var tabView = container.UndockedWindow == null && viewController != null ? Forms.MainForm.Instance?.TabView : null;
+			if (tabView != null)
+			{
+				TabItems_[container] = new NSTabViewItem { Label = container.Text ?? string.Empty, View = viewController.View };
+				tabView.Add(TabItems_[container]);
+			}
+
 			Focus(container);
 
 			return container;
@@ -299,6 +308,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		private static void Focus(IEmbeddedContainerView container)
 		{
 			_current = container;
+			if (TabItems_.TryGetValue(container, out var item))
+			{
+				item.TabView?.Select(item);
+			}
 			container.EmbeddedView.SetControlStates();
 		}
 
@@ -366,6 +379,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			lock (Lock_)
 			{
 				Containers_.Remove(container);
+				if (TabItems_.TryGetValue(container, out var item))
+				{
+					item.TabView?.Remove(item);
+					TabItems_.Remove(container);
+				}
 
 				if (_current == container)
 				{
