@@ -152,5 +152,37 @@ namespace RemoteDesktopManager.Tests
 				OptionManager.Options.DataSourceList.Remove(other);
 			}
 		}
+
+		// A host entry with one session under it: opening the host opens that session (here a web page).
+		[Fact]
+		public void HostEntryOpensItsSession()
+		{
+			var host = new Connection { ID = Guid.NewGuid(), Name = "srv01", ConnectionType = ConnectionType.Host };
+			host.AddChild(new Connection { ID = Guid.NewGuid(), Name = "srv01 admin", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://srv01.example/admin" });
+
+			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(host), "xdg-open");
+
+			Assert.Equal("xdg-open\nhttps://srv01.example/admin\n", launched);
+		}
+
+		// An RDP entry opened in an external window runs Microsoft's Remote Desktop client: where it is not installed,
+		// the user is told so.
+		[Fact]
+		public void ExternalRdpEntryWithoutMicrosoftClientTellsTheUser()
+		{
+			var alerts = new System.Collections.Generic.List<string>();
+			EventHandler<AppKit.ModalEventArgs> seen = (sender, e) => alerts.Add(e.Alert?.MessageText);
+			AppKit.NSApplication.ModalShown += seen;
+			try
+			{
+				OpenFromMenu.Open(new Connection { ID = Guid.NewGuid(), Name = "rdp01", ConnectionType = ConnectionType.RDPConfigured, Host = "rdp01.example" }, external: true);
+			}
+			finally
+			{
+				AppKit.NSApplication.ModalShown -= seen;
+			}
+
+			Assert.StartsWith("Remote Desktop Connection was not found", Assert.Single(alerts));
+		}
 	}
 }
