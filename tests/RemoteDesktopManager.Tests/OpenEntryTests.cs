@@ -59,18 +59,15 @@ namespace RemoteDesktopManager.Tests
 			item.PerformAction(item);
 		}
 
-		// What the action hands to the outside programs named: each one, a script first on PATH, writes its name and
-		// its arguments (one a line); waits 10 s at most for the first to run.
-		internal static string Launched(Action action, params string[] programs)
+		// What the action hands to the outside program named: a script first on PATH writes its name and its arguments
+		// (one a line); waits 10 s at most for it to run.
+		internal static string Launched(Action action, string program)
 		{
 			var dir = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
 			var output = Path.Combine(dir, "launched");
-			foreach (var program in programs)
-			{
-				File.WriteAllText(Path.Combine(dir, program), "#!/bin/sh\nprintf '%s\\n' " + program + " \"$@\" > \"" + output + ".part\" && mv \"" + output + ".part\" \"" + output + "\"\n");
-				Process.Start(new ProcessStartInfo("chmod", "+x \"" + Path.Combine(dir, program) + "\"") { UseShellExecute = false }).WaitForExit();
-			}
+			File.WriteAllText(Path.Combine(dir, program), "#!/bin/sh\nprintf '%s\\n' " + program + " \"$@\" > \"" + output + ".part\" && mv \"" + output + ".part\" \"" + output + "\"\n");
+			Process.Start(new ProcessStartInfo("chmod", "+x \"" + Path.Combine(dir, program) + "\"") { UseShellExecute = false }).WaitForExit();
 			var path = Environment.GetEnvironmentVariable("PATH");
 			Environment.SetEnvironmentVariable("PATH", dir + Path.PathSeparator + path);
 			try
