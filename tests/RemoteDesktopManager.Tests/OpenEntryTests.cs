@@ -1,49 +1,185 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Managers;
 using Xunit;
 
 namespace RemoteDesktopManager.Tests
 {
-	public class OpenEntryTests
+	// The entry menu's Open chosen as a user would, on an entry of the selected data source.
+	static class OpenFromMenu
 	{
-		// A web entry opened as the program opens an entry: ConnectionManager.OpenConnection finds its type, creates its
-		// connector, and the connector hands the address through NSWorkspace to xdg-open (here a script first on PATH).
-		[Fact]
-		public void WebEntryOpensItsAddressThroughXdgOpen()
+		// The entry the user selected in the navigation.
+		sealed class Selection : IConnectionSourceMac
 		{
-			ProgramServices.Register();
+			readonly Connection entry;
+			public Selection(Connection entry) { this.entry = entry; }
+			public Connection CurrentConnection => entry;
+			public Connection[] CurrentConnections => new[] { entry };
+			public Connection[] CurrentConnectionsWithGroups => new[] { entry };
+			public Connection CurrentConnectionWithGroup => entry;
+			public Connection CurrentGroupConnection => null;
+			public string CurrentGroup => entry.GroupMain;
+			public bool IsGroupSelected => false;
+			public bool IsConnectionRootSelected => false;
+			public ConnectionRootType RootType => ConnectionRootType.Navigation;
+			public Connection CurrentFocusedConnection => entry;
+			public global::Client.Scaffolds.ConnectionModel ConnectionModel => null;
+			public void BeginRename() { }
+			public void NotifyCurrentConnectionListChanged() { }
+			public void RefreshView(bool checkOnline = false) { }
+			public void SelectConnection(Connection connection, bool extendSelection = false) { }
+			public void SelectConnections(Connection[] connections) { }
+			public void SelectGroup(string groupName, ConnectionRootType connectionRootType = ConnectionRootType.Navigation) { }
+		}
+
+		// An SQLite data source holding the entry is selected as the program does; the user selects the entry and
+		// chooses Open in the entry menu (SessionMenuManager.MnuOpenConnection), or Open in external window.
+		internal static void Open(Connection entry, bool external = false)
+		{
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "rdm-open-" + Guid.NewGuid().ToString("N")));
+			var client = new global::RemoteDesktopManager.Client();
+			Daldevel.RemoteDesktopManager.Services.Application.ActiveClient = client;
+			ProgramServices.Register(client);
+			var source = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Entries", Database = Path.Combine(FileManager.DataSourceDefaultDirectory, "entries.db") };
+			Assert.True(source.Initialize());
+			source.SaveConnection(entry);
+			DataSourceManager.DataSource = source;
+			DataSourceManager.SelectDataSource();
+			if (MainForm.Instance == null)
+				new global::RemoteDesktopManager.MainWindowController(); // the main window, as the program's start makes it
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(ConnectionManager.Connections.Single(c => c.ID == entry.ID)) };
+			var item = external ? menu.MnuOpenExternalConnection : menu.MnuOpenConnection;
+			item.PerformAction(item);
+		}
+
+		// What the action hands to the outside program named: a script first on PATH writes its name and its arguments
+		// (one a line); waits 10 s at most for it to run.
+		internal static string Launched(Action action, string program)
+		{
 			var dir = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
-			var output = Path.Combine(dir, "opened");
-			var script = Path.Combine(dir, "xdg-open");
-			File.WriteAllText(script, "#!/bin/sh\nprintf '%s' \"$1\" > \"" + output + ".part\" && mv \"" + output + ".part\" \"" + output + "\"\n");
-			Process.Start(new ProcessStartInfo("chmod", "+x \"" + script + "\"") { UseShellExecute = false }).WaitForExit();
+			var output = Path.Combine(dir, "launched");
+			File.WriteAllText(Path.Combine(dir, program), "#!/bin/sh\nprintf '%s\\n' " + program + " \"$@\" > \"" + output + ".part\" && mv \"" + output + ".part\" \"" + output + "\"\n");
+			Process.Start(new ProcessStartInfo("chmod", "+x \"" + Path.Combine(dir, program) + "\"") { UseShellExecute = false }).WaitForExit();
 			var path = Environment.GetEnvironmentVariable("PATH");
 			Environment.SetEnvironmentVariable("PATH", dir + Path.PathSeparator + path);
 			try
 			{
-				var entry = new Connection { ID = Guid.NewGuid(), Name = "intranet", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example/start?a=1" };
-
-				var result = ConnectionManager.OpenConnection(entry, new OpenConnectionParameter(OpenConnectionMode.Normal));
-
-				Assert.NotNull(result);
-
+				action();
 				for (var i = 0; i < 100 && !File.Exists(output); i++)
-				{
 					Thread.Sleep(100);
-				}
-				Assert.Equal("https://intranet.example/start?a=1", File.ReadAllText(output));
+				return File.Exists(output) ? File.ReadAllText(output) : null;
 			}
 			finally
 			{
 				Environment.SetEnvironmentVariable("PATH", path);
 				Directory.Delete(dir, true);
 			}
+		}
+	}
+
+	public class OpenEntryTests : IDisposable
+	{
+		readonly BaseConnectionDataSource previous = DataSourceManager.DataSource;
+
+		public void Dispose()
+		{
+			DataSourceManager.DataSource = previous;
+		}
+
+		// A web entry: its connector hands the address through NSWorkspace to xdg-open.
+		[Fact]
+		public void WebEntryOpensItsAddressThroughXdgOpen()
+		{
+			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(new Connection { ID = Guid.NewGuid(), Name = "intranet", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example/start?a=1" }), "xdg-open");
+
+			Assert.Equal("xdg-open\nhttps://intranet.example/start?a=1\n", launched);
+		}
+
+		// A VNC entry (and an Apple Remote Desktop one, same connector): the Mac's open command gets its vnc:// address.
+		[Fact]
+		public void VncEntryHandsItsAddressToOpen()
+		{
+			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(new Connection { ID = Guid.NewGuid(), Name = "mac01", ConnectionType = ConnectionType.VNC, VNC = new VNCConnection { Host = "mac01.example", Password = "p w" } }), "open");
+
+			Assert.Equal("open\nvnc://:p+w@mac01.example\n", launched);
+		}
+
+		// A document entry on a file: the Mac's open command gets the file.
+		[Fact]
+		public void DocumentEntryHandsItsFileToOpen()
+		{
+			var file = Path.GetTempFileName();
+			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(new Connection { ID = Guid.NewGuid(), Name = "manual", ConnectionType = ConnectionType.Document, Document = new DocumentConnection { DocumentType = DocumentConnectionType.PDF, Filename = file } }), "open");
+
+			Assert.Equal("open\n" + file + "\n", launched);
+		}
+
+		// A command line entry: osascript gets the AppleScript that runs the command's program with its arguments.
+		[Fact]
+		public void CommandLineEntryRunsItsCommandThroughOsascript()
+		{
+			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(new Connection { ID = Guid.NewGuid(), Name = "backup", ConnectionType = ConnectionType.CommandLine, CommandLine = "/usr/bin/rsync -a /home /backup" }), "osascript");
+
+			Assert.Contains("set exe to text 1 thru -2 of \\/usr/bin/rsync\\\n", launched);
+			Assert.Contains("\\-a\\ \\/home\\ \\/backup\\ ", launched);
+		}
+
+		// A data source entry: opening it makes the data source it names the current one.
+		[Fact]
+		public void DataSourceEntrySwitchesToItsDataSource()
+		{
+			var other = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Other", Database = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db") };
+			OptionManager.Options.DataSourceList.Add(other);
+			try
+			{
+				OpenFromMenu.Open(new Connection { ID = Guid.NewGuid(), Name = "other", ConnectionType = ConnectionType.DataSource, SwitchDataSourceID = other.ID.ToString() });
+
+				Assert.Same(other, DataSourceManager.DataSource);
+			}
+			finally
+			{
+				OptionManager.Options.DataSourceList.Remove(other);
+			}
+		}
+
+		// A host entry with one session under it: opening the host opens that session (here a web page).
+		[Fact]
+		public void HostEntryOpensItsSession()
+		{
+			var host = new Connection { ID = Guid.NewGuid(), Name = "srv01", ConnectionType = ConnectionType.Host };
+			host.AddChild(new Connection { ID = Guid.NewGuid(), Name = "srv01 admin", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://srv01.example/admin" });
+
+			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(host), "xdg-open");
+
+			Assert.Equal("xdg-open\nhttps://srv01.example/admin\n", launched);
+		}
+
+		// An RDP entry opened in an external window runs Microsoft's Remote Desktop client: where it is not installed,
+		// the user is told so.
+		[Fact]
+		public void ExternalRdpEntryWithoutMicrosoftClientTellsTheUser()
+		{
+			var alerts = new System.Collections.Generic.List<string>();
+			EventHandler<AppKit.ModalEventArgs> seen = (sender, e) => alerts.Add(e.Alert?.MessageText);
+			AppKit.NSApplication.ModalShown += seen;
+			try
+			{
+				OpenFromMenu.Open(new Connection { ID = Guid.NewGuid(), Name = "rdp01", ConnectionType = ConnectionType.RDPConfigured, Host = "rdp01.example" }, external: true);
+			}
+			finally
+			{
+				AppKit.NSApplication.ModalShown -= seen;
+			}
+
+			Assert.StartsWith("Remote Desktop Connection was not found", Assert.Single(alerts));
 		}
 	}
 }

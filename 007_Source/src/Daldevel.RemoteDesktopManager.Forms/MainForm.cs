@@ -289,12 +289,17 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			navigation.SelectConnection(connection);
 		}
 
-		// The data source of that ID becomes the current one and is opened (ActionManager.SelectDataSource hands it here).
+		/// <summary>Makes the data source the current one (ActionManager.SelectDataSource hands on to this) and shows its entries.</summary>
 		public void SelectDataSource(Guid dataSourceId)
 		{
-			var dataSource = DataSourceManager.DataSources.FirstOrDefault(d => d.ID == dataSourceId);
-			if (dataSource != null)
-				Kernel.ConnectionService.DataSource = dataSource;
+			var dataSource = DataSourceManager.FindDataSource(dataSourceId);
+			if (dataSource == null)
+			{
+				return;
+			}
+
+			DataSourceManager.DataSource = dataSource;
+			DataSourceManager.SelectDataSource();
 			RefreshDataSources();
 		}
 
