@@ -190,6 +190,22 @@ namespace Client.Controls
 		[Export("externalPasswordAlert")]
 		public bool ExternalPasswordAlert { get; set; }
 
+		/// <summary>Whether the option menu offers to use the data source's shared password.</summary>
+		[Export("sharedPasswordEnabled")]
+		public bool SharedPasswordEnabled { get; set; }
+
+		/// <summary>Whether the entry's own password is chosen rather than the shared one.</summary>
+		[Export("sharedPasswordSelected")]
+		public bool SharedPasswordSelected { get; set; }
+
+		/// <summary>The saved sessions (of the outside application) the option menu offers to take a password from.</summary>
+		[Export("sessions")]
+		public NSArray Sessions { get; set; }
+
+		/// <summary>The name of the data source the shared password belongs to.</summary>
+		[Export("DataSourceName")]
+		public string DataSourceName { get; set; }
+
 		/// <summary>Whether the password is taken from the entry's own credentials (true) or from elsewhere.</summary>
 		[Export("CredentialSourceMode")]
 		public bool CredentialSourceMode

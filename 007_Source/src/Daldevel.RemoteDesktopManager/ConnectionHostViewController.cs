@@ -1,5 +1,9 @@
-// The dialog (or tab) that hosts an entry's editing page: the page itself, with the sidebar and the general tab around it.
+// The dialog (or tab) that hosts an entry's editing page: the page itself, with the sidebar and the general tab around
+// it, and below it the settings editor of the entry's type (the class marked [EditorForTypeDescriptor] for the type's
+// descriptor, or [EditorForAddOn] for the add-on of an add-on session).
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using AppKit;
 using Client;
 using Daldevel.RemoteDesktopManager.Business;
@@ -63,6 +67,9 @@ namespace Daldevel.RemoteDesktopManager
 		/// <summary>The general tab (name, folder, description) is shown above the page.</summary>
 		public bool HasGeneralTab { get; set; }
 
+		/// <summary>The settings editor of the entry's type; null when the type has none.</summary>
+		public BaseSettingsViewController SettingsViewController { get; private set; }
+
 		/// <summary>The user may change the type of the entry.</summary>
 		public bool CanChangeType { get; set; }
 
@@ -79,10 +86,25 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			var view = new BaseView();
 			view.AddSubview(ConnectionViewController.View);
+
+			SettingsViewController = CreateSettingsController();
+			if (SettingsViewController != null)
+			{
+				SettingsViewController.ConnectionModel = ConnectionViewController.ConnectionModel;
+				SettingsViewController.IsNew = IsNew;
+				SettingsViewController.ConnectionEditMode = EditMode;
+				SettingsViewController.IsEditable = !IsReadOnly;
+				AddChildViewController(SettingsViewController);
+				view.AddSubview(SettingsViewController.View);
+			}
+
 			View = view;
 		}
 
-		/// <summary>The page validates and writes its values into the entry; a read-only host has nothing to save.</summary>
+		/// <summary>
+		/// The page and the type's editor validate and write their values into the entry; a read-only host has nothing
+		/// to save.
+		/// </summary>
 		public override bool OnBeforeOKClick()
 		{
 			if (IsReadOnly)
@@ -90,7 +112,108 @@ namespace Daldevel.RemoteDesktopManager
 				return true;
 			}
 
-			return ConnectionViewController.OnBeforeOKClick();
+			if (!ConnectionViewController.OnBeforeOKClick())
+			{
+				return false;
+			}
+
+			if (SettingsViewController == null)
+			{
+				return true;
+			}
+
+			var connection = ConnectionViewController.Connection;
+			return SettingsViewController.OnBeforeOKClick()
+				&& SettingsViewController.SaveConnectionFromControls(connection, connection.ConnectionType, connection.ConnectionSubType);
+		}
+
+		/// <summary>
+		/// The editor of the entry's type, as the host shows it: the entry of an add-on session is edited by the class
+		/// marked for its add-on; any other by the class marked for the descriptor of its type value (the session type,
+		/// or the credential, data entry, folder, contact, document, VPN or synchronizer kind).
+		/// </summary>
+		private BaseSettingsViewController CreateSettingsController()
+		{
+			var connection = ConnectionViewController.Connection;
+			if (connection == null)
+			{
+				return null;
+			}
+
+			if (ConnectionType == ConnectionType.AddOn)
+			{
+				var addOnDescriptor = Managers.ConnectionTypeManager.Find(connection) as AddOnConnectionTypeDescriptor;
+				var addOnEditor = addOnDescriptor?.SessionAddOn == null ? null : EditorTypes
+					.FirstOrDefault(t => t.GetCustomAttributes(typeof(EditorForAddOnAttribute), false).Cast<EditorForAddOnAttribute>().Any(a => a.AddOnType == addOnDescriptor.SessionAddOn.GetType()));
+				return addOnEditor == null ? null : (BaseSettingsViewController)Activator.CreateInstance(addOnEditor, (IConnectionTypeDescriptor)addOnDescriptor);
+			}
+
+			var typeValue = GetTypeValue(connection);
+			foreach (var editorType in EditorTypes)
+			{
+				foreach (EditorForTypeDescriptorAttribute attribute in editorType.GetCustomAttributes(typeof(EditorForTypeDescriptorAttribute), false))
+				{
+					var descriptor = GetDescriptor(attribute.DescriptorType);
+					if (descriptor != null && Equals(descriptor.TypeValue, typeValue)
+						&& (string.IsNullOrEmpty(descriptor.SubType) || string.Equals(descriptor.SubType, connection.ConnectionSubType, StringComparison.OrdinalIgnoreCase)))
+					{
+						return (BaseSettingsViewController)Activator.CreateInstance(editorType, descriptor);
+					}
+				}
+			}
+
+			return null;
+		}
+
+		/// <summary>The value the entry's type has among the descriptors of its kind.</summary>
+		private object GetTypeValue(Connection connection)
+		{
+			switch (ConnectionType)
+			{
+				case ConnectionType.Credential:
+					return connection.Credentials.CredentialType;
+				case ConnectionType.DataEntry:
+					return connection.DataEntry.CommonConnectionType();
+				case ConnectionType.Group:
+					return connection.GroupDetails.GroupType;
+				case ConnectionType.Contact:
+					return connection.MetaInformation.ContactType;
+				case ConnectionType.Document:
+					return connection.Document.DocumentType;
+				case ConnectionType.VPN:
+					return connection.VPN.Application;
+				case ConnectionType.Sync:
+					return connection.Sync.SyncType;
+				default:
+					return ConnectionType;
+			}
+		}
+
+		private static Type[] editorTypes;
+		private static readonly Dictionary<Type, IConnectionTypeDescriptor> Descriptors = new Dictionary<Type, IConnectionTypeDescriptor>();
+
+		/// <summary>The program's settings editors that can be made for a descriptor.</summary>
+		private static Type[] EditorTypes
+		{
+			get
+			{
+				return editorTypes ?? (editorTypes = typeof(ConnectionHostViewController).Assembly.GetTypes()
+					.Where(t => !t.IsAbstract && typeof(BaseSettingsViewController).IsAssignableFrom(t) && t.GetConstructor(new[] { typeof(IConnectionTypeDescriptor) }) != null)
+					.ToArray());
+			}
+		}
+
+		/// <summary>One descriptor of each descriptor class an editor names.</summary>
+		private static IConnectionTypeDescriptor GetDescriptor(Type descriptorType)
+		{
+			IConnectionTypeDescriptor descriptor;
+			if (!Descriptors.TryGetValue(descriptorType, out descriptor))
+			{
+				descriptor = descriptorType.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(descriptorType) as IConnectionTypeDescriptor : null;
+				Descriptors[descriptorType] = descriptor;
+			}
+
+			return descriptor;
 		}
 
 		/// <summary>Writes the types chosen in the sidebar into the entry, when the host lets the type change.</summary>

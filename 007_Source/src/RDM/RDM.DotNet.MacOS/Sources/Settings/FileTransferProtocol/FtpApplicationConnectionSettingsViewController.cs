@@ -87,7 +87,7 @@ namespace Daldevel.RemoteDesktopManager
 			pvPassword.ShowOptionButton = true;
 			pvPassword.ShowToggleButton = true;
 
-			pvPassword.TextField.Bind(new NSString("SharedPasswordEnabled"), ConnectionModel.FTP, "Password", ObjectHelper.NSDictionaryEmpty);
+			pvPassword.TextField.Bind(new NSString("value"), ConnectionModel.FTP, "Password", ObjectHelper.NSDictionaryEmpty);
 			pvPassword.Bind(new NSString("pwEnabled"), ConnectionModel.FTP, "Credentials", NSDictionary.FromObjectAndKey(AppkitConstants.NSNegateBooleanTransformerName, AppkitConstants.NSValueTransformerNameBindingOption));
 			pvPassword.Bind(new NSString("enabled2"), ConnectionModel.FTP, "Credentials", NSDictionary.FromObjectAndKey(AppkitConstants.NSNegateBooleanTransformerName, AppkitConstants.NSValueTransformerNameBindingOption));
 			pvPassword.Bind(new NSString("sessions"), this, "SessionsList", ObjectHelper.NSDictionaryEmpty);

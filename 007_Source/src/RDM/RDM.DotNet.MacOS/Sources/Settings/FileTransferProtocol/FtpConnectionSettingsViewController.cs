@@ -184,6 +184,7 @@ namespace Daldevel.RemoteDesktopManager
                 baseSettingsViewController.ConnectionEditMode = this.ConnectionEditMode;
                 baseSettingsViewController.IsNew = IsNew;
                 baseSettingsViewController.Bind(new NSString("ConnectionEditMode"), this, "ConnectionEditMode", ObjectHelper.NSDictionaryEmpty);
+                baseSettingsViewController.Bind(new NSString("ConnectionModel"), this, "ConnectionModel", ObjectHelper.NSDictionaryEmpty);
             }
 				
 			_controllers.Add(subMode, controller);

@@ -1,0 +1,102 @@
+using System;
+using System.IO;
+using System.Linq;
+using AppKit;
+using global::Client.Scaffolds;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Forms;
+using Daldevel.RemoteDesktopManager.Managers;
+using Xunit;
+
+namespace RemoteDesktopManager.Tests
+{
+	// Edit chosen on an entry of each group of types: the editor of the entry's type is the one its attribute names,
+	// the user changes a setting in it, presses OK, and the saved entry carries the value.
+	public class EditorTests : IDisposable
+	{
+		readonly BaseConnectionDataSource previous = DataSourceManager.DataSource;
+
+		public void Dispose()
+		{
+			DataSourceManager.DataSource = previous;
+		}
+
+		sealed class Selection : IConnectionSourceMac
+		{
+			readonly Connection entry;
+			public Selection(Connection entry) { this.entry = entry; }
+			public Connection CurrentConnection => entry;
+			public Connection[] CurrentConnections => new[] { entry };
+			public Connection[] CurrentConnectionsWithGroups => new[] { entry };
+			public Connection CurrentConnectionWithGroup => entry;
+			public Connection CurrentGroupConnection => null;
+			public string CurrentGroup => entry.GroupMain;
+			public bool IsGroupSelected => false;
+			public bool IsConnectionRootSelected => false;
+			public ConnectionRootType RootType => ConnectionRootType.Navigation;
+			public Connection CurrentFocusedConnection => entry;
+			public ConnectionModel ConnectionModel => null;
+			public void BeginRename() { }
+			public void NotifyCurrentConnectionListChanged() { }
+			public void RefreshView(bool checkOnline = false) { }
+			public void SelectConnection(Connection connection, bool extendSelection = false) { }
+			public void SelectConnections(Connection[] connections) { }
+			public void SelectGroup(string groupName, ConnectionRootType connectionRootType = ConnectionRootType.Navigation) { }
+		}
+
+		static System.Collections.Generic.IEnumerable<NSView> Descendants(NSView view) =>
+			view.Subviews.SelectMany(v => new[] { v }.Concat(Descendants(v)));
+
+		// The entry is saved in a new selected SQLite data source; Edit is chosen on it in the entry menu; the user acts
+		// in the type's editor shown (T, found among the dialog's controllers) and presses OK. The entry as saved.
+		static Connection Edit<T>(Connection entry, Action<T> user) where T : BaseSettingsViewController
+		{
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "rdm-editors-" + Guid.NewGuid().ToString("N")));
+			var client = new global::RemoteDesktopManager.Client();
+			Daldevel.RemoteDesktopManager.Services.Application.ActiveClient = client;
+			ProgramServices.Register(client);
+			var source = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Editors", Database = Path.Combine(FileManager.DataSourceDefaultDirectory, "editors.db") };
+			Assert.True(source.Initialize());
+			entry.ID = Guid.NewGuid();
+			entry.Name = "entry01";
+			source.SaveConnection(entry);
+			DataSourceManager.DataSource = source;
+			DataSourceManager.SelectDataSource();
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections().Single()) };
+			var shown = 0;
+			EventHandler<ModalEventArgs> handler = (sender, e) =>
+			{
+				Assert.Null(e.Alert?.MessageText);
+				var editor = Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<BaseSettingsViewController>().First();
+				user(Assert.IsType<T>(editor));
+				shown++;
+				e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
+			};
+			NSApplication.ModalShown += handler;
+			try
+			{
+				menu.MnuEditConnection.PerformAction(menu.MnuEditConnection);
+			}
+			finally
+			{
+				NSApplication.ModalShown -= handler;
+			}
+
+			Assert.Equal(1, shown);
+			var reopened = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
+			Assert.True(reopened.Initialize());
+			return reopened.GetConnections().Single();
+		}
+
+		[Fact]
+		public void FtpEditorSavesTheHost()
+		{
+			var saved = Edit<FtpConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.FTP, FTP = { Host = "ftp01" } },
+				editor => editor.ConnectionModel.FTP.Host = "ftp02.example");
+
+			Assert.Equal("ftp02.example", saved.FTP.Host);
+		}
+	}
+}
