@@ -98,5 +98,13 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Equal("ftp02.example", saved.FTP.Host);
 		}
-	}
+
+		[Fact]
+		public void TelnetEditorSavesTheHost()
+		{
+			var saved = Edit<TelnetTerminalConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.Telnet },
+				editor => editor.ConnectionModel.Terminal.Host = "tel02.example");
+
+			Assert.Equal("tel02.example", saved.Terminal.Host);
+		}	}
 }

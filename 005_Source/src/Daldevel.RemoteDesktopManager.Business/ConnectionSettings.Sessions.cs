@@ -1437,7 +1437,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool UseSSHGateway { get; set; }
 
-		public string UseSharedPassword { get; set; } = string.Empty;
+		public bool UseSharedPassword { get; set; }
 
 		public bool UseX11Forwarding { get; set; }
 

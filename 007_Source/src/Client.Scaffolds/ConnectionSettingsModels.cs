@@ -1767,6 +1767,40 @@ namespace Client.Scaffolds
 			set { this.Change("Password", () => this.TerminalConnection.Password = value); }
 		}
 
+		/// <summary>The port of the host (the port field's value).</summary>
+		[Export("Port")]
+		[Export("port")]
+		public int Port
+		{
+			get { return this.TerminalConnection.HostPort; }
+			set { this.Change("Port", () => this.TerminalConnection.HostPort = value); }
+		}
+
+		[Export("ProxyPassword")]
+		[Export("proxyPassword")]
+		public string ProxyPassword
+		{
+			get { return this.TerminalConnection.ProxyPassword; }
+			set { this.Change("ProxyPassword", () => this.TerminalConnection.ProxyPassword = value); }
+		}
+
+		/// <summary>The port of the proxy (the proxy port field's value).</summary>
+		[Export("ProxyPort")]
+		[Export("proxyPort")]
+		public int ProxyPort
+		{
+			get { return this.TerminalConnection.ProxyHostPort; }
+			set { this.Change("ProxyPort", () => this.TerminalConnection.ProxyHostPort = value); }
+		}
+
+		[Export("UseSharedPassword")]
+		[Export("useSharedPassword")]
+		public bool UseSharedPassword
+		{
+			get { return this.TerminalConnection.UseSharedPassword; }
+			set { this.Change("UseSharedPassword", () => this.TerminalConnection.UseSharedPassword = value); }
+		}
+
 		[Export("ProxyType")]
 		[Export("proxyType")]
 		public EnumValueModel ProxyType
