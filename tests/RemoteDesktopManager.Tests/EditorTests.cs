@@ -106,5 +106,56 @@ namespace RemoteDesktopManager.Tests
 				editor => editor.ConnectionModel.Terminal.Host = "tel02.example");
 
 			Assert.Equal("tel02.example", saved.Terminal.Host);
-		}	}
+		}
+
+		// The password typed in the credential entry's password field is saved.
+		[Fact]
+		public void CredentialEditorSavesTheTypedPassword()
+		{
+			var saved = Edit<DefaultCredentialSettingsViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.Default, UserName = "admin" } },
+				editor => Descendants(editor.View).OfType<global::Client.Controls.RDMPasswordTextField>().First().StringValue = "Pa55word");
+
+			Assert.Equal("Pa55word", saved.Credentials.Password);
+		}
+
+		// The note typed (in the text view the nib binds to the editor's plainText) is saved when OK is pressed.
+		[Fact]
+		public void SecureNoteEditorSavesTheTypedNote()
+		{
+			var note = new Connection { ConnectionType = ConnectionType.DataEntry, DataEntry = { SecureNoteType = SecureNoteType.Text } };
+			note.DataEntry.ConnectionTypes.Add(new DataEntryConnectionTypeInfo { DataEntryConnectionType = DataEntryConnectionType.SecureNote });
+
+			var saved = Edit<SecureNoteDataEntrySettingsViewController>(note, editor => editor.SetValueForKey(new Foundation.NSString("door code 4711"), new Foundation.NSString("plainText")));
+
+			Assert.Equal("door code 4711", saved.DataEntry.SecureNoteRtf);
+		}
+
+		[Fact]
+		public void FolderEditorSavesTheServerHost()
+		{
+			var saved = Edit<ComputerGroupSettingsViewController>(new Connection { ConnectionType = ConnectionType.Group, Group = "entry01", GroupDetails = { GroupType = GroupConnectionType.Server } },
+				editor => editor.ConnectionModel.GroupDetails.Host = "srv02.example");
+
+			Assert.Equal("srv02.example", saved.GroupDetails.Host);
+		}
+
+		[Fact]
+		public void ContactEditorSavesTheEmail()
+		{
+			var saved = Edit<ContactSettingsViewController>(new Connection { ConnectionType = ConnectionType.Contact, MetaInformation = { ContactType = ContactConnectionType.Default, FirstName = "Ada", LastName = "Byron" } },
+				editor => editor.ConnectionModel.MetaInformation.Email = "ada@example.org");
+
+			Assert.Equal("ada@example.org", saved.MetaInformation.Email);
+		}
+
+		[Fact]
+		public void DocumentEditorSavesTheFile()
+		{
+			var file = Path.GetTempFileName();
+			var saved = Edit<GeneralDocumentSettingsViewController>(new Connection { ConnectionType = ConnectionType.Document, Document = { DocumentType = DocumentConnectionType.Word } },
+				editor => editor.ConnectionModel.Document.Filename = file);
+
+			Assert.Equal(file, saved.Document.Filename);
+		}
+	}
 }

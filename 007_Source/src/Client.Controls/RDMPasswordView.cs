@@ -190,6 +190,33 @@ namespace Client.Controls
 		[Export("externalPasswordAlert")]
 		public bool ExternalPasswordAlert { get; set; }
 
+		/// <summary>The password, under the name of its property.</summary>
+		[Export("StringValue")]
+		public string StringValueKey
+		{
+			get { return StringValue; }
+			set { StringValue = value; }
+		}
+
+		/// <summary>Whether the password can be typed into.</summary>
+		[Export("editable")]
+		public bool Editable
+		{
+			get { return PasswordEnabled; }
+			set { PasswordEnabled = value; }
+		}
+
+		[Export("backgroundColor")]
+		public NSColor BackgroundColor { get; set; }
+
+		/// <summary>Whether a password is given (the field then shows that one is set).</summary>
+		[Export("hasPassword")]
+		public bool HasPassword { get; set; }
+
+		/// <summary>The strength shown beside the password.</summary>
+		[Export("passwordQuality")]
+		public NSObject PasswordQuality { get; set; }
+
 		/// <summary>Whether the option menu offers to use the data source's shared password.</summary>
 		[Export("sharedPasswordEnabled")]
 		public bool SharedPasswordEnabled { get; set; }

@@ -53,11 +53,13 @@ namespace Client
 			set
 			{
 				WillChangeValue("image");
+				WillChangeValue("value");
 				WillChangeValue("images");
 				WillChangeValue("imagePath");
 				_image = value;
 				DidChangeValue("imagePath");
 				DidChangeValue("images");
+				DidChangeValue("value");
 				DidChangeValue("image");
 			}
 		}
@@ -65,6 +67,14 @@ namespace Client
 		/// <summary>The binding name of the chosen image.</summary>
 		[Export("images")]
 		public NSImage Images
+		{
+			get { return Image; }
+			set { Image = value; }
+		}
+
+		/// <summary>The binding name of the chosen image in the document editor.</summary>
+		[Export("value")]
+		public NSImage Value
 		{
 			get { return Image; }
 			set { Image = value; }

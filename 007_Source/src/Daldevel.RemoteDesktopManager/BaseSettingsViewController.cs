@@ -56,6 +56,7 @@ namespace Daldevel.RemoteDesktopManager
 			set
 			{
 				WillChangeValue("ConnectionModel");
+				WillChangeValue("Connection");
 				WillChangeValue("connectionModel");
 				WillChangeValue("model");
 				WillChangeValue("Model");
@@ -63,6 +64,7 @@ namespace Daldevel.RemoteDesktopManager
 				DidChangeValue("Model");
 				DidChangeValue("model");
 				DidChangeValue("connectionModel");
+				DidChangeValue("Connection");
 				DidChangeValue("ConnectionModel");
 			}
 		}
@@ -76,12 +78,30 @@ namespace Daldevel.RemoteDesktopManager
 			}
 		}
 
+		/// <summary>The edited entry's model under the key the tab pages bind to their owner's.</summary>
+		[Export("Connection")]
+		public ConnectionModel ConnectionKey
+		{
+			get
+			{
+				return ConnectionModel;
+			}
+			set
+			{
+				ConnectionModel = value;
+			}
+		}
+
 		[Export("model")]
 		public ConnectionModel ModelKey
 		{
 			get
 			{
 				return ConnectionModel;
+			}
+			set
+			{
+				ConnectionModel = value;
 			}
 		}
 
