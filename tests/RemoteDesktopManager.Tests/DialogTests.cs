@@ -1,21 +1,43 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using AppKit;
-using Client;
+using Client.Controls;
 using Daldevel.RemoteDesktopManager;
+using Foundation;
 using Xunit;
 
 namespace RemoteDesktopManager.Tests
 {
+	// The dialogs the program's UI service shows, answered by the user: each call returns what the user gave.
 	public class DialogTests
 	{
-		static DialogResult RunAsUser(BaseViewController controller, Action<BaseViewController> user)
+		public DialogTests()
 		{
-			EventHandler<ModalEventArgs> handler = (sender, e) => user(controller);
+			ProgramServices.Register();
+		}
+
+		static System.Collections.Generic.IEnumerable<NSView> Descendants(NSView view) =>
+			view.Subviews.SelectMany(v => new[] { v }.Concat(Descendants(v)));
+
+		static Daldevel.RemoteDesktopManager.Services.UIService UI => (Daldevel.RemoteDesktopManager.Services.UIService)Kernel.UIService;
+
+		// The dialog's controller of type T, found among the dialog's views.
+		static T Shown<T>(ModalEventArgs e) => Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<T>().First();
+
+		// Runs the call while the user answers each dialog shown; a dialog (not an alert) is then closed with OK.
+		static TResult AsUser<TResult>(Func<TResult> call, Action<ModalEventArgs> user)
+		{
+			EventHandler<ModalEventArgs> handler = (sender, e) =>
+			{
+				user(e);
+				if (e.Alert == null)
+					e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butOk && !b.Hidden).PerformClick(null);
+			};
 			NSApplication.ModalShown += handler;
 			try
 			{
-				return DialogHelper.RunSheetForController(controller);
+				return call();
 			}
 			finally
 			{
@@ -23,27 +45,69 @@ namespace RemoteDesktopManager.Tests
 			}
 		}
 
+		// The login dialogs (their fields are bound to the dialog's keys in the nib: the user's typing is set there).
+		[Fact]
+		public void LoginsReturnWhatTheUserTyped()
+		{
+			var mySql = AsUser(
+				() => Kernel.UIService.ShowMySQLLogin("rdm", true, "rdm_tests"),
+				e => { Shown<MySqlLoginViewController>(e).SetValueForKey(new NSString("admin"), new NSString("userName")); Shown<MySqlLoginViewController>(e).SetValueForKey(new NSString("My5ql!"), new NSString("passwordText")); });
+			var sqlite = AsUser(
+				() => Kernel.UIService.ShowSQLiteLogin(null),
+				e => Shown<SQLiteLoginViewController>(e).SetValueForKey(new NSString("Sq1ite!"), new NSString("password")));
+
+			Assert.False(mySql.Cancel);
+			Assert.Equal("admin:My5ql!", mySql.UserName + ":" + new System.Net.NetworkCredential(string.Empty, mySql.Password).Password);
+			Assert.False(sqlite.Cancel);
+			Assert.Equal("Sq1ite!", sqlite.Password);
+			Assert.True(Kernel.UIService.ShowMySQLLogin("rdm", true, "rdm_tests").Cancel);
+			Assert.True(Kernel.UIService.ShowSQLiteLogin(null).Cancel);
+		}
+
+		// The master key typed in the password field of the XML data source's prompt.
+		[Fact]
+		public void MasterKeyPromptReturnsTheTypedKey()
+		{
+			var result = AsUser(
+				() => UI.ShowXmlMasteyKeyLogin(),
+				e => Descendants(Shown<XmlDataSourceMasterKeyViewController>(e).View).OfType<RDMPasswordTextField>().First().StringValue = "Mast3r-key");
+
+			Assert.False(result.Canceled);
+			Assert.Equal("Mast3r-key", result.MasterKey);
+		}
+
+		// The code of the authenticator app typed in the two-factor prompt.
+		[Fact]
+		public void TwoFactorPromptReturnsTheCode()
+		{
+			var result = AsUser(
+				() => UI.ShowGoogleAuthenticatorLogin("rdm@example.org"),
+				e => Shown<GoogleAuthenticatorLoginViewController>(e).SetValueForKey(new NSString("123456"), new NSString("key")));
+
+			Assert.False(result.Canceled);
+			Assert.Equal("123456", result.Key);
+		}
+
+		// The password asked for by the CyberArk AIM credential.
 		[Fact]
 		public void PasswordPromptReturnsWhatTheUserTyped()
 		{
-			var prompt = new CyberArkAimEnterPasswordViewController();
+			var result = AsUser(
+				() => UI.PromptCyberArkAIMPassword(),
+				e => Shown<CyberArkAimEnterPasswordViewController>(e).Password = "Pa55word");
 
-			var result = RunAsUser(prompt, c =>
-			{
-				prompt.Password = "Pa55word";
-				c.DialogHost.OKButton.PerformClick(c.DialogHost.OKButton);
-			});
-
-			Assert.Equal(DialogResult.OK, result);
-			Assert.Equal("Pa55word", prompt.Password);
+			Assert.Equal("Pa55word", result.Result);
 		}
 
+		// A question answered with its second button, and one of three answered with the third.
 		[Fact]
-		public void DialogLeftAloneEndsAsCancel()
+		public void MessagesReturnTheChosenButton()
 		{
-			var prompt = new CyberArkAimEnterPasswordViewController();
+			var question = AsUser(() => UI.ShowQuestionMessage("Replace?", "Replace", "Keep"), e => e.Result = 1001);
+			var three = AsUser(() => Kernel.UIService.ShowYesNoCancelMessage(null, "Save changes?", "Save", "Discard"), e => e.Result = 1002);
 
-			Assert.Equal(DialogResult.Cancel, RunAsUser(prompt, c => { }));
+			Assert.Equal(DialogResult.No, question);
+			Assert.Equal(DialogResult.Cancel, three);
 		}
 	}
 }

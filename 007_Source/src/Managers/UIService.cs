@@ -181,7 +181,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         ISQLiteLoginResult IUIService.ShowSQLiteLogin(CredentialsConnection connection)
         {
-            var result = new SQLiteLoginResult();
+            var result = new SQLiteLoginResult { Cancel = true };
             var form = new SQLiteLoginViewController();
 
             if (DialogHelper.RunSheetForController(form) == DialogResult.OK)
