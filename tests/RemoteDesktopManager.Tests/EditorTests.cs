@@ -157,5 +157,37 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Equal(file, saved.Document.Filename);
 		}
+
+		// The editor refuses OK until its macro delay field (filled from the entry by the nib) holds 2000 to 999999 ms.
+		[Fact]
+		public void OneDriveEditorSavesThePassword()
+		{
+			var saved = Edit<OneDriveConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.OneDrive }, editor =>
+			{
+				editor.ConnectionModel.SkyDrive.Password = "0neDrive!";
+				((NSTextFieldCell)typeof(OneDriveConnectionSettingsViewController).GetProperty("txtDelay", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(editor)).IntValue = 5000;
+			});
+
+			Assert.Equal("0neDrive!", saved.SkyDrive.Password);
+		}
+
+		// The proxy server takes its default port when none is given; the tunnel keeps the hosts and port the user gave.
+		[Fact]
+		public void ProxyEditorsSaveTheirHosts()
+		{
+			var server = Edit<ProxyServerConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.ProxyServer },
+				editor => editor.ConnectionModel.ProxyServer.Host = "proxy02.example");
+			var tunnel = Edit<ProxyTunnelConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.ProxyTunnel }, editor =>
+			{
+				editor.ConnectionModel.ProxyTunnel.ProxyHost = "proxy02.example";
+				editor.ConnectionModel.ProxyTunnel.LocalHost = "127.0.0.1";
+				editor.ConnectionModel.ProxyTunnel.LocalPort = 13389;
+				editor.ConnectionModel.ProxyTunnel.Host = "rdp02.example";
+				editor.ConnectionModel.ProxyTunnel.Port = 3389;
+			});
+
+			Assert.Equal("proxy02.example:8999", server.ProxyServer.Host + ":" + server.ProxyServer.Port);
+			Assert.Equal("proxy02.example>rdp02.example:13389", tunnel.ProxyTunnel.ProxyHost + ">" + tunnel.ProxyTunnel.Host + ":" + tunnel.ProxyTunnel.LocalPort);
+		}
 	}
 }
