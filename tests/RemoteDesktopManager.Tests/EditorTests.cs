@@ -189,5 +189,23 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("proxy02.example:8999", server.ProxyServer.Host + ":" + server.ProxyServer.Port);
 			Assert.Equal("proxy02.example>rdp02.example:13389", tunnel.ProxyTunnel.ProxyHost + ">" + tunnel.ProxyTunnel.Host + ":" + tunnel.ProxyTunnel.LocalPort);
 		}
+
+		[Fact]
+		public void ScreenConnectEditorSavesTheSession()
+		{
+			var saved = Edit<ScreenConnectConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.ScreenConnect },
+				editor => editor.ConnectionModel.ScreenConnect.SessionMachineName = "desk02");
+
+			Assert.Equal("desk02", saved.ScreenConnect.SessionMachineName);
+		}
+
+		[Fact]
+		public void JumpDesktopEditorSavesTheHost()
+		{
+			var saved = Edit<JumpDesktopConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.JumpDesktop },
+				editor => editor.ConnectionModel.JumpDesktop.Host = "jump02.example");
+
+			Assert.Equal("jump02.example", saved.JumpDesktop.Host);
+		}
 	}
 }

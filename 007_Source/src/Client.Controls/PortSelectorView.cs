@@ -69,6 +69,7 @@ namespace Client.Controls
 
 		/// <summary>The same port as <see cref="Value"/>.</summary>
 		[Export("port")]
+		[Export("Port")]
 		public int Port
 		{
 			get

@@ -206,6 +206,21 @@ namespace Client.Controls
 			set { PasswordEnabled = value; }
 		}
 
+		/// <summary>Whether the password may be typed (the entry's own login is used), under the names the editors bind.</summary>
+		[Export("secret")]
+		public bool Secret
+		{
+			get { return PasswordEnabled; }
+			set { PasswordEnabled = value; }
+		}
+
+		[Export("enabledForOption")]
+		public bool EnabledForOption
+		{
+			get { return PasswordEnabled; }
+			set { PasswordEnabled = value; }
+		}
+
 		[Export("backgroundColor")]
 		public NSColor BackgroundColor { get; set; }
 

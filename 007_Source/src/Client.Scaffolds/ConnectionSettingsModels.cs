@@ -1389,6 +1389,14 @@ namespace Client.Scaffolds
 			set { this.Change("Host", () => this.JumpDesktopConnection.Host = value); }
 		}
 
+		[Export("Port")]
+		[Export("port")]
+		public int Port
+		{
+			get { return this.JumpDesktopConnection.Port; }
+			set { this.Change("Port", () => this.JumpDesktopConnection.Port = value); }
+		}
+
 		public JumpDesktopConnection JumpDesktopConnection
 		{
 			get { return this.jumpDesktopConnectionField; }
