@@ -207,5 +207,14 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Equal("jump02.example", saved.JumpDesktop.Host);
 		}
+
+		[Fact]
+		public void GoogleDriveEditorSavesThePassword()
+		{
+			var saved = Edit<GoogleDriveConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.GoogleDrive },
+				editor => Descendants(editor.View).OfType<global::Client.Controls.RDMPasswordTextField>().First().StringValue = "G00gle!");
+
+			Assert.Equal("G00gle!", saved.GoogleDrive.Password);
+		}
 	}
 }

@@ -99,6 +99,10 @@ namespace Client.Controls
 			}
 		}
 
+		/// <summary>Set while the port comes from elsewhere (the editors bind it with the login choice).</summary>
+		[Export("externalPasswordAlert")]
+		public bool ExternalPasswordAlert { get; set; }
+
 		[Export("enabled")]
 		public bool Enabled
 		{

@@ -221,6 +221,14 @@ namespace Client.Controls
 			set { PasswordEnabled = value; }
 		}
 
+		/// <summary>Whether the show/hide button may reveal the password, under the name the Google Drive editor binds.</summary>
+		[Export("allowToggleDisplayState")]
+		public bool AllowToggleDisplayState
+		{
+			get { return HiddenEnabled; }
+			set { HiddenEnabled = value; }
+		}
+
 		[Export("backgroundColor")]
 		public NSColor BackgroundColor { get; set; }
 

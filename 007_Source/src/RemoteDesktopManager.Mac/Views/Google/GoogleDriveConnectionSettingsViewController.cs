@@ -98,7 +98,7 @@ namespace Daldevel.RemoteDesktopManager
 
 			pvPassword.ShowOptionButton = true;
 		    pvPassword.ShowToggleButton = true;
-            pvPassword.TextField.Bind(new NSString("RemoteDesktopManager2.googleDrive.password"), ConnectionModel.GoogleDrive, "Password", ObjectHelper.NSDictionaryEmpty);
+            pvPassword.TextField.Bind(new NSString("value"), ConnectionModel.GoogleDrive, "Password", ObjectHelper.NSDictionaryEmpty);
             pvPassword.Bind(new NSString("externalPasswordAlert"), this, "loginEnabled", ObjectHelper.NSDictionaryEmpty);  
             pvPassword.Bind(new NSString("allowToggleDisplayState"), ConnectionModel.GoogleDrive, "UseVerificationCodes", NSDictionary.FromObjectAndKey(AppkitConstants.NSNegateBooleanTransformerName, AppkitConstants.NSValueTransformerNameBindingOption));
             pvPassword.Bind(new NSString("enabled"), this, "loginEnabled", ObjectHelper.NSDictionaryEmpty);                                                                   
@@ -109,7 +109,7 @@ namespace Daldevel.RemoteDesktopManager
 
             pvProxyPassword.ShowOptionButton = true;
             pvProxyPassword.ShowToggleButton = true;
-            pvProxyPassword.TextField.Bind(new NSString("RemoteDesktopManager2.googleDrive.password"), ConnectionModel.GoogleDrive, "ProxyPassword", ObjectHelper.NSDictionaryEmpty);
+            pvProxyPassword.TextField.Bind(new NSString("value"), ConnectionModel.GoogleDrive, "ProxyPassword", ObjectHelper.NSDictionaryEmpty);
             pvProxyPassword.Bind(new NSString("externalPasswordAlert"), this, "loginEnabled", ObjectHelper.NSDictionaryEmpty);
 
             _loginEnabled = ConnectionModel.CredentialSourceModeValue != null && ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.MySymon;
