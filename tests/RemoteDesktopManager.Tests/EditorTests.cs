@@ -216,5 +216,18 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Equal("G00gle!", saved.GoogleDrive.Password);
 		}
+
+		// The user picks the machine by name (the mode the nib's radio buttons bind): the name is saved, the ID dropped.
+		[Fact]
+		public void HyperVEditorSavesTheMachineChosenByName()
+		{
+			var saved = Edit<HyperVConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.HyperV, HyperV = { MachineID = "4d2f" } }, editor =>
+			{
+				editor.SetValueForKey(Foundation.NSNumber.FromInt32(1), new Foundation.NSString("mode"));
+				editor.ConnectionModel.HyperV.MachineName = "vm02";
+			});
+
+			Assert.Equal("vm02:", saved.HyperV.MachineName + ":" + saved.HyperV.MachineID);
+		}
 	}
 }

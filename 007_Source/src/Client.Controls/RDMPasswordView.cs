@@ -198,6 +198,14 @@ namespace Client.Controls
 			set { StringValue = value; }
 		}
 
+		/// <summary>The password, under the name the Hyper-V and inventory editors bind.</summary>
+		[Export("secureText")]
+		public string SecureText
+		{
+			get { return StringValue; }
+			set { StringValue = value; }
+		}
+
 		/// <summary>Whether the password can be typed into.</summary>
 		[Export("editable")]
 		public bool Editable
