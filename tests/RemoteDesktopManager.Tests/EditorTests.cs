@@ -229,5 +229,18 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Equal("vm02:", saved.HyperV.MachineName + ":" + saved.HyperV.MachineID);
 		}
+
+		// The port typed in the general tab's port field reaches the entry through the tab's VNCPort.
+		[Fact]
+		public void AppleRemoteDesktopEditorSavesTheHostAndTypedPort()
+		{
+			var saved = Edit<AppleRemoteDesktopConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.AppleRemoteDesktop }, editor =>
+			{
+				editor.ConnectionModel.VNC.Host = "mac02.example";
+				Descendants(editor.View).OfType<global::Client.Controls.PortSelectorView>().First().Value = 5901;
+			});
+
+			Assert.Equal("mac02.example:5901", saved.VNC.Host + ":" + saved.VNC.Port);
+		}
 	}
 }

@@ -50,6 +50,7 @@ namespace Client.Controls
 
 		/// <summary>The port; 0 or less means the default port.</summary>
 		[Export("value")]
+		[Export("Value")]
 		public int Value
 		{
 			get

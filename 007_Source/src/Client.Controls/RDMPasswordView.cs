@@ -237,6 +237,13 @@ namespace Client.Controls
 			set { HiddenEnabled = value; }
 		}
 
+		/// <summary>The entry's credential mode and login choice, as the Apple Remote Desktop editor binds them.</summary>
+		[Export("CredentialsMode")]
+		public NSObject CredentialsMode { get; set; }
+
+		[Export("Username")]
+		public NSObject Username { get; set; }
+
 		[Export("backgroundColor")]
 		public NSColor BackgroundColor { get; set; }
 

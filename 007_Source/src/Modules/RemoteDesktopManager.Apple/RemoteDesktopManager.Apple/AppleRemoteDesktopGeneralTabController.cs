@@ -32,7 +32,7 @@ namespace Daldevel.RemoteDesktopManager
             Initialize();
         }
 
-        [Export("loginEnabled")]
+        [Export("LoginEnabled")]
         public bool LoginEnabled
         {
             get
@@ -55,7 +55,7 @@ namespace Daldevel.RemoteDesktopManager
             }
         }
 
-        [Export("vncPort")]
+        [Export("VNCPort")]
         public NSNumber VNCPort
         {
             get
