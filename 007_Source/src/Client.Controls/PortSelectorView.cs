@@ -50,6 +50,7 @@ namespace Client.Controls
 
 		/// <summary>The port; 0 or less means the default port.</summary>
 		[Export("value")]
+		[Export("Value")]
 		public int Value
 		{
 			get
@@ -69,6 +70,7 @@ namespace Client.Controls
 
 		/// <summary>The same port as <see cref="Value"/>.</summary>
 		[Export("port")]
+		[Export("Port")]
 		public int Port
 		{
 			get
@@ -97,6 +99,10 @@ namespace Client.Controls
 				_defaultLabel.StringValue = value > 0 ? string.Format("({0})", value) : string.Empty;
 			}
 		}
+
+		/// <summary>Set while the port comes from elsewhere (the editors bind it with the login choice).</summary>
+		[Export("externalPasswordAlert")]
+		public bool ExternalPasswordAlert { get; set; }
 
 		[Export("enabled")]
 		public bool Enabled

@@ -190,6 +190,87 @@ namespace Client.Controls
 		[Export("externalPasswordAlert")]
 		public bool ExternalPasswordAlert { get; set; }
 
+		/// <summary>The password, under the name of its property.</summary>
+		[Export("StringValue")]
+		public string StringValueKey
+		{
+			get { return StringValue; }
+			set { StringValue = value; }
+		}
+
+		/// <summary>The password, under the name the Hyper-V and inventory editors bind.</summary>
+		[Export("secureText")]
+		public string SecureText
+		{
+			get { return StringValue; }
+			set { StringValue = value; }
+		}
+
+		/// <summary>Whether the password can be typed into.</summary>
+		[Export("editable")]
+		public bool Editable
+		{
+			get { return PasswordEnabled; }
+			set { PasswordEnabled = value; }
+		}
+
+		/// <summary>Whether the password may be typed (the entry's own login is used), under the names the editors bind.</summary>
+		[Export("secret")]
+		public bool Secret
+		{
+			get { return PasswordEnabled; }
+			set { PasswordEnabled = value; }
+		}
+
+		[Export("enabledForOption")]
+		public bool EnabledForOption
+		{
+			get { return PasswordEnabled; }
+			set { PasswordEnabled = value; }
+		}
+
+		/// <summary>Whether the show/hide button may reveal the password, under the name the Google Drive editor binds.</summary>
+		[Export("allowToggleDisplayState")]
+		public bool AllowToggleDisplayState
+		{
+			get { return HiddenEnabled; }
+			set { HiddenEnabled = value; }
+		}
+
+		/// <summary>The entry's credential mode and login choice, as the Apple Remote Desktop editor binds them.</summary>
+		[Export("CredentialsMode")]
+		public NSObject CredentialsMode { get; set; }
+
+		[Export("Username")]
+		public NSObject Username { get; set; }
+
+		[Export("backgroundColor")]
+		public NSColor BackgroundColor { get; set; }
+
+		/// <summary>Whether a password is given (the field then shows that one is set).</summary>
+		[Export("hasPassword")]
+		public bool HasPassword { get; set; }
+
+		/// <summary>The strength shown beside the password.</summary>
+		[Export("passwordQuality")]
+		public NSObject PasswordQuality { get; set; }
+
+		/// <summary>Whether the option menu offers to use the data source's shared password.</summary>
+		[Export("sharedPasswordEnabled")]
+		public bool SharedPasswordEnabled { get; set; }
+
+		/// <summary>Whether the entry's own password is chosen rather than the shared one.</summary>
+		[Export("sharedPasswordSelected")]
+		public bool SharedPasswordSelected { get; set; }
+
+		/// <summary>The saved sessions (of the outside application) the option menu offers to take a password from.</summary>
+		[Export("sessions")]
+		public NSArray Sessions { get; set; }
+
+		/// <summary>The name of the data source the shared password belongs to.</summary>
+		[Export("DataSourceName")]
+		public string DataSourceName { get; set; }
+
 		/// <summary>Whether the password is taken from the entry's own credentials (true) or from elsewhere.</summary>
 		[Export("CredentialSourceMode")]
 		public bool CredentialSourceMode

@@ -1,0 +1,246 @@
+using System;
+using System.IO;
+using System.Linq;
+using AppKit;
+using global::Client.Scaffolds;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Forms;
+using Daldevel.RemoteDesktopManager.Managers;
+using Xunit;
+
+namespace RemoteDesktopManager.Tests
+{
+	// Edit chosen on an entry of each group of types: the editor of the entry's type is the one its attribute names,
+	// the user changes a setting in it, presses OK, and the saved entry carries the value.
+	public class EditorTests : IDisposable
+	{
+		readonly BaseConnectionDataSource previous = DataSourceManager.DataSource;
+
+		public void Dispose()
+		{
+			DataSourceManager.DataSource = previous;
+		}
+
+		sealed class Selection : IConnectionSourceMac
+		{
+			readonly Connection entry;
+			public Selection(Connection entry) { this.entry = entry; }
+			public Connection CurrentConnection => entry;
+			public Connection[] CurrentConnections => new[] { entry };
+			public Connection[] CurrentConnectionsWithGroups => new[] { entry };
+			public Connection CurrentConnectionWithGroup => entry;
+			public Connection CurrentGroupConnection => null;
+			public string CurrentGroup => entry.GroupMain;
+			public bool IsGroupSelected => false;
+			public bool IsConnectionRootSelected => false;
+			public ConnectionRootType RootType => ConnectionRootType.Navigation;
+			public Connection CurrentFocusedConnection => entry;
+			public ConnectionModel ConnectionModel => null;
+			public void BeginRename() { }
+			public void NotifyCurrentConnectionListChanged() { }
+			public void RefreshView(bool checkOnline = false) { }
+			public void SelectConnection(Connection connection, bool extendSelection = false) { }
+			public void SelectConnections(Connection[] connections) { }
+			public void SelectGroup(string groupName, ConnectionRootType connectionRootType = ConnectionRootType.Navigation) { }
+		}
+
+		static System.Collections.Generic.IEnumerable<NSView> Descendants(NSView view) =>
+			view.Subviews.SelectMany(v => new[] { v }.Concat(Descendants(v)));
+
+		// The entry is saved in a new selected SQLite data source; Edit is chosen on it in the entry menu; the user acts
+		// in the type's editor shown (T, found among the dialog's controllers) and presses OK. The entry as saved.
+		static Connection Edit<T>(Connection entry, Action<T> user) where T : BaseSettingsViewController
+		{
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "rdm-editors-" + Guid.NewGuid().ToString("N")));
+			var client = new global::RemoteDesktopManager.Client();
+			Daldevel.RemoteDesktopManager.Services.Application.ActiveClient = client;
+			ProgramServices.Register(client);
+			var source = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Editors", Database = Path.Combine(FileManager.DataSourceDefaultDirectory, "editors.db") };
+			Assert.True(source.Initialize());
+			entry.ID = Guid.NewGuid();
+			entry.Name = "entry01";
+			source.SaveConnection(entry);
+			DataSourceManager.DataSource = source;
+			DataSourceManager.SelectDataSource();
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections().Single()) };
+			var shown = 0;
+			EventHandler<ModalEventArgs> handler = (sender, e) =>
+			{
+				Assert.Null(e.Alert?.MessageText);
+				var editor = Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<BaseSettingsViewController>().First();
+				user(Assert.IsType<T>(editor));
+				shown++;
+				e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
+			};
+			NSApplication.ModalShown += handler;
+			try
+			{
+				menu.MnuEditConnection.PerformAction(menu.MnuEditConnection);
+			}
+			finally
+			{
+				NSApplication.ModalShown -= handler;
+			}
+
+			Assert.Equal(1, shown);
+			var reopened = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
+			Assert.True(reopened.Initialize());
+			return reopened.GetConnections().Single();
+		}
+
+		[Fact]
+		public void FtpEditorSavesTheHost()
+		{
+			var saved = Edit<FtpConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.FTP, FTP = { Host = "ftp01" } },
+				editor => editor.ConnectionModel.FTP.Host = "ftp02.example");
+
+			Assert.Equal("ftp02.example", saved.FTP.Host);
+		}
+
+		[Fact]
+		public void TelnetEditorSavesTheHost()
+		{
+			var saved = Edit<TelnetTerminalConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.Telnet },
+				editor => editor.ConnectionModel.Terminal.Host = "tel02.example");
+
+			Assert.Equal("tel02.example", saved.Terminal.Host);
+		}
+
+		// The password typed in the credential entry's password field is saved.
+		[Fact]
+		public void CredentialEditorSavesTheTypedPassword()
+		{
+			var saved = Edit<DefaultCredentialSettingsViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.Default, UserName = "admin" } },
+				editor => Descendants(editor.View).OfType<global::Client.Controls.RDMPasswordTextField>().First().StringValue = "Pa55word");
+
+			Assert.Equal("Pa55word", saved.Credentials.Password);
+		}
+
+		// The note typed (in the text view the nib binds to the editor's plainText) is saved when OK is pressed.
+		[Fact]
+		public void SecureNoteEditorSavesTheTypedNote()
+		{
+			var note = new Connection { ConnectionType = ConnectionType.DataEntry, DataEntry = { SecureNoteType = SecureNoteType.Text } };
+			note.DataEntry.ConnectionTypes.Add(new DataEntryConnectionTypeInfo { DataEntryConnectionType = DataEntryConnectionType.SecureNote });
+
+			var saved = Edit<SecureNoteDataEntrySettingsViewController>(note, editor => editor.SetValueForKey(new Foundation.NSString("door code 4711"), new Foundation.NSString("plainText")));
+
+			Assert.Equal("door code 4711", saved.DataEntry.SecureNoteRtf);
+		}
+
+		[Fact]
+		public void FolderEditorSavesTheServerHost()
+		{
+			var saved = Edit<ComputerGroupSettingsViewController>(new Connection { ConnectionType = ConnectionType.Group, Group = "entry01", GroupDetails = { GroupType = GroupConnectionType.Server } },
+				editor => editor.ConnectionModel.GroupDetails.Host = "srv02.example");
+
+			Assert.Equal("srv02.example", saved.GroupDetails.Host);
+		}
+
+		[Fact]
+		public void ContactEditorSavesTheEmail()
+		{
+			var saved = Edit<ContactSettingsViewController>(new Connection { ConnectionType = ConnectionType.Contact, MetaInformation = { ContactType = ContactConnectionType.Default, FirstName = "Ada", LastName = "Byron" } },
+				editor => editor.ConnectionModel.MetaInformation.Email = "ada@example.org");
+
+			Assert.Equal("ada@example.org", saved.MetaInformation.Email);
+		}
+
+		[Fact]
+		public void DocumentEditorSavesTheFile()
+		{
+			var file = Path.GetTempFileName();
+			var saved = Edit<GeneralDocumentSettingsViewController>(new Connection { ConnectionType = ConnectionType.Document, Document = { DocumentType = DocumentConnectionType.Word } },
+				editor => editor.ConnectionModel.Document.Filename = file);
+
+			Assert.Equal(file, saved.Document.Filename);
+		}
+
+		// The editor refuses OK until its macro delay field (filled from the entry by the nib) holds 2000 to 999999 ms.
+		[Fact]
+		public void OneDriveEditorSavesThePassword()
+		{
+			var saved = Edit<OneDriveConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.OneDrive }, editor =>
+			{
+				editor.ConnectionModel.SkyDrive.Password = "0neDrive!";
+				((NSTextFieldCell)typeof(OneDriveConnectionSettingsViewController).GetProperty("txtDelay", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(editor)).IntValue = 5000;
+			});
+
+			Assert.Equal("0neDrive!", saved.SkyDrive.Password);
+		}
+
+		// The proxy server takes its default port when none is given; the tunnel keeps the hosts and port the user gave.
+		[Fact]
+		public void ProxyEditorsSaveTheirHosts()
+		{
+			var server = Edit<ProxyServerConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.ProxyServer },
+				editor => editor.ConnectionModel.ProxyServer.Host = "proxy02.example");
+			var tunnel = Edit<ProxyTunnelConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.ProxyTunnel }, editor =>
+			{
+				editor.ConnectionModel.ProxyTunnel.ProxyHost = "proxy02.example";
+				editor.ConnectionModel.ProxyTunnel.LocalHost = "127.0.0.1";
+				editor.ConnectionModel.ProxyTunnel.LocalPort = 13389;
+				editor.ConnectionModel.ProxyTunnel.Host = "rdp02.example";
+				editor.ConnectionModel.ProxyTunnel.Port = 3389;
+			});
+
+			Assert.Equal("proxy02.example:8999", server.ProxyServer.Host + ":" + server.ProxyServer.Port);
+			Assert.Equal("proxy02.example>rdp02.example:13389", tunnel.ProxyTunnel.ProxyHost + ">" + tunnel.ProxyTunnel.Host + ":" + tunnel.ProxyTunnel.LocalPort);
+		}
+
+		[Fact]
+		public void ScreenConnectEditorSavesTheSession()
+		{
+			var saved = Edit<ScreenConnectConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.ScreenConnect },
+				editor => editor.ConnectionModel.ScreenConnect.SessionMachineName = "desk02");
+
+			Assert.Equal("desk02", saved.ScreenConnect.SessionMachineName);
+		}
+
+		[Fact]
+		public void JumpDesktopEditorSavesTheHost()
+		{
+			var saved = Edit<JumpDesktopConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.JumpDesktop },
+				editor => editor.ConnectionModel.JumpDesktop.Host = "jump02.example");
+
+			Assert.Equal("jump02.example", saved.JumpDesktop.Host);
+		}
+
+		[Fact]
+		public void GoogleDriveEditorSavesThePassword()
+		{
+			var saved = Edit<GoogleDriveConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.GoogleDrive },
+				editor => Descendants(editor.View).OfType<global::Client.Controls.RDMPasswordTextField>().First().StringValue = "G00gle!");
+
+			Assert.Equal("G00gle!", saved.GoogleDrive.Password);
+		}
+
+		// The user picks the machine by name (the mode the nib's radio buttons bind): the name is saved, the ID dropped.
+		[Fact]
+		public void HyperVEditorSavesTheMachineChosenByName()
+		{
+			var saved = Edit<HyperVConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.HyperV, HyperV = { MachineID = "4d2f" } }, editor =>
+			{
+				editor.SetValueForKey(Foundation.NSNumber.FromInt32(1), new Foundation.NSString("mode"));
+				editor.ConnectionModel.HyperV.MachineName = "vm02";
+			});
+
+			Assert.Equal("vm02:", saved.HyperV.MachineName + ":" + saved.HyperV.MachineID);
+		}
+
+		// The port typed in the general tab's port field reaches the entry through the tab's VNCPort.
+		[Fact]
+		public void AppleRemoteDesktopEditorSavesTheHostAndTypedPort()
+		{
+			var saved = Edit<AppleRemoteDesktopConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.AppleRemoteDesktop }, editor =>
+			{
+				editor.ConnectionModel.VNC.Host = "mac02.example";
+				Descendants(editor.View).OfType<global::Client.Controls.PortSelectorView>().First().Value = 5901;
+			});
+
+			Assert.Equal("mac02.example:5901", saved.VNC.Host + ":" + saved.VNC.Port);
+		}
+	}
+}
