@@ -23,29 +23,6 @@ namespace RemoteDesktopManager.Tests
 			DataSourceManager.DataSource = previous;
 		}
 
-		sealed class Selection : IConnectionSourceMac
-		{
-			readonly Connection entry;
-			public Selection(Connection entry) { this.entry = entry; }
-			public Connection CurrentConnection => entry;
-			public Connection[] CurrentConnections => new[] { entry };
-			public Connection[] CurrentConnectionsWithGroups => new[] { entry };
-			public Connection CurrentConnectionWithGroup => entry;
-			public Connection CurrentGroupConnection => null;
-			public string CurrentGroup => entry.GroupMain;
-			public bool IsGroupSelected => false;
-			public bool IsConnectionRootSelected => false;
-			public ConnectionRootType RootType => ConnectionRootType.Navigation;
-			public Connection CurrentFocusedConnection => entry;
-			public ConnectionModel ConnectionModel => null;
-			public void BeginRename() { }
-			public void NotifyCurrentConnectionListChanged() { }
-			public void RefreshView(bool checkOnline = false) { }
-			public void SelectConnection(Connection connection, bool extendSelection = false) { }
-			public void SelectConnections(Connection[] connections) { }
-			public void SelectGroup(string groupName, ConnectionRootType connectionRootType = ConnectionRootType.Navigation) { }
-		}
-
 		static System.Collections.Generic.IEnumerable<NSView> Descendants(NSView view) =>
 			view.Subviews.SelectMany(v => new[] { v }.Concat(Descendants(v)));
 
@@ -53,17 +30,9 @@ namespace RemoteDesktopManager.Tests
 		// in the type's editor shown (T, found among the dialog's controllers) and presses OK. The entry as saved.
 		static Connection Edit<T>(Connection entry, Action<T> user) where T : BaseSettingsViewController
 		{
-			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "rdm-editors-" + Guid.NewGuid().ToString("N")));
-			var client = new global::RemoteDesktopManager.Client();
-			Daldevel.RemoteDesktopManager.Services.Application.ActiveClient = client;
-			ProgramServices.Register(client);
-			var source = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Editors", Database = Path.Combine(FileManager.DataSourceDefaultDirectory, "editors.db") };
-			Assert.True(source.Initialize());
 			entry.ID = Guid.NewGuid();
 			entry.Name = "entry01";
-			source.SaveConnection(entry);
-			DataSourceManager.DataSource = source;
-			DataSourceManager.SelectDataSource();
+			var source = ProgramServices.SelectNewSQLiteSource(entry);
 			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections().Single()) };
 			var shown = 0;
 			EventHandler<ModalEventArgs> handler = (sender, e) =>

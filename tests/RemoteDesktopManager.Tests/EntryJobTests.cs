@@ -22,43 +22,10 @@ namespace RemoteDesktopManager.Tests
 			DataSourceManager.DataSource = previous;
 		}
 
-		// The entry the user selected in the navigation.
-		sealed class Selection : IConnectionSourceMac
-		{
-			readonly Connection entry;
-			public Selection(Connection entry) { this.entry = entry; }
-			public Connection CurrentConnection => entry;
-			public Connection[] CurrentConnections => new[] { entry };
-			public Connection[] CurrentConnectionsWithGroups => new[] { entry };
-			public Connection CurrentConnectionWithGroup => entry;
-			public Connection CurrentGroupConnection => null;
-			public string CurrentGroup => entry.GroupMain;
-			public bool IsGroupSelected => false;
-			public bool IsConnectionRootSelected => false;
-			public ConnectionRootType RootType => ConnectionRootType.Navigation;
-			public Connection CurrentFocusedConnection => entry;
-			public ConnectionModel ConnectionModel => null;
-			public void BeginRename() { }
-			public void NotifyCurrentConnectionListChanged() { }
-			public void RefreshView(bool checkOnline = false) { }
-			public void SelectConnection(Connection connection, bool extendSelection = false) { }
-			public void SelectConnections(Connection[] connections) { }
-			public void SelectGroup(string groupName, ConnectionRootType connectionRootType = ConnectionRootType.Navigation) { }
-		}
-
 		// An SQLite data source holding one entry, selected as the program does; the entry menu acts on that entry.
 		static SessionMenuManager MenuOnNewEntry(out SQLiteConnectionDataSource source)
 		{
-			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "rdm-entries-" + Guid.NewGuid().ToString("N")));
-			// the client as the program's start makes it active and registers its services
-			var client = new global::RemoteDesktopManager.Client();
-			Daldevel.RemoteDesktopManager.Services.Application.ActiveClient = client;
-			ProgramServices.Register(client);
-			source = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Entries", Database = Path.Combine(FileManager.DataSourceDefaultDirectory, "entries.db") };
-			Assert.True(source.Initialize());
-			source.SaveConnection(new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured, Host = "web01.example" });
-			DataSourceManager.DataSource = source;
-			DataSourceManager.SelectDataSource();
+			source = ProgramServices.SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured, Host = "web01.example" });
 			var entry = DataSourceManager.DataSource.GetConnections().Single();
 			return new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(entry) };
 		}

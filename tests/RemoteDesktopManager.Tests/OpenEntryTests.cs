@@ -15,43 +15,11 @@ namespace RemoteDesktopManager.Tests
 	// The entry menu's Open chosen as a user would, on an entry of the selected data source.
 	static class OpenFromMenu
 	{
-		// The entry the user selected in the navigation.
-		sealed class Selection : IConnectionSourceMac
-		{
-			readonly Connection entry;
-			public Selection(Connection entry) { this.entry = entry; }
-			public Connection CurrentConnection => entry;
-			public Connection[] CurrentConnections => new[] { entry };
-			public Connection[] CurrentConnectionsWithGroups => new[] { entry };
-			public Connection CurrentConnectionWithGroup => entry;
-			public Connection CurrentGroupConnection => null;
-			public string CurrentGroup => entry.GroupMain;
-			public bool IsGroupSelected => false;
-			public bool IsConnectionRootSelected => false;
-			public ConnectionRootType RootType => ConnectionRootType.Navigation;
-			public Connection CurrentFocusedConnection => entry;
-			public global::Client.Scaffolds.ConnectionModel ConnectionModel => null;
-			public void BeginRename() { }
-			public void NotifyCurrentConnectionListChanged() { }
-			public void RefreshView(bool checkOnline = false) { }
-			public void SelectConnection(Connection connection, bool extendSelection = false) { }
-			public void SelectConnections(Connection[] connections) { }
-			public void SelectGroup(string groupName, ConnectionRootType connectionRootType = ConnectionRootType.Navigation) { }
-		}
-
 		// An SQLite data source holding the entry is selected as the program does; the user selects the entry and
 		// chooses Open in the entry menu (SessionMenuManager.MnuOpenConnection), or Open in external window.
 		internal static void Open(Connection entry, bool external = false)
 		{
-			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "rdm-open-" + Guid.NewGuid().ToString("N")));
-			var client = new global::RemoteDesktopManager.Client();
-			Daldevel.RemoteDesktopManager.Services.Application.ActiveClient = client;
-			ProgramServices.Register(client);
-			var source = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Entries", Database = Path.Combine(FileManager.DataSourceDefaultDirectory, "entries.db") };
-			Assert.True(source.Initialize());
-			source.SaveConnection(entry);
-			DataSourceManager.DataSource = source;
-			DataSourceManager.SelectDataSource();
+			ProgramServices.SelectNewSQLiteSource(entry);
 			if (MainForm.Instance == null)
 				new global::RemoteDesktopManager.MainWindowController(); // the main window, as the program's start makes it
 			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(ConnectionManager.Connections.Single(c => c.ID == entry.ID)) };

@@ -19,9 +19,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			get { return MainForm.Instance; }
 		}
 
+		// The window whose menu this is, as App.MainMenuManager finds it (also while the window is being made).
 		private static MainWindowController ViewController
 		{
-			get { return App.FrmMain; }
+			get { return App.FrmMain ?? MainForm.Instance as MainWindowController; }
 		}
 	}
 }
