@@ -690,15 +690,17 @@ namespace Daldevel.RemoteDesktopManager.Business
 		LocalConnection,
 	}
 
-	// Where a new play list is kept: a temporary list, the open sessions, the private vault (asked), or as an entry.
+	// Where a new play list is kept. The save location sheet names the choices Local, PrivateVault and Shared; the
+	// menu that creates the list acts on Temporary (the local play list file), OpenSessions (an entry added to the
+	// data source) and PrivateSessionsPrompt (an entry of the private vault): each choice is the same value.
 	public enum PlayListSaveLocation
 	{
 		Temporary,
 		OpenSessions,
 		PrivateSessionsPrompt,
-		Local,
-		PrivateVault,
-		Shared,
+		Local = Temporary,
+		PrivateVault = PrivateSessionsPrompt,
+		Shared = OpenSessions,
 	}
 
 	// The encoding a VNC session asks the server for first.

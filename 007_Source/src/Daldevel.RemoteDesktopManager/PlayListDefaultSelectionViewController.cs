@@ -1,4 +1,5 @@
-// Asks what a new play list starts with: the selected entries or the opened sessions.
+// Asks what a new play list starts with: the selected entries or the opened sessions. As the save location sheet
+// before it, choosing closes the sheet and goes on; its one button (OK titled Cancel) stops.
 using System;
 using AppKit;
 using Client;
@@ -46,17 +47,29 @@ namespace Daldevel.RemoteDesktopManager
 
 			Title = UIResources.PlayListDefaultSelection_Title;
 
+			if (DialogHost != null)
+			{
+				DialogHost.CancelButton.Hidden = true;
+				DialogHost.OKButton.Title = UIResources.butCancel;
+			}
+
 			selectedEntriesButton.Title = UIResources.rdbPlayListSelectedEntries;
 			selectedEntriesButton.SetButtonType(NSButtonType.Radio);
-			selectedEntriesButton.Activated += (sender, e) => SelectionType = PlayListSelectionType.Favorites;
+			selectedEntriesButton.Activated += (sender, e) => Choose(PlayListSelectionType.Favorites);
 
 			openedSessionsButton.Title = UIResources.rdbPlayListOpenedSessions;
 			openedSessionsButton.SetButtonType(NSButtonType.Radio);
-			openedSessionsButton.Activated += (sender, e) => SelectionType = PlayListSelectionType.Opened;
+			openedSessionsButton.Activated += (sender, e) => Choose(PlayListSelectionType.Opened);
 
 			View.AddSubview(selectedEntriesButton);
 			View.AddSubview(openedSessionsButton);
 			SelectionType = selectionType;
+		}
+
+		private void Choose(PlayListSelectionType type)
+		{
+			SelectionType = type;
+			DialogHost?.Close();
 		}
 	}
 }
