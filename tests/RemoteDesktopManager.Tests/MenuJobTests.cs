@@ -36,9 +36,8 @@ namespace RemoteDesktopManager.Tests
 		static void Press(ModalEventArgs e, string title) =>
 			Descendants(e.Window.ContentView).OfType<NSButton>().First(b => b.Title == title && !b.Hidden).PerformClick(null);
 
-		// The program started on a fresh configuration; the user acts in its main window (the dialogs shown answered by
-		// `user`), then quits it, answering Yes.
-		static void RunProgram(Action act, EventHandler<ModalEventArgs> user)
+		// The program started on a fresh configuration; the user acts in its main window, then quits it, answering Yes.
+		static void RunProgram(Action act)
 		{
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "rdm-menu-" + Guid.NewGuid().ToString("N")));
 			EventHandler<ModalEventArgs> quit = (sender, e) =>
@@ -49,7 +48,6 @@ namespace RemoteDesktopManager.Tests
 			Exception failed = null;
 			Foundation.MainThreadQueue.BeginInvoke(() =>
 			{
-				NSApplication.ModalShown += user;
 				try
 				{
 					act();
@@ -57,10 +55,6 @@ namespace RemoteDesktopManager.Tests
 				catch (Exception ex)
 				{
 					failed = ex;
-				}
-				finally
-				{
-					NSApplication.ModalShown -= user;
 				}
 				NSApplication.ModalShown += quit;
 				ActionManager.ExitApplication();
@@ -154,6 +148,33 @@ namespace RemoteDesktopManager.Tests
 			var playList = reopened.GetConnections().Single(c => c.ConnectionType == ConnectionType.PlayList);
 			Assert.Equal("Morning", playList.Name);
 			Assert.Equal(entries.Select(c => c.ID).OrderBy(g => g), playList.PlayList.ConnectionPlayList.ConnectionIDs.OrderBy(g => g));
+		}
+
+		// Preferences chosen in the main menu: the user types a proxy address on the Proxy page of the options window and
+		// closes the window; the options read again from their file have it (before the program quits and saves them).
+		[Fact]
+		public void PreferencesClosedSavesTheChangedOption()
+		{
+			string read = null;
+			RunProgram(() =>
+			{
+				var options = (global::Client.ToolStripMenuItem)((global::RemoteDesktopManager.MainWindowController)MainForm.Instance).MainMenuManager.MnuOptions;
+				options.PerformAction(options);
+				var window = NSApplication.SharedApplication.Windows.Last(w => w.WindowController is OptionsWindowController);
+				// the user picks Proxy in the General page's side bar and types the address in its field
+				var general = Descendants(window.ContentView).Select(v => v.NextResponder).OfType<PagedPreferencesViewController>().First();
+				var sideBar = (NSTreeController)typeof(PagedPreferencesViewController).GetProperty("tcPreferencesTabs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(general);
+				sideBar.SetSelectionIndexPath(Foundation.NSIndexPath.FromIndex(3));
+				var page = Descendants(window.ContentView).Select(v => v.NextResponder).OfType<ProxyGeneralPreferencesViewController>().First();
+				var address = Descendants(page.View).OfType<NSTextField>().First(f => f.Editable);
+				address.StringValue = "proxy.example";
+				address.SendAction(address.Action, address.Target);
+				window.PerformClose(null);
+				OptionManager.LoadOptions();
+				read = OptionManager.Options.DefaultProxy?.Address;
+			});
+
+			Assert.Equal("proxy.example", read);
 		}
 	}
 }

@@ -30,13 +30,28 @@ namespace Daldevel.RemoteDesktopManager
 			{
 				if (tabBarView == null)
 				{
-					tabBarView = new MMTabBarView();
+					tabBarView = new TabBar();
 					tabBarView.ButtonMaxWidth = OptionManager.Options.TabMaxWidth;
 					tabBarView.HasBoldSelection = OptionManager.Options.BoldSelectedTab;
 				}
 
 				return tabBarView;
 			}
+		}
+
+		/// <summary>
+		/// The bar of the MMTabBar framework, a native library of macOS that is not here: it keeps what it is given.
+		/// </summary>
+		private sealed class TabBar : MMTabBarView
+		{
+			public TabBar()
+				: base(Foundation.NSObjectFlag.Empty)
+			{
+			}
+
+			public override int ButtonMaxWidth { get; set; }
+
+			public override bool HasBoldSelection { get; set; }
 		}
 
 		/// <summary>

@@ -186,6 +186,12 @@ namespace AppKit
 			set => Change ("state", ref state, value);
 		}
 
+		/// <summary>A button has its button cell.</summary>
+		public override NSCell Cell {
+			get => base.Cell ?? (base.Cell = new NSButtonCell ());
+			set => base.Cell = value;
+		}
+
 		public virtual NSImage Image {
 			get => image;
 			set => Change ("image", ref image, value);

@@ -196,6 +196,9 @@ namespace AppKit
 						split.AddSubview (new NSView ());
 						split.AddSubview (new NSView ());
 					}
+					// a scroll view of a nib holds the view it scrolls
+					if (made is NSScrollView scroll && scroll.DocumentView == null)
+						scroll.DocumentView = new NSView ();
 					return made;
 				} catch (TargetInvocationException e) {
 					last = e.InnerException;

@@ -710,7 +710,9 @@ namespace Foundation
 					var p = t.GetProperty (char.ToUpperInvariant (key [0]) + key.Substring (1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly | BindingFlags.IgnoreCase);
 					if (p == null || p.GetIndexParameters ().Length != 0)
 						continue;
-					if (a.Get == null && p.CanRead) {
+					// as in Objective-C, the getter is the key itself (view), the setter set<Key>: (setView:): a key
+					// that starts with a capital (View) names no getter
+					if (a.Get == null && p.CanRead && !char.IsUpper (key [0])) {
 						var pp = p;
 						a.Get = o => pp.GetValue (o);
 					}
