@@ -11,7 +11,7 @@ using Xunit;
 
 namespace RemoteDesktopManager.Tests
 {
-	public class MenuJobTests
+	public class MenuJobTests : IDisposable
 	{
 		[Fact]
 		public void CopyPasswordPutsTheEntrysPasswordOnThePasteboard()
@@ -36,39 +36,27 @@ namespace RemoteDesktopManager.Tests
 		static void Press(ModalEventArgs e, string title) =>
 			Descendants(e.Window.ContentView).OfType<NSButton>().First(b => b.Title == title && !b.Hidden).PerformClick(null);
 
-		// The program started on a fresh configuration; the user acts in its main window, then quits it, answering Yes.
-		static void RunProgram(Action act)
+		readonly BaseConnectionDataSource previous = DataSourceManager.DataSource;
+
+		public void Dispose()
+		{
+			DataSourceManager.DataSource = previous;
+		}
+
+		// As the program starts: a fresh configuration, its client and services, an SQLite data source with these entries selected.
+		static SQLiteConnectionDataSource SelectNewDataSource(params string[] entries)
 		{
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "rdm-menu-" + Guid.NewGuid().ToString("N")));
-			EventHandler<ModalEventArgs> quit = (sender, e) =>
-			{
-				var yes = Array.FindIndex(e.Alert?.Buttons ?? new NSButton[0], b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butYes);
-				e.Result = yes >= 0 ? 1000 + yes : e.Result;
-			};
-			Exception failed = null;
-			Foundation.MainThreadQueue.BeginInvoke(() =>
-			{
-				try
-				{
-					act();
-				}
-				catch (Exception ex)
-				{
-					failed = ex;
-				}
-				NSApplication.ModalShown += quit;
-				ActionManager.ExitApplication();
-			});
-			try
-			{
-				typeof(global::RemoteDesktopManager.Client).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] });
-			}
-			finally
-			{
-				NSApplication.ModalShown -= quit;
-			}
-			if (failed != null)
-				throw new Exception("acting in the main window failed", failed);
+			var client = new global::RemoteDesktopManager.Client();
+			Daldevel.RemoteDesktopManager.Services.Application.ActiveClient = client;
+			ProgramServices.Register(client);
+			var source = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Entries", Database = System.IO.Path.Combine(FileManager.DataSourceDefaultDirectory, "entries.db") };
+			Assert.True(source.Initialize());
+			foreach (var name in entries)
+				source.SaveConnection(new Connection { ID = Guid.NewGuid(), Name = name, ConnectionType = ConnectionType.RDPConfigured, Host = name + ".example" });
+			DataSourceManager.DataSource = source;
+			DataSourceManager.SelectDataSource();
+			return source;
 		}
 
 		// The entries the user selected in the navigation.
@@ -101,17 +89,7 @@ namespace RemoteDesktopManager.Tests
 		[Fact]
 		public void CreatePlayListSavesAPlayListEntryOfTheChosenEntries()
 		{
-			var previous = DataSourceManager.DataSource;
-			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "rdm-menu-" + Guid.NewGuid().ToString("N")));
-			var client = new global::RemoteDesktopManager.Client();
-			Daldevel.RemoteDesktopManager.Services.Application.ActiveClient = client;
-			ProgramServices.Register(client);
-			var source = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Entries", Database = System.IO.Path.Combine(FileManager.DataSourceDefaultDirectory, "entries.db") };
-			Assert.True(source.Initialize());
-			foreach (var name in new[] { "web01", "web02" })
-				source.SaveConnection(new Connection { ID = Guid.NewGuid(), Name = name, ConnectionType = ConnectionType.RDPConfigured, Host = name + ".example" });
-			DataSourceManager.DataSource = source;
-			DataSourceManager.SelectDataSource();
+			var source = SelectNewDataSource("web01", "web02");
 			var entries = DataSourceManager.DataSource.GetConnections();
 			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(entries) };
 			EventHandler<ModalEventArgs> user = (sender, e) =>
@@ -140,7 +118,6 @@ namespace RemoteDesktopManager.Tests
 			finally
 			{
 				NSApplication.ModalShown -= user;
-				DataSourceManager.DataSource = previous;
 			}
 
 			var reopened = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
@@ -150,31 +127,28 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(entries.Select(c => c.ID).OrderBy(g => g), playList.PlayList.ConnectionPlayList.ConnectionIDs.OrderBy(g => g));
 		}
 
-		// Preferences chosen in the main menu: the user types a proxy address on the Proxy page of the options window and
-		// closes the window; the options read again from their file have it (before the program quits and saves them).
+		// Preferences chosen in the main window's menu: the user types a proxy address on the Proxy page of the options
+		// window and closes the window; the options read again from their file have it.
 		[Fact]
 		public void PreferencesClosedSavesTheChangedOption()
 		{
-			string read = null;
-			RunProgram(() =>
-			{
-				var options = (global::Client.ToolStripMenuItem)((global::RemoteDesktopManager.MainWindowController)MainForm.Instance).MainMenuManager.MnuOptions;
-				options.PerformAction(options);
-				var window = NSApplication.SharedApplication.Windows.Last(w => w.WindowController is OptionsWindowController);
-				// the user picks Proxy in the General page's side bar and types the address in its field
-				var general = Descendants(window.ContentView).Select(v => v.NextResponder).OfType<PagedPreferencesViewController>().First();
-				var sideBar = (NSTreeController)typeof(PagedPreferencesViewController).GetProperty("tcPreferencesTabs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(general);
-				sideBar.SetSelectionIndexPath(Foundation.NSIndexPath.FromIndex(3));
-				var page = Descendants(window.ContentView).Select(v => v.NextResponder).OfType<ProxyGeneralPreferencesViewController>().First();
-				var address = Descendants(page.View).OfType<NSTextField>().First(f => f.Editable);
-				address.StringValue = "proxy.example";
-				address.SendAction(address.Action, address.Target);
-				window.PerformClose(null);
-				OptionManager.LoadOptions();
-				read = OptionManager.Options.DefaultProxy?.Address;
-			});
+			SelectNewDataSource();
+			App.Initialize(); // the main window, made as the program's start makes it (once)
+			var options = (global::Client.ToolStripMenuItem)App.FrmMain.MainMenuManager.MnuOptions;
+			options.PerformAction(options);
+			var window = NSApplication.SharedApplication.Windows.Last(w => w.WindowController is OptionsWindowController);
+			// the user picks Proxy in the General page's side bar and types the address in its field
+			var general = Descendants(window.ContentView).Select(v => v.NextResponder).OfType<PagedPreferencesViewController>().First();
+			var sideBar = (NSTreeController)typeof(PagedPreferencesViewController).GetProperty("tcPreferencesTabs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(general);
+			sideBar.SetSelectionIndexPath(Foundation.NSIndexPath.FromIndex(3));
+			var page = Descendants(window.ContentView).Select(v => v.NextResponder).OfType<ProxyGeneralPreferencesViewController>().First();
+			var address = Descendants(page.View).OfType<NSTextField>().First(f => f.Editable);
+			address.StringValue = "proxy.example";
+			address.SendAction(address.Action, address.Target);
+			window.PerformClose(null);
 
-			Assert.Equal("proxy.example", read);
+			OptionManager.LoadOptions();
+			Assert.Equal("proxy.example", OptionManager.Options.DefaultProxy?.Address);
 		}
 	}
 }
