@@ -1,12 +1,17 @@
 using System;
+using System.Linq;
+using System.Reflection;
 using AppKit;
+using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Managers;
 using Xunit;
 
 namespace RemoteDesktopManager.Tests
 {
-	public class MenuJobTests
+	public class MenuJobTests : IDisposable
 	{
 		[Fact]
 		public void CopyPasswordPutsTheEntrysPasswordOnThePasteboard()
@@ -20,6 +25,130 @@ namespace RemoteDesktopManager.Tests
 			ActionManager.CopyPassword(entry);
 
 			Assert.Equal("s3cret", NSPasteboard.GeneralPasteboard.GetStringForType(NSPasteboard.NSPasteboardTypeString));
+		}
+
+		static System.Collections.Generic.IEnumerable<NSView> Descendants(NSView view) =>
+			view.Subviews.SelectMany(v => new[] { v }.Concat(Descendants(v)));
+
+		static T Shown<T>(ModalEventArgs e) where T : class =>
+			e.Window == null ? null : Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<T>().FirstOrDefault();
+
+		static void Press(ModalEventArgs e, string title) =>
+			Descendants(e.Window.ContentView).OfType<NSButton>().First(b => b.Title == title && !b.Hidden).PerformClick(null);
+
+		readonly BaseConnectionDataSource previous = DataSourceManager.DataSource;
+
+		public void Dispose()
+		{
+			DataSourceManager.DataSource = previous;
+		}
+
+		// As the program starts: a fresh configuration, its client and services, an SQLite data source with these entries selected.
+		static SQLiteConnectionDataSource SelectNewDataSource(params string[] entries)
+		{
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "rdm-menu-" + Guid.NewGuid().ToString("N")));
+			var client = new global::RemoteDesktopManager.Client();
+			Daldevel.RemoteDesktopManager.Services.Application.ActiveClient = client;
+			ProgramServices.Register(client);
+			var source = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Entries", Database = System.IO.Path.Combine(FileManager.DataSourceDefaultDirectory, "entries.db") };
+			Assert.True(source.Initialize());
+			foreach (var name in entries)
+				source.SaveConnection(new Connection { ID = Guid.NewGuid(), Name = name, ConnectionType = ConnectionType.RDPConfigured, Host = name + ".example" });
+			DataSourceManager.DataSource = source;
+			DataSourceManager.SelectDataSource();
+			return source;
+		}
+
+		// The entries the user selected in the navigation.
+		sealed class Selection : IConnectionSourceMac
+		{
+			readonly Connection[] entries;
+			public Selection(Connection[] entries) { this.entries = entries; }
+			public Connection CurrentConnection => entries[0];
+			public Connection[] CurrentConnections => entries;
+			public Connection[] CurrentConnectionsWithGroups => entries;
+			public Connection CurrentConnectionWithGroup => entries[0];
+			public Connection CurrentGroupConnection => null;
+			public string CurrentGroup => string.Empty;
+			public bool IsGroupSelected => false;
+			public bool IsConnectionRootSelected => false;
+			public ConnectionRootType RootType => ConnectionRootType.Navigation;
+			public Connection CurrentFocusedConnection => entries[0];
+			public global::Client.Scaffolds.ConnectionModel ConnectionModel => null;
+			public void BeginRename() { }
+			public void NotifyCurrentConnectionListChanged() { }
+			public void RefreshView(bool checkOnline = false) { }
+			public void SelectConnection(Connection connection, bool extendSelection = false) { }
+			public void SelectConnections(Connection[] connections) { }
+			public void SelectGroup(string groupName, ConnectionRootType connectionRootType = ConnectionRootType.Navigation) { }
+		}
+
+		// Create play list chosen on two selected entries of an SQLite data source: the user keeps the list as an entry of
+		// the data source (Shared), starts it with the opened sessions (none), selects all entries in the list editor and
+		// names it, then names the new entry in its editor.
+		[Fact]
+		public void CreatePlayListSavesAPlayListEntryOfTheChosenEntries()
+		{
+			var source = SelectNewDataSource("web01", "web02");
+			var entries = DataSourceManager.DataSource.GetConnections();
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(entries) };
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				if (Shown<PlayListSaveLocationViewController>(e) is PlayListSaveLocationViewController location)
+					location.PerformSelector(new ObjCRuntime.Selector("butSharedClick:"), null);
+				else if (Shown<PlayListDefaultSelectionViewController>(e) != null)
+					Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.rdbPlayListOpenedSessions);
+				else if (Shown<PlayListEditorViewController>(e) is PlayListEditorViewController list)
+				{
+					list.PerformSelector(new ObjCRuntime.Selector("butSelectAll_Click:"), null);
+					list.ConnectionPlayListModel.Name = "Morning";
+					Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
+				}
+				else if (Shown<ConnectionHostViewController>(e) is ConnectionHostViewController editor)
+				{
+					editor.ConnectionViewController.ConnectionModel.Name = "Morning";
+					Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
+				}
+			};
+			NSApplication.ModalShown += user;
+			try
+			{
+				menu.MnuCreatePlayList.PerformAction(menu.MnuCreatePlayList);
+			}
+			finally
+			{
+				NSApplication.ModalShown -= user;
+			}
+
+			var reopened = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
+			Assert.True(reopened.Initialize());
+			var playList = reopened.GetConnections().Single(c => c.ConnectionType == ConnectionType.PlayList);
+			Assert.Equal("Morning", playList.Name);
+			Assert.Equal(entries.Select(c => c.ID).OrderBy(g => g), playList.PlayList.ConnectionPlayList.ConnectionIDs.OrderBy(g => g));
+		}
+
+		// Preferences chosen in the main window's menu: the user types a proxy address on the Proxy page of the options
+		// window and closes the window; the options read again from their file have it.
+		[Fact]
+		public void PreferencesClosedSavesTheChangedOption()
+		{
+			SelectNewDataSource();
+			App.Initialize(); // the main window, made as the program's start makes it (once)
+			var options = (global::Client.ToolStripMenuItem)App.FrmMain.MainMenuManager.MnuOptions;
+			options.PerformAction(options);
+			var window = NSApplication.SharedApplication.Windows.Last(w => w.WindowController is OptionsWindowController);
+			// the user picks Proxy in the General page's side bar and types the address in its field
+			var general = Descendants(window.ContentView).Select(v => v.NextResponder).OfType<PagedPreferencesViewController>().First();
+			var sideBar = (NSTreeController)typeof(PagedPreferencesViewController).GetProperty("tcPreferencesTabs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(general);
+			sideBar.SetSelectionIndexPath(Foundation.NSIndexPath.FromIndex(3));
+			var page = Descendants(window.ContentView).Select(v => v.NextResponder).OfType<ProxyGeneralPreferencesViewController>().First();
+			var address = Descendants(page.View).OfType<NSTextField>().First(f => f.Editable);
+			address.StringValue = "proxy.example";
+			address.SendAction(address.Action, address.Target);
+			window.PerformClose(null);
+
+			OptionManager.LoadOptions();
+			Assert.Equal("proxy.example", OptionManager.Options.DefaultProxy?.Address);
 		}
 	}
 }
