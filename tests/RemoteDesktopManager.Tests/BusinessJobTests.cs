@@ -11,16 +11,8 @@ using Xunit;
 
 namespace RemoteDesktopManager.Tests
 {
-	public class BusinessJobTests : IDisposable
+	public class BusinessJobTests : ProgramStateTest
 	{
-		// The data source a test opens is not left to the other tests: the one current before it comes back.
-		readonly BaseConnectionDataSource previous = DataSourceManager.DataSource;
-
-		public void Dispose()
-		{
-			DataSourceManager.DataSource = previous;
-		}
-
 		// The services as the program registers them at its start, its files in a folder of the test's own.
 		static void RegisterServices()
 		{

@@ -15,15 +15,8 @@ using Xunit;
 namespace RemoteDesktopManager.Tests
 {
 	// Entries of other connector families opened from the entry menu (OpenFromMenu).
-	public class ConnectorTests : IDisposable
+	public class ConnectorTests : ProgramStateTest
 	{
-		readonly BaseConnectionDataSource previous = DataSourceManager.DataSource;
-
-		public void Dispose()
-		{
-			DataSourceManager.DataSource = previous;
-		}
-
 		// Runs the program's main-thread queue here while `user` acts from another thread, as a user would.
 		static void RunAsUser(Action user)
 		{

@@ -19,22 +19,8 @@ namespace RemoteDesktopManager.Tests
 {
 	// A data source made from the program's data source menu, filled from its entry menu, and opened again after a
 	// restart of the program.
-	public class DataSourceTests : IDisposable
+	public class DataSourceTests : ProgramStateTest
 	{
-		// The start's main window and configuration folder are taken back with the data source: the other tests find the
-		// program as it was.
-		static readonly FieldInfo window = typeof(App).GetField("frmMain", BindingFlags.NonPublic | BindingFlags.Static);
-		static readonly FieldInfo mainForm = typeof(MainForm).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
-		readonly object[] previous = { DataSourceManager.DataSource, window.GetValue(null), mainForm.GetValue(null), Environment.GetEnvironmentVariable("XDG_CONFIG_HOME") };
-
-		public void Dispose()
-		{
-			DataSourceManager.DataSource = (BaseConnectionDataSource)previous[0];
-			window.SetValue(null, previous[1]);
-			mainForm.SetValue(null, previous[2]);
-			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", (string)previous[3]);
-		}
-
 		static IEnumerable<NSView> Descendants(NSView view) => view.Subviews.SelectMany(v => new[] { v }.Concat(Descendants(v)));
 
 		// The user answers the dialog shown: acts on its controller, then presses the button it names (none: Cancel).

@@ -14,15 +14,8 @@ namespace RemoteDesktopManager.Tests
 {
 	// Edit chosen on an entry of each group of types: the editor of the entry's type is the one its attribute names,
 	// the user changes a setting in it, presses OK, and the saved entry carries the value.
-	public class EditorTests : IDisposable
+	public class EditorTests : ProgramStateTest
 	{
-		readonly BaseConnectionDataSource previous = DataSourceManager.DataSource;
-
-		public void Dispose()
-		{
-			DataSourceManager.DataSource = previous;
-		}
-
 		static System.Collections.Generic.IEnumerable<NSView> Descendants(NSView view) =>
 			view.Subviews.SelectMany(v => new[] { v }.Concat(Descendants(v)));
 

@@ -13,15 +13,8 @@ using Xunit;
 namespace RemoteDesktopManager.Tests
 {
 	// The entry menu's jobs chosen as a user would, on an entry of the selected data source.
-	public class EntryJobTests : IDisposable
+	public class EntryJobTests : ProgramStateTest
 	{
-		readonly BaseConnectionDataSource previous = DataSourceManager.DataSource;
-
-		public void Dispose()
-		{
-			DataSourceManager.DataSource = previous;
-		}
-
 		// An SQLite data source holding one entry, selected as the program does; the entry menu acts on that entry.
 		static SessionMenuManager MenuOnNewEntry(out SQLiteConnectionDataSource source)
 		{

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace RemoteDesktopManager.Tests
 {
-	public class MenuJobTests : IDisposable
+	public class MenuJobTests : ProgramStateTest
 	{
 		[Fact]
 		public void CopyPasswordPutsTheEntrysPasswordOnThePasteboard()
@@ -33,55 +33,10 @@ namespace RemoteDesktopManager.Tests
 		static T Shown<T>(ModalEventArgs e) where T : class =>
 			e.Window == null ? null : Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<T>().FirstOrDefault();
 
+		static Connection Entry(string name) => new Connection { ID = Guid.NewGuid(), Name = name, ConnectionType = ConnectionType.RDPConfigured, Host = name + ".example" };
+
 		static void Press(ModalEventArgs e, string title) =>
 			Descendants(e.Window.ContentView).OfType<NSButton>().First(b => b.Title == title && !b.Hidden).PerformClick(null);
-
-		readonly BaseConnectionDataSource previous = DataSourceManager.DataSource;
-
-		public void Dispose()
-		{
-			DataSourceManager.DataSource = previous;
-		}
-
-		// As the program starts: a fresh configuration, its client and services, an SQLite data source with these entries selected.
-		static SQLiteConnectionDataSource SelectNewDataSource(params string[] entries)
-		{
-			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "rdm-menu-" + Guid.NewGuid().ToString("N")));
-			var client = new global::RemoteDesktopManager.Client();
-			Daldevel.RemoteDesktopManager.Services.Application.ActiveClient = client;
-			ProgramServices.Register(client);
-			var source = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Entries", Database = System.IO.Path.Combine(FileManager.DataSourceDefaultDirectory, "entries.db") };
-			Assert.True(source.Initialize());
-			foreach (var name in entries)
-				source.SaveConnection(new Connection { ID = Guid.NewGuid(), Name = name, ConnectionType = ConnectionType.RDPConfigured, Host = name + ".example" });
-			DataSourceManager.DataSource = source;
-			DataSourceManager.SelectDataSource();
-			return source;
-		}
-
-		// The entries the user selected in the navigation.
-		sealed class Selection : IConnectionSourceMac
-		{
-			readonly Connection[] entries;
-			public Selection(Connection[] entries) { this.entries = entries; }
-			public Connection CurrentConnection => entries[0];
-			public Connection[] CurrentConnections => entries;
-			public Connection[] CurrentConnectionsWithGroups => entries;
-			public Connection CurrentConnectionWithGroup => entries[0];
-			public Connection CurrentGroupConnection => null;
-			public string CurrentGroup => string.Empty;
-			public bool IsGroupSelected => false;
-			public bool IsConnectionRootSelected => false;
-			public ConnectionRootType RootType => ConnectionRootType.Navigation;
-			public Connection CurrentFocusedConnection => entries[0];
-			public global::Client.Scaffolds.ConnectionModel ConnectionModel => null;
-			public void BeginRename() { }
-			public void NotifyCurrentConnectionListChanged() { }
-			public void RefreshView(bool checkOnline = false) { }
-			public void SelectConnection(Connection connection, bool extendSelection = false) { }
-			public void SelectConnections(Connection[] connections) { }
-			public void SelectGroup(string groupName, ConnectionRootType connectionRootType = ConnectionRootType.Navigation) { }
-		}
 
 		// Create play list chosen on two selected entries of an SQLite data source: the user keeps the list as an entry of
 		// the data source (Shared), starts it with the opened sessions (none), selects all entries in the list editor and
@@ -89,7 +44,7 @@ namespace RemoteDesktopManager.Tests
 		[Fact]
 		public void CreatePlayListSavesAPlayListEntryOfTheChosenEntries()
 		{
-			var source = SelectNewDataSource("web01", "web02");
+			var source = ProgramServices.SelectNewSQLiteSource(Entry("web01"), Entry("web02"));
 			var entries = DataSourceManager.DataSource.GetConnections();
 			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(entries) };
 			EventHandler<ModalEventArgs> user = (sender, e) =>
@@ -98,15 +53,15 @@ namespace RemoteDesktopManager.Tests
 					location.PerformSelector(new ObjCRuntime.Selector("butSharedClick:"), null);
 				else if (Shown<PlayListDefaultSelectionViewController>(e) != null)
 					Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.rdbPlayListOpenedSessions);
+				else if (Shown<ConnectionHostViewController>(e) is ConnectionHostViewController editor)
+				{
+					editor.ConnectionViewController.ConnectionModel.Name = "Morning";
+					Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
+				}
 				else if (Shown<PlayListEditorViewController>(e) is PlayListEditorViewController list)
 				{
 					list.PerformSelector(new ObjCRuntime.Selector("butSelectAll_Click:"), null);
 					list.ConnectionPlayListModel.Name = "Morning";
-					Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
-				}
-				else if (Shown<ConnectionHostViewController>(e) is ConnectionHostViewController editor)
-				{
-					editor.ConnectionViewController.ConnectionModel.Name = "Morning";
 					Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
 				}
 			};
@@ -132,7 +87,7 @@ namespace RemoteDesktopManager.Tests
 		[Fact]
 		public void PreferencesClosedSavesTheChangedOption()
 		{
-			SelectNewDataSource();
+			ProgramServices.SelectNewSQLiteSource();
 			App.Initialize(); // the main window, made as the program's start makes it (once)
 			var options = (global::Client.ToolStripMenuItem)App.FrmMain.MainMenuManager.MnuOptions;
 			options.PerformAction(options);

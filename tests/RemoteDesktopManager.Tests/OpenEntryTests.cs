@@ -53,15 +53,8 @@ namespace RemoteDesktopManager.Tests
 		}
 	}
 
-	public class OpenEntryTests : IDisposable
+	public class OpenEntryTests : ProgramStateTest
 	{
-		readonly BaseConnectionDataSource previous = DataSourceManager.DataSource;
-
-		public void Dispose()
-		{
-			DataSourceManager.DataSource = previous;
-		}
-
 		// A web entry: its connector hands the address through NSWorkspace to xdg-open.
 		[Fact]
 		public void WebEntryOpensItsAddressThroughXdgOpen()

@@ -25,8 +25,8 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		// The client made active as the program's start makes it, in a fresh configuration folder; a new SQLite data
-		// source holding the entry is selected as the program does.
-		internal static SQLiteConnectionDataSource SelectNewSQLiteSource(Connection entry)
+		// source holding the entries is selected as the program does.
+		internal static SQLiteConnectionDataSource SelectNewSQLiteSource(params Connection[] entries)
 		{
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "rdm-entries-" + Guid.NewGuid().ToString("N")));
 			var client = new global::RemoteDesktopManager.Client();
@@ -34,28 +34,46 @@ namespace RemoteDesktopManager.Tests
 			Register(client);
 			var source = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Entries", Database = Path.Combine(FileManager.DataSourceDefaultDirectory, "entries.db") };
 			Assert.True(source.Initialize());
-			source.SaveConnection(entry);
+			foreach (var entry in entries)
+				source.SaveConnection(entry);
 			DataSourceManager.DataSource = source;
 			DataSourceManager.SelectDataSource();
 			return source;
 		}
 	}
 
-	// The entry the user selected in the navigation.
+	// A test that changes what the program holds for the whole process (the current data source, the main window, the
+	// configuration folder) gives it back when it ends: the next test finds the program as it was.
+	public abstract class ProgramStateTest : IDisposable
+	{
+		static readonly FieldInfo window = typeof(App).GetField("frmMain", BindingFlags.NonPublic | BindingFlags.Static);
+		static readonly FieldInfo mainForm = typeof(MainForm).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
+		readonly object[] previous = { DataSourceManager.DataSource, window.GetValue(null), mainForm.GetValue(null), Environment.GetEnvironmentVariable("XDG_CONFIG_HOME") };
+
+		public void Dispose()
+		{
+			DataSourceManager.DataSource = (BaseConnectionDataSource)previous[0];
+			window.SetValue(null, previous[1]);
+			mainForm.SetValue(null, previous[2]);
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", (string)previous[3]);
+		}
+	}
+
+	// The entries the user selected in the navigation.
 	sealed class Selection : IConnectionSourceMac
 	{
-		readonly Connection entry;
-		public Selection(Connection entry) { this.entry = entry; }
-		public Connection CurrentConnection => entry;
-		public Connection[] CurrentConnections => new[] { entry };
-		public Connection[] CurrentConnectionsWithGroups => new[] { entry };
-		public Connection CurrentConnectionWithGroup => entry;
+		readonly Connection[] entries;
+		public Selection(params Connection[] entries) { this.entries = entries; }
+		public Connection CurrentConnection => entries[0];
+		public Connection[] CurrentConnections => entries;
+		public Connection[] CurrentConnectionsWithGroups => entries;
+		public Connection CurrentConnectionWithGroup => entries[0];
 		public Connection CurrentGroupConnection => null;
-		public string CurrentGroup => entry.GroupMain;
+		public string CurrentGroup => entries[0].GroupMain;
 		public bool IsGroupSelected => false;
 		public bool IsConnectionRootSelected => false;
 		public ConnectionRootType RootType => ConnectionRootType.Navigation;
-		public Connection CurrentFocusedConnection => entry;
+		public Connection CurrentFocusedConnection => entries[0];
 		public global::Client.Scaffolds.ConnectionModel ConnectionModel => null;
 		public void BeginRename() { }
 		public void NotifyCurrentConnectionListChanged() { }

@@ -247,7 +247,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 		VMWare = VMware,
 		Addon = AddOn,
 		Synchronization = Sync,
-		CitrixWeb,
+		// numbered after the last numbered type: following the aliases they took the values of the types from CredentialReference to Template
+		CitrixWeb = 115,
 		DataSource,
 		FTPNative,
 		GoogleDrive,
