@@ -73,6 +73,19 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("open\nvnc://:p+w@mac01.example\n", launched);
 		}
 
+		// A ScreenConnect entry: the Mac's open command gets the address of its session on the server.
+		[Fact]
+		public void ScreenConnectEntryHandsItsSessionAddressToOpen()
+		{
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "support", ConnectionType = ConnectionType.ScreenConnect };
+			entry.ScreenConnect.Host = "sc.example";
+			entry.ScreenConnect.SessionMachineName = "pc 01";
+			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(entry), "open");
+
+			Assert.StartsWith("open\nhttps://sc.example/Host#", launched);
+			Assert.EndsWith("///pc%2001/Join\n", launched);
+		}
+
 		// A document entry on a file: the Mac's open command gets the file.
 		[Fact]
 		public void DocumentEntryHandsItsFileToOpen()
