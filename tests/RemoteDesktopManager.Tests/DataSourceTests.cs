@@ -14,6 +14,7 @@ using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Utils;
 using Xunit;
 using UIResources = Daldevel.RemoteDesktopManager.Properties.UIResources;
+using static RemoteDesktopManager.Tests.ProgramServices;
 
 namespace RemoteDesktopManager.Tests
 {
@@ -21,8 +22,6 @@ namespace RemoteDesktopManager.Tests
 	// restart of the program.
 	public class DataSourceTests : ProgramStateTest
 	{
-		static IEnumerable<NSView> Descendants(NSView view) => view.Subviews.SelectMany(v => new[] { v }.Concat(Descendants(v)));
-
 		// The user answers the dialog shown: acts on its controller, then presses the button it names (none: Cancel).
 		static void Answer(Action action, Func<object, Func<string, NSButton>, string> user)
 		{

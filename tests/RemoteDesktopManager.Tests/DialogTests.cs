@@ -6,6 +6,7 @@ using Client.Controls;
 using Daldevel.RemoteDesktopManager;
 using Foundation;
 using Xunit;
+using static RemoteDesktopManager.Tests.ProgramServices;
 
 namespace RemoteDesktopManager.Tests
 {
@@ -16,9 +17,6 @@ namespace RemoteDesktopManager.Tests
 		{
 			ProgramServices.Register();
 		}
-
-		static System.Collections.Generic.IEnumerable<NSView> Descendants(NSView view) =>
-			view.Subviews.SelectMany(v => new[] { v }.Concat(Descendants(v)));
 
 		static Daldevel.RemoteDesktopManager.Services.UIService UI => (Daldevel.RemoteDesktopManager.Services.UIService)Kernel.UIService;
 

@@ -9,6 +9,7 @@ using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Managers;
 using Xunit;
+using static RemoteDesktopManager.Tests.ProgramServices;
 
 namespace RemoteDesktopManager.Tests
 {
@@ -16,9 +17,6 @@ namespace RemoteDesktopManager.Tests
 	// the user changes a setting in it, presses OK, and the saved entry carries the value.
 	public class EditorTests : ProgramStateTest
 	{
-		static System.Collections.Generic.IEnumerable<NSView> Descendants(NSView view) =>
-			view.Subviews.SelectMany(v => new[] { v }.Concat(Descendants(v)));
-
 		// The entry is saved in a new selected SQLite data source; Edit is chosen on it in the entry menu; the user acts
 		// in the type's editor shown (T, found among the dialog's controllers) and presses OK. The entry as saved.
 		static Connection Edit<T>(Connection entry, Action<T> user) where T : BaseSettingsViewController

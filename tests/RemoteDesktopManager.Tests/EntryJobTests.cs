@@ -9,6 +9,7 @@ using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Managers;
 using Xunit;
+using static RemoteDesktopManager.Tests.ProgramServices;
 
 namespace RemoteDesktopManager.Tests
 {
@@ -70,9 +71,6 @@ namespace RemoteDesktopManager.Tests
 			Assert.True(reopened.Initialize());
 			Assert.Empty(reopened.GetConnections());
 		}
-			static System.Collections.Generic.IEnumerable<NSView> Descendants(NSView view) =>
-			view.Subviews.SelectMany(v => new[] { v }.Concat(Descendants(v)));
-
 		// Add entry chosen: the user adds it in the tree, picks the RDP type, types the name and host in the editor and
 		// presses OK (Cancel once the editor refuses); the alerts shown are collected.
 		static System.Collections.Generic.List<string> AddEntry(SessionMenuManager menu, string name, string host)

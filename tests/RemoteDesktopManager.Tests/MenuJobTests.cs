@@ -8,6 +8,7 @@ using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Managers;
 using Xunit;
+using static RemoteDesktopManager.Tests.ProgramServices;
 
 namespace RemoteDesktopManager.Tests
 {
@@ -26,9 +27,6 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Equal("s3cret", NSPasteboard.GeneralPasteboard.GetStringForType(NSPasteboard.NSPasteboardTypeString));
 		}
-
-		static System.Collections.Generic.IEnumerable<NSView> Descendants(NSView view) =>
-			view.Subviews.SelectMany(v => new[] { v }.Concat(Descendants(v)));
 
 		static T Shown<T>(ModalEventArgs e) where T : class =>
 			e.Window == null ? null : Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<T>().FirstOrDefault();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
@@ -23,6 +24,10 @@ namespace RemoteDesktopManager.Tests
 		{
 			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(client, null);
 		}
+
+		// The views inside a view, at every depth (where a test finds the controls and controllers of a dialog shown).
+		internal static System.Collections.Generic.IEnumerable<AppKit.NSView> Descendants(AppKit.NSView view) =>
+			view.Subviews.SelectMany(v => new[] { v }.Concat(Descendants(v)));
 
 		// The client made active as the program's start makes it, in a fresh configuration folder; a new SQLite data
 		// source holding the entries is selected as the program does.
