@@ -1617,7 +1617,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	[Serializable]
 	public partial class WebConnection
 	{
-		public double AutoFillDelay { get; set; }
+		public double AutoFillDelay { get; set; } = 1000;
 
 		public bool AutoFillLogin { get; set; }
 
