@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Runtime.ExceptionServices;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
@@ -46,6 +47,62 @@ namespace RemoteDesktopManager.Tests
 		{
 			OpenInTab(new Connection { Name = "intranet", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example/start?a=1" }, view =>
 				Assert.Equal("https://intranet.example/start?a=1", Assert.IsType<EmbeddedWebBrowserPagerViewController>(view).WebBrowser.MainFrameUrl));
+		}
+
+		// The web consoles that fill in their own web login (LogMeIn, Citrix Web, HP iLO, Splunk): each loads the
+		// address of its own settings in a tab.
+		[Fact]
+		public void WebConsoleEntriesLoadTheirAddressInATab()
+		{
+			var entries = new[]
+			{
+				new Connection { Name = "logmein", ConnectionType = ConnectionType.LogMeIn, LogMeIn = new LogMeInConnection { Url = "https://secure.logmein.example/" } },
+				new Connection { Name = "citrix", ConnectionType = ConnectionType.CitrixWeb, Citrix = new CitrixConnection { Url = "https://citrix.example/Citrix/Web" } },
+				new Connection { Name = "ilo", ConnectionType = ConnectionType.ILO, ILO = new ILOConnection { Url = "https://ilo01.example/" } },
+				new Connection { Name = "splunk", ConnectionType = ConnectionType.Splunk, Url = "https://splunk.example:8000/" },
+			};
+			var types = new[] { typeof(EmbeddedLogMeInViewController), typeof(EmbeddedCitrixWebViewController), typeof(EmbeddedILOWebViewController), typeof(EmbeddedSplunkViewController) };
+			for (var i = 0; i < entries.Length; i++)
+			{
+				var expected = new[] { entries[i].LogMeIn.Url, entries[i].Citrix.Url, entries[i].ILO.Url, entries[i].Url }[i];
+				OpenInTab(entries[i], view =>
+				{
+					Assert.IsType(types[i], view);
+					Assert.Equal(expected, ((EmbeddedWebBrowserPagerViewController)view).WebBrowser.MainFrameUrl);
+				});
+			}
+		}
+
+		// A Dell iDRAC entry: its console loads the iDRAC address in a tab.
+		[Fact]
+		public void IDracEntryLoadsItsAddressInATab()
+		{
+			OpenInTab(new Connection { Name = "idrac01", ConnectionType = ConnectionType.IDrac, IDrac = new IDracConnection { Url = "https://idrac01.example/login.html" } }, view =>
+				Assert.Equal("https://idrac01.example/login.html", Assert.IsType<EmbeddedIDracWebViewController>(view).WebBrowser.MainFrameUrl));
+		}
+
+		// An Intel AMT entry with only a host: its console loads the AMT web server of the host (port 16992).
+		[Fact]
+		public void IntelAmtEntryLoadsTheWebServerOfItsHost()
+		{
+			OpenInTab(new Connection { Name = "amt01", ConnectionType = ConnectionType.IntelAMT, Host = "amt01.example" }, view =>
+				Assert.Equal("http://amt01.example:16992/", Assert.IsType<EmbeddedIntelAMTViewController>(view).WebBrowser.MainFrameUrl));
+		}
+
+		// iDRAC, iLO and LogMeIn entries not opened embedded: their connector hands the address of their settings to
+		// the web browser (xdg-open).
+		[Fact]
+		public void ExternalWebConsoleEntriesHandTheirAddressToTheBrowser()
+		{
+			var entries = new[]
+			{
+				new Connection { ID = Guid.NewGuid(), Name = "idrac02", ConnectionType = ConnectionType.IDrac, IDrac = new IDracConnection { Url = "https://idrac02.example/" } },
+				new Connection { ID = Guid.NewGuid(), Name = "ilo02", ConnectionType = ConnectionType.ILO, ILO = new ILOConnection { Url = "https://ilo02.example/" } },
+				new Connection { ID = Guid.NewGuid(), Name = "logmein02", ConnectionType = ConnectionType.LogMeIn, LogMeIn = new LogMeInConnection { Url = "https://logmein02.example/" } },
+			};
+			var launched = entries.Select(e => OpenFromMenu.Launched(() => OpenFromMenu.Open(e), "xdg-open"));
+
+			Assert.Equal(new[] { "xdg-open\nhttps://idrac02.example/\n", "xdg-open\nhttps://ilo02.example/\n", "xdg-open\nhttps://logmein02.example/\n" }, launched);
 		}
 	}
 }
