@@ -1,11 +1,13 @@
 using System;
 using System.Linq;
 using System.Runtime.ExceptionServices;
+using System.Threading;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Managers;
 using Foundation;
+using WebKit;
 using Xunit;
 
 namespace RemoteDesktopManager.Tests
@@ -14,31 +16,47 @@ namespace RemoteDesktopManager.Tests
 	// from the entry menu (OpenFromMenu).
 	public class EmbeddedWebTests : ProgramStateTest
 	{
-		// Opens the entry from the entry menu on the program's main-thread queue; hands the view put in the selected
-		// tab of the main window to `check`, then closes the tab.
+		// Opens the entry from the entry menu while the program's main-thread queue runs, as a user would; hands the view
+		// put in the selected tab of the main window to `check` (out of the main thread, so it may wait for it), then
+		// closes the tab.
 		static void OpenInTab(Connection entry, Action<BaseEmbeddedViewController> check)
 		{
 			entry.ID = Guid.NewGuid();
 			entry.OpenEmbedded = true;
 			ProgramServices.Register();
 			ExceptionDispatchInfo error = null;
-			MainThreadQueue.BeginInvoke(() =>
+			var thread = new Thread(() =>
 			{
 				try
 				{
-					OpenFromMenu.Open(entry);
-					var controller = (BaseEmbeddedViewController)EmbeddedViewManager.GetEmbeddedView(entry);
-					var tab = MainForm.Instance.TabView.Selected;
+					BaseEmbeddedViewController controller = null;
+					AppKit.NSTabViewItem tab = null;
+					MainThreadQueue.Invoke(() =>
+					{
+						OpenFromMenu.Open(entry);
+						controller = (BaseEmbeddedViewController)EmbeddedViewManager.GetEmbeddedView(entry);
+						tab = MainForm.Instance.TabView.Selected;
+					});
 					Assert.Equal(new object[] { entry.Name, controller.View }, new object[] { tab.Label, tab.View });
 					check(controller);
-					EmbeddedViewManager.Close(controller.EmbeddedContainer);
+					MainThreadQueue.Invoke(() => EmbeddedViewManager.Close(controller.EmbeddedContainer));
 					Assert.DoesNotContain(tab, MainForm.Instance.TabView.Items);
 				}
 				catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
 				finally { MainThreadQueue.Stop(); }
 			});
+			MainThreadQueue.BeginInvoke(thread.Start);
 			MainThreadQueue.Run();
+			thread.Join();
 			error?.Throw();
+		}
+
+		// The HTML the web view of the view loaded last, once it has one (30 s at most).
+		static string ShownHtml(BaseEmbeddedViewController view)
+		{
+			var web = ProgramServices.Descendants(view.View).OfType<WebView>().First();
+			for (var end = DateTime.UtcNow.AddSeconds(30); web.MainFrame.Html == null && DateTime.UtcNow < end; Thread.Sleep(100)) { }
+			return web.MainFrame.Html;
 		}
 
 		// A web entry set to open embedded: its page loads the entry's address in a tab.
@@ -103,6 +121,22 @@ namespace RemoteDesktopManager.Tests
 			var launched = entries.Select(e => OpenFromMenu.Launched(() => OpenFromMenu.Open(e), "xdg-open"));
 
 			Assert.Equal(new[] { "xdg-open\nhttps://idrac02.example/\n", "xdg-open\nhttps://ilo02.example/\n", "xdg-open\nhttps://logmein02.example/\n" }, launched);
+		}
+
+		// An inventory report entry on a host: the report of the inventory gathered is shown in a tab.
+		[Fact]
+		public void InventoryReportEntryShowsItsReportInATab()
+		{
+			OpenInTab(new Connection { Name = "inventory", ConnectionType = ConnectionType.InventoryReport, InventoryReport = new InventoryReportConnection { Host = "pc01.example" } }, view =>
+				Assert.Contains("pc01.example", ShownHtml(Assert.IsType<EmbeddedInventoryReportViewController>(view))));
+		}
+
+		// An HTML document entry: its document is shown in a tab.
+		[Fact]
+		public void HtmlDocumentEntryShowsItsDocumentInATab()
+		{
+			OpenInTab(new Connection { Name = "page", ConnectionType = ConnectionType.Document, Document = new DocumentConnection { DocumentType = DocumentConnectionType.HtmlEditor, Data = System.Text.Encoding.UTF8.GetBytes("<p>Hello <b>world</b></p>") } }, view =>
+				Assert.Contains("<p>Hello <b>world</b></p>", ShownHtml(Assert.IsType<EmbeddedHtmlEditorViewController>(view))));
 		}
 	}
 }
