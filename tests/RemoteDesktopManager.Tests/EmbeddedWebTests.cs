@@ -67,36 +67,20 @@ namespace RemoteDesktopManager.Tests
 				Assert.Equal("https://intranet.example/start?a=1", Assert.IsType<EmbeddedWebBrowserPagerViewController>(view).WebBrowser.MainFrameUrl));
 		}
 
-		// The web consoles that fill in their own web login (LogMeIn, Citrix Web, HP iLO, Splunk): each loads the
-		// address of its own settings in a tab.
+		// The web consoles (LogMeIn, Citrix Web, HP iLO, Splunk, Dell iDRAC): each loads the address of its own settings
+		// in a tab.
 		[Fact]
 		public void WebConsoleEntriesLoadTheirAddressInATab()
 		{
-			var entries = new[]
+			foreach (var (entry, type, url) in new[]
 			{
-				new Connection { Name = "logmein", ConnectionType = ConnectionType.LogMeIn, LogMeIn = new LogMeInConnection { Url = "https://secure.logmein.example/" } },
-				new Connection { Name = "citrix", ConnectionType = ConnectionType.CitrixWeb, Citrix = new CitrixConnection { Url = "https://citrix.example/Citrix/Web" } },
-				new Connection { Name = "ilo", ConnectionType = ConnectionType.ILO, ILO = new ILOConnection { Url = "https://ilo01.example/" } },
-				new Connection { Name = "splunk", ConnectionType = ConnectionType.Splunk, Url = "https://splunk.example:8000/" },
-			};
-			var types = new[] { typeof(EmbeddedLogMeInViewController), typeof(EmbeddedCitrixWebViewController), typeof(EmbeddedILOWebViewController), typeof(EmbeddedSplunkViewController) };
-			for (var i = 0; i < entries.Length; i++)
-			{
-				var expected = new[] { entries[i].LogMeIn.Url, entries[i].Citrix.Url, entries[i].ILO.Url, entries[i].Url }[i];
-				OpenInTab(entries[i], view =>
-				{
-					Assert.IsType(types[i], view);
-					Assert.Equal(expected, ((EmbeddedWebBrowserPagerViewController)view).WebBrowser.MainFrameUrl);
-				});
-			}
-		}
-
-		// A Dell iDRAC entry: its console loads the iDRAC address in a tab.
-		[Fact]
-		public void IDracEntryLoadsItsAddressInATab()
-		{
-			OpenInTab(new Connection { Name = "idrac01", ConnectionType = ConnectionType.IDrac, IDrac = new IDracConnection { Url = "https://idrac01.example/login.html" } }, view =>
-				Assert.Equal("https://idrac01.example/login.html", Assert.IsType<EmbeddedIDracWebViewController>(view).WebBrowser.MainFrameUrl));
+				(new Connection { Name = "logmein", ConnectionType = ConnectionType.LogMeIn, LogMeIn = new LogMeInConnection { Url = "https://logmein.example/" } }, typeof(EmbeddedLogMeInViewController), "https://logmein.example/"),
+				(new Connection { Name = "citrix", ConnectionType = ConnectionType.CitrixWeb, Citrix = new CitrixConnection { Url = "https://citrix.example/" } }, typeof(EmbeddedCitrixWebViewController), "https://citrix.example/"),
+				(new Connection { Name = "ilo", ConnectionType = ConnectionType.ILO, ILO = new ILOConnection { Url = "https://ilo.example/" } }, typeof(EmbeddedILOWebViewController), "https://ilo.example/"),
+				(new Connection { Name = "splunk", ConnectionType = ConnectionType.Splunk, Url = "https://splunk.example/" }, typeof(EmbeddedSplunkViewController), "https://splunk.example/"),
+				(new Connection { Name = "idrac", ConnectionType = ConnectionType.IDrac, IDrac = new IDracConnection { Url = "https://idrac.example/" } }, typeof(EmbeddedIDracWebViewController), "https://idrac.example/"),
+			})
+				OpenInTab(entry, view => Assert.Equal(new object[] { type, url }, new object[] { view.GetType(), ((EmbeddedWebBrowserPagerViewController)view).WebBrowser.MainFrameUrl }));
 		}
 
 		// An Intel AMT entry with only a host: its console loads the AMT web server of the host (port 16992).
