@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Linq;
+using AppKit;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Forms;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
+using Foundation;
+using Xunit;
+
+namespace RemoteDesktopManager.Tests
+{
+	// Entries of the file browser and embedded session families opened from the entry menu (OpenFromMenu): each opens
+	// its view in a tab of the main window, which does the type's work (on the loopback sshd of SshTerminalTests).
+	public class FileBrowserTests : ProgramStateTest
+	{
+		static string Setting(string name, string value) => Environment.GetEnvironmentVariable("RDM_TEST_SSH_" + name) ?? value;
+
+		// Opens the entry from the entry menu on the main thread and gives the view controller of the tab it opened,
+		// asserting the tab shows the entry's name and the controller's view.
+		static T OpenInTab<T>(Connection entry) where T : NSViewController
+		{
+			T controller = null;
+			MainThreadQueue.Invoke(() =>
+			{
+				OpenFromMenu.Open(entry);
+				controller = Assert.IsType<T>(EmbeddedViewManager.GetEmbeddedView(entry));
+				var tab = MainForm.Instance.TabView.Selected;
+				Assert.Equal(new object[] { entry.Name, controller.View }, new object[] { tab.Label, tab.View });
+			});
+			return controller;
+		}
+
+		static void Close(IEmbeddedView view) => MainThreadQueue.Invoke(() => EmbeddedViewManager.Close(view.EmbeddedContainer));
+
+		// The user resumes on the key of a server new to the program.
+		static readonly EventHandler<ModalEventArgs> resume = (sender, e) =>
+			e.Window?.ContentView?.Subviews.OfType<NSButton>().FirstOrDefault(b => b.Title == UIResources.butResume)?.PerformClick(null);
+
+		// An SCP entry: its tab lists the user's home folder on the server.
+		[Fact]
+		public void ScpEntryListsTheHomeFolder()
+		{
+			var user = Setting("USER", "rdmtest");
+			var name = "rdm-scp " + Guid.NewGuid().ToString("N");
+			var remote = Path.Combine("/home", user, name);
+			File.WriteAllText(remote, "scp");
+			NSApplication.ModalShown += resume;
+			try
+			{
+				SftpTests.RunAsUser(() =>
+				{
+					var entry = new Connection { ID = Guid.NewGuid(), Name = "scp01", ConnectionType = ConnectionType.SCP };
+					entry.Scp.Host = Setting("HOST", "127.0.0.1");
+					entry.Scp.Port = int.Parse(Setting("PORT", "2322"));
+					entry.Scp.UserName = user;
+					entry.Scp.Password = Setting("PASSWORD", "rdm-Test-42");
+
+					var explorer = OpenInTab<EmbeddedFtpNativeViewController>(entry);
+
+					Assert.True(SftpTests.WaitFor(() => explorer.RemoteItems.Any(x => x.Name == name && x.FullPath == remote && x.Size == 3)), explorer.RemoteFolder);
+					Assert.Equal(Path.Combine("/home", user), explorer.RemoteFolder);
+					Close(explorer);
+				});
+			}
+			finally
+			{
+				NSApplication.ModalShown -= resume;
+				File.Delete(remote);
+			}
+		}
+	}
+}
