@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using AppKit;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
@@ -69,6 +71,41 @@ namespace RemoteDesktopManager.Tests
 			{
 				NSApplication.ModalShown -= resume;
 				File.Delete(remote);
+			}
+		}
+
+		// An SSH tunnel entry: its tab connects to the server and forwards the entry's local port (here to the sshd
+		// itself, whose banner comes back through the tunnel).
+		[Fact]
+		public void SshTunnelEntryForwardsItsLocalPort()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			var localPort = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			NSApplication.ModalShown += resume;
+			try
+			{
+				SftpTests.RunAsUser(() =>
+				{
+					var entry = new Connection { ID = Guid.NewGuid(), Name = "tunnel01", ConnectionType = ConnectionType.SSHTunnel };
+					entry.Terminal.Host = Setting("HOST", "127.0.0.1");
+					entry.Terminal.HostPort = int.Parse(Setting("PORT", "2322"));
+					entry.Terminal.Username = Setting("USER", "rdmtest");
+					entry.Terminal.Password = Setting("PASSWORD", "rdm-Test-42");
+					entry.Terminal.PortForwards = new[] { new PortForward { Mode = PortForwardMode.Local, Source = "127.0.0.1", SourcePort = localPort, Destination = entry.Terminal.Host, DestinationPort = entry.Terminal.HostPort } };
+
+					var tunnel = OpenInTab<EmbeddedSshTerminalTunnelViewController>(entry);
+
+					Assert.True(SftpTests.WaitFor(() => tunnel.Terminal.IsConnected));
+					using (var client = new TcpClient("127.0.0.1", localPort) { ReceiveTimeout = 30000 })
+						Assert.StartsWith("SSH-2.0-", new StreamReader(client.GetStream()).ReadLine());
+					Close(tunnel);
+				});
+			}
+			finally
+			{
+				NSApplication.ModalShown -= resume;
 			}
 		}
 	}
