@@ -3,7 +3,9 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using AppKit;
+using ObjCRuntime;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Forms;
@@ -106,6 +108,50 @@ namespace RemoteDesktopManager.Tests
 			finally
 			{
 				NSApplication.ModalShown -= resume;
+			}
+		}
+
+		// A TFTP entry: the Download of its tab asks the entry's host for the remote file typed and saves what comes
+		// back in the local folder. No TFTP server is installed: the test answers the request with one data block.
+		[Fact]
+		public void TftpEntryDownloadsTheTypedFile()
+		{
+			var local = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(local);
+			using (var server = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+			{
+				try
+				{
+					SftpTests.RunAsUser(() =>
+					{
+						var entry = new Connection { ID = Guid.NewGuid(), Name = "tftp01", ConnectionType = ConnectionType.TFTP };
+						entry.Ftp.Host = "127.0.0.1";
+						entry.Ftp.Port = ((IPEndPoint)server.Client.LocalEndPoint).Port;
+						entry.Ftp.LocalPath = local;
+
+						var tftp = OpenInTab<EmbeddedNativeTftpViewController>(entry);
+						MainThreadQueue.Invoke(() =>
+						{
+							tftp.SetValueForKey(new NSString("boot/rdm.cfg"), new NSString("remoteFile"));
+							tftp.PerformSelector(new Selector("butDownloadClick:"), null);
+						});
+
+						server.Client.ReceiveTimeout = 30000;
+						var client = new IPEndPoint(IPAddress.Any, 0);
+						Assert.Equal("\0\u0001boot/rdm.cfg\0octet\0", Encoding.ASCII.GetString(server.Receive(ref client)));
+						var data = new byte[] { 0, 3, 0, 1 }.Concat(Encoding.ASCII.GetBytes("tftp content")).ToArray();
+						server.Send(data, data.Length, client);
+
+						var path = Path.Combine(local, "rdm.cfg");
+						Assert.True(SftpTests.WaitFor(() => File.Exists(path)));
+						Assert.Equal("tftp content", File.ReadAllText(path));
+						Close(tftp);
+					});
+				}
+				finally
+				{
+					Directory.Delete(local, true);
+				}
 			}
 		}
 	}
