@@ -154,5 +154,28 @@ namespace RemoteDesktopManager.Tests
 				}
 			}
 		}
+
+		// An S3 entry without its access keys: the user is told they are needed and no tab opens (with them, the tab
+		// lists the buckets of Amazon's servers, which a test does not reach).
+		[Fact]
+		public void S3EntryWithoutAccessKeysTellsTheUser()
+		{
+			string told = null;
+			EventHandler<ModalEventArgs> seen = (sender, e) => told = e.Alert?.MessageText + e.Alert?.InformativeText;
+			NSApplication.ModalShown += seen;
+			try
+			{
+				var entry = new Connection { ID = Guid.NewGuid(), Name = "s3", ConnectionType = ConnectionType.S3 };
+				entry.S3.AccessKeyId = "AKIA-RDM-TEST";
+				OpenFromMenu.Open(entry);
+
+				Assert.Null(EmbeddedViewManager.GetEmbeddedView(entry));
+			}
+			finally
+			{
+				NSApplication.ModalShown -= seen;
+			}
+			Assert.Contains("secret access key are required", told);
+		}
 	}
 }
