@@ -177,5 +177,50 @@ namespace RemoteDesktopManager.Tests
 			}
 			Assert.Contains("secret access key are required", told);
 		}
+
+		// A OneDrive entry not signed in yet: its tab asks the user to sign in, whose button opens Microsoft's sign-in
+		// page in the browser.
+		[Fact]
+		public void OneDriveEntryAsksToSignIn()
+		{
+			EventHandler<ModalEventArgs> signIn = (sender, e) =>
+				ProgramServices.Descendants(e.Window.ContentView).OfType<NSButton>().Single(b => b.Title == UIResources.butOneDriveSignIn).PerformClick(null);
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "onedrive", ConnectionType = ConnectionType.OneDrive };
+			NSApplication.ModalShown += signIn;
+			string launched;
+			try
+			{
+				launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(entry), "xdg-open");
+			}
+			finally
+			{
+				NSApplication.ModalShown -= signIn;
+			}
+
+			Assert.StartsWith("xdg-open\nhttps://login.", launched);
+			Assert.Contains("response_type=code", launched);
+			EmbeddedViewManager.Close(Assert.IsType<EmbeddedOneDriveViewController>(EmbeddedViewManager.GetEmbeddedView(entry)).EmbeddedContainer);
+		}
+
+		// A Google Drive entry not signed in yet: the user is told the account is not validated and no tab opens.
+		[Fact]
+		public void GoogleDriveEntryNotSignedInTellsTheUser()
+		{
+			string told = null;
+			EventHandler<ModalEventArgs> seen = (sender, e) => told = e.Alert?.MessageText + e.Alert?.InformativeText;
+			NSApplication.ModalShown += seen;
+			try
+			{
+				var entry = new Connection { ID = Guid.NewGuid(), Name = "gdrive", ConnectionType = ConnectionType.GoogleDrive };
+				OpenFromMenu.Open(entry);
+
+				Assert.Null(EmbeddedViewManager.GetEmbeddedView(entry));
+			}
+			finally
+			{
+				NSApplication.ModalShown -= seen;
+			}
+			Assert.StartsWith(MsgResources.TheAccountNotValidatedYet, told);
+		}
 	}
 }
