@@ -1,9 +1,11 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using AppKit;
 using ObjCRuntime;
 using Daldevel.RemoteDesktopManager;
@@ -221,6 +223,41 @@ namespace RemoteDesktopManager.Tests
 				NSApplication.ModalShown -= seen;
 			}
 			Assert.StartsWith(MsgResources.TheAccountNotValidatedYet, told);
+		}
+
+		// An FTP entry for FileZilla: the connector starts the FileZilla installed in the user's Applications folder
+		// (here a script that writes its arguments) with the entry's address.
+		[Fact]
+		public void FtpEntryStartsFileZillaOnItsAddress()
+		{
+			var home = Environment.GetEnvironmentVariable("HOME");
+			var fakeHome = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N"));
+			var program = Path.Combine(fakeHome, "Applications", "FileZilla.app", "Contents", "MacOS", "filezilla");
+			var output = Path.Combine(fakeHome, "launched");
+			Directory.CreateDirectory(Path.GetDirectoryName(program));
+			File.WriteAllText(program, "#!/bin/sh\nprintf '%s\\n' \"$@\" > \"" + output + ".part\" && mv \"" + output + ".part\" \"" + output + "\"\n");
+			Process.Start(new ProcessStartInfo("chmod", "+x \"" + program + "\"") { UseShellExecute = false }).WaitForExit();
+			Environment.SetEnvironmentVariable("HOME", fakeHome);
+			try
+			{
+				var entry = new Connection { ID = Guid.NewGuid(), Name = "files", ConnectionType = ConnectionType.FTP };
+				entry.Ftp.Application = FtpApplication.Filezilla;
+				entry.Ftp.Protocol = FtpProtocol.sftp;
+				entry.Ftp.Host = "files.example";
+				entry.Ftp.UserName = "admin";
+				entry.Ftp.Password = "s3cret";
+				entry.Ftp.Directory = "pub";
+				OpenFromMenu.Open(entry);
+
+				for (var i = 0; i < 100 && !File.Exists(output); i++)
+					Thread.Sleep(100);
+				Assert.Equal("sftp://admin:s3cret@files.example/pub\n", File.ReadAllText(output));
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("HOME", home);
+				Directory.Delete(fakeHome, true);
+			}
 		}
 	}
 }

@@ -206,8 +206,16 @@ namespace AppKit
 			}
 		}
 
-		/// <summary>The path of an installed application: none is installed here.</summary>
-		public virtual string FullPathForApplication (string appName) => null;
+		/// <summary>The bundle of an installed application, found as Launch Services finds it: "name.app" in the
+		/// user's Applications folder ($HOME/Applications), then in /Applications; null when it is in neither.</summary>
+		public virtual string FullPathForApplication (string appName)
+		{
+			if (string.IsNullOrEmpty (appName))
+				return null;
+			var bundle = appName.EndsWith (".app", StringComparison.OrdinalIgnoreCase) ? appName : appName + ".app";
+			return new [] { Path.Combine (Environment.GetEnvironmentVariable ("HOME") ?? "/", "Applications"), "/Applications" }
+				.Select (folder => Path.Combine (folder, bundle)).FirstOrDefault (Directory.Exists);
+		}
 
 		public virtual NSImage IconForFile (string fullPath) => new NSImage (new CoreGraphics.CGSize (32, 32));
 
