@@ -177,7 +177,7 @@ namespace Daldevel.Protocols
 		{
 			if (!m_shell.IsConnected)
 				m_shell.Connect();
-			var command = m_shell.RunCommand((string.IsNullOrEmpty(remoteFolder) ? string.Empty : "cd -- " + Quote(remoteFolder) + " && ") + "pwd && LC_ALL=C ls -laL");
+			var command = m_shell.RunCommand((string.IsNullOrEmpty(remoteFolder) ? string.Empty : "cd -- " + Quote(remoteFolder) + " && ") + "pwd && { LC_ALL=C ls -laL || true; }");
 			if (command.ExitStatus != 0)
 				throw new Renci.SshNet.Common.ScpException(command.Error.Trim());
 			var lines = command.Result.Split('\n');
