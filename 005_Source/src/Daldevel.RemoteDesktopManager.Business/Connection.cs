@@ -129,7 +129,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string GroupMain { get; set; } = string.Empty;
 
-		public string[] Groups { get; set; }
+		public string[] Groups { get; set; } = new string[0];
 
 		public string Guid { get; set; } = string.Empty;
 

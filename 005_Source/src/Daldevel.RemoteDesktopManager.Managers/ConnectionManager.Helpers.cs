@@ -210,11 +210,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return OpenConnection(connection, new OpenConnectionParameter(openConnectionMode));
 		}
 
-		// The loaded entry with this ID (in the list the refresh loads, or among those the data source's selection
-		// loaded); with a folder given, the one in that folder first.
+		// The loaded entry with this ID; with a folder given, the one in that folder first.
 		public static Connection FindConnection(Guid id, string groupMain)
 		{
-			var found = cc3291676fb2607708e59139c9f07e179.Items.Concat(Connections).Where(c => c != null && c.ID == id).ToArray();
+			var found = cc3291676fb2607708e59139c9f07e179.Items.Where(c => c != null && c.ID == id).ToArray();
 			if (found.Length == 0)
 				return null;
 

@@ -7,8 +7,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public static partial class ConnectionManager
 	{
-		private static Connection[] connections = new Connection[0];
-
 		public static BaseConnectionDataSource DataSource { get; set; }
 
 		public static DataSourceSettings DataSourceSettings { get; set; }
@@ -25,10 +23,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			get { return OptionManager.Options.DataSourceList.ToArray(); }
 		}
 
+		/// <summary>The loaded entries: those of the list the refresh loads (RDMConnectionList), under their other name.</summary>
 		public static Connection[] Connections
 		{
-			get { return connections; }
-			set { connections = value ?? new Connection[0]; }
+			get { return RDMConnectionList.Items; }
+			set { RDMConnectionList.LoadConnections(value ?? new Connection[0]); }
 		}
 
 		/// <summary>The loaded entry with this ID (as text); null when the text is no ID or no entry has it.</summary>

@@ -251,7 +251,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				}
 
 				ConnectionManager.RDMConnectionList.AddConnection(folder);
-				ConnectionManager.Connections = ConnectionManager.Connections.Concat(new[] { folder }).ToArray();
 			}
 		}
 
