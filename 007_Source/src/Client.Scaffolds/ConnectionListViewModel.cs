@@ -26,7 +26,7 @@ namespace Client.Scaffolds
 			new ColumnBinding { Name = "Group", HeaderText = "Folder", DataPropertyName = GroupColumn, Width = 150 },
 		};
 
-		private List list = new List();
+		private readonly List list = new List();
 
 		public ConnectionListViewModel()
 		{
@@ -103,7 +103,8 @@ namespace Client.Scaffolds
 		}
 
 		/// <summary>
-		/// Makes the rows of the entries that pass the options (in their folder when grouped), sorted by folder and name.
+		/// Makes the rows of the entries that pass the options (in their folder when grouped), sorted by folder and name;
+		/// the list stays the same object, which the navigation's tree controller is bound to.
 		/// </summary>
 		public void LoadConnectionList(Connection[] connections)
 		{
@@ -137,7 +138,7 @@ namespace Client.Scaffolds
 				group.Items.Add(item);
 			}
 
-			list = newList;
+			list.Load(newList.Nodes);
 		}
 
 		private bool Accepts(Connection connection)

@@ -147,6 +147,17 @@ namespace Client
 			get { return nodes; }
 		}
 
+		/// <summary>
+		/// The rows become these; those bound to the list's arranged objects are told.
+		/// </summary>
+		public void Load(IEnumerable<ITagNode> newNodes)
+		{
+			WillChangeValue("arrangedObjects");
+			nodes.Clear();
+			nodes.AddRange(newNodes);
+			DidChangeValue("arrangedObjects");
+		}
+
 		[Export("arrangedObjects")]
 		public NSObject[] ArrangedObjects
 		{

@@ -370,9 +370,9 @@ namespace AppKit
 
 		public new virtual NSOutlineViewDelegate Delegate { get; set; }
 
-		nint ChildCount (NSObject item) => DataSource?.GetChildrenCount (this, item) ?? 0;
+		nint ChildCount (NSObject item) => DataSource?.GetChildrenCount (this, item) ?? BoundChildren (item).Length;
 
-		NSObject Child (nint index, NSObject item) => DataSource?.GetChild (this, index, item);
+		NSObject Child (nint index, NSObject item) => DataSource != null ? DataSource.GetChild (this, index, item) : BoundChildren (item) [index];
 
 		bool Expandable (NSObject item) => ChildCount (item) > 0 || (DataSource?.ItemExpandable (this, item) ?? false);
 

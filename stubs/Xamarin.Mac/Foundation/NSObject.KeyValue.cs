@@ -167,6 +167,7 @@ namespace Foundation
 			switch (value) {
 			case null: return null;
 			case NSObject o: return o;
+			case NSObject [] array: return NSArray.FromNSObjects (array); // an exported NSObject[] is an NSArray to Objective-C
 			case string s: return new NSString (s);
 			case bool b: return NSNumber.FromBoolean (b);
 			case Enum e: return NSNumber.FromInt64 (Convert.ToInt64 (e));

@@ -1,0 +1,27 @@
+// ConnectionListViewController: what its nib gives: the rows the tree controller lists (the model's list, grouped by
+// folder or not as the model makes it: the tree controller binds grouped.arrangedObjects or ungrouped.arrangedObjects),
+// folders' rows holding their entries' rows, and the outline showing the tree controller's nodes.
+using Client;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public partial class ConnectionListViewController
+	{
+		[Export("grouped")]
+		List Grouped => viewModel.List;
+
+		[Export("ungrouped")]
+		List Ungrouped => viewModel.List;
+
+		public override void ViewDidLoad()
+		{
+			base.ViewDidLoad();
+
+			tcItems.ChildrenKeyPath = "children";
+			tcItems.LeafKeyPath = "isLeaf";
+			tcItems.AvoidsEmptySelection = false;
+			ovItems.Bind("content", tcItems, "arrangedObjects", ObjectHelper.NSDictionaryEmpty);
+		}
+	}
+}

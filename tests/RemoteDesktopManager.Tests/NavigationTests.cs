@@ -1,0 +1,71 @@
+using System;
+using System.Linq;
+using AppKit;
+using global::Client;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
+using Xunit;
+using static RemoteDesktopManager.Tests.ProgramServices;
+using Res = Daldevel.RemoteDesktopManager.Properties.UIResources;
+
+namespace RemoteDesktopManager.Tests
+{
+	// The main window's navigation outline shows the data source's entries as the entry menu changes them.
+	public class NavigationTests : ProgramStateTest
+	{
+		static NSOutlineView Outline => Descendants(App.FrmMain.Navigation.View).OfType<NSOutlineView>().Single();
+
+		// The outline's rows: a folder's name in brackets, an entry's name.
+		static string[] Rows() => Enumerable.Range(0, (int)Outline.RowCount)
+			.Select(i => ((Outline.ItemAtRow(i) as NSTreeNode)?.RepresentedObject as ITagNode)?.Tag)
+			.Select(t => t is Connection c ? c.Name : "[" + t + "]").ToArray();
+
+		// The user chooses the item of the navigation's entry menu; he answers Yes to an alert, adds an RDP entry named
+		// web02 in the dialogs of Add entry.
+		static void Choose(Func<SessionMenuManager, ToolStripMenuItem> item)
+		{
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				if (e.Alert != null)
+				{
+					e.Result = 1000 + Array.FindIndex(e.Alert.Buttons, b => b.Title == Res.butYes);
+					return;
+				}
+				var controllers = Descendants(e.Window.ContentView).Select(v => v.NextResponder).ToList();
+				var chooser = controllers.OfType<AddConnectionViewController>().FirstOrDefault();
+				var editor = controllers.OfType<ConnectionHostViewController>().FirstOrDefault();
+				chooser?.TypeList.SelectItemWithTitle(nameof(ConnectionType.RDPConfigured));
+				if (editor != null)
+					editor.ConnectionViewController.ConnectionModel.Name = "web02";
+				var button = chooser != null || editor != null ? Res.butOk : Res.butNewEntry;
+				e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == button && !b.Hidden).PerformClick(null);
+			};
+			NSApplication.ModalShown += user;
+			try
+			{
+				item(new SessionMenuManager(SessionMenuMode.Drawers) { Source = App.FrmMain.Navigation }).PerformAction(null);
+			}
+			finally
+			{
+				NSApplication.ModalShown -= user;
+			}
+		}
+
+		[Fact]
+		public void AnEntryAddedFromTheEntryMenuShowsInTheOutlineAndADeletedOneLeavesIt()
+		{
+			SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured, Host = "web01.example" });
+			App.Initialize(); // the main window, as the program's start makes it
+			App.RefreshView(); // as the data source's load ends
+			Assert.Equal(new[] { "[]", "web01" }, Rows());
+
+			Choose(m => m.MnuAddEntry);
+			Assert.Equal(new[] { "[]", "web01", "web02" }, Rows());
+
+			Outline.ClickedRow = Array.IndexOf(Rows(), "web01"); // the user right-clicks web01
+			Choose(m => m.MnuDeleteConnection);
+			Assert.Equal(new[] { "[]", "web02" }, Rows());
+		}
+	}
+}
