@@ -1605,6 +1605,10 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string FriendlyName { get; set; } = string.Empty;
 
+		public string Password { get; set; } = string.Empty;
+
+		public int Port { get; set; }
+
 		public int PreferredAuthType { get; set; }
 
 		public bool UseWaykDen { get; set; }

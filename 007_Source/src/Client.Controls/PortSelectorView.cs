@@ -15,6 +15,8 @@ namespace Client.Controls
 		private int _defaultPortLabel;
 		private readonly NSTextField _portField = new NSTextField(new CGRect(0, 0, 60, 22));
 		private readonly NSTextField _defaultLabel = NSTextField.CreateLabel(string.Empty);
+		private NSObject _portObservable;
+		private string _portKeyPath;
 
 		#endregion
 
@@ -121,10 +123,28 @@ namespace Client.Controls
 
 		#region Methods
 
+		/// <summary>
+		/// Binds as any view; the "port" binding (the editors bind the entry's port under that name) is also kept to
+		/// write back the port the user types.
+		/// </summary>
+		public override void Bind(NSString binding, NSObject observable, string keyPath, NSDictionary options)
+		{
+			base.Bind(binding, observable, keyPath, options);
+			if (string.Equals(binding, "port", StringComparison.OrdinalIgnoreCase))
+			{
+				_portObservable = observable;
+				_portKeyPath = keyPath;
+			}
+		}
+
 		private void Setup()
 		{
 			_defaultLabel.Frame = new CGRect(64, 0, 80, 22);
-			_portField.Activated += (sender, e) => Value = _portField.IntValue;
+			_portField.Activated += (sender, e) =>
+			{
+				Value = _portField.IntValue;
+				_portObservable?.SetValueForKeyPath(NSNumber.FromInt32(Value), new NSString(_portKeyPath));
+			};
 			AddSubview(_portField);
 			AddSubview(_defaultLabel);
 		}

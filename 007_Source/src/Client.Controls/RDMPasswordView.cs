@@ -267,6 +267,10 @@ namespace Client.Controls
 		[Export("sessions")]
 		public NSArray Sessions { get; set; }
 
+		/// <summary>The entry's way of giving the password, as the Wayk editor binds it.</summary>
+		[Export("passwordStrategy")]
+		public NSObject PasswordStrategy { get; set; }
+
 		/// <summary>The name of the data source the shared password belongs to.</summary>
 		[Export("DataSourceName")]
 		public string DataSourceName { get; set; }

@@ -2012,6 +2012,22 @@ namespace Client.Scaffolds
 			set { this.Change("FriendlyName", () => this.WaykConnection.FriendlyName = value); }
 		}
 
+		[Export("Password")]
+		[Export("password")]
+		public string Password
+		{
+			get { return this.WaykConnection.Password; }
+			set { this.Change("Password", () => this.WaykConnection.Password = value); }
+		}
+
+		[Export("Port")]
+		[Export("port")]
+		public int Port
+		{
+			get { return this.WaykConnection.Port; }
+			set { this.Change("Port", () => this.WaykConnection.Port = value); }
+		}
+
 		[Export("Username")]
 		[Export("username")]
 		public string Username

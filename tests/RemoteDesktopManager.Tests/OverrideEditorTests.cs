@@ -1,0 +1,69 @@
+using System;
+using System.Linq;
+using AppKit;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Managers;
+using Xunit;
+using static RemoteDesktopManager.Tests.ProgramServices;
+
+namespace RemoteDesktopManager.Tests
+{
+	// Edit chosen in the entry menu on entries whose editors bind keys of their own (obfuscated or not in the model):
+	// the user types in the type's editor, presses OK, and the saved entry carries the values.
+	public class OverrideEditorTests : ProgramStateTest
+	{
+		// The entry, saved in a new selected SQLite data source, edited from the entry menu in its type's editor (T),
+		// where the user acts before OK. The entry as saved.
+		static Connection Edit<T>(Connection entry, Action<T> user) where T : BaseSettingsViewController
+		{
+			entry.ID = Guid.NewGuid();
+			entry.Name = "entry01";
+			var source = ProgramServices.SelectNewSQLiteSource(entry);
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections().Single()) };
+			var shown = 0;
+			EventHandler<ModalEventArgs> handler = (sender, e) =>
+			{
+				Assert.Null(e.Alert?.MessageText);
+				user(Assert.IsType<T>(Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<BaseSettingsViewController>().First()));
+				shown++;
+				e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
+			};
+			NSApplication.ModalShown += handler;
+			try
+			{
+				menu.MnuEditConnection.PerformAction(menu.MnuEditConnection);
+			}
+			finally
+			{
+				NSApplication.ModalShown -= handler;
+			}
+
+			Assert.Equal(1, shown);
+			var reopened = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
+			Assert.True(reopened.Initialize());
+			return reopened.GetConnections().Single();
+		}
+
+		static string Typed(NSView view, string text) => Descendants(view).OfType<global::Client.Controls.RDMPasswordTextField>().First().StringValue = text;
+
+		// The Wayk editor: its friendly name, user name, the port typed in its port field (bound as "port") and the typed
+		// password are saved.
+		[Fact]
+		public void WaykEditorSavesTheTypedValues()
+		{
+			var saved = Edit<WaykConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.Wayk, Host = "123456789" }, editor =>
+			{
+				editor.FriendlyName = "desk02";
+				editor.Username = "ada";
+				var port = Descendants(editor.View).OfType<global::Client.Controls.PortSelectorView>().First().Subviews.OfType<NSTextField>().First();
+				port.IntValue = 4489;
+				port.PerformClick(null);
+				Typed(editor.View, "W4yk!");
+			});
+
+			Assert.Equal("desk02:ada:4489:W4yk!", saved.Wayk.FriendlyName + ":" + saved.Wayk.Username + ":" + saved.Wayk.Port + ":" + saved.Wayk.Password);
+		}
+	}
+}
