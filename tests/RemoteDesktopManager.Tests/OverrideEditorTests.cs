@@ -65,5 +65,24 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Equal("desk02:ada:4489:W4yk!", saved.Wayk.FriendlyName + ":" + saved.Wayk.Username + ":" + saved.Wayk.Port + ":" + saved.Wayk.Password);
 		}
+
+		// The email account: the port typed in the port field of the IMAP tab the user chose is the entry's IMAP port.
+		[Fact]
+		public void EmailEditorSavesTheTypedImapPort()
+		{
+			var email = new Connection { ConnectionType = ConnectionType.DataEntry };
+			email.DataEntry.ConnectionTypes.Add(new DataEntryConnectionTypeInfo { DataEntryConnectionType = DataEntryConnectionType.Email });
+
+			var saved = Edit<EmailDataEntrySettingsViewController>(email, editor =>
+			{
+				var tabs = Descendants(editor.View).OfType<NSTabView>().First();
+				tabs.Select(tabs.Items.First(t => t.Label == Daldevel.RemoteDesktopManager.Properties.UIResources.gbIMAP));
+				var port = Descendants(tabs.Selected.View).OfType<global::Client.Controls.PortSelectorView>().First().Subviews.OfType<NSTextField>().First();
+				port.IntValue = 993;
+				port.PerformClick(null);
+			});
+
+			Assert.Equal("993", saved.DataEntry.EmailIMAPPort);
+		}
 	}
 }

@@ -267,6 +267,10 @@ namespace Client.Controls
 		[Export("sessions")]
 		public NSArray Sessions { get; set; }
 
+		/// <summary>Whether the password is refused (the field then shows it), as the email editor's tabs bind it.</summary>
+		[Export("hasError")]
+		public bool HasError { get; set; }
+
 		/// <summary>The entry's way of giving the password, as the Wayk editor binds it.</summary>
 		[Export("passwordStrategy")]
 		public NSObject PasswordStrategy { get; set; }
