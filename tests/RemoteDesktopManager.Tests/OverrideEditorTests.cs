@@ -84,5 +84,27 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Equal("993", saved.DataEntry.EmailIMAPPort);
 		}
+
+		// The user's override of an entry (Edit connection override in the entry menu) is an Enterprise feature: the free
+		// edition tells the user so and shows no override editor.
+		[Fact]
+		public void OverrideEditIsRefusedInTheFreeEdition()
+		{
+			ProgramServices.SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "entry01", ConnectionType = ConnectionType.SSHShell });
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections().Single()) };
+			var shown = new System.Collections.Generic.List<string>();
+			EventHandler<ModalEventArgs> handler = (sender, e) => shown.Add(e.Alert?.MessageText ?? e.Window.ContentView.GetType().Name);
+			NSApplication.ModalShown += handler;
+			try
+			{
+				menu.MnuEditConnectionOverride.PerformAction(menu.MnuEditConnectionOverride);
+			}
+			finally
+			{
+				NSApplication.ModalShown -= handler;
+			}
+
+			Assert.Equal(new[] { "This feature is only available in the Enterprise edition." }, shown);
+		}
 	}
 }
