@@ -106,5 +106,36 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Equal(new[] { "This feature is only available in the Enterprise edition." }, shown);
 		}
+
+		// The override dialog UIService shows for an SSH entry holds the override settings page of its type; it returns the
+		// host, user name and password the user typed (the password encrypted with the entry's ID).
+		[Fact]
+		public void OverrideDialogReturnsTheTypedOverride()
+		{
+			ProgramServices.Register();
+			var entry = new Connection { ID = Guid.NewGuid(), ConnectionType = ConnectionType.SSHShell };
+			BaseOverrideController page = null;
+			EventHandler<ModalEventArgs> handler = (sender, e) =>
+			{
+				var dialog = Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<ConnectionOverrideViewController>().First();
+				page = Descendants(dialog.View).Select(v => v.NextResponder).OfType<BaseOverrideController>().FirstOrDefault();
+				foreach (var typed in new[] { "host:ssh02.example", "userName:ada", "password:S5h!" })
+					dialog.SetValueForKey(new Foundation.NSString(typed.Split(':')[1]), new Foundation.NSString(typed.Split(':')[0]));
+				e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
+			};
+			NSApplication.ModalShown += handler;
+			BaseConnectionOverride result;
+			try
+			{
+				result = ((Daldevel.RemoteDesktopManager.Services.UIService)Kernel.UIService).ShowConnectionOverrideView(entry, null, ConnectionOverrideMode.UserName);
+			}
+			finally
+			{
+				NSApplication.ModalShown -= handler;
+			}
+
+			Assert.IsType<PrivateKeyConnectionOverrideViewController>(page);
+			Assert.Equal("ssh02.example:ada:S5h!", result.Host + ":" + result.UserName + ":" + EncryptionManager.DecryptBasic(result.SafePassword, entry.ID.ToString()));
+		}
 	}
 }
