@@ -107,13 +107,15 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { "This feature is only available in the Enterprise edition." }, shown);
 		}
 
-		// The override dialog UIService shows for an SSH entry holds the override settings page of its type; it returns the
-		// host, user name and password the user typed (the password encrypted with the entry's ID).
+		// Batch edit > local override chosen in the entry menu on an SSH entry: the override dialog holds the override
+		// settings page of the entry's type; the host, user name and password the user types there are kept as this
+		// computer's override of the entry (the password encrypted with the entry's ID).
 		[Fact]
-		public void OverrideDialogReturnsTheTypedOverride()
+		public void BatchLocalOverrideSavesTheTypedOverride()
 		{
-			ProgramServices.Register();
-			var entry = new Connection { ID = Guid.NewGuid(), ConnectionType = ConnectionType.SSHShell };
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "entry01", ConnectionType = ConnectionType.SSHShell };
+			ProgramServices.SelectNewSQLiteSource(entry);
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections().Single()) };
 			BaseOverrideController page = null;
 			EventHandler<ModalEventArgs> handler = (sender, e) =>
 			{
@@ -124,10 +126,9 @@ namespace RemoteDesktopManager.Tests
 				e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
 			};
 			NSApplication.ModalShown += handler;
-			BaseConnectionOverride result;
 			try
 			{
-				result = ((Daldevel.RemoteDesktopManager.Services.UIService)Kernel.UIService).ShowConnectionOverrideView(entry, null, ConnectionOverrideMode.UserName);
+				menu.MnuBatchEditConnectionLocalOverride.PerformAction(menu.MnuBatchEditConnectionLocalOverride);
 			}
 			finally
 			{
@@ -135,7 +136,8 @@ namespace RemoteDesktopManager.Tests
 			}
 
 			Assert.IsType<PrivateKeyConnectionOverrideViewController>(page);
-			Assert.Equal("ssh02.example:ada:S5h!", result.Host + ":" + result.UserName + ":" + EncryptionManager.DecryptBasic(result.SafePassword, entry.ID.ToString()));
+			var saved = SerializationManager.LoadObjectFromFile<System.Collections.Generic.List<BaseConnectionOverride>>(System.IO.Path.Combine(FileManager.LocalApplicationDirectory, "ConnectionLocalOverrides.xml"), false).Single(o => o.ConnectionID == entry.ID);
+			Assert.Equal("ssh02.example:ada:S5h!", saved.Host + ":" + saved.UserName + ":" + EncryptionManager.DecryptBasic(saved.SafePassword, entry.ID.ToString()));
 		}
 	}
 }

@@ -129,7 +129,14 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string GroupMain { get; set; } = string.Empty;
 
-		public string[] Groups { get; set; }
+		/// <summary>The folders the entry shows in when it also shows in others (its own first); none otherwise.</summary>
+		public string[] Groups
+		{
+			get { return groups ?? new string[0]; }
+			set { groups = value; }
+		}
+
+		private string[] groups;
 
 		public string Guid { get; set; } = string.Empty;
 
