@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using AppKit;
+using Client.Controls;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
@@ -10,43 +12,60 @@ using static RemoteDesktopManager.Tests.ProgramServices;
 
 namespace RemoteDesktopManager.Tests
 {
-	// Edit chosen in the entry menu on entries whose editors bind keys of their own (obfuscated or not in the model):
-	// the user types in the type's editor, presses OK, and the saved entry carries the values.
+	// The entry menu's Edit on entries whose editors bind keys of their own (Wayk, email account), and its override
+	// items: the user types in the editor or the override dialog, presses OK, and what was typed is kept.
 	public class OverrideEditorTests : ProgramStateTest
 	{
-		// The entry, saved in a new selected SQLite data source, edited from the entry menu in its type's editor (T),
-		// where the user acts before OK. The entry as saved.
-		static Connection Edit<T>(Connection entry, Action<T> user) where T : BaseSettingsViewController
+		// The entry is saved in a new selected SQLite data source and selected in the entry menu; the item of the menu is
+		// chosen while the user acts in each modal shown.
+		static void Choose(Connection entry, Func<SessionMenuManager, global::Client.ToolStripMenuItem> item, Action<ModalEventArgs> user)
 		{
-			entry.ID = Guid.NewGuid();
 			entry.Name = "entry01";
-			var source = ProgramServices.SelectNewSQLiteSource(entry);
+			ProgramServices.SelectNewSQLiteSource(entry);
 			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections().Single()) };
-			var shown = 0;
-			EventHandler<ModalEventArgs> handler = (sender, e) =>
-			{
-				Assert.Null(e.Alert?.MessageText);
-				user(Assert.IsType<T>(Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<BaseSettingsViewController>().First()));
-				shown++;
-				e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
-			};
+			EventHandler<ModalEventArgs> handler = (sender, e) => user(e);
 			NSApplication.ModalShown += handler;
 			try
 			{
-				menu.MnuEditConnection.PerformAction(menu.MnuEditConnection);
+				item(menu).PerformAction(item(menu));
 			}
 			finally
 			{
 				NSApplication.ModalShown -= handler;
 			}
+		}
+
+		static T Shown<T>(ModalEventArgs e) => Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<T>().FirstOrDefault();
+
+		static void Ok(ModalEventArgs e) => e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
+
+		// The port typed in a port field (the user presses Enter).
+		static void TypePort(NSView view, int port)
+		{
+			var field = Descendants(view).OfType<PortSelectorView>().First().Subviews.OfType<NSTextField>().First();
+			field.IntValue = port;
+			field.PerformClick(null);
+		}
+
+		// Edit chosen on the entry; the user acts in the type's editor shown (T) and presses OK. The entry as saved.
+		static Connection Edit<T>(Connection entry, Action<T> user) where T : BaseSettingsViewController
+		{
+			entry.ID = Guid.NewGuid();
+			var shown = 0;
+			Choose(entry, m => m.MnuEditConnection, e =>
+			{
+				Assert.Null(e.Alert?.MessageText);
+				user(Assert.IsType<T>(Shown<BaseSettingsViewController>(e)));
+				shown++;
+				Ok(e);
+			});
 
 			Assert.Equal(1, shown);
+			var source = (SQLiteConnectionDataSource)DataSourceManager.DataSource;
 			var reopened = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
 			Assert.True(reopened.Initialize());
 			return reopened.GetConnections().Single();
 		}
-
-		static string Typed(NSView view, string text) => Descendants(view).OfType<global::Client.Controls.RDMPasswordTextField>().First().StringValue = text;
 
 		// The Wayk editor: its friendly name, user name, the port typed in its port field (bound as "port") and the typed
 		// password are saved.
@@ -57,10 +76,8 @@ namespace RemoteDesktopManager.Tests
 			{
 				editor.FriendlyName = "desk02";
 				editor.Username = "ada";
-				var port = Descendants(editor.View).OfType<global::Client.Controls.PortSelectorView>().First().Subviews.OfType<NSTextField>().First();
-				port.IntValue = 4489;
-				port.PerformClick(null);
-				Typed(editor.View, "W4yk!");
+				TypePort(editor.View, 4489);
+				Descendants(editor.View).OfType<RDMPasswordTextField>().First().StringValue = "W4yk!";
 			});
 
 			Assert.Equal("desk02:ada:4489:W4yk!", saved.Wayk.FriendlyName + ":" + saved.Wayk.Username + ":" + saved.Wayk.Port + ":" + saved.Wayk.Password);
@@ -77,66 +94,43 @@ namespace RemoteDesktopManager.Tests
 			{
 				var tabs = Descendants(editor.View).OfType<NSTabView>().First();
 				tabs.Select(tabs.Items.First(t => t.Label == Daldevel.RemoteDesktopManager.Properties.UIResources.gbIMAP));
-				var port = Descendants(tabs.Selected.View).OfType<global::Client.Controls.PortSelectorView>().First().Subviews.OfType<NSTextField>().First();
-				port.IntValue = 993;
-				port.PerformClick(null);
+				TypePort(tabs.Selected.View, 993);
 			});
 
 			Assert.Equal("993", saved.DataEntry.EmailIMAPPort);
 		}
 
-		// The user's override of an entry (Edit connection override in the entry menu) is an Enterprise feature: the free
-		// edition tells the user so and shows no override editor.
+		// The user's override of an entry (Edit connection override) is an Enterprise feature: the free edition tells the
+		// user so and shows no override editor.
 		[Fact]
 		public void OverrideEditIsRefusedInTheFreeEdition()
 		{
-			ProgramServices.SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "entry01", ConnectionType = ConnectionType.SSHShell });
-			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections().Single()) };
-			var shown = new System.Collections.Generic.List<string>();
-			EventHandler<ModalEventArgs> handler = (sender, e) => shown.Add(e.Alert?.MessageText ?? e.Window.ContentView.GetType().Name);
-			NSApplication.ModalShown += handler;
-			try
-			{
-				menu.MnuEditConnectionOverride.PerformAction(menu.MnuEditConnectionOverride);
-			}
-			finally
-			{
-				NSApplication.ModalShown -= handler;
-			}
+			var shown = new List<string>();
+			Choose(new Connection { ID = Guid.NewGuid(), ConnectionType = ConnectionType.SSHShell }, m => m.MnuEditConnectionOverride,
+				e => shown.Add(e.Alert?.MessageText ?? e.Window.ContentView.GetType().Name));
 
 			Assert.Equal(new[] { "This feature is only available in the Enterprise edition." }, shown);
 		}
 
-		// Batch edit > local override chosen in the entry menu on an SSH entry: the override dialog holds the override
-		// settings page of the entry's type; the host, user name and password the user types there are kept as this
-		// computer's override of the entry (the password encrypted with the entry's ID).
+		// Batch edit > local override on an SSH entry: the override dialog holds the override settings page of the entry's
+		// type; the host, user name and password the user types there are kept as this computer's override of the entry
+		// (the password encrypted with the entry's ID).
 		[Fact]
 		public void BatchLocalOverrideSavesTheTypedOverride()
 		{
-			var entry = new Connection { ID = Guid.NewGuid(), Name = "entry01", ConnectionType = ConnectionType.SSHShell };
-			ProgramServices.SelectNewSQLiteSource(entry);
-			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections().Single()) };
+			var entry = new Connection { ID = Guid.NewGuid(), ConnectionType = ConnectionType.SSHShell };
 			BaseOverrideController page = null;
-			EventHandler<ModalEventArgs> handler = (sender, e) =>
+			Choose(entry, m => m.MnuBatchEditConnectionLocalOverride, e =>
 			{
-				var dialog = Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<ConnectionOverrideViewController>().First();
-				page = Descendants(dialog.View).Select(v => v.NextResponder).OfType<BaseOverrideController>().FirstOrDefault();
+				var dialog = Shown<ConnectionOverrideViewController>(e);
+				page = Shown<BaseOverrideController>(e);
 				foreach (var typed in new[] { "host:ssh02.example", "userName:ada", "password:S5h!" })
 					dialog.SetValueForKey(new Foundation.NSString(typed.Split(':')[1]), new Foundation.NSString(typed.Split(':')[0]));
-				e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
-			};
-			NSApplication.ModalShown += handler;
-			try
-			{
-				menu.MnuBatchEditConnectionLocalOverride.PerformAction(menu.MnuBatchEditConnectionLocalOverride);
-			}
-			finally
-			{
-				NSApplication.ModalShown -= handler;
-			}
+				Ok(e);
+			});
 
 			Assert.IsType<PrivateKeyConnectionOverrideViewController>(page);
-			var saved = SerializationManager.LoadObjectFromFile<System.Collections.Generic.List<BaseConnectionOverride>>(System.IO.Path.Combine(FileManager.LocalApplicationDirectory, "ConnectionLocalOverrides.xml"), false).Single(o => o.ConnectionID == entry.ID);
+			var saved = SerializationManager.LoadObjectFromFile<List<BaseConnectionOverride>>(System.IO.Path.Combine(FileManager.LocalApplicationDirectory, "ConnectionLocalOverrides.xml"), false).Single(o => o.ConnectionID == entry.ID);
 			Assert.Equal("ssh02.example:ada:S5h!", saved.Host + ":" + saved.UserName + ":" + EncryptionManager.DecryptBasic(saved.SafePassword, entry.ID.ToString()));
 		}
 	}
