@@ -29,10 +29,15 @@ namespace RemoteDesktopManager.Tests
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
 			MainForm shown = null;
 			var ready = false;
+			var canAdd = false;
 			MainThreadQueue.BeginInvoke(() =>
 			{
 				shown = MainForm.Instance;
 				ready = ApplicationManager.AllPhasesInitialized;
+				// the navigation's entry menu, as it is shown: its licence and its data source are ready
+				var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = Daldevel.RemoteDesktopManager.App.FrmMain.Navigation };
+				menu.SetControlStates();
+				canAdd = menu.MnuAddEntry.Enabled;
 				OptionManager.Options.PortGeneratorFrom = 4242;
 				ActionManager.ExitApplication();
 			});
@@ -48,6 +53,7 @@ namespace RemoteDesktopManager.Tests
 			}
 
 			Assert.True(ready);
+			Assert.True(canAdd);
 			Assert.True(shown.Window.IsVisible);
 			Assert.Equal(DataSourceStore.DefaultDataSourceName, DataSourceManager.DataSource.Name);
 			Assert.True(File.Exists(Path.Combine(config, "RemoteDesktopManager", "DataSources.xml")));

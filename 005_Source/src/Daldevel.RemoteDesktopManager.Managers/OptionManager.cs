@@ -25,6 +25,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				OptionExtension = Load<OptionExtension>(FileManager.CurrentOptionExtensionFileName) ?? new OptionExtension();
 				DataSourceStore.Load(Options.DataSourceList);
 			}
+
+			// The licence the options hold is checked once they are loaded (the menus wait for it).
+			RegistrationManager.CheckRegistration(false);
 		}
 
 		private static T Load<T>(string fileName) where T : class
