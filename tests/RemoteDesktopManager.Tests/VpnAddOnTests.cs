@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using AppKit;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
+using Xunit;
+
+namespace RemoteDesktopManager.Tests
+{
+	// VPN entries and the VPN an entry opens before its session; add-on sessions; the external programs the remote
+	// control entries hand on to.
+	public class VpnAddOnTests : ProgramStateTest
+	{
+		const string OpenVpnAddOn = global::RemoteDesktopManager.AddOn.OpenVPNAddOn.ADDON_ID;
+
+		// The messages of the alerts shown while the action runs; the user answers Yes (else the alert is cancelled).
+		static List<string> Alerts(Action action, bool yes = false)
+		{
+			var alerts = new List<string>();
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				alerts.Add(e.Alert?.MessageText);
+				var index = Array.FindIndex(e.Alert?.Buttons ?? new NSButton[0], b => b.Title == UIResources.butYes);
+				if (yes && index >= 0)
+					e.Result = 1000 + index;
+			};
+			NSApplication.ModalShown += user;
+			try
+			{
+				action();
+			}
+			finally
+			{
+				NSApplication.ModalShown -= user;
+			}
+			return alerts;
+		}
+
+		// A web entry whose VPN (opened before the page) is the OpenVPN add-on's.
+		static Connection WebEntryBehindVpn() => new Connection { ID = Guid.NewGuid(), Name = "intranet", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example/", VPN = { Enabled = true, Application = VPNApplication.OpenVPNConnect, ApplicationSubType = OpenVpnAddOn } };
+
+		// A VPN entry of the OpenVPN add-on: openvpn runs on the client configuration the add-on writes.
+		[Fact]
+		public void OpenVpnEntryRunsOpenvpnOnItsConfigurationFile()
+		{
+			string launched = null;
+			var alerts = Alerts(() => launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(new Connection { ID = Guid.NewGuid(), Name = "office", ConnectionType = ConnectionType.VPN, VPN = { Application = VPNApplication.OpenVPNConnect, ApplicationSubType = OpenVpnAddOn } }), "openvpn"));
+
+			Assert.Empty(alerts);
+			var args = launched.Split('\n');
+			Assert.Equal(new[] { "openvpn", "--config" }, args.Take(2));
+			Assert.Equal("client", File.ReadLines(args[2]).First());
+		}
+
+		// The VPN of the entry runs before its session opens.
+		[Fact]
+		public void EntryOpensItsVpnBeforeItsSession()
+		{
+			string page = null;
+			var vpn = OpenFromMenu.Launched(() => page = OpenFromMenu.Launched(() => OpenFromMenu.Open(WebEntryBehindVpn()), "xdg-open"), "openvpn");
+
+			Assert.StartsWith("openvpn\n--config\n", vpn);
+			Assert.Equal("xdg-open\nhttps://intranet.example/\n", page);
+		}
+
+		// openvpn is not installed: the user is told so, then asked whether to go on without the VPN; No leaves the
+		// page unopened, Yes opens it.
+		[Theory, InlineData(false), InlineData(true)]
+		public void EntryWhoseVpnFailsAsksWhetherToGoOn(bool yes)
+		{
+			string page = null;
+			var alerts = Alerts(() => page = OpenFromMenu.Launched(() => OpenFromMenu.Open(WebEntryBehindVpn()), "xdg-open"), yes);
+
+			Assert.Equal(new[] { "OpenVPN is not installed (openvpn was not found).", MsgResources.UnableToOpenCommunicationSessionContinue }, alerts);
+			Assert.Equal(yes ? "xdg-open\nhttps://intranet.example/\n" : null, page);
+		}
+	}
+}
