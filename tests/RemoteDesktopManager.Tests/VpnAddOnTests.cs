@@ -5,6 +5,7 @@ using System.Linq;
 using AppKit;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Xunit;
@@ -18,12 +19,16 @@ namespace RemoteDesktopManager.Tests
 		const string OpenVpnAddOn = global::RemoteDesktopManager.AddOn.OpenVPNAddOn.ADDON_ID;
 
 		// The messages of the alerts shown while the action runs; the user answers Yes (else the alert is cancelled).
-		static List<string> Alerts(Action action, bool yes = false)
+		static List<string> Alerts(Action action, bool yes = false) => Alerts(action, null, yes);
+
+		static List<string> Alerts(Action action, Action<NSWindow> window, bool yes = false)
 		{
 			var alerts = new List<string>();
 			EventHandler<ModalEventArgs> user = (sender, e) =>
 			{
 				alerts.Add(e.Alert?.MessageText);
+				if (e.Alert == null)
+					window?.Invoke(e.Window);
 				var index = Array.FindIndex(e.Alert?.Buttons ?? new NSButton[0], b => b.Title == UIResources.butYes);
 				if (yes && index >= 0)
 					e.Result = 1000 + index;
@@ -38,6 +43,20 @@ namespace RemoteDesktopManager.Tests
 				NSApplication.ModalShown -= user;
 			}
 			return alerts;
+		}
+
+		// Edit chosen on the entry in the entry menu: the user acts in the type's editor (T) and presses OK. The entry saved.
+		static Connection Edit<T>(Connection entry, Action<T> user) where T : BaseSettingsViewController
+		{
+			var source = ProgramServices.SelectNewSQLiteSource(entry);
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections().Single()) };
+			var alerts = Alerts(() => menu.MnuEditConnection.PerformAction(menu.MnuEditConnection), window =>
+			{
+				user(ProgramServices.Descendants(window.ContentView).Select(v => v.NextResponder).OfType<T>().First());
+				window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == UIResources.butOk).PerformClick(null);
+			});
+			Assert.Equal(new string[] { null }, alerts);
+			return DataSourceManager.DataSource.GetConnections().Single();
 		}
 
 		// A web entry whose VPN (opened before the page) is the OpenVPN add-on's.
@@ -77,6 +96,20 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Equal(new[] { "OpenVPN is not installed (openvpn was not found).", MsgResources.UnableToOpenCommunicationSessionContinue }, alerts);
 			Assert.Equal(yes ? "xdg-open\nhttps://intranet.example/\n" : null, page);
+		}
+	
+		[Fact]
+		public void SonicWallVpnEditorShowsThePasswordAndSavesTheServer()
+		{
+			string shown = null;
+			var saved = Edit<SonicWallVPNSettingsViewController>(new Connection { ID = Guid.NewGuid(), Name = "vpn01", ConnectionType = ConnectionType.VPN, VPN = { Application = VPNApplication.SonicWall, SonicPassword = "S0nic!" } },
+				editor =>
+				{
+					shown = ProgramServices.Descendants(editor.View).OfType<global::Client.Controls.RDMPasswordTextField>().First().StringValue;
+					editor.ConnectionModel.VPN.SonicServer = "sonic02.example";
+				});
+
+			Assert.Equal("S0nic! sonic02.example S0nic!", shown + " " + saved.VPN.SonicServer + " " + saved.VPN.SonicPassword);
 		}
 	}
 }

@@ -21,6 +21,14 @@ namespace Client.Controls
 		/// <summary>Whether the text is shown in clear instead of masked.</summary>
 		[Export("showsText")]
 		public bool ShowsText { get; set; }
+
+		/// <summary>The text, under the name the SonicWall VPN editor binds its password field.</summary>
+		[Export("SonicPassword")]
+		public string SonicPassword
+		{
+			get { return StringValue; }
+			set { StringValue = value ?? string.Empty; }
+		}
 	}
 
 	[Register("RDMPasswordView")]

@@ -23,6 +23,24 @@ namespace Daldevel.RemoteDesktopManager
 		{
 		}
 
+		private NSObject _interfaceModel;
+
+		/// <summary>The network interface choice, shared with the VPN page that holds this one.</summary>
+		[Export("interfaceModel")]
+		public NSObject InterfaceModel
+		{
+			get
+			{
+				return _interfaceModel;
+			}
+			set
+			{
+				WillChangeValue("interfaceModel");
+				_interfaceModel = value;
+				DidChangeValue("interfaceModel");
+			}
+		}
+
 		public override void SaveConnectionFromControls(Connection connection)
 		{
 			var source = ConnectionModel != null ? ConnectionModel.Connection : null;

@@ -16,7 +16,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	[EditorForTypeDescriptor(typeof(SonicWallVPNTypeDescriptor))]
 	[Register("SonicWallVPNSettingsViewController")]
-	public class SonicWallVPNSettingsViewController : VPNSettingsViewController
+	public partial class SonicWallVPNSettingsViewController : VPNSettingsViewController
 	{
 		public SonicWallVPNSettingsViewController(IntPtr handle) : base(handle) {}
 		[Export("initWithCoder:")]

@@ -10,7 +10,7 @@ namespace Daldevel.RemoteDesktopManager
 {
     [EditorForTypeDescriptor(typeof(ProxyTunnelVPNTypeDescriptor))]
     [Register("ProxyTunnelVPNSettingsViewController")]
-    public class ProxyTunnelVPNSettingsViewController : VPNSettingsViewController
+    public partial class ProxyTunnelVPNSettingsViewController : VPNSettingsViewController
     {
         private AdvancedVPNSettingsViewController _advancedSettings;
         private ProxyTunnelConnectionSettingsViewController SubSettingsViewController;
