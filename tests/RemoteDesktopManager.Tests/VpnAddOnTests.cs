@@ -45,6 +45,31 @@ namespace RemoteDesktopManager.Tests
 			return alerts;
 		}
 
+		// What the action hands to the application of the Mac named: a bundle of it in ~/Applications (HOME a new folder)
+		// whose program writes its arguments (one a line) to a file; waits 10 s at most for it to run.
+		static string Installed(string application, Action action)
+		{
+			var home = Environment.GetEnvironmentVariable("HOME");
+			var dir = Path.Combine(Path.GetTempPath(), "rdm-home-" + Guid.NewGuid().ToString("N"));
+			var program = Path.Combine(dir, "Applications", application + ".app", "Contents", "MacOS", application);
+			Directory.CreateDirectory(Path.GetDirectoryName(program));
+			File.WriteAllText(program, "#!/bin/sh\nprintf '%s\\n' \"$@\" > \"" + dir + "/part\" && mv \"" + dir + "/part\" \"" + dir + "/launched\"\n");
+			System.Diagnostics.Process.Start("chmod", "+x \"" + program + "\"").WaitForExit();
+			Environment.SetEnvironmentVariable("HOME", dir);
+			try
+			{
+				action();
+				for (var i = 0; i < 100 && !File.Exists(dir + "/launched"); i++)
+					System.Threading.Thread.Sleep(100);
+				return File.Exists(dir + "/launched") ? File.ReadAllText(dir + "/launched") : null;
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("HOME", home);
+				Directory.Delete(dir, true);
+			}
+		}
+
 		// Edit chosen on the entry in the entry menu: the user acts in the type's editor (T) and presses OK. The entry saved.
 		static Connection Edit<T>(Connection entry, Action<T> user) where T : BaseSettingsViewController
 		{
@@ -110,6 +135,17 @@ namespace RemoteDesktopManager.Tests
 				});
 
 			Assert.Equal("S0nic! sonic02.example S0nic!", shown + " " + saved.VPN.SonicServer + " " + saved.VPN.SonicPassword);
+		}
+	
+		// An entry of the SecureCRT add-on: SecureCRT gets the session, user and password the add-on's settings hold.
+		[Fact]
+		public void SecureCrtAddOnEntryHandsItsSessionToSecureCrt()
+		{
+			var settings = new global::RemoteDesktopManager.AddOn.SecureCRTConfiguration { SessionName = "srv01", UserName = "admin", Password = "p w" };
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "crt", ConnectionType = ConnectionType.AddOn, ConnectionSubType = new Guid(global::RemoteDesktopManager.AddOn.SecureCRTAddOn.ADDON_ID).ToString() };
+			entry.AddOn.Properties = settings.ToXml();
+
+			Assert.Equal("-e\n--session-name\nsrv01\n--user\nadmin\n--pass\np w\n", Installed("SecureCRT", () => OpenFromMenu.Open(entry)));
 		}
 	}
 }

@@ -206,8 +206,19 @@ namespace AppKit
 			}
 		}
 
-		/// <summary>The path of an installed application: none is installed here.</summary>
-		public virtual string FullPathForApplication (string appName) => null;
+		/// <summary>The path of an installed application: its bundle (the name, or the name with .app) in /Applications or
+		/// ~/Applications; null when there is none.</summary>
+		public virtual string FullPathForApplication (string appName)
+		{
+			if (string.IsNullOrEmpty (appName))
+				return null;
+			var bundle = appName.EndsWith (".app", StringComparison.OrdinalIgnoreCase) ? appName : appName + ".app";
+			var home = Environment.GetEnvironmentVariable ("HOME");
+			foreach (var folder in new [] { "/Applications", string.IsNullOrEmpty (home) ? null : Path.Combine (home, "Applications") })
+				if (folder != null && Directory.Exists (Path.Combine (folder, bundle)))
+					return Path.Combine (folder, bundle);
+			return null;
+		}
 
 		public virtual NSImage IconForFile (string fullPath) => new NSImage (new CoreGraphics.CGSize (32, 32));
 
