@@ -147,5 +147,23 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Equal("-e\n--session-name\nsrv01\n--user\nadmin\n--pass\np w\n", Installed("SecureCRT", () => OpenFromMenu.Open(entry)));
 		}
+	
+		// An entry of the file explorer add-on, opened embedded, opens in a tab: the explorer goes to the folder of the
+		// add-on's settings (not under the crowded /tmp: the explorer reads every folder on the way).
+		[Fact]
+		public void FileExplorerAddOnEntryShowsItsFolder()
+		{
+			var folder = Path.Combine("/var/tmp", "rdm-explorer-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "files", OpenEmbedded = true, ConnectionType = ConnectionType.AddOn, ConnectionSubType = new Guid(global::RemoteDesktopManager.AddOn.WindowsExplorerAddOn.ADDON_ID).ToString() };
+			entry.AddOn.Properties = new WindowsExplorerConfiguration { Folder = folder }.ToXml();
+
+			var alerts = Alerts(() => OpenFromMenu.Open(entry));
+
+			var explorer = Assert.IsType<EmbeddedFileExplorerViewController>(EmbeddedViewManager.GetEmbeddedView(entry));
+			Assert.Empty(alerts);
+			Assert.Equal(folder, explorer.ValueForKey(new Foundation.NSString("treePath")).ToString());
+			Directory.Delete(folder);
+		}
 	}
 }
