@@ -165,5 +165,27 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(folder, explorer.ValueForKey(new Foundation.NSString("treePath")).ToString());
 			Directory.Delete(folder);
 		}
+
+		// An RDP entry opened embedded needs OS X Mountain Lion or later (the kernel's major version tells it; here it
+		// reads as older): the user is warned and no tab opens.
+		[Fact]
+		public void EmbeddedRdpEntryOnAnOlderSystemWarnsTheUser()
+		{
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "rdp01", OpenEmbedded = true, ConnectionType = ConnectionType.RDPConfigured, Host = "rdp01.example" };
+
+			Assert.Equal(new[] { MsgResources.MacOSXLionDoesntSupportEmbeddedRDPConnection }, Alerts(() => OpenFromMenu.Open(entry)));
+			Assert.Null(EmbeddedViewManager.GetEmbeddedView(entry));
+		}
+
+		// A Hyper-V entry opens a tab on its host and virtual machine.
+		[Fact]
+		public void HyperVEntryOpensATabOnItsMachine()
+		{
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "hv01", ConnectionType = ConnectionType.HyperV, HyperV = { Host = "hv01.example", MachineName = "vm02" } };
+
+			Assert.Empty(Alerts(() => OpenFromMenu.Open(entry)));
+			var tab = Assert.IsType<EmbeddedHyperVVirtualMachinesViewController>(EmbeddedViewManager.GetEmbeddedView(entry));
+			Assert.Equal("Host: hv01.example\nVirtual machine: vm02\n", ProgramServices.Descendants(tab.View).OfType<NSTextView>().Single().Value);
+		}
 	}
 }
