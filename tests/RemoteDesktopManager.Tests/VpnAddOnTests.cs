@@ -187,5 +187,23 @@ namespace RemoteDesktopManager.Tests
 			var tab = Assert.IsType<EmbeddedHyperVVirtualMachinesViewController>(EmbeddedViewManager.GetEmbeddedView(entry));
 			Assert.Equal("Host: hv01.example\nVirtual machine: vm02\n", ProgramServices.Descendants(tab.View).OfType<NSTextView>().Single().Value);
 		}
+
+		// A VMware dashboard entry without credentials asks for them in a login sheet, then opens its tab and loads the
+		// virtual machines from the server (no vSphere client here: the user is told they could not be loaded).
+		[Fact]
+		public void VmwareDashboardAsksForCredentialsThenLoadsTheMachines()
+		{
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "esx", ConnectionType = ConnectionType.VMWare, VMWare = { Server = "127.0.0.1" } };
+			var alerts = Alerts(() => OpenFromMenu.Open(entry), window =>
+			{
+				var login = ProgramServices.Descendants(window.ContentView).Select(v => v.NextResponder).OfType<LoginUsernamePasswordViewController>().First();
+				login.Username = "root";
+				login.Password = "vm!";
+				window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == UIResources.butOk).PerformClick(null);
+			});
+
+			Assert.IsType<EmbeddedVMwareConsoleViewController>(EmbeddedViewManager.GetEmbeddedView(entry));
+			Assert.Equal(new[] { null, MsgResources.CouldNotLoadVirtualMachines }, alerts);
+		}
 	}
 }

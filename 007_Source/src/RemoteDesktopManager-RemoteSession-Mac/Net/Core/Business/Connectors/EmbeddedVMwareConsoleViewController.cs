@@ -283,35 +283,35 @@ namespace Daldevel.RemoteDesktopManager
 
 			ItemsTable.SelectionDidChange += RowSelected;
 
-			powerOnButton.Bind(new NSString(""), this, "isPoweredOn", NegateBooleanOptions());
-			powerOnButton.Bind(new NSString(""), this, "hasSelection", ObjectHelper.NSDictionaryEmpty);
-			powerOnButton.Bind(new NSString(""), this, "isRefreshing", NegateBooleanOptions());
+			powerOnButton.Bind(new NSString("enabled"), this, "isPoweredOn", NegateBooleanOptions());
+			powerOnButton.Bind(new NSString("enabled2"), this, "hasSelection", ObjectHelper.NSDictionaryEmpty);
+			powerOnButton.Bind(new NSString("enabled3"), this, "isRefreshing", NegateBooleanOptions());
 
-			powerOffButton.Bind(new NSString(""), this, "isPoweredOn", ObjectHelper.NSDictionaryEmpty);
-			powerOffButton.Bind(new NSString(""), this, "hasSelection", ObjectHelper.NSDictionaryEmpty);
-			powerOffButton.Bind(new NSString(""), this, "isRefreshing", NegateBooleanOptions());
+			powerOffButton.Bind(new NSString("enabled"), this, "isPoweredOn", ObjectHelper.NSDictionaryEmpty);
+			powerOffButton.Bind(new NSString("enabled2"), this, "hasSelection", ObjectHelper.NSDictionaryEmpty);
+			powerOffButton.Bind(new NSString("enabled3"), this, "isRefreshing", NegateBooleanOptions());
 
-			suspendButton.Bind(new NSString(""), this, "isPoweredOn", ObjectHelper.NSDictionaryEmpty);
-			suspendButton.Bind(new NSString(""), this, "hasSelection", ObjectHelper.NSDictionaryEmpty);
-			suspendButton.Bind(new NSString(""), this, "isRefreshing", NegateBooleanOptions());
+			suspendButton.Bind(new NSString("enabled"), this, "isPoweredOn", ObjectHelper.NSDictionaryEmpty);
+			suspendButton.Bind(new NSString("enabled2"), this, "hasSelection", ObjectHelper.NSDictionaryEmpty);
+			suspendButton.Bind(new NSString("enabled3"), this, "isRefreshing", NegateBooleanOptions());
 
-			shutdownGuestButton.Bind(new NSString(""), this, "hasGuestToolsRunning", ObjectHelper.NSDictionaryEmpty);
-			shutdownGuestButton.Bind(new NSString(""), this, "hasSelection", ObjectHelper.NSDictionaryEmpty);
-			shutdownGuestButton.Bind(new NSString(""), this, "isRefreshing", NegateBooleanOptions());
+			shutdownGuestButton.Bind(new NSString("enabled"), this, "hasGuestToolsRunning", ObjectHelper.NSDictionaryEmpty);
+			shutdownGuestButton.Bind(new NSString("enabled2"), this, "hasSelection", ObjectHelper.NSDictionaryEmpty);
+			shutdownGuestButton.Bind(new NSString("enabled3"), this, "isRefreshing", NegateBooleanOptions());
 
-			restartGuestButton.Bind(new NSString(""), this, "hasGuestToolsRunning", ObjectHelper.NSDictionaryEmpty);
-			restartGuestButton.Bind(new NSString(""), this, "hasSelection", ObjectHelper.NSDictionaryEmpty);
-			restartGuestButton.Bind(new NSString(""), this, "isRefreshing", NegateBooleanOptions());
+			restartGuestButton.Bind(new NSString("enabled"), this, "hasGuestToolsRunning", ObjectHelper.NSDictionaryEmpty);
+			restartGuestButton.Bind(new NSString("enabled2"), this, "hasSelection", ObjectHelper.NSDictionaryEmpty);
+			restartGuestButton.Bind(new NSString("enabled3"), this, "isRefreshing", NegateBooleanOptions());
 
-			connectButton.Bind(new NSString(""), this, "isPoweredOn", ObjectHelper.NSDictionaryEmpty);
-			connectButton.Bind(new NSString(""), this, "hasSelection", ObjectHelper.NSDictionaryEmpty);
-			connectButton.Bind(new NSString(""), this, "isRefreshing", NegateBooleanOptions());
-			connectButton.Bind(new NSString(""), this, "isLoadingVMRC", NegateBooleanOptions());
+			connectButton.Bind(new NSString("enabled"), this, "isPoweredOn", ObjectHelper.NSDictionaryEmpty);
+			connectButton.Bind(new NSString("enabled2"), this, "hasSelection", ObjectHelper.NSDictionaryEmpty);
+			connectButton.Bind(new NSString("enabled3"), this, "isRefreshing", NegateBooleanOptions());
+			connectButton.Bind(new NSString("enabled4"), this, "isLoadingVMRC", NegateBooleanOptions());
 
-			newVmrcButton.Bind(new NSString(""), this, "hasSelection", ObjectHelper.NSDictionaryEmpty);
-			newVmrcButton.Bind(new NSString(""), this, "isRefreshing", NegateBooleanOptions());
+			newVmrcButton.Bind(new NSString("enabled"), this, "hasSelection", ObjectHelper.NSDictionaryEmpty);
+			newVmrcButton.Bind(new NSString("enabled2"), this, "isRefreshing", NegateBooleanOptions());
 
-			refreshButton.Bind(new NSString(""), this, "isRefreshing", NegateBooleanOptions());
+			refreshButton.Bind(new NSString("enabled"), this, "isRefreshing", NegateBooleanOptions());
 		}
 
 		private static NSDictionary NegateBooleanOptions()
