@@ -18,10 +18,12 @@ namespace RemoteDesktopManager.Tests
 	{
 		const string OpenVpnAddOn = global::RemoteDesktopManager.AddOn.OpenVPNAddOn.ADDON_ID;
 
-		// The messages of the alerts shown while the action runs; the user answers Yes (else the alert is cancelled).
+		// The messages of the modal windows shown while the action runs (null: not an alert); the user answers Yes (else
+		// the alert is cancelled) and acts in a window (window); alerts shown from other threads are awaited until there
+		// are count of them, 10 s at most.
 		static List<string> Alerts(Action action, bool yes = false) => Alerts(action, null, yes);
 
-		static List<string> Alerts(Action action, Action<NSWindow> window, bool yes = false)
+		static List<string> Alerts(Action action, Action<NSWindow> window, bool yes = false, int count = 0)
 		{
 			var alerts = new List<string>();
 			EventHandler<ModalEventArgs> user = (sender, e) =>
@@ -37,6 +39,8 @@ namespace RemoteDesktopManager.Tests
 			try
 			{
 				action();
+				for (var i = 0; i < 100 && alerts.Count < count; i++)
+					System.Threading.Thread.Sleep(100);
 			}
 			finally
 			{
@@ -149,11 +153,11 @@ namespace RemoteDesktopManager.Tests
 		}
 	
 		// An entry of the file explorer add-on, opened embedded, opens in a tab: the explorer goes to the folder of the
-		// add-on's settings (not under the crowded /tmp: the explorer reads every folder on the way).
+		// add-on's settings.
 		[Fact]
 		public void FileExplorerAddOnEntryShowsItsFolder()
 		{
-			var folder = Path.Combine("/var/tmp", "rdm-explorer-" + Guid.NewGuid().ToString("N"));
+			var folder = Path.Combine(Path.GetTempPath(), "rdm-explorer-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(folder);
 			var entry = new Connection { ID = Guid.NewGuid(), Name = "files", OpenEmbedded = true, ConnectionType = ConnectionType.AddOn, ConnectionSubType = new Guid(global::RemoteDesktopManager.AddOn.WindowsExplorerAddOn.ADDON_ID).ToString() };
 			entry.AddOn.Properties = new WindowsExplorerConfiguration { Folder = folder }.ToXml();
@@ -200,7 +204,7 @@ namespace RemoteDesktopManager.Tests
 				login.Username = "root";
 				login.Password = "vm!";
 				window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == UIResources.butOk).PerformClick(null);
-			});
+			}, count: 2);
 
 			Assert.IsType<EmbeddedVMwareConsoleViewController>(EmbeddedViewManager.GetEmbeddedView(entry));
 			Assert.Equal(new[] { null, MsgResources.CouldNotLoadVirtualMachines }, alerts);

@@ -16,6 +16,7 @@ namespace Client
 
 		private readonly List<PathNode> _children = new List<PathNode>();
 		private bool _childrenLoaded;
+		private int _folderCount; // the folders come first among the children
 		private string _name;
 		private NSImage _icon;
 		private bool _canRename;
@@ -157,7 +158,7 @@ namespace Client
 			get
 			{
 				EnsureChildren();
-				return NSArray.FromNSObjects(_children.Where(c => !c.Leaf).Cast<NSObject>().ToArray());
+				return NSArray.FromNSObjects(_children.Take(_folderCount).Cast<NSObject>().ToArray());
 			}
 		}
 
@@ -189,6 +190,7 @@ namespace Client
 
 			var kept = _children.ToDictionary(c => c.Path, c => c);
 			_children.Clear();
+			_folderCount = 0;
 
 			if (string.IsNullOrEmpty(Path) || !Directory.Exists(Path))
 			{
@@ -216,6 +218,8 @@ namespace Client
 
 				_children.Add(kept.TryGetValue(folder, out var node) ? node : new PathNode(System.IO.Path.GetFileName(folder), folder, NSImage.ImageNamed(NSImageName.Folder), this));
 			}
+
+			_folderCount = _children.Count;
 
 			foreach (var file in files.OrderBy(f => f, StringComparer.OrdinalIgnoreCase))
 			{
