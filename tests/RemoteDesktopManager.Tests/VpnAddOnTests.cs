@@ -39,8 +39,8 @@ namespace RemoteDesktopManager.Tests
 			try
 			{
 				action();
-				for (var i = 0; i < 100 && alerts.Count < count; i++)
-					System.Threading.Thread.Sleep(100);
+				for (var i = 0; i < 100 && alerts.Count < count; i++, System.Threading.Thread.Sleep(100))
+					Foundation.MainThreadQueue.RunPending(); // what the other threads hand to the main thread
 			}
 			finally
 			{
