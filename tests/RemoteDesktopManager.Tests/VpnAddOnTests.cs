@@ -126,7 +126,8 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { "OpenVPN is not installed (openvpn was not found).", MsgResources.UnableToOpenCommunicationSessionContinue }, alerts);
 			Assert.Equal(yes ? "xdg-open\nhttps://intranet.example/\n" : null, page);
 		}
-	
+
+		// The SonicWall VPN editor shows the entry's password in its password field and saves the server given.
 		[Fact]
 		public void SonicWallVpnEditorShowsThePasswordAndSavesTheServer()
 		{
@@ -140,7 +141,7 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Equal("S0nic! sonic02.example S0nic!", shown + " " + saved.VPN.SonicServer + " " + saved.VPN.SonicPassword);
 		}
-	
+
 		// An entry of the SecureCRT add-on: SecureCRT gets the session, user and password the add-on's settings hold.
 		[Fact]
 		public void SecureCrtAddOnEntryHandsItsSessionToSecureCrt()
@@ -151,7 +152,7 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Equal("-e\n--session-name\nsrv01\n--user\nadmin\n--pass\np w\n", Installed("SecureCRT", () => OpenFromMenu.Open(entry)));
 		}
-	
+
 		// An entry of the file explorer add-on, opened embedded, opens in a tab: the explorer goes to the folder of the
 		// add-on's settings.
 		[Fact]

@@ -14,17 +14,14 @@ namespace Daldevel.RemoteDesktopManager
 		}
 	}
 
-	// The tab view of the VPN settings nibs: "Settings" and "Advanced", each with its view.
+	// The tab view of the VPN settings nibs: the settings tab and the advanced tab, each with its view.
 	internal static class VPNSettingsNib
 	{
 		internal static NSTabView TabView()
 		{
 			var tabView = new NSTabView();
-			foreach (var label in new[] { "Settings", "Advanced" })
-			{
-				tabView.Add(new NSTabViewItem { Label = label, View = new NSView() });
-			}
-
+			tabView.Add(new NSTabViewItem { View = new NSView() });
+			tabView.Add(new NSTabViewItem { View = new NSView() });
 			return tabView;
 		}
 	}
