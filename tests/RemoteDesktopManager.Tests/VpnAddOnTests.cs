@@ -142,7 +142,8 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("S0nic! sonic02.example S0nic!", shown + " " + saved.VPN.SonicServer + " " + saved.VPN.SonicPassword);
 		}
 
-		// An entry of the SecureCRT add-on: SecureCRT gets the session, user and password the add-on's settings hold.
+		// An entry of the SecureCRT add-on: SecureCRT gets the session, user and password the add-on's settings hold;
+		// where it is not installed, the user is told so.
 		[Fact]
 		public void SecureCrtAddOnEntryHandsItsSessionToSecureCrt()
 		{
@@ -151,6 +152,7 @@ namespace RemoteDesktopManager.Tests
 			entry.AddOn.Properties = settings.ToXml();
 
 			Assert.Equal("-e\n--session-name\nsrv01\n--user\nadmin\n--pass\np w\n", Installed("SecureCRT", () => OpenFromMenu.Open(entry)));
+			Assert.Equal(new[] { string.Format(MsgResources.UnableToFindTheXApplicationMakeSureItSInstalled, "SecureCRT") }, Alerts(() => OpenFromMenu.Open(entry)));
 		}
 
 		// An entry of the file explorer add-on, opened embedded, opens in a tab: the explorer goes to the folder of the
