@@ -1,0 +1,216 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using AppKit;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Forms;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
+using Xunit;
+
+namespace RemoteDesktopManager.Tests
+{
+	// VPN entries and the VPN an entry opens before its session; add-on sessions; the external programs the remote
+	// control entries hand on to.
+	public class VpnAddOnTests : ProgramStateTest
+	{
+		const string OpenVpnAddOn = global::RemoteDesktopManager.AddOn.OpenVPNAddOn.ADDON_ID;
+
+		// The messages of the modal windows shown while the action runs (null: not an alert); the user answers Yes (else
+		// the alert is cancelled) and acts in a window (window); alerts shown from other threads are awaited until there
+		// are count of them, 10 s at most.
+		static List<string> Alerts(Action action, bool yes = false) => Alerts(action, null, yes);
+
+		static List<string> Alerts(Action action, Action<NSWindow> window, bool yes = false, int count = 0)
+		{
+			var alerts = new List<string>();
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				alerts.Add(e.Alert?.MessageText);
+				if (e.Alert == null)
+					window?.Invoke(e.Window);
+				var index = Array.FindIndex(e.Alert?.Buttons ?? new NSButton[0], b => b.Title == UIResources.butYes);
+				if (yes && index >= 0)
+					e.Result = 1000 + index;
+			};
+			NSApplication.ModalShown += user;
+			try
+			{
+				action();
+				for (var i = 0; i < 100 && alerts.Count < count; i++, System.Threading.Thread.Sleep(100))
+					Foundation.MainThreadQueue.RunPending(); // what the other threads hand to the main thread
+			}
+			finally
+			{
+				NSApplication.ModalShown -= user;
+			}
+			return alerts;
+		}
+
+		// What the action hands to the application of the Mac named: a bundle of it in ~/Applications (HOME a new folder)
+		// whose program writes its arguments (one a line) to a file; waits 10 s at most for it to run.
+		static string Installed(string application, Action action)
+		{
+			var home = Environment.GetEnvironmentVariable("HOME");
+			var dir = Path.Combine(Path.GetTempPath(), "rdm-home-" + Guid.NewGuid().ToString("N"));
+			var program = Path.Combine(dir, "Applications", application + ".app", "Contents", "MacOS", application);
+			Directory.CreateDirectory(Path.GetDirectoryName(program));
+			File.WriteAllText(program, "#!/bin/sh\nprintf '%s\\n' \"$@\" > \"" + dir + "/part\" && mv \"" + dir + "/part\" \"" + dir + "/launched\"\n");
+			System.Diagnostics.Process.Start("chmod", "+x \"" + program + "\"").WaitForExit();
+			Environment.SetEnvironmentVariable("HOME", dir);
+			try
+			{
+				action();
+				for (var i = 0; i < 100 && !File.Exists(dir + "/launched"); i++)
+					System.Threading.Thread.Sleep(100);
+				return File.Exists(dir + "/launched") ? File.ReadAllText(dir + "/launched") : null;
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("HOME", home);
+				Directory.Delete(dir, true);
+			}
+		}
+
+		// Edit chosen on the entry in the entry menu: the user acts in the type's editor (T) and presses OK. The entry saved.
+		static Connection Edit<T>(Connection entry, Action<T> user) where T : BaseSettingsViewController
+		{
+			var source = ProgramServices.SelectNewSQLiteSource(entry);
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections().Single()) };
+			var alerts = Alerts(() => menu.MnuEditConnection.PerformAction(menu.MnuEditConnection), window =>
+			{
+				user(ProgramServices.Descendants(window.ContentView).Select(v => v.NextResponder).OfType<T>().First());
+				window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == UIResources.butOk).PerformClick(null);
+			});
+			Assert.Equal(new string[] { null }, alerts);
+			return DataSourceManager.DataSource.GetConnections().Single();
+		}
+
+		// A web entry whose VPN (opened before the page) is the OpenVPN add-on's.
+		static Connection WebEntryBehindVpn() => new Connection { ID = Guid.NewGuid(), Name = "intranet", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example/", VPN = { Enabled = true, Application = VPNApplication.OpenVPNConnect, ApplicationSubType = OpenVpnAddOn } };
+
+		// A VPN entry of the OpenVPN add-on: openvpn runs on the client configuration the add-on writes.
+		[Fact]
+		public void OpenVpnEntryRunsOpenvpnOnItsConfigurationFile()
+		{
+			string launched = null;
+			var alerts = Alerts(() => launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(new Connection { ID = Guid.NewGuid(), Name = "office", ConnectionType = ConnectionType.VPN, VPN = { Application = VPNApplication.OpenVPNConnect, ApplicationSubType = OpenVpnAddOn } }), "openvpn"));
+
+			Assert.Empty(alerts);
+			var args = launched.Split('\n');
+			Assert.Equal(new[] { "openvpn", "--config" }, args.Take(2));
+			Assert.Equal("client", File.ReadLines(args[2]).First());
+		}
+
+		// The VPN of the entry runs before its session opens.
+		[Fact]
+		public void EntryOpensItsVpnBeforeItsSession()
+		{
+			string page = null;
+			var vpn = OpenFromMenu.Launched(() => page = OpenFromMenu.Launched(() => OpenFromMenu.Open(WebEntryBehindVpn()), "xdg-open"), "openvpn");
+
+			Assert.StartsWith("openvpn\n--config\n", vpn);
+			Assert.Equal("xdg-open\nhttps://intranet.example/\n", page);
+		}
+
+		// openvpn is not installed: the user is told so, then asked whether to go on without the VPN; No leaves the
+		// page unopened, Yes opens it.
+		[Theory, InlineData(false), InlineData(true)]
+		public void EntryWhoseVpnFailsAsksWhetherToGoOn(bool yes)
+		{
+			string page = null;
+			var alerts = Alerts(() => page = OpenFromMenu.Launched(() => OpenFromMenu.Open(WebEntryBehindVpn()), "xdg-open"), yes);
+
+			Assert.Equal(new[] { "OpenVPN is not installed (openvpn was not found).", MsgResources.UnableToOpenCommunicationSessionContinue }, alerts);
+			Assert.Equal(yes ? "xdg-open\nhttps://intranet.example/\n" : null, page);
+		}
+
+		// The SonicWall VPN editor shows the entry's password in its password field and saves the server given.
+		[Fact]
+		public void SonicWallVpnEditorShowsThePasswordAndSavesTheServer()
+		{
+			string shown = null;
+			var saved = Edit<SonicWallVPNSettingsViewController>(new Connection { ID = Guid.NewGuid(), Name = "vpn01", ConnectionType = ConnectionType.VPN, VPN = { Application = VPNApplication.SonicWall, SonicPassword = "S0nic!" } },
+				editor =>
+				{
+					shown = ProgramServices.Descendants(editor.View).OfType<global::Client.Controls.RDMPasswordTextField>().First().StringValue;
+					editor.ConnectionModel.VPN.SonicServer = "sonic02.example";
+				});
+
+			Assert.Equal("S0nic! sonic02.example S0nic!", shown + " " + saved.VPN.SonicServer + " " + saved.VPN.SonicPassword);
+		}
+
+		// An entry of the SecureCRT add-on: SecureCRT gets the session, user and password the add-on's settings hold;
+		// where it is not installed, the user is told so.
+		[Fact]
+		public void SecureCrtAddOnEntryHandsItsSessionToSecureCrt()
+		{
+			var settings = new global::RemoteDesktopManager.AddOn.SecureCRTConfiguration { SessionName = "srv01", UserName = "admin", Password = "p w" };
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "crt", ConnectionType = ConnectionType.AddOn, ConnectionSubType = new Guid(global::RemoteDesktopManager.AddOn.SecureCRTAddOn.ADDON_ID).ToString() };
+			entry.AddOn.Properties = settings.ToXml();
+
+			Assert.Equal("-e\n--session-name\nsrv01\n--user\nadmin\n--pass\np w\n", Installed("SecureCRT", () => OpenFromMenu.Open(entry)));
+			Assert.Equal(new[] { string.Format(MsgResources.UnableToFindTheXApplicationMakeSureItSInstalled, "SecureCRT") }, Alerts(() => OpenFromMenu.Open(entry)));
+		}
+
+		// An entry of the file explorer add-on, opened embedded, opens in a tab: the explorer goes to the folder of the
+		// add-on's settings.
+		[Fact]
+		public void FileExplorerAddOnEntryShowsItsFolder()
+		{
+			var folder = Path.Combine(Path.GetTempPath(), "rdm-explorer-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "files", OpenEmbedded = true, ConnectionType = ConnectionType.AddOn, ConnectionSubType = new Guid(global::RemoteDesktopManager.AddOn.WindowsExplorerAddOn.ADDON_ID).ToString() };
+			entry.AddOn.Properties = new WindowsExplorerConfiguration { Folder = folder }.ToXml();
+
+			var alerts = Alerts(() => OpenFromMenu.Open(entry));
+
+			var explorer = Assert.IsType<EmbeddedFileExplorerViewController>(EmbeddedViewManager.GetEmbeddedView(entry));
+			Assert.Empty(alerts);
+			Assert.Equal(folder, explorer.ValueForKey(new Foundation.NSString("treePath")).ToString());
+			Directory.Delete(folder);
+		}
+
+		// An RDP entry opened embedded needs OS X Mountain Lion or later (the kernel's major version tells it; here it
+		// reads as older): the user is warned and no tab opens.
+		[Fact]
+		public void EmbeddedRdpEntryOnAnOlderSystemWarnsTheUser()
+		{
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "rdp01", OpenEmbedded = true, ConnectionType = ConnectionType.RDPConfigured, Host = "rdp01.example" };
+
+			Assert.Equal(new[] { MsgResources.MacOSXLionDoesntSupportEmbeddedRDPConnection }, Alerts(() => OpenFromMenu.Open(entry)));
+			Assert.Null(EmbeddedViewManager.GetEmbeddedView(entry));
+		}
+
+		// A Hyper-V entry opens a tab on its host and virtual machine.
+		[Fact]
+		public void HyperVEntryOpensATabOnItsMachine()
+		{
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "hv01", ConnectionType = ConnectionType.HyperV, HyperV = { Host = "hv01.example", MachineName = "vm02" } };
+
+			Assert.Empty(Alerts(() => OpenFromMenu.Open(entry)));
+			var tab = Assert.IsType<EmbeddedHyperVVirtualMachinesViewController>(EmbeddedViewManager.GetEmbeddedView(entry));
+			Assert.Equal("Host: hv01.example\nVirtual machine: vm02\n", ProgramServices.Descendants(tab.View).OfType<NSTextView>().Single().Value);
+		}
+
+		// A VMware dashboard entry without credentials asks for them in a login sheet, then opens its tab and loads the
+		// virtual machines from the server (no vSphere client here: the user is told they could not be loaded).
+		[Fact]
+		public void VmwareDashboardAsksForCredentialsThenLoadsTheMachines()
+		{
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "esx", ConnectionType = ConnectionType.VMWare, VMWare = { Server = "127.0.0.1" } };
+			var alerts = Alerts(() => OpenFromMenu.Open(entry), window =>
+			{
+				var login = ProgramServices.Descendants(window.ContentView).Select(v => v.NextResponder).OfType<LoginUsernamePasswordViewController>().First();
+				login.Username = "root";
+				login.Password = "vm!";
+				window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == UIResources.butOk).PerformClick(null);
+			}, count: 2);
+
+			Assert.IsType<EmbeddedVMwareConsoleViewController>(EmbeddedViewManager.GetEmbeddedView(entry));
+			Assert.Equal(new[] { null, MsgResources.CouldNotLoadVirtualMachines }, alerts);
+		}
+	}
+}
