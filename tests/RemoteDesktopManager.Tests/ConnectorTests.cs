@@ -17,23 +17,6 @@ namespace RemoteDesktopManager.Tests
 	// Entries of other connector families opened from the entry menu (OpenFromMenu).
 	public class ConnectorTests : ProgramStateTest
 	{
-		// Runs the program's main-thread queue here while `user` acts from another thread, as a user would.
-		static void RunAsUser(Action user)
-		{
-			ProgramServices.Register();
-			ExceptionDispatchInfo error = null;
-			var thread = new Thread(() =>
-			{
-				try { user(); }
-				catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
-				finally { MainThreadQueue.Stop(); }
-			});
-			MainThreadQueue.BeginInvoke(thread.Start);
-			MainThreadQueue.Run();
-			thread.Join();
-			error?.Throw();
-		}
-
 		static NSView Find(NSView view, Func<NSView, bool> match)
 		{
 			if (match(view))
@@ -46,7 +29,7 @@ namespace RemoteDesktopManager.Tests
 		[Fact]
 		public void TextDocumentEntryShowsItsTextInATab()
 		{
-			RunAsUser(() =>
+			ProgramServices.RunAsUser(() =>
 			{
 				const string text = "line one\nline two: ünïcode";
 				var entry = new Connection

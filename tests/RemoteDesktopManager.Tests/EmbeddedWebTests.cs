@@ -23,32 +23,21 @@ namespace RemoteDesktopManager.Tests
 		{
 			entry.ID = Guid.NewGuid();
 			entry.OpenEmbedded = true;
-			ProgramServices.Register();
-			ExceptionDispatchInfo error = null;
-			var thread = new Thread(() =>
+			ProgramServices.RunAsUser(() =>
 			{
-				try
+				BaseEmbeddedViewController controller = null;
+				AppKit.NSTabViewItem tab = null;
+				MainThreadQueue.Invoke(() =>
 				{
-					BaseEmbeddedViewController controller = null;
-					AppKit.NSTabViewItem tab = null;
-					MainThreadQueue.Invoke(() =>
-					{
-						OpenFromMenu.Open(entry);
-						controller = (BaseEmbeddedViewController)EmbeddedViewManager.GetEmbeddedView(entry);
-						tab = MainForm.Instance.TabView.Selected;
-					});
-					Assert.Equal(new object[] { entry.Name, controller.View }, new object[] { tab.Label, tab.View });
-					check(controller);
-					MainThreadQueue.Invoke(() => EmbeddedViewManager.Close(controller.EmbeddedContainer));
-					Assert.DoesNotContain(tab, MainForm.Instance.TabView.Items);
-				}
-				catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
-				finally { MainThreadQueue.Stop(); }
+					OpenFromMenu.Open(entry);
+					controller = (BaseEmbeddedViewController)EmbeddedViewManager.GetEmbeddedView(entry);
+					tab = MainForm.Instance.TabView.Selected;
+				});
+				Assert.Equal(new object[] { entry.Name, controller.View }, new object[] { tab.Label, tab.View });
+				check(controller);
+				MainThreadQueue.Invoke(() => EmbeddedViewManager.Close(controller.EmbeddedContainer));
+				Assert.DoesNotContain(tab, MainForm.Instance.TabView.Items);
 			});
-			MainThreadQueue.BeginInvoke(thread.Start);
-			MainThreadQueue.Run();
-			thread.Join();
-			error?.Throw();
 		}
 
 		// The HTML the web view of the view loaded last, once it has one (30 s at most).

@@ -56,7 +56,7 @@ namespace RemoteDesktopManager.Tests
 			NSApplication.ModalShown += resume;
 			try
 			{
-				SftpTests.RunAsUser(() =>
+				ProgramServices.RunAsUser(() =>
 				{
 					var entry = new Connection { ID = Guid.NewGuid(), Name = "scp01", ConnectionType = ConnectionType.SCP };
 					entry.Scp.Host = Setting("HOST", "127.0.0.1");
@@ -90,7 +90,7 @@ namespace RemoteDesktopManager.Tests
 			NSApplication.ModalShown += resume;
 			try
 			{
-				SftpTests.RunAsUser(() =>
+				ProgramServices.RunAsUser(() =>
 				{
 					var entry = new Connection { ID = Guid.NewGuid(), Name = "tunnel01", ConnectionType = ConnectionType.SSHTunnel };
 					entry.Terminal.Host = Setting("HOST", "127.0.0.1");
@@ -124,7 +124,7 @@ namespace RemoteDesktopManager.Tests
 			{
 				try
 				{
-					SftpTests.RunAsUser(() =>
+					ProgramServices.RunAsUser(() =>
 					{
 						var entry = new Connection { ID = Guid.NewGuid(), Name = "tftp01", ConnectionType = ConnectionType.TFTP };
 						entry.Ftp.Host = "127.0.0.1";

@@ -29,7 +29,7 @@ namespace RemoteDesktopManager.Tests
 			Directory.CreateDirectory(local);
 			try
 			{
-				SftpTests.RunAsUser(() =>
+				ProgramServices.RunAsUser(() =>
 				{
 					var entry = new Connection { ID = Guid.NewGuid(), Name = "ftp01", ConnectionType = ConnectionType.FTPNative };
 					entry.Ftp.Host = "127.0.0.1";

@@ -49,7 +49,7 @@ namespace RemoteDesktopManager.Tests
 			NSApplication.ModalShown += resume;
 			try
 			{
-				SftpTests.RunAsUser(() =>
+				ProgramServices.RunAsUser(() =>
 				{
 					var entry = new Connection { ID = Guid.NewGuid(), Name = "forward01", ConnectionType = ConnectionType.SSHPortForward };
 					entry.Terminal.Host = Setting("HOST", "127.0.0.1");

@@ -7,6 +7,7 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Managers;
+using Foundation;
 using Xunit;
 
 namespace RemoteDesktopManager.Tests
@@ -23,6 +24,23 @@ namespace RemoteDesktopManager.Tests
 		internal static void Register(global::RemoteDesktopManager.Client client)
 		{
 			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(client, null);
+		}
+
+		// Runs the program's main-thread queue here while `user` acts from another thread, as a user would.
+		internal static void RunAsUser(Action user)
+		{
+			Register();
+			System.Runtime.ExceptionServices.ExceptionDispatchInfo error = null;
+			var thread = new System.Threading.Thread(() =>
+			{
+				try { user(); }
+				catch (Exception e) { error = System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e); }
+				finally { MainThreadQueue.Stop(); }
+			});
+			MainThreadQueue.BeginInvoke(thread.Start);
+			MainThreadQueue.Run();
+			thread.Join();
+			error?.Throw();
 		}
 
 		// The views inside a view, at every depth (where a test finds the controls and controllers of a dialog shown).

@@ -19,22 +19,6 @@ namespace RemoteDesktopManager.Tests
 	{
 		static string Setting(string name, string value) => Environment.GetEnvironmentVariable("RDM_TEST_SSH_" + name) ?? value;
 
-		internal static void RunAsUser(Action user)
-		{
-			ProgramServices.Register();
-			ExceptionDispatchInfo error = null;
-			var thread = new Thread(() =>
-			{
-				try { user(); }
-				catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
-				finally { MainThreadQueue.Stop(); }
-			});
-			MainThreadQueue.BeginInvoke(thread.Start);
-			MainThreadQueue.Run();
-			thread.Join();
-			error?.Throw();
-		}
-
 		internal static bool WaitFor(Func<bool> condition)
 		{
 			for (var end = DateTime.UtcNow.AddSeconds(30); !condition(); Thread.Sleep(100))
@@ -63,7 +47,7 @@ namespace RemoteDesktopManager.Tests
 			NSApplication.ModalShown += resume;
 			try
 			{
-				RunAsUser(() =>
+				ProgramServices.RunAsUser(() =>
 				{
 					var entry = new Connection { ID = Guid.NewGuid(), Name = "sftp01", ConnectionType = ConnectionType.SFTP };
 					entry.Ftp.Host = Setting("HOST", "127.0.0.1");

@@ -32,23 +32,6 @@ namespace RemoteDesktopManager.Tests
 			},
 		};
 
-		// Runs the program's main-thread queue here while `user` acts from another thread, as a user would.
-		static void RunAsUser(Action user)
-		{
-			ProgramServices.Register();
-			ExceptionDispatchInfo error = null;
-			var thread = new Thread(() =>
-			{
-				try { user(); }
-				catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
-				finally { MainThreadQueue.Stop(); }
-			});
-			MainThreadQueue.BeginInvoke(thread.Start);
-			MainThreadQueue.Run();
-			thread.Join();
-			error?.Throw();
-		}
-
 		// Opens the entry (double-click: the embedded SSH terminal in a tab) and gives its terminal.
 		static IDaldevelTerminal Open(Connection entry, out EmbeddedConnectionResult result)
 		{
@@ -71,7 +54,7 @@ namespace RemoteDesktopManager.Tests
 		[Fact]
 		public void SshShellEntryShowsTheOutputOfACommand()
 		{
-			RunAsUser(() =>
+			ProgramServices.RunAsUser(() =>
 			{
 				var terminal = Open(Entry(Setting("PASSWORD", "rdm-Test-42")), out var result);
 				Assert.True(WaitFor(() => terminal.IsConnected), terminal.TerminalControl.Text);
@@ -95,7 +78,7 @@ namespace RemoteDesktopManager.Tests
 			NSApplication.ModalShown += handler;
 			try
 			{
-				RunAsUser(() =>
+				ProgramServices.RunAsUser(() =>
 				{
 					var terminal = Open(Entry("not-the-password"), out _);
 					Assert.True(WaitFor(() => shown != null));

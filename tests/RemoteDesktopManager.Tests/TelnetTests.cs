@@ -42,34 +42,23 @@ namespace RemoteDesktopManager.Tests
 					Password = Setting("SSH_PASSWORD", "rdm-Test-42"),
 				},
 			};
-			ProgramServices.Register();
-			ExceptionDispatchInfo error = null;
-			var thread = new Thread(() =>
+			ProgramServices.RunAsUser(() =>
 			{
-				try
-				{
-					EmbeddedConnectionResult result = null;
-					MainThreadQueue.Invoke(() => result = (EmbeddedConnectionResult)ConnectionManager.OpenConnection(entry, new OpenConnectionParameter(OpenConnectionMode.Embedded)));
-					var terminal = ((IDaldevelTerminalViewController)EmbeddedViewManager.GetEmbeddedView(result)).Terminal;
-					Assert.True(WaitFor(() => terminal.IsConnected), terminal.TerminalControl.Text);
-					// After the automatic login, the shell's prompt.
-					Assert.True(WaitFor(() => terminal.TerminalControl.Text.TrimEnd().EndsWith("$")), terminal.TerminalControl.Text);
+				EmbeddedConnectionResult result = null;
+				MainThreadQueue.Invoke(() => result = (EmbeddedConnectionResult)ConnectionManager.OpenConnection(entry, new OpenConnectionParameter(OpenConnectionMode.Embedded)));
+				var terminal = ((IDaldevelTerminalViewController)EmbeddedViewManager.GetEmbeddedView(result)).Terminal;
+				Assert.True(WaitFor(() => terminal.IsConnected), terminal.TerminalControl.Text);
+				// After the automatic login, the shell's prompt.
+				Assert.True(WaitFor(() => terminal.TerminalControl.Text.TrimEnd().EndsWith("$")), terminal.TerminalControl.Text);
 
-					terminal.TerminalControl.SendText("echo rdm-$((6*7))\r");
-					Assert.True(WaitFor(() => terminal.TerminalControl.Text.Contains("rdm-42")), terminal.TerminalControl.Text);
+				terminal.TerminalControl.SendText("echo rdm-$((6*7))\r");
+				Assert.True(WaitFor(() => terminal.TerminalControl.Text.Contains("rdm-42")), terminal.TerminalControl.Text);
 
-					var disconnected = new ManualResetEventSlim();
-					((BaseTerminal)terminal).Disconnected += (sender, e) => disconnected.Set();
-					MainThreadQueue.Invoke(() => EmbeddedViewManager.Close(result.EmbeddedContainer));
-					Assert.True(disconnected.Wait(TimeSpan.FromSeconds(30)));
-				}
-				catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
-				finally { MainThreadQueue.Stop(); }
+				var disconnected = new ManualResetEventSlim();
+				((BaseTerminal)terminal).Disconnected += (sender, e) => disconnected.Set();
+				MainThreadQueue.Invoke(() => EmbeddedViewManager.Close(result.EmbeddedContainer));
+				Assert.True(disconnected.Wait(TimeSpan.FromSeconds(30)));
 			});
-			MainThreadQueue.BeginInvoke(thread.Start);
-			MainThreadQueue.Run();
-			thread.Join();
-			error?.Throw();
 		}
 	}
 }
