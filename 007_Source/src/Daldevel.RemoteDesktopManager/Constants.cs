@@ -6,8 +6,8 @@ namespace Daldevel.RemoteDesktopManager
 		public const string AboutKey = "About";
 		public const string AdminMenuNameKey = "mnuAdmin";
 		public const string AllConnectionKey = "AllConnection";
-		public const string AlternateEditable = "alternateEditable";
-		public const string AlternateText = "alternateText";
+		public const string AlternateEditable = "isEditable";
+		public const string AlternateText = "ConnectionModel.DataEntry.CreditCardNumber";
 		public const string ApplicationDiagnosticKey = "ApplicationDiagnostic";
 		public const string AuthAnvilPasswordServerAccountKey = "AuthAnvilPasswordServerAccount";
 		public const string ChangeCurrentPasswordKey = "ChangeCurrentPassword";
@@ -40,7 +40,7 @@ namespace Daldevel.RemoteDesktopManager
 		public const string DefaultSessionTypeTemplatesKey = "DefaultSessionTypeTemplates";
 		public const string DefaultSettingsKey = "DefaultSettings";
 		public const string DescriptionColumn = "Description";
-		public const string Editable = "editable";
+		public const string Editable = "value";
 		public const string EmailSupportKey = "EmailSupport";
 		public const string Enabled = "enabled";
 		public const string ExitKey = "Exit";
@@ -135,7 +135,7 @@ namespace Daldevel.RemoteDesktopManager
 		public const string UserName = "UserName";
 		public const string UsersKey = "Users";
 		public const string VPNAutocloseConfirmationView = "VPNAutocloseConfirmationViewController";
-		public const string Value = "value";
+		public const string Value = "showOptionButton";
 		public const string ViewAdvancedSearchKey = "ViewAdvancedSearch";
 		public const string ViewConnectionLogGlobalKey = "ViewConnectionLogGlobal";
 		public const string ViewConnectionLogLocalKey = "ViewConnectionLogLocal";

@@ -53,6 +53,7 @@ namespace Daldevel.RemoteDesktopManager
 
             this.SubSettingsViewController = new ProxyTunnelConnectionSettingsViewController(new ProxyTunnelConnectionTypeDescriptor());
             this.SubSettingsViewController.IsVpn = true;
+            this.SubSettingsViewController.Bind(new NSString("model"), this, "model", ObjectHelper.NSDictionaryEmpty);
             this.SubSettingsViewController.Bind(new NSString("vpnEnabled"), this, "vpnEnabled", ObjectHelper.NSDictionaryEmpty);
             this.SubSettingsViewController.Bind(new NSString("Title"), this, "Title", ObjectHelper.NSDictionaryEmpty);
             this.SubSettingsViewController.View.Frame = new CGRect(0, 0, this.tvVPN.Items[0].View.Frame.Width, this.tvVPN.Items[0].View.Frame.Height);

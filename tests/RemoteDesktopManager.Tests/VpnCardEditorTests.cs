@@ -1,0 +1,79 @@
+using System;
+using System.Linq;
+using AppKit;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
+using Xunit;
+using static RemoteDesktopManager.Tests.ProgramServices;
+
+namespace RemoteDesktopManager.Tests
+{
+	// Edit chosen on the entry menu of a proxy tunnel VPN entry and of a credit card: the values typed in the type's
+	// editor are saved.
+	public class VpnCardEditorTests : ProgramStateTest
+	{
+		// Edit on the entry (saved in a new selected SQLite source): the user acts in the editor of the type (T) and
+		// presses OK. The entry saved.
+		static Connection Edit<T>(Connection entry, Action<T> user) where T : BaseSettingsViewController
+		{
+			entry.ID = Guid.NewGuid();
+			entry.Name = "entry01";
+			SelectNewSQLiteSource(entry);
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections().Single()) };
+			var shown = 0;
+			EventHandler<ModalEventArgs> handler = (sender, e) =>
+			{
+				Assert.Null(e.Alert?.MessageText);
+				user(Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<T>().First());
+				shown++;
+				e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == UIResources.butOk).PerformClick(null);
+			};
+			NSApplication.ModalShown += handler;
+			try
+			{
+				menu.MnuEditConnection.PerformAction(menu.MnuEditConnection);
+			}
+			finally
+			{
+				NSApplication.ModalShown -= handler;
+			}
+			Assert.Equal(1, shown);
+			return DataSourceManager.DataSource.GetConnections().Single();
+		}
+
+		// A part the editor holds: a control of its nib (an outlet) or a page.
+		static TPart Part<TPart>(object editor, string name)
+		{
+			const System.Reflection.BindingFlags own = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+			return (TPart)(editor.GetType().GetProperty(name, own)?.GetValue(editor) ?? editor.GetType().GetField(name, own).GetValue(editor));
+		}
+
+		// The VPN editor's tunnel page edits the entry: the remote port typed there is saved with the tunnel.
+		[Fact]
+		public void ProxyTunnelVpnEditorSavesTheTypedPort()
+		{
+			var saved = Edit<ProxyTunnelVPNSettingsViewController>(new Connection { ConnectionType = ConnectionType.VPN, VPN = { Application = VPNApplication.ProxyTunnel }, ProxyTunnel = { ProxyHost = "proxy01.example", LocalHost = "127.0.0.1", LocalPort = 13389, Host = "rdp01.example" } },
+				editor => Part<global::Client.Controls.PortSelectorView>(Part<ProxyTunnelConnectionSettingsViewController>(editor, "SubSettingsViewController"), "psRemotePort").Value = 3390);
+
+			Assert.Equal("rdp01.example:3390", saved.ProxyTunnel.Host + ":" + saved.ProxyTunnel.Port);
+		}
+
+		// The card number and expiration month typed in their fields are saved; the year not typed is kept.
+		[Fact]
+		public void CreditCardEditorSavesTheTypedNumber()
+		{
+			var card = new Connection { ConnectionType = ConnectionType.DataEntry, DataEntry = { CreditCardOwner = "Ada Byron", CreditCardExpirationYear = "2030" } };
+			card.DataEntry.ConnectionTypes.Add(new DataEntryConnectionTypeInfo { DataEntryConnectionType = DataEntryConnectionType.CreditCard });
+
+			var saved = Edit<CreditCardDataEntrySettingsViewController>(card, editor =>
+			{
+				Part<global::Client.Controls.RDMPasswordView>(editor, "pvCardNumber").TextField.StringValue = "4111111111111111";
+				Part<global::Client.Controls.RDMPasswordView>(editor, "pvExpirationMonth").TextField.StringValue = "07";
+			});
+
+			Assert.Equal("Ada Byron 4111111111111111 07/2030", saved.DataEntry.CreditCardOwner + " " + saved.DataEntry.CreditCardNumber + " " + saved.DataEntry.CreditCardExpirationMonth + "/" + saved.DataEntry.CreditCardExpirationYear);
+		}
+	}
+}
