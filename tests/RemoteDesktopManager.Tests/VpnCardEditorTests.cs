@@ -60,7 +60,8 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("rdp01.example:3390", saved.ProxyTunnel.Host + ":" + saved.ProxyTunnel.Port);
 		}
 
-		// The card number and expiration month typed in their fields are saved; the year not typed is kept.
+		// The card number, expiration month, verified-by and secure code typed in their fields are saved; the year not
+		// typed is kept.
 		[Fact]
 		public void CreditCardEditorSavesTheTypedNumber()
 		{
@@ -69,11 +70,12 @@ namespace RemoteDesktopManager.Tests
 
 			var saved = Edit<CreditCardDataEntrySettingsViewController>(card, editor =>
 			{
-				Part<global::Client.Controls.RDMPasswordView>(editor, "pvCardNumber").TextField.StringValue = "4111111111111111";
-				Part<global::Client.Controls.RDMPasswordView>(editor, "pvExpirationMonth").TextField.StringValue = "07";
+				foreach (var (field, text) in new[] { ("pvCardNumber", "4111111111111111"), ("pvExpirationMonth", "07"), ("pvVerifiedBy", "Visa"), ("pvSecureCode", "SC7") })
+					Part<global::Client.Controls.RDMPasswordView>(editor, field).TextField.StringValue = text;
 			});
 
-			Assert.Equal("Ada Byron 4111111111111111 07/2030", saved.DataEntry.CreditCardOwner + " " + saved.DataEntry.CreditCardNumber + " " + saved.DataEntry.CreditCardExpirationMonth + "/" + saved.DataEntry.CreditCardExpirationYear);
+			var data = saved.DataEntry;
+			Assert.Equal("Ada Byron 4111111111111111 07/2030 Visa SC7", $"{data.CreditCardOwner} {data.CreditCardNumber} {data.CreditCardExpirationMonth}/{data.CreditCardExpirationYear} {data.CreditCardVerifiedBy} {data.CreditCardSecureCode}");
 		}
 	}
 }

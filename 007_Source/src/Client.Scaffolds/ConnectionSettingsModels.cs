@@ -682,6 +682,14 @@ namespace Client.Scaffolds
 			set { this.Change("CreditCardPin", () => this.DataEntryConnection.CreditCardPin = value); }
 		}
 
+		[Export("CreditCardSecureCode")]
+		[Export("creditCardSecureCode")]
+		public string CreditCardSecureCode
+		{
+			get { return this.DataEntryConnection.CreditCardSecureCode; }
+			set { this.Change("CreditCardSecureCode", () => this.DataEntryConnection.CreditCardSecureCode = value); }
+		}
+
 		[Export("CreditCardSecurity")]
 		[Export("creditCardSecurity")]
 		public string CreditCardSecurity
@@ -696,6 +704,14 @@ namespace Client.Scaffolds
 		{
 			get { return this.DataEntryConnection.CreditCardType; }
 			set { this.Change("CreditCardType", () => this.DataEntryConnection.CreditCardType = value); }
+		}
+
+		[Export("CreditCardVerifiedBy")]
+		[Export("creditCardVerifiedBy")]
+		public string CreditCardVerifiedBy
+		{
+			get { return this.DataEntryConnection.CreditCardVerifiedBy; }
+			set { this.Change("CreditCardVerifiedBy", () => this.DataEntryConnection.CreditCardVerifiedBy = value); }
 		}
 
 		public DataEntryConnection DataEntryConnection
