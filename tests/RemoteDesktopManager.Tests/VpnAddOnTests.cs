@@ -91,17 +91,19 @@ namespace RemoteDesktopManager.Tests
 		// A web entry whose VPN (opened before the page) is the OpenVPN add-on's.
 		static Connection WebEntryBehindVpn() => new Connection { ID = Guid.NewGuid(), Name = "intranet", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example/", VPN = { Enabled = true, Application = VPNApplication.OpenVPNConnect, ApplicationSubType = OpenVpnAddOn } };
 
-		// A VPN entry of the OpenVPN add-on: openvpn runs on the client configuration the add-on writes.
+		// A VPN entry of the OpenVPN add-on: openvpn runs on the client configuration the add-on writes from the
+		// add-on's settings the entry holds.
 		[Fact]
 		public void OpenVpnEntryRunsOpenvpnOnItsConfigurationFile()
 		{
+			var settings = new global::RemoteDesktopManager.AddOn.OpenVPNConfiguration { HostConfigurations = { new global::RemoteDesktopManager.AddOn.OpenVPNConnection("vpn01.example", 1194) } };
 			string launched = null;
-			var alerts = Alerts(() => launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(new Connection { ID = Guid.NewGuid(), Name = "office", ConnectionType = ConnectionType.VPN, VPN = { Application = VPNApplication.OpenVPNConnect, ApplicationSubType = OpenVpnAddOn } }), "openvpn"));
+			var alerts = Alerts(() => launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(new Connection { ID = Guid.NewGuid(), Name = "office", ConnectionType = ConnectionType.VPN, VPN = { Application = VPNApplication.OpenVPNConnect, ApplicationSubType = OpenVpnAddOn, AddOnProperties = settings.ToXml() } }), "openvpn"));
 
 			Assert.Empty(alerts);
 			var args = launched.Split('\n');
 			Assert.Equal(new[] { "openvpn", "--config" }, args.Take(2));
-			Assert.Equal("client", File.ReadLines(args[2]).First());
+			Assert.Equal(new[] { "client", "remote vpn01.example 1194" }, File.ReadLines(args[2]).Take(2));
 		}
 
 		// The VPN of the entry runs before its session opens.
@@ -113,6 +115,42 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.StartsWith("openvpn\n--config\n", vpn);
 			Assert.Equal("xdg-open\nhttps://intranet.example/\n", page);
+		}
+
+		// A command line entry with a VPN is opened, then closed with Close in the entry menu: its session ends, and its
+		// VPN (openvpn) with it unless the VPN is to stay open.
+		[Theory, InlineData(VPNCloseMode.Default), InlineData(VPNCloseMode.AtClose)]
+		public void VpnClosesWithTheSessionOfItsEntry(VPNCloseMode mode)
+		{
+			var dir = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			foreach (var program in new[] { "openvpn", "osascript" }) // both keep running
+			{
+				File.WriteAllText(Path.Combine(dir, program), "#!/bin/sh\nexec sleep 30\n");
+				System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(dir, program)).WaitForExit();
+			}
+			var path = Environment.GetEnvironmentVariable("PATH");
+			Environment.SetEnvironmentVariable("PATH", dir + Path.PathSeparator + path);
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "backup", ConnectionType = ConnectionType.CommandLine, CommandLine = "/usr/bin/rsync -a /home /backup", VPN = { Enabled = true, CloseMode = mode, Application = VPNApplication.OpenVPNConnect, ApplicationSubType = OpenVpnAddOn } };
+			try
+			{
+				OpenFromMenu.Open(entry);
+				Assert.True(OpenedConnectionManager.IsOpened(entry) && VPNManager.IsOpened(entry));
+
+				var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(entry) };
+				menu.MnuClose.PerformAction(menu.MnuClose);
+				for (var i = 0; i < 30 && VPNManager.IsOpened(entry); i++)
+					System.Threading.Thread.Sleep(100);
+
+				Assert.False(OpenedConnectionManager.IsOpened(entry));
+				Assert.Equal(mode == VPNCloseMode.AtClose, VPNManager.IsOpened(entry));
+			}
+			finally
+			{
+				VPNManager.CloseVPN(entry);
+				Environment.SetEnvironmentVariable("PATH", path);
+				Directory.Delete(dir, true);
+			}
 		}
 
 		// openvpn is not installed: the user is told so, then asked whether to go on without the VPN; No leaves the

@@ -1559,6 +1559,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 	[Serializable]
 	public partial class VPNConnection
 	{
+		/// <summary>The settings of the VPN add-on the entry names (ApplicationSubType), as the add-on writes them.</summary>
+		public string AddOnProperties { get; set; } = string.Empty;
+
 		public VPNApplication Application { get; set; }
 
 		public string ApplicationSubType { get; set; } = string.Empty;

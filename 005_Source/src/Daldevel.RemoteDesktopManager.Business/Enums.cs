@@ -1152,6 +1152,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 	public enum VPNCloseMode
 	{
+		/// <summary>The VPN closes with the session it was opened for.</summary>
+		Default,
+		/// <summary>The VPN stays open when its session closes.</summary>
 		AtClose,
 	}
 

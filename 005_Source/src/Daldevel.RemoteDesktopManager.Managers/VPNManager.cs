@@ -109,7 +109,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			try
 			{
-				var openResult = addOn.Open(SettingsCopy.ToXml(connection.VPN));
+				var openResult = addOn.Open(connection.VPN.AddOnProperties);
 
 				if (openResult != null)
 				{
@@ -143,7 +143,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			if (Guid.TryParse(connection.VPN.ApplicationSubType, out addOnID) && addOns.TryGetValue(addOnID, out addOn))
 			{
-				addOn.Close(result.VPNName, SettingsCopy.ToXml(connection.VPN));
+				addOn.Close(result.VPNName, connection.VPN.AddOnProperties);
 			}
 
 			opened.Remove(connection.ID);
