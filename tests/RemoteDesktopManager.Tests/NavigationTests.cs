@@ -11,7 +11,8 @@ using Res = Daldevel.RemoteDesktopManager.Properties.UIResources;
 
 namespace RemoteDesktopManager.Tests
 {
-	// The main window's navigation outline shows the data source's entries as the entry menu changes them.
+	// The main window's navigation outline shows the data source's entries as the entry menu changes them; the menus act
+	// on the row the user selects.
 	public class NavigationTests : ProgramStateTest
 	{
 		static NSOutlineView Outline => Descendants(App.FrmMain.Navigation.View).OfType<NSOutlineView>().Single();
@@ -21,9 +22,11 @@ namespace RemoteDesktopManager.Tests
 			.Select(i => ((Outline.ItemAtRow(i) as NSTreeNode)?.RepresentedObject as ITagNode)?.Tag)
 			.Select(t => t is Connection c ? c.Name : "[" + t + "]").ToArray();
 
-		// The user chooses the item of the navigation's entry menu; he answers Yes to an alert, adds an RDP entry named
-		// web02 in the dialogs of Add entry.
-		static void Choose(Func<SessionMenuManager, ToolStripMenuItem> item)
+		static SessionMenuManager EntryMenu => new SessionMenuManager(SessionMenuMode.Drawers) { Source = App.FrmMain.Navigation };
+
+		// The user chooses the menu item; he answers Yes to an alert, adds an RDP entry named web02 in the dialogs of Add
+		// entry, names the entry web02 in its editor.
+		static void Choose(ToolStripMenuItem item)
 		{
 			EventHandler<ModalEventArgs> user = (sender, e) =>
 			{
@@ -44,7 +47,7 @@ namespace RemoteDesktopManager.Tests
 			NSApplication.ModalShown += user;
 			try
 			{
-				item(new SessionMenuManager(SessionMenuMode.Drawers) { Source = App.FrmMain.Navigation }).PerformAction(null);
+				item.PerformAction(null);
 			}
 			finally
 			{
@@ -60,12 +63,25 @@ namespace RemoteDesktopManager.Tests
 			App.RefreshView(); // as the data source's load ends
 			Assert.Equal(new[] { "[]", "web01" }, Rows());
 
-			Choose(m => m.MnuAddEntry);
+			Choose(EntryMenu.MnuAddEntry);
 			Assert.Equal(new[] { "[]", "web01", "web02" }, Rows());
 
 			Outline.ClickedRow = Array.IndexOf(Rows(), "web01"); // the user right-clicks web01
-			Choose(m => m.MnuDeleteConnection);
+			Choose(EntryMenu.MnuDeleteConnection);
 			Assert.Equal(new[] { "[]", "web02" }, Rows());
+		}
+
+		[Fact]
+		public void TheEntryMenuEditsTheEntryOfTheRowTheUserSelects()
+		{
+			SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "db01", ConnectionType = ConnectionType.RDPConfigured },
+				new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured });
+			App.Initialize();
+			App.RefreshView();
+
+			Outline.SelectRow(Array.IndexOf(Rows(), "web01"), false); // the user clicks web01
+			Choose(EntryMenu.MnuEditConnection);
+			Assert.Equal(new[] { "[]", "db01", "web02" }, Rows());
 		}
 	}
 }

@@ -441,6 +441,12 @@ namespace AppKit
 
 		public virtual NSIndexPath [] SelectionIndexPaths => selection.ToArray ();
 
+		[Export ("selectionIndexPaths")]
+		NSArray SelectionIndexPathsArray {
+			get => NSArray.FromNSObjects (SelectionIndexPaths);
+			set => SetSelectionIndexPaths (value?.ToArray ().OfType<NSIndexPath> ().ToArray ());
+		}
+
 		public virtual bool SetSelectionIndexPath (NSIndexPath indexPath) => SetSelectionIndexPaths (indexPath != null ? new [] { indexPath } : new NSIndexPath [0]);
 
 		public virtual bool SetSelectionIndexPaths (NSIndexPath [] indexPaths)

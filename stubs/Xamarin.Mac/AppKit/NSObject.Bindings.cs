@@ -97,7 +97,7 @@ namespace AppKit
 				TransformerName = options? [TransformerNameOption]?.ToString (),
 			};
 			b.Accessor = AccessorFor (target, std ?? name);
-			b.TwoWay = std != null && twoWay.Contains (std);
+			b.TwoWay = std != null && twoWay.Contains (std) || name == "selectionIndexPaths";
 			if (b.Transformer == null && b.TransformerName != null)
 				b.Transformer = NSValueTransformer.GetValueTransformer (b.TransformerName);
 

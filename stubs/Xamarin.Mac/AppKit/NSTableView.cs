@@ -246,6 +246,17 @@ namespace AppKit
 			NotifySelectionChanged ();
 		}
 
+		// The selection a binding sets (not the user's): the delegate is not asked.
+		internal void SetSelected (IEnumerable<nuint> rows)
+		{
+			var set = new SortedSet<nuint> (rows, NSIndexSet.Order);
+			if (set.SetEquals (selected))
+				return;
+			selected.Clear ();
+			selected.UnionWith (set);
+			NotifySelectionChanged ();
+		}
+
 		public virtual void SelectRows (NSIndexSet indexes, bool byExtendingSelection)
 		{
 			if (!byExtendingSelection)
@@ -434,6 +445,8 @@ namespace AppKit
 			var n = NSNotification.FromName ("NSOutlineViewSelectionDidChangeNotification", this);
 			Delegate?.SelectionDidChange (n);
 			base.NotifySelectionChanged ();
+			WillChangeValue ("selectionIndexPaths");
+			DidChangeValue ("selectionIndexPaths");
 		}
 
 		public virtual NSObject ItemAtRow (nint row) => row >= 0 && row < RowCount ? visible [(int) row] : null;
