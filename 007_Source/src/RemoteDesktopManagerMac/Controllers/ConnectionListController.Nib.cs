@@ -21,6 +21,8 @@ namespace Daldevel.RemoteDesktopManager
 
 			tcItems.ChildrenKeyPath = "children";
 			tcItems.LeafKeyPath = "isLeaf";
+			// No selection of its own: avoiding an empty one, it would select its first node (a folder, which the outline's
+			// delegate never lets the user select and whose row is no entry: the selected entries would hold a null).
 			tcItems.AvoidsEmptySelection = false;
 			ovItems.Bind("content", tcItems, "arrangedObjects", ObjectHelper.NSDictionaryEmpty);
 			ovItems.Bind("selectionIndexPaths", tcItems, "selectionIndexPaths", ObjectHelper.NSDictionaryEmpty);
