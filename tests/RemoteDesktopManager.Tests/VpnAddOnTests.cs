@@ -117,40 +117,94 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("xdg-open\nhttps://intranet.example/\n", page);
 		}
 
+		// A command line entry whose VPN is the OpenVPN add-on's (the VPN settings given: entries with the same share one VPN).
+		static Connection CommandLineEntryBehindVpn(VPNCloseMode mode, string settings = "") => new Connection { ID = Guid.NewGuid(), Name = "backup", ConnectionType = ConnectionType.CommandLine, CommandLine = "/usr/bin/rsync -a /home /backup", VPN = { Enabled = true, CloseMode = mode, Application = VPNApplication.OpenVPNConnect, ApplicationSubType = OpenVpnAddOn, AddOnProperties = settings } };
+
+		// The action runs with openvpn (each run adds a line to the file "vpn" of the folder handed to the action) and
+		// osascript (the command line entries' sessions) on PATH; both keep running, osascript until the file "end" is made.
+		static void WithPrograms(Action<string> action)
+		{
+			var dir = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			File.WriteAllText(Path.Combine(dir, "openvpn"), "#!/bin/sh\necho >> \"" + dir + "/vpn\"\nexec sleep 30\n");
+			File.WriteAllText(Path.Combine(dir, "osascript"), "#!/bin/sh\nfor i in $(seq 300); do [ -e \"" + dir + "/end\" ] && exit; sleep 0.1; done\n");
+			System.Diagnostics.Process.Start("chmod", "+x " + dir + "/openvpn " + dir + "/osascript").WaitForExit();
+			var path = Environment.GetEnvironmentVariable("PATH");
+			Environment.SetEnvironmentVariable("PATH", dir + Path.PathSeparator + path);
+			try
+			{
+				action(dir);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("PATH", path);
+				Directory.Delete(dir, true);
+			}
+		}
+
+		// Close chosen in the entry menu on the entry; waits 3 s at most for the VPN of the entry to close.
+		static void CloseFromMenu(Connection entry, Connection vpnOf)
+		{
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(entry) };
+			menu.MnuClose.PerformAction(menu.MnuClose);
+			for (var i = 0; i < 30 && VPNManager.IsOpened(vpnOf); i++)
+				System.Threading.Thread.Sleep(100);
+		}
+
 		// A command line entry with a VPN is opened, then closed with Close in the entry menu: its session ends, and its
 		// VPN (openvpn) with it unless the VPN is to stay open.
 		[Theory, InlineData(VPNCloseMode.Default), InlineData(VPNCloseMode.AtClose)]
 		public void VpnClosesWithTheSessionOfItsEntry(VPNCloseMode mode)
 		{
-			var dir = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			foreach (var program in new[] { "openvpn", "osascript" }) // both keep running
+			var entry = CommandLineEntryBehindVpn(mode);
+			WithPrograms(dir =>
 			{
-				File.WriteAllText(Path.Combine(dir, program), "#!/bin/sh\nexec sleep 30\n");
-				System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(dir, program)).WaitForExit();
-			}
-			var path = Environment.GetEnvironmentVariable("PATH");
-			Environment.SetEnvironmentVariable("PATH", dir + Path.PathSeparator + path);
-			var entry = new Connection { ID = Guid.NewGuid(), Name = "backup", ConnectionType = ConnectionType.CommandLine, CommandLine = "/usr/bin/rsync -a /home /backup", VPN = { Enabled = true, CloseMode = mode, Application = VPNApplication.OpenVPNConnect, ApplicationSubType = OpenVpnAddOn } };
-			try
-			{
-				OpenFromMenu.Open(entry);
-				Assert.True(OpenedConnectionManager.IsOpened(entry) && VPNManager.IsOpened(entry));
+				try
+				{
+					OpenFromMenu.Open(entry);
+					Assert.True(OpenedConnectionManager.IsOpened(entry) && VPNManager.IsOpened(entry));
 
-				var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(entry) };
-				menu.MnuClose.PerformAction(menu.MnuClose);
-				for (var i = 0; i < 30 && VPNManager.IsOpened(entry); i++)
-					System.Threading.Thread.Sleep(100);
+					CloseFromMenu(entry, entry);
 
-				Assert.False(OpenedConnectionManager.IsOpened(entry));
-				Assert.Equal(mode == VPNCloseMode.AtClose, VPNManager.IsOpened(entry));
-			}
-			finally
+					Assert.False(OpenedConnectionManager.IsOpened(entry));
+					Assert.Equal(mode == VPNCloseMode.AtClose, VPNManager.IsOpened(entry));
+				}
+				finally
+				{
+					VPNManager.CloseVPN(entry, true);
+				}
+			});
+		}
+
+		// Two entries with the same VPN share one openvpn: closing the session of one from the entry menu keeps the VPN for
+		// the other; when the other's program ends on its own, the VPN closes with it.
+		[Fact]
+		public void SharedVpnClosesWithTheLastSessionThatNeedsIt()
+		{
+			var settings = new global::RemoteDesktopManager.AddOn.OpenVPNConfiguration { Name = "vpn" + Guid.NewGuid().ToString("N") }.ToXml();
+			var first = CommandLineEntryBehindVpn(VPNCloseMode.Default, settings);
+			var second = CommandLineEntryBehindVpn(VPNCloseMode.Default, settings);
+			WithPrograms(dir =>
 			{
-				VPNManager.CloseVPN(entry);
-				Environment.SetEnvironmentVariable("PATH", path);
-				Directory.Delete(dir, true);
-			}
+				try
+				{
+					OpenFromMenu.Open(first);
+					OpenFromMenu.Open(second);
+					CloseFromMenu(first, second);
+					Assert.True(OpenedConnectionManager.IsOpened(second) && VPNManager.IsOpened(second));
+
+					File.WriteAllText(Path.Combine(dir, "end"), "");
+					for (var i = 0; i < 50 && VPNManager.IsOpened(second); i++)
+						System.Threading.Thread.Sleep(100);
+
+					Assert.False(VPNManager.IsOpened(second));
+					Assert.Single(File.ReadAllLines(Path.Combine(dir, "vpn")));
+				}
+				finally
+				{
+					VPNManager.CloseVPN(first, true);
+				}
+			});
 		}
 
 		// openvpn is not installed: the user is told so, then asked whether to go on without the VPN; No leaves the

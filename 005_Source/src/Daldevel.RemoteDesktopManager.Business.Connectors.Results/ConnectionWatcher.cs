@@ -1,6 +1,7 @@
 // Follows one opened session: its connection result, the VPN opened for it, and whether it is still running.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Business.Connectors.Results
 {
@@ -64,8 +65,15 @@ namespace Daldevel.RemoteDesktopManager.Business.Connectors.Results
 		{
 			ClosedByUser = true;
 			Kill(ConnectionResult.Process);
-			if (VpnResult != null)
-				Kill(VpnResult.Process);
+			CloseVPN();
+		}
+
+		// The session ended: the VPN opened for it closes as the program closes a VPN (through its add-on), unless other
+		// sessions still need it; one whose close waited for other sessions closes with the last of them.
+		public void CloseVPN()
+		{
+			if (VpnResult != null || VPNManager.IsClosing(Connection))
+				VPNManager.CloseVPN(Connection);
 		}
 
 		private static void Kill(System.Diagnostics.Process process)

@@ -32,16 +32,36 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			}
 		}
 
+		// The entries of the sessions open now.
+		public static Connection[] OpenedEntries
+		{
+			get { return Watchers.Where(w => w.Connection != null).Select(w => w.Connection).ToArray(); }
+		}
+
 		private static ConnectionWatcher[] Watchers
 		{
 			get
 			{
+				RemoveClosed();
 				lock (watchers)
 				{
-					watchers.RemoveAll(w => w.IsClosed);
 					return watchers.ToArray();
 				}
 			}
+		}
+
+		// Drops the sessions that ended; the VPN of one whose program ended on its own closes as when it is closed.
+		private static void RemoveClosed()
+		{
+			ConnectionWatcher[] ended;
+			lock (watchers)
+			{
+				ended = watchers.Where(w => w.IsClosed).ToArray();
+				watchers.RemoveAll(w => ended.Contains(w));
+			}
+
+			foreach (var watcher in ended.Where(w => !w.ClosedByUser))
+				watcher.CloseVPN();
 		}
 
 		public static void AddOpenedConnection(ConnectionWatcher watcher)
@@ -52,6 +72,19 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			lock (watchers)
 			{
 				watchers.Add(watcher);
+			}
+
+			var process = watcher.ConnectionResult.Process;
+			if (process != null)
+			{
+				try
+				{
+					process.EnableRaisingEvents = true;
+					process.Exited += (sender, e) => RemoveClosed();
+				}
+				catch (InvalidOperationException)
+				{
+				}
 			}
 
 			LastOpenConnection = watcher.Connection;
@@ -68,10 +101,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			foreach (var watcher in Watchers.Where(w => w.ID == id || (w.Connection != null && w.Connection.ID == id)))
 				watcher.Close();
 
-			lock (watchers)
-			{
-				watchers.RemoveAll(w => w.IsClosed);
-			}
+			RemoveClosed();
 		}
 
 		public static ConnectionWatcher Find(Guid id)
@@ -147,10 +177,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public static void UpdateOpenedConnections()
 		{
-			lock (watchers)
-			{
-				watchers.RemoveAll(w => w.IsClosed);
-			}
+			RemoveClosed();
 		}
 	}
 }

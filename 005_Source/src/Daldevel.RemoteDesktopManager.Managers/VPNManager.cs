@@ -12,7 +12,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 	public static partial class VPNManager
 	{
 		private static readonly Dictionary<Guid, IVPNAddOn> addOns = new Dictionary<Guid, IVPNAddOn>();
-		private static readonly Dictionary<Guid, VPNOpenResult> opened = new Dictionary<Guid, VPNOpenResult>();
+		// The VPNs open, by their settings (entries with the same VPN settings, as those of a folder that gives its
+		// entries its VPN, share one VPN).
+		private static readonly Dictionary<string, OpenedVPN> opened = new Dictionary<string, OpenedVPN>();
 		private static VPNTypeDescriptor[] descriptors;
 
 		public static VPNTypeDescriptor[] Descriptors
@@ -54,8 +56,23 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return ExistingSessionOpened(connection);
 			}
 
-			VPNOpenResult result;
-			return opened.TryGetValue(connection.ID, out result) && (result.Process == null || !result.Process.HasExited);
+			OpenedVPN vpn;
+			lock (opened)
+			{
+				return opened.TryGetValue(Key(connection), out vpn) && vpn.IsUp;
+			}
+		}
+
+		/// <summary>
+		/// The VPN of the entry was to close with a session while other sessions still needed it: it closes with the last.
+		/// </summary>
+		public static bool IsClosing(Connection connection)
+		{
+			OpenedVPN vpn;
+			lock (opened)
+			{
+				return connection != null && opened.TryGetValue(Key(connection), out vpn) && vpn.Closing;
+			}
 		}
 
 		/// <summary>
@@ -113,7 +130,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 				if (openResult != null)
 				{
-					opened[connection.ID] = openResult;
+					lock (opened)
+					{
+						opened[Key(connection)] = new OpenedVPN { ConnectionID = connection.ID, Result = openResult };
+					}
+
 					result.Opened = true;
 					result.Process = openResult.Process;
 				}
@@ -131,11 +152,29 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// </summary>
 		public static bool CloseVPN(Connection connection, bool forceClose = false)
 		{
-			VPNOpenResult result;
-
-			if (connection == null || !opened.TryGetValue(connection.ID, out result))
+			if (connection == null)
 			{
 				return false;
+			}
+
+			var key = Key(connection);
+			var needed = !forceClose && OpenedConnectionManager.OpenedEntries.Any(c => c.VPN.Enabled && Key(c) == key);
+			OpenedVPN vpn;
+
+			lock (opened)
+			{
+				if (!opened.TryGetValue(key, out vpn))
+				{
+					return false;
+				}
+
+				if (needed)
+				{
+					vpn.Closing = true;
+					return false;
+				}
+
+				opened.Remove(key);
 			}
 
 			Guid addOnID;
@@ -143,11 +182,27 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			if (Guid.TryParse(connection.VPN.ApplicationSubType, out addOnID) && addOns.TryGetValue(addOnID, out addOn))
 			{
-				addOn.Close(result.VPNName, connection.VPN.AddOnProperties);
+				addOn.Close(vpn.Result.VPNName, connection.VPN.AddOnProperties);
 			}
 
-			opened.Remove(connection.ID);
 			return true;
+		}
+
+		private static string Key(Connection connection)
+		{
+			return connection.VPN.Application + "|" + connection.VPN.ApplicationSubType + "|" + connection.VPN.AddOnProperties;
+		}
+
+		private class OpenedVPN
+		{
+			public Guid ConnectionID;
+			public VPNOpenResult Result;
+			public bool Closing;
+
+			public bool IsUp
+			{
+				get { return Result.Process == null || !Result.Process.HasExited; }
+			}
 		}
 
 		private static bool ExistingSessionOpened(Connection connection)

@@ -26,21 +26,24 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// <summary>The VPNs this program opened and that are still up.</summary>
 		public static OpenedConnection[] GetOpenedConnections()
 		{
-			return opened
-				.Where(o => o.Value.Process == null || !o.Value.Process.HasExited)
-				.Select(o =>
-				{
-					var connection = ConnectionManager.FindConnection(o.Key.ToString());
-					return new OpenedConnection
+			lock (opened)
+			{
+				return opened.Values
+					.Where(o => o.IsUp)
+					.Select(o =>
 					{
-						ConnectionID = o.Key,
-						ID = o.Key.ToString(),
-						Title = !string.IsNullOrEmpty(o.Value.VPNName) ? o.Value.VPNName : (connection != null ? connection.Name : string.Empty),
-						StartTime = o.Value.Process != null ? o.Value.Process.StartTime : DateTime.MinValue,
-						OpenedMode = "VPN",
-					};
-				})
-				.ToArray();
+						var connection = ConnectionManager.FindConnection(o.ConnectionID.ToString());
+						return new OpenedConnection
+						{
+							ConnectionID = o.ConnectionID,
+							ID = o.ConnectionID.ToString(),
+							Title = !string.IsNullOrEmpty(o.Result.VPNName) ? o.Result.VPNName : (connection != null ? connection.Name : string.Empty),
+							StartTime = o.Result.Process != null ? o.Result.Process.StartTime : DateTime.MinValue,
+							OpenedMode = "VPN",
+						};
+					})
+					.ToArray();
+			}
 		}
 
 		/// <summary>The data source settings leave this VPN kind out.</summary>
