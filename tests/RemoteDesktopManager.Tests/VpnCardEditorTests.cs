@@ -60,8 +60,8 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("rdp01.example:3390", saved.ProxyTunnel.Host + ":" + saved.ProxyTunnel.Port);
 		}
 
-		// The card number, expiration month, verified-by and secure code typed in their fields are saved; the year not
-		// typed is kept.
+		// The card number, expiration month, verified-by, secure code, password and valid-from month/year typed in their
+		// fields are saved (valid-from as the entry's date); the expiration year not typed is kept.
 		[Fact]
 		public void CreditCardEditorSavesTheTypedNumber()
 		{
@@ -70,12 +70,12 @@ namespace RemoteDesktopManager.Tests
 
 			var saved = Edit<CreditCardDataEntrySettingsViewController>(card, editor =>
 			{
-				foreach (var (field, text) in new[] { ("pvCardNumber", "4111111111111111"), ("pvExpirationMonth", "07"), ("pvVerifiedBy", "Visa"), ("pvSecureCode", "SC7") })
+				foreach (var (field, text) in new[] { ("pvCardNumber", "4111111111111111"), ("pvExpirationMonth", "07"), ("pvVerifiedBy", "Visa"), ("pvSecureCode", "SC7"), ("pvPassword", "pw8"), ("pvValidFromMonth", "03"), ("pvValidFromYear", "2024") })
 					Part<global::Client.Controls.RDMPasswordView>(editor, field).TextField.StringValue = text;
 			});
 
 			var data = saved.DataEntry;
-			Assert.Equal("Ada Byron 4111111111111111 07/2030 Visa SC7", $"{data.CreditCardOwner} {data.CreditCardNumber} {data.CreditCardExpirationMonth}/{data.CreditCardExpirationYear} {data.CreditCardVerifiedBy} {data.CreditCardSecureCode}");
+			Assert.Equal("Ada Byron 4111111111111111 07/2030 Visa SC7 pw8 2024-03-01", $"{data.CreditCardOwner} {data.CreditCardNumber} {data.CreditCardExpirationMonth}/{data.CreditCardExpirationYear} {data.CreditCardVerifiedBy} {data.CreditCardSecureCode} {data.CreditCardPassword} {data.CreditCardValidFromDate:yyyy-MM-dd}");
 		}
 	}
 }

@@ -674,6 +674,14 @@ namespace Client.Scaffolds
 			set { this.Change("CreditCardOwner", () => this.DataEntryConnection.CreditCardOwner = value); }
 		}
 
+		[Export("CreditCardPassword")]
+		[Export("creditCardPassword")]
+		public string CreditCardPassword
+		{
+			get { return this.DataEntryConnection.CreditCardPassword; }
+			set { this.Change("CreditCardPassword", () => this.DataEntryConnection.CreditCardPassword = value); }
+		}
+
 		[Export("CreditCardPin")]
 		[Export("creditCardPin")]
 		public string CreditCardPin
@@ -704,6 +712,32 @@ namespace Client.Scaffolds
 		{
 			get { return this.DataEntryConnection.CreditCardType; }
 			set { this.Change("CreditCardType", () => this.DataEntryConnection.CreditCardType = value); }
+		}
+
+		// The entry keeps only the valid-from date: its month and year are edited as text (the 1st of the month; the other
+		// part kept, or January/this year when there is no date yet; a part cleared clears the date).
+		[Export("CreditCardValidFromMonth")]
+		[Export("creditCardValidFromMonth")]
+		public string CreditCardValidFromMonth
+		{
+			get { return this.DataEntryConnection.CreditCardValidFromDate?.ToString("MM") ?? string.Empty; }
+			set { this.Change("CreditCardValidFromMonth", () => this.SetCreditCardValidFrom(value, this.DataEntryConnection.CreditCardValidFromDate?.Year.ToString() ?? DateTime.Today.Year.ToString())); }
+		}
+
+		[Export("CreditCardValidFromYear")]
+		[Export("creditCardValidFromYear")]
+		public string CreditCardValidFromYear
+		{
+			get { return this.DataEntryConnection.CreditCardValidFromDate?.ToString("yyyy") ?? string.Empty; }
+			set { this.Change("CreditCardValidFromYear", () => this.SetCreditCardValidFrom(this.DataEntryConnection.CreditCardValidFromDate?.Month.ToString() ?? "1", value)); }
+		}
+
+		private void SetCreditCardValidFrom(string month, string year)
+		{
+			if (string.IsNullOrWhiteSpace(month) || string.IsNullOrWhiteSpace(year))
+				this.DataEntryConnection.CreditCardValidFromDate = null;
+			else if (int.TryParse(month, out var m) && m >= 1 && m <= 12 && int.TryParse(year, out var y) && y >= 1 && y <= 9999)
+				this.DataEntryConnection.CreditCardValidFromDate = new DateTime(y, m, 1);
 		}
 
 		[Export("CreditCardVerifiedBy")]

@@ -23,5 +23,18 @@ namespace Daldevel.RemoteDesktopManager
 			: base(descriptor, nibName, bundle)
 		{
 		}
+
+		// The credit card's password, which its editor binds as "Password" (the entry keeps it as CreditCardPassword).
+		[Export("Password")]
+		public string Password
+		{
+			get { return ConnectionModel?.DataEntry.CreditCardPassword; }
+			set
+			{
+				WillChangeValue("Password");
+				ConnectionModel.DataEntry.CreditCardPassword = value;
+				DidChangeValue("Password");
+			}
+		}
 	}
 }
