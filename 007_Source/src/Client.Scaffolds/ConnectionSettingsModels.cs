@@ -721,7 +721,7 @@ namespace Client.Scaffolds
 		public string CreditCardValidFromMonth
 		{
 			get { return this.DataEntryConnection.CreditCardValidFromDate?.ToString("MM") ?? string.Empty; }
-			set { this.Change("CreditCardValidFromMonth", () => this.SetCreditCardValidFrom(value, this.DataEntryConnection.CreditCardValidFromDate?.Year.ToString() ?? DateTime.Today.Year.ToString())); }
+			set { this.SetCreditCardValidFrom(value, this.DataEntryConnection.CreditCardValidFromDate?.Year.ToString() ?? DateTime.Today.Year.ToString()); }
 		}
 
 		[Export("CreditCardValidFromYear")]
@@ -729,15 +729,18 @@ namespace Client.Scaffolds
 		public string CreditCardValidFromYear
 		{
 			get { return this.DataEntryConnection.CreditCardValidFromDate?.ToString("yyyy") ?? string.Empty; }
-			set { this.Change("CreditCardValidFromYear", () => this.SetCreditCardValidFrom(this.DataEntryConnection.CreditCardValidFromDate?.Month.ToString() ?? "1", value)); }
+			set { this.SetCreditCardValidFrom(this.DataEntryConnection.CreditCardValidFromDate?.Month.ToString() ?? "1", value); }
 		}
 
 		private void SetCreditCardValidFrom(string month, string year)
 		{
-			if (string.IsNullOrWhiteSpace(month) || string.IsNullOrWhiteSpace(year))
-				this.DataEntryConnection.CreditCardValidFromDate = null;
-			else if (int.TryParse(month, out var m) && m >= 1 && m <= 12 && int.TryParse(year, out var y) && y >= 1 && y <= 9999)
-				this.DataEntryConnection.CreditCardValidFromDate = new DateTime(y, m, 1);
+			this.Change("CreditCardValidFromMonth", () => this.Change("CreditCardValidFromYear", () =>
+			{
+				if (string.IsNullOrWhiteSpace(month) || string.IsNullOrWhiteSpace(year))
+					this.DataEntryConnection.CreditCardValidFromDate = null;
+				else if (int.TryParse(month, out var m) && m >= 1 && m <= 12 && int.TryParse(year, out var y) && y >= 1 && y <= 9999)
+					this.DataEntryConnection.CreditCardValidFromDate = new DateTime(y, m, 1);
+			}));
 		}
 
 		[Export("CreditCardVerifiedBy")]
