@@ -19,7 +19,7 @@ namespace RemoteDesktopManager.Tests
 	{
 		// The entry is saved in a new selected SQLite data source; Edit is chosen on it in the entry menu; the user acts
 		// in the type's editor shown (T, found among the dialog's controllers) and presses OK. The entry as saved.
-		static Connection Edit<T>(Connection entry, Action<T> user) where T : BaseSettingsViewController
+		internal static Connection Edit<T>(Connection entry, Action<T> user) where T : BaseSettingsViewController
 		{
 			entry.ID = Guid.NewGuid();
 			entry.Name = "entry01";

@@ -47,32 +47,12 @@ namespace RemoteDesktopManager.Tests
 			field.PerformClick(null);
 		}
 
-		// Edit chosen on the entry; the user acts in the type's editor shown (T) and presses OK. The entry as saved.
-		static Connection Edit<T>(Connection entry, Action<T> user) where T : BaseSettingsViewController
-		{
-			entry.ID = Guid.NewGuid();
-			var shown = 0;
-			Choose(entry, m => m.MnuEditConnection, e =>
-			{
-				Assert.Null(e.Alert?.MessageText);
-				user(Assert.IsType<T>(Shown<BaseSettingsViewController>(e)));
-				shown++;
-				Ok(e);
-			});
-
-			Assert.Equal(1, shown);
-			var source = (SQLiteConnectionDataSource)DataSourceManager.DataSource;
-			var reopened = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
-			Assert.True(reopened.Initialize());
-			return reopened.GetConnections().Single();
-		}
-
 		// The Wayk editor: its friendly name, user name, the port typed in its port field (bound as "port") and the typed
 		// password are saved.
 		[Fact]
 		public void WaykEditorSavesTheTypedValues()
 		{
-			var saved = Edit<WaykConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.Wayk, Host = "123456789" }, editor =>
+			var saved = EditorTests.Edit<WaykConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.Wayk, Host = "123456789" }, editor =>
 			{
 				editor.FriendlyName = "desk02";
 				editor.Username = "ada";
@@ -90,7 +70,7 @@ namespace RemoteDesktopManager.Tests
 			var email = new Connection { ConnectionType = ConnectionType.DataEntry };
 			email.DataEntry.ConnectionTypes.Add(new DataEntryConnectionTypeInfo { DataEntryConnectionType = DataEntryConnectionType.Email });
 
-			var saved = Edit<EmailDataEntrySettingsViewController>(email, editor =>
+			var saved = EditorTests.Edit<EmailDataEntrySettingsViewController>(email, editor =>
 			{
 				var tabs = Descendants(editor.View).OfType<NSTabView>().First();
 				tabs.Select(tabs.Items.First(t => t.Label == Daldevel.RemoteDesktopManager.Properties.UIResources.gbIMAP));

@@ -74,20 +74,6 @@ namespace RemoteDesktopManager.Tests
 			}
 		}
 
-		// Edit chosen on the entry in the entry menu: the user acts in the type's editor (T) and presses OK. The entry saved.
-		static Connection Edit<T>(Connection entry, Action<T> user) where T : BaseSettingsViewController
-		{
-			var source = ProgramServices.SelectNewSQLiteSource(entry);
-			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections().Single()) };
-			var alerts = Alerts(() => menu.MnuEditConnection.PerformAction(menu.MnuEditConnection), window =>
-			{
-				user(ProgramServices.Descendants(window.ContentView).Select(v => v.NextResponder).OfType<T>().First());
-				window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == UIResources.butOk).PerformClick(null);
-			});
-			Assert.Equal(new string[] { null }, alerts);
-			return DataSourceManager.DataSource.GetConnections().Single();
-		}
-
 		// A web entry whose VPN (opened before the page) is the OpenVPN add-on's.
 		static Connection WebEntryBehindVpn() => new Connection { ID = Guid.NewGuid(), Name = "intranet", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example/", VPN = { Enabled = true, Application = VPNApplication.OpenVPNConnect, ApplicationSubType = OpenVpnAddOn } };
 
@@ -224,7 +210,7 @@ namespace RemoteDesktopManager.Tests
 		public void SonicWallVpnEditorShowsThePasswordAndSavesTheServer()
 		{
 			string shown = null;
-			var saved = Edit<SonicWallVPNSettingsViewController>(new Connection { ID = Guid.NewGuid(), Name = "vpn01", ConnectionType = ConnectionType.VPN, VPN = { Application = VPNApplication.SonicWall, SonicPassword = "S0nic!" } },
+			var saved = EditorTests.Edit<SonicWallVPNSettingsViewController>(new Connection { ID = Guid.NewGuid(), Name = "vpn01", ConnectionType = ConnectionType.VPN, VPN = { Application = VPNApplication.SonicWall, SonicPassword = "S0nic!" } },
 				editor =>
 				{
 					shown = ProgramServices.Descendants(editor.View).OfType<global::Client.Controls.RDMPasswordTextField>().First().StringValue;

@@ -14,35 +14,6 @@ namespace RemoteDesktopManager.Tests
 	// editor are saved.
 	public class VpnCardEditorTests : ProgramStateTest
 	{
-		// Edit on the entry (saved in a new selected SQLite source): the user acts in the editor of the type (T) and
-		// presses OK. The entry saved.
-		static Connection Edit<T>(Connection entry, Action<T> user) where T : BaseSettingsViewController
-		{
-			entry.ID = Guid.NewGuid();
-			entry.Name = "entry01";
-			SelectNewSQLiteSource(entry);
-			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections().Single()) };
-			var shown = 0;
-			EventHandler<ModalEventArgs> handler = (sender, e) =>
-			{
-				Assert.Null(e.Alert?.MessageText);
-				user(Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<T>().First());
-				shown++;
-				e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == UIResources.butOk).PerformClick(null);
-			};
-			NSApplication.ModalShown += handler;
-			try
-			{
-				menu.MnuEditConnection.PerformAction(menu.MnuEditConnection);
-			}
-			finally
-			{
-				NSApplication.ModalShown -= handler;
-			}
-			Assert.Equal(1, shown);
-			return DataSourceManager.DataSource.GetConnections().Single();
-		}
-
 		// A part the editor holds: a control of its nib (an outlet) or a page.
 		static TPart Part<TPart>(object editor, string name)
 		{
@@ -54,7 +25,7 @@ namespace RemoteDesktopManager.Tests
 		[Fact]
 		public void ProxyTunnelVpnEditorSavesTheTypedPort()
 		{
-			var saved = Edit<ProxyTunnelVPNSettingsViewController>(new Connection { ConnectionType = ConnectionType.VPN, VPN = { Application = VPNApplication.ProxyTunnel }, ProxyTunnel = { ProxyHost = "proxy01.example", LocalHost = "127.0.0.1", LocalPort = 13389, Host = "rdp01.example" } },
+			var saved = EditorTests.Edit<ProxyTunnelVPNSettingsViewController>(new Connection { ConnectionType = ConnectionType.VPN, VPN = { Application = VPNApplication.ProxyTunnel }, ProxyTunnel = { ProxyHost = "proxy01.example", LocalHost = "127.0.0.1", LocalPort = 13389, Host = "rdp01.example" } },
 				editor => Part<global::Client.Controls.PortSelectorView>(Part<ProxyTunnelConnectionSettingsViewController>(editor, "SubSettingsViewController"), "psRemotePort").Value = 3390);
 
 			Assert.Equal("rdp01.example:3390", saved.ProxyTunnel.Host + ":" + saved.ProxyTunnel.Port);
@@ -68,7 +39,7 @@ namespace RemoteDesktopManager.Tests
 			var card = new Connection { ConnectionType = ConnectionType.DataEntry, DataEntry = { CreditCardOwner = "Ada Byron", CreditCardExpirationYear = "2030" } };
 			card.DataEntry.ConnectionTypes.Add(new DataEntryConnectionTypeInfo { DataEntryConnectionType = DataEntryConnectionType.CreditCard });
 
-			var saved = Edit<CreditCardDataEntrySettingsViewController>(card, editor =>
+			var saved = EditorTests.Edit<CreditCardDataEntrySettingsViewController>(card, editor =>
 			{
 				foreach (var (field, text) in new[] { ("pvCardNumber", "4111111111111111"), ("pvExpirationMonth", "07"), ("pvVerifiedBy", "Visa"), ("pvSecureCode", "SC7"), ("pvPassword", "pw8"), ("pvValidFromMonth", "03"), ("pvValidFromYear", "2024") })
 					Part<global::Client.Controls.RDMPasswordView>(editor, field).TextField.StringValue = text;
