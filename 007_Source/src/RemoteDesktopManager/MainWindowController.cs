@@ -5,6 +5,7 @@ using CoreGraphics;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 
 namespace RemoteDesktopManager
@@ -37,9 +38,55 @@ namespace RemoteDesktopManager
 				}
 			}
 
+			AddEditMenu(mainMenu);
+
 			NSApplication.SharedApplication.MainMenu = mainMenu;
 
 			CreateContent();
+		}
+
+		// The entry items of the main menu (Edit entry, Open, Delete...) go in the menu bar's Edit menu, after the
+		// application's text items when its start made that menu; their states are worked out as the menu opens.
+		private void AddEditMenu(NSMenu mainMenu)
+		{
+			NSMenu editMenu = null;
+			foreach (var item in mainMenu.Items)
+			{
+				if (item.Title == UIResources.mnuEdit && item.Submenu != null)
+				{
+					editMenu = item.Submenu;
+					editMenu.AddItem(NSMenuItem.SeparatorItem);
+					break;
+				}
+			}
+
+			if (editMenu == null)
+			{
+				editMenu = new NSMenu(UIResources.mnuEdit);
+				mainMenu.SetSubmenu(editMenu, mainMenu.AddItem(UIResources.mnuEdit, null, string.Empty));
+			}
+
+			foreach (var item in mainMenuManager.EditMenuManager.Menus)
+			{
+				editMenu.AddItem((NSMenuItem)item);
+			}
+
+			editMenu.Delegate = new EditMenuDelegate(mainMenuManager.EditMenuManager);
+		}
+
+		private class EditMenuDelegate : NSMenuDelegate
+		{
+			private readonly SessionMenuManager editMenuManager;
+
+			public EditMenuDelegate(SessionMenuManager editMenuManager)
+			{
+				this.editMenuManager = editMenuManager;
+			}
+
+			public override void NeedsUpdate(NSMenu menu)
+			{
+				editMenuManager.SetControlStates();
+			}
 		}
 
 		protected override NSViewController CreateDashboard(ConnectionListViewController navigation)

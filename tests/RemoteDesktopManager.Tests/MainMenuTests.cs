@@ -1,0 +1,58 @@
+using System;
+using System.Linq;
+using AppKit;
+using global::Client;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
+using Xunit;
+using static RemoteDesktopManager.Tests.ProgramServices;
+using Res = Daldevel.RemoteDesktopManager.Properties.UIResources;
+
+namespace RemoteDesktopManager.Tests
+{
+	// The menu bar's entry items act on the entry the user selected in the navigation outline.
+	public class MainMenuTests : ProgramStateTest, IDisposable
+	{
+		readonly NSMenu menuBar = NSApplication.SharedApplication.MainMenu;
+
+		public new void Dispose()
+		{
+			NSApplication.SharedApplication.MainMenu = menuBar;
+			base.Dispose();
+		}
+
+		static NSOutlineView Outline => Descendants(App.FrmMain.Navigation.View).OfType<NSOutlineView>().Single();
+
+		static string[] Rows() => Enumerable.Range(0, (int)Outline.RowCount)
+			.Select(i => ((Outline.ItemAtRow(i) as NSTreeNode)?.RepresentedObject as ITagNode)?.Tag)
+			.Select(t => t is Connection c ? c.Name : "[" + t + "]").ToArray();
+
+		// The user clicks web01, opens the menu bar's Edit menu, chooses its Delete item and answers Yes.
+		[Fact]
+		public void TheEditMenuDeletesTheEntryTheUserSelected()
+		{
+			SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "db01", ConnectionType = ConnectionType.RDPConfigured },
+				new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured });
+			OptionManager.LoadOptions(); // the start loads the options, and checks the (free) licence the menus wait for
+			NSApplication.SharedApplication.MainMenu = null; // the program's start: no window has filled the menu bar yet
+			App.Initialize();
+			App.RefreshView();
+
+			Outline.SelectRow(Array.IndexOf(Rows(), "web01"), false);
+			var menu = NSApplication.SharedApplication.MainMenu.Items.Single(i => i.Title == Res.mnuEdit).Submenu;
+			menu.Update();
+			EventHandler<ModalEventArgs> user = (sender, e) => e.Result = 1000 + Array.FindIndex(e.Alert.Buttons, b => b.Title == Res.butYes);
+			NSApplication.ModalShown += user;
+			try
+			{
+				menu.PerformActionForItem(Array.FindIndex(menu.Items, i => i.Title == Res.mnuDeleteConnection));
+			}
+			finally
+			{
+				NSApplication.ModalShown -= user;
+			}
+			Assert.Equal(new[] { "[]", "db01" }, Rows());
+		}
+	}
+}
