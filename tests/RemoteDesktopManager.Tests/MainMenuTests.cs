@@ -36,7 +36,7 @@ namespace RemoteDesktopManager.Tests
 				new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured });
 			OptionManager.LoadOptions(); // the start loads the options, and checks the (free) licence the menus wait for
 			NSApplication.SharedApplication.MainMenu = null; // the program's start: no window has filled the menu bar yet
-			App.Initialize();
+			InitializeMainWindow();
 			App.RefreshView();
 
 			Outline.SelectRow(Array.IndexOf(Rows(), "web01"), false);

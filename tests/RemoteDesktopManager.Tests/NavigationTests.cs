@@ -59,7 +59,7 @@ namespace RemoteDesktopManager.Tests
 		public void AnEntryAddedFromTheEntryMenuShowsInTheOutlineAndADeletedOneLeavesIt()
 		{
 			SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured, Host = "web01.example" });
-			App.Initialize(); // the main window, as the program's start makes it
+			InitializeMainWindow();
 			App.RefreshView(); // as the data source's load ends
 			Assert.Equal(new[] { "[]", "web01" }, Rows());
 
@@ -76,7 +76,7 @@ namespace RemoteDesktopManager.Tests
 		{
 			SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "db01", ConnectionType = ConnectionType.RDPConfigured },
 				new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured });
-			App.Initialize();
+			InitializeMainWindow();
 			App.RefreshView();
 
 			Outline.SelectRow(Array.IndexOf(Rows(), "web01"), false); // the user clicks web01

@@ -73,6 +73,13 @@ namespace RemoteDesktopManager.Tests
 		static readonly FieldInfo mainForm = typeof(MainForm).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
 		readonly object[] previous = { DataSourceManager.DataSource, window.GetValue(null), mainForm.GetValue(null), Environment.GetEnvironmentVariable("XDG_CONFIG_HOME") };
 
+		// A new main window, made as the program's start makes it (an earlier test may have left one).
+		protected static void InitializeMainWindow()
+		{
+			window.SetValue(null, null);
+			App.Initialize();
+		}
+
 		public void Dispose()
 		{
 			DataSourceManager.DataSource = (BaseConnectionDataSource)previous[0];
