@@ -7,6 +7,7 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 using Xunit;
 using static RemoteDesktopManager.Tests.ProgramServices;
+using static RemoteDesktopManager.Tests.NavigationTests;
 using Res = Daldevel.RemoteDesktopManager.Properties.UIResources;
 
 namespace RemoteDesktopManager.Tests
@@ -21,12 +22,6 @@ namespace RemoteDesktopManager.Tests
 			NSApplication.SharedApplication.MainMenu = menuBar;
 			base.Dispose();
 		}
-
-		static NSOutlineView Outline => Descendants(App.FrmMain.Navigation.View).OfType<NSOutlineView>().Single();
-
-		static string[] Rows() => Enumerable.Range(0, (int)Outline.RowCount)
-			.Select(i => ((Outline.ItemAtRow(i) as NSTreeNode)?.RepresentedObject as ITagNode)?.Tag)
-			.Select(t => t is Connection c ? c.Name : "[" + t + "]").ToArray();
 
 		// The user clicks web01, opens the menu bar's Edit menu, chooses its Delete item and answers Yes.
 		[Fact]

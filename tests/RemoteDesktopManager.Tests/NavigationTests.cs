@@ -15,10 +15,10 @@ namespace RemoteDesktopManager.Tests
 	// on the row the user selects.
 	public class NavigationTests : ProgramStateTest
 	{
-		static NSOutlineView Outline => Descendants(App.FrmMain.Navigation.View).OfType<NSOutlineView>().Single();
+		internal static NSOutlineView Outline => Descendants(App.FrmMain.Navigation.View).OfType<NSOutlineView>().Single();
 
 		// The outline's rows: a folder's name in brackets, an entry's name.
-		static string[] Rows() => Enumerable.Range(0, (int)Outline.RowCount)
+		internal static string[] Rows() => Enumerable.Range(0, (int)Outline.RowCount)
 			.Select(i => ((Outline.ItemAtRow(i) as NSTreeNode)?.RepresentedObject as ITagNode)?.Tag)
 			.Select(t => t is Connection c ? c.Name : "[" + t + "]").ToArray();
 
