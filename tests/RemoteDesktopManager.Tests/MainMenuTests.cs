@@ -13,11 +13,11 @@ using Res = Daldevel.RemoteDesktopManager.Properties.UIResources;
 namespace RemoteDesktopManager.Tests
 {
 	// The menu bar's entry items act on the entry the user selected in the navigation outline.
-	public class MainMenuTests : ProgramStateTest, IDisposable
+	public class MainMenuTests : ProgramStateTest
 	{
 		readonly NSMenu menuBar = NSApplication.SharedApplication.MainMenu;
 
-		public new void Dispose()
+		public override void Dispose()
 		{
 			NSApplication.SharedApplication.MainMenu = menuBar;
 			base.Dispose();

@@ -80,7 +80,7 @@ namespace RemoteDesktopManager.Tests
 			App.Initialize();
 		}
 
-		public void Dispose()
+		public virtual void Dispose()
 		{
 			DataSourceManager.DataSource = (BaseConnectionDataSource)previous[0];
 			window.SetValue(null, previous[1]);

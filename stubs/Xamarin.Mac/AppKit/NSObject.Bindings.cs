@@ -71,9 +71,9 @@ namespace AppKit
 
 		static readonly ConditionalWeakTable<NSObject, Dictionary<string, Binding>> table = new ConditionalWeakTable<NSObject, Dictionary<string, Binding>> ();
 
-		static readonly string [] standard = { "value", "enabled", "hidden", "editable", "selectable", "title", "toolTip", "image", "selectedIndex", "selectedValue", "content", "contentValues", "textColor", "backgroundColor" };
+		static readonly string [] standard = { "value", "enabled", "hidden", "editable", "selectable", "title", "toolTip", "image", "selectedIndex", "selectedValue", "content", "contentValues", "textColor", "backgroundColor", "selectionIndexPaths" };
 
-		static readonly string [] twoWay = { "value", "selectedIndex", "selectedValue" };
+		static readonly string [] twoWay = { "value", "selectedIndex", "selectedValue", "selectionIndexPaths" };
 
 		public static void Bind (NSObject target, NSString binding, NSObject observable, string keyPath, NSDictionary options)
 		{
@@ -97,7 +97,7 @@ namespace AppKit
 				TransformerName = options? [TransformerNameOption]?.ToString (),
 			};
 			b.Accessor = AccessorFor (target, std ?? name);
-			b.TwoWay = std != null && twoWay.Contains (std) || name == "selectionIndexPaths";
+			b.TwoWay = std != null && twoWay.Contains (std);
 			if (b.Transformer == null && b.TransformerName != null)
 				b.Transformer = NSValueTransformer.GetValueTransformer (b.TransformerName);
 
