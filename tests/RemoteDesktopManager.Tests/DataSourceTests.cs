@@ -32,15 +32,7 @@ namespace RemoteDesktopManager.Tests
 				if (press != null)
 					button(press).PerformClick(null);
 			};
-			NSApplication.ModalShown += handler;
-			try
-			{
-				action();
-			}
-			finally
-			{
-				NSApplication.ModalShown -= handler;
-			}
+			ProgramServices.WhileUserAnswers(handler, () => action());
 		}
 
 		// The program's start in that configuration folder: its services, its options and data sources read, its main

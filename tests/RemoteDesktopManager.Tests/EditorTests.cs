@@ -34,15 +34,7 @@ namespace RemoteDesktopManager.Tests
 				shown++;
 				e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
 			};
-			NSApplication.ModalShown += handler;
-			try
-			{
-				menu.MnuEditConnection.PerformAction(menu.MnuEditConnection);
-			}
-			finally
-			{
-				NSApplication.ModalShown -= handler;
-			}
+			ProgramServices.WhileUserAnswers(handler, () => menu.MnuEditConnection.PerformAction(menu.MnuEditConnection));
 
 			Assert.Equal(1, shown);
 			var reopened = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };

@@ -39,15 +39,7 @@ namespace RemoteDesktopManager.Tests
 					e.Window.ContentView.Subviews.OfType<NSButton>().FirstOrDefault(b => b.Title == button)?.PerformClick(null);
 				}
 			};
-			NSApplication.ModalShown += press;
-			try
-			{
-				item.PerformAction(item);
-			}
-			finally
-			{
-				NSApplication.ModalShown -= press;
-			}
+			ProgramServices.WhileUserAnswers(press, () => item.PerformAction(item));
 		}
 
 		[Fact]
@@ -106,15 +98,7 @@ namespace RemoteDesktopManager.Tests
 					button(Daldevel.RemoteDesktopManager.Properties.UIResources.butNewEntry).PerformClick(null);
 				}
 			};
-			NSApplication.ModalShown += user;
-			try
-			{
-				menu.MnuAddEntry.PerformAction(menu.MnuAddEntry);
-			}
-			finally
-			{
-				NSApplication.ModalShown -= user;
-			}
+			ProgramServices.WhileUserAnswers(user, () => menu.MnuAddEntry.PerformAction(menu.MnuAddEntry));
 			return alerts;
 		}
 
@@ -129,15 +113,7 @@ namespace RemoteDesktopManager.Tests
 				editor.ConnectionViewController.Connection.Host = "web01.example.net";
 				e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
 			};
-			NSApplication.ModalShown += user;
-			try
-			{
-				menu.MnuEditConnection.PerformAction(menu.MnuEditConnection);
-			}
-			finally
-			{
-				NSApplication.ModalShown -= user;
-			}
+			ProgramServices.WhileUserAnswers(user, () => menu.MnuEditConnection.PerformAction(menu.MnuEditConnection));
 
 			var reopened = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
 			Assert.True(reopened.Initialize());

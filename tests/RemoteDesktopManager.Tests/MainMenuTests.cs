@@ -38,15 +38,7 @@ namespace RemoteDesktopManager.Tests
 			var menu = NSApplication.SharedApplication.MainMenu.Items.Single(i => i.Title == Res.mnuEdit).Submenu;
 			menu.Update();
 			EventHandler<ModalEventArgs> user = (sender, e) => e.Result = 1000 + Array.FindIndex(e.Alert.Buttons, b => b.Title == Res.butYes);
-			NSApplication.ModalShown += user;
-			try
-			{
-				menu.PerformActionForItem(Array.FindIndex(menu.Items, i => i.Title == Res.mnuDeleteConnection));
-			}
-			finally
-			{
-				NSApplication.ModalShown -= user;
-			}
+			ProgramServices.WhileUserAnswers(user, () => menu.PerformActionForItem(Array.FindIndex(menu.Items, i => i.Title == Res.mnuDeleteConnection)));
 			Assert.Equal(new[] { "[]", "db01" }, Rows());
 		}
 	}

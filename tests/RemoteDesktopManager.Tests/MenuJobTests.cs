@@ -63,15 +63,7 @@ namespace RemoteDesktopManager.Tests
 					Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
 				}
 			};
-			NSApplication.ModalShown += user;
-			try
-			{
-				menu.MnuCreatePlayList.PerformAction(menu.MnuCreatePlayList);
-			}
-			finally
-			{
-				NSApplication.ModalShown -= user;
-			}
+			ProgramServices.WhileUserAnswers(user, () => menu.MnuCreatePlayList.PerformAction(menu.MnuCreatePlayList));
 
 			var reopened = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
 			Assert.True(reopened.Initialize());

@@ -44,15 +44,7 @@ namespace RemoteDesktopManager.Tests
 				var button = chooser != null || editor != null ? Res.butOk : Res.butNewEntry;
 				e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == button && !b.Hidden).PerformClick(null);
 			};
-			NSApplication.ModalShown += user;
-			try
-			{
-				item.PerformAction(null);
-			}
-			finally
-			{
-				NSApplication.ModalShown -= user;
-			}
+			ProgramServices.WhileUserAnswers(user, () => item.PerformAction(null));
 		}
 
 		[Fact]

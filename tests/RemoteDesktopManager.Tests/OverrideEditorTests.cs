@@ -24,15 +24,7 @@ namespace RemoteDesktopManager.Tests
 			ProgramServices.SelectNewSQLiteSource(entry);
 			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections().Single()) };
 			EventHandler<ModalEventArgs> handler = (sender, e) => user(e);
-			NSApplication.ModalShown += handler;
-			try
-			{
-				item(menu).PerformAction(item(menu));
-			}
-			finally
-			{
-				NSApplication.ModalShown -= handler;
-			}
+			ProgramServices.WhileUserAnswers(handler, () => item(menu).PerformAction(item(menu)));
 		}
 
 		static T Shown<T>(ModalEventArgs e) => Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<T>().FirstOrDefault();

@@ -26,6 +26,20 @@ namespace RemoteDesktopManager.Tests
 			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(client, null);
 		}
 
+		// Runs the action while `user` answers the dialogs, sheets and alerts it shows, as the user would.
+		internal static void WhileUserAnswers(EventHandler<AppKit.ModalEventArgs> user, Action action)
+		{
+			AppKit.NSApplication.ModalShown += user;
+			try
+			{
+				action();
+			}
+			finally
+			{
+				AppKit.NSApplication.ModalShown -= user;
+			}
+		}
+
 		// Runs the program's main-thread queue here while `user` acts from another thread, as a user would.
 		internal static void RunAsUser(Action user)
 		{

@@ -75,8 +75,7 @@ namespace RemoteDesktopManager.Tests
 		{
 			string shown = null;
 			EventHandler<ModalEventArgs> handler = (sender, e) => shown = e.Alert?.InformativeText;
-			NSApplication.ModalShown += handler;
-			try
+			ProgramServices.WhileUserAnswers(handler, () =>
 			{
 				ProgramServices.RunAsUser(() =>
 				{
@@ -84,11 +83,7 @@ namespace RemoteDesktopManager.Tests
 					Assert.True(WaitFor(() => shown != null));
 					Assert.False(terminal.IsConnected);
 				});
-			}
-			finally
-			{
-				NSApplication.ModalShown -= handler;
-			}
+			});
 			Assert.Contains(CompletionCode.AuthenticationFailed.ToString(), shown);
 		}
 	}

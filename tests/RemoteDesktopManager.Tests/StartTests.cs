@@ -42,15 +42,7 @@ namespace RemoteDesktopManager.Tests
 				ActionManager.ExitApplication();
 			});
 
-			NSApplication.ModalShown += AnswerYes;
-			try
-			{
-				typeof(global::RemoteDesktopManager.Client).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] });
-			}
-			finally
-			{
-				NSApplication.ModalShown -= AnswerYes;
-			}
+			ProgramServices.WhileUserAnswers(AnswerYes, () => typeof(global::RemoteDesktopManager.Client).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] }));
 
 			Assert.True(ready);
 			Assert.True(canAdd);

@@ -35,17 +35,12 @@ namespace RemoteDesktopManager.Tests
 				if (yes && index >= 0)
 					e.Result = 1000 + index;
 			};
-			NSApplication.ModalShown += user;
-			try
+			ProgramServices.WhileUserAnswers(user, () =>
 			{
 				action();
 				for (var i = 0; i < 100 && alerts.Count < count; i++, System.Threading.Thread.Sleep(100))
 					Foundation.MainThreadQueue.RunPending(); // what the other threads hand to the main thread
-			}
-			finally
-			{
-				NSApplication.ModalShown -= user;
-			}
+			});
 			return alerts;
 		}
 
