@@ -17,19 +17,24 @@ namespace RemoteDesktopManager.Tests
 	// the user changes a setting in it, presses OK, and the saved entry carries the value.
 	public class EditorTests : ProgramStateTest
 	{
-		// The entry is saved in a new selected SQLite data source; Edit is chosen on it in the entry menu; the user acts
-		// in the type's editor shown (T, found among the dialog's controllers) and presses OK. The entry as saved.
-		internal static Connection Edit<T>(Connection entry, Action<T> user) where T : BaseSettingsViewController
+		// The entry (with the others beside it) is saved in a new selected SQLite data source; Edit is chosen on it in the
+		// entry menu; the user acts in the type's editor shown (T, found among the dialog's controllers) and presses OK
+		// (a dialog the user opens from the editor is answered by the test's own handler). The entry as saved.
+		internal static Connection Edit<T>(Connection entry, Action<T> user, params Connection[] others) where T : BaseSettingsViewController
 		{
 			entry.ID = Guid.NewGuid();
 			entry.Name = "entry01";
-			var source = ProgramServices.SelectNewSQLiteSource(entry);
-			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections().Single()) };
+			var source = ProgramServices.SelectNewSQLiteSource(others.Prepend(entry).ToArray());
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections().Single(c => c.ID == entry.ID)) };
 			var shown = 0;
 			EventHandler<ModalEventArgs> handler = (sender, e) =>
 			{
 				Assert.Null(e.Alert?.MessageText);
-				var editor = Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<BaseSettingsViewController>().First();
+				var editor = Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<BaseSettingsViewController>().FirstOrDefault();
+				if (editor == null)
+				{
+					return;
+				}
 				user(Assert.IsType<T>(editor));
 				shown++;
 				e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
@@ -39,7 +44,7 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(1, shown);
 			var reopened = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
 			Assert.True(reopened.Initialize());
-			return reopened.GetConnections().Single();
+			return reopened.GetConnections().Single(c => c.ID == entry.ID);
 		}
 
 		[Fact]
@@ -100,14 +105,83 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("ada@example.org", saved.MetaInformation.Email);
 		}
 
+		// The PDF editor shows the general document page in its tab.
 		[Fact]
-		public void DocumentEditorSavesTheFile()
+		public void DocumentEditorsSaveTheFile()
 		{
 			var file = Path.GetTempFileName();
-			var saved = Edit<GeneralDocumentSettingsViewController>(new Connection { ConnectionType = ConnectionType.Document, Document = { DocumentType = DocumentConnectionType.Word } },
+			var word = Edit<GeneralDocumentSettingsViewController>(new Connection { ConnectionType = ConnectionType.Document, Document = { DocumentType = DocumentConnectionType.Word } },
+				editor => editor.ConnectionModel.Document.Filename = file);
+			var pdf = Edit<PDFDocumentSettingsViewController>(new Connection { ConnectionType = ConnectionType.Document, Document = { DocumentType = DocumentConnectionType.PDF } },
 				editor => editor.ConnectionModel.Document.Filename = file);
 
-			Assert.Equal(file, saved.Document.Filename);
+			Assert.Equal(file + " " + file, word.Document.Filename + " " + pdf.Document.Filename);
+		}
+
+		// The folder renamed in its editor takes the entries it holds along.
+		[Fact]
+		public void FolderRenamedInItsEditorTakesItsEntries()
+		{
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.WebBrowser, Group = "entry01" };
+			Edit<ComputerGroupSettingsViewController>(new Connection { ConnectionType = ConnectionType.Group, Group = "entry01", GroupDetails = { GroupType = GroupConnectionType.Server } },
+				editor => editor.ConnectionModel.Name = "hosts", entry);
+
+			Assert.Equal("hosts", DataSourceManager.DataSource.GetConnections().Single(c => c.ID == entry.ID).Group);
+		}
+
+		// The SSH command line session tool keeps the command typed.
+		[Fact]
+		public void SshCommandLineToolEditorSavesTheCommand()
+		{
+			var saved = Edit<SSHCommandLineConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.SessionTool, Tools = { ConnectionType = SessionToolConnectionType.SSHCommandLine } },
+				editor => editor.ConnectionModel.CommandLine = "uptime");
+
+			Assert.Equal("uptime", saved.CommandLine);
+		}
+
+		// The web, wallet and credential data entry editors each keep the value typed (the credential's user name, when
+		// it is also used in the browser).
+		[Fact]
+		public void DataEntryEditorsSaveTheTypedValues()
+		{
+			Connection DataEntry(params DataEntryConnectionType[] types)
+			{
+				var entry = new Connection { ConnectionType = ConnectionType.DataEntry };
+				entry.DataEntry.ConnectionTypes.AddRange(types.Select(type => new DataEntryConnectionTypeInfo { DataEntryConnectionType = type }));
+				return entry;
+			}
+
+			var web = Edit<WebDataEntrySettingsViewController>(DataEntry(DataEntryConnectionType.Web), editor => editor.ConnectionModel.DataEntry.Url = "https://web02.example");
+			var wallet = Edit<WalletDataEntrySettingsViewController>(DataEntry(DataEntryConnectionType.Wallet), editor => editor.ConnectionModel.DataEntry.WalletDriverLicense = "D-4711");
+			var credential = Edit<CredentialDataEntrySettingsViewController>(DataEntry(DataEntryConnectionType.Credential, DataEntryConnectionType.Browser), editor => editor.ConnectionModel.DataEntry.UserName = "ada");
+
+			Assert.Equal("https://web02.example D-4711 ada", $"{web.DataEntry.Url} {wallet.DataEntry.WalletDriverLicense} {credential.DataEntry.UserName}");
+		}
+
+		// The Pleasant Password Server editor takes the entry the user picks in the server's picker; the 1Password and
+		// DPS editors keep their vault and server.
+		[Fact]
+		public void VaultCredentialEditorsSaveTheirAccount()
+		{
+			EventHandler<ModalEventArgs> picker = (sender, e) =>
+			{
+				var chosen = e.Window == null ? null : Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<SelectPleasantPasswordServerEntryViewController>().FirstOrDefault();
+				if (chosen != null)
+				{
+					chosen.PleasantPasswordServerId = "7f3a";
+					chosen.PleasantPasswordServerName = "db-admin";
+					Descendants(e.Window.ContentView).OfType<NSButton>().First(b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
+				}
+			};
+			var pleasant = Edit<PleasantPasswordServerCredentialSettingsViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.PleasantPasswordServer, PleasantPasswordServerWebUrl = "https://vault.example", PleasantPasswordServerUserName = "ada", PleasantPasswordServerPassword = "pw" } },
+				editor => WhileUserAnswers(picker, () => typeof(PleasantPasswordServerCredentialSettingsViewController).GetMethod("butBrowseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(editor, new object[] { null })));
+			var onePassword = Edit<OnePasswordCredentialSettingsViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.OnePassword, OnePasswordMode = OnePasswordModeType.Custom } },
+				editor => editor.ConnectionModel.Credentials.OnePasswordDatabasePassword = "1pw");
+			var dps = Edit<DPSCredentialsSettingViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.DPS, DPSRepositoryName = "main", DPSRepositoryID = "r1", DPSCredentialId = "c1" } },
+				editor => editor.ConnectionModel.Credentials.DPSServer = "https://dps.example");
+
+			Assert.Equal("db-admin 7f3a https://dps.example", $"{pleasant.Credentials.PleasantPasswordServerCredentialName} {pleasant.Credentials.PleasantPasswordServerCredentialID} {dps.Credentials.DPSServer}");
+			Assert.Equal(CredentialResolverConnectionType.OnePassword, onePassword.Credentials.CredentialType);
 		}
 
 		// The editor refuses OK until its macro delay field (filled from the entry by the nib) holds 2000 to 999999 ms.

@@ -115,24 +115,23 @@ namespace Client.Controls
 			set
 			{
 				WillChangeValue("strength");
-				WillChangeValue("passwordQuality");
 				_strength = Math.Max(0, Math.Min(4, value));
 				_indicator.DoubleValue = _strength;
-				DidChangeValue("passwordQuality");
 				DidChangeValue("strength");
 			}
 		}
 
+		/// <summary>The password whose quality is shown, under the name the credential entry's editor binds it.</summary>
 		[Export("passwordQuality")]
-		public int PasswordQuality
+		public string PasswordQuality
 		{
 			get
 			{
-				return Strength;
+				return Password;
 			}
 			set
 			{
-				Strength = value;
+				Password = value;
 			}
 		}
 

@@ -22,6 +22,18 @@ namespace Client.Controls
 		[Export("showsText")]
 		public bool ShowsText { get; set; }
 
+		/// <summary>The password, under the second value name the wallet and account editors bind.</summary>
+		[Export("value2")]
+		public string Value2
+		{
+			get { return StringValue; }
+			set { StringValue = value ?? string.Empty; }
+		}
+
+		/// <summary>The string the 1Password editor binds beside the value; kept, the field shows its value.</summary>
+		[Export("String")]
+		public string BoundString { get; set; }
+
 		/// <summary>The text, under the name the SonicWall VPN editor binds its password field.</summary>
 		[Export("SonicPassword")]
 		public string SonicPassword
@@ -278,6 +290,30 @@ namespace Client.Controls
 		/// <summary>Whether the password is refused (the field then shows it), as the email editor's tabs bind it.</summary>
 		[Export("hasError")]
 		public bool HasError { get; set; }
+
+		/// <summary>The message the password's server gives about it, as the Pleasant Password Server editor binds it.</summary>
+		[Export("message")]
+		public string Message { get; set; }
+
+		/// <summary>Whether the view may give its password on (false while the password is asked at each use), as the DPS editor binds it.</summary>
+		[Export("enableSender")]
+		public bool EnableSender { get; set; }
+
+		/// <summary>Whether the password can't be changed, as the 1Password editor binds it (no value: it can).</summary>
+		[Export("IsReadOnly")]
+		public NSNumber IsReadOnly
+		{
+			get { return NSNumber.FromBoolean(!PasswordEnabled); }
+			set { PasswordEnabled = value == null || !value.BoolValue; }
+		}
+
+		/// <summary>Whether the password is kept in a container entry, as the credential data entry editor binds it.</summary>
+		[Export("useContainer")]
+		public NSNumber UseContainer { get; set; }
+
+		/// <summary>How many ways of giving the password the option menu offers, as the web entry editor binds it.</summary>
+		[Export("passwordAvailableOptionsCount")]
+		public NSNumber PasswordAvailableOptionsCount { get; set; }
 
 		/// <summary>The entry's way of giving the password, as the Wayk editor binds it.</summary>
 		[Export("passwordStrategy")]

@@ -43,9 +43,18 @@ namespace Daldevel.RemoteDesktopManager
 			get { return (frmMain ?? MainForm.Instance as MainWindowController)?.MainMenuManager; }
 		}
 
+		/// <summary>
+		/// The navigation as a tree: one root node, the data source. The Mac navigation lists no folder of another data
+		/// source under it.
+		/// </summary>
 		public static ITreeList TreeViewRDM
 		{
-			get { return frmMain?.Navigation as ITreeList; }
+			get
+			{
+				var tree = new TreeList();
+				tree.AppendNode(new object[] { DataSourceManager.DataSource?.Name ?? string.Empty }, null);
+				return tree;
+			}
 		}
 
 		public static bool AllPhasesInitialized

@@ -130,7 +130,7 @@ namespace Daldevel.RemoteDesktopManager
 		/// <summary>
 		/// The editor of the entry's type, as the host shows it: the entry of an add-on session is edited by the class
 		/// marked for its add-on; any other by the class marked for the descriptor of its type value (the session type,
-		/// or the credential, data entry, folder, contact, document, VPN or synchronizer kind).
+		/// or the credential, data entry, folder, contact, document, VPN, synchronizer or session tool kind).
 		/// </summary>
 		private BaseSettingsViewController CreateSettingsController()
 		{
@@ -184,6 +184,8 @@ namespace Daldevel.RemoteDesktopManager
 					return connection.VPN.Application;
 				case ConnectionType.Sync:
 					return connection.Sync.SyncType;
+				case ConnectionType.SessionTool:
+					return connection.Tools.ConnectionType;
 				default:
 					return ConnectionType;
 			}

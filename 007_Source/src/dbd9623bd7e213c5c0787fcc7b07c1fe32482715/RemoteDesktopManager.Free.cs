@@ -267,7 +267,7 @@ namespace Daldevel.RemoteDesktopManager {
     /// </summary>
     [global::Client.EditorForTypeDescriptorAttribute(typeof(Daldevel.RemoteDesktopManager.Business.PDFDocumentTypeDescriptor))]
     [global::Foundation.RegisterAttribute("PDFDocumentSettingsViewController")]
-    public class PDFDocumentSettingsViewController : Daldevel.RemoteDesktopManager.BaseSettingsViewController {
+    public partial class PDFDocumentSettingsViewController : Daldevel.RemoteDesktopManager.BaseSettingsViewController {
         public PDFDocumentSettingsViewController(System.IntPtr handle) : 
                 base(handle) {
         }
