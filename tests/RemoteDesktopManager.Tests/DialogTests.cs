@@ -43,6 +43,17 @@ namespace RemoteDesktopManager.Tests
 			}
 		}
 
+		// The list picker (the vault accounts, templates and alternate hosts are picked in it): the row the user selects.
+		[Fact]
+		public void ListPickerReturnsTheChosenRow()
+		{
+			var chosen = AsUser(
+				() => Kernel.UIService.ShowSelectFromStringList("LastPass", string.Empty, new[] { "mail\\ada", "bank\\ada" }),
+				e => Shown<SelectFromListViewController>(e).ListModel.SelectionIndexes = NSIndexSet.FromIndex(1));
+
+			Assert.Equal("bank\\ada", chosen);
+		}
+
 		// The login dialogs (their fields are bound to the dialog's keys in the nib: the user's typing is set there).
 		[Fact]
 		public void LoginsReturnWhatTheUserTyped()

@@ -175,7 +175,7 @@ namespace Core
 		{
 			var row = _table.NewRow();
 			row.ItemArray = values;
-			Add(row);
+			base.Add(row);
 			return row;
 		}
 	}

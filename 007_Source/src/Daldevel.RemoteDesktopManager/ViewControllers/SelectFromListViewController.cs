@@ -36,6 +36,7 @@ namespace Daldevel.RemoteDesktopManager
 		public SelectFromListViewController(Core.DataTable values, ColumnBinding[] bindings, bool multiSelect = false) : base(nameof(SelectFromListViewController), NSBundle.MainBundle)
 		{
 			_values = values;
+			ListModel = new DataTableModel(values);
 			Bindings = bindings;
 			MultiSelect = multiSelect;
 		}
