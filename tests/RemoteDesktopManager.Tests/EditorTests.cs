@@ -129,6 +129,23 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("hosts", DataSourceManager.DataSource.GetConnections().Single(c => c.ID == entry.ID).Group);
 		}
 
+		// An add-on's entry is edited by the editor marked for its add-on, which keeps the add-on's settings in the entry.
+		[Fact]
+		public void AddOnEditorsSaveTheirSettings()
+		{
+			Connection AddOn(string id) => new Connection { ConnectionType = ConnectionType.AddOn, ConnectionSubType = new Guid(id).ToString() };
+
+			var noMachine = Edit<NoMachineSettingsViewController>(AddOn(global::RemoteDesktopManager.AddOn.NoMachineAddOn.ADDON_ID), editor => editor.ConfigurationModel.Profile = "/home/ada/office.nxs");
+			var vmrc = Edit<VMwareVmrcSettingsViewController>(AddOn(global::RemoteDesktopManager.AddOn.VMwareVmrcAddOn.ADDON_ID), editor =>
+			{
+				editor.ConfigurationModel.Hostname = "esx02.example";
+				editor.ConfigurationModel.VMName = "vm02";
+			});
+
+			Assert.Equal("/home/ada/office.nxs", global::RemoteDesktopManager.AddOn.NoMachineConfiguration.FromXml(noMachine.AddOn.Properties).Profile);
+			Assert.Equal("esx02.example/vm02", VmrcConfiguration.FromXml(vmrc.AddOn.Properties).Hostname + "/" + VmrcConfiguration.FromXml(vmrc.AddOn.Properties).VMName);
+		}
+
 		// The SSH command line session tool keeps the command typed.
 		[Fact]
 		public void SshCommandLineToolEditorSavesTheCommand()

@@ -194,13 +194,14 @@ namespace Daldevel.RemoteDesktopManager
 		private static Type[] editorTypes;
 		private static readonly Dictionary<Type, IConnectionTypeDescriptor> Descriptors = new Dictionary<Type, IConnectionTypeDescriptor>();
 
-		/// <summary>The program's settings editors that can be made for a descriptor.</summary>
+		/// <summary>The program's settings editors that can be made for a descriptor (an add-on's editor, for its add-on's).</summary>
 		private static Type[] EditorTypes
 		{
 			get
 			{
 				return editorTypes ?? (editorTypes = typeof(ConnectionHostViewController).Assembly.GetTypes()
-					.Where(t => !t.IsAbstract && typeof(BaseSettingsViewController).IsAssignableFrom(t) && t.GetConstructor(new[] { typeof(IConnectionTypeDescriptor) }) != null)
+					.Where(t => !t.IsAbstract && typeof(BaseSettingsViewController).IsAssignableFrom(t) && t.GetConstructors()
+						.Any(c => c.GetParameters().Length == 1 && typeof(IConnectionTypeDescriptor).IsAssignableFrom(c.GetParameters()[0].ParameterType)))
 					.ToArray());
 			}
 		}
