@@ -36,6 +36,44 @@ namespace RemoteDesktopManager.Tests
 		static void Press(ModalEventArgs e, string title) =>
 			Descendants(e.Window.ContentView).OfType<NSButton>().First(b => b.Title == title && !b.Hidden).PerformClick(null);
 
+		// Batch edit general chosen on two entries: the keywords the user gives (overriding them in the More section) are
+		// saved on both.
+		[Fact]
+		public void BatchEditGeneralSavesTheKeywordsOnEachEntry()
+		{
+			ProgramServices.SelectNewSQLiteSource(Entry("web01"), Entry("web02"));
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections()) };
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				var batch = Shown<BatchEditGeneralViewController>(e);
+				var more = (BatchEditGeneralMoreViewController)typeof(BatchEditGeneralViewController).GetField("_moreViewController", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(batch);
+				more.OverrideKeywords = true;
+				batch.SetValueForKeyPath(new Foundation.NSString("prod"), new Foundation.NSString("connectionOverride.MetaInformation.Keywords"));
+				Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
+			};
+
+			WhileUserAnswers(user, () => menu.MnuBatchEditGeneral.PerformAction(menu.MnuBatchEditGeneral));
+
+			Assert.Equal(new[] { "prod", "prod" }, DataSourceManager.DataSource.GetConnections().Select(c => c.MetaInformation.Keywords));
+		}
+
+		// Todo chosen on an entry opens a tab listing the entry's to-dos, not another's.
+		[Fact]
+		public void TodoListsTheEntrysTodos()
+		{
+			var entry = Entry("srv01");
+			ProgramServices.SelectNewSQLiteSource(entry);
+			InitializeMainWindow();
+			ConnectionManager.DataSource.Todo.SaveTodo(new Daldevel.RemoteDesktopManager.Business.Entities.TodoEntity { ConnectionID = entry.ID, Comment = "patch" });
+			ConnectionManager.DataSource.Todo.SaveTodo(new Daldevel.RemoteDesktopManager.Business.Entities.TodoEntity { ConnectionID = Guid.NewGuid(), Comment = "other" });
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections()) };
+
+			menu.MnuViewTodo.PerformAction(menu.MnuViewTodo);
+
+			var todo = Assert.IsType<EmbeddedTodoViewController>(EmbeddedViewManager.GetEmbeddedView(entry));
+			Assert.Equal("patch", Assert.Single(todo.TodoTableView.Todos).Comment);
+		}
+
 		// Create play list chosen on two selected entries of an SQLite data source: the user keeps the list as an entry of
 		// the data source (Shared), starts it with the opened sessions (none), selects all entries in the list editor and
 		// names it, then names the new entry in its editor.

@@ -195,7 +195,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public VariableOption[] VariablesArray { get; set; } = new VariableOption[0];
 		public ReportOption[] ReportsArray { get; set; } = new ReportOption[0];
 		public MappedShortcut[] RDPMappedShortcutsArray { get; set; } = new MappedShortcut[0];
-		public ConnectionCopyParameters CopyOptionParameters { get; set; }
+		public ConnectionCopyParameters CopyOptionParameters { get; set; } = new ConnectionCopyParameters();
 
 		// Kept out of the file: the data sources are saved by their own settings, the passwords never in clear.
 		[XmlIgnore]

@@ -153,7 +153,7 @@ SET
 
             if (filteredParameters.Count > 0)
             {
-                baseSql.AppendLine(" WHERE ");
+                baseSql.AppendLine(" AND ");
             }
 
             for (int i = 0; i < where.Count; i++)

@@ -1,4 +1,5 @@
-// The view of BatchEditGeneral, as its controller loads it (its controls are the controller's outlets).
+// The view of BatchEditGeneral, as its controller loads it (its controls are the controller's outlets), showing the
+// settings the batch edit gives its entries.
 using System;
 using Foundation;
 
@@ -15,5 +16,9 @@ namespace Daldevel.RemoteDesktopManager
 		public BatchEditGeneralView(NSCoder coder) : base(coder)
 		{
 		}
+
+		/// <summary>The settings the batch edit gives all its entries, as its controller binds them to its view.</summary>
+		[Export("connectionOverride")]
+		public NSObject ConnectionOverride { get; set; }
 	}
 }
