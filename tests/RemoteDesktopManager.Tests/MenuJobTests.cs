@@ -57,6 +57,20 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { "prod", "prod" }, DataSourceManager.DataSource.GetConnections().Select(c => c.MetaInformation.Keywords));
 		}
 
+		// Clipboard copy chosen on an entry (the user keeps the copy options), then Clipboard paste: a second entry like it.
+		[Fact]
+		public void ClipboardCopyThenPasteAddsACopyOfTheEntry()
+		{
+			ProgramServices.SelectNewSQLiteSource(Entry("srv03"));
+			InitializeMainWindow();
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections()) };
+
+			WhileUserAnswers((sender, e) => Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk), () => menu.MnuClipboardCopy.PerformAction(menu.MnuClipboardCopy));
+			menu.MnuClipboardPaste.PerformAction(menu.MnuClipboardPaste);
+
+			Assert.Equal(new[] { "srv03.example", "srv03.example" }, DataSourceManager.DataSource.GetConnections().Select(c => c.Host));
+		}
+
 		// Todo chosen on an entry opens a tab listing the entry's to-dos, not another's.
 		[Fact]
 		public void TodoListsTheEntrysTodos()

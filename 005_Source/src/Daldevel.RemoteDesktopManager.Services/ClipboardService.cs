@@ -55,7 +55,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 		}
 
 		/// <summary>
-		/// The entries on the pasteboard, as new entries (new IDs) placed in the given group.
+		/// The entries on the pasteboard, added as new entries (new IDs) in the given group of the current vault.
 		/// </summary>
 		public Connection[] Paste(string group)
 		{
@@ -77,6 +77,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 			{
 				var pasted = c.Clone(false, true);
 				pasted.Group = string.IsNullOrEmpty(group) ? pasted.Group : group;
+				ConnectionManager.AddConnection(pasted);
 				return pasted;
 			}).ToArray();
 		}
