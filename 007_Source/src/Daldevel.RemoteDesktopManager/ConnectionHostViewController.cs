@@ -201,7 +201,7 @@ namespace Daldevel.RemoteDesktopManager
 			{
 				return editorTypes ?? (editorTypes = typeof(ConnectionHostViewController).Assembly.GetTypes()
 					.Where(t => !t.IsAbstract && typeof(BaseSettingsViewController).IsAssignableFrom(t) && t.GetConstructors()
-						.Any(c => c.GetParameters().Length == 1 && typeof(IConnectionTypeDescriptor).IsAssignableFrom(c.GetParameters()[0].ParameterType)))
+						.Select(c => c.GetParameters()).Any(p => p.Length == 1 && typeof(IConnectionTypeDescriptor).IsAssignableFrom(p[0].ParameterType)))
 					.ToArray());
 			}
 		}

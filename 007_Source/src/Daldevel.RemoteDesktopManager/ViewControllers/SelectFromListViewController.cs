@@ -16,8 +16,6 @@ namespace Daldevel.RemoteDesktopManager
 		private bool _multiSelect;
 		private float _width = 600;
 
-		private readonly Core.DataTable _values;
-
 		#region Constructors
 
 		public SelectFromListViewController(IntPtr handle) : base(handle)
@@ -35,7 +33,6 @@ namespace Daldevel.RemoteDesktopManager
 
 		public SelectFromListViewController(Core.DataTable values, ColumnBinding[] bindings, bool multiSelect = false) : base(nameof(SelectFromListViewController), NSBundle.MainBundle)
 		{
-			_values = values;
 			ListModel = new DataTableModel(values);
 			Bindings = bindings;
 			MultiSelect = multiSelect;

@@ -6,7 +6,7 @@ namespace Daldevel.RemoteDesktopManager
 	{
 		public override void LoadView()
 		{
-			tvVPN = VPNSettingsNib.TabView();
+			tvVPN = NibTabs.TabView(2);
 			base.LoadView();
 			View.AddSubview(tvVPN);
 		}
