@@ -187,7 +187,7 @@ namespace RemoteDesktopManager.Tests
 				{
 					chosen.PleasantPasswordServerId = "7f3a";
 					chosen.PleasantPasswordServerName = "db-admin";
-					Descendants(e.Window.ContentView).OfType<NSButton>().First(b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
+					Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
 				}
 			};
 			var pleasant = Edit<PleasantPasswordServerCredentialSettingsViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.PleasantPasswordServer, PleasantPasswordServerWebUrl = "https://vault.example", PleasantPasswordServerUserName = "ada", PleasantPasswordServerPassword = "pw" } },

@@ -33,9 +33,6 @@ namespace RemoteDesktopManager.Tests
 
 		static Connection Entry(string name) => new Connection { ID = Guid.NewGuid(), Name = name, ConnectionType = ConnectionType.RDPConfigured, Host = name + ".example" };
 
-		static void Press(ModalEventArgs e, string title) =>
-			Descendants(e.Window.ContentView).OfType<NSButton>().First(b => b.Title == title && !b.Hidden).PerformClick(null);
-
 		// Batch edit general chosen on two entries: the keywords the user gives (overriding them in the More section) are
 		// saved on both.
 		[Fact]

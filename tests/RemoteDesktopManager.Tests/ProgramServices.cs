@@ -57,6 +57,10 @@ namespace RemoteDesktopManager.Tests
 			error?.Throw();
 		}
 
+		// The user presses the shown button of that title in the dialog (at any depth of its views).
+		internal static void Press(AppKit.ModalEventArgs e, string title) =>
+			Descendants(e.Window.ContentView).OfType<AppKit.NSButton>().First(b => b.Title == title && !b.Hidden).PerformClick(null);
+
 		// The views inside a view, at every depth (where a test finds the controls and controllers of a dialog shown).
 		internal static System.Collections.Generic.IEnumerable<AppKit.NSView> Descendants(AppKit.NSView view) =>
 			view.Subviews.SelectMany(v => new[] { v }.Concat(Descendants(v)));
