@@ -17,9 +17,9 @@ namespace RemoteDesktopManager.Tests
 	{
 		// An SQLite data source holding the entry is selected as the program does; the user selects the entry and
 		// chooses Open in the entry menu (SessionMenuManager.MnuOpenConnection), or Open in external window.
-		internal static void Open(Connection entry, bool external = false)
+		internal static void Open(Connection entry, bool external = false, params Connection[] others)
 		{
-			ProgramServices.SelectNewSQLiteSource(entry);
+			ProgramServices.SelectNewSQLiteSource(others.Prepend(entry).ToArray());
 			if (MainForm.Instance == null)
 				new global::RemoteDesktopManager.MainWindowController(); // the main window, as the program's start makes it
 			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(ConnectionManager.Connections.Single(c => c.ID == entry.ID)) };
@@ -62,6 +62,17 @@ namespace RemoteDesktopManager.Tests
 			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(new Connection { ID = Guid.NewGuid(), Name = "intranet", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example/start?a=1" }), "xdg-open");
 
 			Assert.Equal("xdg-open\nhttps://intranet.example/start?a=1\n", launched);
+		}
+
+		// A folder entry: opening it opens the sessions in it (here a web entry).
+		[Fact]
+		public void FolderEntryOpensTheSessionsInIt()
+		{
+			var folder = new Connection { ID = Guid.NewGuid(), Name = "web", Group = "web", ConnectionType = ConnectionType.Group };
+			var inside = new Connection { ID = Guid.NewGuid(), Name = "intranet", Group = "web", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example/" };
+			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(folder, false, inside), "xdg-open");
+
+			Assert.Equal("xdg-open\nhttps://intranet.example/\n", launched);
 		}
 
 		// A VNC entry (and an Apple Remote Desktop one, same connector): the Mac's open command gets its vnc:// address.

@@ -63,7 +63,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			}
 		}
 
-		/// <summary>Opens the entry; the comment the user gave on opening (when the entry asks one) goes to the entry's log.</summary>
+		/// <summary>
+		/// Opens the entry; the comment the user gave on opening (when the entry asks one) goes to the entry's log.
+		/// A folder opens the sessions in it (the user is asked first when they are many).
+		/// </summary>
 		private static ConnectionResult OpenConnectionWithMessage(Connection connection, string message)
 		{
 			if (connection == null)
@@ -74,6 +77,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			if (!string.IsNullOrEmpty(message))
 			{
 				LogManager.LogConnectionInformation(connection, message);
+			}
+
+			if (connection.ConnectionType == ConnectionType.Group)
+			{
+				var sessions = ConnectionManager.Sessions.Where(c => string.Equals(c.Group, connection.Group, StringComparison.OrdinalIgnoreCase)).ToArray();
+				return ConnectionManager.OpenConnections(sessions, new OpenConnectionParameter { WarnOnMultipleOpen = true });
 			}
 
 			return ConnectionManager.OpenConnection(connection, OpenConnectionMode.Default);
