@@ -41,5 +41,33 @@ namespace RemoteDesktopManager.Tests
 			ProgramServices.WhileUserAnswers(user, () => menu.PerformActionForItem(Array.FindIndex(menu.Items, i => i.Title == Res.mnuDeleteConnection)));
 			Assert.Equal(new[] { "[]", "db01" }, Rows());
 		}
+
+		// A command line entry is opened; the user chooses View > Opened sessions (data source), then (local): the main window
+		// shows the list of the opened sessions in the place of its navigation, and the list holds the entry's session.
+		[Fact]
+		public void OpenedSessionsListsTheSessionOfTheOpenedEntry()
+		{
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "backup", ConnectionType = ConnectionType.CommandLine, CommandLine = "/usr/bin/rsync -a /home /backup" };
+			VpnAddOnTests.WithPrograms(dir =>
+			{
+				try
+				{
+					SelectNewSQLiteSource(entry);
+					InitializeMainWindow();
+					OpenFromMenu.Open(entry);
+					foreach (var item in new[] { App.MainMenuManager.MnuOpenedConnectionGlobal, App.MainMenuManager.MnuOpenedConnectionLocal })
+						item.PerformAction(item);
+
+					var sessions = App.FrmMain.OpenedSessions;
+					Assert.Contains(sessions.View, Descendants(App.FrmMain.Window.ContentView));
+					Assert.Equal(new[] { "backup" }, sessions.ListModel.RowsReadOnly.Select(r => r["Title"].ToString()));
+				}
+				finally
+				{
+					App.ViewMode = ViewMode.Navigation;
+					System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "end"), "");
+				}
+			});
+		}
 	}
 }

@@ -103,7 +103,7 @@ namespace RemoteDesktopManager.Tests
 
 		// The action runs with openvpn (each run adds a line to the file "vpn" of the folder handed to the action) and
 		// osascript (the command line entries' sessions) on PATH; both keep running, osascript until the file "end" is made.
-		static void WithPrograms(Action<string> action)
+		internal static void WithPrograms(Action<string> action)
 		{
 			var dir = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);

@@ -16,6 +16,7 @@ namespace Daldevel.RemoteDesktopManager.Forms
 
 		private readonly ConnectionListViewController navigation;
 		private NSViewController dashboard;
+		private NavigationOpenedSessionsViewController openedSessions;
 		private NSSplitView splitView;
 		private NSTabView tabView;
 		private NSTabViewItem dashboardTab;
@@ -31,13 +32,16 @@ namespace Daldevel.RemoteDesktopManager.Forms
 		}
 
 		/// <summary>
-		/// Lays out the window: the search field, the navigation, and the tabs with the dashboard. The subclass calls it
+		/// Lays out the window: the search field, the navigation, and the tabs with the dashboard; the list of the opened
+		/// sessions, which the Sessions view mode shows in the navigation's place, is loaded with them. The subclass calls it
 		/// once its menus exist, which the dashboard's action panel takes its items from.
 		/// </summary>
 		protected void CreateContent()
 		{
 			var window = Window;
 			dashboard = CreateDashboard(navigation);
+			openedSessions = new NavigationOpenedSessionsViewController();
+			openedSessions.View.Frame = navigation.View.Frame;
 
 			searchField = new NSSearchField(new CGRect(0, 0, 200, 22));
 			searchField.Activated += (sender, e) => ApplyFilter();
@@ -130,6 +134,11 @@ namespace Daldevel.RemoteDesktopManager.Forms
 		public NSViewController Dashboard
 		{
 			get { return dashboard; }
+		}
+
+		public NavigationOpenedSessionsViewController OpenedSessions
+		{
+			get { return openedSessions; }
 		}
 
 		/// <summary>
@@ -245,8 +254,25 @@ namespace Daldevel.RemoteDesktopManager.Forms
 
 			var connections = ConnectionManager.IsReadyOrOffline ? ConnectionManager.Connections : new Connection[0];
 			navigation.LoadConnections(FilterConnections(connections));
+			ShowNavigationPane();
 			firstLoadDone = true;
 			SetControlStates();
+		}
+
+		/// <summary>The navigation, or in the Sessions view mode the list of the opened sessions, loaded again.</summary>
+		private void ShowNavigationPane()
+		{
+			var sessions = App.ViewMode == ViewMode.Sessions;
+			NSView pane = sessions ? (NSView)openedSessions.View : navigation.View;
+			if (splitView.Subviews[0] != pane)
+			{
+				splitView.Subviews = new[] { pane, tabView };
+			}
+
+			if (sessions)
+			{
+				openedSessions.LoadOpenedConnections();
+			}
 		}
 
 		public void RefreshAllConnectionView(bool saveState, bool checkOnline)

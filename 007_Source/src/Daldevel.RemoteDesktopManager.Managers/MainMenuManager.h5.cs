@@ -3,22 +3,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public partial class MainMenuManager
 	{
-		private static NavigationOpenedSessionsViewController navigationOpenedSessionsViewController;
-
 		/// <summary>
-		/// The pane listing the opened sessions, created on first use and kept for the life of the application.
+		/// The pane listing the opened sessions: the main window's, shown in the place of its navigation in the Sessions
+		/// view mode.
 		/// </summary>
 		private static NavigationOpenedSessionsViewController NavigationOpenedSessionsViewController
 		{
-			get
-			{
-				if (navigationOpenedSessionsViewController == null)
-				{
-					navigationOpenedSessionsViewController = new NavigationOpenedSessionsViewController();
-				}
-
-				return navigationOpenedSessionsViewController;
-			}
+			get { return MainForm.OpenedSessions; }
 		}
 	}
 }
