@@ -69,5 +69,48 @@ namespace RemoteDesktopManager.Tests
 				}
 			});
 		}
+
+		// The user adds web01 to the favorites from its entry menu, then chooses View > Favorites: the main window shows the
+		// favorites in the place of its navigation, and web01 in them.
+		[Fact]
+		public void FavoritesShowTheEntryTheUserAddedToThem()
+		{
+			SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "db01", ConnectionType = ConnectionType.RDPConfigured },
+				new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured });
+			InitializeMainWindow();
+			try
+			{
+				var entryMenu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(ConnectionManager.Connections.Single(c => c.Name == "web01")) };
+				entryMenu.MnuAddToLocalFavorites.PerformAction(entryMenu.MnuAddToLocalFavorites);
+				App.MainMenuManager.MnuFavoriteConnection.PerformAction(App.MainMenuManager.MnuFavoriteConnection);
+
+				var favorites = App.FrmMain.Favorites;
+				Assert.Contains(favorites.View, Descendants(App.FrmMain.Window.ContentView));
+				Assert.Equal(new[] { "web01" }, favorites.ConnectionTreeViewController.Tree.Nodes.Select(n => ((Connection)n.Tag).Name));
+			}
+			finally
+			{
+				App.ViewMode = ViewMode.Navigation;
+			}
+		}
+
+		// The user opens web01, then chooses View > Recent: the navigation lists web01 alone.
+		[Fact]
+		public void RecentListsTheEntriesTheUserOpened()
+		{
+			var web01 = new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://web01.example/" };
+			InitializeMainWindow();
+			try
+			{
+				OpenFromMenu.Launched(() => OpenFromMenu.Open(web01, false, new Connection { ID = Guid.NewGuid(), Name = "db01", ConnectionType = ConnectionType.RDPConfigured }), "xdg-open");
+				App.MainMenuManager.MnuMRUConnection.PerformAction(App.MainMenuManager.MnuMRUConnection);
+
+				Assert.Equal(new[] { "[]", "web01" }, Rows());
+			}
+			finally
+			{
+				App.ViewMode = ViewMode.Navigation;
+			}
+		}
 	}
 }

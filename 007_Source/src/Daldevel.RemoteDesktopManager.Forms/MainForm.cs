@@ -16,6 +16,7 @@ namespace Daldevel.RemoteDesktopManager.Forms
 
 		private readonly ConnectionListViewController navigation;
 		private NSViewController dashboard;
+		private NavigationFavoriteViewController favorites;
 		private NavigationOpenedSessionsViewController openedSessions;
 		private NSSplitView splitView;
 		private NSTabView tabView;
@@ -32,14 +33,16 @@ namespace Daldevel.RemoteDesktopManager.Forms
 		}
 
 		/// <summary>
-		/// Lays out the window: the search field, the navigation, and the tabs with the dashboard; the list of the opened
-		/// sessions, which the Sessions view mode shows in the navigation's place, is loaded with them. The subclass calls it
+		/// Lays out the window: the search field, the navigation, and the tabs with the dashboard; the favorites and the list
+		/// of the opened sessions, which their view modes show in the navigation's place, are loaded with them. The subclass calls it
 		/// once its menus exist, which the dashboard's action panel takes its items from.
 		/// </summary>
 		protected void CreateContent()
 		{
 			var window = Window;
 			dashboard = CreateDashboard(navigation);
+			favorites = new NavigationFavoriteViewController();
+			favorites.View.Frame = navigation.View.Frame;
 			openedSessions = new NavigationOpenedSessionsViewController();
 			openedSessions.View.Frame = navigation.View.Frame;
 
@@ -134,6 +137,11 @@ namespace Daldevel.RemoteDesktopManager.Forms
 		public NSViewController Dashboard
 		{
 			get { return dashboard; }
+		}
+
+		public NavigationFavoriteViewController Favorites
+		{
+			get { return favorites; }
 		}
 
 		public NavigationOpenedSessionsViewController OpenedSessions
@@ -253,25 +261,35 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			}
 
 			var connections = ConnectionManager.IsReadyOrOffline ? ConnectionManager.Connections : new Connection[0];
+			if (App.ViewMode == ViewMode.MRU)
+			{
+				connections = MRUConnectionManager.MRUDetails.Select(d => d.Connection).ToArray();
+			}
+
 			navigation.LoadConnections(FilterConnections(connections));
 			ShowNavigationPane();
 			firstLoadDone = true;
 			SetControlStates();
 		}
 
-		/// <summary>The navigation, or in the Sessions view mode the list of the opened sessions, loaded again.</summary>
+		/// <summary>The navigation, or in their view modes the favorites or the list of the opened sessions, loaded again.</summary>
 		private void ShowNavigationPane()
 		{
-			var sessions = App.ViewMode == ViewMode.Sessions;
-			NSView pane = sessions ? (NSView)openedSessions.View : navigation.View;
+			var pane = navigation.View as NSView;
+			if (App.ViewMode == ViewMode.Favorite)
+			{
+				pane = favorites.View;
+				favorites.LoadFavoriteConnections();
+			}
+			else if (App.ViewMode == ViewMode.Sessions)
+			{
+				pane = openedSessions.View;
+				openedSessions.LoadOpenedConnections();
+			}
+
 			if (splitView.Subviews[0] != pane)
 			{
 				splitView.Subviews = new[] { pane, tabView };
-			}
-
-			if (sessions)
-			{
-				openedSessions.LoadOpenedConnections();
 			}
 		}
 

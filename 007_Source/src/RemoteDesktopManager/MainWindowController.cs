@@ -122,6 +122,9 @@ namespace RemoteDesktopManager
 			set
 			{
 				currentViewMode = value;
+				FavoriteManager.IsCurrent = value == ViewMode.Favorite;
+				MRUConnectionManager.IsCurrent = value == ViewMode.MRU;
+				OpenedConnectionManager.IsCurrent = value == ViewMode.Sessions;
 				SharedInstance?.RefreshView(false);
 			}
 		}
