@@ -201,15 +201,12 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(CredentialResolverConnectionType.OnePassword, onePassword.Credentials.CredentialType);
 		}
 
-		// The editor refuses OK until its macro delay field (filled from the entry by the nib) holds 2000 to 999999 ms.
+		// The editor refuses OK unless its macro delay field (the entry's delay, 2000 ms in a new entry) holds 2000 to 999999 ms.
 		[Fact]
 		public void OneDriveEditorSavesThePassword()
 		{
-			var saved = Edit<OneDriveConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.OneDrive }, editor =>
-			{
-				editor.ConnectionModel.SkyDrive.Password = "0neDrive!";
-				((NSTextFieldCell)typeof(OneDriveConnectionSettingsViewController).GetProperty("txtDelay", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(editor)).IntValue = 5000;
-			});
+			var saved = Edit<OneDriveConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.OneDrive },
+				editor => editor.ConnectionModel.SkyDrive.Password = "0neDrive!");
 
 			Assert.Equal("0neDrive!", saved.SkyDrive.Password);
 		}

@@ -1278,7 +1278,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string LocalPath { get; set; } = string.Empty;
 
-		public string MacroDelay { get; set; } = string.Empty;
+		// milliseconds; the editor accepts 2000 to 999999
+		public string MacroDelay { get; set; } = "2000";
 
 		public OneDriveType OneDriveType { get; set; }
 

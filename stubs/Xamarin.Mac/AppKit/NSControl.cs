@@ -635,7 +635,14 @@ namespace AppKit
 
 		public virtual string Title { get; set; } = string.Empty;
 
-		public virtual string StringValue { get => Title; set => Title = value; }
+		public virtual string StringValue {
+			get => Title;
+			set {
+				WillChangeValue ("stringValue");
+				Title = value;
+				DidChangeValue ("stringValue");
+			}
+		}
 
 		public virtual NSObject ObjectValue { get; set; }
 

@@ -208,6 +208,8 @@ namespace AppKit
 					return Kvc (target, "image");
 				case NSControl control when control.GetType ().Assembly == typeof (NSControl).Assembly:
 					return Kvc (target, "objectValue");
+				case NSCell cell:
+					return new Accessor { Key = "stringValue", Get = () => new NSString (cell.StringValue ?? string.Empty), Set = v => cell.StringValue = Text (v) };
 				}
 				break;
 			case "selectedIndex":

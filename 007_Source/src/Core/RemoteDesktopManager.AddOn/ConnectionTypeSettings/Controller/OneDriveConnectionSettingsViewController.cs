@@ -8,7 +8,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	[Register ("OneDriveConnectionSettingsViewController")]
 	[EditorForTypeDescriptor (typeof(global::Daldevel.RemoteDesktopManager.Business.OneDriveExplorerConnectionTypeDescriptor))]
-	public class OneDriveConnectionSettingsViewController : global::Daldevel.RemoteDesktopManager.BaseSettingsViewController {
+	public partial class OneDriveConnectionSettingsViewController : global::Daldevel.RemoteDesktopManager.BaseSettingsViewController {
 		global::Client.ObservingHandler observing = new global::Client.ObservingHandler();
 
 		public OneDriveConnectionSettingsViewController (IntPtr handle) : base (handle) {}
