@@ -1,5 +1,6 @@
 // EncryptionManager: AES-256 encryption with a key derived from the passphrase (PBKDF2) and an HMAC that makes a wrong key fail; hashes.
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -16,6 +17,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		private const int MacSize = 32;
 
 		private static readonly byte[] BasicSalt = Encoding.UTF8.GetBytes("Daldevel.RemoteDesktopManager.Basic");
+
+		// The keys derived from a passphrase and a salt, kept for the run: each entry of a data source is read with the
+		// same ones, and deriving them anew (PBKDF2) for each entry made a data source of a few dozen entries open in seconds.
+		private static readonly ConcurrentDictionary<string, byte[][]> DerivedKeys = new ConcurrentDictionary<string, byte[][]>();
 
 		public static string CalculateMD5(byte[] data)
 		{
@@ -189,11 +194,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				throw new ArgumentException("A passphrase is required.", nameof(passPhrase));
 			}
 
-			using (var kdf = new Rfc2898DeriveBytes(passPhrase, salt, Iterations))
+			var keys = DerivedKeys.GetOrAdd(passPhrase + "\0" + Convert.ToBase64String(salt), _ =>
 			{
-				encryptionKey = kdf.GetBytes(32);
-				macKey = kdf.GetBytes(32);
-			}
+				using (var kdf = new Rfc2898DeriveBytes(passPhrase, salt, Iterations))
+				{
+					return new[] { kdf.GetBytes(32), kdf.GetBytes(32) };
+				}
+			});
+			encryptionKey = keys[0];
+			macKey = keys[1];
 		}
 
 		private static byte[] SaltBytes(string saltValue)
