@@ -33,18 +33,13 @@ namespace Daldevel.RemoteDesktopManager.Forms
 		}
 
 		/// <summary>
-		/// Lays out the window: the search field, the navigation, and the tabs with the dashboard; the favorites and the list
-		/// of the opened sessions, which their view modes show in the navigation's place, are loaded with them. The subclass calls it
+		/// Lays out the window: the search field, the navigation, and the tabs with the dashboard. The subclass calls it
 		/// once its menus exist, which the dashboard's action panel takes its items from.
 		/// </summary>
 		protected void CreateContent()
 		{
 			var window = Window;
 			dashboard = CreateDashboard(navigation);
-			favorites = new NavigationFavoriteViewController();
-			favorites.View.Frame = navigation.View.Frame;
-			openedSessions = new NavigationOpenedSessionsViewController();
-			openedSessions.View.Frame = navigation.View.Frame;
 
 			searchField = new NSSearchField(new CGRect(0, 0, 200, 22));
 			searchField.Activated += (sender, e) => ApplyFilter();
@@ -139,14 +134,25 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			get { return dashboard; }
 		}
 
+		/// <summary>The favorites, which the Favorite view mode shows in the navigation's place; made and loaded on first use.</summary>
 		public NavigationFavoriteViewController Favorites
 		{
-			get { return favorites; }
+			get { return favorites ?? (favorites = LoadedInNavigationPlace(new NavigationFavoriteViewController())); }
 		}
 
+		/// <summary>
+		/// The list of the opened sessions, which the Sessions view mode shows in the navigation's place; made and loaded on
+		/// first use (the View menu sets its source before it shows).
+		/// </summary>
 		public NavigationOpenedSessionsViewController OpenedSessions
 		{
-			get { return openedSessions; }
+			get { return openedSessions ?? (openedSessions = LoadedInNavigationPlace(new NavigationOpenedSessionsViewController())); }
+		}
+
+		private T LoadedInNavigationPlace<T>(T pane) where T : NSViewController
+		{
+			pane.View.Frame = navigation.View.Frame;
+			return pane;
 		}
 
 		/// <summary>
@@ -278,13 +284,13 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			var pane = navigation.View as NSView;
 			if (App.ViewMode == ViewMode.Favorite)
 			{
-				pane = favorites.View;
-				favorites.LoadFavoriteConnections();
+				pane = Favorites.View;
+				Favorites.LoadFavoriteConnections();
 			}
 			else if (App.ViewMode == ViewMode.Sessions)
 			{
-				pane = openedSessions.View;
-				openedSessions.LoadOpenedConnections();
+				pane = OpenedSessions.View;
+				OpenedSessions.LoadOpenedConnections();
 			}
 
 			if (splitView.Subviews[0] != pane)
