@@ -1,12 +1,12 @@
-// cff3d977db9f5aebff8dbbff0335012af: the resource reader of the obfuscated build. Its callers hand it a manifest
-// resource stream (an embedded assembly, the string table) and the build's key, and get the bytes back. The
-// obfuscator's encoding of those resources is not in the repository and this build embeds none encoded, so the
-// reader returns the stream's bytes as they are stored. A missing resource (no stream) gives a blank table, in which
-// every offset of the string table reads as an empty string.
 using System.IO;
 
 namespace A
 {
+	// cff3d977db9f5aebff8dbbff0335012af: the resource reader of the obfuscated build. Its callers hand it a manifest
+	// resource stream (an embedded assembly, the string table) and the build's key, and get the bytes back. The
+	// obfuscator's encoding of those resources is not in the repository and this build embeds none encoded, so the
+	// reader returns the stream's bytes as they are stored. A missing resource (no stream) gives a blank table, in which
+	// every offset of the string table reads as an empty string.
 	internal static class cff3d977db9f5aebff8dbbff0335012af
 	{
 		// Larger than the highest offset the string table's callers read (96781).

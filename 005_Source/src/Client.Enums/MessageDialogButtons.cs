@@ -1,4 +1,3 @@
-// The buttons of a message box.
 namespace Client.Enums
 {
 	public enum MessageDialogButtons

@@ -1,4 +1,3 @@
-// The icon of a message box: what kind of message it is.
 namespace Client.Enums
 {
 	public enum MessageDialogIcon

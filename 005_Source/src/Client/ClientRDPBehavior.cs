@@ -1,6 +1,3 @@
-// ClientRDPBehavior: the values of the keyboard ("keyboardhook") and audio ("audiomode") behaviours of an RDP
-// connection as the Remote Desktop client takes them (the numbers of a .rdp file); RDPUtility maps the connection's
-// KeyboardHook and SoundHook to them (SoundHook.ToLocalComputer -> AudioPlayedOnTheRemote -> audiomode 0).
 namespace Client
 {
 	public static class ClientRDPBehavior

@@ -1,5 +1,3 @@
-// ClientRDPSecurity: the values of the server authentication level of an RDP connection ("authentication level"
-// of a .rdp file) as the Remote Desktop client takes them.
 namespace Client
 {
 	public static class ClientRDPSecurity

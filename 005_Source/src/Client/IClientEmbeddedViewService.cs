@@ -1,4 +1,3 @@
-// IClientEmbeddedViewService: the service interface that ClientEmbeddedViewService implements and callers reach through Kernel.ClientEmbeddedViewService.
 using System.Collections.Generic;
 using AppKit;
 using Daldevel.RemoteDesktopManager;

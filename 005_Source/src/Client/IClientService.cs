@@ -1,4 +1,3 @@
-// IClientService: the service interface that ClientService implements and callers reach through Kernel.ClientService.
 using System;
 using System.Linq;
 using AppKit;

@@ -1,4 +1,3 @@
-// BitmapWrapperUtils: a bitmap read from a stream, made by the registered bitmap factory.
 using System.IO;
 
 namespace Core.Graphics

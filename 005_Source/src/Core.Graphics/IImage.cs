@@ -1,4 +1,3 @@
-// IImage: an image the business code holds without knowing the platform (Daldevel.Graphics.Image wraps an NSImage).
 using System;
 
 namespace Core.Graphics

@@ -1,4 +1,3 @@
-// IImageFactory and IBitmapWrapperFactory: make platform images for the business code.
 using System.IO;
 
 namespace Core.Graphics

@@ -1,4 +1,3 @@
-// INativeImage: an image that hands out the platform image it wraps.
 using AppKit;
 
 namespace Core.Graphics

@@ -1,4 +1,3 @@
-// ImageList: the list of images that a tree or table shows by index (entry type icons), each stored as its modifier made it.
 using System;
 using System.Collections.Generic;
 

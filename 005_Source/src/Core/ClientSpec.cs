@@ -1,4 +1,3 @@
-// ClientSpec: the version of the Remote Desktop protocol client a connection asks for.
 namespace Core
 {
 	public enum ClientSpec

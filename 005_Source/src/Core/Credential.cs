@@ -1,5 +1,3 @@
-// The credentials an entry resolves to (user name, domain, password), with where they come from when an
-// outside vault (1Password, Dashlane, the Keychain...) gives them.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Core

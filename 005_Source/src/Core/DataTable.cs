@@ -1,5 +1,3 @@
-// Core.DataTable: the table of rows that the list pickers show (screens, templates, variables): named columns
-// and rows of values, sortable in place.
 using System;
 using System.Collections.Generic;
 using System.Linq;

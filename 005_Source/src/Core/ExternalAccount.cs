@@ -1,4 +1,3 @@
-// The outside vault account that credentials come from: the kind of vault and the account's user name.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Core

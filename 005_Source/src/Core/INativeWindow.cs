@@ -1,4 +1,3 @@
-// INativeWindow: a window that hands out the NSWindow it wraps.
 using AppKit;
 
 namespace Core

@@ -1,4 +1,3 @@
-// IOpenTrueKeyResult: what the dialog behind UIService returns (OpenTrueKeyResult in UIService implements it).
 namespace Core
 {
 	public interface IOpenTrueKeyResult

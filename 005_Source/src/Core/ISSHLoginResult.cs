@@ -1,4 +1,3 @@
-// ISSHLoginResult: what the dialog behind UIService returns (SSHLoginResult in UIService implements it).
 namespace Core
 {
 	public interface ISSHLoginResult

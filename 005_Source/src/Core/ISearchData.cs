@@ -1,4 +1,3 @@
-// One criterion of an advanced search (the entry search or the multi-vault search), as the search editors fill it.
 using System;
 using Daldevel.RemoteDesktopManager;
 

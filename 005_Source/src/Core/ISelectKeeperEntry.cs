@@ -1,4 +1,3 @@
-// ISelectKeeperEntry: what the dialog behind UIService returns (SelectKeeperEntry in UIService implements it).
 namespace Core
 {
 	public interface ISelectKeeperEntry

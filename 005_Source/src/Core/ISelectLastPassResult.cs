@@ -1,4 +1,3 @@
-// ISelectLastPassResult: what the dialog behind UIService returns (SelectLastPassResult in UIService implements it).
 namespace Core
 {
 	public interface ISelectLastPassResult

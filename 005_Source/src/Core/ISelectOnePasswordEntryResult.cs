@@ -1,4 +1,3 @@
-// ISelectOnePasswordEntryResult: what the dialog behind UIService returns (SelectOnePasswordEntryResult in UIService implements it).
 namespace Core
 {
 	public interface ISelectOnePasswordEntryResult

@@ -1,4 +1,3 @@
-// ISelectOnePasswordWebEntryResult: what the dialog behind UIService returns (SelectOnePasswordWebEntryResult in UIService implements it).
 namespace Core
 {
 	public interface ISelectOnePasswordWebEntryResult

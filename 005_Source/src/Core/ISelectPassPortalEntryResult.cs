@@ -1,4 +1,3 @@
-// ISelectPassPortalEntryResult: what the dialog behind UIService returns (SelectPassPortalEntryResult in UIService implements it).
 namespace Core
 {
 	public interface ISelectPassPortalEntryResult

@@ -1,4 +1,3 @@
-// ISelectPasswordBoxEntryResult: what the dialog behind UIService returns (SelectPasswordBoxEntryResult in UIService implements it).
 namespace Core
 {
 	public interface ISelectPasswordBoxEntryResult

@@ -1,4 +1,3 @@
-// ISelectPasswordListEntryResult: what the dialog behind UIService returns (SelectPasswordListEntryResult in UIService implements it).
 namespace Core
 {
 	public interface ISelectPasswordListEntryResult

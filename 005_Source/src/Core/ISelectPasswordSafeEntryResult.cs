@@ -1,4 +1,3 @@
-// ISelectPasswordSafeEntryResult: what the dialog behind UIService returns (SelectPasswordSafeEntryResult in UIService implements it).
 namespace Core
 {
 	public interface ISelectPasswordSafeEntryResult

@@ -1,4 +1,3 @@
-// ISelectPleasantPasswordServerEntry: what the dialog behind UIService returns (SelectPleasantPasswordServerEntry in UIService implements it).
 namespace Core
 {
 	public interface ISelectPleasantPasswordServerEntry

@@ -1,4 +1,3 @@
-// ISelectRoboFormPasswordEntryResult: what the dialog behind UIService returns (SelectRoboFormPasswordEntryResult in UIService implements it).
 namespace Core
 {
 	public interface ISelectRoboFormPasswordEntryResult

@@ -1,4 +1,3 @@
-// ISelectTemplateResult: what the dialog behind UIService returns (SelectTemplateResult in UIService implements it).
 namespace Core
 {
 	public interface ISelectTemplateResult

@@ -1,4 +1,3 @@
-// ISelectTrueKeyEntryResult: what the dialog behind UIService returns (SelectTrueKeyEntryResult in UIService implements it).
 namespace Core
 {
 	public interface ISelectTrueKeyEntryResult

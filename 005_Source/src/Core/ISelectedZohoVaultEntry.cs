@@ -1,4 +1,3 @@
-// ISelectedZohoVaultEntry: what the dialog behind UIService returns (SelectedZohoVaultEntry in UIService implements it).
 namespace Core
 {
 	public interface ISelectedZohoVaultEntry

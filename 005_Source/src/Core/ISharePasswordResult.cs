@@ -1,4 +1,3 @@
-// ISharePasswordResult: what the dialog behind UIService returns (SharePasswordResult in UIService implements it).
 namespace Core
 {
 	public interface ISharePasswordResult

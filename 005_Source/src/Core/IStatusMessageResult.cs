@@ -1,4 +1,3 @@
-// IStatusMessageResult: what the dialog behind UIService returns (StatusMessageResult in UIService implements it).
 namespace Core
 {
 	public interface IStatusMessageResult

@@ -1,4 +1,3 @@
-// ISupportMessageResult: what the dialog behind UIService returns (SupportMessageResult in UIService implements it).
 namespace Core
 {
 	using Daldevel.RemoteDesktopManager.Business;

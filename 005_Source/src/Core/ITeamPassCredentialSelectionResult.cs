@@ -1,4 +1,3 @@
-// ITeamPassCredentialSelectionResult: what the dialog behind UIService returns (TeamPassCredentialSelectionResult in UIService implements it).
 namespace Core
 {
 	public interface ITeamPassCredentialSelectionResult

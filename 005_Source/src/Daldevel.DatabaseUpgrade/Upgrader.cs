@@ -1,5 +1,3 @@
-// Brings a data source's database to the schema the code expects: runs, in order, the upgrade actions newer than the
-// version the database records, each in a transaction, and records the new version.
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,4 +1,3 @@
-// What a connector returns once an entry is opened: the entry, the mode and the started process if any.
 using System;
 using System.Diagnostics;
 using Daldevel.RemoteDesktopManager.Business;

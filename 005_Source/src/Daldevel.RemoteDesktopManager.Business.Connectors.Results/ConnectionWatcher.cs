@@ -1,4 +1,3 @@
-// Follows one opened session: its connection result, the VPN opened for it, and whether it is still running.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;

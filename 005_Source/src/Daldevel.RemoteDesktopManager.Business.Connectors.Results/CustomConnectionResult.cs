@@ -1,4 +1,3 @@
-// Result of an entry opened by a custom means (no process of its own, yet watched like an external session).
 using System;
 using System.Diagnostics;
 

@@ -1,5 +1,3 @@
-// Result of an entry opened in a tab: the connection result plus the tab container that holds its view,
-// whether the tab is closed, and the recording of the session if one is made.
 using System;
 using Daldevel.RemoteDesktopManager.Managers;
 

@@ -1,4 +1,3 @@
-// The session of an entry opened through the session of a jump host: it lives as long as the jump host's session.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business.Connectors.Results

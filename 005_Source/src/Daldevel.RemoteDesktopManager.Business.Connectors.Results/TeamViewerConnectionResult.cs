@@ -1,4 +1,3 @@
-// Result of a TeamViewer entry: the TeamViewer client started for the partner ID, watched as an external session.
 using System.Diagnostics;
 
 namespace Daldevel.RemoteDesktopManager.Business.Connectors.Results

@@ -1,5 +1,3 @@
-// Helpers the connectors use as Services.Extensions: from namespace Business.Connectors, Services names this namespace first,
-// so no type named Extensions joins Daldevel.RemoteDesktopManager.Services (where it would clash with Foundation.Extensions).
 namespace Daldevel.RemoteDesktopManager.Business.Connectors.Services
 {
     public static class Extensions

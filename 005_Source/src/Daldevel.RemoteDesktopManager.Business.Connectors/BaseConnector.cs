@@ -1,4 +1,3 @@
-// Base of every connector: opens one entry (Connect) once ConnectionTypeManager has picked the connector for its type.
 using System;
 using System.IO;
 using System.Text;

@@ -1,4 +1,3 @@
-// Marks a connector class as the one that opens the entries of a type descriptor (read by ConnectionTypeManager at start).
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business.Connectors

@@ -1,4 +1,3 @@
-// RemoteDesktopConnectorConstants: where the Microsoft Remote Desktop application keeps its executable in its bundle.
 namespace Daldevel.RemoteDesktopManager.Business.Connectors
 {
 	public static class RemoteDesktopConnectorConstants

@@ -1,4 +1,3 @@
-// BaseConnectionDataSource: the entries it holds, read from it.
 using System.Collections.Generic;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources

@@ -1,4 +1,3 @@
-// The root of every data source: where the sessions, the settings and the sub data sources of one source live.
 using System;
 using System.Collections.Generic;
 using System.Data;

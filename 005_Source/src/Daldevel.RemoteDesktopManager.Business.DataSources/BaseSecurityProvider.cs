@@ -1,5 +1,3 @@
-// The base of the security providers that protect the stored entries with a key of their own (shared passphrase,
-// certificate...): an entry is serialized and encrypted with the key the provider gives for the data source.
 using System;
 using Daldevel.RemoteDesktopManager.Managers;
 

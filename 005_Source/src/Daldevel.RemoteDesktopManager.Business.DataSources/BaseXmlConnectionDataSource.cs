@@ -1,5 +1,3 @@
-// A data source kept whole in one document (a local file, a Dropbox file, the online drive): the entries are
-// serialized together, compressed when the source asks it, and encrypted with the master key when there is one.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,3 @@
-// BasicSecurityProvider: the basic encryption of the entries with the key of the data source, as the stored rows of a
-// data source are read back (by the pack and repair tools, row by row).
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources

@@ -1,5 +1,3 @@
-// The certificate provider: the entries are encrypted with a random key that the data source keeps encrypted with the
-// public key of a certificate (Hash); a user whose certificate store holds the certificate with its private key reads them.
 using System;
 using System.Security;
 using System.Security.Cryptography;

@@ -1,4 +1,3 @@
-// A user name and password handed to a data source from outside (the PowerShell module).
 using System.Security;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources

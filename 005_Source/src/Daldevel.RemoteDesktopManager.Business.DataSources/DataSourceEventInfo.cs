@@ -1,4 +1,3 @@
-// What the usage statistics keep of a data source when it is opened.
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
 	public class DataSourceEventInfo

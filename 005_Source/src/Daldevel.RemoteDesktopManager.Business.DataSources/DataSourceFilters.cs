@@ -1,4 +1,3 @@
-// The department filter of a data source: the departments given on the command line narrow the entries shown.
 using System.Linq;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources

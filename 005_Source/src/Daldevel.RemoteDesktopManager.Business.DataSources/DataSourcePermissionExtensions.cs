@@ -1,5 +1,3 @@
-// DataSourcePermissionExtensions: the rights on a data source (who may import, export, use the tools...) as its
-// settings keep them.
 using System;
 using Daldevel.RemoteDesktopManager.Business.Interfaces;
 

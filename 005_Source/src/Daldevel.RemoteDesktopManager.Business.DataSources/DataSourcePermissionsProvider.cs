@@ -1,4 +1,3 @@
-// DataSourcePermissionsProvider: the rights on a data source given to some roles, read from and written to its settings.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The SQL with which the MySQL data source updates an entry row, in pieces that it puts together by replacing tokens.
 namespace Daldevel.RemoteDesktopManager.Business.DataSources.Info
 {
 	internal static class DataSourceProvider

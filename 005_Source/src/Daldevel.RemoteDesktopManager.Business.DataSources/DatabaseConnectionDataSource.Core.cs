@@ -1,5 +1,3 @@
-// The piece of DatabaseConnectionDataSource that the other pieces call and none declares: the provider plumbing
-// (connections, commands, parameters, the SQL dialect), the upgrader that creates the schema, and the session rows.
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,4 +1,3 @@
-// One entry row read from a database data source: its encrypted text, then the decrypted text, then the entry.
 using System;
 using Daldevel.RemoteDesktopManager.Managers;
 using System.Collections.Generic;

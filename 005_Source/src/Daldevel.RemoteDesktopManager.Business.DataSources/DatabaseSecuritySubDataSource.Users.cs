@@ -1,6 +1,3 @@
-// The users of a database data source as the server keeps them: the account ([Users]), its security ([UsersSecurity]),
-// its profile ([UserProfiles]), its user groups ([UserGroupInfoUser]) and its vaults ([UserRepository]), one row each
-// by the user's ID. The SQL Server source saves its users through these.
 using System;
 using System.Collections.Generic;
 using System.Data;

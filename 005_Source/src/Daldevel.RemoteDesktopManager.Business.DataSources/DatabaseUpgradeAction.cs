@@ -1,4 +1,3 @@
-// One step of a database data source's schema: the version it brings the database to and the script that does it.
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
 	public class DatabaseUpgradeAction

@@ -1,4 +1,3 @@
-// A file that a data source uses and that moves with it when the settings move to another edition's folder.
 using System.IO;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources

@@ -1,4 +1,3 @@
-// What a database data source offers the upgrader: running scripts, asking the user, logging.
 using System;
 using System.Data;
 using Daldevel.DatabaseUpgrade;

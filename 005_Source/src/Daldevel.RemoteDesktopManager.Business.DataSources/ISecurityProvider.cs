@@ -1,5 +1,3 @@
-// How the entries of a data source are turned into stored text and back: the default one serializes the entry and
-// encrypts it with a key of the data source.
 using System;
 using Daldevel.RemoteDesktopManager.Managers;
 

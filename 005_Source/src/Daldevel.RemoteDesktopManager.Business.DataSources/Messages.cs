@@ -1,4 +1,3 @@
-// Fixed texts of the database sources: names in the profiler's log and the name of the user's own vault.
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
 	internal static class Messages

@@ -1,4 +1,3 @@
-// Opening MySQL/MariaDB connections for the MySQL data source, and the dump of its schema sent with a support request.
 using System;
 using System.Data;
 using System.Text;

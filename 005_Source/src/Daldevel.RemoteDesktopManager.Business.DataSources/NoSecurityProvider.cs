@@ -1,5 +1,3 @@
-// NoSecurityProvider: no security provider of its own: the entries keep the built-in encryption of the data source
-// (the key of the data source, as the default provider).
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources

@@ -1,4 +1,3 @@
-// The user's private vault beside a shared data source, kept on the online drive.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources

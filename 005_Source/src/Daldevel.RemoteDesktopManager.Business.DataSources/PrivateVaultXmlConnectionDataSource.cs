@@ -1,4 +1,3 @@
-// The user's private vault beside a shared data source, kept in a local file.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,3 @@
-// A data source kept on Remote Desktop Manager Online, the vendor's cloud service. The service is reached through its web
-// API, which this build has no client for: the login is refused with a message, and the subscription cannot be changed.
 using System;
 using System.Xml.Serialization;
 using Daldevel.RemoteDesktopManager.Business.DataSources.RDMO;

@@ -1,4 +1,3 @@
-// A file sent with a message to the maker's support through the cloud.
 namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
 	public class RDMOEmailAttachment

@@ -1,5 +1,3 @@
-// A data source kept on a Devolutions Server (RDMS). The server is reached through its web API, which this build has no
-// client for: the login is refused with a message, as on any server that cannot be reached, and nothing is read or written.
 using System;
 using System.Xml.Serialization;
 using Daldevel.RemoteDesktopManager.Business.Entities;

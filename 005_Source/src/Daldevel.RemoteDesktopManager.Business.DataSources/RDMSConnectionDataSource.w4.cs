@@ -1,4 +1,3 @@
-// A Devolutions Server data source: the privileged access (PAM) accounts the server offers, asked through its web API.
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
 	public partial class RDMSConnectionDataSource

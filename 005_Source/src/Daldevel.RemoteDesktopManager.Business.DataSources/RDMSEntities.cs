@@ -1,5 +1,3 @@
-// The forms in which a Devolutions Server takes an entry (its encrypted data and searchable meta data) and the
-// settings of a data source.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business.Entities

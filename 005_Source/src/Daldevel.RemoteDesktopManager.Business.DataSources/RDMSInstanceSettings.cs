@@ -1,5 +1,3 @@
-// RDMSInstanceSettings: the settings of a Devolutions Server instance managed locally (from its console) that the
-// security screens read.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources

@@ -1,4 +1,3 @@
-// A data source kept in a Microsoft SQL Server database (System.Data.SqlClient): the database and its users live on the server.
 using System;
 using System.Collections.Generic;
 using System.Data;

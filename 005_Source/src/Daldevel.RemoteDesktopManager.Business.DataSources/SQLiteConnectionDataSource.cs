@@ -1,4 +1,3 @@
-// A data source kept in a local SQLite database file (System.Data.SQLite); the file and its tables are created on first use.
 using System;
 using System.Data;
 using System.Data.SQLite;

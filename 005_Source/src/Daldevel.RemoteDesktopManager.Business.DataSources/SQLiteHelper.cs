@@ -1,4 +1,3 @@
-// Upkeep of an SQLite file (the SQLite data source or an offline cache): integrity check, reindex, vacuum, table sizes.
 using System;
 using System.Data.SQLite;
 

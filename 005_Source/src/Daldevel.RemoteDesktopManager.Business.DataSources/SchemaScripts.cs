@@ -1,5 +1,3 @@
-// The schema of a database data source (MySQL/MariaDB, SQLite), as the upgrader runs it on an empty database.
-// The statements are written in the SQL that MySQL and SQLite share; the first version runs once, on an empty database.
 using System.Collections.Generic;
 using Daldevel.DatabaseUpgrade;
 

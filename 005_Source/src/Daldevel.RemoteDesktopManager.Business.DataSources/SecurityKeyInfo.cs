@@ -1,4 +1,3 @@
-// The two-factor settings of a user as the SQL Server source stores them (XML in UsersSecurity.TwoFactorInfo).
 using System;
 using Daldevel.RemoteDesktopManager.Managers;
 

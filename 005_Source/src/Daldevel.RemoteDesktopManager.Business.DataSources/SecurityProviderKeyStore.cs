@@ -1,5 +1,3 @@
-// The keys of the security providers kept on this device, one file per data source and provider under the local
-// application folder, protected for the current user (or the machine) by the platform's data protection.
 using System;
 using System.IO;
 using System.Security.Cryptography;

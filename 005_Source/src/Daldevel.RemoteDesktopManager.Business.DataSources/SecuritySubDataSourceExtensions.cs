@@ -1,5 +1,3 @@
-// SecuritySubDataSourceExtensions: changing the security provider of a data source: its settings name the new provider
-// and keep its configuration, and every entry is saved again, so that it is encrypted by the new provider.
 using System;
 using Daldevel.RemoteDesktopManager.Managers;
 

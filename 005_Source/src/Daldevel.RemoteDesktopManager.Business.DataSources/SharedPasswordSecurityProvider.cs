@@ -1,5 +1,3 @@
-// The shared passphrase provider: the entries are encrypted with a key derived from a passphrase (DerivePasswordWithoutSalt)
-// that every user of the data source enters once per device; the data source keeps only a hash that checks the key.
 using System;
 using System.Security;
 using Daldevel.Utils;

@@ -1,5 +1,3 @@
-// The stored configuration of the shared passphrase provider: a salted hash of the key derived from the passphrase
-// (or of the passphrase itself when KeyDerived is false), that checks a key without holding it.
 using System;
 using Daldevel.RemoteDesktopManager.Managers;
 

@@ -1,4 +1,3 @@
-// The stored configuration of the legacy shared passphrase provider: the stamp that checks a passphrase.
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
 	public class SharedPasswordSecurityProviderConfigurationLegacy

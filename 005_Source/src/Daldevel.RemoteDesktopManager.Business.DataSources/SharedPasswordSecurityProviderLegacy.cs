@@ -1,5 +1,3 @@
-// The former shared passphrase provider: the entries are encrypted with a key prepared from a passphrase that every
-// user of the data source enters once per device; the data source keeps only a stamp that checks the passphrase.
 using System;
 using System.Security.Cryptography;
 using System.Text;

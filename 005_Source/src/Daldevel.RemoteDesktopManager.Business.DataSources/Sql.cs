@@ -1,5 +1,3 @@
-// The SQL of the entry states (check-out, edit lock, running session) kept in the ConnectionState table;
-// {0} is the table prefix, {1} the provider's current UTC time, {2} the time before which expired states are dropped.
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
 	internal static class Sql

@@ -1,5 +1,3 @@
-// The sub data sources: the parts of a data source that each keep one kind of data (information, states, to-dos, ...).
-// Each base says "not supported" and does nothing; the data sources that keep that kind of data derive from it.
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,5 +1,3 @@
-// Reads the servers of a Remote Desktop Connection Manager file (.rdg, XML) into RDP entries: each server (its name,
-// display name, comment, port and logon user name and domain) in the folders its groups make.
 using System;
 using System.Linq;
 using System.Xml.Linq;

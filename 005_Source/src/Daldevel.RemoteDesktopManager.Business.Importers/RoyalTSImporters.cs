@@ -1,6 +1,3 @@
-// Reads the sessions of a Royal TS document (XML, plain or compressed in a zip or gzip file) into entries, read-only:
-// folders become groups, the RDP, terminal, VNC, web, TeamViewer and file-transfer connections become entries with their
-// name, description, host, port and user name. Passwords, which Royal TS keeps encrypted, are not read.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,6 +1,3 @@
-// Reads the connections of a visionapp Remote Desktop export into RDP entries: the XML files (.vre, .vrd, .rde), where
-// each Connection element (name, server, port, description, user name, domain) sits in nested Folder elements, and
-// CSV lists whose first line names the columns (Name, Server or Host, Port, Folder, Description, UserName, Domain).
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,3 @@
-// IPermissionsProvider: who may use each right on the data source itself (import, export, reports, tools...): the
-// roles named for the right, or the right's default when none are.
 namespace Daldevel.RemoteDesktopManager.Business.Interfaces
 {
 	public interface IPermissionsProvider

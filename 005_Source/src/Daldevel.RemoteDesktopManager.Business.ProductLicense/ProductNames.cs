@@ -1,4 +1,3 @@
-// The products a data source license can be for, and what a license tells once its serial is verified.
 namespace Daldevel.RemoteDesktopManager.Business.ProductLicense
 {
 	public static class ProductNames

@@ -1,5 +1,3 @@
-// ServerManagementClient: the management side of a proxy server entry. Ping checks that the server answers on its
-// management address: a TCP connection to host:port that opens within the timeout.
 using System;
 using System.Net.Sockets;
 

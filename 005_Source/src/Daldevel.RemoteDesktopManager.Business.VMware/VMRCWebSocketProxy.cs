@@ -1,6 +1,3 @@
-// VMRCWebSocketProxy: the console of a virtual machine of an ESXi / vCenter host is reached through a WebMKS ticket,
-// as VNC carried over a secure WebSocket. The proxy listens on a local port for the VNC view and carries the bytes
-// between that connection and the WebSocket of the ticket, both ways.
 using System;
 using System.Net;
 using System.Net.Sockets;

@@ -1,5 +1,3 @@
-// DiscoveryResponse: the OpenID Connect discovery document as the sign-in reads it (its endpoints, its issuer and the
-// keys that sign its tokens), made from IdentityModel's answer; the keys in the form the token validator checks with.
 using IdentityModel.Client;
 using Newtonsoft.Json;
 

@@ -1,4 +1,3 @@
-// The settings of the built-in Text, Windows Explorer and VMware Remote Console add-ons, kept in an entry as XML.
 using System;
 using RemoteDesktopManager.AddOn;
 

@@ -1,4 +1,3 @@
-// Describes the session type of one loaded session add-on; its connectors are created with the add-on.
 using System;
 using System.Collections.Generic;
 using Core.Graphics;

@@ -1,4 +1,3 @@
-// AppleKeychainCredentialResolverConnectionTypeDescriptor: credentials read from the user's keychain.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class AppleKeychainCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor

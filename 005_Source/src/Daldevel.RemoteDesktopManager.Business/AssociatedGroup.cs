@@ -1,5 +1,3 @@
-// A folder of a data source's tree that is associated with another data source: the tree shows the other data
-// source's entries under it. The data of that folder's node; the associations are kept per data source.
 using System;
 using System.Collections.Generic;
 using System.Linq;

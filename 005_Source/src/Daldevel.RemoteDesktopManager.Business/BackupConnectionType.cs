@@ -1,4 +1,3 @@
-// BackupConnectionType: where a data source's entries are backed up after each change.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public enum BackupConnectionType

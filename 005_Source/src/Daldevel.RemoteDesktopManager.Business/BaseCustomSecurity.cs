@@ -1,4 +1,3 @@
-// The rights a user's security settings grant beyond the entries' own permissions (kept with the user's custom security).
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	using System;

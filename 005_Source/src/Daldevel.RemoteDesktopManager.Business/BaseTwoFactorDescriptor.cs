@@ -1,5 +1,3 @@
-// A kind of second factor (Google Authenticator, Yubikey, a code sent by the data source...): its name, and the check
-// of a code the user types, for the lock of the application and for the login to a data source.
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Properties;
 

@@ -1,4 +1,3 @@
-// BlockingQueue: a queue shared by threads: Dequeue waits for an item; once stopped, it takes no more items and wakes the waiting readers.
 using System.Collections.Generic;
 using System.Threading;
 

@@ -1,5 +1,3 @@
-// BrokeringTreeItem: a node of the privileged access (PAM) tree of a Devolutions Server: a folder of accounts, or an
-// account (a leaf) that an entry can take its credentials from.
 using System.Collections.Generic;
 
 namespace Daldevel.RemoteDesktopManager.Business

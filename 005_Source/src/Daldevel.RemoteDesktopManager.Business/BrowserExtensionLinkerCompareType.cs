@@ -1,4 +1,3 @@
-// BrowserExtensionLinkerCompareType: how the browser extension matches a page's address with a web entry's address.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public enum BrowserExtensionLinkerCompareType

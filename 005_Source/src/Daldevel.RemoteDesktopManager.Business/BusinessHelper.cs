@@ -1,4 +1,3 @@
-// BusinessHelper: host and port strings, variable expansion, running a command line, process state and memory use.
 using System;
 using System.Diagnostics;
 using System.IO;

@@ -1,4 +1,3 @@
-// BusinessHelper: writing a mail and calling on Skype, through the handlers the system has for mailto: and skype: links.
 using System;
 using System.Diagnostics;
 

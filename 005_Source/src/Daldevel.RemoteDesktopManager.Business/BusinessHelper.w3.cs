@@ -1,5 +1,3 @@
-// BusinessHelper: starting a program with the administrator's rights, as macOS grants them (the system asks for an
-// administrator's password through AppleScript's "with administrator privileges").
 using System.Diagnostics;
 
 namespace Daldevel.RemoteDesktopManager.Business

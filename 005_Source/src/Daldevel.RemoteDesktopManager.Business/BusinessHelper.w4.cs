@@ -1,4 +1,3 @@
-// BusinessHelper: a host with a port that an entry keeps as text (the Password Manager Pro port...).
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public static partial class BusinessHelper

@@ -1,4 +1,3 @@
-// BusinessHelper: the bounds of the date range that a date filter of the advanced search stands for.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

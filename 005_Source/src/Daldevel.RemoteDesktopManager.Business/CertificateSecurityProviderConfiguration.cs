@@ -1,5 +1,3 @@
-// The configuration of the certificate security provider, saved with the data source: the thumbprint of the
-// certificate (in the keychain) and the key of the data source encrypted with it.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

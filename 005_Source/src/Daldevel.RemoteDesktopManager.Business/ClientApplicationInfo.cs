@@ -1,4 +1,3 @@
-// ClientApplicationInfo: who a client is (application, platform, version) when it connects to one of the product's servers.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class ClientApplicationInfo

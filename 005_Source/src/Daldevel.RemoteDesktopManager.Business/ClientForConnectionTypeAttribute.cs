@@ -1,4 +1,3 @@
-// ClientForConnectionTypeAttribute: marks an installation path as the client program of a type descriptor.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

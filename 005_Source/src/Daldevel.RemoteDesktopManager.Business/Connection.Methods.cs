@@ -1,4 +1,3 @@
-// The entry (session, group, credential, data entry, document, ...) as stored by every data source: its operations.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	using System;

@@ -1,4 +1,3 @@
-// Connection touched: what was done with the entry is recorded in its log, without holding up the caller.
 using System;
 using System.Threading.Tasks;
 using Daldevel.RemoteDesktopManager.Managers;

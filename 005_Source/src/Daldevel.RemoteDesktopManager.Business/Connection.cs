@@ -1,4 +1,3 @@
-// The entry (session, group, credential, data entry, document, ...) as stored by every data source: the stored values.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	using System;

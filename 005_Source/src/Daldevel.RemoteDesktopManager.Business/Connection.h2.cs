@@ -1,4 +1,3 @@
-// Connection as the open action copies it: with or without its sub-entries.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public partial class Connection

@@ -1,4 +1,3 @@
-// The template an entry was made from, and the credentials a custom data source gave with it.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public partial class Connection

@@ -1,4 +1,3 @@
-// Connection: the entry whose credentials an entry uses.
 using System;
 using Daldevel.RemoteDesktopManager.Managers;
 

@@ -1,5 +1,3 @@
-// Connection (kind): whether the entry is a session, as opposed to a folder, a credential, a data entry, a document,
-// a contact, or (unless asked for) a macro/script/tool.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public partial class Connection

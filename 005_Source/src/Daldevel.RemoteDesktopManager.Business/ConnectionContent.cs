@@ -1,4 +1,3 @@
-// ConnectionContent: the kind of entries a search of the loaded entries asks for.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public enum ConnectionContent

@@ -1,4 +1,3 @@
-// ConnectionContext: the host a batch of remote commands runs on, and the account it logs on with.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class ConnectionContext

@@ -1,5 +1,3 @@
-// More exceptions of the data-source connection: the login was refused, the signed-in account is not the one asked for,
-// the server ended the session, or the source asks to go offline.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,4 +1,3 @@
-// Items held by the entry settings: play lists, password history, auto-fill items.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	using System;

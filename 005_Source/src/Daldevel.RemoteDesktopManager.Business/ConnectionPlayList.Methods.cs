@@ -1,4 +1,3 @@
-// ConnectionPlayList: building a play list from entries or items, adding items without repeats, the IDs it opens.
 using System;
 using System.Collections.Generic;
 using System.Linq;

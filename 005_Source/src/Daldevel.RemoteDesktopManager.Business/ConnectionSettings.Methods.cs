@@ -1,4 +1,3 @@
-// Behaviour of the entry settings: copies, data entry types, password history, filters and the operating system of a host.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	using System;

@@ -1,4 +1,3 @@
-// Settings of the entry, one object per entry type, serialized with the entry.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	using System;

@@ -1,4 +1,3 @@
-// Entry settings of the file transfer, cloud and remote management sessions (FTP/SFTP, SCP, Dropbox, AWS, Intel AMT), and the members of the other settings that the connectors read.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	using System;

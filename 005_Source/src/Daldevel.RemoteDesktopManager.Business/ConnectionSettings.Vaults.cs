@@ -1,4 +1,3 @@
-// Settings of the credential entries that take their secret from a Daldevel Server or a Daldevel Hub vault.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	using System;

@@ -1,5 +1,3 @@
-// Entry settings the entry menus read: the main type of a data entry, whether a document may be exported, and the
-// kind of virtualization host an entry is.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	using System.Linq;

@@ -1,4 +1,3 @@
-// Entry settings read by the S3 explorer: the one bucket it is kept to, and the local folder it starts in.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

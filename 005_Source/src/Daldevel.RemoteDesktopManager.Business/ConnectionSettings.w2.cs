@@ -1,4 +1,3 @@
-// Members of the connection settings that the embedded RDP and Hyper-V sessions use.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

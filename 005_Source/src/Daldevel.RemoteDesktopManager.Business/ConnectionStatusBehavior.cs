@@ -1,5 +1,3 @@
-// ConnectionStatusBehavior: the statuses an entry may be in, as the advanced search offers them (the values of
-// Connection.Status: the default status, or expired).
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public enum ConnectionStatusBehavior

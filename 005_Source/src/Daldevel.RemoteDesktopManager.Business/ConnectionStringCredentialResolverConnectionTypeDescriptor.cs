@@ -1,4 +1,3 @@
-// ConnectionStringCredentialResolverConnectionTypeDescriptor: a database connection string kept as a credential.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class ConnectionStringCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor

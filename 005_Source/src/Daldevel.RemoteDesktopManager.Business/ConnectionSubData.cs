@@ -1,6 +1,3 @@
-// What an entry holds beside its stored (XML) form: the values its serialized copy loses (whether it is shown
-// expanded, the template folder it was made from). An entry copied through its XML form (to take it out of its
-// parent) gets them back with Restore; the parent link is not carried over.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class ConnectionSubData

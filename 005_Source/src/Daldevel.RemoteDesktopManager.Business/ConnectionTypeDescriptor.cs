@@ -1,4 +1,3 @@
-// Describes one session type (RDP, SSH, web...): its name, images, and the connector that opens its entries.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The group a session type is listed in, and whether it is an internal type that is not offered as a session.
 namespace Daldevel.RemoteDesktopManager.Business
 {
     public abstract partial class ConnectionTypeDescriptor

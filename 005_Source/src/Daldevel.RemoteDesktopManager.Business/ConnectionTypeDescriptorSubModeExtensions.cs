@@ -1,4 +1,3 @@
-// The sub modes an entry type offers (the choices of its SubMode): the protocols of the file-transfer types, none for the others.
 using System;
 using System.Linq;
 

@@ -1,4 +1,3 @@
-// The session type descriptors: one per session type that the program opens (connectors name them in their attributes).
 namespace Daldevel.RemoteDesktopManager.Business
 {
     public class RDPConnectionTypeDescriptor : ConnectionTypeDescriptor

@@ -1,4 +1,3 @@
-// The protocols of a file-transfer entry (its SubMode).
 namespace Daldevel.RemoteDesktopManager.Business
 {
     public enum ConnectionTypeFileTransferSubMode

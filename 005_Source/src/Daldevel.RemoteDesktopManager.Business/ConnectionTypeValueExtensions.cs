@@ -1,5 +1,3 @@
-// The entry type that a type picker's value stands for: a session type is itself; a credential, data entry, group,
-// contact, document, VPN, synchronizer or session tool kind is an entry of that family.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,4 +1,3 @@
-// The "Company" contact type.
 namespace Daldevel.RemoteDesktopManager.Business
 {
     public class ContactTypeCompanyDescriptor : ContactTypeDescriptor

@@ -1,4 +1,3 @@
-// The "Customer" contact type.
 namespace Daldevel.RemoteDesktopManager.Business
 {
     public class ContactTypeCustomerDescriptor : ContactTypeDescriptor

@@ -1,4 +1,3 @@
-// The "Contact" contact type.
 namespace Daldevel.RemoteDesktopManager.Business
 {
     public class ContactTypeDefaultDescriptor : ContactTypeDescriptor

@@ -1,4 +1,3 @@
-// Describes one contact type (employee, company, customer...): name, images, and the contact type it stands for.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The "Employee" contact type.
 namespace Daldevel.RemoteDesktopManager.Business
 {
     public class ContactTypeEmployeeDescriptor : ContactTypeDescriptor

@@ -1,4 +1,3 @@
-// The "Family" contact type.
 namespace Daldevel.RemoteDesktopManager.Business
 {
     public class ContactTypeFamillyDescriptor : ContactTypeDescriptor

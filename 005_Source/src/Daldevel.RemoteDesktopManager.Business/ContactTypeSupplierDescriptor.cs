@@ -1,4 +1,3 @@
-// The "Supplier" contact type.
 namespace Daldevel.RemoteDesktopManager.Business
 {
     public class ContactTypeSupplierDescriptor : ContactTypeDescriptor

@@ -1,4 +1,3 @@
-// The "Support" contact type.
 namespace Daldevel.RemoteDesktopManager.Business
 {
     public class ContactTypeSupportDescriptor : ContactTypeDescriptor

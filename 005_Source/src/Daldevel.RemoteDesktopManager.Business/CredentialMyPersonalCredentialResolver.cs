@@ -1,5 +1,3 @@
-// The user's own default credentials ("My Personal Credentials") as an entry resolves them: the credential entry kept
-// for the user, and the user name, domain and password it gives.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class CredentialMyPersonalCredentialResolver

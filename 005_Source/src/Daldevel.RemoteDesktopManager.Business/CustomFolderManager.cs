@@ -1,5 +1,3 @@
-// CustomFolderManager: the folders of their own that a view lays the entries in (the favorites), apart from the groups
-// of the data source; a view's manager gives its folders, and finds the folder that holds an entry.
 using System;
 using System.Linq;
 

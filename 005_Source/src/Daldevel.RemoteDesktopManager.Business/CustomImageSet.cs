@@ -1,5 +1,3 @@
-// One custom image the user added (an SVG file of the custom images folder): its name, the hash of its base name
-// that entries refer to it by, and its file.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class CustomImageSet

@@ -1,6 +1,3 @@
-// CustomSecurity: the rights of a user beyond add/edit/delete (import, export, details, information, drag and drop),
-// the folders where add, edit or delete are denied (their IDs), and the roles the user is a member of (their IDs);
-// kept as XML in the user's security settings.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public partial class CustomSecurity

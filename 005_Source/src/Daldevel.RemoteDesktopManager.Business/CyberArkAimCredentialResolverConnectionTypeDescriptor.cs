@@ -1,4 +1,3 @@
-// CyberArkAimCredentialResolverConnectionTypeDescriptor: credentials read from CyberArk's Application Identity Manager.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class CyberArkAimCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor

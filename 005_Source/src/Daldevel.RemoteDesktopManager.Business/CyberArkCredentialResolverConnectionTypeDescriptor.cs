@@ -1,4 +1,3 @@
-// CyberArkCredentialResolverConnectionTypeDescriptor: credentials read from a CyberArk vault (PVWA web services).
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class CyberArkCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor

@@ -1,4 +1,3 @@
-// CyberArkSafe: a safe of a CyberArk vault, as listed for the user to pick one: its name and description.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,4 +1,3 @@
-// DPSCredentialResolverConnectionTypeDescriptor: credentials read from a password server entry.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class DPSCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor

@@ -1,4 +1,3 @@
-// DaldevelHubCredentialResolverConnectionTypeDescriptor: credentials read from a Hub vault entry.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class DaldevelHubCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor

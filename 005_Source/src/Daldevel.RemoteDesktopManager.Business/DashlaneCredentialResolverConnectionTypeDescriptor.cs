@@ -1,4 +1,3 @@
-// DashlaneCredentialResolverConnectionTypeDescriptor: credentials read from a Dashlane vault.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class DashlaneCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor

@@ -1,8 +1,3 @@
-// DashlaneHelper: reads a Dashlane vault through Dashlane's web service. A device is known to Dashlane by its UKI
-// (unique key identifier): the one the Dashlane application of this computer registered (read from its encrypted
-// local settings), or a new one registered with the code Dashlane sends by email. The vault comes as an encrypted
-// backup plus the changes made since; each blob is decrypted with the master password (PBKDF2-SHA1 key, AES-256-CBC,
-// zlib-compressed XML for the "KWC3" blobs) and the KWAuthentifiant items are the accounts.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -1,5 +1,3 @@
-// A connection string an entry gives (a credential entry of the connection string kind): the string, and the provider
-// and kind of data source it is meant for.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,4 +1,3 @@
-// DataEntryAlarmConnectionTypeDescriptor: the alarm data entry type, whose entries keep a list of alarm codes.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class DataEntryAlarmConnectionTypeDescriptor : DataEntryConnectionTypeDescriptor

@@ -1,4 +1,3 @@
-// DataEntryAlarmValue: one alarm code of an alarm data entry, with the employee it belongs to.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

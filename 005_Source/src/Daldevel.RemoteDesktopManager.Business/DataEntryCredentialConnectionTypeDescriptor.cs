@@ -1,4 +1,3 @@
-// DataEntryCredentialConnectionTypeDescriptor: the credential data entry type (user name, password, domain).
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class DataEntryCredentialConnectionTypeDescriptor : DataEntryConnectionTypeDescriptor

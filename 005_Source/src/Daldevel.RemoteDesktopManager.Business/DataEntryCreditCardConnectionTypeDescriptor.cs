@@ -1,4 +1,3 @@
-// DataEntryCreditCardConnectionTypeDescriptor: the credit card data entry type.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class DataEntryCreditCardConnectionTypeDescriptor : DataEntryConnectionTypeDescriptor

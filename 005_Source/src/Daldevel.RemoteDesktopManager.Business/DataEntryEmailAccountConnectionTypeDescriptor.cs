@@ -1,4 +1,3 @@
-// DataEntryEmailAccountConnectionTypeDescriptor: the email account data entry type (POP3/IMAP and SMTP settings).
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class DataEntryEmailAccountConnectionTypeDescriptor : DataEntryConnectionTypeDescriptor

@@ -1,4 +1,3 @@
-// DataEntrySecureNoteConnectionTypeDescriptor: the secure note data entry type.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class DataEntrySecureNoteConnectionTypeDescriptor : DataEntryConnectionTypeDescriptor

@@ -1,4 +1,3 @@
-// DataEntrySoftwareConnectionTypeDescriptor: the software licence data entry type.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class DataEntrySoftwareConnectionTypeDescriptor : DataEntryConnectionTypeDescriptor

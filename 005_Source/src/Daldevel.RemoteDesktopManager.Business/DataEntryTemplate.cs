@@ -1,4 +1,3 @@
-// DataEntryTemplate: a ready-made web data entry (a known site): its name, its addresses and its icon.
 using Core.Graphics;
 
 namespace Daldevel.RemoteDesktopManager.Business

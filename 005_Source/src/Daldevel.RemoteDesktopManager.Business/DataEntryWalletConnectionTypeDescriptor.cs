@@ -1,4 +1,3 @@
-// DataEntryWalletConnectionTypeDescriptor: the wallet data entry type (driver's license, membership, social security number).
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class DataEntryWalletConnectionTypeDescriptor : DataEntryConnectionTypeDescriptor

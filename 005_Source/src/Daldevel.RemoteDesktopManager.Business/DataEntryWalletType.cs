@@ -1,4 +1,3 @@
-// DataEntryWalletType: the card a wallet data entry holds.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public enum DataEntryWalletType

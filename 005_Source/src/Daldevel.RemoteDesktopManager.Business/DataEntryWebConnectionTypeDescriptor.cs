@@ -1,4 +1,3 @@
-// DataEntryWebConnectionTypeDescriptor: the web site login data entry type.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class DataEntryWebConnectionTypeDescriptor : DataEntryConnectionTypeDescriptor

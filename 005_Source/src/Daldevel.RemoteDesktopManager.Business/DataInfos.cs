@@ -1,4 +1,3 @@
-// Data classes passed between the services and the screens: comments, e-mails, save rights, VPN results, variables, handbook pages and templates, events.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	using System;

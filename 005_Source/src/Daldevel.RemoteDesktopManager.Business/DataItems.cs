@@ -1,4 +1,3 @@
-// Data classes of the model: data source settings, attachments, states, credentials, search and save parameters.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	using System;

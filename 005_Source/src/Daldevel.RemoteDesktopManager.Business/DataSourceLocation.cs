@@ -1,4 +1,3 @@
-// DataSourceLocation: where the program keeps the list of configured data sources (an option, handed on when the program restarts).
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public enum DataSourceLocation

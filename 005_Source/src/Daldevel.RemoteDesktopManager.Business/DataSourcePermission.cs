@@ -1,4 +1,3 @@
-// DataSourcePermission: the roles given one right on the data source, as its settings store it.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,4 +1,3 @@
-// The state of the session with the current data source: which one, which vault, by whom, loaded or offline.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,5 +1,3 @@
-// DataSourceSettings: the rules the password of a new user of the data source must follow (a template, or rules of
-// their own), and whether it is checked against the passwords known from data breaches.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public partial class DataSourceSettings

@@ -1,4 +1,3 @@
-// The second factors the data source checks itself (a code it sends by e-mail or SMS, Duo, Azure MFA).
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,4 +1,3 @@
-// DefaultCredentialResolverConnectionTypeDescriptor: the plain credential entry, holding user name, password and domain itself.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class DefaultCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor

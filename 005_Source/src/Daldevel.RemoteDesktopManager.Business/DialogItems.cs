@@ -1,4 +1,3 @@
-// Items the dialogs of UIService show and return: accounts and entries of password servers, Duo devices, ScreenConnect sessions, offline changes.
 using System;
 using System.Collections.Generic;
 using System.Linq;

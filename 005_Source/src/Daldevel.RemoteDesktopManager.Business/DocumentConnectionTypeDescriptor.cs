@@ -1,4 +1,3 @@
-// Describes the document entries; opening one goes to the descriptor of its document type (PDF, Word, text...).
 using Daldevel.RemoteDesktopManager.Business.Connectors;
 using Daldevel.RemoteDesktopManager.Managers;
 

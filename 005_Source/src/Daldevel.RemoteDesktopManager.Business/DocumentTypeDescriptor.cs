@@ -1,4 +1,3 @@
-// Describes one document type (PDF, Word, text...): name, file extensions, images, and the connector that opens it.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,3 @@
-// DocumentTypeDescriptor: the document type a type picker's value stands for.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

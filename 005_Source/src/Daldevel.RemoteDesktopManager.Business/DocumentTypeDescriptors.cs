@@ -1,4 +1,3 @@
-// The document type descriptors, one per document type.
 namespace Daldevel.RemoteDesktopManager.Business
 {
     public class DefaultDocumentTypeDescriptor : DocumentTypeDescriptor

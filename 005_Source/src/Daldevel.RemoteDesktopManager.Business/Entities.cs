@@ -1,4 +1,3 @@
-// Entities of the data source: users, repositories, groups, to-dos, logs, roles, subscriptions.
 namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
 	using System;

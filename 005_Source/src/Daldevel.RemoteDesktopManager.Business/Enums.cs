@@ -1,4 +1,3 @@
-// Enumerations of the entry model.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	using System;

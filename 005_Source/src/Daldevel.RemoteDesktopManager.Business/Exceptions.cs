@@ -1,4 +1,3 @@
-// Exceptions of the data-source connection: the user cancelled, offline mode is asked for, an unreadable document, a login to retry or refused.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

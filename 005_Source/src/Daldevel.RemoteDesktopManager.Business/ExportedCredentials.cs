@@ -1,4 +1,3 @@
-// Credentials a custom data source hands to the program with an entry, and the path it exported them under.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,4 +1,3 @@
-// A folder of the local favorites: its path (empty for the root) and the IDs of the entries flagged in it.
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;

@@ -1,4 +1,3 @@
-// The places that list the local favorites.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public enum FavoriteView

@@ -1,4 +1,3 @@
-// FileZilla3: the site manager file of FileZilla (sitemanager.xml), read to list the sites an FTP entry can open in FileZilla.
 using System.Xml.Serialization;
 
 namespace Daldevel.RemoteDesktopManager.Business

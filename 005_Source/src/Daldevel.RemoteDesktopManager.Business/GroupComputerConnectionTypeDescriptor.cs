@@ -1,4 +1,3 @@
-// GroupComputerConnectionTypeDescriptor: the folder type "Computer" (a folder that stands for a computer: its host and credentials).
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class GroupComputerConnectionTypeDescriptor : GroupConnectionTypeDescriptor

@@ -1,5 +1,3 @@
-// GroupDetailsConnection: the machine a folder of a computer type (computer, server, device...) stands for, and the
-// password its settings page edits.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public partial class GroupDetailsConnection

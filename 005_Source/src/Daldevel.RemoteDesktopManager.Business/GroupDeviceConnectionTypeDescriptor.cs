@@ -1,4 +1,3 @@
-// GroupDeviceConnectionTypeDescriptor: the folder type "Device" (a folder that stands for a device: its host and credentials).
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class GroupDeviceConnectionTypeDescriptor : GroupConnectionTypeDescriptor

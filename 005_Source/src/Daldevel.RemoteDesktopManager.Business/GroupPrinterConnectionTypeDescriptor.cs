@@ -1,4 +1,3 @@
-// GroupPrinterConnectionTypeDescriptor: the folder type "Printer" (a folder that stands for a printer: its host and credentials).
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class GroupPrinterConnectionTypeDescriptor : GroupConnectionTypeDescriptor

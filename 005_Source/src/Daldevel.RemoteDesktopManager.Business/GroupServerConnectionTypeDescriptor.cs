@@ -1,4 +1,3 @@
-// GroupServerConnectionTypeDescriptor: the folder type "Server" (a folder that stands for a server: its host and credentials).
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class GroupServerConnectionTypeDescriptor : GroupConnectionTypeDescriptor

@@ -1,4 +1,3 @@
-// GroupTypeDescriptor: the folder paths of the entries ("Servers\Production"), whose levels are joined by '\'.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public static class GroupTypeDescriptor

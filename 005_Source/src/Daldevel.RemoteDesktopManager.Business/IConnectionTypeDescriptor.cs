@@ -1,4 +1,3 @@
-// What every type descriptor (session, document, ...) tells about its type: name, sub-type, images.
 using System.Collections.Generic;
 using Core.Graphics;
 

@@ -1,4 +1,3 @@
-// ImportResult: the entries an import added and those it could not add.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class ImportResult

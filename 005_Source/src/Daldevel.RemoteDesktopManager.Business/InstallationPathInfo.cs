@@ -1,4 +1,3 @@
-// InstallationPathInfo: where an outside client program (e.g. Remote Desktop Connection) is searched for, and how it shows.
 using System;
 using Core.Graphics;
 

@@ -1,5 +1,3 @@
-// InventoryAttribute: on a property of the inventory model, how the report shows it: hidden, with a suffix (a unit),
-// as the name of a value of an enum, or in a format.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,4 +1,3 @@
-// InventoryBatchParameters: the parts of a computer an inventory report asks for.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class InventoryBatchParameters

@@ -1,5 +1,3 @@
-// InventoryBatchStatus: the commands of an inventory of a Windows host, one per part asked for (each a CIM query of
-// PowerShell whose answer is written as JSON), and the status each reports into. A part not asked for keeps no status.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class InventoryBatchStatus

@@ -1,5 +1,3 @@
-// InventoryMemoryType: the kind of a memory module, by the names system_profiler gives (dimm_type), valued as the
-// SMBIOS memory types that Windows inventories report (Win32_PhysicalMemory).
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public enum InventoryMemoryType

@@ -1,4 +1,3 @@
-// InventoryReportConnection: whether the host is pinged before its inventory is taken (unset: the application's option).
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public partial class InventoryReportConnection

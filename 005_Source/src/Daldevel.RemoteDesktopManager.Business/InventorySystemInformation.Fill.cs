@@ -1,5 +1,3 @@
-// InventorySystemInformation: filled from the answers of the commands of an inventory batch (JSON arrays of the CIM
-// instances of each part); a part whose command did not run, or failed, stays empty.
 using System;
 using System.Linq;
 using Newtonsoft.Json;

@@ -1,5 +1,3 @@
-// InventorySystemInformation: what an inventory report found on a computer (hardware, system, drives, network,
-// software, updates). Saved with the entry's inventory history and compared between two reports.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

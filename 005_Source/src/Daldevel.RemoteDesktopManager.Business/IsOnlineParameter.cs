@@ -1,4 +1,3 @@
-// A host and port to test for reachability (PingManager.IsOnline).
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class IsOnlineParameter

@@ -1,4 +1,3 @@
-// The ID the session opened by a jump command is known by.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

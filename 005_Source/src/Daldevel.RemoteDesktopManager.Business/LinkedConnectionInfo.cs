@@ -1,4 +1,3 @@
-// LinkedConnectionInfo: an entry that refers to another one (an entry that uses a credential entry).
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,4 +1,3 @@
-// What the log of a data source keeps when a session ends: the entry, the data source and the session.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,4 +1,3 @@
-// What the log of a data source keeps when the credentials of an entry are given to a browser plug-in.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class LogCredentialsSentToPluginInfo

@@ -1,4 +1,3 @@
-// What the log of a data source keeps when a macro/script tool runs on an entry.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class LogMacroScriptToolExecutionInfo

@@ -1,4 +1,3 @@
-// What the log of a data source keeps when the VPN of an entry is opened.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

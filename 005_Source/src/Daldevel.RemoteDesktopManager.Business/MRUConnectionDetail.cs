@@ -1,4 +1,3 @@
-// One line of the most recently used entries: the entry and when it was last opened.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

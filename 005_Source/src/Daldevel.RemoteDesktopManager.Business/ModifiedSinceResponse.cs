@@ -1,4 +1,3 @@
-// The answer to a conditional download (If-Modified-Since): the status, and the file with its date when it changed.
 using System;
 using System.Net;
 using System.Text;

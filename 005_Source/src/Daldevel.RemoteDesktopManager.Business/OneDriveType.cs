@@ -1,4 +1,3 @@
-// The kind of OneDrive account of a OneDrive entry: a personal (consumer) one, or OneDrive for Business (Office 365).
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public enum OneDriveType

@@ -1,4 +1,3 @@
-// OnePasswordCredentialResolverConnectionTypeDescriptor: credentials read from a 1Password vault.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class OnePasswordCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor

@@ -1,4 +1,3 @@
-// The 1Password service a web account lives on.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public enum OnePasswordWebEndpoint

@@ -1,4 +1,3 @@
-// One line of the opened sessions list: the session, its entry, its title and image, when and how it was opened.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

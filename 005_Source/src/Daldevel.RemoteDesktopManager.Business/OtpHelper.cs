@@ -1,4 +1,3 @@
-// OtpHelper: the time-based one-time password (RFC 6238) of an entry's OTP settings: base32 key, time step, hash and code size.
 using System;
 using System.Security.Cryptography;
 

@@ -1,4 +1,3 @@
-// OverrideMessageAction: the answer to "overwrite the existing entry?" asked while importing.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public enum OverrideMessageAction

@@ -1,4 +1,3 @@
-// One account of a Password Manager Pro server: the resource (host) it belongs to and the account on it, by ID and name.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class PMProCredentialInfo

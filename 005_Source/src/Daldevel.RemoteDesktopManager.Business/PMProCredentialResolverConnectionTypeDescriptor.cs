@@ -1,4 +1,3 @@
-// PMProCredentialResolverConnectionTypeDescriptor: credentials read from a Password Manager Pro server.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class PMProCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor

@@ -1,4 +1,3 @@
-// The answer of a Passportal server to a request for an access token: the token and the user it was given to.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class PassPortalAuthenticationResult

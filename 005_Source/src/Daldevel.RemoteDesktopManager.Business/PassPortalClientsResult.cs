@@ -1,4 +1,3 @@
-// The clients (customers) of the MSP that a Passportal user may see.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class PassPortalClientsResult

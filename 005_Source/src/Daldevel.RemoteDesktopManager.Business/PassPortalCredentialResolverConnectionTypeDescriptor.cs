@@ -1,4 +1,3 @@
-// PassPortalCredentialResolverConnectionTypeDescriptor: credentials read from a Passportal vault.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class PassPortalCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor

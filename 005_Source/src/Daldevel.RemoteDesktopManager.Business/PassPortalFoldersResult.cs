@@ -1,4 +1,3 @@
-// The folders of the clients' vaults on a Passportal server.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class PassPortalFoldersResult

@@ -1,5 +1,3 @@
-// Talks to a Passportal server through its REST API (v2): signs the user in (API key and secret), asks for an access
-// token, then lists the clients, the folders and the password entries the user may see.
 using System;
 using System.Linq;
 using System.Net.Http;

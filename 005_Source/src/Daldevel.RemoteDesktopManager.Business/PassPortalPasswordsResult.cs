@@ -1,4 +1,3 @@
-// The password entries of a client (or of one of its folders) on a Passportal server.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class PassPortalPasswordsResult

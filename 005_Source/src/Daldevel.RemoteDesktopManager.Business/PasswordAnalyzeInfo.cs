@@ -1,4 +1,3 @@
-// What the password analyzer finds of one entry: its password, whether it is empty or among the forbidden passwords.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,3 @@
-// The rules a password must follow: the smallest length, and the smallest counts of lower-case, upper-case, numeric and
-// symbol characters.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

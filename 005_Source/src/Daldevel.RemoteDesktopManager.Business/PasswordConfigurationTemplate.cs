@@ -1,5 +1,3 @@
-// PasswordConfigurationTemplate: a password template of the data source (its name and rules), that the settings may
-// ask new passwords to follow.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

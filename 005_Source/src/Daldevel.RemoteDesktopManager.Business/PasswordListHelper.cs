@@ -1,4 +1,3 @@
-// Operations on the accounts of a password list credential entry.
 using System;
 using System.Linq;
 

@@ -1,4 +1,3 @@
-// PasswordListResolverConnectionTypeDescriptor: a credential entry holding a list of accounts, one picked at open time.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class PasswordListResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor

@@ -1,4 +1,3 @@
-// The order in which a password list credential entry shows its accounts.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public enum PasswordListSortPriority

@@ -1,4 +1,3 @@
-// PasswordVaultManagerCredentialResolverConnectionTypeDescriptor: credentials read from a Password Vault Manager data source.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class PasswordVaultManagerCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor

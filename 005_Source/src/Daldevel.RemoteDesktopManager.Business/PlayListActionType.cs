@@ -1,4 +1,3 @@
-// What the play list manager does with the play list the user picked.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public enum PlayListActionType

@@ -1,4 +1,3 @@
-// PlayListLocation: where the play list that entries are added to is kept.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public enum PlayListLocation

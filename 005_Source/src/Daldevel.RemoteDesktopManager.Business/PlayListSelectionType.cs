@@ -1,4 +1,3 @@
-// PlayListSelectionType: the entries a new play list starts with.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public enum PlayListSelectionType

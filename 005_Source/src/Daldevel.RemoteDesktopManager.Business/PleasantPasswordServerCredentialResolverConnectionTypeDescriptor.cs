@@ -1,4 +1,3 @@
-// PleasantPasswordServerCredentialResolverConnectionTypeDescriptor: credentials read from a Pleasant Password Server.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class PleasantPasswordServerCredentialResolverConnectionTypeDescriptor : CredentialResolverConnectionTypeDescriptor

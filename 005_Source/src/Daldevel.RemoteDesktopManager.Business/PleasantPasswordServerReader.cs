@@ -1,4 +1,3 @@
-// Reads the address of a Pleasant Password Server from the credentials entry that names it.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,5 +1,3 @@
-// Talks to a Pleasant Password Server's REST API: signs in with the entry's user name and password (OAuth2 password
-// grant at <server>/OAuth2/Token), then reads a credential (<server>/api/v5/rest/credentials/<id>).
 using System;
 using System.Collections.Specialized;
 using System.Net;

@@ -1,4 +1,3 @@
-// One port forward of an SSH session: the listening side (source) and where the traffic goes (destination).
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

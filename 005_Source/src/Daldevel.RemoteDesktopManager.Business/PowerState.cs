@@ -1,5 +1,3 @@
-// PowerState: the power change asked of an Intel AMT host; On, Off and Reset are the CIM power states the AMT web page takes,
-// the boot variants are turned into one of them plus a one-time boot device.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public enum PowerState

@@ -1,5 +1,3 @@
-// ProcessVirtual: an entry whose session runs in an outside program started as a process; the entry names it in its
-// MetaInformation.VirtualClass.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public sealed class ProcessVirtual

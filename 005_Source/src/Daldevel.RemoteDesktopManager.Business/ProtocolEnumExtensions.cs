@@ -1,4 +1,3 @@
-// Conversions of the entry's network settings to the enums of Daldevel.Protocols, and protocol names.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	using Daldevel.Protocols;

@@ -1,4 +1,3 @@
-// The confirmation a macro/script tool asks for before it runs: its title and text.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class QuickScriptMessage

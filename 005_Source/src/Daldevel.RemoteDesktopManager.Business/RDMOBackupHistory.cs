@@ -1,4 +1,3 @@
-// One backup of a data source kept in the maker's cloud.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business.Entities

@@ -1,4 +1,3 @@
-// What a backup to the maker's cloud answered: saved or not, and why.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class RDMOSaveBackupResult

@@ -1,5 +1,3 @@
-// RDPFileHandler: .rdp files (Microsoft Remote Desktop connection files, "key:type:value" lines): writes an RDP entry
-// to one, and reads one into an RDP entry (address, port, user name, domain).
 using System;
 using System.IO;
 using Daldevel.RemoteDesktopManager.Managers;

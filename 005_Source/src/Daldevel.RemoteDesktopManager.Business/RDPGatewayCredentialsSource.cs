@@ -1,5 +1,3 @@
-// RDPGatewayCredentialsSource: how the credentials of an RD Gateway are obtained ("gatewaycredentialssource" of a
-// .rdp file, whose number each value carries).
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public enum RDPGatewayCredentialsSource

@@ -1,4 +1,3 @@
-// RemoteBios: The BIOS of an inventoried computer.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

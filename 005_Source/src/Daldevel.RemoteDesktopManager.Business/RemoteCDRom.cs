@@ -1,4 +1,3 @@
-// RemoteCDRom: A CD/DVD drive of an inventoried computer.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,4 +1,3 @@
-// RemoteCommand: one PowerShell script of a batch sent to a host, and the status it reports into.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class RemoteCommand

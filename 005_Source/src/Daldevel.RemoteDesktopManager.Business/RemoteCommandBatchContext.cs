@@ -1,4 +1,3 @@
-// RemoteCommandBatchContext: a batch of commands to run on a host: the host and account, and the commands in order.
 using System.Collections.Generic;
 
 namespace Daldevel.RemoteDesktopManager.Business

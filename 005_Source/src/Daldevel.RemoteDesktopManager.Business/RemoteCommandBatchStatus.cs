@@ -1,4 +1,3 @@
-// RemoteCommandBatchStatus: how one command of a batch went: what it wrote, or the error that stopped it.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,4 +1,3 @@
-// RemoteComputerSystem: The computer itself: maker, model, domain, architecture, processor count.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

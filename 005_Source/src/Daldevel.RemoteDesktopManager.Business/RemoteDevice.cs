@@ -1,4 +1,3 @@
-// RemoteDevice: the input and other devices of an inventoried computer, by kind.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,4 +1,3 @@
-// RemoteLogicalDisk: A drive of an inventoried computer (sizes in bytes).
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

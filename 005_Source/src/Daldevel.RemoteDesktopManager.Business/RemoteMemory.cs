@@ -1,4 +1,3 @@
-// RemoteMemory: A memory module of an inventoried computer (capacity in bytes).
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

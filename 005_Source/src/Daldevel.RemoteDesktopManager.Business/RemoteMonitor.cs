@@ -1,4 +1,3 @@
-// RemoteMonitor: A monitor of an inventoried computer.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,4 +1,3 @@
-// RemoteMotherboard: The motherboard of an inventoried computer.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

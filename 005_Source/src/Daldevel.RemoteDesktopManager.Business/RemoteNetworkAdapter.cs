@@ -1,4 +1,3 @@
-// RemoteNetworkAdapter: A network adapter of an inventoried computer and its addresses.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,4 +1,3 @@
-// RemoteOperatingSystem: The operating system of an inventoried computer (as WMI Win32_OperatingSystem names it; memory sizes in kilobytes).
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

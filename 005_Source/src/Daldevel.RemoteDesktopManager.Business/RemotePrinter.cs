@@ -1,4 +1,3 @@
-// RemotePrinter: A printer of an inventoried computer.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

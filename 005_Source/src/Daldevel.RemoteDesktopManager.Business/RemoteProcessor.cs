@@ -1,4 +1,3 @@
-// RemoteProcessor: A processor of an inventoried computer (clock speed in MHz, cache sizes in KB).
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,4 +1,3 @@
-// RemoteProgram: A program installed on an inventoried computer.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

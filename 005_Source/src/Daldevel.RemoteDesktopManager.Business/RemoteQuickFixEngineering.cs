@@ -1,4 +1,3 @@
-// RemoteQuickFixEngineering: An update (hotfix) installed on an inventoried computer.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,4 +1,3 @@
-// RemoteShare: A folder shared by an inventoried computer.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

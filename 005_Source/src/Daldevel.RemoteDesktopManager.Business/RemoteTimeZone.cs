@@ -1,4 +1,3 @@
-// RemoteTimeZone: The time zone an inventoried computer is set to.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,4 +1,3 @@
-// RemoteUserAccount: A local account of an inventoried computer.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,4 +1,3 @@
-// RemoteVideo: A video card of an inventoried computer.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

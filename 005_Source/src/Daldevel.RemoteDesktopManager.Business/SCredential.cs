@@ -1,4 +1,3 @@
-// SCredential: one credential of a Pleasant Password Server, as its REST API gives it.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class SCredential

@@ -1,5 +1,3 @@
-// SSHShellVirtual: an SSH entry whose session runs in the application's own terminal; the entry names it in its
-// MetaInformation.VirtualClass.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public sealed class SSHShellVirtual

@@ -1,4 +1,3 @@
-// What a save of a role writes: its properties, its members (user groups), or both.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business.Entities

@@ -1,5 +1,3 @@
-// ScreenConnectHelper: the session of a ScreenConnect entry, chosen when the entry asks for it, and the ScreenConnect
-// client started on it (the host page of the server opens the session in the client installed for the browser).
 using System;
 using System.Diagnostics;
 

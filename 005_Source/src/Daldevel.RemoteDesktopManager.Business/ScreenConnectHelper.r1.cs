@@ -1,5 +1,3 @@
-// ScreenConnectHelper: the web services of a ScreenConnect server that the settings of an entry read (its version,
-// its sessions and its session groups), called with the account of the entry.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,3 @@
-// An advanced search: its criteria (all of them must match) and, once saved, its name and description.
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-// The criteria of the advanced search: one per search field, for the entries of the current vault or across vaults.
 using System;
 using System.Collections.Generic;
 using Core;

@@ -1,4 +1,3 @@
-// What configuring a security provider gives: whether it was configured, and the configuration to store in the data source.
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,4 +1,3 @@
-// What a session recording shows: a remote desktop or a terminal.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public enum SessionRecordingType

@@ -1,4 +1,3 @@
-// SessionTool: a macro/script tool of the data source (an entry of the session tool type) as the tool lists show it.
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Managers;
 

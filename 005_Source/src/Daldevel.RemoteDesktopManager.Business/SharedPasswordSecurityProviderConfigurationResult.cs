@@ -1,4 +1,3 @@
-// The configuration of the shared passphrase provider: on Persist, the key derived from the passphrase is kept on this device.
 using System;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Managers;

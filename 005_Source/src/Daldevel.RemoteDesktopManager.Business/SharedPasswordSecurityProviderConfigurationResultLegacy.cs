@@ -1,4 +1,3 @@
-// The configuration of the legacy shared passphrase provider: on Persist, the passphrase is kept on this device.
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 
 namespace Daldevel.RemoteDesktopManager.Business

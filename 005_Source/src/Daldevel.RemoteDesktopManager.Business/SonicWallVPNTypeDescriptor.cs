@@ -1,4 +1,3 @@
-// SonicWallVPNTypeDescriptor: the SonicWall NetExtender VPN type.
 namespace Daldevel.RemoteDesktopManager.Business.VPNTypeDescriptors
 {
 	public class SonicWallVPNTypeDescriptor : VPNTypeDescriptor

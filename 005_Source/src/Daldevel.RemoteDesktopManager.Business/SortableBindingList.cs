@@ -1,4 +1,3 @@
-// A binding list that sorts its items by a property.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	using System;

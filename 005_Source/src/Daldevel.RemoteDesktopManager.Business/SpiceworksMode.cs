@@ -1,4 +1,3 @@
-// SpiceworksMode: the page of the Spiceworks help desk that a Spiceworks entry opens.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public enum SpiceworksMode

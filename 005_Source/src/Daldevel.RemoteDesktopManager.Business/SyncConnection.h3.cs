@@ -1,4 +1,3 @@
-// Where a synchronizer moves the entries it created that the source no longer lists.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public partial class SyncConnection

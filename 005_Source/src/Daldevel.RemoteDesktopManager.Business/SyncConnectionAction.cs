@@ -1,4 +1,3 @@
-// What one synchronizer found to do: the entries to add, to delete and to move out of its folder.
 using System.Collections.Generic;
 
 namespace Daldevel.RemoteDesktopManager.Business

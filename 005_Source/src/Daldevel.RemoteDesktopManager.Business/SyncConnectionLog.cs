@@ -1,4 +1,3 @@
-// The messages of a synchronization run, one line per entry added, deleted or moved.
 using System;
 using System.Text;
 

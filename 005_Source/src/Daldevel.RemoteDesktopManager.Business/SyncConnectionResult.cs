@@ -1,5 +1,3 @@
-// The result of a synchronization run: how many synchronizers ran and ended, the actions they found, and the data
-// source and vault they ran for (the actions apply only while those are still the current ones).
 using System.Collections.Generic;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,4 +1,3 @@
-// TerminalConnection: the credentials of the SSH gateway (jump host), its private key, and the entry's own palette.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public partial class TerminalConnection

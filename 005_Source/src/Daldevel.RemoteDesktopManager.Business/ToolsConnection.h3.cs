@@ -1,4 +1,3 @@
-// Where the macro/script tool is offered by default.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public partial class ToolsConnection

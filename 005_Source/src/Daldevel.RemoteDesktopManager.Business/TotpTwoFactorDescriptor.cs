@@ -1,4 +1,3 @@
-// The second factor of the authenticator apps (Google Authenticator): a time-based code from the shared secret.
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Managers;
 

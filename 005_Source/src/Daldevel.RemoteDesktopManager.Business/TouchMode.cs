@@ -1,4 +1,3 @@
-// TouchMode: what was done with an entry, for the record its log keeps (Connection.TouchAsync).
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public enum TouchMode

@@ -1,4 +1,3 @@
-// Finds the small and large images of a type descriptor by name among ImageResources ("SessionRDP" -> SessionRDPSmall).
 using System.Collections.Generic;
 using System.Reflection;
 using Core.Graphics;

@@ -1,4 +1,3 @@
-// IWebConnection: what a web page session logs in with (the fields to fill, their values, the submit); the web-based session settings share it through WebConnection.
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public interface IWebConnection

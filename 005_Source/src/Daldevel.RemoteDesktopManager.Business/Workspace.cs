@@ -1,4 +1,3 @@
-// Workspace: a named layout of the tab area (its split areas and the entries of their tabs) that can be opened again.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -1,5 +1,3 @@
-// WorkspaceSplitItem: one area of a saved tab layout: either a split in two areas (side by side, or one above the
-// other when Vertical), or a group of tabs, each the entry it showed.
 using System;
 using System.Linq;
 

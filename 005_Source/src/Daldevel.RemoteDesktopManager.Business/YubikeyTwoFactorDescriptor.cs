@@ -1,4 +1,3 @@
-// The Yubikey second factor: the one-time password the key types starts with the public ID of the key registered.
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Managers;

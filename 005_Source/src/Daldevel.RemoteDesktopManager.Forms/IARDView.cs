@@ -1,4 +1,3 @@
-// IARDView: a session view on an Apple Remote Desktop (ARD) machine, whose clipboard the user can fetch.
 namespace Daldevel.RemoteDesktopManager.Forms
 {
 	public interface IARDView

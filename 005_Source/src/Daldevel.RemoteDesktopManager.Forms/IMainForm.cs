@@ -1,4 +1,3 @@
-// IMainForm: the main window as the services and managers see it (UIService.FrmMain).
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Forms

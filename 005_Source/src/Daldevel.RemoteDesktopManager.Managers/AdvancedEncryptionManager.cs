@@ -1,5 +1,3 @@
-// AdvancedEncryptionManager: salted password hashes (PBKDF2 with HMAC-SHA1, 1000 rounds, a 16-byte salt and a 32-byte
-// key, the salt and key after a format byte 0, in Base64) and their check.
 using System;
 using System.Security.Cryptography;
 

@@ -1,6 +1,3 @@
-// AdvancedEncryptionManager: the encryption information of the application password kept in the options: a format
-// byte 0, the number of PBKDF2 rounds (4 bytes, little-endian), a 16-byte salt and the 32-byte key the password and
-// salt give, in Base64. Generating it again is how a new number of rounds takes effect.
 using System;
 using System.Security.Cryptography;
 

@@ -1,5 +1,3 @@
-// AdvancedSearchManager: the advanced search of the loaded entries (every criterion must match), the searches the user
-// saved (kept in a file of the user's data folder), and their export and import.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,3 @@
-// AlphaNumericComparator: compares names the way people read them, the runs of digits by their value ("Server 2"
-// before "Server 10"), the rest without regard to case.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Managers

@@ -1,5 +1,3 @@
-// AnalyticsManager: the usage events of this run (data sources opened), kept in memory and written to the debug log;
-// nothing leaves the machine.
 using System.Collections.Generic;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 

@@ -1,4 +1,3 @@
-// Constants of the program shared by its parts.
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public static class AppConstants

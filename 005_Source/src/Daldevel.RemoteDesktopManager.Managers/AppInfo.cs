@@ -1,4 +1,3 @@
-// AppInfo: what the program knows of its own run.
 using System.Diagnostics;
 
 namespace Daldevel.RemoteDesktopManager.Managers

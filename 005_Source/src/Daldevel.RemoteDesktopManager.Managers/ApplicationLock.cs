@@ -1,5 +1,3 @@
-// ApplicationLock: the lock of the program: the application (or computer) password kept as a salted PBKDF2 hash, the
-// Yubikey and Google Authenticator secrets and the Touch ID choice, saved in Lock.xml beside the options; the lock state.
 using System;
 using System.IO;
 using System.Security.Cryptography;

@@ -1,4 +1,3 @@
-// ApplicationManager's view of the running client: its main window and how far the start has gone.
 using Daldevel.RemoteDesktopManager.Forms;
 
 namespace Daldevel.RemoteDesktopManager.Managers

@@ -1,4 +1,3 @@
-// ApplicationToolManager: the application tool add-ons loaded.
 using System;
 using System.Collections.Generic;
 using RemoteDesktopManager.AddOn;

@@ -1,6 +1,3 @@
-// AwsManager: the EC2 side of an AWS entry, through the EC2 query API (signed with Signature Version 4): the
-// instances of a region and their start, stop, reboot and termination; the images, security groups and key pairs;
-// and an entry made (or opened at once) for an instance: RDP for Windows, SSH for the others.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,5 +1,3 @@
-// Backup targets of a data source: none, the vendor's cloud (not reachable from this client), an XML file or an HTML page
-// of the entries written in the backup folder; each target keeps a history of backups that the file target can restore.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,4 +1,3 @@
-// Runs a batch action on one entry: the action says whether it applies, then does it; a failure is kept as the entry's result.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 

@@ -1,4 +1,3 @@
-// BusinessManager: the services that the business code (data sources, entries) reaches without the UI, as the start registers them.
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public static class BusinessManager

@@ -1,5 +1,3 @@
-// ClipboardManager: text to the pasteboard; secrets either cleared a few seconds after being copied or handed out to one
-// paste each (user name, then password) by the extended pasteboard.
 using System;
 using System.Linq;
 using AppKit;

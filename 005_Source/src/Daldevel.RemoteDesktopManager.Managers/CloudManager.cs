@@ -1,5 +1,3 @@
-// CloudManager: the web client and the sign-in settings of the maker's cloud, for the data sources kept there (the
-// online drive). This build cannot sign in to that cloud: the client it gives refuses logins (see RDMOWebApiClient).
 using Daldevel.Cloud.ApiWrapper;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.RDMOProxy;

@@ -1,5 +1,3 @@
-// CommandLineTool: runs a command-line client of a password manager (lpass, op) found on the PATH, gives it its input
-// and returns what it wrote.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

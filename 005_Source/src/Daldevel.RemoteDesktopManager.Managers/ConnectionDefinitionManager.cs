@@ -1,5 +1,3 @@
-// ConnectionDefinitionManager: what the entries of a data source have in common; the vault an entry belongs to when it names none;
-// the kind of an entry (folder, session, credential, data entry, contact, document, VPN, session tool) by its type.
 using System;
 using System.Collections.Generic;
 using Daldevel.RemoteDesktopManager.Business;

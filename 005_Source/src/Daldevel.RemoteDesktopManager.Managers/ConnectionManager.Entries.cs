@@ -1,5 +1,3 @@
-// ConnectionManager (entries): counts of the loaded entries, saving an entry with its embedded data, and reading the
-// data source again after a change.
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;

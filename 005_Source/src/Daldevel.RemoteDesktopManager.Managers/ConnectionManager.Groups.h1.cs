@@ -1,5 +1,3 @@
-// ConnectionManager: the folder selected in the main window as a folder tree node, the folders added by an import, and
-// the refresh of the views.
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,5 +1,3 @@
-// ConnectionManager (helpers): the loaded entry list, its caches and the small steps the other pieces share
-// (merge while loading, filter, VPN reachability, save logging, lookups).
 using System;
 using System.Collections.Generic;
 using System.Linq;

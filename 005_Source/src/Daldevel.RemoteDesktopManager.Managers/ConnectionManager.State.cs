@@ -1,4 +1,3 @@
-// ConnectionManager (state): the current data source, its settings and loaded entries, which the other pieces use.
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;

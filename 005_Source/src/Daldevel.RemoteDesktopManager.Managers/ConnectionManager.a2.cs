@@ -1,5 +1,3 @@
-// ConnectionManager (current vault): an entry added to, saved in or deleted from the vault the navigation shows,
-// the private vault when it is the current one, else the data source.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 

@@ -1,5 +1,3 @@
-// ConnectionManager: the warning shown when an action needs a data source whose subscription has expired; the folder
-// above a folder.
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public static partial class ConnectionManager

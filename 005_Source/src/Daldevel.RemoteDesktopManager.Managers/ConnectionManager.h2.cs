@@ -1,5 +1,3 @@
-// ConnectionManager as the entry actions call it: the comment asked before a session opens, the credentials
-// and password of an entry, the sessions among the loaded entries and the name of a duplicate.
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

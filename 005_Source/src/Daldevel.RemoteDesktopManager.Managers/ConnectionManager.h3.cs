@@ -1,6 +1,3 @@
-// ConnectionManager (opening and saving steps): the checks and preparations an entry goes through before its session
-// opens (mode, shortcut, message, VPN, alternate host, host, gateway, tools), what is logged when it closes, the save
-// while offline, and the caches of the data source.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// ConnectionManager: the loaded entries of one kind.
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
 

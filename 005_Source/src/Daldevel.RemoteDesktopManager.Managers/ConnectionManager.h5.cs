@@ -1,5 +1,3 @@
-// ConnectionManager (counts by kind): the loaded items of the data source counted by what they are, for the data
-// source analysis (sessions, data entries, credentials, documents, contacts, macros/scripts/tools, folders).
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
 

@@ -1,5 +1,3 @@
-// The entry types of one kind of item (information, contacts, documents, folders, credentials, synchronizers, VPNs,
-// macro/script tools), as the type availability settings list them.
 using System.Collections.Generic;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

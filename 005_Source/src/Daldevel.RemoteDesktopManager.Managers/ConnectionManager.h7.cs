@@ -1,4 +1,3 @@
-// ConnectionManager (focus): brings forward the tab of an opened entry, and tells the views that the current entry changes.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 

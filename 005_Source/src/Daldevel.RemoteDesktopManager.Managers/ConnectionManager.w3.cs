@@ -1,4 +1,3 @@
-// ConnectionManager: opening an entry the way its settings ask.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 

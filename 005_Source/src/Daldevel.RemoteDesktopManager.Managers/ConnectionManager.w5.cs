@@ -1,5 +1,3 @@
-// ConnectionManager (with sub-entries): the loaded entries of the data source and, after each, the sub-entries it holds;
-// the entries that use a credential entry.
 using System.Collections.Generic;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,6 +1,3 @@
-// ConnectionOverrideManager: the user's own overrides of entry settings, as the data source keeps them for that user,
-// and this computer's own overrides, kept in a file beside the options. An override puts its host and credentials in
-// place of the entry's when the entry opens; this computer's override wins over the user's.
 using System;
 using System.Collections.Generic;
 using System.IO;

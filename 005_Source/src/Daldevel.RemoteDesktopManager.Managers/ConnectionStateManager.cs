@@ -1,4 +1,3 @@
-// ConnectionStateManager: the check-out and edit-lock states of the entries, as the data source keeps them.
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

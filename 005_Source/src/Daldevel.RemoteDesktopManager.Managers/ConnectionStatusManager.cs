@@ -1,5 +1,3 @@
-// ConnectionStatusManager: the status of an entry (default, expired...) as the loading of entries sets it, and the
-// statuses with their names and images as the Status menu lists them.
 using System.Linq;
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,5 +1,3 @@
-// The registry of session types: their descriptors, and the connectors that open them, found at start by reading
-// the program's own classes ([ConnectorForConnectionTypeDescriptor] on connectors, ConnectionTypeDescriptor subclasses).
 using System;
 using System.Collections.Generic;
 using System.Linq;

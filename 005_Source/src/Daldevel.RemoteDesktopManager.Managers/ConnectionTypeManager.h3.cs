@@ -1,4 +1,3 @@
-// The connection string an entry gives.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Managers

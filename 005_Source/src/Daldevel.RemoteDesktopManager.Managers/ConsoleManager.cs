@@ -1,4 +1,3 @@
-// ConsoleManager: the command line of the program (handler URLs to open entries, the restart switch).
 using System;
 using System.Globalization;
 

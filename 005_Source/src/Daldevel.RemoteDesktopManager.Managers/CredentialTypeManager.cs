@@ -1,4 +1,3 @@
-// CredentialTypeManager: the credential entry types, found by type or by entry, and the credentials an entry takes from them.
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,5 +1,3 @@
-// CredentialsManager: the credentials the program suggests (those the custom data sources gave with their entries, by
-// their exported path) and the security provider that protects the entries of the data source.
 using System;
 using System.Collections.Generic;
 using System.Linq;

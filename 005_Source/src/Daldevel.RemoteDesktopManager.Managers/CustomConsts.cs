@@ -1,4 +1,3 @@
-// CustomConsts: the file extensions of the files the program writes of its own.
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public static class CustomConsts

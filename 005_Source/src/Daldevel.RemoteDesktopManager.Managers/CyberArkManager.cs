@@ -1,7 +1,3 @@
-// CyberArkManager: signs in to a CyberArk vault's web access (PVWA) and lists its safes. The path is the web
-// application's folder on the server ("/PasswordVault/"...). The legacy web services answer under
-// WebServices/auth/Cyberark/CyberArkAuthenticationService.svc and WebServices/PIMServices.svc; the REST API of
-// version 11 under API/auth/<method>/Logon and API/Safes. The token goes in the Authorization header.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// DataEntryConnectionTypeManager: the data entry types (credential, alarm, banking, ...) and the data entry add-ons loaded.
 using System;
 using System.Collections.Generic;
 using Daldevel.RemoteDesktopManager.Business;

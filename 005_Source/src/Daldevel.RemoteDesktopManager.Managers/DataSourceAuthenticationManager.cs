@@ -1,4 +1,3 @@
-// DataSourceAuthenticationManager: the sign-in state of a data source.
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 
 namespace Daldevel.RemoteDesktopManager.Managers

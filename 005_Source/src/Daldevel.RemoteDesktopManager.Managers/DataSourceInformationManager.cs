@@ -1,4 +1,3 @@
-// Writes the "data source information" page (HTML): a header and tables of name/value rows that the sub data sources fill.
 using System;
 using System.Net;
 using System.Text;

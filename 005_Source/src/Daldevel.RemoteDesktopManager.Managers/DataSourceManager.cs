@@ -1,5 +1,3 @@
-// DataSourceManager: the current data source (the one the navigation shows), the list of configured ones, the
-// settings its administrator set and the user's own settings for it kept on this computer.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,5 +1,3 @@
-// The session with the current data source, the credentials it offers, and the schema of its database brought to the
-// version the program expects.
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public static partial class DataSourceManager

@@ -1,6 +1,3 @@
-// DataSourceStore: the configured data sources, kept in their own file beside the options (DataSources.xml), each one
-// serialized by its own type (its passwords only in their encrypted Safe* forms). The first start, with no such file,
-// gets one local data source: an XML file in the data folder.
 using System;
 using System.Collections.Generic;
 using System.IO;

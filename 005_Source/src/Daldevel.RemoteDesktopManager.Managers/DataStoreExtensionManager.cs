@@ -1,4 +1,3 @@
-// DataStoreExtensionManager: the IDs under which the data store keeps its extension items (report templates).
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public static class DataStoreExtensionManager

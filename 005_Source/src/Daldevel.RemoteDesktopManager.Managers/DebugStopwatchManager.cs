@@ -1,4 +1,3 @@
-// DebugStopwatchManager: times a block of work ("using (Create(...))") and writes its duration to the debug log.
 using System;
 using System.Diagnostics;
 using System.Threading;

@@ -1,4 +1,3 @@
-// The registry of document types (PDF, Word, text...), filled with ConnectionTypeManager's reading of the program's classes.
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.Utils;

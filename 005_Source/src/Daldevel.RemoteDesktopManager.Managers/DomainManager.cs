@@ -1,4 +1,3 @@
-// DomainManager: user names with a domain, in the forms "DOMAIN\user" and "user@domain".
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Managers

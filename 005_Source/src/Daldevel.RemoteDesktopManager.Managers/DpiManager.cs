@@ -1,4 +1,3 @@
-// DpiManager: the scale of the main screen (2 on a Retina screen), to draw images at the screen's pixel size.
 using System;
 using AppKit;
 

@@ -1,4 +1,3 @@
-// DropBoxManager: the Dropbox client of a data source or an entry, from the user's access token.
 using Dropbox.Api;
 
 namespace Daldevel.RemoteDesktopManager.Managers

@@ -1,6 +1,3 @@
-// EC2SyncDescriptor: the Amazon EC2 synchronizer. It lists the instances of the account (EC2 DescribeInstances, signed
-// with AWS signature version 4 from the access keys of the synchronizer entry) and keeps one entry per instance: RDP for
-// the Windows instances, SSH for the others. Entries it made whose instance is gone move to the mismatch folder, or go.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,6 +1,3 @@
-// EmailTwoFactorDescriptor: the e-mail second factor: the address the codes go to, and the message that sends the code
-// that confirms its configuration. The mail is sent by the server of the data source; the sources this program reaches
-// have no mail service, so sending is refused with a message.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 

@@ -1,4 +1,3 @@
-// EncryptionManager: AES-256 encryption with a key derived from the passphrase (PBKDF2) and an HMAC that makes a wrong key fail; hashes.
 using System;
 using System.Collections.Concurrent;
 using System.IO;

@@ -1,5 +1,3 @@
-// FavoriteManager: the local favorites of the user, per data source, laid in folders of their own (the root folder
-// has no name) and kept in a file of the user's data folder.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,3 @@
-// FileManager: the folders and files of the program under the user's data folder (~/.config/RemoteDesktopManager).
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,3 @@
-// FilterManager: the navigation filter text in force, whether a filter is being applied, and the recent filters.
 using System;
 using System.Collections.Generic;
 

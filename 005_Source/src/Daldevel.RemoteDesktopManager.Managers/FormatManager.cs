@@ -1,4 +1,3 @@
-// FormatManager: dates, times, durations and sizes as the program shows them, in the user's culture.
 using System;
 using System.Globalization;
 

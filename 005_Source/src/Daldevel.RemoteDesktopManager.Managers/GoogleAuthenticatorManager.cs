@@ -1,6 +1,3 @@
-// GoogleAuthenticatorManager: the time-based one-time passwords (RFC 6238: HMAC-SHA1, 30 s steps, 6 digits) of the
-// Google Authenticator and e-mail second factors. The raw secret is a random text; the authenticator app is given its
-// bytes in base32.
 using System;
 using System.Security.Cryptography;
 using System.Text;

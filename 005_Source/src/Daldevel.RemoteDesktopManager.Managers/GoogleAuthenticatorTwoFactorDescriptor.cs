@@ -1,4 +1,3 @@
-// GoogleAuthenticatorTwoFactorDescriptor: the Google Authenticator second factor as its configuration screen shows it.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Managers

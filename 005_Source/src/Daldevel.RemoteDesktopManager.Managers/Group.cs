@@ -1,5 +1,3 @@
-// Group: a folder of the entries as a tree node (its name, the folder above it, the folders in it), made from the
-// folder paths of the loaded entries.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// GroupConnectionManager: the folders (group entries) that an entry may be put in.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,3 @@
-// GroupConnectionTypeManager: the folder types, the folder paths of the entries (one main folder, more as shortcuts),
-// the folders above an entry whose settings it inherits, and the folder entries its path needs.
 using System;
 using System.Collections.Generic;
 using System.Linq;

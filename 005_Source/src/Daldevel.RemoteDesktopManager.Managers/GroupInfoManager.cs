@@ -1,4 +1,3 @@
-// GroupInfoManager: the user groups (security groups) of the current data source, as the security screens list them.
 using System;
 using System.Collections.Generic;
 using System.Data;

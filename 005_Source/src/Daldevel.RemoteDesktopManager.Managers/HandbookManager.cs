@@ -1,4 +1,3 @@
-// HandbookManager: the handbook pages of the entries, kept by the current data source where it supports them.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,3 @@
-// HttpBrowserLinkerManager: the local HTTP listener that the browser extensions reach on the configured port.
 using System;
 using System.Net;
 

@@ -1,4 +1,3 @@
-// HubCredentialLoginItem: the cloud session a Hub entry connects with, kept per entry while it is signed in.
 using System;
 using Daldevel.RemoteDesktopManager.RDMOProxy;
 

@@ -1,7 +1,3 @@
-// HubManager: the connection to a Hub (the maker's online vault service) that entries are read from and sent to.
-// A Hub is reached with the token of a cloud session; this build cannot open such a session nor reach the Hub's web
-// service (see RDMOWebApiClient), so a connection is refused with the reason and the calls that need one report that
-// no Hub is connected.
 using System;
 using Daldevel.Hub.Interoperability.Entities.Entries;
 using Daldevel.Hub.Interoperability.Entries;

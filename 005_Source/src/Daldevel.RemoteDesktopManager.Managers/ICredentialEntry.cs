@@ -1,4 +1,3 @@
-// ICredentialEntry: an entry of the system's credential store (the keychain on a Mac), known by its name.
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public interface ICredentialEntry

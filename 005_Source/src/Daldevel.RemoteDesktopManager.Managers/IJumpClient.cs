@@ -1,4 +1,3 @@
-// IJumpClient: a remote session that carries the messages of the Jump agent running on its server (over a virtual channel).
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public interface IJumpClient

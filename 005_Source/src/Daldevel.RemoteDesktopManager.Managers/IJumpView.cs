@@ -1,4 +1,3 @@
-// IJumpView: a session view through which another entry's session can be opened (the jump host side).
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Managers

@@ -1,4 +1,3 @@
-// ISecurityManager: the security of one data source (users, roles, groups) as the security screens see it.
 using System;
 using System.Collections.Generic;
 using Daldevel.RemoteDesktopManager.Business;

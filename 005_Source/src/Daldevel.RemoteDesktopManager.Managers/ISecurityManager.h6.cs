@@ -1,4 +1,3 @@
-// ISecurityManager: what the security management tabs (groups, repositories, licences) do with the data source.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Entities;

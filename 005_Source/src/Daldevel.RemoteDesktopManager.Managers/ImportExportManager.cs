@@ -1,5 +1,3 @@
-// ImportExportManager: .rdm files of entries (plain XML, or encrypted with a master key), entries imported into the
-// current data source, data sources read from an exported settings file, and the import add-ons.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,3 @@
-// InstallationPathManager: finds the folders of the outside client programs (ClientInstallationPaths) on this machine.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,3 @@
-// InstanceManager: keeps one running instance per user, by an exclusive lock file in the user's data folder.
 using System;
 using System.IO;
 

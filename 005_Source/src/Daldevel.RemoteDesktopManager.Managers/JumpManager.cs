@@ -1,6 +1,3 @@
-// JumpManager: the talk with the Jump agent that runs on the server of an RDP session. Messages go as JSON on the
-// agent's virtual channel; the session tells which channels the agent opened or closed, so that the views know
-// whether they can jump through the server or log its user off.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

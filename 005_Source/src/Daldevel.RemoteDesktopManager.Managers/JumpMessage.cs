@@ -1,4 +1,3 @@
-// JumpMessage: a message to the Jump agent of a session's server, sent as JSON on the Jump virtual channel.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Managers

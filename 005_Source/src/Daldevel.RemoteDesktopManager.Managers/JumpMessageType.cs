@@ -1,4 +1,3 @@
-// JumpMessageType: what a message to the Jump agent asks for.
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public enum JumpMessageType

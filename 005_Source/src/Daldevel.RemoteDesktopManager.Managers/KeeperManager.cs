@@ -1,5 +1,3 @@
-// KeeperManager: the records of the user's Keeper vault. Keeper is a remote service whose client no registry serves,
-// so this build cannot reach it: after the checks of the sign-in, reading the vault fails with an error.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 

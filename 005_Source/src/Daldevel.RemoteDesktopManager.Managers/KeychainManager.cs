@@ -1,5 +1,3 @@
-// KeychainManager: data and objects kept in the keychain as generic passwords (service + account), objects serialized
-// and encrypted with a salt, as the encrypted files of EncryptionManager are.
 using System;
 using Security;
 

@@ -1,4 +1,3 @@
-// The certificates of the keychain's identities, found by thumbprint.
 using System;
 using Daldevel.NativeHelper;
 

@@ -1,5 +1,3 @@
-// KeywordsManager: the tags of entries (their MetaInformation.Keywords, words separated by spaces or semicolons,
-// quoted when they hold one) as keyword lists.
 using System;
 using System.Collections.Generic;
 using System.Linq;

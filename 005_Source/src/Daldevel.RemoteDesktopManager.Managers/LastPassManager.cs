@@ -1,5 +1,3 @@
-// LastPassManager: the accounts of the user's LastPass vault, read through the LastPass command-line client (lpass):
-// the user signs in once (user name and password asked), the accounts are exported and kept for the session.
 using System;
 using System.Collections.Generic;
 using System.IO;

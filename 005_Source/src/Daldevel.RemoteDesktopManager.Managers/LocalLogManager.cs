@@ -1,5 +1,3 @@
-// LocalLogManager: the log of this computer's own events (beside the data source's logs), a text file in the
-// program's data folder.
 using System;
 using System.IO;
 

@@ -1,4 +1,3 @@
-// LocalizationManager: the language of the program and the display text of enum values.
 using System;
 using System.ComponentModel;
 using System.Globalization;

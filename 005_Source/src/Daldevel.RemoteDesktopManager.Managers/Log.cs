@@ -1,4 +1,3 @@
-// Log: the short form the managers write errors to the application log with (LogManager).
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Managers

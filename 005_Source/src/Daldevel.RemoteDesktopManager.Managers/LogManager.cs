@@ -1,4 +1,3 @@
-// LogManager: the program's log file (errors, debug lines by level) and the connection log of the entries.
 using System;
 using System.IO;
 using System.Text;

@@ -1,5 +1,3 @@
-// MRUConnectionManager: the entries most recently opened from the current data source, the latest first, kept in a
-// file of the user's data folder.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,4 +1,3 @@
-// MacroDataFetcher: the text of a macro value as it is appended to the pre-connection blob of a session.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Managers

@@ -1,4 +1,3 @@
-// MacroValue: the values a session adds to what it sends the server before connecting (the pre-connection blob).
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public enum MacroValue

@@ -1,4 +1,3 @@
-// ManifestManager: the text of a resource embedded in the program (templates, style sheets, scripts), found by the end of its name.
 using System;
 using System.IO;
 using System.Linq;

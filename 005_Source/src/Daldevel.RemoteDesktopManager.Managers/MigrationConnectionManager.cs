@@ -1,5 +1,3 @@
-// MigrationConnectionManager: brings the entries that older versions saved to the form this version reads (folder
-// paths, main folder, shortcut folders); a data source whose entries needed it gets them saved again.
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,4 +1,3 @@
-// The settings of the built-in SSH terminal: taken from a PuTTY entry, and its port forwards made ready for the terminal.
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
 

@@ -1,5 +1,3 @@
-// NotificationManager: the notices of the data source shown to the user once its entries are loaded (the system message
-// its settings hold).
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public static class NotificationManager

@@ -1,4 +1,3 @@
-// OSManager: the operating system an entry's machine runs, as its information says.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Managers

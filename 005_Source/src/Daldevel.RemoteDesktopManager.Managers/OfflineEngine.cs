@@ -1,5 +1,3 @@
-// BaseOfflineEngine: the offline cache of one data source, a local file with its entries, settings and repositories,
-// encrypted with the offline password when one is set (enhanced security) or with the data source's own key.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,6 +1,3 @@
-// OfflineManager: the offline mode of the current data source. While online, each load and save refreshes the local
-// cache (BaseOfflineEngine); offline, the entries and settings come from that cache, read-only unless the data source
-// keeps its entries locally, and edits made offline are sent back when the source is online again.
 using System;
 using System.Collections.Generic;
 using System.IO;

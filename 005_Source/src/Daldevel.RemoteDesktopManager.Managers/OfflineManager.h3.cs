@@ -1,4 +1,3 @@
-// The events of the sessions that the log keeps while the data source is offline.
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;

@@ -1,5 +1,3 @@
-// OnePasswordManager: the user's 1Password account and vaults, through the 1Password command-line client (op): the
-// account is signed in once (its session kept for the run), its vaults and the items of a vault are listed.
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

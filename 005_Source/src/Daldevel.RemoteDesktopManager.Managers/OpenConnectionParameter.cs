@@ -1,4 +1,3 @@
-// How an entry is to be opened: the mode, whether the application comes to the front, the jump host it goes through.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Managers

@@ -1,4 +1,3 @@
-// OpenedConnectionManager: the sessions opened in this run, as watchers, until they end or are closed.
 using System;
 using System.Collections.Generic;
 using System.Linq;

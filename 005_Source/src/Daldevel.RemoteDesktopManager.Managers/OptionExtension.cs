@@ -1,4 +1,3 @@
-// OptionExtension: the remembered state of the windows (selected tabs, splitters, last choices), saved beside the options.
 using System.Collections.Generic;
 using System.Xml.Serialization;
 

@@ -1,4 +1,3 @@
-// OptionExtension: the layout the dashboards keep between runs (selected tab, splitter position).
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public partial class OptionExtension

@@ -1,4 +1,3 @@
-// OptionManager: loads the options at start and saves them at quit, as XML under the user's data folder.
 using System;
 using System.IO;
 

@@ -1,4 +1,3 @@
-// Options: the user's settings of the program, XML-serialized by OptionManager under the user's data folder.
 using System;
 using System.Collections.Generic;
 using System.Linq;

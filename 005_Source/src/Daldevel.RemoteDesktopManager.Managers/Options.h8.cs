@@ -1,4 +1,3 @@
-// The user's options of the port generator: the range it draws from and which kinds of ports it leaves out.
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public partial class Options

@@ -1,4 +1,3 @@
-// PMProManager: the user's Password Manager Pro account tokens.
 using System;
 using System.Linq;
 

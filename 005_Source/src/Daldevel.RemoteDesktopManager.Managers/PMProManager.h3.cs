@@ -1,5 +1,3 @@
-// The account name and password of a Password Manager Pro entry, read from the server's REST API (resource and account
-// the credential entry names, with the user's auth token).
 using System;
 using System.IO;
 using System.Net;

@@ -1,5 +1,3 @@
-// PMProManager: the accounts a Password Manager Pro server gives for an auth token, read from its REST API
-// (GET <server>/restapi/json/v1/resources, then .../resources/<id>/accounts, with AUTHTOKEN=<token>).
 using System;
 using System.Collections.Generic;
 using System.Linq;

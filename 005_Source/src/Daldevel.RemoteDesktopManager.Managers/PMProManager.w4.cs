@@ -1,5 +1,3 @@
-// PMProManager: the names of the resource and account a Password Manager Pro credential entry points at, read again
-// from the server (the entry keeps their IDs; their names may have changed).
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,5 +1,3 @@
-// PasswordBoxManager: the accounts of the user's PasswordBox vault, read through the PasswordBox client: the user
-// signs in once (user name and password asked), the accounts are kept for the session.
 using System;
 using System.Collections.Generic;
 using System.Linq;

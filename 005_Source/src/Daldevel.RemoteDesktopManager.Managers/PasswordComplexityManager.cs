@@ -1,5 +1,3 @@
-// PasswordComplexityManager: the password complexities: the custom one an entry defines itself, and the check of a
-// password against a complexity.
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

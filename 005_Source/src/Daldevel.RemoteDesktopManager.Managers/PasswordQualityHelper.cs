@@ -1,4 +1,3 @@
-// PasswordQualityHelper: the list of forbidden passwords, kept one a line in the application's folder.
 using System.IO;
 
 namespace Daldevel.RemoteDesktopManager.Managers

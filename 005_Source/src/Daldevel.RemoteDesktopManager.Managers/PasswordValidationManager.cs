@@ -1,4 +1,3 @@
-// PasswordValidationManager: what a password lacks to follow a password complexity, line by line, to tell the user.
 using System.Collections.Generic;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,5 +1,3 @@
-// PingManager: whether a host answers (a TCP connection to a port, or an ICMP echo), host names and addresses, the MAC
-// address of a host of the local network (the system's ARP table) and Wake-on-LAN.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

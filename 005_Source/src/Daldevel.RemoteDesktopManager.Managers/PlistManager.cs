@@ -1,6 +1,3 @@
-// PlistManager: reads a property list file in XML form (what system_profiler -xml writes) into plain .NET values:
-// a <dict> becomes a Dictionary<string, object>, an <array> a List<object>, and the scalars string, long, double,
-// bool, DateTime and byte[].
 using System;
 using System.Collections.Generic;
 using System.Globalization;

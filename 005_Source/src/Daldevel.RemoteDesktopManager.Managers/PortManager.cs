@@ -1,4 +1,3 @@
-// Draws free TCP/UDP port numbers at random for new entries (the port generator), leaving out the kinds of ports asked.
 using System;
 using System.Collections.Generic;
 using System.Linq;

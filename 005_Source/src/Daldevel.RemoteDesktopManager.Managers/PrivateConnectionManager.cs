@@ -1,5 +1,3 @@
-// PrivateConnectionManager: the user's private vault beside the current data source (its own data source, a local
-// file or a file of the online drive), its entries and whether the navigation shows it.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// Finds the SSH private key a session uses: the key of a private-key entry, or the one set in the session's terminal settings.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 

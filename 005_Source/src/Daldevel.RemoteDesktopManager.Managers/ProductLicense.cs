@@ -1,7 +1,7 @@
-// ProductLicense: what a serial stands for: the product, its type (free, trial, site...) and the description the
-// registration screens show. The vendor's serial format is not part of this code, so RegistrationManager decodes none.
 namespace Daldevel.RemoteDesktopManager.Managers
 {
+	// ProductLicense: what a serial stands for: the product, its type (free, trial, site...) and the description the
+	// registration screens show. The vendor's serial format is not part of this code, so RegistrationManager decodes none.
 	public class ProductLicense
 	{
 		public enum ProductNames

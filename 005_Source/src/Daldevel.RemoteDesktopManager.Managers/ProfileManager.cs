@@ -1,4 +1,3 @@
-// ProfileManager: the profiler: named timings (whole runs and lines), debug lines filtered by level, and a viewer of them.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

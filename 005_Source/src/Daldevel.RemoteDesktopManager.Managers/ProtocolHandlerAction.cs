@@ -1,4 +1,3 @@
-// What a handler URL (rdmhandler://open?...) asks for, and which tab gets the focus after it.
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public enum ProtocolHandlerAction

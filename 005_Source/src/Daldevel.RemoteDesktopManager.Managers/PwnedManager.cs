@@ -1,5 +1,3 @@
-// PwnedManager: whether a password is one of those known from data breaches, asked to the Pwned Passwords service by
-// range (only the first five characters of the password's SHA-1 leave the computer).
 using System;
 using System.Linq;
 using System.Net;

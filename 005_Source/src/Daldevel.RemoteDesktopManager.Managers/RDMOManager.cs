@@ -1,5 +1,3 @@
-// RDMOManager: the session of the maker's cloud (Remote Desktop Manager Online, the online drive, the Hub). This build
-// cannot sign in to that cloud, so no session is ever open and what needs one is refused with a message.
 using System.Collections.Generic;
 using Daldevel.Cloud.ApiWrapper;
 using Daldevel.RemoteDesktopManager.Business.Entities;

@@ -1,4 +1,3 @@
-// The backups of the data sources in the maker's cloud: refused like every use of the cloud, no session being open.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Business.Entities;

@@ -1,4 +1,3 @@
-// The user name and password an SSH session logs in with, the password asked for when the entry says so.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class RebexHelper

@@ -1,4 +1,3 @@
-// What a refresh of some entries from the data source gave: whether anything was reloaded, and the entries as now loaded.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Managers

@@ -1,5 +1,3 @@
-// RegistrationManager: the edition the client runs as and the licence it holds. The free edition is what Client sets;
-// a serial is only accepted once verified, and nothing here holds a key, so enterprise features stay refused without one.
 using System;
 using System.Reflection;
 using Daldevel.RemoteDesktopManager.Properties;

@@ -1,4 +1,3 @@
-// The name of the edition the features of the enterprise data sources need.
 using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager.Managers

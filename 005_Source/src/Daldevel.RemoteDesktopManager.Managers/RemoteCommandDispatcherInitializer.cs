@@ -1,5 +1,3 @@
-// RemoteCommandDispatcherInitializer: before the main window, makes sure the commands sent to hosts (over their SSH or
-// Windows sessions) have the service that tells which entries take them, even where the start registered none.
 using Daldevel.RemoteDesktopManager.Services;
 
 namespace Daldevel.RemoteDesktopManager.Managers

@@ -1,6 +1,3 @@
-// RemoteCommandManager: runs a batch of PowerShell commands on a host over SSH (a Windows host with OpenSSH): it logs on
-// with the account of the batch, runs each command (sent encoded, so that no quoting is lost), and keeps what each
-// wrote, or its error, in the command's status. A host that cannot be reached or refuses the account stops the batch.
 using System;
 using System.Text;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,5 +1,3 @@
-// RemoteDesktopManagerProxy: the application communicator. The running instance listens on a loopback port (written
-// to a file in the user's data folder); another instance started with arguments hands them on to it and stops.
 using System;
 using System.Globalization;
 using System.IO;

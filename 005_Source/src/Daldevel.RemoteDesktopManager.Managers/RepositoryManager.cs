@@ -1,6 +1,3 @@
-// RepositoryManager: the vaults (repositories) of the current data source and the one the user works in. A source
-// without vaults has the one default vault; the vaults of a source that has them are those it last listed, kept in its
-// offline cache.
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,4 +1,3 @@
-// Finds a text of the program by its name: a string of the resource classes (UI, messages, business), or a link.
 using System;
 using System.Linq;
 using System.Reflection;

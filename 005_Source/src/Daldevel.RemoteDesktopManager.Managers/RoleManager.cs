@@ -1,5 +1,3 @@
-// RoleManager: the roles of the current data source, through its security part, kept in a cache until one is saved
-// or deleted.
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

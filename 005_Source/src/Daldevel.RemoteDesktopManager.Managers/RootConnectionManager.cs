@@ -1,5 +1,3 @@
-// RootConnectionManager: the root entry of the current data source (type Root), which holds the settings of the root
-// (handbook templates, root credentials, rights inherited by the top folders).
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

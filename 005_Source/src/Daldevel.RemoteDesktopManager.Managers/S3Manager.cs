@@ -1,4 +1,3 @@
-// S3 sessions: creates the Amazon S3 client of an S3 entry, maps regions, creates buckets and reports S3 errors.
 using System;
 using Amazon;
 using Amazon.S3;

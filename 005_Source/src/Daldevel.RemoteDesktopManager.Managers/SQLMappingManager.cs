@@ -1,4 +1,3 @@
-// SQLMappingManager: the statements that the database sources name instead of writing them out, by name.
 using System;
 using System.Collections.Generic;
 

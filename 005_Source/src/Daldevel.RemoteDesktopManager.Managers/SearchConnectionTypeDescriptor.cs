@@ -1,4 +1,3 @@
-// SearchConnectionTypeDescriptor: the entry types the loaded entries have, by name, for the advanced search's combo.
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,4 +1,3 @@
-// SearchContactReferenceDescriptor: the contacts of the data source, by name, that an entry may refer to.
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,4 +1,3 @@
-// SearchDomainDescriptor: the domains the loaded entries log on to.
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

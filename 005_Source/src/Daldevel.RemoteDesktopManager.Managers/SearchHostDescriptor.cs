@@ -1,4 +1,3 @@
-// SearchHostDescriptor: the hosts the loaded entries connect to.
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

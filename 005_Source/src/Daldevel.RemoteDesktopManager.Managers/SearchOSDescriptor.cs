@@ -1,4 +1,3 @@
-// SearchOSDescriptor: the operating systems the loaded entries' machines run (their information).
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

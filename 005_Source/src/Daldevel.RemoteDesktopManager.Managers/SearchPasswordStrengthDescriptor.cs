@@ -1,4 +1,3 @@
-// SearchPasswordStrengthDescriptor: the strengths a password is rated at (from very weak to strong, as the password quality meter rates them).
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,4 +1,3 @@
-// SearchServerRoleDescriptor: the roles a server entry may have.
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,6 +1,3 @@
-// SecurityManager: what the current user may do in the current data source. A source without users (a file of this
-// computer) leaves its single user every right; a source with users says through its security part who the user is
-// and whether the user is an administrator, and the server filters what the user may read.
 using System;
 using System.Collections.Generic;
 using System.Linq;

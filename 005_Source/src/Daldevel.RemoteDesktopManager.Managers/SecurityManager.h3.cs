@@ -1,5 +1,3 @@
-// The logged user as the data source knows it, whether the user may open it, and the settings of the data source
-// applied to what the security caches.
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business.Entities;

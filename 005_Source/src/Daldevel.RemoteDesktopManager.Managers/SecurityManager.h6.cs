@@ -1,6 +1,3 @@
-// DataSourceSecurityManager: the groups, repositories and licences of the security management tabs. Licences live in
-// the data source's settings; the security part of the sources of this program stores no groups and no repositories,
-// so saving one fails and there is none to delete.
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

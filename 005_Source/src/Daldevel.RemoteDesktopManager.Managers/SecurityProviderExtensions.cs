@@ -1,4 +1,3 @@
-// The security provider of a data source, made ready from the settings the data source keeps for it.
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 
 namespace Daldevel.RemoteDesktopManager.Managers

@@ -1,6 +1,3 @@
-// SecurityRoleManager: the rights that roles give on entries, in the data sources that have roles. Without roles every
-// right is granted; with roles an administrator has them all, others read what the server sent them and change
-// entries only when their user rights allow edits.
 using System.Collections.Generic;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

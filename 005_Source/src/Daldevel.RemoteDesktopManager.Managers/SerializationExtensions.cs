@@ -1,4 +1,3 @@
-// SerializationExtensions: the XML serialization of SerializationManager called on the text itself.
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public static class SerializationExtensions

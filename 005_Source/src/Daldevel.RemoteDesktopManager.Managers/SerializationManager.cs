@@ -1,4 +1,3 @@
-// SerializationManager: XML serialization of objects to and from strings, bytes and files.
 using System;
 using System.IO;
 using System.Text;

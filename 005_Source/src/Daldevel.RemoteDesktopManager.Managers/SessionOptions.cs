@@ -1,4 +1,3 @@
-// SessionOptions: the options of this session of the program that are not saved with the user options.
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public static class SessionOptions

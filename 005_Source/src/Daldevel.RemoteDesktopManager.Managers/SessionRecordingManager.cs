@@ -1,5 +1,3 @@
-// SessionRecordingManager: whether the sessions of an entry must be recorded (the entry's mode, else the one of the
-// closest folder above it that sets one, else the root entry's) and the keeping of a finished recording.
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

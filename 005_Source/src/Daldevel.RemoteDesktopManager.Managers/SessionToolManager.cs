@@ -1,5 +1,3 @@
-// The session tools run against the selected entries: the built-in network tools (ping, trace route, Wake-on-LAN,
-// inventory) and the macro/script tools, with the checks that say which apply to an entry.
 using System;
 using System.Diagnostics;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The macro/script tools: where one is offered, which entries are such tools, and the credentials a tool runs with.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 

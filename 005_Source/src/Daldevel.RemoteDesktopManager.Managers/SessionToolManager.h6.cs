@@ -1,4 +1,3 @@
-// The macro/script tools of the data source: its entries of the session tool type.
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
 

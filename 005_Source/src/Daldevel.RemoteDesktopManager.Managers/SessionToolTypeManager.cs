@@ -1,4 +1,3 @@
-// SessionToolTypeManager: the session tool entry types (macro, script, ...), one descriptor per type.
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

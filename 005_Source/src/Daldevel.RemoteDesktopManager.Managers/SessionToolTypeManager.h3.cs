@@ -1,4 +1,3 @@
-// What a macro/script tool entry says of itself: where it is offered, and the confirmation it asks before it runs.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Managers

@@ -1,5 +1,3 @@
-// The vaults outside the data source that an entry's credentials may come from (the Keychain, 1Password,
-// Dashlane, Pleasant, Password Manager Pro, Daldevel Hub): which account gave a credential.
 using Core;
 using Daldevel.RemoteDesktopManager.Business;
 

@@ -1,4 +1,3 @@
-// SubConnectionManager: whether entries can hold sub-entries (sub connections) in the current data source.
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public static class SubConnectionManager

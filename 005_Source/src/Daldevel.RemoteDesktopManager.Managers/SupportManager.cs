@@ -1,5 +1,3 @@
-// SupportManager: which entry types this program offers (a type the data source settings exclude is not offered),
-// and the diagnostic sent to the support.
 using System;
 using System.Linq;
 using System.Text;

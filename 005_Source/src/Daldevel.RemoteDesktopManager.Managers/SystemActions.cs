@@ -1,4 +1,3 @@
-// SystemActions: the steps of the system the loading of a data source may ask of the user.
 using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager.Managers

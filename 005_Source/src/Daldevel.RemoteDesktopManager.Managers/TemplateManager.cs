@@ -1,5 +1,3 @@
-// TemplateManager: the entry templates, local ones (kept in a file of this computer) and shared ones (entries of the
-// data source marked as shared templates), and the entries made from them.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,3 @@
-// TemplateManager: the user's own credentials and private key (kept encrypted in the keychain), the editing of the
-// default template of a type, the template an entry came from, and the choice of a template.
 using System;
 using System.Linq;
 using System.Windows.Forms;

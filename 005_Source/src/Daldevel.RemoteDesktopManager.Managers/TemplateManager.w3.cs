@@ -1,5 +1,3 @@
-// TemplateManager: a host entry opened through one of its templates (the user picks one of those the host lists),
-// the host's settings copied into the entry made from the template.
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,4 +1,3 @@
-// ThreadManager: runs work on the main thread (through the registered IThreadTool), later, or in the background.
 using System;
 using System.Threading;
 using System.Threading.Tasks;

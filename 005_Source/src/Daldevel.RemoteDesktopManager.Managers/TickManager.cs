@@ -1,4 +1,3 @@
-// TickManager: named actions repeated at an interval in seconds, on the main thread or in the background.
 using System;
 using System.Collections.Generic;
 using System.Threading;

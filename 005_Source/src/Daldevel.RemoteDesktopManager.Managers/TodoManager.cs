@@ -1,4 +1,3 @@
-// TodoManager: the to-dos of the entries, kept by the current data source where it supports them.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 

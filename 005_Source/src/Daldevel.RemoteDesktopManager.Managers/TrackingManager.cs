@@ -1,5 +1,3 @@
-// TrackingManager: opens the product's web pages (help, forum, registration, downloads) in the browser, tagging the
-// address with the campaign that tells from which screen of the application the visit came.
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Managers

@@ -1,4 +1,3 @@
-// TwoFactorManager: the kinds of second factor, one descriptor per kind.
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

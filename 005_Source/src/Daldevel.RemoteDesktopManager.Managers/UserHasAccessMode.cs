@@ -1,4 +1,3 @@
-// What a check of the access of a user to the data source asks.
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public enum UserHasAccessMode

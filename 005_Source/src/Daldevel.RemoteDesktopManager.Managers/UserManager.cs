@@ -1,5 +1,3 @@
-// UserManager: the users of the current data source, through its security part, kept in a cache until one is saved
-// or deleted.
 using System;
 using System.Collections.Generic;
 using System.Data;

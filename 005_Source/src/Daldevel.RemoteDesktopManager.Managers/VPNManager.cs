@@ -1,5 +1,3 @@
-// VPNManager: the VPN kinds an entry may open before its session (built in, or given by VPN add-ons), the VPNs
-// opened and not closed yet, and the VPN settings an entry inherits from its folders.
 using System;
 using System.Collections.Generic;
 using System.Linq;

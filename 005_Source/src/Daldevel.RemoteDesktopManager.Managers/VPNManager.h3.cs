@@ -1,5 +1,3 @@
-// The VPNs as the screens list them: the folders that give a VPN to their entries, the VPNs open now, the kinds the
-// data source leaves out, and the wait for a VPN to come up.
 using System;
 using System.Linq;
 using System.Threading;

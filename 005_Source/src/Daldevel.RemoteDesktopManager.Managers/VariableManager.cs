@@ -1,4 +1,3 @@
-// VariableManager: the static entry to the variables of entries and of the environment ($HOST$, %USERNAME%, ...), over the variable service.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 

@@ -1,4 +1,3 @@
-// VariableManager: the variables of the process environment in the form of a Unix shell ($NAME), for the commands entries run.
 using System;
 using System.Collections;
 using System.Linq;

@@ -1,4 +1,3 @@
-// WindowManager: the program's windows for typing macros ({FOCUS:title}), and handing the keyboard back to the application used before.
 using System.Collections.Generic;
 using System.Linq;
 using AppKit;

@@ -1,4 +1,3 @@
-// CloudResult: what a call to the maker's cloud answers: its data, or the error that kept it from answering.
 namespace Daldevel.RemoteDesktopManager.RDMOProxy
 {
 	public class CloudResult<T>

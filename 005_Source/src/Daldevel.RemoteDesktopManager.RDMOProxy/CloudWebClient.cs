@@ -1,6 +1,3 @@
-// CloudWebClient: the web client of the maker's cloud that signs in with an authentication context (OpenID Connect
-// through the context's browser) or with the credentials of a completed sign-in. No session with that cloud can be
-// opened from this build: a login answers with an error result, as RDMOWebApiClient does.
 using Daldevel.Cloud.ApiWrapper;
 using Daldevel.RemoteDesktopManager.Managers;
 

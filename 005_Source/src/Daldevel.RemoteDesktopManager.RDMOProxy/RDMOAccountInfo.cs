@@ -1,4 +1,3 @@
-// The account of the user signed in to the maker's cloud, as the menus show it.
 namespace Daldevel.RemoteDesktopManager.RDMOProxy
 {
 	public class RDMOAccountInfo

@@ -1,6 +1,3 @@
-// The web client of the maker's cloud (Remote Desktop Manager Online, the online drive, the Hub importer) and its login
-// result. No session with that cloud can be opened from this build: a login answers with an error result, which the
-// callers handle as a refused login, and the calls that need a session report that none is open.
 using System;
 using Daldevel.Cloud.ApiWrapper;
 using Daldevel.RemoteDesktopManager.Managers;

@@ -1,4 +1,3 @@
-// What a quick connect opens: the host, the template or type, and the credentials to put in the new entry.
 using System.Security;
 using Daldevel.RemoteDesktopManager.Business;
 

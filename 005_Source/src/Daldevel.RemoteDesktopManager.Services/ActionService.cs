@@ -1,4 +1,3 @@
-// ActionService: the user actions on entries (add, edit, open, run macros, refresh); hands on to ActionManager.
 using System;
 using System.Windows.Forms;
 using Daldevel.RemoteDesktopManager.Business;

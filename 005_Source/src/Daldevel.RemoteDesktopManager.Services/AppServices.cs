@@ -1,4 +1,3 @@
-// Services of the program itself: language, tracking campaigns, update checks, notifications and variables.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-// The running client, and the way out of it.
 using AppKit;
 
 namespace Daldevel.RemoteDesktopManager.Services

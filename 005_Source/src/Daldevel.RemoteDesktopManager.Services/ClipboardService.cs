@@ -1,5 +1,3 @@
-// ClipboardService: text and entries on the general pasteboard; entries travel as their XML so that another window
-// or another data source can paste them.
 using System;
 using System.Collections.Generic;
 using System.Linq;

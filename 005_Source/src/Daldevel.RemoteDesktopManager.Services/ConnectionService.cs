@@ -1,4 +1,3 @@
-// ConnectionService: the entries of the current data source and the data source itself; hands on to ConnectionManager.
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,4 +1,3 @@
-// ConnectionService: the credentials of a credential entry that a part of an entry names (a proxy, a gateway).
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Services

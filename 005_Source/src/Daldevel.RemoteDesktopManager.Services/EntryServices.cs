@@ -1,5 +1,3 @@
-// Services over single entries: files and directories, entry images, .rdm and .rdp files, private keys, RDP values,
-// remote commands and the root entry of the data source.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

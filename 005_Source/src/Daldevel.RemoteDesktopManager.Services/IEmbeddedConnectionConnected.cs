@@ -1,4 +1,3 @@
-// An opened tab as the play lists save it: its entry, how it was opened and its place among the tabs.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 

@@ -1,5 +1,3 @@
-// ImageUtilsService: images as the HTML exports embed them: a copy at another size, and the image encoded in base 64
-// (the bytes it was made from when they are in the format asked, else a blank image of its size in that format).
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;

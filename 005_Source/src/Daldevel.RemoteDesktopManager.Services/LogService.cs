@@ -1,4 +1,3 @@
-// LogService: the log service registered by ServiceInitializer; hands on to LogManager.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;

@@ -1,4 +1,3 @@
-// OptionService: the option service registered by ServiceInitializer; reads and saves OptionManager.Options.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 

@@ -1,4 +1,3 @@
-// The registered services whose interfaces the callers reach for nothing but their presence (no members used yet).
 namespace Daldevel.RemoteDesktopManager.Services
 {
 	public class AutoOpenService : IAutoOpenService

@@ -1,4 +1,3 @@
-// RegistrationService: the edition and licence checks the screens ask for; hands on to RegistrationManager.
 using System;
 using AppKit;
 using Foundation;

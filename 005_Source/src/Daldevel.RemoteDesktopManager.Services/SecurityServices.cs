@@ -1,5 +1,3 @@
-// The security services: rights of the current user (SecurityManager), rights given by roles (SecurityRoleManager),
-// group rights shown in the user screens, and the providers that protect the stored entries.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// ShortcutAction: the names of the system shortcut actions that ShortcutManager supports.
 namespace Daldevel.RemoteDesktopManager.Services
 {
 	public static class ShortcutAction

@@ -1,5 +1,3 @@
-// The services over the entry type families: session types (ConnectionTypeManager), credential types, data entry
-// types, group types, document types and data source types.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,3 @@
-// What one product of the family is called, the files it writes and where its pages are.
 using Core.Graphics;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// ApplicationEdition: the editions of the product that the registration service names.
 namespace Daldevel.RemoteDesktopManager
 {
 	public enum ApplicationEdition

@@ -1,4 +1,3 @@
-// BaseKeyboardSimulator: synthesizes keystrokes for typing macros; the client registers the host's simulator in the ServiceContainer.
 using System.Collections.Generic;
 
 namespace Daldevel.RemoteDesktopManager

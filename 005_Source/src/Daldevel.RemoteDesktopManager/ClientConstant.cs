@@ -1,4 +1,3 @@
-// ClientConstant: how the program starts an outside client application (an .app's executable with its arguments).
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class ClientConstant

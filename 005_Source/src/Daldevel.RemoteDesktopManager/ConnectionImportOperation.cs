@@ -1,4 +1,3 @@
-// ConnectionImportOperation: what an import does with the entries it reads, beside the entries already there.
 using System;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// Consts: program-wide constants (debug switch, version, file extensions).
 using System.Reflection;
 
 namespace Daldevel.RemoteDesktopManager

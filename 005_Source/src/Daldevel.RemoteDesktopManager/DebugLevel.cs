@@ -1,4 +1,3 @@
-// DebugLevel: how much the program writes to its debug log, from None up to Full.
 namespace Daldevel.RemoteDesktopManager
 {
 	public enum DebugLevel

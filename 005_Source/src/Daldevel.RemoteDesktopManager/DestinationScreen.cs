@@ -1,4 +1,3 @@
-// DestinationScreen: the size of a screen a session opens on: all of it, and the part left by the menu bar and the Dock.
 using System.Drawing;
 
 namespace Daldevel.RemoteDesktopManager

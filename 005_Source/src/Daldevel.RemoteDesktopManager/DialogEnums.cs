@@ -1,4 +1,3 @@
-// Choices the dialogs of UIService offer: what to do with a duplicate entry, how a second factor is used, Duo methods, the online sign-in mode, AWS host names.
 namespace Daldevel.RemoteDesktopManager
 {
 	/// <summary>What to do with an entry that already exists.</summary>

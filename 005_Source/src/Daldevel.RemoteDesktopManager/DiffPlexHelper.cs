@@ -1,4 +1,3 @@
-// DiffPlexHelper: builds the side-by-side HTML page that compares two texts (compare views, history, pack check)
 using System.Net;
 using System.Text;
 using DiffPlex;

@@ -1,4 +1,3 @@
-// EnvironmentEx: facts about the running program and runtime (company, version, runtime, bitness, process).
 using System;
 using System.Diagnostics;
 using System.Reflection;

@@ -1,4 +1,3 @@
-// EnvironmentVariable: a variable of the process environment as the variable pickers list it (%NAME% and its value here).
 namespace Daldevel.RemoteDesktopManager
 {
 	public class EnvironmentVariable

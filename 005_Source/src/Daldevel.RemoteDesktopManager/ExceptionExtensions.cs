@@ -1,4 +1,3 @@
-// ExceptionExtensions: whether an error is, or was caused by, an error of a given type (through inner and aggregated errors).
 using System;
 
 namespace Daldevel.RemoteDesktopManager

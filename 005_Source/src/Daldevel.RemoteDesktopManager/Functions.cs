@@ -1,4 +1,3 @@
-// Functions: switches that a data source sets for the application while it runs.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class Functions

@@ -1,4 +1,3 @@
-// IActionService: the service interface that ActionService implements and callers reach through Kernel.ActionService.
 using System.Windows.Forms;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;

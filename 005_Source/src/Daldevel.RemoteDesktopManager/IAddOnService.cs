@@ -1,4 +1,3 @@
-// IAddOnService: the service interface that AddOnService implements and callers reach through Kernel.AddOnService.
 using System;
 using System.Collections.Generic;
 using System.Threading;

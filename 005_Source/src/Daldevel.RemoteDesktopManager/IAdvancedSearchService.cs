@@ -1,4 +1,3 @@
-// IAdvancedSearchService: the service interface that AdvancedSearchService implements and callers reach through Kernel.AdvancedSearchService.
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -1,4 +1,3 @@
-// IApplicationDescriptor: what the services see of the running product (names, files, images, web pages, update feeds).
 using Core.Graphics;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// IApplicationService: the service interface that ApplicationService implements and callers reach through Kernel.ApplicationService.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;

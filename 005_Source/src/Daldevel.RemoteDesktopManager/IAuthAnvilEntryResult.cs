@@ -1,4 +1,3 @@
-// IAuthAnvilEntryResult: what the dialog behind UIService returns (AuthAnvilEntryResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IAuthAnvilEntryResult

@@ -1,4 +1,3 @@
-// IAuthenticationDialog: a sign-in browser shown as a modal dialog; OK once the sign-in reached its redirect address.
 using System.Windows.Forms;
 
 namespace Daldevel.RemoteDesktopManager

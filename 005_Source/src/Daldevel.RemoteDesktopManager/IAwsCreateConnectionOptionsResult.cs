@@ -1,4 +1,3 @@
-// IAwsCreateConnectionOptionsResult: what the dialog behind UIService returns (AwsCreateConnectionOptionsResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IAwsCreateConnectionOptionsResult

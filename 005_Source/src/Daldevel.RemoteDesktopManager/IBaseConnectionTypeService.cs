@@ -1,4 +1,3 @@
-// IBaseConnectionTypeService: what every service over a family of entry types offers (the type descriptors, and finding one by type and sub-type).
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// ICertificateService: the service interface that CertificateService implements and callers reach through Kernel.CertificateService.
 using System;
 using System.Security.Cryptography.X509Certificates;
 using Client;

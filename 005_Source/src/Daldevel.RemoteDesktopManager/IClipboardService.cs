@@ -1,4 +1,3 @@
-// IClipboardService: the service interface that ClipboardService implements and callers reach through Kernel.ClipboardService.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// IConnectionDefinitionService: the service interface that ConnectionDefinitionService implements and callers reach through Kernel.ConnectionDefinitionService.
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IConnectionDefinitionService : IService

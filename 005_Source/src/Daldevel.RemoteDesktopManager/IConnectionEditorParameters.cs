@@ -1,4 +1,3 @@
-// What UIService.ShowConnectionEditor opens: the entry and how its editor is shown.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

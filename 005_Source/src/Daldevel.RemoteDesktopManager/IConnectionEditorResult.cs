@@ -1,4 +1,3 @@
-// IConnectionEditorResult: what UIService.ShowConnectionEditor returns: whether the entry was saved.
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IConnectionEditorResult

@@ -1,4 +1,3 @@
-// IConnectionLogResult: what the dialog behind UIService returns (ConnectionLogResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IConnectionLogResult

@@ -1,4 +1,3 @@
-// IConnectionOverrideService: the service interface that ConnectionOverrideService implements and callers reach through Kernel.ConnectionOverrideService.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 

@@ -1,4 +1,3 @@
-// IConnectionService: the service interface that ConnectionService implements and callers reach through Kernel.ConnectionService.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 

@@ -1,4 +1,3 @@
-// IConnectionSource: a view that lists entries (the navigation tree, a dashboard list): its selection and its refresh.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

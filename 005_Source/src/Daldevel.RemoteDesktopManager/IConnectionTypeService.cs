@@ -1,4 +1,3 @@
-// IConnectionTypeService: the service interface that ConnectionTypeService implements and callers reach through Kernel.ConnectionTypeService.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

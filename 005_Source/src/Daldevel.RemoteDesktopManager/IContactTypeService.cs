@@ -1,5 +1,3 @@
-// IContactTypeService: the service interface that ContactTypeService implements and callers reach through Kernel.ContactTypeService.
-
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

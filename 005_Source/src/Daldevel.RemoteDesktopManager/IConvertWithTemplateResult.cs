@@ -1,4 +1,3 @@
-// IConvertWithTemplateResult: what the dialog behind UIService returns (ConvertWithTemplateResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IConvertWithTemplateResult

@@ -1,4 +1,3 @@
-// IConvertWithTypeResult: what the dialog behind UIService returns (ConvertWithTypeResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IConvertWithTypeResult

@@ -1,5 +1,3 @@
-// ICredentialService: the credentials kept by the system (the keychain) under a target name: the host of an RDP
-// session or of its gateway. Callers reach it through Kernel.CredentialService.
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface ICredentialService : IService

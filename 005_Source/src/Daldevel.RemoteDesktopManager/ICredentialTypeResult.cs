@@ -1,4 +1,3 @@
-// ICredentialTypeResult: what the dialog behind UIService returns (CredentialTypeResult in UIService implements it).
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

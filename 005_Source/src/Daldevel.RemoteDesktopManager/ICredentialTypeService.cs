@@ -1,4 +1,3 @@
-// ICredentialTypeService: the service interface that CredentialTypeService implements and callers reach through Kernel.CredentialTypeService.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// IDaldevelHubService: the service interface that DaldevelHubService implements and callers reach through Kernel.DaldevelHubService.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Entities;

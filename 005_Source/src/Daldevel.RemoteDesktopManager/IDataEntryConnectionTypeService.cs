@@ -1,4 +1,3 @@
-// IDataEntryConnectionTypeService: the service interface that DataEntryConnectionTypeService implements and callers reach through Kernel.DataEntryConnectionTypeService.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

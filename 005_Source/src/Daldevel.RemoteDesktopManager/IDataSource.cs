@@ -1,4 +1,3 @@
-// IDataSource: a data source as the offline cache and the system messages see it (every BaseConnectionDataSource).
 using System;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources

@@ -1,4 +1,3 @@
-// IDataSourceService: the service interface that DataSourceService implements and callers reach through Kernel.DataSourceService.
 using System;
 using System.Collections.Generic;
 using System.Threading;

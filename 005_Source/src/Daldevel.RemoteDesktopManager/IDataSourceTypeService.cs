@@ -1,4 +1,3 @@
-// IDataSourceTypeService: the service interface that DataSourceTypeService implements and callers reach through Kernel.DataSourceTypeService.
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// IDiagnosticService: the service interface that DiagnosticService implements and callers reach through Kernel.DiagnosticService.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 

@@ -1,4 +1,3 @@
-// IDocumentTypeService: the service interface that DocumentTypeService implements and callers reach through Kernel.DocumentTypeService.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// IDomainService: the service interface that DomainService implements and callers reach through Kernel.DomainService.
 using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// IDropBoxLoginResult: what the dialog behind UIService returns (DropBoxLoginResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IDropBoxLoginResult

@@ -1,4 +1,3 @@
-// IDropBoxService: the service interface that DropBoxService implements and callers reach through Kernel.DropBoxService.
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IDropBoxService : IService

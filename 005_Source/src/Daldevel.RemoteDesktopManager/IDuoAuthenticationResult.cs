@@ -1,4 +1,3 @@
-// IDuoAuthenticationResult: what the dialog behind UIService returns (DuoAuthenticationResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IDuoAuthenticationResult

@@ -1,4 +1,3 @@
-// IEmbeddedViewService: the service interface that EmbeddedViewService implements and callers reach through Kernel.EmbeddedViewService.
 using AppKit;
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Business;

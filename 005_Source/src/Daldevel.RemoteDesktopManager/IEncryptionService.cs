@@ -1,4 +1,3 @@
-// IEncryptionService: the service interface that EncryptionService implements and callers reach through Kernel.EncryptionService.
 using System.IO;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;

@@ -1,4 +1,3 @@
-// IErrorService: the service interface that ErrorService implements and callers reach through Kernel.ErrorService.
 using System;
 using System.Data.SQLite;
 using System.Data.SqlClient;

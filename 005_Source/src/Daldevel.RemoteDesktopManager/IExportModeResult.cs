@@ -1,6 +1,3 @@
-// IExportModeResult: what the dialog behind UIService returns (ExportModeResult in UIService implements it).
-// The Mac ActionManager reads it in its own terms (Result, ExportFilePath, ExportMode, EncryptionWith64,
-// EncryptionPassword, ExportFilter): the same choice, seen from the export.
 using System;
 using System.Windows.Forms;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,4 +1,3 @@
-// IExtractCredentialResult: what the dialog behind UIService returns (ExtractCredentialResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IExtractCredentialResult

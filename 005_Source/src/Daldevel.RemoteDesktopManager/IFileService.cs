@@ -1,4 +1,3 @@
-// IFileService: the service interface that FileService implements and callers reach through Kernel.FileService.
 using System.Collections.Generic;
 
 namespace Daldevel.RemoteDesktopManager

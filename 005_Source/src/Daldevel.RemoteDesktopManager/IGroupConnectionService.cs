@@ -1,4 +1,3 @@
-// IGroupConnectionService: the service interface that GroupConnectionService implements and callers reach through Kernel.GroupConnectionService.
 using System.Collections.Generic;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Entities;

@@ -1,4 +1,3 @@
-// IGroupConnectionTypeService: the service interface that GroupConnectionTypeService implements and callers reach through Kernel.GroupConnectionTypeService.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// IGroupInfoService: the service interface that GroupInfoService implements and callers reach through Kernel.GroupInfoService.
 using System;
 using System.Data;
 using Daldevel.RemoteDesktopManager.Business.Entities;

@@ -1,4 +1,3 @@
-// IHtmlExportService: the service interface that HtmlExportService implements and callers reach through Kernel.HtmlExportService.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// IImageService: the service interface that ImageService implements and callers reach through Kernel.ImageService.
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Business;
 

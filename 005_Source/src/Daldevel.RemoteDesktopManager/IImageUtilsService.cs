@@ -1,4 +1,3 @@
-// IImageUtilsService: the service interface that ImageUtilsService implements and callers reach through Kernel.ImageUtilsService.
 using System.Drawing.Imaging;
 using Core.Graphics;
 

@@ -1,4 +1,3 @@
-// IImportExportService: the service interface that ImportExportService implements and callers reach through Kernel.ImportExportService.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

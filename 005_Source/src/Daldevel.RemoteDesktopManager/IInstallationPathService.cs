@@ -1,4 +1,3 @@
-// IInstallationPathService: the service interface that InstallationPathService implements and callers reach through Kernel.InstallationPathService.
 using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager

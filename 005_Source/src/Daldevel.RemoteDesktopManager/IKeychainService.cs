@@ -1,4 +1,3 @@
-// IKeychainService: the service interface that KeychainService implements and callers reach through Kernel.KeychainService.
 using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// IKeywordsService: the service interface that KeywordsService implements and callers reach through Kernel.KeywordsService.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Managers;

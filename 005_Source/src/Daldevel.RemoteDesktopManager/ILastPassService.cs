@@ -1,4 +1,3 @@
-// ILastPassService: the service interface that LastPassService implements and callers reach through Kernel.LastPassService.
 using System.Collections.Generic;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;

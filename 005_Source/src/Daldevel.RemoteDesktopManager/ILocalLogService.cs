@@ -1,4 +1,3 @@
-// ILocalLogService: the service interface that LocalLogService implements and callers reach through Kernel.LocalLogService.
 using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// ILocalizationService: the service interface that LocalizationService implements and callers reach through Kernel.LocalizationService.
 using System;
 using System.Globalization;
 

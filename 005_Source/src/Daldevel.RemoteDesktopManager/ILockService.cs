@@ -1,4 +1,3 @@
-// ILockService: the service interface that LockService implements and callers reach through Kernel.LockService.
 using System;
 using Client;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,4 +1,3 @@
-// ILogService: the service interface that LogService implements and callers reach through Kernel.LogService.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 

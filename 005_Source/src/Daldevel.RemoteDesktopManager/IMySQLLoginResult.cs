@@ -1,4 +1,3 @@
-// IMySQLLoginResult: what the dialog behind UIService returns (MySQLLoginResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IMySQLLoginResult

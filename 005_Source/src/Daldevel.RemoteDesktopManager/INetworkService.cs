@@ -1,4 +1,3 @@
-// INetworkService: the service interface that NetworkService implements and callers reach through Kernel.NetworkService.
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -1,4 +1,3 @@
-// IOfflinePasswordResult: what the dialog behind UIService returns (OfflinePasswordResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IOfflinePasswordResult

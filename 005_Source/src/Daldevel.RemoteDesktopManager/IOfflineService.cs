@@ -1,4 +1,3 @@
-// IOfflineService: the service interface that OfflineService implements and callers reach through Kernel.OfflineService.
 using System;
 using System.Security;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,4 +1,3 @@
-// IOnePasswordService: the service interface that OnePasswordService implements and callers reach through Kernel.OnePasswordService.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 using OnePassword;

@@ -1,4 +1,3 @@
-// IOpenVpnAutocloseConnectionResult: what UIService.ShowVPNAutoClose returns: whether the user kept the VPN open.
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IOpenVpnAutocloseConnectionResult

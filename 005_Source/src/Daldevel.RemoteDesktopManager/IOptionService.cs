@@ -1,4 +1,3 @@
-// IOptionService: the service interface that OptionService implements and callers reach through Kernel.OptionService.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

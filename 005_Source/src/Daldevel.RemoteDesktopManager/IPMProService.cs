@@ -1,4 +1,3 @@
-// IPMProService: the service interface that PMProService implements and callers reach through Kernel.PMProService.
 using System;
 using System.Collections.Generic;
 using System.Threading;

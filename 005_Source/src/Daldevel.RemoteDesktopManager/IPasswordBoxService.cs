@@ -1,4 +1,3 @@
-// IPasswordBoxService: the service interface that PasswordBoxService implements and callers reach through Kernel.PasswordBoxService.
 using System;
 using System.Collections.Generic;
 using System.Threading;

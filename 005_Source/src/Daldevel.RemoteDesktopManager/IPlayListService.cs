@@ -1,5 +1,3 @@
-// IPlayListService: the service interface that PlayListService implements and callers reach through Kernel.PlayList.
-
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IPlayListService : IService

@@ -1,4 +1,3 @@
-// IPrivateConnectionService: the service interface that PrivateConnectionService implements and callers reach through Kernel.PrivateConnectionService.
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -1,4 +1,3 @@
-// IPrivateKeyService: the service interface that PrivateKeyService implements and callers reach through Kernel.PrivateKeyService.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

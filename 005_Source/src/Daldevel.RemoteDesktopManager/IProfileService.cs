@@ -1,4 +1,3 @@
-// IProfileService: the service interface that ProfileService implements and callers reach through Kernel.ProfileService.
 using System;
 using Core;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,4 +1,3 @@
-// IPromptAuthenticationRequestResult: what the dialog behind UIService returns (PromptAuthenticationRequestResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IPromptAuthenticationRequestResult

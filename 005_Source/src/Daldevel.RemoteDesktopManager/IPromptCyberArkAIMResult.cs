@@ -1,4 +1,3 @@
-// IPromptCyberArkAIMResult: what the dialog behind UIService returns (PromptCyberArkAIMResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IPromptCyberArkAIMResult

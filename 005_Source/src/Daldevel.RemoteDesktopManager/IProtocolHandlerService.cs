@@ -1,4 +1,3 @@
-// IProtocolHandlerService: the service interface that ProtocolHandlerService implements and callers reach through Kernel.ProtocolHandlerService.
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -1,4 +1,3 @@
-// IQuickConnectService: the service interface that QuickConnectService implements and callers reach through Kernel.QuickConnectService.
 using System;
 using System.Collections.Generic;
 using System.Threading;

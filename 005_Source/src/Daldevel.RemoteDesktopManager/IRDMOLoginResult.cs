@@ -1,4 +1,3 @@
-// IRDMOLoginResult: what the dialog behind UIService returns (RDMOLoginResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IRDMOLoginResult

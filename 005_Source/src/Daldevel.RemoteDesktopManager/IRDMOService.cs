@@ -1,4 +1,3 @@
-// IRDMOService: the service interface that RDMOService implements and callers reach through Kernel.RDMOService.
 using System;
 using System.Collections.Generic;
 using System.Threading;

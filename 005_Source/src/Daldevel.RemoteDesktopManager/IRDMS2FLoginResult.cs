@@ -1,4 +1,3 @@
-// IRDMS2FLoginResult: what the dialog behind UIService returns (RDMS2FLoginResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IRDMS2FLoginResult

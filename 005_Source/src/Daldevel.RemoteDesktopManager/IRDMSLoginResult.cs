@@ -1,4 +1,3 @@
-// IRDMSLoginResult: what the dialog behind UIService returns (RDMSLoginResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IRDMSLoginResult

@@ -1,4 +1,3 @@
-// IRDPService: the service interface that RDPService implements and callers reach through Kernel.RDPService.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// IRebexTargetTypeResult: what the dialog behind UIService returns (RebexTargetTypeResult in UIService implements it).
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// IRefactoringConvertToResult: what the dialog behind UIService returns (RefactoringConvertToResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IRefactoringConvertToResult

@@ -1,4 +1,3 @@
-// IRefactoringSelectParentResult: what the dialog behind UIService returns (RefactoringSelectParentResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IRefactoringSelectParentResult

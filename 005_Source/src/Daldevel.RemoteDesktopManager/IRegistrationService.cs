@@ -1,4 +1,3 @@
-// IRegistrationService: the service interface that RegistrationService implements and callers reach through Kernel.RegistrationService.
 using System;
 
 namespace Daldevel.RemoteDesktopManager

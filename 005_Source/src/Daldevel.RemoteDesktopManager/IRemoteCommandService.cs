@@ -1,4 +1,3 @@
-// IRemoteCommandService: the service interface that RemoteCommandService implements and callers reach through Kernel.RemoteCommandService.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

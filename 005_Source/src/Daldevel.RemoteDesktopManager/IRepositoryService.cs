@@ -1,4 +1,3 @@
-// IRepositoryService: the service interface that RepositoryService implements and callers reach through Kernel.RepositoryService.
 using System;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Managers;

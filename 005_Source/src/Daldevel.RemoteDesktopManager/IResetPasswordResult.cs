@@ -1,4 +1,3 @@
-// IResetPasswordResult: what the dialog behind UIService returns (ResetPasswordResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IResetPasswordResult

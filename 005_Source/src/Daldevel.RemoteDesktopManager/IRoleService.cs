@@ -1,4 +1,3 @@
-// IRoleService: the service interface that RoleService implements and callers reach through Kernel.RoleService.
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Managers;
 

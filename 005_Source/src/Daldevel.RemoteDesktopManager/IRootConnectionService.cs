@@ -1,4 +1,3 @@
-// IRootConnectionService: the service interface that RootConnectionService implements and callers reach through Kernel.RootConnectionService.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

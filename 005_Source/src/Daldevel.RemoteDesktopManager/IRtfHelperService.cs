@@ -1,4 +1,3 @@
-// IRtfHelperService: the service interface that RtfHelperService implements and callers reach through Kernel.RtfHelperService.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// IS3LoginResult: what the dialog behind UIService returns (S3LoginResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IS3LoginResult

@@ -1,4 +1,3 @@
-// ISQLServerLoginResult: what the dialog behind UIService returns (SQLServerLoginResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface ISQLServerLoginResult

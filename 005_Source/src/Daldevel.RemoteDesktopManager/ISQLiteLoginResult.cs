@@ -1,4 +1,3 @@
-// ISQLiteLoginResult: what the dialog behind UIService returns (SQLiteLoginResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface ISQLiteLoginResult

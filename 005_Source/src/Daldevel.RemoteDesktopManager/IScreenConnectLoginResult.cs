@@ -1,4 +1,3 @@
-// IScreenConnectLoginResult: what the dialog behind UIService returns (ScreenConnectLoginResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IScreenConnectLoginResult

@@ -1,4 +1,3 @@
-// IScreenHelperService: the screens sessions open on. Callers reach it through Kernel.ScreenHelperService.
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IScreenHelperService : IService

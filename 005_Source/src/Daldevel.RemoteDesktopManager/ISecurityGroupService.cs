@@ -1,4 +1,3 @@
-// ISecurityGroupService: the service interface that SecurityGroupService implements and callers reach through Kernel.SecurityGroupService.
 using System;
 using System.Collections.Generic;
 using Daldevel.RemoteDesktopManager.Business;

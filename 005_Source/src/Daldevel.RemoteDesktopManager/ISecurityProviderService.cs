@@ -1,4 +1,3 @@
-// ISecurityProviderService: the service interface that SecurityProviderService implements and callers reach through Kernel.SecurityProviderService.
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// ISecurityRoleService: the service interface that SecurityRoleService implements and callers reach through Kernel.SecurityRoleService.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

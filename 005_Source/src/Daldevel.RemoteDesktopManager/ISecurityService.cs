@@ -1,4 +1,3 @@
-// ISecurityService: the service interface that SecurityService implements and callers reach through Kernel.SecurityService.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;

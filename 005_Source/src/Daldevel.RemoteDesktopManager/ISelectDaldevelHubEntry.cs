@@ -1,4 +1,3 @@
-// ISelectDaldevelHubEntry: what the dialog behind UIService returns (SelectDaldevelHubEntry in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface ISelectDaldevelHubEntry

@@ -1,4 +1,3 @@
-// ISelectPMProEntry: what the dialog behind UIService returns (SelectPMProEntry in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface ISelectPMProEntry

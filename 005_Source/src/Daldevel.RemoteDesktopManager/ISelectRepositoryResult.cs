@@ -1,4 +1,3 @@
-// ISelectRepositoryResult: what the dialog behind UIService returns (SelectRepositoryResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface ISelectRepositoryResult

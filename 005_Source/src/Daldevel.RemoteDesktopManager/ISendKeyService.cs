@@ -1,4 +1,3 @@
-// ISendKeyService: the service interface that SendKeyService implements and callers reach through Kernel.SendKeyService.
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -1,4 +1,3 @@
-// IService: what every service registered in the ServiceContainer has.
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IService

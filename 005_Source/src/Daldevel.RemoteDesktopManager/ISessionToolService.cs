@@ -1,4 +1,3 @@
-// ISessionToolService: the service interface that SessionToolService implements and callers reach through Kernel.SessionToolService.
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -1,4 +1,3 @@
-// ISessionToolTypeService: the service interface that SessionToolConnectionTypeService implements and callers reach through Kernel.SessionToolTypeService.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 

@@ -1,4 +1,3 @@
-// IShutDownAgentProcessResult: what UIService.ShowKillAgentProcess returns: whether the agent process was shut down.
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IShutDownAgentProcessResult

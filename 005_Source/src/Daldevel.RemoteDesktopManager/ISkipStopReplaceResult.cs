@@ -1,4 +1,3 @@
-// ISkipStopReplaceResult: what the dialog behind UIService returns (SkipStopReplaceResult in UIService implements it).
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// ISupportService: the service interface that SupportService implements and callers reach through Kernel.SupportService.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 

@@ -1,4 +1,3 @@
-// ISyncTypeService: the service interface that SyncTypeService implements and callers reach through Kernel.SyncTypeService.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 

@@ -1,4 +1,3 @@
-// ISystemMessageResult: what the dialog behind UIService returns (SystemMessageResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface ISystemMessageResult

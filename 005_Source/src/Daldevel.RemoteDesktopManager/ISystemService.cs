@@ -1,4 +1,3 @@
-// ISystemService: the service interface that SystemService implements and callers reach through Kernel.SystemService.
 using System.Diagnostics;
 using Core.Graphics;
 

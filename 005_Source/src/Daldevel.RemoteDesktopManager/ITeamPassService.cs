@@ -1,4 +1,3 @@
-// ITeamPassService: the service interface that TeamPassService implements and callers reach through Kernel.TeamPassService.
 using System;
 using System.Threading.Tasks;
 using Daldevel.RemoteDesktopManager.Business;

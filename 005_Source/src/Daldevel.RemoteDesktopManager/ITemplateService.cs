@@ -1,4 +1,3 @@
-// ITemplateService: the service interface that TemplateService implements and callers reach through Kernel.TemplateService.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 

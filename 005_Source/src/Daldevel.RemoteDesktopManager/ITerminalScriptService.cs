@@ -1,4 +1,3 @@
-// ITerminalScriptService: the service interface that TerminalScriptService implements and callers reach through Kernel.TerminalScriptService.
 using Client;
 using Daldevel.Protocols;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,4 +1,3 @@
-// ITerminalTargetTypeResult: what the dialog behind UIService returns (TerminalTargetTypeResult in UIService implements it).
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

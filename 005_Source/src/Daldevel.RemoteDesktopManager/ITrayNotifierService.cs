@@ -1,4 +1,3 @@
-// ITrayNotifierService: the service interface that TrayNotifierService implements and callers reach through Kernel.TrayNotifierService.
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface ITrayNotifierService : IService

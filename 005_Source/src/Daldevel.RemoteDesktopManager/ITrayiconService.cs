@@ -1,4 +1,3 @@
-// ITrayiconService: the service interface that TrayiconService implements and callers reach through Kernel.TrayiconService.
 using Client;
 using Daldevel.RemoteDesktopManager.Managers;
 

@@ -1,4 +1,3 @@
-// ITunnelblickService: the service interface that TunnelblickService implements and callers reach through Kernel.TunnelblickService.
 using System;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;

@@ -1,4 +1,3 @@
-// ITwoFactorService: the service interface that TwoFactorService implements and callers reach through Kernel.TwoFactorService.
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -1,4 +1,3 @@
-// IUIService: the service interface that UIService implements and callers reach through Kernel.UIService.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-// IUntrustedCertificateResult: what the dialog behind UIService returns (UntrustedCertificateResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IUntrustedCertificateResult

@@ -1,4 +1,3 @@
-// IUserChallengeQuestionResult: what the dialog behind UIService returns (UserChallengeQuestionResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IUserChallengeQuestionResult

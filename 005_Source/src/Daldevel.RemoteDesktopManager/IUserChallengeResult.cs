@@ -1,4 +1,3 @@
-// IUserChallengeResult: what the dialog behind UIService returns (UserChallengeResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IUserChallengeResult

@@ -1,4 +1,3 @@
-// IUserLoginResult: what the dialog behind UIService returns (UserLoginResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IUserLoginResult

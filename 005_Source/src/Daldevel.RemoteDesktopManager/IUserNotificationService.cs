@@ -1,4 +1,3 @@
-// IUserNotificationService: the service interface that UserNotificationService implements and callers reach through Kernel.UserNotificationService.
 using Core.Graphics;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// IUserService: the service interface that UserService implements and callers reach through Kernel.UserService.
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,5 +1,3 @@
-// IVPNService: the service interface that VPNService implements and callers reach through Kernel.VPNService.
-
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// IVariableService: the service interface that VariableService implements and callers reach through Kernel.VariableService.
 using System.Collections.Generic;
 using Daldevel.RemoteDesktopManager.Business;
 

@@ -1,4 +1,3 @@
-// IWaitingForVPNResult: what UIService.ShowWaitingForVPN returns: whether the user stopped waiting.
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IWaitingForVPNResult

@@ -1,5 +1,3 @@
-// IWebBrowserService: the service interface that WebBrowserService implements and callers reach through Kernel.WebBrowserService.
-
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// IWindowService: the windows of the program. Callers reach it through Kernel.WindowService.
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IWindowService : IService

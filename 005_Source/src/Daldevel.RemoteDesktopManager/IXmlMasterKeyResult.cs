@@ -1,4 +1,3 @@
-// IXmlMasterKeyResult: what the dialog behind UIService returns (XmlMasterKeyResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IXmlMasterKeyResult

@@ -1,4 +1,3 @@
-// IZohoLoginResult: what the dialog behind UIService returns (ZohoLoginResult in UIService implements it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IZohoLoginResult

@@ -1,5 +1,3 @@
-// ImageHelper: the image work of the entry icons: colour adjustments (Core Image's colour controls), images drawn
-// from SVG text, and thumbnails of image files.
 using System;
 using AppKit;
 using CoreGraphics;

@@ -1,4 +1,3 @@
-// ImportMode: the kind of file an import reads.
 namespace Daldevel.RemoteDesktopManager
 {
 	public enum ImportMode

@@ -1,4 +1,3 @@
-// Kernel: the services of the program, as the start registered them in the ServiceContainer.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static partial class Kernel

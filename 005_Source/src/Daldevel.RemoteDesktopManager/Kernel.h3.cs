@@ -1,4 +1,3 @@
-// Kernel: the image utilities service.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static partial class Kernel

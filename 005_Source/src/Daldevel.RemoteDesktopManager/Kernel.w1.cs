@@ -1,4 +1,3 @@
-// Kernel: the program's identifier, the prefix of its own pasteboard and drag types.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static partial class Kernel

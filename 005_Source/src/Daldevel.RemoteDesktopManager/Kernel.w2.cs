@@ -1,4 +1,3 @@
-// Kernel: the credential store, screen and window services used by the embedded RDP sessions.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static partial class Kernel

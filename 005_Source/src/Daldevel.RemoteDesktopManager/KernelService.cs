@@ -1,4 +1,3 @@
-// KernelService: what this instance of the application accepts, as the entry actions check it before copying or moving entries.
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;

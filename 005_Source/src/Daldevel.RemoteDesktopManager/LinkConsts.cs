@@ -1,4 +1,3 @@
-// The web pages of the online service (Daldevel Online) that the account actions open.
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 
 namespace Daldevel.RemoteDesktopManager

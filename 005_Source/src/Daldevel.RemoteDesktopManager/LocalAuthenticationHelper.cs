@@ -1,7 +1,7 @@
-// LocalAuthenticationHelper: asks the host's LocalAuthentication (Touch ID) to check the user. The host framework is not part of
-// this client, so every request answers "biometry not available" (LAErrorBiometryNotAvailable), and callers fall back or refuse.
 namespace Daldevel.RemoteDesktopManager
 {
+	// LocalAuthenticationHelper: asks the host's LocalAuthentication (Touch ID) to check the user. The host framework is not part of
+	// this client, so every request answers "biometry not available" (LAErrorBiometryNotAvailable), and callers fall back or refuse.
 	public class LocalAuthenticationPolicyEvaluationResult
 	{
 		public LocalAuthenticationPolicyEvaluationResult(bool hasSucceeded, int errorCode, string localizedDescription, string localizedFailureReason)

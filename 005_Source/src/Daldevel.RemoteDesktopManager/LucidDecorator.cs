@@ -1,6 +1,3 @@
-// LucidDecorator: the sign-in browser given to the cloud's authentication: it wraps the window that shows the sign-in
-// page (AuthenticationWindow), remembers the address it was asked to open, and tells the sign-in each address the
-// window goes to (Navigate), so that the sign-in can close it once the redirect address is reached.
 using System;
 using Daldevel.Cloud.ApiWrapper;
 

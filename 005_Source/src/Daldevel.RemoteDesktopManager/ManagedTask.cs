@@ -1,5 +1,3 @@
-// ManagedTask: a helper program run by the program (like NSTask): started with its arguments, its output read line
-// by line, told when it exits, stopped with the program.
 using System;
 using System.Diagnostics;
 using System.Linq;

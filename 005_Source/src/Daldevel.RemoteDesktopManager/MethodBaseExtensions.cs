@@ -1,5 +1,3 @@
-// MethodBaseExtensions: a short readable summary of a method, as the services name themselves with it
-// (MethodInfo.GetCurrentMethod().GetSummary() in EncryptionService.ServiceName -> "Encryption Service").
 using System.Reflection;
 using System.Text.RegularExpressions;
 

@@ -1,4 +1,3 @@
-// Enumerations of the model that callers take from the root namespace.
 namespace Daldevel.RemoteDesktopManager
 {
 	using System;

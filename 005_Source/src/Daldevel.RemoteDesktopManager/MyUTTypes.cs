@@ -1,4 +1,3 @@
-// MyUTTypes: the uniform type identifier of the program, under which its own pasteboard and drag types are named.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class MyUTTypes

@@ -1,4 +1,3 @@
-// The tokens of a signed-in OneDrive account: the access token of the calls and the refresh token kept in the entry.
 using System;
 using Newtonsoft.Json;
 

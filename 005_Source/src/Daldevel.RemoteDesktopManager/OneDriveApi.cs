@@ -1,6 +1,3 @@
-// OneDriveApi: a OneDrive account through the Microsoft Graph drive API: the OAuth 2.0 sign-in (authorization code or
-// refresh token, on the identity platform's endpoint of the account's kind), and the files of the drive addressed by their
-// path from the drive's root ("/Documents/report.docx"): list, get, create a folder, copy, move, rename, delete, upload, download.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,3 @@
-// A list of OneDrive items as the drive API returns it: the items, and the link to the next page when there are more.
 using Newtonsoft.Json;
 
 namespace Daldevel.RemoteDesktopManager

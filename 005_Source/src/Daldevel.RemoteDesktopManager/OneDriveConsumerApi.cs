@@ -1,4 +1,3 @@
-// OneDriveConsumerApi: a personal (Microsoft account) OneDrive.
 namespace Daldevel.RemoteDesktopManager
 {
 	public class OneDriveConsumerApi : OneDriveApi

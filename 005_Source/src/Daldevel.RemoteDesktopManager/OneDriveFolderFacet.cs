@@ -1,4 +1,3 @@
-// Present on a OneDrive item that is a folder: how many children it has.
 using Newtonsoft.Json;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// A OneDrive file or folder, as the Microsoft Graph drive API describes it.
 using System;
 using Newtonsoft.Json;
 

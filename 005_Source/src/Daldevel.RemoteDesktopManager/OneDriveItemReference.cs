@@ -1,4 +1,3 @@
-// Where a OneDrive item is: its parent's ID and path ("/drive/root:/Documents").
 using Newtonsoft.Json;
 
 namespace Daldevel.RemoteDesktopManager

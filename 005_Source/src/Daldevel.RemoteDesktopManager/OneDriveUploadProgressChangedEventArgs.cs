@@ -1,4 +1,3 @@
-// How far an upload to OneDrive has gone.
 using System;
 
 namespace Daldevel.RemoteDesktopManager

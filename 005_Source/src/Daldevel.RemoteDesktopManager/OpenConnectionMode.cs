@@ -1,4 +1,3 @@
-// How an entry is opened: the mode passed from the menus and actions down to the connectors.
 namespace Daldevel.RemoteDesktopManager
 {
     public enum OpenConnectionMode

@@ -1,4 +1,3 @@
-// ProfilerLevel: how fine the timings that the profiler records are, from Minimal up to SQL.
 namespace Daldevel.RemoteDesktopManager
 {
 	public enum ProfilerLevel

@@ -1,4 +1,3 @@
-// RDMCore: facts of the running program that the shared code asks for, such as the language its text is shown in.
 using System.Globalization;
 
 namespace Daldevel.RemoteDesktopManager

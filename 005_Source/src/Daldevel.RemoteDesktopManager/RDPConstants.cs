@@ -1,5 +1,3 @@
-// RDPConstants: the RDP input protocol values (keyboard and pointer event flags, as FreeRDP names them) and the
-// Apple keyboard codes the embedded FreeRDP view uses to turn macOS key events into RDP scancodes.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class RDPConstants

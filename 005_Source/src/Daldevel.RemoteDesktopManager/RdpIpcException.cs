@@ -1,4 +1,3 @@
-// RdpIpcException: a call to the sandboxed FreeRDP helper process failed; carries the exception the other side raised.
 using System;
 using Foundation;
 

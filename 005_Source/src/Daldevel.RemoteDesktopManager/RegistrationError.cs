@@ -1,4 +1,3 @@
-// RegistrationError: what checking the registered serial found.
 namespace Daldevel.RemoteDesktopManager
 {
 	public enum RegistrationError

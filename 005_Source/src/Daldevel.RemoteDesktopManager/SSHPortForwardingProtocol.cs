@@ -1,4 +1,3 @@
-// The address family an SSH port forward listens on.
 namespace Daldevel.RemoteDesktopManager
 {
 	public enum SSHPortForwardingProtocol

@@ -1,4 +1,3 @@
-// Enumerations of the advanced search: how a text is compared, which date range, which fields the multi-vault search reads.
 using System;
 
 namespace Daldevel.RemoteDesktopManager

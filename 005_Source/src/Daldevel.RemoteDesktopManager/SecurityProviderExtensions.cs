@@ -1,4 +1,3 @@
-// What a security provider gave back can be told apart: an entry's stored text once decrypted is the entry's XML.
 using System.Xml;
 using System.Xml.Linq;
 using Daldevel.RemoteDesktopManager.Business.DataSources;

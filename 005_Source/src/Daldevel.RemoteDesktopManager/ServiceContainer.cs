@@ -1,4 +1,3 @@
-// ServiceContainer: the registry of services that the start fills and Kernel reads.
 using System;
 using System.Collections.Generic;
 

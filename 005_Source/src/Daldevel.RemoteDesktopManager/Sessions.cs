@@ -1,5 +1,3 @@
-// Sessions: fixed values of the session entries. Credentials: the values of CredentialConnectionID that name where a
-// sub-entry takes its credentials from instead of a credential entry.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class Sessions

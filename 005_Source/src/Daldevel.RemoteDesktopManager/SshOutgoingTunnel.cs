@@ -1,5 +1,3 @@
-// SshOutgoingTunnel: an SSH session to a host and a local port forwarded through it to a port of that host (or of
-// another machine it reaches), as an SSH tunnel entry opens it. Built on SSH.NET.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,3 @@
-// StringUrlExtensions: a text made safe to stand in a URL (query values, otpauth:// labels).
 using System;
 
 namespace Daldevel.RemoteDesktopManager

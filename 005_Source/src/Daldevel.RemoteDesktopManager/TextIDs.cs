@@ -1,4 +1,3 @@
-// TextIDs: the names of the text resources embedded in the program (read with ManifestManager.GetText).
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class TextIDs

@@ -1,4 +1,3 @@
-// No OneDrive token could be had (no refresh token kept, or the sign-in was refused): the account must be signed in again.
 using System;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// Tools: small helpers for code that runs off the main thread or waits on an outside program.
 using System.Threading;
 using Core;
 using static Daldevel.RemoteDesktopManager.Kernel;

@@ -1,4 +1,3 @@
-// UnixEnvironmentVariable: a variable of the process environment as a Unix shell names it ($NAME), with its value here.
 namespace Daldevel.RemoteDesktopManager
 {
 	public class UnixEnvironmentVariable

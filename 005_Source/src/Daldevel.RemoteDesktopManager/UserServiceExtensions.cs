@@ -1,4 +1,3 @@
-// UserServiceExtensions: the check for another user of the same name, asked with the user's ID itself.
 using System;
 using Daldevel.RemoteDesktopManager.Managers;
 

@@ -1,4 +1,3 @@
-// ValidationHelper: checks of what users type in the settings: an e-mail address, a web address.
 using System;
 using Daldevel.Utils;
 

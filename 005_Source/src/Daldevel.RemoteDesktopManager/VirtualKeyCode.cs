@@ -1,4 +1,3 @@
-// VirtualKeyCode: the virtual key codes (Windows values) that typing macros and SendKeys send through the keyboard simulator.
 namespace Daldevel.RemoteDesktopManager
 {
 	public enum VirtualKeyCode : ushort

@@ -1,4 +1,3 @@
-// Which display of the remote Mac an Apple Remote Desktop (VNC) entry shows: as the options say, the one used last, or a chosen one.
 namespace Daldevel.RemoteDesktopManager
 {
 	public enum VncSelectDisplayType

@@ -1,5 +1,3 @@
-// The wait indicator for the time of a using block: the UI's wait progress with a message (after a delay), or with
-// none while the program is busy (the wait cursor of other systems).
 using System;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// Checks a one-time password typed by a YubiKey (Yubico OTP) before it is kept as the key of the application lock.
 using System.Linq;
 
 namespace Daldevel.RemoteDesktopManager

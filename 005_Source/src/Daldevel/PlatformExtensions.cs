@@ -1,4 +1,3 @@
-// PlatformExtensions: turns the business code's IImage and IWindow into the NSImage and NSWindow they wrap, and back.
 using AppKit;
 using Core;
 using Core.Graphics;

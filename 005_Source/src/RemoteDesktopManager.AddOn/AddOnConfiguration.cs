@@ -1,4 +1,3 @@
-// The settings of an add-on, kept in an entry as XML: read with FromXml, written with ToXml.
 namespace RemoteDesktopManager.AddOn
 {
 	using System;

@@ -1,4 +1,3 @@
-// The add-on contracts of the program: what every add-on, session add-on, VPN add-on and the other add-on kinds offer.
 namespace RemoteDesktopManager.AddOn
 {
 	using System;

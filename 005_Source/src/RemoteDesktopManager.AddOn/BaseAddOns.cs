@@ -1,4 +1,3 @@
-// The base classes of the session and VPN add-ons: what an add-on does not override it does not support.
 namespace RemoteDesktopManager.AddOn
 {
 	using System;

@@ -1,4 +1,3 @@
-// Data to embed in the data source with an entry: a file path or the bytes, with the attachment sub type.
 namespace RemoteDesktopManager.AddOn
 {
 	using System;

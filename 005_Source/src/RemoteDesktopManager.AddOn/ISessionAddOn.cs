@@ -1,4 +1,3 @@
-// A session add-on that is given the whole entry when it opens it, and what it returns.
 using System;
 using System.Diagnostics;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,4 +1,3 @@
-// Builds the argument line of a program started by an add-on: switches, values, quoted text.
 namespace RemoteDesktopManager.AddOn
 {
 	using System.Text;

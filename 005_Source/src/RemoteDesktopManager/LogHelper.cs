@@ -1,4 +1,3 @@
-// Writes to the application's log the errors that a view catches and goes on from.
 using System;
 using Daldevel.RemoteDesktopManager.Managers;
 

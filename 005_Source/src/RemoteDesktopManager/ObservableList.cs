@@ -1,4 +1,3 @@
-// A list that tells its listeners each time its content changes (the list models of the table views bind to it).
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

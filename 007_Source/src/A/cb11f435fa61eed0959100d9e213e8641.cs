@@ -1,5 +1,3 @@
-// The names that the obfuscated build of the sandboxed FreeRDP view (ArmSandboxedFreeRDPView) gives to the view's
-// handler and to its session: the handler of the view (SandboxedFreeRDPViewHandler), its members under those names.
 using System;
 using AppKit;
 using Daldevel.RemoteDesktopManager;

@@ -1,4 +1,3 @@
-// AppKitExtensions' look of the dashboards' action boxes (apart from the other helpers: it needs NSBox.ContentViewMargins).
 using CoreGraphics;
 
 namespace AppKit

@@ -1,5 +1,3 @@
-// Helpers the views call on AppKit objects: next or previous row of an outline, fill or empty an array controller,
-// embed a view in its container, dashboard box looks, dark mode, RTF text, scrolling and focus.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,3 @@
-// AppKitExtensions: a stored text (an RTF document, or plain text) as the attributed string a text view shows;
-// the reverse of ExportToString.
 using System.Globalization;
 using System.Text;
 using Foundation;

@@ -1,5 +1,3 @@
-// AppKitExtensions' plain box of the client (a bordered box with no title), as the dashboards frame their action lists;
-// whether a modal session goes on.
 using CoreGraphics;
 
 namespace AppKit

@@ -1,4 +1,3 @@
-// A row of small image buttons under a list (add, remove, edit, ...), and buttons that open a menu of actions.
 using System;
 using AppKit;
 using CoreGraphics;

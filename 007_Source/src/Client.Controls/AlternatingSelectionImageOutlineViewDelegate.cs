@@ -1,5 +1,3 @@
-// The delegate of the section outlines (settings, batch edit): each row shows the node's title beside its image, the
-// selected image while the row is selected; the sections are flat, so no row shows a disclosure triangle.
 using AppKit;
 using Daldevel;
 using Daldevel.RemoteDesktopManager;

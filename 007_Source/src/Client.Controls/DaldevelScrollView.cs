@@ -1,4 +1,3 @@
-// A scroll view that can ignore the wheel (a remote screen takes the wheel events for the session itself).
 using System;
 using AppKit;
 using CoreGraphics;

@@ -1,4 +1,3 @@
-// A text field formatter that lets only digits be typed (card numbers, months, years, codes).
 using System.Linq;
 using Foundation;
 

@@ -1,5 +1,3 @@
-// EditActions: the Delete, Copy, Paste and Move actions a file list view (outline or collection) hands on to its
-// controller, each with the check that enables its menu item.
 using System;
 using AppKit;
 using Foundation;

@@ -1,5 +1,3 @@
-// FixedScrollView: a scroll view whose content keeps its size (no magnification), so a remote desktop larger than its
-// tab is scrolled pixel for pixel.
 using System;
 using AppKit;
 using CoreGraphics;

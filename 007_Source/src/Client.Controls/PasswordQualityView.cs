@@ -1,4 +1,3 @@
-// Shows how strong a password is: a score from 0 (none) to 4 (very strong) from its length and kinds of characters.
 using System;
 using System.Linq;
 using AppKit;

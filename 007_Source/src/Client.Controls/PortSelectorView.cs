@@ -1,4 +1,3 @@
-// The port field: a number field that shows the default port of the session type and returns to it when emptied.
 using System;
 using AppKit;
 using CoreGraphics;

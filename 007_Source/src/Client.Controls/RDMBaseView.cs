@@ -1,5 +1,3 @@
-// A container view that shows one child view at a time (pushed and popped), for preference and dashboard panes;
-// the session views also show a status text with a progress indicator over it.
 using System;
 using System.Collections.Generic;
 using System.Linq;

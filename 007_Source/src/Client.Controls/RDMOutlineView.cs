@@ -1,5 +1,3 @@
-// RDMOutlineView: an outline view whose Delete, Copy, Paste and Move (menu items and key equivalents) go to actions its
-// controller sets, enabled by the controller's checks.
 using System;
 using AppKit;
 using CoreGraphics;

@@ -1,4 +1,3 @@
-// The password field control: a text field that can show or mask its text, with a show/hide toggle and an option button.
 using System;
 using AppKit;
 using CoreGraphics;

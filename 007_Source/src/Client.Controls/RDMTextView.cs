@@ -1,4 +1,3 @@
-// The text view of the log and diagnostic windows: a plain NSTextView that the nibs name under its own class.
 using System;
 using AppKit;
 using CoreGraphics;

@@ -1,4 +1,3 @@
-// RDMToolbarButton: a borderless button of the client's toolbars that shows one of the template images.
 using System;
 using AppKit;
 using Foundation;

@@ -1,4 +1,3 @@
-// RDMToolbarButtonImageTemplate: the images a toolbar button of the client shows, as template images.
 namespace Client.Controls
 {
 	public enum RDMToolbarButtonImageTemplate

@@ -1,5 +1,3 @@
-// A link to a web page in a view (buy a subscription, more information): a label that opens its address, tagged with
-// the campaign it comes from, in the user's browser when clicked.
 using System;
 using AppKit;
 using Foundation;

@@ -1,4 +1,3 @@
-// Key-value-observable wrapper of an attachment of an entry (a saved inventory of the inventory history), for lists.
 namespace Client.Scaffolds
 {
 	using System;

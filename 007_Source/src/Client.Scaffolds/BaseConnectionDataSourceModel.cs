@@ -1,4 +1,3 @@
-// A data source as the data source lists show it (its name, its type) and edit it.
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Foundation;
 

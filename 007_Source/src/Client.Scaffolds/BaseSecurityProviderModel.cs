@@ -1,4 +1,3 @@
-// BaseSecurityProviderModel: a security provider as the security provider screen lists it: its name and what it does.
 namespace Client.Scaffolds
 {
 	using Daldevel.RemoteDesktopManager.Business.DataSources;

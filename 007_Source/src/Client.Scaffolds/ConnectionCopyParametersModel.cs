@@ -1,4 +1,3 @@
-// Key-value-observable wrapper of the copy options of entries (new IDs, sub-entries, password history, variables resolved).
 namespace Client.Scaffolds
 {
 	using Daldevel.RemoteDesktopManager.Business;

@@ -1,5 +1,3 @@
-// The navigation list's model: the loaded entries as list items (grouped by folder or not), the columns it can show
-// and the options that filter it; an item renamed in the list is reported to the controller.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

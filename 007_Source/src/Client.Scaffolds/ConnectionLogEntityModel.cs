@@ -1,4 +1,3 @@
-// Key-value-observable wrapper of one line of the connection log (an opened or closed session), shown in the log lists.
 namespace Client.Scaffolds
 {
 	using System;

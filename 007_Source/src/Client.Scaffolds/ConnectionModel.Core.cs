@@ -1,4 +1,3 @@
-// Key-value-observable wrapper of a Connection for the settings editors: creation and the wrapped entry.
 namespace Client.Scaffolds
 {
 	using System;

@@ -1,4 +1,3 @@
-// Key-value-observable parts of the connection model kept in other forms: the custom image, the text of a text document, the root settings.
 namespace Client.Scaffolds
 {
 	using System;

@@ -1,4 +1,3 @@
-// Pop-up button values of the connection model: where the credentials come from, and the display mode.
 namespace Client.Scaffolds
 {
 	using System;

@@ -1,4 +1,3 @@
-// Key-value-observable wrapper of a Connection for the settings editors: the forwarded values.
 namespace Client.Scaffolds
 {
 	using System;

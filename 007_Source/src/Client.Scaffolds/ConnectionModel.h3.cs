@@ -1,4 +1,3 @@
-// The credential entries the entry may take its credentials from, as the editors list them.
 namespace Client.Scaffolds
 {
 	using System.Linq;

@@ -1,4 +1,3 @@
-// ConnectionModel (security group): the security group of the entry as a pop-up of groups binds it; its Tag is the group's ID.
 namespace Client.Scaffolds
 {
 	using Foundation;

@@ -1,4 +1,3 @@
-// Pop-up button values of the settings models (the enum value as an EnumValueModel), and the setters the editors call.
 namespace Client.Scaffolds
 {
 	using System;

@@ -1,4 +1,3 @@
-// Key-value-observable wrappers of the entry model for the settings editors.
 namespace Client.Scaffolds
 {
 	using System;

@@ -1,4 +1,3 @@
-// Key-value-observable settings of the credential entries kept in a Daldevel Server or a Daldevel Hub vault, and the 1Password mode.
 namespace Client.Scaffolds
 {
 	using System;

@@ -1,4 +1,3 @@
-// CredentialsConnectionModel in the mode that edits the user's default private key (My default private key).
 using Foundation;
 
 namespace Client.Scaffolds

@@ -1,4 +1,3 @@
-// Key-value-observable settings of the Passportal credential entries that the settings editor binds beyond the stored ones.
 namespace Client.Scaffolds
 {
 	using Foundation;

@@ -1,5 +1,3 @@
-// Key-value-observable wrapper of a user's custom security (rights, offline mode, denied folders, roles), for the
-// bindings of the user dialog; ToXml gives the form the user's security settings keep.
 namespace Client.Scaffolds
 {
 	using System.IO;

@@ -1,4 +1,3 @@
-// Key-value-observable row of the Dashlane entry picker: one account of the user's Dashlane vault.
 namespace Client.Scaffolds
 {
 	using Daldevel.RemoteDesktopManager.Business.PasswordManagers;

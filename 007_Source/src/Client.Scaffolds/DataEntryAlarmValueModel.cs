@@ -1,4 +1,3 @@
-// Key-value-observable wrapper of one alarm code of an alarm data entry, as its edit dialog binds it.
 namespace Client.Scaffolds
 {
 	using Daldevel.RemoteDesktopManager.Business;

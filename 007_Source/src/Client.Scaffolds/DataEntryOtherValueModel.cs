@@ -1,5 +1,3 @@
-// Key-value-observable name/value pair of a data entry's other values, as its edit dialog binds it; a protected value
-// is hidden until the user asks to see it.
 namespace Client.Scaffolds
 {
 	using Foundation;

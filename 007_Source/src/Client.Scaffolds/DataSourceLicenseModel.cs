@@ -1,4 +1,3 @@
-// Key-value-observable wrapper of one license of a data source, listed and edited in the security management.
 namespace Client.Scaffolds
 {
 	using Daldevel.RemoteDesktopManager.Business;

@@ -1,4 +1,3 @@
-// Key-value-observable wrapper of a data source's settings, edited by the tabs of the data source settings window.
 namespace Client.Scaffolds
 {
 	using Daldevel.RemoteDesktopManager.Business;

@@ -1,4 +1,3 @@
-// Key-value-observable wrapper of a custom variable of a data source: its name ($NAME$), description and value.
 namespace Client.Scaffolds
 {
 	using Daldevel.RemoteDesktopManager.Business;

@@ -1,6 +1,3 @@
-// Key-value-observable settings of one mail server of an email account data entry (incoming POP3 or IMAP, outgoing
-// SMTP), as the email editor's tabs bind them (DataEntry.IMAPSettings.Port...). The entry keeps them in its EmailPOP3*,
-// EmailIMAP* and EmailSMTP* values; the port is kept as text there, empty when none is given.
 namespace Client.Scaffolds
 {
 	using System;

@@ -1,4 +1,3 @@
-// Key-value-observable wrappers of the data source entities shown in tables: entry versions, license and role assignments, security groups, repositories.
 namespace Client.Scaffolds
 {
 	using System;

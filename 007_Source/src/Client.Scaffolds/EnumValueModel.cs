@@ -1,4 +1,3 @@
-// One value of an enum, bindable in a pop-up button: its number and its display text.
 using System;
 using System.ComponentModel;
 using System.Linq;

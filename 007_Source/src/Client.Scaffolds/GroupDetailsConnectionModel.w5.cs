@@ -1,4 +1,3 @@
-// GroupDetailsConnectionModel: the host and password of a folder of a computer type, for the bindings of its page.
 namespace Client.Scaffolds
 {
 	using Foundation;

@@ -1,5 +1,3 @@
-// One folder of the data source in the user dialog's permissions grid: whether the user may view, add, edit and
-// delete there (bound to the grid's check boxes).
 namespace Client.Scaffolds
 {
 	using System;

@@ -1,4 +1,3 @@
-// A language the program can be shown in, as the language pop-up of the preferences binds to it.
 namespace Client.Scaffolds
 {
 	using System.Globalization;

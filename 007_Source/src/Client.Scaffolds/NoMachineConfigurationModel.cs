@@ -1,4 +1,3 @@
-// Key-value-observable wrapper of the settings of a NoMachine entry (its profile, local or kept in the entry).
 namespace Client.Scaffolds
 {
 	using RemoteDesktopManager.AddOn;

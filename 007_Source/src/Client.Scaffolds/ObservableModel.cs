@@ -1,4 +1,3 @@
-// Base of the key-value-observable models: a change of a value tells the observers of its key.
 namespace Client.Scaffolds
 {
 	using System;

@@ -1,4 +1,3 @@
-// OptionModel: the options of the RDP sessions page (keyboard layout, mapped shortcuts).
 namespace Client.Scaffolds
 {
 	using System.Linq;

@@ -1,4 +1,3 @@
-// Key-value-observable wrapper of the user's options, for the tool dialogs that bind to them (the port generator).
 namespace Client.Scaffolds
 {
 	using Daldevel.RemoteDesktopManager.Managers;

@@ -1,6 +1,3 @@
-// OptionModel: the options of the pages of the options window (proxy, context menu, tray icon, tab bar, sessions,
-// credentials, terminal, browser extensions, tools, remote management, remote tools, advanced, custom variables).
-// A choice among the values of an enumeration is given by the value's name, the names being the content of its pop-up button.
 namespace Client.Scaffolds
 {
 	using System;

@@ -1,4 +1,3 @@
-// OptionModel: the user interface options (the language of the program, the width and bold selection of the tabs).
 namespace Client.Scaffolds
 {
 	using Foundation;

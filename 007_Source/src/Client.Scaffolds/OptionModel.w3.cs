@@ -1,4 +1,3 @@
-// OptionModel: the Wayk options (the friendly name shown to the other side, the log of the Wayk library).
 namespace Client.Scaffolds
 {
 	using Foundation;

@@ -1,4 +1,3 @@
-// Key-value-observable wrapper of a custom variable of the application options: its name ($NAME$) and value.
 namespace Client.Scaffolds
 {
 	using Daldevel.RemoteDesktopManager.Managers;

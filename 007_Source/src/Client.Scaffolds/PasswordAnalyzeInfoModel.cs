@@ -1,4 +1,3 @@
-// Key-value-observable row of the password analyzer: the entry, where it is, and how strong its password is.
 namespace Client.Scaffolds
 {
 	using Client.Controls;

@@ -1,4 +1,3 @@
-// Key-value-observable wrapper of a password complexity rule (its name and minimum counts), as its editor binds it.
 namespace Client.Scaffolds
 {
 	using Daldevel.RemoteDesktopManager.Business;

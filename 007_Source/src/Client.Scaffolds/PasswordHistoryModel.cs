@@ -1,4 +1,3 @@
-// Key-value-observable wrapper of one old password of an entry: when and by whom it was changed, and whether it is shown.
 namespace Client.Scaffolds
 {
 	using System;

@@ -1,4 +1,3 @@
-// Key-value-observable wrapper of a port forward of an SSH entry (mode, source host and port, destination host and port).
 namespace Client.Scaffolds
 {
 	using Daldevel.RemoteDesktopManager.Business;

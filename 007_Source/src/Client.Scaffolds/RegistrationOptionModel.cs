@@ -1,5 +1,3 @@
-// RegistrationOptionModel: what the registration screen edits: the edition chosen (trial, registered serial, the
-// cloud account's licence, a data source's licence) and the registration the serial goes with.
 namespace Client.Scaffolds
 {
 	using Foundation;

@@ -1,4 +1,3 @@
-// One vault of the data source in the user dialog: whether the user may use it (bound to the list's check box).
 namespace Client.Scaffolds
 {
 	using Daldevel.RemoteDesktopManager.Business.Entities;

@@ -1,4 +1,3 @@
-// Key-value-observable wrapper of a role of the data source: its name and security settings.
 namespace Client.Scaffolds
 {
 	using Daldevel.RemoteDesktopManager.Business;

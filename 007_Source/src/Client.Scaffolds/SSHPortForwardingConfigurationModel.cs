@@ -1,5 +1,3 @@
-// The bindable model of one port forward of an iTerm SSH entry; the entry keeps each as a string
-// ("Local|Any|8080|host|80"), and iTerm takes it as an ssh option ("-L 8080:host:80").
 using System;
 using System.Globalization;
 using Daldevel.RemoteDesktopManager;

@@ -1,5 +1,3 @@
-// Key-value-observable pop-up values of a ScreenConnect entry: the kind of session it creates and the server version
-// it expects (kept as the version's name in the entry).
 namespace Client.Scaffolds
 {
 	using System;

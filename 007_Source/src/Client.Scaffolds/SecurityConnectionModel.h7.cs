@@ -1,5 +1,3 @@
-// SecurityConnectionModel (password complexity): which complexity the entry asks of its passwords, as a pop-up binds it,
-// and the complexity it names.
 namespace Client.Scaffolds
 {
 	using System.Linq;

@@ -1,4 +1,3 @@
-// SkyDriveConnectionModel: the kind of OneDrive account, bindable in a pop-up button.
 using Daldevel.RemoteDesktopManager.Business;
 using Foundation;
 

@@ -1,4 +1,3 @@
-// Key-value-observable wrapper of a user of the data source: the account, the profile and the security settings.
 namespace Client.Scaffolds
 {
 	using Daldevel.RemoteDesktopManager.Business;

@@ -1,4 +1,3 @@
-// Key-value-observable wrapper of the security settings of a user or role: name, rights and custom security.
 namespace Client.Scaffolds
 {
 	using System;

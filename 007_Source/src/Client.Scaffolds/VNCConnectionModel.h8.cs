@@ -1,4 +1,3 @@
-// The VNC settings model: the display choice of the entry (kept by name in VNCConnection.SelectDisplayMode) as a pop-up value.
 namespace Client.Scaffolds
 {
 	using System;

@@ -1,4 +1,3 @@
-// Key-value-observable wrapper of the settings of a VMware Remote Console entry (host, account, virtual machine).
 namespace Client.Scaffolds
 {
 	using Daldevel.RemoteDesktopManager.Business;

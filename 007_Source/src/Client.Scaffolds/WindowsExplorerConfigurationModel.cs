@@ -1,4 +1,3 @@
-// The bindable model of a file explorer entry's settings: a local folder, or a remote folder mounted over SFTP.
 using Daldevel.RemoteDesktopManager.Business;
 using Foundation;
 

@@ -1,4 +1,3 @@
-// The AppKit names the settings pages bind with: binding names and options, transformer names, image names, nib names.
 using System;
 using Foundation;
 

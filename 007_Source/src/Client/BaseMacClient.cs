@@ -1,4 +1,3 @@
-// The client's start: registers the services of the program and its add-ons, then runs the application.
 using AppKit;
 using Daldevel.RemoteDesktopManager;
 

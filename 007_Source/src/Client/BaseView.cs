@@ -1,4 +1,3 @@
-// The app's base view: the root view of every dialog page and settings page, with the size its host should give it.
 using System;
 using CoreGraphics;
 using Foundation;

@@ -1,4 +1,3 @@
-// The app's base view controller: a page that can be shown as a dialog (DialogHost) and validated before it closes.
 using System;
 using System.Collections.Generic;
 using Foundation;

@@ -1,4 +1,3 @@
-// Every window of the program is a form the business code can show (IFormMac): its controller is the form.
 using AppKit;
 using Daldevel.RemoteDesktopManager.Forms;
 

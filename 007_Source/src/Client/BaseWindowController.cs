@@ -1,4 +1,3 @@
-// The app's base window controller and base window (windows loaded by nib name).
 using System;
 using AppKit;
 using Foundation;

@@ -1,5 +1,3 @@
-// BaseWindowController: the room the window's own parts take around its content, which a remote desktop sized to
-// the window must leave.
 using AppKit;
 using CoreGraphics;
 

@@ -1,4 +1,3 @@
-// A list of choices and the one picked (a pop-up button's items and selection), as a dialog fills and reads it.
 using System;
 using System.Collections.Generic;
 

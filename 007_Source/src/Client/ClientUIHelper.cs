@@ -1,4 +1,3 @@
-// Small prompts of the Mac client: a text field in an alert, a message that closes itself after a delay, a validation message.
 using System;
 using AppKit;
 using Core;

@@ -1,4 +1,3 @@
-// A color given by its red, green, blue and alpha parts, and its AppKit form.
 using AppKit;
 
 namespace Client

@@ -1,4 +1,3 @@
-// How a file-transfer client's result shows in the transfer list.
 using Daldevel.Protocols;
 
 namespace Client

@@ -1,4 +1,3 @@
-// What the "add an entry" list offers: which kinds of entries, templates and imports it loads, and how it is used.
 namespace Client
 {
 	public class ConnectionItemListViewModel

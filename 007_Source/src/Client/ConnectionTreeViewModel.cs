@@ -1,4 +1,3 @@
-// The model of an entry tree (session pickers): the entries as tree nodes, each in its folder node.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The tabs of a dashboard pane: a row of buttons (one per page that has something to show) over the selected page.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// One entry type in the default settings list: its name, image, type and whether a default template is defined.
 using AppKit;
 using Daldevel.RemoteDesktopManager.Business;
 using Foundation;

@@ -1,4 +1,3 @@
-// The dialog window that hosts a BaseViewController: its view above a row of OK, Cancel and Other buttons.
 using System;
 using System.Linq;
 using System.Windows.Forms;

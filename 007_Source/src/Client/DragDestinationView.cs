@@ -1,4 +1,3 @@
-// DragDestinationView: a drop zone: the holder says which drags it takes (ValidateDragContent) and takes the dropped items (Drop).
 using System;
 using AppKit;
 using CoreGraphics;

@@ -1,4 +1,3 @@
-// Attributes that tie a settings editor (view controller) to the type it edits: a type descriptor, an add-on, a session type.
 using System;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;

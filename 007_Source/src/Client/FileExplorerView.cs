@@ -1,6 +1,3 @@
-// FileExplorerView: the local side of the file-transfer and cloud explorers: the disk's folders and files as a tree
-// (read when a folder is expanded), its own copy/paste and drag of paths, and the events through which the explorer
-// that holds it takes the remote items pasted or dropped on a local folder.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,3 @@
-// Fonts of the views: a font by name and size, and the smaller font of the dashboards' action lists.
 using System;
 using AppKit;
 

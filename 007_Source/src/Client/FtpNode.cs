@@ -1,6 +1,3 @@
-// A node of the remote file trees of the file-transfer and cloud explorers (S3, Dropbox, OneDrive...): a remote file,
-// folder or container. Its children are given by the explorer (RefreshChildren(nodes)) in answer to the refresh handler,
-// and an edit of its name asks the explorer, through the rename handler, to rename the remote item.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// A group of a source list: its title, shown as a header, and its items.
 using System.Linq;
 using Foundation;
 

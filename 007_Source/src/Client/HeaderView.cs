@@ -1,4 +1,3 @@
-// The banner at the top of a dialog: a large image and a title.
 using System;
 using AppKit;
 using CoreGraphics;

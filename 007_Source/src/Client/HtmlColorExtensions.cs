@@ -1,4 +1,3 @@
-// HtmlColorExtensions: a color saved in the settings as HTML text ("#RRGGBB", "#AARRGGBB" or a color name) as an NSColor.
 using System;
 using AppKit;
 

@@ -1,5 +1,3 @@
-// IRecordingViewController: a session view whose screen can be recorded (see Daldevel.RemoteDesktopManager.IRecordingViewController,
-// what the recorder reads), which is also handed the result of its connection by the recorder's side.
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 
 namespace Client

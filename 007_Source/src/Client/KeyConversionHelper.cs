@@ -1,6 +1,3 @@
-// KeyConversionHelper: from the characters of a key event to the X11 key symbols that a VNC / ARD session sends.
-// Each table covers one page of UTF-16 (indexed by the low bits of the character); a 0 means "no legacy key symbol":
-// the caller then sends the Unicode key symbol (0x01000000 + character), which X11 and VNC servers take as is.
 using AppKit;
 
 namespace Client

@@ -1,5 +1,3 @@
-// The rows of the entry lists as the outline views bind them: a row (text, image index, the cells of the other
-// columns, what it stands for), a folder of rows, the top-level rows, and the event of a row renamed in place.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

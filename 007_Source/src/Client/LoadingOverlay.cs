@@ -1,5 +1,3 @@
-// LoadingOverlay: a view laid over a pane while it loads: a spinning progress indicator and a label saying what is
-// being loaded.
 using System;
 using AppKit;
 using CoreGraphics;

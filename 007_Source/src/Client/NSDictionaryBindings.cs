@@ -1,4 +1,3 @@
-// Ready-made option dictionaries of the bindings the editors set up.
 using Foundation;
 
 namespace Client

@@ -1,5 +1,3 @@
-// Changes of an array that an object exposes under a key, told to the observers of that key (array controllers
-// bound to it see the new content).
 using Foundation;
 
 namespace Client

@@ -1,5 +1,3 @@
-// NativeCrashReporter: while enabled, a crash of the program (an exception nothing handled) leaves a report in the
-// crash reports folder of the user's data folder, for the support.
 using System;
 using System.Globalization;
 using System.IO;

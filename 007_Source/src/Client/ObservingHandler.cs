@@ -1,4 +1,3 @@
-// Key-value observing helper: calls back when an observed key path changes, and removes all its observers when disposed.
 using System;
 using System.Collections.Generic;
 using System.Linq;

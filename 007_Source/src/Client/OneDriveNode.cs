@@ -1,4 +1,3 @@
-// A node of the OneDrive explorer's remote tree: a OneDrive file or folder, with the item's ID the OneDrive API works with.
 using System;
 using AppKit;
 using Foundation;

@@ -1,4 +1,3 @@
-// The model of the 1Password (web) entry picker: a node per vault with its account under it, filtered by name.
 using System;
 using System.Linq;
 using Core.Graphics;

@@ -1,4 +1,3 @@
-// The model of the Password Manager Pro entry picker: a node per resource with its accounts under it, filtered by name.
 using System;
 using System.Linq;
 using Core.Graphics;

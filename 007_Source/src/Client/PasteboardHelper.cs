@@ -1,5 +1,3 @@
-// PasteboardHelper: the text of the general pasteboard, and the callbacks told when it changes (a remote session
-// sends the new text to its server). The pasteboard has no change notification: its change count is watched.
 using System.Collections.Generic;
 using AppKit;
 using Foundation;

@@ -1,5 +1,3 @@
-// A node of the local file trees of the file explorers (the file explorer, the local side of the cloud and FTP explorers):
-// a file or folder of the disk, its icon, its parent, and its children read from the disk when first asked for or refreshed.
 using System;
 using System.Collections.Generic;
 using System.IO;

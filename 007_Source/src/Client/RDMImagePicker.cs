@@ -1,4 +1,3 @@
-// The image well of the entry editors: shows the chosen image and offers the default images and named lists of images to pick from.
 using System;
 using System.Collections.Generic;
 using AppKit;

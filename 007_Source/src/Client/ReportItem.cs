@@ -1,4 +1,3 @@
-// An item of the report picker: a report (its descriptor), or a category of reports (which reports it holds).
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Foundation;

@@ -1,4 +1,3 @@
-// The model of the report picker: the categories (all the reports, the customizable ones) and the reports, with their images.
 using System.Collections.Generic;
 using System.Linq;
 using Core.Graphics;

@@ -1,4 +1,3 @@
-// The client's own services: the platform image factories the business code makes its images with.
 using Daldevel.RemoteDesktopManager;
 
 namespace Client

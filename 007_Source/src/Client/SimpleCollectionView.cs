@@ -1,5 +1,3 @@
-// A collection view of plain items (ports, report types) bound to an array controller: the images its items take their icons
-// from, whether each item view is bound to its object by itself, and the double click on an item.
 using System;
 using AppKit;
 using Core.Graphics;

@@ -1,5 +1,3 @@
-// A source list: an outline of headers, each with its items under it, all expanded; only the items can be selected,
-// and a change of the selected item is told through OnSelectionChanged.
 using System;
 using System.Linq;
 using AppKit;

@@ -1,4 +1,3 @@
-// An item of a source list (the left list of a dialog): its text, its image and what it stands for.
 using AppKit;
 using Foundation;
 

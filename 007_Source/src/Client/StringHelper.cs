@@ -1,4 +1,3 @@
-// StringHelper: strings as the native views take them.
 using Foundation;
 
 namespace Client

@@ -1,4 +1,3 @@
-// One page of a tabbed editor whose pages are view controllers of different kinds.
 namespace Client
 {
 	public class TabPage : TabPage<BaseViewController>

@@ -1,4 +1,3 @@
-// One page of a tabbed editor: its label and the view controller that shows it (bindable by key-value coding).
 using System;
 using Foundation;
 

@@ -1,4 +1,3 @@
-// A text a dialog shows (a text field's value), as the dialog's caller sets and reads it.
 using System;
 
 namespace Client

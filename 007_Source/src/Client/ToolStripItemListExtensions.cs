@@ -1,4 +1,3 @@
-// Adding several menu items to a drop-down list in one call, as the menu managers write it.
 using System.Collections.Generic;
 
 namespace Client

@@ -1,4 +1,3 @@
-// Menu items as the menu managers build them (WinForms-like names over NSMenuItem): text, state, images, sub-items and the command they run.
 using System;
 using System.Collections.Generic;
 using System.Linq;

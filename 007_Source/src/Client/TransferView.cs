@@ -1,5 +1,3 @@
-// TransferView: the list of the file transfers of an explorer (upload or download, source, target, progress), each one
-// ended as a success, an error or a cancel; the user can abort one that runs.
 using System;
 using System.Collections.Generic;
 using AppKit;

@@ -1,4 +1,3 @@
-// A tree of rows with column values (for outline views bound to an NSTreeController): the tree, its nodes and their collections.
 using System;
 using System.Collections.Generic;
 using System.Linq;

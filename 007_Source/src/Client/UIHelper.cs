@@ -1,4 +1,3 @@
-// UI helpers shared by the pages: enum values for pop-up buttons, and the short messages and questions of the embedded views.
 using System;
 using System.Linq;
 using System.Windows.Forms;

@@ -1,4 +1,3 @@
-// Value transformers the dialogs bind with, mostly to enable the OK button: has a selection, string (not) empty.
 using System;
 using Foundation;
 

@@ -1,4 +1,3 @@
-// Window actions the code calls on an NSWindow by their Windows Forms names.
 using AppKit;
 
 namespace Client

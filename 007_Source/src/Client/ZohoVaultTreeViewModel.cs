@@ -1,4 +1,3 @@
-// The model of the Zoho Vault entry picker: the accounts of the user's vault, one node each, filtered by name.
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager;

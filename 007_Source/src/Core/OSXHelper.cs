@@ -1,4 +1,3 @@
-// Confirmation alerts of the Mac client (Yes/No, and Yes/Yes to all/No/Cancel), shown over a window when one is given.
 using System.Windows.Forms;
 using AppKit;
 using Daldevel.RemoteDesktopManager;

@@ -1,6 +1,3 @@
-// BaseFreeRDPClient: a FreeRDP client driven like the Microsoft RDP control (IRDPClient): it keeps the connection
-// settings the session view sets, raises the connection, credential and certificate events, and leaves the link to
-// FreeRDP itself (connecting, input, the desktop view) to the kind of client.
 using System;
 using System.Collections.Generic;
 using AppKit;

@@ -1,5 +1,3 @@
-// FreeRDPClientFactory: the FreeRDP client of an embedded RDP session: the one run by the sandboxed helper application
-// (at the path the options override, else at its usual place).
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 

@@ -1,5 +1,3 @@
-// FreeRDPClientSettings: the settings of a FreeRDP client as the ActiveX-shaped settings interfaces set them
-// (advanced, secured and transport settings), kept until the client connects.
 using Core;
 
 namespace Daldevel.FreeRDP

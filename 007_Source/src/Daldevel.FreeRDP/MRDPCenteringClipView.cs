@@ -1,4 +1,3 @@
-// MRDPCenteringClipView: the clip view of a remote desktop smaller than its window: it keeps the desktop centered.
 using System;
 using AppKit;
 using CoreGraphics;

@@ -1,5 +1,3 @@
-// OnAuthenticateEventArgs: the FreeRDP client asks the credentials of the server (or of its gateway); the handler
-// fills them and says whether to go on.
 using System;
 
 namespace Daldevel.FreeRDP

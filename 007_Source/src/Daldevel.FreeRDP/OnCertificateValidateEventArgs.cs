@@ -1,4 +1,3 @@
-// OnCertificateValidateEventArgs: the FreeRDP client asks whether to trust the certificate of the server.
 using System;
 
 namespace Daldevel.FreeRDP

@@ -1,4 +1,3 @@
-// OnConnectedEventArgs: how a connection attempt of the FreeRDP client ended.
 using System;
 
 namespace Daldevel.FreeRDP

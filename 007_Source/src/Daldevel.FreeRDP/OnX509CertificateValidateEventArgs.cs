@@ -1,5 +1,3 @@
-// OnX509CertificateValidateEventArgs: the FreeRDP client asks whether to trust the X.509 certificate the session host
-// presented; the trust object lets the certificate trust panel show it.
 using System;
 using Security;
 

@@ -1,6 +1,3 @@
-// SandboxedFreeRDPClient: the FreeRDP client run by the sandboxed helper application: the settings go to the helper
-// through its controller when connecting, the input goes through it, the desktop comes back in shared memory and is
-// shown by a sandboxed FreeRDP view; the helper's questions (credentials, certificates) are raised as events.
 using System;
 using System.Linq;
 using AppKit;

@@ -1,4 +1,3 @@
-// ServerCertificate: what the sandboxed FreeRDP helper tells of a server certificate it could not verify.
 namespace Daldevel.FreeRDP
 {
 	public class ServerCertificate

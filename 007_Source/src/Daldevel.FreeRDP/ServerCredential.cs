@@ -1,5 +1,3 @@
-// ServerCredential: the credentials of a server (or gateway) that the sandboxed FreeRDP helper asked for; exported to
-// the helper by key.
 using Foundation;
 
 namespace Daldevel.FreeRDP

@@ -1,5 +1,3 @@
-// HtmlDiscoverHelper: finds the login form of the page loaded in a web frame, for the automatic fill of web entries:
-// the first password field, the text field before it (the user name), the submit control after it, and their form.
 using System;
 using System.Collections.Generic;
 using System.Linq;

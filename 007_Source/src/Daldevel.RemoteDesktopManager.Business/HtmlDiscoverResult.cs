@@ -1,5 +1,3 @@
-// HtmlDiscoverResult: the login form found on a web page: the form and its user name, password and submit controls
-// (each by its id, else its name).
 namespace Daldevel.RemoteDesktopManager.Business
 {
 	public class HtmlDiscoverResult

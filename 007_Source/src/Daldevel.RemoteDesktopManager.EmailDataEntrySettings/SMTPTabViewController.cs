@@ -1,4 +1,3 @@
-// The SMTP tab of the email account data entry editor: the outgoing server's port and password, like the POP3 and IMAP tabs.
 using System;
 using AppKit;
 using Client;

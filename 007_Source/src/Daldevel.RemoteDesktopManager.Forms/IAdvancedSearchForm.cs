@@ -1,4 +1,3 @@
-// IAdvancedSearchForm: the advanced search window as the rest of the program sees it; it searches again when the data changes.
 namespace Daldevel.RemoteDesktopManager.Forms
 {
 	public interface IAdvancedSearchForm

@@ -1,4 +1,3 @@
-// A list of entries shown in a Mac view (the navigation, a dashboard list): what the dashboards and menus read from it.
 namespace Daldevel.RemoteDesktopManager.Forms
 {
 	public interface IConnectionSourceMac : IConnectionSource

@@ -1,4 +1,3 @@
-// A window of the program as the business code sees it: the main window or an undocked one, with the tabs it holds.
 using AppKit;
 
 namespace Daldevel.RemoteDesktopManager.Forms

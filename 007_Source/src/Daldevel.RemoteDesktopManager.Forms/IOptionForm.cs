@@ -1,4 +1,3 @@
-// IOptionForm: the options (preferences) window as the rest of the program sees it.
 namespace Daldevel.RemoteDesktopManager.Forms
 {
 	public interface IOptionForm

@@ -1,5 +1,3 @@
-// The main window's secondary windows (about, options, searches, recording player), as the menu actions open them;
-// a search window is made once and shown again while it stays open.
 using System;
 using AppKit;
 

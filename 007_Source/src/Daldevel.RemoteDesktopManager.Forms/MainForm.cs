@@ -1,5 +1,3 @@
-// The main window as the business code, the services and the menus reach it (MainForm.Instance, UIService.FrmMain):
-// the navigation list of entries, the dashboard of the selection and the tabs of opened sessions.
 using System;
 using System.Linq;
 using AppKit;

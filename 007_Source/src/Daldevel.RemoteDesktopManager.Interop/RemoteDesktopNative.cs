@@ -1,10 +1,10 @@
-// RemoteDesktopNative: the entry points of the program's native VNC / Apple Remote Desktop client (built on
-// libvncclient). The library stays behind these DllImports: where it is absent, a call fails with DllNotFoundException.
 using System;
 using System.Runtime.InteropServices;
 
 namespace Daldevel.RemoteDesktopManager.Interop
 {
+	// RemoteDesktopNative: the entry points of the program's native VNC / Apple Remote Desktop client (built on
+	// libvncclient). The library stays behind these DllImports: where it is absent, a call fails with DllNotFoundException.
 	public static class RemoteDesktopNative
 	{
 		private const string Library = "libRemoteDesktopNative";

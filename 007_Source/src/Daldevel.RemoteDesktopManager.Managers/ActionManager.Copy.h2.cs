@@ -1,6 +1,3 @@
-// ActionManager: the copy of an entry's secrets to the clipboard, by kind of entry. A data entry logs each copy
-// in the entry's log; a password or a serial is a secure copy (cleared after a few seconds); the user name and
-// password together are pasted one after the other.
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Properties;

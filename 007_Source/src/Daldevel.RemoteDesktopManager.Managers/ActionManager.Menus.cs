@@ -1,4 +1,3 @@
-// ActionManager as the menus call it: copies from a background task (through the main thread), runs without a mode.
 using AppKit;
 using Daldevel.RemoteDesktopManager.Business;
 

@@ -1,4 +1,3 @@
-// The small types the actions of ActionManager take and give: export formats and results, how an entry is added, refactorings.
 using System.Collections.Generic;
 using Daldevel.RemoteDesktopManager.Business;
 

@@ -1,4 +1,3 @@
-// ActionManager: the folder nodes of the tree that show another data source, found by their folder (group rename).
 using System.Collections.Generic;
 using System.Linq;
 using Client;

@@ -1,4 +1,3 @@
-// ActionManager as the entry menus call it: adding an entry with the usual refresh and prompt.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Managers

@@ -1,5 +1,3 @@
-// ActionManager as its pieces call it: the main window (its entry tree and filter), and the export of entries
-// as a CSV or PDF list (in a zip archive) or as an HTML page. Passwords are never written to these lists.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,3 @@
-// ActionManager as the add actions call it: the views refreshed after an entry was added, and adding then opening.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Forms;
 

@@ -1,4 +1,3 @@
-// ActionManager (open with the default mode): opening an entry the way its settings choose.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 

@@ -1,4 +1,3 @@
-// The base of the menu managers: the menu items they offer and the refresh of their states.
 using System;
 using Client;
 

@@ -1,4 +1,3 @@
-// What the current selection of a list of entries allows: its kinds, the rights on it, its check-out state; the menus set their items from it.
 using System;
 using System.Linq;
 using Core.Graphics;

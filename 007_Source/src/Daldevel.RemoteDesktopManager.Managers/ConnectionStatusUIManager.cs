@@ -1,4 +1,3 @@
-// The status of entries as the user meets it: a warning before acting on an expired entry, and setting the status from the menus.
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Properties;

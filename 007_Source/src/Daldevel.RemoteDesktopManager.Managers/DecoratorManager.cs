@@ -1,4 +1,3 @@
-// DecoratorManager: the decorators of the main window's parts; the navigation bar's one holds the navigation pane's state.
 using static Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Daldevel.RemoteDesktopManager.Managers

@@ -1,4 +1,3 @@
-// The tab container of one embedded view, kept in EmbeddedViewManager's list of opened tabs.
 using System;
 using System.Linq;
 using Core.Graphics;

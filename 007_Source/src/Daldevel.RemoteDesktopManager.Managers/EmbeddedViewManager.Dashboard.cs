@@ -1,4 +1,3 @@
-// EmbeddedViewManager's link to the dashboard of the selected entry (kept apart so that the tabs do not need the dashboard views).
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public static partial class EmbeddedViewManager

@@ -1,4 +1,3 @@
-// Keeps the tabs of embedded views (sessions, to-do lists, reports...): opens, finds, focuses and closes them.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The menu of the navigation filter field: the recent filters, each applying its text to the navigation again.
 using System.Collections.Generic;
 using Client;
 

@@ -1,5 +1,3 @@
-// Window and desktop actions of the session actions: the focus kept where it was while a session reconnects,
-// a folder shown in the file browser.
 using System.IO;
 using AppKit;
 

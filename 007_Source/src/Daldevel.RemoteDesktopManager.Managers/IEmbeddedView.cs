@@ -1,4 +1,3 @@
-// What an embedded session view (the content of a tab) offers to the tab container and to EmbeddedViewManager.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 

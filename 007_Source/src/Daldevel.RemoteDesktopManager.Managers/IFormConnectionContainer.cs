@@ -1,4 +1,3 @@
-// The tab that holds one embedded view: its entry, its titles and its busy and recording flags.
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Forms;

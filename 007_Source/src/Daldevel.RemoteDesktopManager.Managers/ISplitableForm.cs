@@ -1,4 +1,3 @@
-// A window whose tab area can be split in two (side by side or one above the other).
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public interface ISplitableForm

@@ -1,4 +1,3 @@
-// Turns SVG text into an image; the start sets ImageResources.SvgConverterService to ImageManager.SvgConverterService.
 namespace Daldevel.RemoteDesktopManager.Managers
 {
     public interface ISvgConverterService

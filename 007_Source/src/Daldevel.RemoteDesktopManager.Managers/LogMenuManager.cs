@@ -1,4 +1,3 @@
-// The context menu of a list of log entries (the opened sessions of every user): refresh the list, copy the selected entries.
 using System;
 using System.Linq;
 using System.Text;

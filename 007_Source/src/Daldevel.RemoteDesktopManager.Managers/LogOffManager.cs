@@ -1,4 +1,3 @@
-// Logs the user off the remote session of an entry: the session view types the log-off keys; a session that can't closes.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Managers

@@ -1,4 +1,3 @@
-// The main menu of the running client, and the main window its items act on.
 using Daldevel.RemoteDesktopManager.Forms;
 using MainWindowController = global::RemoteDesktopManager.MainWindowController;
 

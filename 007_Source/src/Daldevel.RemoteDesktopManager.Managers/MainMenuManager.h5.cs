@@ -1,4 +1,3 @@
-// The opened-sessions pane that the View > Opened sessions items (local, global) set the source of.
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public partial class MainMenuManager

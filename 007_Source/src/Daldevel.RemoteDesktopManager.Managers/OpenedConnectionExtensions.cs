@@ -1,4 +1,3 @@
-// Bringing an opened session forward: the tab that shows it is selected.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Managers

@@ -1,4 +1,3 @@
-// PackDataSourceManager: the packing (compaction and repair) of the current data source, through its dialog.
 namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public static class PackDataSourceManager

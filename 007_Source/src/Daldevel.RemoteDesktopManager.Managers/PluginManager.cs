@@ -1,4 +1,3 @@
-// PluginManager: the messages the entry plug-ins (the session views and their menus) show to the user.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Properties;

@@ -1,4 +1,3 @@
-// PolicyManager: the policies an administrator sets for the application (managed preferences, read through the user defaults).
 using Foundation;
 
 namespace Daldevel.RemoteDesktopManager.Managers

@@ -1,5 +1,3 @@
-// PopoutTrayManager: the tabs of the sessions, found wherever they are (main window or a window of their own) to be
-// docked or popped out.
 using System;
 using System.Linq;
 

@@ -1,5 +1,3 @@
-// SessionLogsManager: the files where the sessions of the current data source are logged (what a terminal shows) and
-// recorded, one of each per entry in the data source's session logs folder, and the window that shows that folder.
 using System.IO;
 using AppKit;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,4 +1,3 @@
-// The entry menus' items, their construction in each mode, and the handlers of the items that the other pieces wire up.
 using System;
 using System.Collections.Generic;
 using System.Linq;

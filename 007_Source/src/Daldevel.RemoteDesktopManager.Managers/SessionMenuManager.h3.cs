@@ -1,4 +1,3 @@
-// The tool bar of the main window shows the items the options choose; the user picks the entries to import.
 using Client;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Forms;

@@ -1,4 +1,3 @@
-// SplitableTabContainer: the tab area of a window as a tree: an area that holds tabs, or a split of two areas.
 using System.Collections.Generic;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,4 +1,3 @@
-// TerminalBroadcastManager: the terminal tabs that are open, and those whose typed input goes to all the others that broadcast.
 using System;
 using System.Collections.Generic;
 using System.Linq;

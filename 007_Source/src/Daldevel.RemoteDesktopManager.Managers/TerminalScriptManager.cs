@@ -1,4 +1,3 @@
-// TerminalScriptManager: finds the terminal of an entry's opened session, for the scripts that type into it.
 using Daldevel.Protocols;
 using Daldevel.RemoteDesktopManager.Business;
 

@@ -1,4 +1,3 @@
-// The main window and the messages shown over it, under the name the credential actions use (View.ErrorMsg, View.MainForm).
 using System.Windows.Forms;
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Forms;

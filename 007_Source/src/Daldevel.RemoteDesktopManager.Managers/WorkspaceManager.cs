@@ -1,5 +1,3 @@
-// WorkspaceManager: the workspaces of the current data source, one XML file each in its "Workspaces" folder, and the
-// opening of a workspace (its entries opened again, its areas split again).
 using System;
 using System.IO;
 using System.Linq;

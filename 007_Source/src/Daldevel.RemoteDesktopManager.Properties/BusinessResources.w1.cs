@@ -1,4 +1,3 @@
-// BusinessResources: the names of the file-transfer entry types shown by their explorers.
 namespace Daldevel.RemoteDesktopManager.Properties
 {
     public static partial class BusinessResources

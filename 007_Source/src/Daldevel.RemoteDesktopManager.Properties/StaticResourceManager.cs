@@ -1,4 +1,3 @@
-// Looks up a resource string by name among the static string properties of a resource class.
 using System;
 using System.Globalization;
 using System.Reflection;

@@ -1,5 +1,3 @@
-// UIResources: the strings of the new item type choice (sub connection or new entry), the play list choices and the
-// list of entries a batch edit skips.
 namespace Daldevel.RemoteDesktopManager.Properties
 {
     public static partial class UIResources

@@ -1,4 +1,3 @@
-// UIResources: the strings of the file-transfer explorers (the untrusted certificate question, the OneDrive sign-in).
 namespace Daldevel.RemoteDesktopManager.Properties
 {
     public static partial class UIResources

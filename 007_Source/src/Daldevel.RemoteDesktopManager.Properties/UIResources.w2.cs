@@ -1,4 +1,3 @@
-// UIResources: the strings of the embedded RDP sessions and their settings.
 namespace Daldevel.RemoteDesktopManager.Properties
 {
     public static partial class UIResources

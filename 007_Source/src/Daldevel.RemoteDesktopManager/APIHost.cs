@@ -1,5 +1,3 @@
-// APIHost and APPKeyValues: the Google Drive API host, the OAuth redirect address, and the OAuth app keys
-// (the maker's registered keys are not part of the source: they are read from GOOGLE_DRIVE_CLIENT_ID / GOOGLE_DRIVE_CLIENT_SECRET).
 using System;
 
 namespace Daldevel.RemoteDesktopManager

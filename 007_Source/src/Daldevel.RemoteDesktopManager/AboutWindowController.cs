@@ -1,4 +1,3 @@
-// The about window: the program's name, its version and the maker's web site.
 using System;
 using AppKit;
 using Client;

@@ -1,4 +1,3 @@
-// The dialog that picks the type of a new data source among those offered.
 using System;
 using System.Linq;
 using AppKit;

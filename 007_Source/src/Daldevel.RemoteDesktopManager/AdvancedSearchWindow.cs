@@ -1,4 +1,3 @@
-// AdvancedSearchWindow: the window of the nib "AdvancedSearchWindow", as its controller expects it.
 using AppKit;
 using Foundation;
 using System;

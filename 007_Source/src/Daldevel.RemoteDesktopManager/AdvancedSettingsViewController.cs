@@ -1,5 +1,3 @@
-// The advanced auto-fill settings of a web entry: the browser it opens in, the HTML names of the login form's fields
-// (form, user name, domain, password, one-time password, submit button) and the extra fields filled by name.
 using System;
 using System.Linq;
 using Client;

@@ -1,5 +1,3 @@
-// The advanced page of the VPN settings: when the VPN connects and closes, the network adapter it waits for, the
-// dynamic port and the unified VPN. Its fields are bound to the owner's model; on save it copies them into the entry.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Foundation;

@@ -1,4 +1,3 @@
-// AlertHelper: the plain alerts of the settings views (a message with an OK button).
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class AlertHelper

@@ -1,5 +1,3 @@
-// The running Mac client's user interface: creates the main window when UIService starts and holds the states
-// the services read from it (main window created/ready, batches of updates, view mode).
 using AppKit;
 using Client;
 using Daldevel.RemoteDesktopManager.Business;

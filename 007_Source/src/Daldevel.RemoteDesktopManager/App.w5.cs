@@ -1,4 +1,3 @@
-// The running Mac client's user interface: the main window as the navigation and filter code reach it.
 using Daldevel.RemoteDesktopManager.Forms;
 
 namespace Daldevel.RemoteDesktopManager

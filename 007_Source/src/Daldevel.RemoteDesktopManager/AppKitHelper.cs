@@ -1,4 +1,3 @@
-// AppKitHelper: a message box shown with an alert, over a window as a sheet when one is given.
 using AppKit;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// The Advanced tab of the Apple Remote Desktop settings: its fields are bound in the tab's nib to the entry's model.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Foundation;

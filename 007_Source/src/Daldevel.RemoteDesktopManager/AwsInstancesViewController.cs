@@ -1,5 +1,3 @@
-// The instances page of the embedded AWS console: the instances of the region, and their start, stop, reboot and
-// termination.
 using System;
 using System.Collections.Generic;
 using Daldevel.RemoteDesktopManager.Business;

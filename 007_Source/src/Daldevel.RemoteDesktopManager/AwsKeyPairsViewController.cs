@@ -1,4 +1,3 @@
-// The key pairs page of the embedded AWS console.
 using System;
 using System.Collections.Generic;
 using Daldevel.RemoteDesktopManager.Managers;

@@ -1,5 +1,3 @@
-// Base of the pages of the embedded AWS console: a table of the items of one kind (instances, images, security
-// groups, key pairs) of the region, one column per property shown, with the selected item.
 using System;
 using System.Collections.Generic;
 using AppKit;

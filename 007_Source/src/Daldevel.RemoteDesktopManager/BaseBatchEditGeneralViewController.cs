@@ -1,5 +1,3 @@
-// The base of the sections of the batch edit of the general settings: each section binds to the model of the first
-// entry (the values to give all entries) and has check boxes telling which of its settings to give.
 using System;
 using Client;
 using Client.Scaffolds;

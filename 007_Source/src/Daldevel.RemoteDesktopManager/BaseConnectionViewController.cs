@@ -1,4 +1,3 @@
-// Base of an entry's general page (name, group, credentials): the edited Connection and its ConnectionModel.
 using System;
 using System.Collections.Generic;
 using System.Linq;

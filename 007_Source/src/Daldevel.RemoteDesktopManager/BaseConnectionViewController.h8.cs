@@ -1,4 +1,3 @@
-// Base of an entry's general page: whether the edited entry is a template (the page then edits the template's name and skips the entry checks).
 using System;
 
 namespace Daldevel.RemoteDesktopManager

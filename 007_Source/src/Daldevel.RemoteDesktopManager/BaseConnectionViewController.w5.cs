@@ -1,5 +1,3 @@
-// Base of an entry's general page: whether the entry is being created, how it is edited, the name it gets when the
-// user leaves the name empty, and whether the user may save it in a folder.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 using Foundation;

@@ -1,4 +1,3 @@
-// Base of the settings pages of data entries (credit card, e-mail, web, secure note, …).
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Foundation;

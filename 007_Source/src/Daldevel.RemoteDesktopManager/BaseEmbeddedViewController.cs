@@ -1,4 +1,3 @@
-// Base of the view controllers shown in a tab (sessions, to-do lists, reports): set up, connect, close.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,3 @@
-// BaseEmbeddedViewController: the views named by the kind of view they are (a remote engine, an embedded explorer)
-// rather than by an entry type: their nib is the one of their controller class.
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 
 namespace Daldevel.RemoteDesktopManager

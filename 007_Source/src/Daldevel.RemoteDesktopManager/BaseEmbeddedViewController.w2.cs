@@ -1,4 +1,3 @@
-// BaseEmbeddedViewController: whether the session's view is shown in its tab.
 namespace Daldevel.RemoteDesktopManager
 {
 	public partial class BaseEmbeddedViewController

@@ -1,4 +1,3 @@
-// Base of the settings pages of the folder types (computer, server, device, printer, workstation, contact...).
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Foundation;

@@ -1,5 +1,3 @@
-// A menu item the entry menus build in code: its sub-items as Children, a check on whether it is enabled, an image
-// given on demand, and the work it does when chosen (Click, or Action).
 using System;
 using System.Collections.Generic;
 using Client;

@@ -1,4 +1,3 @@
-// Base of the pages that override an entry's settings for one user, and the model saying whether they do.
 using System;
 using Client;
 using Foundation;

@@ -1,4 +1,3 @@
-// Base of the login and password prompts (user name, password, passphrase dialogs).
 using System;
 using Client;
 using Foundation;

@@ -1,4 +1,3 @@
-// The base of the preference pages of the options window: its icon and title in the toolbar, and the changes it keeps until applied.
 using System;
 using AppKit;
 using Client;

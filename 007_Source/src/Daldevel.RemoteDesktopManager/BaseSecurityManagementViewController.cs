@@ -1,4 +1,3 @@
-// The base of the tabs of the security management window (users, groups, licences, repositories): a table bound to a list model.
 using System;
 using AppKit;
 using Client;

@@ -1,4 +1,3 @@
-// Base of the settings pages of an entry type: the entry's ConnectionModel, the type descriptor, and load/save/default hooks.
 using System;
 using Client;
 using Client.Scaffolds;

@@ -1,4 +1,3 @@
-// Base of the settings pages: whether the page edits several entries at once (batch edit), where the per-entry parts stay off.
 using Foundation;
 
 namespace Daldevel.RemoteDesktopManager

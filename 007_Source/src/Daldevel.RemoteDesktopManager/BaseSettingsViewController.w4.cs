@@ -1,5 +1,3 @@
-// Base of the settings pages: the name a page proposes for an entry whose name the user left empty, and whether
-// the page's own settings can be changed.
 using Foundation;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// The advanced section of the batch edit: opening more than once, the user name format.
 using System;
 using Foundation;
 

@@ -1,4 +1,3 @@
-// The events section of the batch edit: the macros, scripts and actions run before and after opening and closing.
 using System;
 using Foundation;
 using Daldevel.RemoteDesktopManager.Business;

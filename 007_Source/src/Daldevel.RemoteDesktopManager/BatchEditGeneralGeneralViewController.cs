@@ -1,4 +1,3 @@
-// The general section of the batch edit: display mode and monitor, folder, image, clipboard.
 using System;
 using Foundation;
 

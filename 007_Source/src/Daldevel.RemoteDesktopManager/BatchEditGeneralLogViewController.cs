@@ -1,4 +1,3 @@
-// The logs section of the batch edit: the comments asked on opening and closing, the warning of an entry already opened.
 using System;
 using Foundation;
 

@@ -1,4 +1,3 @@
-// The More section of the batch edit: description, keywords, expiration.
 using System;
 using Foundation;
 

@@ -1,4 +1,3 @@
-// The security section of the batch edit: password variable and clipboard, security group (permission), password templates.
 using System;
 using Foundation;
 

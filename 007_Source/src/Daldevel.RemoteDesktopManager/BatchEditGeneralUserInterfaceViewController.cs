@@ -1,4 +1,3 @@
-// The user interface section of the batch edit: tab title, sort priority, pinned embedded mode.
 using System;
 using Foundation;
 

@@ -1,4 +1,3 @@
-// The VPN section of the batch edit: the VPN, tunnel or gateway settings.
 using System;
 using Foundation;
 using Daldevel.RemoteDesktopManager.Business;

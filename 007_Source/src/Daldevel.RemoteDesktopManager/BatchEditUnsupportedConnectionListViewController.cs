@@ -1,4 +1,3 @@
-// Lists the entries a batch edit cannot change (their type does not support it): OK goes on without them, Cancel stops.
 using System;
 using System.Linq;
 using AppKit;

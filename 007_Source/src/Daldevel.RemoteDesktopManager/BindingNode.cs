@@ -1,4 +1,3 @@
-// A bindable item of the lists and trees the array and tree controllers show: its text, image index, what it stands for and its children.
 using System.Collections.Generic;
 using System.Linq;
 using Foundation;

@@ -1,4 +1,3 @@
-// Asks whether to trust a certificate that could not be verified (the panel macOS shows for a server's certificate).
 using System;
 using AppKit;
 using Daldevel.RemoteDesktopManager.Properties;

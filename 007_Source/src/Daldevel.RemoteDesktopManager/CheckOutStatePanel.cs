@@ -1,5 +1,3 @@
-// CheckOutStatePanel: the panel of the main window that lists the entries checked out or locked for edition. The
-// views that show it listen to Refreshed and reload their list from ConnectionStateManager.
 using System;
 
 namespace Daldevel.RemoteDesktopManager

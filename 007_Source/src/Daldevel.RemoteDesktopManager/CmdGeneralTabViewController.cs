@@ -1,4 +1,3 @@
-// The General tab of the command line settings (the command, its working folder, how it runs): bound in the tab's nib to the entry's model.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Foundation;

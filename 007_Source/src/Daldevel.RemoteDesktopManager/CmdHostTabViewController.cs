@@ -1,4 +1,3 @@
-// The Host and Credentials tab of the command line settings: bound in the tab's nib to the entry's model.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Foundation;

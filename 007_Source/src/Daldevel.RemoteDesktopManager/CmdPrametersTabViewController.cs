@@ -1,4 +1,3 @@
-// The Parameters tab of the command line settings (the five prompted parameters and their data types): bound in the tab's nib to the entry's model.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Foundation;

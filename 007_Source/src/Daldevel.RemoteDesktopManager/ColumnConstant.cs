@@ -1,4 +1,3 @@
-// The names of the columns of the list pickers' tables (templates, screens).
 namespace Daldevel.RemoteDesktopManager
 {
 	public enum ColumnConstant

@@ -1,5 +1,3 @@
-// Puts the messages and questions of the entry actions in front of the user (Program.CommandInvoker):
-// a message, a Yes/No question, a three-choice question, the reason an entry can't be saved.
 using System.Linq;
 using System.Windows.Forms;
 using AppKit;

@@ -1,4 +1,3 @@
-// CommonDialogs: the message a settings page shows when what the user entered is not valid, on the page's window.
 using AppKit;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// The general page of a credential entry (and of the credentials embedded in another entry): the entry's credential model.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,3 @@
-// The Summary tab of a cryptocurrency wallet data entry on the data entry dashboard: the entry's wallet values, bound
-// in the tab's nib to the shown entry's model (key "connectionModel").
 using System;
 using Client.Scaffolds;
 using Foundation;

@@ -1,6 +1,3 @@
-// The dialog (or tab) that hosts an entry's editing page: the page itself, with the sidebar and the general tab around
-// it, and below it the settings editor of the entry's type (the class marked [EditorForTypeDescriptor] for the type's
-// descriptor, or [EditorForAddOn] for the add-on of an add-on session).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,3 @@
-// Picks the entry a session goes through (its jump host): one of the data source's session entries other than the
-// edited one. On OK the choice is written into the entry's jump settings; "none" clears them.
 using System;
 using System.Linq;
 using Client;

@@ -1,4 +1,3 @@
-// Base of the panes that show the selected entry (details tabs, dashboards): the entry's ConnectionModel, bound by key "connectionModel".
 using System;
 using Client;
 using Client.Scaffolds;

@@ -1,4 +1,3 @@
-// Base of the panes that show the selected entry: whether the entry shown is a data entry.
 namespace Daldevel.RemoteDesktopManager
 {
 	public partial class ConnectionModelViewController

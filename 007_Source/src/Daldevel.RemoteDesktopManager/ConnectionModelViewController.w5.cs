@@ -1,4 +1,3 @@
-// ConnectionModelViewController: which kind of entry is shown, for the dashboards that refresh only for their own kind.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 

@@ -1,4 +1,3 @@
-// The play list the play list editor binds to: its name, wait time and image over the play list itself.
 using System;
 using AppKit;
 using Daldevel.RemoteDesktopManager.Business;

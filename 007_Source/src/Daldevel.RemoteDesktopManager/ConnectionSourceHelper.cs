@@ -1,4 +1,3 @@
-// The list of entries that the open, refresh and security actions of the navigation views act on: the main window's.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,6 +1,3 @@
-// The connection string editor shared by the editors that keep one (the connection string credential entry...): the
-// string itself and the user name and password it is opened with, each bound to the owner's model, plus a warning
-// and a state the owner sets.
 using System;
 using Client;
 using Foundation;

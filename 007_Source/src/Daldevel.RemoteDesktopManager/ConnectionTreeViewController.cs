@@ -1,6 +1,3 @@
-// A tree of entries: the entries of the data source in their folders, or (virtual mode) the folders of a view of its
-// own (the favorites' folders, from a CustomFolderManager) and the entries each holds. It is a source of entries for
-// the menus and dashboards (IConnectionSourceMac) and tells its observers when its selected node changes.
 using System;
 using System.Collections.Generic;
 using System.Linq;

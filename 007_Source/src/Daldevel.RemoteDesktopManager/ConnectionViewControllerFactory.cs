@@ -1,4 +1,3 @@
-// Makes the editing page of an entry: a folder, a document and a contact have their own page, every other type the general one.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 

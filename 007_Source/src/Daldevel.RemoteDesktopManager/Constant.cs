@@ -1,5 +1,3 @@
-// Constant: the values of the Google sign-in page that the Google Drive login shows (OAuth 2.0 with PKCE for an
-// installed application, the code coming back on the loopback address).
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class Constant

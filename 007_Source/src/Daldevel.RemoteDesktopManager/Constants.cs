@@ -1,4 +1,3 @@
-// The names the Mac client shares between its parts: menu item keys, key-value paths and bindings, nib names, file formats.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static partial class Constants

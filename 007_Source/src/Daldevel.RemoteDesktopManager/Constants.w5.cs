@@ -1,4 +1,3 @@
-// Constants: the characters a custom variable name may hold (letters, digits, underscore and the $ that frame it).
 namespace Daldevel.RemoteDesktopManager
 {
 	public static partial class Constants

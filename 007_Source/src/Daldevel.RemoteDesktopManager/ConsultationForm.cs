@@ -1,5 +1,3 @@
-// The dialog that shows a secret of an entry (its password) for the user to read: a title, the list of what can be
-// viewed (cbView) and the value shown (tbText), bound to the nib's pop-up button and text field.
 using System;
 using Client;
 using Foundation;

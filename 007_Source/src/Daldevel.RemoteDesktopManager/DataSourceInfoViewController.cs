@@ -1,5 +1,3 @@
-// DataSourceInfoViewController: a tab that shows the information page of a data source (HTML), under a toolbar that
-// its opener fills with actions (refresh, mail, print); it follows the current data source and tells when it changes.
 using System;
 using AppKit;
 using CoreGraphics;

@@ -1,4 +1,3 @@
-// The data source settings tab of the custom user settings (its view comes from its nib).
 using System;
 using Foundation;
 

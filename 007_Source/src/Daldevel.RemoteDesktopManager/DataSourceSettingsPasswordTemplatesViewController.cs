@@ -1,4 +1,3 @@
-// The data source settings tab of the password templates (its view comes from its nib).
 using System;
 using Foundation;
 

@@ -1,6 +1,3 @@
-// The dialog that edits a data source before it is added or saved: its name, the user it connects as and the settings
-// of its type (the file of an XML or SQLite source, the server, database and password of a MySQL/MariaDB one, the
-// master key of an XML file).
 using System;
 using AppKit;
 using Client;

@@ -1,4 +1,3 @@
-// A key-value-observable list model over a Core.DataTable: the rows a table view shows and which of them are selected.
 using System.Collections.Generic;
 using System.Linq;
 using Core;

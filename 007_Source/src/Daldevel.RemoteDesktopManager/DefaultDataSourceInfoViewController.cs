@@ -1,5 +1,3 @@
-// DefaultDataSourceInfoViewController: the information page of a data source that has no page of its own; it follows
-// the current data source of the application.
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Managers;
 

@@ -1,5 +1,3 @@
-// The dialog shown before a repository that still holds entries is deleted: delete its entries, or move them to
-// another repository.
 using System;
 using System.Linq;
 using AppKit;

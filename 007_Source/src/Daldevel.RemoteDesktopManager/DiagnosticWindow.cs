@@ -1,4 +1,3 @@
-// DiagnosticWindow: the window of the nib "DiagnosticWindow", as its controller expects it.
 using AppKit;
 using Foundation;
 using System;

@@ -1,4 +1,3 @@
-// Shows a view controller as a dialog from the controller itself (vc.ShowDialog(), vc.RunSheetForController()), and the cancel action of a dialog.
 using System;
 using System.Windows.Forms;
 using AppKit;

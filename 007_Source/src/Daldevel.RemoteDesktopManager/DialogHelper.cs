@@ -1,4 +1,3 @@
-// Shows the app's dialogs: a BaseViewController as a modal sheet, alerts, and the open and save panels.
 using System;
 using System.Linq;
 using System.Windows.Forms;

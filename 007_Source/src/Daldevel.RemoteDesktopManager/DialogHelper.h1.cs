@@ -1,5 +1,3 @@
-// DialogHelper: the message shown when the security refuses an action (the groups the user may not change, else access
-// denied); the folder panel opening in a given directory.
 using Daldevel.RemoteDesktopManager.Business;
 using Client;
 

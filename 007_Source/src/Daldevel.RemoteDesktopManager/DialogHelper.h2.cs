@@ -1,4 +1,3 @@
-// DialogHelper: a dialog run as a sheet under its short name.
 using System.Windows.Forms;
 using Client;
 

@@ -1,4 +1,3 @@
-// DialogHelper: the picker of the keyboard layout of RDP sessions.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;

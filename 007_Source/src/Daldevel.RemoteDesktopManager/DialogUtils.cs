@@ -1,4 +1,3 @@
-// Questions the protocol clients ask the user through their events (an untrusted server certificate).
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using Daldevel.Protocols;

@@ -1,4 +1,3 @@
-// The embedded Azure Storage Explorer session of the add-on of that name: its view in the tab of the entry.
 using System;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Foundation;

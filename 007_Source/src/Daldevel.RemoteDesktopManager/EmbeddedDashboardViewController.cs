@@ -1,5 +1,3 @@
-// EmbeddedDashboardViewController: the dashboard of an entry shown in a tab (not a session: closing the sessions of
-// the tabs leaves it open).
 using System;
 using Client.Scaffolds;
 using Daldevel.RemoteDesktopManager.Business;

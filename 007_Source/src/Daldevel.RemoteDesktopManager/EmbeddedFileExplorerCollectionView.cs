@@ -1,5 +1,3 @@
-// EmbeddedFileExplorerCollectionView: the file explorer's grid of files: a double click opens the item, a right click
-// selects the item under the mouse before the menu shows, and Delete, Copy, Paste and Move go to the controller's actions.
 using System;
 using AppKit;
 using Client.Controls;

@@ -1,4 +1,3 @@
-// The global log tab as the View > Global log action opens it.
 using System;
 using Foundation;
 

@@ -1,5 +1,3 @@
-// The tab that lists the activity log of the whole data source (every entry's opened sessions: who, from which
-// machine, since when), newest first.
 using System;
 using System.Linq;
 using Client.Scaffolds;

@@ -1,6 +1,3 @@
-// The Google Drive explorer shown in a tab: the local files (FileExplorerView) beside the drive's folders and files, signed
-// in with the refresh token the entry keeps; upload by paste or drop of local files, download by paste or drop on a local
-// folder, new folder, rename, delete (to the trash), and the transfers' list.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,5 +1,3 @@
-// EmbeddedHyperVVirtualMachinesViewController: the tab of a Hyper-V entry: the Hyper-V host and the virtual machine
-// the entry points at (by name, by ID, or the host console when it names none).
 using System.Text;
 using AppKit;
 using Client;

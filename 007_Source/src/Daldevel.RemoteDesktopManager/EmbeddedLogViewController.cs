@@ -1,4 +1,3 @@
-// The log of an embedded session that has no screen of its own (an SSH tunnel): its lines, read-only, scrolled.
 using System;
 using AppKit;
 using CoreGraphics;

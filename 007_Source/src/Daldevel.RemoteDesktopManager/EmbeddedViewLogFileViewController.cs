@@ -1,4 +1,3 @@
-// The tab that shows the application's log file, read again each time the tab is set up; it can be cleared.
 using System;
 using System.IO;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,5 +1,3 @@
-// The dialog of the extensions (add-ons): one line per extension found (name, installed version, file), and a button
-// that opens the folder where extensions are installed.
 using System;
 using System.Linq;
 using AppKit;

@@ -1,4 +1,3 @@
-// The settings page shown for a choice this platform doesn't support: a plain "Feature not supported".
 using System;
 using AppKit;
 using Daldevel.RemoteDesktopManager.Properties;

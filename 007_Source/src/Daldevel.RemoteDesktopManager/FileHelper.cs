@@ -1,4 +1,3 @@
-// FileHelper: the file explorers' file actions: paths on a pasteboard (copy, paste, clear), name conflicts, new folder, show in the file browser.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The file types offered by the open and save panels, by kind of file.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class FilterConsts

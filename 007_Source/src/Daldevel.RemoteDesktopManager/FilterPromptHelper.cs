@@ -1,5 +1,3 @@
-// FilterPromptHelper: the quick search prompt (a filter box over the list of the entries), shown as a dialog when the
-// main window's own filter box cannot take the focus (from the status menu, or with the navigation hidden).
 using AppKit;
 
 namespace Daldevel.RemoteDesktopManager

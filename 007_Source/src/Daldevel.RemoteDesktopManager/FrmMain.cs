@@ -1,4 +1,3 @@
-// The main window under its Windows name (FrmMain.Default): the UI service that draws its lists, and its list of entries.
 using Daldevel.RemoteDesktopManager.Forms;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// The dialog that gives the users of the data source membership of a security group.
 using System;
 using System.Linq;
 using AppKit;

@@ -1,4 +1,3 @@
-// Helpers: short ways for the dialogs to tell the user something through the UI service.
 using static Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// IAdvancedSearch: the advanced search view that hosts the search fields; a field tells it when its parameters change.
 namespace Daldevel.RemoteDesktopManager
 {
 	public interface IAdvancedSearch

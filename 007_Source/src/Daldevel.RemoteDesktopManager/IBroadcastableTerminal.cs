@@ -1,4 +1,3 @@
-// The terminals that the input broadcast can type into: the iTerm view takes raw input, the managed SSH terminal keystrokes.
 using System;
 using Foundation;
 

@@ -1,4 +1,3 @@
-// IDaldevelTerminalViewController: an embedded session view that shows a terminal (SSH, Telnet, tunnel).
 using Daldevel.Protocols;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// ISessionRecorder: a recording of a session's screen, fed one frame at a time while its timer runs.
 using CoreGraphics;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// A table column that shows an image: the entry type's icon (or the icon of the entry whose ID the row holds).
 namespace Daldevel.RemoteDesktopManager
 {
 	public class ImageColumnBinding : ColumnBinding

@@ -1,4 +1,3 @@
-// Binding transformer: an image index (a number) into the image of that index in an image list.
 using Core.Graphics;
 using Daldevel;
 using Foundation;

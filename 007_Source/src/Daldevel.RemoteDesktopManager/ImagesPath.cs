@@ -1,4 +1,3 @@
-// ImagesPath: the names of the images of the action bars (NSImage.ImageNamed).
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class ImagesPath

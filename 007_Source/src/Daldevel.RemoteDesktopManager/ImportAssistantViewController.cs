@@ -1,5 +1,3 @@
-// The assistant that imports computers: the host names typed (one per line, or separated by commas or spaces) become
-// entries of the chosen type in the folder selected.
 using System;
 using System.Linq;
 using AppKit;

@@ -1,5 +1,3 @@
-// Imports the servers saved by CoRD (a Mac remote desktop client, one .rdp file per server in its folder) as RDP
-// entries in the folder selected.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,5 +1,3 @@
-// Imports the entries of a CSV file whose first line names the columns (Name, Host, Type, Port, Folder, UserName,
-// Domain, Password, Description) into the data source, under the folder selected when the dialog opened.
 using System;
 using System.Collections.Generic;
 using System.IO;

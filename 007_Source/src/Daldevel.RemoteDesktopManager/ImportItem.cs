@@ -1,5 +1,3 @@
-// ImportItem: an entry read by an import, as the list of the import shows it (folder, name, host) with whether it is
-// to be imported.
 using Daldevel.RemoteDesktopManager.Business;
 using Foundation;
 

@@ -1,4 +1,3 @@
-// Lists the entries an import read, each with a check box: the checked ones are imported.
 using System;
 using System.Collections.Generic;
 using System.Linq;

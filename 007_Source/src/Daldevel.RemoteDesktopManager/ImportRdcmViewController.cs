@@ -1,5 +1,3 @@
-// Imports a Remote Desktop Connection Manager file (.rdg): the servers read from it, the folder they go in (the one
-// selected, or a folder of that name under it) and their own groups as sub-folders.
 using System;
 using System.Linq;
 using AppKit;

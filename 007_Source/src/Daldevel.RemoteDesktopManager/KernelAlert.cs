@@ -1,4 +1,3 @@
-// The short alerts of the settings editors, shown through the UI service.
 using System.Windows.Forms;
 using static Daldevel.RemoteDesktopManager.Kernel;
 

@@ -1,6 +1,3 @@
-// LocalSessionRecorder: records a session into a local file: a header that names the session (entry, recording,
-// vault, host, type, size, frame rate), then each frame (its time from the start in milliseconds and its 32-bit
-// pixels, row by row), the whole compressed with GZip; the end time closes the file.
 using System;
 using System.Diagnostics;
 using System.IO;

@@ -1,4 +1,3 @@
-// MacMainWindow: the main window (App.FrmMain) as the entry menus ask about it.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class MacMainWindow

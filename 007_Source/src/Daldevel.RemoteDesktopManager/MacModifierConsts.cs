@@ -1,4 +1,3 @@
-// Prefixes of the names given to the main menu's items, by menu (application, edit, view).
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class MacModifierConsts

@@ -1,5 +1,3 @@
-// The other names the code reaches the main window by (AppShell, MainFormHost, ApplicationData, MainWindowManager,
-// AppDelegate.Instance, UIApplication): each hands on to App.FrmMain, the one main window.
 using System.Threading;
 using Client;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,5 +1,3 @@
-// MappedShortcutModel: a keyboard shortcut of the Mac mapped to another one in RDP sessions, as the preferences list
-// and the shortcut editor bind to it: the key code and the modifier keys of each side.
 using AppKit;
 using Daldevel.RemoteDesktopManager.Business;
 using Client.Scaffolds;

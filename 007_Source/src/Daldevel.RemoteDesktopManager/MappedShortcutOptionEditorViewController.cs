@@ -1,5 +1,3 @@
-// MappedShortcutOptionEditorViewController: the sheet that edits a shortcut of the Mac mapped to another one in RDP
-// sessions (a new one, or a copy of one, so that Cancel leaves the original as it was).
 using System;
 using Client;
 using Client.Scaffolds;

@@ -1,4 +1,3 @@
-// The Markdown editor of a secure note: the note's Markdown source, edited as text.
 using System;
 using Client;
 using Foundation;

@@ -1,5 +1,3 @@
-// Turns markdown (a handbook page) into the HTML page the web views show, with a style sheet, and reads the style
-// sheets embedded in the program.
 using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// The menu item of the entry menus built in code, with an on/off state shown as a check mark (MultiState).
 namespace Daldevel.RemoteDesktopManager
 {
 	public class MenuItemEx : BaseMenuItem

@@ -1,4 +1,3 @@
-// A menu item holding a state of its own (an on/off for bool), that can follow a value it subscribes to.
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-// Message boxes of the Mac client (not the WinForms one): information, warnings, errors, confirmations.
 using System.Linq;
 using System.Windows.Forms;
 using AppKit;

@@ -1,4 +1,3 @@
-// MessageBoxHelper: the plain message boxes of the entry actions (information, warning, a question).
 using System.Windows.Forms;
 
 namespace Daldevel.RemoteDesktopManager

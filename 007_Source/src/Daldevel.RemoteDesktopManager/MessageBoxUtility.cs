@@ -1,4 +1,3 @@
-// Message boxes of the Mac client as the history and log pages call them: questions, notices, errors, and a task run behind a wait message.
 using System;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// A message or a label put to the user straight from its text: a yes/no question, a warning, a line to type.
 using static Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// The message boxes that UIService shows: information, errors, questions, retries, subscription notices.
 using System;
 using System.Windows.Forms;
 using AppKit;

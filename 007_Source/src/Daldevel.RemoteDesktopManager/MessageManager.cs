@@ -1,4 +1,3 @@
-// MessageManager: a message that the settings dialogs show when a value is missing or wrong, on the main thread.
 using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// The messages the app shows the user (information, warning, error), through the UI service.
 namespace Daldevel.RemoteDesktopManager
 {
 	public class MessageService

@@ -1,4 +1,3 @@
-// Message boxes of the Mac client under the name the tool dialogs (port generator...) use.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class Messages

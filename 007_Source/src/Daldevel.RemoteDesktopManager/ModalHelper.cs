@@ -1,4 +1,3 @@
-// ModalHelper: a modal Yes/No question for the diagnostic dialogs.
 using System.Windows.Forms;
 
 namespace Daldevel.RemoteDesktopManager

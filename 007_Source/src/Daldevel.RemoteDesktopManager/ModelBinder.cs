@@ -1,5 +1,3 @@
-// ModelBinder: binds the columns of a table to the properties of the rows of its array controller, and a group of
-// radio buttons to an enum property.
 using System;
 using System.Collections.Generic;
 using AppKit;

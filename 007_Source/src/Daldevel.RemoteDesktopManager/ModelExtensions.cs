@@ -1,5 +1,3 @@
-// ModelExtensions: the key path of a property of a model, written as a lambda (m => m.Option.RDPDisplaySize gives
-// "Option.RDPDisplaySize"), for observing and binding without spelling keys.
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;

@@ -1,4 +1,3 @@
-// Msg: the short form of the message boxes (an error, a Yes/No question) that some screens call.
 using System.Windows.Forms;
 using Daldevel.RemoteDesktopManager.Properties;
 

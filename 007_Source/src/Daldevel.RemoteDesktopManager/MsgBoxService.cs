@@ -1,4 +1,3 @@
-// MsgBoxService: short message boxes for the session views.
 using static Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,5 +1,3 @@
-// The entries that match the navigation filter, shown under the filter field (in a popover) while the navigation pane
-// is hidden: a tree of the entries whose name, host or folder holds the filter text.
 using System;
 using System.Linq;
 using Client;

@@ -1,4 +1,3 @@
-// The dialog that names a new folder of the favorites, made under the folder selected in the favorites tree.
 using System;
 using Client;
 using Daldevel.RemoteDesktopManager.Properties;

@@ -1,4 +1,3 @@
-// Asks whether a new item goes under the selected entry as a sub connection (OK) or in the tree as a new entry (None); Cancel adds nothing.
 using System;
 using System.Windows.Forms;
 using AppKit;

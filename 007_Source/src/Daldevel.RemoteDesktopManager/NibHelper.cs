@@ -1,4 +1,3 @@
-// Picks the nib of a view for the running system: a view may ship a variant for a given macOS major version ("<name>_<major>").
 using Foundation;
 
 namespace Daldevel.RemoteDesktopManager

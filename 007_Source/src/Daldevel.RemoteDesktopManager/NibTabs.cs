@@ -1,5 +1,3 @@
-// The tab views that settings nibs hold (the VPN, 1Password and PDF document editors): empty tabs, each with its
-// view, whose content the controller sets when it awakes.
 using AppKit;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,5 +1,3 @@
-// The one-time password settings of an entry: the shared key, the time step, the code size and the hash algorithm of
-// its TOTP codes, and whether the key may be taken from a credential entry.
 using System;
 using Client;
 using Foundation;

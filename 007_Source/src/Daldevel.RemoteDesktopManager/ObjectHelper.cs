@@ -1,4 +1,3 @@
-// Small AppKit values the pages share: an empty binding-options dictionary, NSNull, the zero rectangle, a fill mask.
 using System;
 using AppKit;
 using CoreGraphics;

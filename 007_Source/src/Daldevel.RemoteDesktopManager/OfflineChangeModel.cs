@@ -1,4 +1,3 @@
-// A change made offline, as the offline changes list binds to it: the entry's name, group, host and action, and whether the change is sent.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Foundation;

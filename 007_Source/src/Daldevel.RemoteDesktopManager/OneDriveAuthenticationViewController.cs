@@ -1,5 +1,3 @@
-// Signs a OneDrive account in: opens Microsoft's sign-in page in the browser; the user signs in, allows the program and
-// pastes back the address the browser ended on, whose authorization code gives the account's tokens (OneDriveApi.AccessToken).
 using System;
 using System.Threading.Tasks;
 using AppKit;

@@ -1,4 +1,3 @@
-// A Password Manager Pro account token as the account lists bind to it.
 using Daldevel.RemoteDesktopManager.Business;
 using Foundation;
 

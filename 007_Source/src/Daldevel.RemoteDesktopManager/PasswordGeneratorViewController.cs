@@ -1,5 +1,3 @@
-// The password generator: makes random passwords of the length and kinds of characters asked (at least those the
-// entry's password complexity asks for), to copy one or to hand it back to the entry being edited.
 using System;
 using System.Collections.Generic;
 using System.Linq;

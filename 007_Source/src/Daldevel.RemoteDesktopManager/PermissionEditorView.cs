@@ -1,5 +1,3 @@
-// PermissionEditorView: the editor of one right on the data source (import, export, reports...): the right keeps its
-// default, or is given to the roles checked in its list.
 using System;
 using System.Linq;
 using AppKit;

@@ -1,5 +1,3 @@
-// Asks what a new play list starts with: the selected entries or the opened sessions. As the save location sheet
-// before it, choosing closes the sheet and goes on; its one button (OK titled Cancel) stops.
 using System;
 using AppKit;
 using Client;

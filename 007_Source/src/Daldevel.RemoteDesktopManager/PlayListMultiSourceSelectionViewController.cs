@@ -1,5 +1,3 @@
-// Chooses the play list entries are added to, among the play lists the application keeps, the play list entries of the
-// data source and those of the private vault.
 using System;
 using System.Collections.Generic;
 using System.Linq;

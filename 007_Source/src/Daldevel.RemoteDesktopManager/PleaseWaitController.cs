@@ -1,4 +1,3 @@
-// A "please wait" page: shows a message while a piece of work runs in the background, and closes itself when the work ends.
 using System;
 using System.Threading.Tasks;
 using System.Windows.Forms;

@@ -1,6 +1,3 @@
-// The private key part of the SSH pages (an entry's settings, a user's override): where the key comes from (a file,
-// the SSH agent...), its file, and whether the page shows at all. Its owner calls Initialize once loaded and lets it
-// check its values before OK.
 using System;
 using System.IO;
 using AppKit;

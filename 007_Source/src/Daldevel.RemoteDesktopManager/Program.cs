@@ -1,4 +1,3 @@
-// The running program as some windows and menus name it: Program.MainForm is the main window, Program.Globals its shared state.
 using Daldevel.RemoteDesktopManager.Forms;
 
 namespace Daldevel.RemoteDesktopManager

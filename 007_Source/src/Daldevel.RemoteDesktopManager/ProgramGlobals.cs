@@ -1,4 +1,3 @@
-// ProgramGlobals: the state of the running program shared by its windows (Program.Globals).
 namespace Daldevel.RemoteDesktopManager
 {
 	public class ProgramGlobals

@@ -1,5 +1,3 @@
-// ProgramJumpGlobals: the entry list that locating an entry from its session selects in: the one a window set, else
-// the main window's.
 using Daldevel.RemoteDesktopManager.Forms;
 
 namespace Daldevel.RemoteDesktopManager

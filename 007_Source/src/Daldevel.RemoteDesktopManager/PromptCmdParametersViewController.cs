@@ -1,5 +1,3 @@
-// The prompt for the values of the parameters of a command line entry ($PARAMETER1$ to $PARAMETER5$), shown as a
-// dialog before the command runs.
 using System;
 using AppKit;
 using CoreGraphics;

@@ -1,4 +1,3 @@
-// The key-value names the settings editors bind and observe on controls and on their own controller.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class PropertyName

@@ -1,5 +1,3 @@
-// What an explorer keeps of a command it gave a file-transfer client, until the client reports it done: the sources,
-// the target, the way (download or upload), the tree node it acts on, and the command to give next (list the target again).
 using Client;
 
 namespace Daldevel.RemoteDesktopManager

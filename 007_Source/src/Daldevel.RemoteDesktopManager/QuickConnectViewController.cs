@@ -1,5 +1,3 @@
-// The quick connect dialog: opens a session on a host typed by the user, of a kind picked in a list (RDP, VNC, SSH,
-// ...), without saving an entry; the host is kept in the quick connect history.
 using System;
 using System.Linq;
 using Client;

@@ -1,5 +1,3 @@
-// The dialog that lists the online backups of a data source kept in the user's cloud account, to look at them or to
-// pick the one to restore.
 using System;
 using System.Linq;
 using Client;

@@ -1,5 +1,3 @@
-// The dialog that restores one online backup: its entries go back into the current data source, or into a new
-// data source made for them.
 using System;
 using System.Globalization;
 using Client;

@@ -1,4 +1,3 @@
-// The dialog that picks the online backup (by name) of the user's cloud account that the data source is saved to.
 using System;
 using System.Linq;
 using AppKit;

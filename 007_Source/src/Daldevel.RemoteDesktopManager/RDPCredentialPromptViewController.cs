@@ -1,5 +1,3 @@
-// RDPCredentialPromptViewController: the sheet that asks the user name, domain and password of an RDP server (or of
-// its gateway) when the session has none or the server refused them. Its fields are bound to the exported keys.
 using System;
 using AppKit;
 using Client;

@@ -1,4 +1,3 @@
-// RDPCursor: a pointer shape the RDP server defined: its id, the native pixels the session gave, and the cursor made of them.
 using System;
 using AppKit;
 

@@ -1,5 +1,3 @@
-// RDPSettings: the settings of an embedded FreeRDP session as the view reads them from the entry, kept until the
-// session is created and handed to it, with the callbacks the view's owner gives for errors and unexpected ends.
 using Daldevel.RemoteConnections;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// The descriptor of Remote Desktop Manager Free for macOS: its name, data file extension, images and web pages.
 using AppKit;
 using Core.Graphics;
 

@@ -1,4 +1,3 @@
-// The dialog that gives the users (or, in role mode, the roles) of the data source access to a repository.
 using System;
 using System.Linq;
 using AppKit;

@@ -1,5 +1,3 @@
-// RootServiceProvider: the entry list of the main window (its tree source), as the import actions ask it for the
-// selected folder and refresh it.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class RootServiceProvider

@@ -1,5 +1,3 @@
-// Asks the name and the region of a new S3 bucket (for Amazon, one of its regions; for another provider, the region its
-// endpoint names, free text).
 using System;
 using System.Linq;
 using Amazon;

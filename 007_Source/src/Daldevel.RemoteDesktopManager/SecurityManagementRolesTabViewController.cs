@@ -1,4 +1,3 @@
-// The roles tab of the security management window: the roles of the data source.
 using System;
 using System.Linq;
 using AppKit;

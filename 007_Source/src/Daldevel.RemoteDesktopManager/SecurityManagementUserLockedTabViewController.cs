@@ -1,5 +1,3 @@
-// The locked users tab of the security management window (single-user database sources): the users of the data source,
-// the selected ones unlocked on demand.
 using System;
 using System.Linq;
 using AppKit;

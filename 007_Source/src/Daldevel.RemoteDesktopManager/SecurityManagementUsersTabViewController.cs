@@ -1,4 +1,3 @@
-// The users tab of the security management window: the users of the data source, with their name, e-mail and rights.
 using System;
 using System.Linq;
 using AppKit;

@@ -1,5 +1,3 @@
-// SecurityProviderConfigurationExtensions: configuring a security provider for a data source (the passphrase or the
-// certificate it asks for), through the client's security provider service.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Managers;

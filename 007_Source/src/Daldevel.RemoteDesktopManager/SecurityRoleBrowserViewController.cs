@@ -1,5 +1,3 @@
-// Picks the security roles that may see a password list item: the data source's roles, those already chosen checked.
-// Roles holds the chosen ones as the item keeps them (each with TeamPassCore.RoleFlag in front).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that picks a folder (group) of the entries: a tree under one root node, each folder node holding its path in Tag.
 using System;
 using System.Collections.Generic;
 using System.Linq;

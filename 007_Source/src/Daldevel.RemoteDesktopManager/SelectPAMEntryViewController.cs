@@ -1,5 +1,3 @@
-// Picks a privileged access (PAM) account of a Devolutions Server for an entry's credentials: the accounts of the
-// server's PAM tree (its leaves), named by their folder path.
 using System;
 using System.Collections.Generic;
 using System.Linq;

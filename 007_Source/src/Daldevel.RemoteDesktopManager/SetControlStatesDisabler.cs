@@ -1,5 +1,3 @@
-// Holds the menus' state refresh while a batch of changes runs (using (new SetControlStatesDisabler(true)) { ... }):
-// at the end, the main window refreshes its menus once, when asked.
 using System;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// Key-value-observable list models that array and tree controllers bind to: the items and which of them are selected.
 using System.Linq;
 using Foundation;
 

@@ -1,5 +1,3 @@
-// SplitableTabContainerViewController: the tab area of the main window; after the options change it shows its tabs
-// again with the names and images of their entries.
 using System.Collections.Generic;
 using AppKit;
 using Daldevel.RemoteDesktopManager.Managers;

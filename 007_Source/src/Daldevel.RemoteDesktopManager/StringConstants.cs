@@ -1,4 +1,3 @@
-// StringConstants: the separator of the folder levels in an entry's group path ("Servers\Paris"), and view names.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class StringConstants

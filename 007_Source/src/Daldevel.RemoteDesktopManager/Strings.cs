@@ -1,4 +1,3 @@
-// Strings: fixed names the views use: the nib names of a few view controllers and the titles of the five custom fields.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class Strings

@@ -1,5 +1,3 @@
-// TabContainerViewController: one area of tabs of a window (the main one or an undocked one): the tab bar over the
-// embedded views opened in that window.
 using System.Linq;
 using AppKit;
 using Daldevel.MMTabBar;

@@ -1,4 +1,3 @@
-// Adds to a table's context menu the commands that save its rows (the text of its visible columns) as a CSV or an HTML file.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,5 +1,3 @@
-// The broadcast of the terminal tabs: one check box per open terminal, checked when the terminal takes part in the
-// broadcast (what is typed in one goes to the others); OK applies the choices.
 using System;
 using System.Collections.Generic;
 using System.Linq;

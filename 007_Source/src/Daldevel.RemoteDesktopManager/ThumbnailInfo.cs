@@ -1,4 +1,3 @@
-// ThumbnailInfo: a picture of a session's screen (a bitmap at the size asked for) and the view it was taken from.
 using CoreGraphics;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// Translate: the text shown for a key, in the language of the application's bundle (the key itself where no translation exists).
 using Foundation;
 
 namespace Daldevel.RemoteDesktopManager

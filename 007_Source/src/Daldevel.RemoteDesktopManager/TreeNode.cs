@@ -1,4 +1,3 @@
-// A node of the section trees (settings tabs, batch edit sections) that tree controllers bind to: title, image, content and children.
 using System.Collections.Generic;
 using System.Linq;
 using Foundation;

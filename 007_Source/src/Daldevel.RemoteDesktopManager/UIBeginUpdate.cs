@@ -1,5 +1,3 @@
-// UIBeginUpdate: while one is alive (a using block), the views are not refreshed at each change; the last one to end
-// refreshes them once.
 using System;
 using System.Threading;
 

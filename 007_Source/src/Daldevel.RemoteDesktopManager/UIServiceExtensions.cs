@@ -1,4 +1,3 @@
-// UIServiceExtensions: the UI service's Yes/No question with a chosen default button, and a message told only to a user who is there.
 using System.Windows.Forms;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,5 +1,3 @@
-// UIServiceMessageBoxExtensions: the plain message box of the UI service, as the Windows-born callers ask for it
-// (MessageBoxShow); the "metro" style they may ask for has no meaning on this client, so every box is the service's own.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class UIServiceMessageBoxExtensions

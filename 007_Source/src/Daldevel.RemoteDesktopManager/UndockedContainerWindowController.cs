@@ -1,4 +1,3 @@
-// A window of its own that holds the tabs of undocked embedded views (sessions opened out of the main window).
 using System;
 using System.Linq;
 using AppKit;

@@ -1,4 +1,3 @@
-// Asks whether to go on with a server whose certificate couldn't be verified: continue this once, always trust it, or stop.
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;

@@ -1,4 +1,3 @@
-// Base of the VPN settings pages: a page split into its settings and its advanced view.
 using System;
 using AppKit;
 using Daldevel.RemoteDesktopManager.Business;

@@ -1,4 +1,3 @@
-// The factories that make the view controllers the app opens by kind of object.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class ViewControllerFactories

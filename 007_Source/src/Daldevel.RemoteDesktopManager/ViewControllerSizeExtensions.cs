@@ -1,4 +1,3 @@
-// The size of a view controller's view, as the width and height the callers ask of the controller itself.
 using AppKit;
 
 namespace Daldevel.RemoteDesktopManager

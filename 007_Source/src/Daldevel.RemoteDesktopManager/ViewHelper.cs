@@ -1,4 +1,3 @@
-// ViewHelper: the message boxes the settings pages show while checking what the user entered.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class ViewHelper

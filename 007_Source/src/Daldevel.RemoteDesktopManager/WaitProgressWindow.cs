@@ -1,4 +1,3 @@
-// WaitProgressWindow: the wait window as the managers call it, a tool window with a bar of the steps of the work it runs.
 using System;
 using AppKit;
 using Core;

@@ -1,4 +1,3 @@
-// The steps a work reports to the wait window: one more step done, and the line naming the step under way.
 using Core;
 
 namespace Daldevel.RemoteDesktopManager

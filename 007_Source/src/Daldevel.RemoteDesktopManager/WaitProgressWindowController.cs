@@ -1,4 +1,3 @@
-// The wait window of the Mac client: a message (and a progress bar when the work reports its steps) shown while work runs.
 using System;
 using AppKit;
 using Core;

@@ -1,4 +1,3 @@
-// WebViewExtensions: the text of the page a web view shows (the document its main frame loaded), for saving a report.
 using Foundation;
 using WebKit;
 

@@ -1,5 +1,3 @@
-// The dialog that names a new workspace (the layout of the tab area being saved); a name already used is replaced
-// once the user agrees.
 using System;
 using AppKit;
 using CoreGraphics;

@@ -1,4 +1,3 @@
-// The dialog of the saved workspaces: choose one to open it (Workspace, once OK is pressed), or delete one.
 using System;
 using AppKit;
 using CoreGraphics;

@@ -1,4 +1,3 @@
-// Conversions between .NET values and Foundation objects (strings, arrays, dates), beside Foundation as the callers use them.
 using System;
 using System.Linq;
 

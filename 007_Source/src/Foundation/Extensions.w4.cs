@@ -1,4 +1,3 @@
-// Extensions: a view drawn in the dark appearance whatever the system's (the dashboards' action boxes).
 using AppKit;
 
 namespace Foundation

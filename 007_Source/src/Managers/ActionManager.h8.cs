@@ -1,4 +1,3 @@
-// ActionManager: checking an entry in by hand (not on the close of its session).
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Managers

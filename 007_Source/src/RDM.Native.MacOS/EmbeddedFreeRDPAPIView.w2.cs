@@ -1,4 +1,3 @@
-// EmbeddedFreeRDPAPIView: the key sequences its controller sends, under the names the controller uses.
 namespace Daldevel.RemoteDesktopManager
 {
 	public partial class EmbeddedFreeRDPAPIView

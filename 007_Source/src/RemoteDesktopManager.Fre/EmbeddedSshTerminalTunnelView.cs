@@ -1,4 +1,3 @@
-// The view of EmbeddedSshTerminalTunnel, as its controller loads it (its controls are the controller's outlets).
 using System;
 using Foundation;
 

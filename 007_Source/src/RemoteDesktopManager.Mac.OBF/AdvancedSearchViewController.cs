@@ -1,5 +1,3 @@
-// The advanced search of the current vault: a list of criteria (each a SearchFieldViewController) that the user adds and
-// removes, all of which an entry must match, and the entries found, listed below.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The window shown when an exception reaches the top and the log service could not record it: the error and its details.
 using System;
 using AppKit;
 using CoreGraphics;

@@ -1,5 +1,3 @@
-// The main window of the Mac client: its window, its menus (main menu bar, entry context menu, menu of the opened tab)
-// and the names the Mac views reach it by.
 using AppKit;
 using CoreGraphics;
 using Daldevel.RemoteDesktopManager;

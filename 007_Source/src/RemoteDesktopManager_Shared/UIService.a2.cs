@@ -1,5 +1,3 @@
-// The export choice as the Mac ActionManager reads it: the same dialog result (Canceled, FileName,
-// IncludeCredentials, MasterKey) under the names of the export.
 using System;
 using System.Windows.Forms;
 using Daldevel.RemoteDesktopManager.Business;

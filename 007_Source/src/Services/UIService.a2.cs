@@ -1,4 +1,3 @@
-// UIService: a message as a sheet over a window, and a decision between (up to) three answers.
 namespace Daldevel.RemoteDesktopManager.Services
 {
     using System;

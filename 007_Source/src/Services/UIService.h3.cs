@@ -1,4 +1,3 @@
-// UIService: the switch to another vault (and data source) once the current action is over.
 namespace Daldevel.RemoteDesktopManager.Services
 {
     using System;

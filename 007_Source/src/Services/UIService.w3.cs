@@ -1,4 +1,3 @@
-// UIService: a plain message box (an external tool that failed to start) and an OK/Cancel question.
 namespace Daldevel.RemoteDesktopManager.Services
 {
     using AppKit;

@@ -1,4 +1,3 @@
-// UIService: the busy indicator of a long operation (the wait window) and message boxes (with a title, or with the given buttons).
 using System.Windows.Forms;
 using Client.Enums;
 

@@ -1,6 +1,3 @@
-// Part of the remote desktop client interface shaped after the Microsoft RDP ActiveX control (MSTSCLib), which the
-// embedded RDP sessions drive; the FreeRDP client implements it.
-
 namespace Core
 {
 	/// <summary>Adds the network type, audio and video modes, spanning and the pre-connection blob (Hyper-V).</summary>

@@ -1,6 +1,3 @@
-// Part of the remote desktop client interface shaped after the Microsoft RDP ActiveX control (MSTSCLib), which the
-// embedded RDP sessions drive; the FreeRDP client implements it.
-
 namespace Core
 {
 	/// <summary>The RD Gateway the connection goes through.</summary>

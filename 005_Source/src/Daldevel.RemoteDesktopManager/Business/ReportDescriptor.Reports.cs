@@ -1,5 +1,3 @@
-// Reports: the style sheets of the HTML exports and reports, running a report into the report viewer, and the built-in
-// reports (all entries; which entries use each credential entry; which entries open through each VPN entry).
 using System;
 using System.Collections.Generic;
 using System.Linq;

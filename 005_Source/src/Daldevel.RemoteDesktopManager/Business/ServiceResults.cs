@@ -1,5 +1,3 @@
-// What the services and their dialogs hand back: batch action runs, dynamic credential picks, report and search
-// descriptors, and the entries of outside vaults that the pickers list.
 using System;
 using System.Collections.Generic;
 using System.Linq;

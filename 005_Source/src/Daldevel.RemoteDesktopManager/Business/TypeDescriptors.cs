@@ -1,5 +1,3 @@
-// The type descriptors of the entry families other than sessions and documents: credentials, data entries, groups,
-// session tools, synchronizers, VPNs and data sources. Each tells its type's name, sub-type and images.
 using System;
 using System.Collections.Generic;
 using System.Linq;

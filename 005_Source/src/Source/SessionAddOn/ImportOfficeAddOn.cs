@@ -1,4 +1,3 @@
-// ImportOfficeAddOn: the import add-on that lists Microsoft Office documents among the import sources.
 using System;
 
 namespace RemoteDesktopManager.AddOn

@@ -1,5 +1,3 @@
-// OpenVPNAddOn: the OpenVPN add-on: its settings are an OpenVPN client configuration; opening writes the .ovpn file and
-// starts the openvpn program with it (found on the PATH); closing ends that program.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

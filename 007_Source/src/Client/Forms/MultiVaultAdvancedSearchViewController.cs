@@ -1,5 +1,3 @@
-// The search across vaults: a list of criteria (each a MultiVaultsearchFieldViewController) that the user adds and
-// removes, whether the user's private vault is searched too, and the entries found, listed below.
 using System;
 using System.Collections.Generic;
 using System.Linq;

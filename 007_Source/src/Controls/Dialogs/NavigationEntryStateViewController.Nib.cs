@@ -1,6 +1,3 @@
-// NavigationEntryStateViewController: what its nib holds besides the outlets the loader makes: the table of the state
-// entries, with the column of their image (bound when the controller awakes) and those of their name, folder, state and
-// user, which show the rows its array controller arranges.
 using AppKit;
 using Foundation;
 

@@ -1,4 +1,3 @@
-// The entry state dialog: the names of the nibs it loads (a nested class, so that NibName here names them and not the controller's nib name).
 namespace Daldevel.RemoteDesktopManager
 {
     public partial class NavigationEntryStateViewController

@@ -1,4 +1,3 @@
-// AdvancedPreferencesViewController: the options page of the advanced settings: the debug log and what the program leaves off.
 using System;
 using AppKit;
 using Client;

@@ -1,4 +1,3 @@
-// BrowserExtensionsPreferencesViewController: the options page of the browser extensions: the local ports they reach the programs on.
 using System;
 using AppKit;
 using Client;

@@ -1,4 +1,3 @@
-// ContextMenuUserInterfacePreferencesViewController: the options page of the context menu of the sessions: the items it includes.
 using System;
 using AppKit;
 using Client;

@@ -1,4 +1,3 @@
-// CredentialsSessionTypePreferencesViewController: the options page of the credentials of the sessions.
 using System;
 using AppKit;
 using Client;

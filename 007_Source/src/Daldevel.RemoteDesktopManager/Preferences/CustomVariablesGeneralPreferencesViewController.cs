@@ -1,5 +1,3 @@
-// CustomVariablesGeneralPreferencesViewController: the options page of the custom variables ($NAME$ and its value)
-// that the sessions may use: the list of the variables, added, edited and removed with the variable editor.
 using System.Linq;
 using AppKit;
 using Client;

@@ -1,4 +1,3 @@
-// ProxyGeneralPreferencesViewController: the options page of the proxy the program goes through to reach the web: its kind, address and port.
 using System;
 using AppKit;
 using Client;

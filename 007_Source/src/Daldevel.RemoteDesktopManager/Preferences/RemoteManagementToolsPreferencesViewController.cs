@@ -1,4 +1,3 @@
-// RemoteManagementToolsPreferencesViewController: the options page of the remote management: Intel AMT, VMware and AWS.
 using System;
 using AppKit;
 using Client;

@@ -1,4 +1,3 @@
-// RemoteToolsToolsPreferencesViewController: the options page of the remote tools run on a session's host.
 using System;
 using AppKit;
 using Client;

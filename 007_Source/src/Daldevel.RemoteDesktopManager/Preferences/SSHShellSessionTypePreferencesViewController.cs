@@ -1,4 +1,3 @@
-// SSHShellSessionTypePreferencesViewController: the options page of the SSH shell sessions (the built-in terminal).
 using System;
 using AppKit;
 using Client;

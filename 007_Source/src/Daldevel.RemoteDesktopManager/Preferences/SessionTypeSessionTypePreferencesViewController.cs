@@ -1,4 +1,3 @@
-// SessionTypeSessionTypePreferencesViewController: the options page common to all session types: how sessions open.
 using System;
 using AppKit;
 using Client;

@@ -1,4 +1,3 @@
-// TabBarUserInterfacePreferencesViewController: the options page of the tabs of the opened sessions.
 using System;
 using AppKit;
 using Client;

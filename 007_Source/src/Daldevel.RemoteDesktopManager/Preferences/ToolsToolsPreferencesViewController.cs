@@ -1,4 +1,3 @@
-// ToolsToolsPreferencesViewController: the options page of the tools: sending by e-mail and the typing macros.
 using System;
 using AppKit;
 using Client;

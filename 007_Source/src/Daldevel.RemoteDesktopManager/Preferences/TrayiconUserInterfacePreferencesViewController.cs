@@ -1,4 +1,3 @@
-// TrayiconUserInterfacePreferencesViewController: the options page of the menu of the status bar icon: what it shows.
 using System;
 using AppKit;
 using Client;

@@ -1,7 +1,3 @@
-// The file transfer session of an FTP/FTPS, SFTP or SCP entry, in a tab: connects the client the connector prepared
-// (on a worker thread, so that its prompts can show), lists the remote folder where the protocol can, downloads the
-// selected (or typed) remote files to a local folder, uploads local files to the remote folder, and shows (and may
-// save) the log.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,3 @@
-// The prompt for the passphrase of an SSH private key, shown as a dialog before a session opens with the key.
 using System;
 using AppKit;
 using CoreGraphics;

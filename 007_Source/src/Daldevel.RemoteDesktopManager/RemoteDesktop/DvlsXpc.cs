@@ -1,4 +1,3 @@
-// DvlsXpc: the names of the XPC services of the program's sandboxed helpers.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class DvlsXpc

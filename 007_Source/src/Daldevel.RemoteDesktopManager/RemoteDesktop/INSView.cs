@@ -1,5 +1,3 @@
-// INSView: the parts of an NSView that the code driving a remote desktop view needs, whatever NSView subclass
-// (OpenGL, Metal, plain) draws the desktop.
 using AppKit;
 using CoreGraphics;
 

@@ -1,4 +1,3 @@
-// INSViewExtensions: helpers on INSView.
 namespace Daldevel.RemoteDesktopManager
 {
 	public static class INSViewExtensions

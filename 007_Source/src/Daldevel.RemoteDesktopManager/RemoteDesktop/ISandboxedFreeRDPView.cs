@@ -1,4 +1,3 @@
-// ISandboxedFreeRDPView: a view that shows the desktop of a sandboxed FreeRDP session.
 using CoreGraphics;
 
 namespace Daldevel.RemoteDesktopManager

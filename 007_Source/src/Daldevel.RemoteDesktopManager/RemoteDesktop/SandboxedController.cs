@@ -1,6 +1,3 @@
-// SandboxedController: the program's side of a sandboxed helper application (the FreeRDP helper): it starts the
-// helper, keeps the proxy through which the helper's service is called, shares the desktop pixels with it through
-// POSIX shared memory, and hands the helper's questions to its delegate (the client that owns it).
 using System;
 using System.Diagnostics;
 using System.IO;

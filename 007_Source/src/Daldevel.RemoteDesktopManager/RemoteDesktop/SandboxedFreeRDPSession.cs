@@ -1,4 +1,3 @@
-// SandboxedFreeRDPSession: an RDP session run by the sandboxed FreeRDP helper process, reached through its controller.
 namespace Daldevel.RemoteDesktopManager
 {
 	internal class SandboxedFreeRDPSession

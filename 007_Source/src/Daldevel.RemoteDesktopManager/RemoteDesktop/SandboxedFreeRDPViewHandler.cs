@@ -1,5 +1,3 @@
-// SandboxedFreeRDPViewHandler: what the views of a sandboxed FreeRDP session share: it forwards the keyboard and
-// mouse to the helper process, follows the desktop's size and cursor, and tells the view what to redraw.
 using System;
 using AppKit;
 using CoreGraphics;

@@ -1,6 +1,3 @@
-// Base of the remote management tabs (printers, processes, programs, registry, services, shares, scheduled tasks of a
-// Windows host): it logs in to the host over SSH with the entry's credentials, runs a PowerShell query whose objects come
-// back as CSV, and shows them as rows of a table, one column per property.
 using System;
 using System.Collections.Generic;
 using System.Linq;

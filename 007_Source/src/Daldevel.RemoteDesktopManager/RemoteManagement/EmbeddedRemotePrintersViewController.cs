@@ -1,4 +1,3 @@
-// The printers of the host.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Properties;

@@ -1,4 +1,3 @@
-// The processes running on the host.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Properties;

@@ -1,4 +1,3 @@
-// The programs installed on the host (the uninstall keys of the registry).
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Properties;

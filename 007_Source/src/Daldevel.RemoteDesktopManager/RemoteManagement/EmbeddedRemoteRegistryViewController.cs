@@ -1,5 +1,3 @@
-// The registry of the host: the sub-keys of a key (with how many sub-keys and values each holds); a sub-key can be opened
-// and the parent key gone back to.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Properties;

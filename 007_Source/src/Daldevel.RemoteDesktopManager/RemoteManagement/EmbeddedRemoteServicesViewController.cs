@@ -1,4 +1,3 @@
-// The services of the host and their state.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Properties;

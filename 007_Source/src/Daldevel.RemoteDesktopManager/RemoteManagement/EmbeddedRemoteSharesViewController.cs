@@ -1,4 +1,3 @@
-// The shared folders of the host.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Properties;

@@ -1,4 +1,3 @@
-// The credential store of the Mac client: the keychain items named after their target, through MacCredentialManager.
 using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Services

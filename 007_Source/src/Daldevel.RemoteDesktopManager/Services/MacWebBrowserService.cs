@@ -1,5 +1,3 @@
-// The web browser service of the Mac client: opens an address in the default browser through NSWorkspace, or in the
-// browser the entry names when that application is installed.
 using System;
 using System.Diagnostics;
 using AppKit;

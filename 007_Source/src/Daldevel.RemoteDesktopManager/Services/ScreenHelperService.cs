@@ -1,4 +1,3 @@
-// The screen service of the Mac client: the screen of the key or main window, else the main screen.
 using System.Drawing;
 using AppKit;
 using CoreGraphics;

@@ -1,4 +1,3 @@
-// The part of UIService that its pieces use but none declares: the main window, the agent process, tree lookups, small dialog contexts and result classes.
 using System;
 using System.Diagnostics;
 using System.Linq;

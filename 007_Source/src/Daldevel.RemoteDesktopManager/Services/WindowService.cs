@@ -1,4 +1,3 @@
-// The window service of the Mac client: the main window is the one ApplicationManager holds.
 using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Services

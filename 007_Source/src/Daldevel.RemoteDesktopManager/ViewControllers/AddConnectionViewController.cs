@@ -1,4 +1,3 @@
-// The dialog that lists the kinds of entries the view model allows and creates the entries of the kind chosen.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The "add an entry" dialog's list of kinds: the session types the view model allows; OK makes a new entry of the kind chosen.
 using System;
 using System.Linq;
 using AppKit;

@@ -1,4 +1,3 @@
-// The entries the "add an entry" dialog gives once closed: a batch of new copies of the entries of the kinds chosen.
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
 

@@ -1,4 +1,3 @@
-// The dialog that lists the kinds of entries: the data entry templates the user picked (when the view model loads them).
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

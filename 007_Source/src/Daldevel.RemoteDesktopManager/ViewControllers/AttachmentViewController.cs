@@ -1,4 +1,3 @@
-// The dialog that shows or edits an attachment of an entry (its title, description and file).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that asks for the AuthAnvil Password Server account of a credential entry.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that configures Azure Multi-Factor Authentication (phone, extension, country, mode) or leaves it for later.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that asks for the master password of a password manager's account; LastPass and PasswordBox build on it.
 using System;
 using Client;
 using Foundation;

@@ -1,4 +1,3 @@
-// The dialog that picks an entry of a password manager's account list; LastPass and PasswordBox build on it.
 using System;
 using System.Collections.Generic;
 using AppKit;

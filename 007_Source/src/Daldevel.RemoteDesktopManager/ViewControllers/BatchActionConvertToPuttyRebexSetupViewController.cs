@@ -1,4 +1,3 @@
-// The dialog that chooses the kind of entry a batch conversion of PuTTY entries makes.
 using System;
 using System.Collections.Generic;
 using System.Linq;

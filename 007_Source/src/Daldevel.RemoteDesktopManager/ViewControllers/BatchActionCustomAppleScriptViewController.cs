@@ -1,4 +1,3 @@
-// The dialog that asks for the AppleScript a batch action runs on each entry.
 using System;
 using System.Collections.Generic;
 using System.Linq;

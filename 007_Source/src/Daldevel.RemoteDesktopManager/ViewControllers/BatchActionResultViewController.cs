@@ -1,4 +1,3 @@
-// The dialog that lists the results of a batch action, entry by entry.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,3 @@
-// The dialog that picks the batch action (or the refactoring) to run on the selected entries: every action the
-// program has that applies to at least one of them.
 using System;
 using System.Linq;
 using Client;

@@ -1,4 +1,3 @@
-// The Description pane of the selected entry (details tabs): the entry's description, read only.
 using System;
 using AppKit;
 using Foundation;

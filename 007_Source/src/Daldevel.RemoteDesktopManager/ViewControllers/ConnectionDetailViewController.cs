@@ -1,4 +1,3 @@
-// The Details pane of the selected entry (details tabs): its name, type and host, one "label: value" line each.
 using System;
 using System.Collections.Generic;
 using AppKit;

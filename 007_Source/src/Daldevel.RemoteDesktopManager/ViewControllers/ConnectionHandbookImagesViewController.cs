@@ -1,5 +1,3 @@
-// The dialog that manages the images attached to an entry for its handbook: add an image file, delete one, or insert
-// one in the page (the dialog then ends with Abort, the caller inserts the link of the selected image).
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that adds a page to the handbook of an entry: its name, and the template its text starts from.
 using System;
 using System.Linq;
 using Client;

@@ -1,5 +1,3 @@
-// The dialog that manages the pages of the handbook of an entry: rename, delete, choose the default page, or insert a
-// link to a page (the dialog then ends with Abort, the caller inserts the link of the selected page).
 using System;
 using System.Collections.Generic;
 using System.Linq;

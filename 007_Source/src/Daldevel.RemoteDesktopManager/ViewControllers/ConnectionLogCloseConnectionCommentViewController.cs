@@ -1,4 +1,3 @@
-// The dialog that asks for (or shows) the comment written when a session is closed.
 using System;
 using System.Collections.Generic;
 using System.Linq;

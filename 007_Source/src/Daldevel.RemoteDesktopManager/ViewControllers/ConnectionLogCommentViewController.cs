@@ -1,5 +1,3 @@
-// The dialog that writes a comment in the log of an entry: its message, the period it covers (the end is optional)
-// and notes.
 using System;
 using AppKit;
 using Client;

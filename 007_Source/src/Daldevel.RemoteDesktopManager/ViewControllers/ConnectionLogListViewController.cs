@@ -1,4 +1,3 @@
-// The list of the opened sessions of one entry, as the data source's log tells them (who, from which machine, since when).
 using System;
 using System.Linq;
 using AppKit;

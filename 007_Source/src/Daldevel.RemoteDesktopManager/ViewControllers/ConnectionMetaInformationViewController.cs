@@ -1,5 +1,3 @@
-// The Information pane of the selected entry (dashboard, details): its tags, expiration, contact and machine
-// information, one "label: value" line each for the values the entry has.
 using System;
 using System.Collections.Generic;
 using AppKit;

@@ -1,7 +1,3 @@
-// The dialog that edits the user's override of the settings of a session: the host, user name, domain and password
-// that replace the entry's, and below them the page of the overridable settings of the entry's type (the class marked
-// [OverrideSettingsViewForTypeDescriptor] for the entry's descriptor). OK gives back the override as typed, its
-// password encrypted with the entry's ID.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that asks for the status message of an entry.
 using System;
 using System.Collections.Generic;
 using System.Linq;

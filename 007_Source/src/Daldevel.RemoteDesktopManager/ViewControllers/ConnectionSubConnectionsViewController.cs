@@ -1,4 +1,3 @@
-// The Sub Connections pane of the selected entry (details tabs): the sub-entries the entry holds, one name a line.
 using System;
 using System.Linq;
 using AppKit;

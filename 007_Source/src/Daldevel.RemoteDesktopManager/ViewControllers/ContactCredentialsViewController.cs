@@ -1,4 +1,3 @@
-// The dialog that shows or edits the credentials of a contact.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that edits the user's override of the credentials of an entry.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,3 @@
-// The dialog that edits the list of data sources: it works on copies of the configured data sources, and tells
-// which one is current; the caller writes the list back on OK. Add makes a new data source: its type, then its settings.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The message that offers the download of the free edition (or of the Enterprise edition).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that downloads a file and shows its progress; Cancel stops the download.
 using System;
 using System.Collections.Generic;
 using System.Linq;

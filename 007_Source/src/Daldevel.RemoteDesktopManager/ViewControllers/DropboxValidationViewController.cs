@@ -1,4 +1,3 @@
-// The dialog that authorizes the application on Dropbox and keeps the access token pasted back.
 using System;
 using System.Collections.Generic;
 using System.Linq;

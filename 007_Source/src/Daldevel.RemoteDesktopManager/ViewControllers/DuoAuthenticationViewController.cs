@@ -1,4 +1,3 @@
-// The dialog that authenticates with Duo: a push, a phone call or a passcode on the chosen device.
 using System;
 using System.Collections.Generic;
 using System.Linq;

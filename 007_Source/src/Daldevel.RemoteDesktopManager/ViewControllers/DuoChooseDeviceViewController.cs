@@ -1,4 +1,3 @@
-// The dialog that picks the Duo device that receives the authentication request.
 using System;
 using System.Collections.Generic;
 using System.Linq;

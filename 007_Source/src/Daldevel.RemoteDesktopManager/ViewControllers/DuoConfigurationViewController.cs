@@ -1,4 +1,3 @@
-// The dialog that configures Duo for a user or a data source (the account name and key) or leaves it for later.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The tab that lists the terminal sessions of a host (as a terminal server reports them) for its entry.
 using System;
 using System.Collections.Generic;
 using System.Linq;

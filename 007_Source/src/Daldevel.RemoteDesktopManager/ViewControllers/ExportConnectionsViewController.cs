@@ -1,5 +1,3 @@
-// The dialog that exports several entries: which of them go to the file, the file, and whether the credentials
-// are kept, encrypted with a password.
 using System;
 using System.Collections.Generic;
 using System.Linq;

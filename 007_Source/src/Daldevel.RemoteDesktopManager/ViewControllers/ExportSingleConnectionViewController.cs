@@ -1,5 +1,3 @@
-// The dialog that exports the entry selected: the entry with its sub-entries, or its sub-entries alone; the file, and
-// whether the credentials are kept, encrypted with a password.
 using System;
 using System.Linq;
 using AppKit;

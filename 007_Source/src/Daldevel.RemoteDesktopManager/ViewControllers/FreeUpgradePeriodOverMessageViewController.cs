@@ -1,4 +1,3 @@
-// The message that the free upgrade period of the license is over.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that signs in to GoToAssist and keeps the authorization code of the redirection.
 using System;
 using System.Collections.Generic;
 using System.Linq;

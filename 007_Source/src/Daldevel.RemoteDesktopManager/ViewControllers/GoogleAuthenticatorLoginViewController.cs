@@ -1,4 +1,3 @@
-// The dialog that asks for the Google Authenticator code of an account.
 using System;
 using System.Collections.Generic;
 using System.Linq;

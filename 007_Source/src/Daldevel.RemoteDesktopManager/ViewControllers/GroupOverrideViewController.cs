@@ -1,4 +1,3 @@
-// The dialog that edits the user's override of the settings of a folder.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that asks for the LastPass master password of an account.
 using System;
 using Foundation;
 

@@ -1,4 +1,3 @@
-// The dialog that asks for a user name and a password.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that picks the language of a block of code in a handbook page (the word after the ``` that opens the block).
 using System;
 using System.Linq;
 using Client;

@@ -1,4 +1,3 @@
-// The dialog that asks for a name (a new template's, a copy's); OK needs a name that is not blank.
 using System;
 using AppKit;
 using Client;

@@ -1,4 +1,3 @@
-// The dialog that asks for the password of the offline cache; Clear (the third button) forgets it.
 using System;
 using System.Collections.Generic;
 using System.Linq;

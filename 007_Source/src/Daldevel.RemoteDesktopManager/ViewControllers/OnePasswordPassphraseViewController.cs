@@ -1,4 +1,3 @@
-// The dialog that asks for the master password of a 1Password database.
 using System;
 using System.Collections.Generic;
 using System.Linq;

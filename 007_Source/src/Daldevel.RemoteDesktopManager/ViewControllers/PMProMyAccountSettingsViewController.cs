@@ -1,5 +1,3 @@
-// The dialog that adds one of the user's own Password Manager Pro accounts (name, address, user name, auth token) to the
-// account tokens kept in the user's settings of the data source; an account of the same name is replaced.
 using System;
 using System.Linq;
 using Foundation;

@@ -1,4 +1,3 @@
-// The dialog that asks for the Passportal second-factor code.
 using System;
 using System.Collections.Generic;
 using System.Linq;

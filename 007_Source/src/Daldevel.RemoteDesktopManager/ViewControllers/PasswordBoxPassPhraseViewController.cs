@@ -1,4 +1,3 @@
-// The dialog that asks for the PasswordBox master password of an account.
 using System;
 using Foundation;
 

@@ -1,5 +1,3 @@
-// The dialog that lists the play lists of the data source: the user picks one and what to do with it
-// (make it current, open its entries, or both).
 using System;
 using System.Linq;
 using Client;

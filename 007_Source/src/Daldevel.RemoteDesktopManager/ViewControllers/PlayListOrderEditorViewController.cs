@@ -1,4 +1,3 @@
-// The dialog that puts the entries of a play list in the order they open: the selected entry moves up or down.
 using System;
 using System.Collections.Generic;
 using AppKit;

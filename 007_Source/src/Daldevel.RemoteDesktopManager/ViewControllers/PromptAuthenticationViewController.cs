@@ -1,4 +1,3 @@
-// The dialog that asks the questions of an SSH keyboard-interactive authentication; the answers are filled in the questions.
 using System;
 using System.Collections.Generic;
 using System.Linq;

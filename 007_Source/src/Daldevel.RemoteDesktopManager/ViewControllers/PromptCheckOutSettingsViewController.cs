@@ -1,5 +1,3 @@
-// The dialog asked before checking an entry out: the comment left with the check-out (required when the entry
-// says so) and how long the check-out lasts (minutes; 0: until checked in).
 using System;
 using Client;
 using Daldevel.RemoteDesktopManager.Business;

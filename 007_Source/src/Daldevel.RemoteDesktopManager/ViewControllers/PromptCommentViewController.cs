@@ -1,4 +1,3 @@
-// The dialog that asks for a comment (the reason given to a password server).
 using System;
 using System.Collections.Generic;
 using System.Linq;

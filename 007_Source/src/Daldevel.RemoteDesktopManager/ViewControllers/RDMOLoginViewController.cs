@@ -1,4 +1,3 @@
-// The dialog that signs in to the online data source (e-mail and password).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that sends the database schema of a data source to support by e-mail.
 using System;
 using System.Collections.Generic;
 using System.Linq;

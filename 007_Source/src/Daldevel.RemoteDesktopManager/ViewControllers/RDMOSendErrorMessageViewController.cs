@@ -1,4 +1,3 @@
-// The dialog that sends an error report to support by e-mail.
 using System;
 using System.Collections.Generic;
 using System.Linq;

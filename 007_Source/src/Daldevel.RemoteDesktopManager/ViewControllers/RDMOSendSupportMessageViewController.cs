@@ -1,4 +1,3 @@
-// The dialog that writes a message to support (with the data source information and the diagnostic if asked).
 using System;
 using System.Collections.Generic;
 using System.Linq;

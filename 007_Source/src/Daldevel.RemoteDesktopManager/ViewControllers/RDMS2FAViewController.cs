@@ -1,4 +1,3 @@
-// The dialog that asks for the second-factor code of the server data source.
 using System;
 using System.Collections.Generic;
 using System.Linq;

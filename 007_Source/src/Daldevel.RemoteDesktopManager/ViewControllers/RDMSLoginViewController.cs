@@ -1,4 +1,3 @@
-// The dialog that signs in to the server data source; Go offline (the third button) opens the offline cache.
 using System;
 using System.Collections.Generic;
 using System.Linq;

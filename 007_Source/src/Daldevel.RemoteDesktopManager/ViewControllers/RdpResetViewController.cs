@@ -1,4 +1,3 @@
-// The dialog that says an RDP session was reset (cancelled) and names its entry.
 using System;
 using System.Collections.Generic;
 using System.Linq;

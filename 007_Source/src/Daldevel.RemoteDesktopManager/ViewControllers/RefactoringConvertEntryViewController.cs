@@ -1,4 +1,3 @@
-// The dialog that names the entry a conversion makes and whether it stays in the same folder.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that names the credential entry extracted from an entry.
 using System;
 using System.Collections.Generic;
 using System.Linq;

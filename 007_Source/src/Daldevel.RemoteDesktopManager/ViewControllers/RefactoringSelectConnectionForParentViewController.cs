@@ -1,4 +1,3 @@
-// The dialog that picks the parent entry of a session and what it inherits from it.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that picks the template an entry is converted with, and what of the entry is kept.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that picks the type an entry is converted to.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that registers the free edition (or lets the user quit the application).
 using System;
 using System.Collections.Generic;
 using System.Linq;

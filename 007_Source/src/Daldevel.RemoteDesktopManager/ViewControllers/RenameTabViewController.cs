@@ -1,4 +1,3 @@
-// The popover that renames the selected tab: a field holding the tab's title, OK keeps the typed name, Cancel (or closing) keeps the old one.
 using System;
 using AppKit;
 using Foundation;

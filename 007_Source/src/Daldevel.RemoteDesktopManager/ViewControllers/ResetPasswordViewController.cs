@@ -1,4 +1,3 @@
-// The dialog that asks for a new password twice.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that asks for the SQL Server account of a data source (or integrated security).
 using System;
 using System.Collections.Generic;
 using System.Linq;

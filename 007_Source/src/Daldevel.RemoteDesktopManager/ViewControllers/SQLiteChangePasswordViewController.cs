@@ -1,4 +1,3 @@
-// The dialog that sets the password of a SQLite database (twice), or none.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that asks for the password of a SQLite database.
 using System;
 using System.Collections.Generic;
 using System.Linq;

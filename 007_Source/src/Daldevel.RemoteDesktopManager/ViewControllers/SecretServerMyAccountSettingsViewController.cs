@@ -1,5 +1,3 @@
-// The dialog of the user's own Secret Server account (user name, password, domain), kept in the user's settings of
-// the data source for the entries that use "my account settings".
 using System;
 using Foundation;
 using Client;

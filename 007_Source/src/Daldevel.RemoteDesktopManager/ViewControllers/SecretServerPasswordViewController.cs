@@ -1,4 +1,3 @@
-// The dialog that asks for the Secret Server account (and the RADIUS code when it is used).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that picks a password of the AuthAnvil Password Server.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that asks for a host name or address.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that lists entries with a check box each; OK keeps the checked ones.
 using System;
 using System.Collections.Generic;
 using System.Linq;

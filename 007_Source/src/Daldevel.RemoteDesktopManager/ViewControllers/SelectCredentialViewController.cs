@@ -1,4 +1,3 @@
-// The dialog that picks a credential entry among the given ones (the entry chosen, or none when cancelled).
 using System;
 using System.Collections.Generic;
 using System.Linq;

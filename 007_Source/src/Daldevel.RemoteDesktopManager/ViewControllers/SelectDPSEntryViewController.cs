@@ -1,4 +1,3 @@
-// The dialog that picks an entry of a vault of the server data source.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that picks one of the configured data sources.
 using System;
 using System.Collections.Generic;
 using System.Linq;

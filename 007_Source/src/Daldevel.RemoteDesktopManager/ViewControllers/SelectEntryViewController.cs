@@ -1,4 +1,3 @@
-// The dialog that picks one entry in a tree of entries.
 using System;
 using System.Collections.Generic;
 using System.Linq;

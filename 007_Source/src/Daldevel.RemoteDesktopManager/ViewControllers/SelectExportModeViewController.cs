@@ -1,4 +1,3 @@
-// The dialog that chooses how entries are exported (with their credentials or not, under a master key).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that picks the folder of the local favorites an entry is added to (the root folder has no name).
 using System;
 using System.Linq;
 using AppKit;

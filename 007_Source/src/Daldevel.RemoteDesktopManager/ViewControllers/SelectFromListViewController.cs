@@ -1,4 +1,3 @@
-// The dialog that picks one row (or several) of a table.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that picks a computer of the GoToAssist company account.
 using System;
 using System.Collections.Generic;
 using System.Linq;

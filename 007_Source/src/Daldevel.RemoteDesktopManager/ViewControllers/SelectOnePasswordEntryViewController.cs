@@ -1,4 +1,3 @@
-// The dialog that picks an item of a 1Password keychain.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that picks an entry of a PasswordBox account.
 using System;
 using System.Collections.Generic;
 using Foundation;

@@ -1,4 +1,3 @@
-// The dialog that opens a Password Safe database and picks one of its entries.
 using System;
 using System.Collections.Generic;
 using System.Linq;

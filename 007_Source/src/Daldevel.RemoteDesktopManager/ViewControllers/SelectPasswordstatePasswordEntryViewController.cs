@@ -1,4 +1,3 @@
-// The dialog that picks a password of a Passwordstate server.
 using System;
 using System.Collections.Generic;
 using System.Linq;

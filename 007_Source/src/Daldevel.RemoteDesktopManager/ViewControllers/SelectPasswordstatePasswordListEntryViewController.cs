@@ -1,4 +1,3 @@
-// The dialog that picks a password list of a Passwordstate server.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that picks an entry of a Pleasant Password Server.
 using System;
 using System.Collections.Generic;
 using System.Linq;

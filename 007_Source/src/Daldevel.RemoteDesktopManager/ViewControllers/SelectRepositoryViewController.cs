@@ -1,4 +1,3 @@
-// The dialog that picks one of the repositories (vaults) of the data source.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that picks a session of a ScreenConnect server; the entry made for it is kept.
 using System;
 using System.Collections.Generic;
 using System.Linq;

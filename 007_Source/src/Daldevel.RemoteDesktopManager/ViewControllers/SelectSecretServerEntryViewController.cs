@@ -1,4 +1,3 @@
-// The dialog that picks a secret of a Secret Server.
 using System;
 using System.Collections.Generic;
 using System.Linq;

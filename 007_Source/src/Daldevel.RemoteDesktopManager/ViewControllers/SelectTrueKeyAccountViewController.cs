@@ -1,4 +1,3 @@
-// The dialog that opens a True Key vault and picks one of its accounts.
 using System;
 using System.Collections.Generic;
 using System.Linq;

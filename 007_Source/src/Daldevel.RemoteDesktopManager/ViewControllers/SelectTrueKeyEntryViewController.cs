@@ -1,4 +1,3 @@
-// The dialog that picks an entry of the True Key vault of a credential entry.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that shows an error reported without interrupting the user.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that asks what to do with a file that already exists: skip, stop or replace (for all the others too if asked).
 using System;
 using System.Collections.Generic;
 using System.Linq;

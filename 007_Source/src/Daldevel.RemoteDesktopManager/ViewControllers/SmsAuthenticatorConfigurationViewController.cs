@@ -1,4 +1,3 @@
-// The dialog that configures the SMS second factor of a user (the phone number that receives the codes) or leaves it for later.
 using System;
 using System.Collections.Generic;
 using System.Linq;

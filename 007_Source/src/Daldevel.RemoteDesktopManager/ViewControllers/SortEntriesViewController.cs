@@ -1,5 +1,3 @@
-// The dialog that puts the entries of a folder in the order they show: the selected entry moves up or down, or the
-// entries are sorted by name; OK saves the order as the entries' sort priority.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// The dialog that asks for the user name and password of an SSH server.
 using System;
 using System.Collections.Generic;
 using System.Linq;

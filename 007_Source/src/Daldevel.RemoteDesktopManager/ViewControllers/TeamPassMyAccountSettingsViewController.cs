@@ -1,5 +1,3 @@
-// The dialog of the user's own TeamPass account (the server's address and the user's API key), kept in the user's
-// settings of the data source for the entries that use "my account settings".
 using System;
 using Foundation;
 using Client;

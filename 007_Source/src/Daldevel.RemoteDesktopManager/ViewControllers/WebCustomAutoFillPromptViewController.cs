@@ -1,4 +1,3 @@
-// The dialog that shows the fields a web page has, to choose which ones the entry fills.
 using System;
 using System.Collections.Generic;
 using System.Linq;

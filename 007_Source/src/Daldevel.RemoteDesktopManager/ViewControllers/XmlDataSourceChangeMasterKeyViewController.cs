@@ -1,4 +1,3 @@
-// The dialog that asks for the new master key of a file data source, typed twice.
 using System;
 using AppKit;
 using Client;

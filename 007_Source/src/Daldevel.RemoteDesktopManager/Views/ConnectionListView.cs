@@ -1,4 +1,3 @@
-// The view of the navigation list (ConnectionListViewController's nib view): it holds the outline of the entries.
 using System;
 using Client;
 using CoreGraphics;

@@ -1,5 +1,3 @@
-// Base of the load delegates of the embedded web views: reports failed loads, and lets through pages whose certificate
-// is not trusted when the entry says so.
 using System;
 using System.Collections.Generic;
 using Foundation;

@@ -1,4 +1,3 @@
-// The small prompts a web page asks for (alert, confirm, text input), shown as alerts.
 using AppKit;
 using CoreGraphics;
 using Daldevel.RemoteDesktopManager.Properties;

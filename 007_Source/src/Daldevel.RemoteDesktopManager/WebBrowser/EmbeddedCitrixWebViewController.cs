@@ -1,4 +1,3 @@
-// The Citrix web console of a session, in a tab: opens the entry's address and fills in its login once the page has loaded.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Foundation;

@@ -1,4 +1,3 @@
-// The Intel AMT web console of a computer, in a tab: opens the AMT web server of the entry's host (port 16992, 16993 with TLS).
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;

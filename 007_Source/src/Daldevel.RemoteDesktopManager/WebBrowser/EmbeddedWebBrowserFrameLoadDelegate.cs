@@ -1,5 +1,3 @@
-// Load delegate of a browser page opened by a session: once the main frame has loaded, and after a delay, asks the
-// session's view to act on the page (fill in the login).
 using System;
 using WebKit;
 

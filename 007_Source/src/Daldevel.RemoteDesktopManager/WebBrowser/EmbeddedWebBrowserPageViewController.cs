@@ -1,4 +1,3 @@
-// Base of a page (one browser tab) of the embedded web browser: the page's address, icon and auto-login state.
 using System;
 using Core.Graphics;
 using Daldevel.RemoteDesktopManager.Business;

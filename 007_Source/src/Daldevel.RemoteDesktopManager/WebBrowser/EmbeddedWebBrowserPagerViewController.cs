@@ -1,5 +1,3 @@
-// The embedded web browser of a session tab: holds the browser pages (one per opened address), opens the entry's address
-// in the first one, and lets a session type act on a loaded page (ProcessAction) to log in.
 using System;
 using System.Collections.Generic;
 using System.Linq;

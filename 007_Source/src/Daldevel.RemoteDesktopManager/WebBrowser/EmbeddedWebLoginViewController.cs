@@ -1,4 +1,3 @@
-// A web console of a session, in a tab: opens the entry's address and fills in its web login once the page has loaded.
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Foundation;

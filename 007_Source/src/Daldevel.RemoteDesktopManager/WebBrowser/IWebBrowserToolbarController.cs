@@ -1,4 +1,3 @@
-// What the address bar of a web page tab drives: history, navigation to the typed address, reload, stop.
 using WebKit;
 
 namespace Daldevel.RemoteDesktopManager

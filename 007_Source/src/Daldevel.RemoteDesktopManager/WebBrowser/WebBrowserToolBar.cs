@@ -1,4 +1,3 @@
-// The address bar of a web page tab: back, forward, reload, the address field and the page's icon.
 using System;
 using AppKit;
 using CoreGraphics;

@@ -1,5 +1,3 @@
-// Helpers of the WebKit views the embedded browsers use: opening an address, telling the frames of a page apart,
-// finding the elements of a page and clicking them.
 using System;
 using System.Collections.Generic;
 using Foundation;

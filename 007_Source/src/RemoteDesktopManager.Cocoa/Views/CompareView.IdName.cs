@@ -1,4 +1,3 @@
-// Nib name of the CompareView, as its controller loads it.
 namespace Daldevel.RemoteDesktopManager
 {
 	public partial class CompareView

@@ -1,4 +1,3 @@
-// Nib name of the SyncOfflineChangesView, as its controller loads it.
 namespace Daldevel.RemoteDesktopManager
 {
 	public partial class SyncOfflineChangesView

@@ -1,5 +1,3 @@
-// OnePasswordCredentialSettingsViewController: what its nib holds besides the outlets the loader makes: the tab view
-// tvHostMode with its two tabs, the account signed in through the 1Password application and through the web browser.
 namespace Daldevel.RemoteDesktopManager
 {
 	public partial class OnePasswordCredentialSettingsViewController

@@ -1,6 +1,3 @@
-// The dialog that sets the kind of second factor (authenticator app, e-mail, SMS, Duo...) of a user of the data
-// source. In server mode an administrator picks it for the user, who completes it at the next log on: changing the
-// kind clears what the user had set up for the former one.
 using System;
 using System.Linq;
 using Client;

@@ -1,7 +1,3 @@
-// ConnectionListViewController: what its nib gives: the rows the tree controller lists (the model's list, grouped by
-// folder or not as the model makes it: the tree controller binds grouped.arrangedObjects or ungrouped.arrangedObjects),
-// folders' rows holding their entries' rows, and the outline showing the tree controller's nodes, its selected rows
-// being the tree controller's selection (which the menus act on).
 using Client;
 using Foundation;
 

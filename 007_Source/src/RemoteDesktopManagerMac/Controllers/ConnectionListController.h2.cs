@@ -1,4 +1,3 @@
-// ConnectionListViewController: every folder of the list opened or closed at once.
 using Foundation;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// The navigation list: the model of the selected entry, as the detail panes bind it.
 using Client.Scaffolds;
 using Foundation;
 

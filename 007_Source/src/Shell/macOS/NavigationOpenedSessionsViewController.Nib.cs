@@ -1,5 +1,3 @@
-// NavigationOpenedSessionsViewController: what its nib holds besides the outlets the loader makes: the tab view of the
-// three lists, the sessions of this application, those the data source's log holds, and the state entries.
 namespace Daldevel.RemoteDesktopManager
 {
 	public partial class NavigationOpenedSessionsViewController

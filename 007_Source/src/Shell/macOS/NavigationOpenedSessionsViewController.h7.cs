@@ -1,4 +1,3 @@
-// NavigationOpenedSessionsViewController (loading): fills the list of the chosen source.
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager

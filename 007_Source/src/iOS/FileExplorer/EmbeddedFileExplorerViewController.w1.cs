@@ -1,5 +1,3 @@
-// EmbeddedFileExplorerViewController: pasting the files and folders put on the pasteboard by a copy into a folder,
-// copied or moved, asking what to do with each name already there (skip it, stop, or replace it).
 using System;
 using System.IO;
 using AppKit;

@@ -1,5 +1,3 @@
-// NSObjectExtensions: binds a key of an object to the key of the same name of another (a tab page's "Connection" to its
-// owner's), so that both show the same value.
 using Foundation;
 
 namespace AppKit

@@ -1,4 +1,3 @@
-// The binding names and key paths of the Passportal credential settings editor.
 namespace Daldevel.RemoteDesktopManager
 {
     public partial class PassPortalCredentialSettingsViewController

@@ -1,5 +1,3 @@
-// EmbeddedInventoryReportViewController: the inventory history of the entry (the inventories saved before), listed so
-// that two of them can be compared.
 using System.Linq;
 using Client.Scaffolds;
 using Daldevel.RemoteDesktopManager.Business;

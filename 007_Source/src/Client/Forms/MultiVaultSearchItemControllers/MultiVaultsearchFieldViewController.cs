@@ -1,5 +1,3 @@
-// One criterion of the search across vaults: the kind of criterion the user picks (entry type, creation, last update,
-// tag) and, below it, the controls of that kind; it gives the criterion to the search as a MultiVaultSearchItemData.
 using System;
 using System.Linq;
 using AppKit;

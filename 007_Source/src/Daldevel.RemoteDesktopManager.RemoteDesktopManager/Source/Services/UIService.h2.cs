@@ -1,5 +1,3 @@
-// UIService as the check-in/check-out and session actions call it: the state images of the entry list drawn
-// again, the tab opened on an entry.
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Forms;

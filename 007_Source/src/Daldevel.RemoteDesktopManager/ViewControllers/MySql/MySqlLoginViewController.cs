@@ -1,4 +1,3 @@
-// The dialog that asks for the MySQL account (and database) of a data source.
 using System;
 using System.Collections.Generic;
 using System.Linq;

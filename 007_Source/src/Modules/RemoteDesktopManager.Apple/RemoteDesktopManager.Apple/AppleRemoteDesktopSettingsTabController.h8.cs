@@ -1,4 +1,3 @@
-// The Apple Remote Desktop settings page: the authentication types its pop-up lists, one per VNCAuthentificationType value, in order.
 using System;
 using System.Linq;
 using Client.Scaffolds;

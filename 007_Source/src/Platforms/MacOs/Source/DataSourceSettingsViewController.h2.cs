@@ -1,4 +1,3 @@
-// DataSourceSettingsViewController made from its nib, as the data source menu opens it.
 using Foundation;
 
 namespace Daldevel.RemoteDesktopManager

@@ -1,4 +1,3 @@
-// The dialog that edits a list of tags: starts from a tag text, the user adds tags or hides those to drop.
 namespace Daldevel.RemoteDesktopManager
 {
     using System;

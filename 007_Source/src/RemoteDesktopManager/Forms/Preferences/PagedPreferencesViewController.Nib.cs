@@ -1,5 +1,3 @@
-// PagedPreferencesViewController: the bindings its nib makes: the side bar's tree controller lists the pages' names
-// (preferencesTabsModel), and the tab view shows the page chosen there (currentTabIndex).
 using Client;
 
 namespace Daldevel.RemoteDesktopManager

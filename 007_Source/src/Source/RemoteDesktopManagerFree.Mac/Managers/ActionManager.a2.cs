@@ -1,5 +1,3 @@
-// ActionManager (Mac piece): a document exported to a file, the default credentials an opening entry uses, the view state
-// applied after an open, and whether a reconnect closes and reopens the session to bring it to the front.
 using System;
 using System.IO;
 using Client.Scaffolds;

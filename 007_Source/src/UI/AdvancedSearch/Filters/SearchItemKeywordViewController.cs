@@ -1,5 +1,3 @@
-// SearchItemKeywordViewController: a criterion of the advanced search that is one word to find (an entry's ID): the
-// text criterion, with the word taken without the spaces around it.
 using System;
 using Foundation;
 

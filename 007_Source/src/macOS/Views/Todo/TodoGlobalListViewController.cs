@@ -1,4 +1,3 @@
-// The to-dos of the whole data source (the global to-do list tab): the to-do table with no entry filter.
 namespace Daldevel.RemoteDesktopManager
 {
     using System;

@@ -1,4 +1,3 @@
-// The table of to-dos (of one entry or all of them): loads the to-dos that a filter selects from the current data source.
 namespace Daldevel.RemoteDesktopManager
 {
     using System;

@@ -1,4 +1,3 @@
-// DaldevelHubManager: the vaults of the connected Hub and the sending of one entry to it.
 using Daldevel.Hub.Interoperability.Entities.Entries;
 using Daldevel.Hub.Interoperability.Entries;
 using Daldevel.RemoteDesktopManager.Business;

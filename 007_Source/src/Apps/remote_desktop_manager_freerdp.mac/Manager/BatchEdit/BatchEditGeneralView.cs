@@ -1,5 +1,3 @@
-// The view of BatchEditGeneral, as its controller loads it (its controls are the controller's outlets), showing the
-// settings the batch edit gives its entries.
 using System;
 using Foundation;
 

@@ -1,5 +1,3 @@
-// The advanced options of the application password: the number of rounds of the key derivation (more rounds, a
-// slower guess of the password).
 using System;
 using Client;
 using Daldevel.RemoteDesktopManager.Properties;

@@ -1,4 +1,3 @@
-// BatchEditSecurityGroupViewController: the change the dialog makes to each entry of a batch edit.
 using System;
 using Daldevel.RemoteDesktopManager.Business;
 

@@ -1,4 +1,3 @@
-// The view of the connection error dialog, as its controller loads it (its controls are the controller's outlets).
 using System;
 using Foundation;
 

@@ -1,5 +1,3 @@
-// TrayiconManager (folders): the folder items of the status menu, one per level of a folder path, each filled with
-// its entries when it opens.
 using AppKit;
 
 namespace Daldevel.RemoteDesktopManager.Managers

@@ -1,4 +1,3 @@
-// The history page: whether its row buttons (delete, resurrect, revert) may act, notified with the selection.
 using Foundation;
 
 namespace Daldevel.RemoteDesktopManager

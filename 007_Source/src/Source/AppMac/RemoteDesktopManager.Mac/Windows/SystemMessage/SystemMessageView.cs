@@ -1,4 +1,3 @@
-// The view of the data source's system message window, as its controller loads it (its controls are the controller's outlets).
 using System;
 using Foundation;
 
