@@ -13,12 +13,6 @@ namespace Daldevel.Hub.Interoperability.Entities.Entries
 
 		public Guid VaultID { get; set; }
 
-		public Guid VaultId
-		{
-			get { return VaultID; }
-			set { VaultID = value; }
-		}
-
 		public string Name { get; set; }
 
 		public string Group { get; set; }

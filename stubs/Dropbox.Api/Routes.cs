@@ -211,8 +211,6 @@ namespace Dropbox.Api.Files
 
 		public FileMetadata AsFile => this as FileMetadata;
 
-		public FolderMetadata AsFolder => this as FolderMetadata;
-
 		/// <summary>A date of the API (ISO 8601, UTC); MinValue when absent.</summary>
 		private static DateTime ReadDate(JToken value)
 		{

@@ -35,17 +35,6 @@ namespace Rebex.Net
 			}
 		}
 
-		public long PutFile(string localPath, string remotePath)
-		{
-			if (m_client == null)
-				throw new InvalidOperationException("Not bound to a session.");
-			using (var file = File.OpenRead(localPath))
-			{
-				m_client.UploadFile(file, remotePath, true);
-				return file.Length;
-			}
-		}
-
 		public void Disconnect()
 		{
 			if (m_client != null)

@@ -134,7 +134,7 @@ namespace RemoteDesktopManager.Tests
 			// the user picks Proxy in the General page's side bar and types the address in its field
 			var general = Descendants(window.ContentView).Select(v => v.NextResponder).OfType<PagedPreferencesViewController>().First();
 			var sideBar = (NSTreeController)typeof(PagedPreferencesViewController).GetProperty("tcPreferencesTabs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(general);
-			sideBar.SetSelectionIndexPath(Foundation.NSIndexPath.FromIndex(3));
+			sideBar.SetSelectionIndexPaths(new[] { Foundation.NSIndexPath.FromIndex(3) });
 			var page = Descendants(window.ContentView).Select(v => v.NextResponder).OfType<ProxyGeneralPreferencesViewController>().First();
 			var address = Descendants(page.View).OfType<NSTextField>().First(f => f.Editable);
 			address.StringValue = "proxy.example";

@@ -87,11 +87,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 	/// <summary>A secret of a Secret Server.</summary>
 	public class SecretServerEntry
 	{
-		public int SecretId { get; set; }
-
 		public string Name { get; set; }
-
-		public string FolderPath { get; set; }
 
 		public override string ToString()
 		{

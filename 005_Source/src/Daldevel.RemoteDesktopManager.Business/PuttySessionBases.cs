@@ -4,7 +4,5 @@ namespace Daldevel.RemoteDesktopManager.Business
 	public static class PuttySessionBases
 	{
 		public const int Session = 0;
-
-		public const int SavedSession = 1;
 	}
 }

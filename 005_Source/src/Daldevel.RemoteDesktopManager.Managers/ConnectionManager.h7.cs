@@ -11,11 +11,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// </summary>
 		public static event Action CurrentConnectionChanged;
 
-		public static void OnCurrentConnectionChanged()
-		{
-			CurrentConnectionChanged?.Invoke();
-		}
-
 		/// <summary>
 		/// Selects the tab opened on the entry; nothing happens when the entry has no opened tab.
 		/// </summary>

@@ -18,14 +18,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		private static readonly List<ISessionImportAddOn> _importAddOns = new List<ISessionImportAddOn>();
 
 		/// <summary>
-		/// The import add-ons registered (integrated or loaded from files).
-		/// </summary>
-		public static ISessionImportAddOn[] ImportAddOns
-		{
-			get { return _importAddOns.ToArray(); }
-		}
-
-		/// <summary>
 		/// Writes the entries to an .rdm file: encrypted with the master key when secure, else as plain XML. Without
 		/// documents, the content of document entries is left out. Attachments live in the data source, not in the entries,
 		/// so an .rdm file never carries them.
@@ -111,24 +103,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			}
 
 			return new ImportResult(added.ToArray(), failed.ToArray());
-		}
-
-		/// <summary>
-		/// The entries of an .rdm file encrypted with the master key; null when the key does not open it.
-		/// </summary>
-		public static Connection[] ReadProtectedRDMFile(string fileName, SecureString masterKey)
-		{
-			try
-			{
-				var xml = EncryptionManager.DecryptBasic(XDocument.Load(fileName).Root.Value, masterKey.FromSecureString());
-				var connections = SerializationManager.LoadObjectFromString<List<Connection>>(xml, false);
-				return connections != null ? connections.ToArray() : null;
-			}
-			catch (Exception ex)
-			{
-				LogManager.LogDebug(ex);
-				return null;
-			}
 		}
 
 		public static void RegisterAddOn(ISessionImportAddOn importAddOn, bool isAddOn)

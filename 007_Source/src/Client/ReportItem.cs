@@ -28,11 +28,6 @@ namespace Client
 		[Export("name")]
 		public string Name { get; private set; }
 
-		public bool IsCategory
-		{
-			get { return ReportDescriptor == null; }
-		}
-
 		/// <summary>This category holds the report.</summary>
 		public bool Holds(ReportDescriptor reportDescriptor)
 		{

@@ -187,8 +187,6 @@ namespace Daldevel.FreeRDP
 			OnConnected?.Invoke(this, e);
 		}
 
-		protected void RaiseWillReconnect() => OnWillReconnect?.Invoke(this, EventArgs.Empty);
-
 		protected void RaiseIpcException(RdpIpcException exception) => OnIpcException?.Invoke(exception);
 
 		protected void RaiseDisconnected(int reason, int extendedReason)
@@ -197,10 +195,6 @@ namespace Daldevel.FreeRDP
 			ExtendedDisconnectReason = extendedReason;
 			OnDisconnected?.Invoke(this, new IMsTscAxEvents_OnDisconnectedEvent(reason));
 		}
-
-		protected void RaiseFatalError(int errorCode) => OnFatalError?.Invoke(this, new IMsTscAxEvents_OnFatalErrorEvent(errorCode));
-
-		protected void RaiseWarning(int warningCode) => OnWarning?.Invoke(this, new IMsTscAxEvents_OnWarningEvent(warningCode));
 
 		#endregion
 

@@ -8,12 +8,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		private static int disableWindowFocusCount;
 		private static NSWindow focusedWindow;
 
-		/// <summary>A session is reconnecting: the window that had the focus keeps it.</summary>
-		public static bool IsWindowFocusDisabled
-		{
-			get { return disableWindowFocusCount > 0; }
-		}
-
 		/// <summary>Remembers the window that has the focus, to give it back when the reconnection ends.</summary>
 		public static void DisableWindowFocus()
 		{

@@ -32,12 +32,6 @@ namespace Daldevel.RemoteDesktopManager
 		/// <summary>Gives the image of the item when the menu shows it; Image holds the fixed one.</summary>
 		public Func<IImage> GetImage { get; set; }
 
-		/// <summary>The image shown: the one GetImage gives, else Image.</summary>
-		public IImage CurrentImage
-		{
-			get { return GetImage != null ? GetImage() : Image; }
-		}
-
 		/// <summary>The item applies to several selected entries at once.</summary>
 		public bool IsMultiSelectEnabled { get; set; }
 

@@ -53,16 +53,5 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			LogText = File.Exists(FileName) ? Daldevel.Utils.FileUtils.ReadAllText(FileName) : string.Empty;
 		}
-
-		/// <summary>Deletes the log file and empties the tab.</summary>
-		public void ClearLog()
-		{
-			if (File.Exists(FileName))
-			{
-				File.Delete(FileName);
-			}
-
-			LogText = string.Empty;
-		}
 	}
 }

@@ -36,13 +36,6 @@ namespace Daldevel.RemoteDesktopManager
 			}
 		}
 
-		/// <summary>Stops following the value and runs the Unsubscriber.</summary>
-		public void Unsubscribe()
-		{
-			subscription = null;
-			Unsubscriber?.Invoke();
-		}
-
 		private void SetState(T value)
 		{
 			state = value;

@@ -38,21 +38,10 @@ namespace Daldevel.RemoteDesktopManager
 		[Outlet]
 		NSTableView tvRoles { get; set; }
 
-		/// <summary>The role names of the data source, and those already chosen that it no longer lists.</summary>
-		public string[] AvailableRoles
-		{
-			get { return _available; }
-		}
-
 		/// <summary>The chosen roles, as the item keeps them.</summary>
 		public string[] Roles
 		{
 			get { return _selected.OrderBy(r => r, StringComparer.CurrentCultureIgnoreCase).ToArray(); }
-		}
-
-		public bool IsSelected(string roleName)
-		{
-			return _selected.Contains(TeamPassCore.ToRoleEntry(roleName));
 		}
 
 		public void SetSelected(string roleName, bool selected)

@@ -51,13 +51,5 @@ namespace Daldevel.RemoteDesktopManager
 
 			public override bool HasBoldSelection { get; set; }
 		}
-
-		/// <summary>
-		/// The embedded views whose tab is in this area.
-		/// </summary>
-		public IEmbeddedContainerView[] EmbeddedViews
-		{
-			get { return EmbeddedViewManager.Children.Where(c => c.UndockedWindow == window).ToArray(); }
-		}
 	}
 }

@@ -13,12 +13,6 @@ namespace Daldevel.RemoteDesktopManager
 			Interlocked.Increment(ref depth);
 		}
 
-		/// <summary>True while an update is running: the views wait for its end to refresh.</summary>
-		public static bool IsUpdating
-		{
-			get { return Volatile.Read(ref depth) > 0; }
-		}
-
 		public void Dispose()
 		{
 			if (disposed)

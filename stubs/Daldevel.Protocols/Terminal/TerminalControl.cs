@@ -73,11 +73,6 @@ namespace Daldevel.Protocols
 			m_palette[(int)color] = value;
 		}
 
-		public NSColor GetColor(SSHTerminalColor color)
-		{
-			return m_palette[(int)color];
-		}
-
 		public void SetFont(string name, float size)
 		{
 			Font = NSFont.FromFontName(string.IsNullOrEmpty(name) ? "Courier" : name, size);

@@ -42,10 +42,6 @@ namespace AppKit
 
 		public virtual bool ShowsHelp { get; set; }
 
-		public virtual bool ShowsSuppressionButton { get; set; }
-
-		public virtual NSButton SuppressionButton { get; } = new NSButton { Title = "Do not show this message again" };
-
 		public virtual NSWindow Window { get; }
 
 		public virtual NSButton [] Buttons => buttons.ToArray ();
@@ -98,8 +94,6 @@ namespace AppKit
 			Window.Title = MessageText;
 			((AlertWindow) Window).SheetParent = window;
 		}
-
-		public static NSAlert WithError (NSError error) => new NSAlert { MessageText = error?.LocalizedDescription ?? string.Empty };
 	}
 
 	/// <summary>The save panel: keeps the chosen URL; RunModal and BeginSheet raise NSApplication.ModalShown.</summary>
@@ -176,8 +170,6 @@ namespace AppKit
 		public virtual bool CanChooseDirectories { get; set; }
 
 		public virtual bool AllowsMultipleSelection { get; set; }
-
-		public virtual bool ResolvesAliases { get; set; } = true;
 
 		/// <summary>The chosen URLs; setting Url chooses that one.</summary>
 		public virtual NSUrl [] Urls {

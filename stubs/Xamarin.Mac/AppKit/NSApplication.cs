@@ -89,8 +89,6 @@ namespace AppKit
 
 		public NSWindow MainWindow => windows.Find (w => w.IsMainWindow);
 
-		public NSWindow ModalWindow => modals.Count > 0 ? modals [modals.Count - 1].Window : null;
-
 		public NSWindow [] Windows => windows.ToArray ();
 
 		public NSEvent CurrentEvent { get; internal set; }
@@ -224,8 +222,6 @@ namespace AppKit
 			}
 			return (nint) RunModal (theWindow, null, false, (long) NSModalResponse.Cancel);
 		}
-
-		public virtual void StopModal () => EndRun (null, (long) NSModalResponse.Stop);
 
 		public virtual void StopModalWithCode (nint returnCode) => EndRun (null, returnCode);
 

@@ -308,10 +308,6 @@ namespace AppKit
 		public event EventHandler Changed;
 
 		public event EventHandler EditingEnded;
-
-		internal void OnChanged () => Changed?.Invoke (this, EventArgs.Empty);
-
-		internal void OnEditingEnded () => EditingEnded?.Invoke (this, EventArgs.Empty);
 	}
 
 	public class NSSecureTextField : NSTextField
@@ -356,8 +352,6 @@ namespace AppKit
 		public NSTextFieldDelegate (IntPtr handle) : base (handle) { }
 
 		public virtual void Changed (NSNotification notification) { }
-
-		public virtual void EditingBegan (NSNotification notification) { }
 
 		public virtual void EditingEnded (NSNotification notification) { }
 

@@ -248,9 +248,6 @@ namespace AppKit
 			var items = (indexes ?? new NSIndexSet ()).Where (i => i < (nuint) arranged.Count).Select (i => arranged [(int) i]).ToArray ();
 			RemoveObjects (items);
 		}
-
-		/// <summary>The remove: action: removes the selected objects.</summary>
-		public virtual void RemoveOp (NSObject sender) => RemoveObjects (SelectedObjects);
 	}
 
 	public partial class NSTreeNode : NSObject
@@ -446,8 +443,6 @@ namespace AppKit
 			get => NSArray.FromNSObjects (SelectionIndexPaths);
 			set => SetSelectionIndexPaths (value?.ToArray ().OfType<NSIndexPath> ().ToArray ());
 		}
-
-		public virtual bool SetSelectionIndexPath (NSIndexPath indexPath) => SetSelectionIndexPaths (indexPath != null ? new [] { indexPath } : new NSIndexPath [0]);
 
 		public virtual bool SetSelectionIndexPaths (NSIndexPath [] indexPaths)
 		{

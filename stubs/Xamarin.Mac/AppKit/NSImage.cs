@@ -242,8 +242,6 @@ namespace AppKit
 
 		public static NSColor FromRgb (int red, int green, int blue) => new NSColor (null, red / 255f, green / 255f, blue / 255f, 1);
 
-		public static NSColor FromCGColor (CGColor cgColor) => cgColor == null ? null : new NSColor (null, cgColor.Components [0], cgColor.Components [1], cgColor.Components [2], cgColor.Alpha);
-
 		/// <summary>A named colour from the asset catalog: there is none here, so a neutral grey of that name.</summary>
 		public static NSColor FromName (string name) => name == null ? null : new NSColor (name, 0.5f, 0.5f, 0.5f, 1);
 
@@ -343,12 +341,6 @@ namespace AppKit
 
 		public static NSCursor ArrowCursor { get; } = new NSCursor ();
 
-		public static NSCursor IBeamCursor { get; } = new NSCursor ();
-
-		public static NSCursor PointingHandCursor { get; } = new NSCursor ();
-
-		public static NSCursor CurrentCursor => current ?? ArrowCursor;
-
 		public virtual void Set () => current = this;
 
 		public virtual void Push () => current = this;
@@ -356,38 +348,24 @@ namespace AppKit
 		public virtual void Pop () => current = null;
 
 		public static void Hide () { }
-
-		public static void Unhide () { }
 	}
 
 	public partial class NSGraphicsContext : NSObject
 	{
 		public static NSGraphicsContext CurrentContext { get; set; }
 
-		public virtual CGContext GraphicsPort => CGContext;
-
 		public virtual CGContext CGContext { get; }
 
 		public virtual CGContext GetCGContext () => CGContext;
-
-		public static void GlobalSaveGraphicsState () { }
-
-		public static void GlobalRestoreGraphicsState () { }
 	}
 
 	public partial class NSBezierPath : NSObject
 	{
 		public static nfloat DefaultLineWidth { get; set; } = 1;
 
-		public virtual nfloat LineWidth { get; set; } = 1;
-
 		public static void StrokeLine (CGPoint point1, CGPoint point2) { }
 
 		public static void FillRect (CGRect rect) { }
-
-		public static NSBezierPath FromRect (CGRect rect) => new NSBezierPath ();
-
-		public static NSBezierPath FromRoundedRect (CGRect rect, nfloat xRadius, nfloat yRadius) => new NSBezierPath ();
 
 		public virtual void Fill () { }
 
@@ -400,8 +378,6 @@ namespace AppKit
 
 		public NSAppearance (IntPtr handle) : base (handle) { }
 
-		public static NSString NameAqua => new NSString ("NSAppearanceNameAqua");
-
 		public static NSString NameDarkAqua => new NSString ("NSAppearanceNameDarkAqua");
 
 		public static NSAppearance CurrentAppearance { get; set; } = new NSAppearance ("NSAppearanceNameAqua");
@@ -409,14 +385,6 @@ namespace AppKit
 		public static NSAppearance GetAppearance (NSString name) => name == null ? null : new NSAppearance (name);
 
 		public virtual string Name { get; }
-
-		public virtual string FindBestMatch (string [] appearances)
-		{
-			foreach (var a in appearances ?? new string [0])
-				if (a == Name)
-					return a;
-			return null;
-		}
 	}
 
 	public partial class NSSound : NSObject

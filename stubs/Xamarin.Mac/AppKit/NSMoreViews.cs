@@ -119,8 +119,6 @@ namespace AppKit
 
 		public virtual bool ShowsPrintPanel { get; set; } = true;
 
-		public virtual bool ShowsProgressPanel { get; set; } = true;
-
 		public virtual bool RunOperation () => false;
 	}
 }

@@ -90,11 +90,6 @@ namespace AppKit
 			return true;
 		}
 
-		public virtual NSObject [] ReadObjectsForClasses (NSObject [] classArray, NSDictionary options)
-		{
-			return items.Select (i => (NSObject) (i.GetStringForType (NSPasteboardTypeString) is string s ? new NSString (s) : null)).Where (o => o != null).ToArray ();
-		}
-
 		public virtual bool SetStringForType (string str, string dataType)
 		{
 			FirstItem ().SetStringForType (str, dataType);

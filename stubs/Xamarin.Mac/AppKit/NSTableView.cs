@@ -257,16 +257,6 @@ namespace AppKit
 			NotifySelectionChanged ();
 		}
 
-		public virtual void SelectRows (NSIndexSet indexes, bool byExtendingSelection)
-		{
-			if (!byExtendingSelection)
-				selected.Clear ();
-			foreach (var i in indexes?.ToArray () ?? new nuint [0])
-				if ((long) i < RowCount && ShouldSelect ((nint) (long) i))
-					selected.Add (i);
-			NotifySelectionChanged ();
-		}
-
 		public virtual void DeselectRow (nint row)
 		{
 			if (row >= 0 && selected.Remove ((nuint) (long) row))

@@ -245,8 +245,6 @@ namespace AppKit
 			return new CGPoint (aPoint.X + from.X - to.X, aPoint.Y + from.Y - to.Y);
 		}
 
-		public virtual CGRect ConvertRectFromView (CGRect aRect, NSView aView) => new CGRect (ConvertPointFromView (aRect.Location, aView), aRect.Size);
-
 		public virtual CGRect ConvertRectToView (CGRect aRect, NSView aView) => new CGRect (ConvertPointToView (aRect.Location, aView), aRect.Size);
 
 		public virtual void ScrollPoint (CGPoint aPoint) { }
@@ -266,8 +264,6 @@ namespace AppKit
 			foreach (var c in constraints ?? new NSLayoutConstraint [0])
 				AddConstraint (c);
 		}
-
-		public virtual void RemoveConstraint (NSLayoutConstraint constraint) => constraints.Remove (constraint);
 
 		public virtual void RemoveConstraints (NSLayoutConstraint [] constraints)
 		{

@@ -89,8 +89,6 @@ namespace AppKit
 
 		public virtual void ViewDidDisappear () { }
 
-		public virtual NSViewController [] ChildViewControllers => children.ToArray ();
-
 		public virtual void AddChildViewController (NSViewController childViewController)
 		{
 			if (childViewController != null && !children.Contains (childViewController))

@@ -41,8 +41,6 @@ namespace CoreFoundation
 
 		public static CFAllocator SystemDefault => Default;
 
-		public static CFAllocator Malloc => Default;
-
 		public static CFAllocator Null { get; } = new CFAllocator ();
 	}
 }

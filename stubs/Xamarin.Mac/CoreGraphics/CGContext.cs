@@ -80,10 +80,6 @@ namespace CoreGraphics
 
 		public static CGColorSpace CreateDeviceGray () => new CGColorSpace (CGColorSpaceModel.Monochrome, 1);
 
-		public static CGColorSpace CreateGenericRgb () => CreateDeviceRGB ();
-
-		public static CGColorSpace CreateSrgb () => CreateDeviceRGB ();
-
 		public CGColorSpaceModel Model { get; }
 
 		public nint Components { get; }
@@ -113,8 +109,6 @@ namespace CoreGraphics
 		}
 
 		public nfloat [] Components { get; }
-
-		public nint NumberOfComponents => Components.Length;
 
 		public nfloat Alpha => Components [Components.Length - 1];
 
@@ -165,17 +159,6 @@ namespace CoreGraphics
 		public CGBitmapFlags BitmapInfo { get; }
 
 		public CGImageAlphaInfo AlphaInfo => (CGImageAlphaInfo) (BitmapInfo & CGBitmapFlags.AlphaInfoMask);
-
-		public CGImage WithImageInRect (CGRect rect)
-		{
-			int x0 = (int) rect.X, y0 = (int) rect.Y, w = (int) rect.Width, h = (int) rect.Height;
-			var data = new byte [w * h * 4];
-			for (int y = 0; y < h; y++)
-				Buffer.BlockCopy (pixels, (y0 + y) * (int) BytesPerRow + x0 * 4, data, y * w * 4, w * 4);
-			return new CGImage (w, h, w * 4, data, ColorSpace, BitmapInfo);
-		}
-
-		public static CGImage ScreenImage (int windownumber, CGRect bounds) => null;
 	}
 
 	public enum CGBlendMode
@@ -231,25 +214,7 @@ namespace CoreGraphics
 
 		public void SetFillColor (nfloat red, nfloat green, nfloat blue, nfloat alpha) => fillColor = new CGColor (red, green, blue, alpha);
 
-		public void SetStrokeColor (CGColor color) => strokeColor = color;
-
-		public void SetStrokeColor (nfloat red, nfloat green, nfloat blue, nfloat alpha) => strokeColor = new CGColor (red, green, blue, alpha);
-
 		public void ClipToRect (CGRect rect) => clip = clip.HasValue ? CGRect.Intersect (clip.Value, rect) : rect;
-
-		public void SetBlendMode (CGBlendMode mode) { }
-
-		public void SetShouldAntialias (bool shouldAntialias) { }
-
-		public void SetAllowsAntialiasing (bool allowsAntialiasing) { }
-
-		public void TranslateCTM (nfloat tx, nfloat ty) { }
-
-		public void ScaleCTM (nfloat sx, nfloat sy) { }
-
-		public void SetLineWidth (nfloat w) { }
-
-		public void StrokeRect (CGRect rect) { }
 
 		public virtual void FillRect (CGRect rect) { }
 

@@ -31,8 +31,6 @@ namespace CoreGraphics
 		public static explicit operator PointF (CGPoint point) => new PointF ((float) point.X, (float) point.Y);
 		public static explicit operator Point (CGPoint point) => new Point ((int) point.X, (int) point.Y);
 
-		public void Deconstruct (out nfloat x, out nfloat y) { x = X; y = Y; }
-
 		public bool Equals (CGPoint other) => this == other;
 		public override bool Equals (object obj) => obj is CGPoint p && this == p;
 		public override int GetHashCode () => X.GetHashCode () ^ (Y.GetHashCode () * 31);
@@ -68,10 +66,6 @@ namespace CoreGraphics
 		public static explicit operator Size (CGSize size) => new Size ((int) size.Width, (int) size.Height);
 		public static explicit operator CGPoint (CGSize size) => new CGPoint (size.Width, size.Height);
 
-		public SizeF ToSizeF () => new SizeF ((float) Width, (float) Height);
-
-		public void Deconstruct (out nfloat width, out nfloat height) { width = Width; height = Height; }
-
 		public bool Equals (CGSize other) => this == other;
 		public override bool Equals (object obj) => obj is CGSize s && this == s;
 		public override int GetHashCode () => Width.GetHashCode () ^ (Height.GetHashCode () * 31);
@@ -83,7 +77,6 @@ namespace CoreGraphics
 	{
 		public static readonly CGRect Empty;
 		public static readonly CGRect Null = new CGRect (nfloat.PositiveInfinity, nfloat.PositiveInfinity, 0, 0);
-		public static readonly CGRect Infinite = new CGRect (-double.MaxValue / 2, -double.MaxValue / 2, double.MaxValue, double.MaxValue);
 
 		nfloat x, y, width, height;
 
@@ -107,14 +100,6 @@ namespace CoreGraphics
 
 		public bool IsEmpty => width <= 0 || height <= 0;
 		public bool IsNull () => nfloat.IsPositiveInfinity (x) && nfloat.IsPositiveInfinity (y);
-		public bool IsInfinite () => this == Infinite;
-
-		public nfloat GetMinX () => (nfloat) Math.Min (x, x + width);
-		public nfloat GetMidX () => x + width / 2;
-		public nfloat GetMaxX () => (nfloat) Math.Max (x, x + width);
-		public nfloat GetMinY () => (nfloat) Math.Min (y, y + height);
-		public nfloat GetMidY () => y + height / 2;
-		public nfloat GetMaxY () => (nfloat) Math.Max (y, y + height);
 
 		public static CGRect FromLTRB (nfloat left, nfloat top, nfloat right, nfloat bottom) => new CGRect (left, top, right - left, bottom - top);
 
@@ -153,8 +138,6 @@ namespace CoreGraphics
 
 		public void Inflate (CGSize size) => Inflate (size.Width, size.Height);
 
-		public CGRect Inset (nfloat dx, nfloat dy) => new CGRect (x + dx, y + dy, width - 2 * dx, height - 2 * dy);
-
 		public void Offset (nfloat dx, nfloat dy)
 		{
 			x += dx;
@@ -170,8 +153,6 @@ namespace CoreGraphics
 		public static implicit operator CGRect (Rectangle rect) => new CGRect (rect.X, rect.Y, rect.Width, rect.Height);
 		public static explicit operator RectangleF (CGRect rect) => new RectangleF ((float) rect.x, (float) rect.y, (float) rect.width, (float) rect.height);
 		public static explicit operator Rectangle (CGRect rect) => new Rectangle ((int) rect.x, (int) rect.y, (int) rect.width, (int) rect.height);
-
-		public void Deconstruct (out CGPoint location, out CGSize size) { location = Location; size = Size; }
 
 		public bool Equals (CGRect other) => this == other;
 		public override bool Equals (object obj) => obj is CGRect r && this == r;
@@ -192,16 +173,12 @@ namespace CoreGraphics
 		public static CGAffineTransform MakeIdentity () => new CGAffineTransform (1, 0, 0, 1, 0, 0);
 		public static CGAffineTransform MakeScale (nfloat sx, nfloat sy) => new CGAffineTransform (sx, 0, 0, sy, 0, 0);
 		public static CGAffineTransform MakeTranslation (nfloat tx, nfloat ty) => new CGAffineTransform (1, 0, 0, 1, tx, ty);
-		public static CGAffineTransform MakeRotation (nfloat angle) => new CGAffineTransform ((nfloat) Math.Cos (angle), (nfloat) Math.Sin (angle), (nfloat) (-Math.Sin (angle)), (nfloat) Math.Cos (angle), 0, 0);
-
-		public bool IsIdentity => xx == 1 && yx == 0 && xy == 0 && yy == 1 && x0 == 0 && y0 == 0;
 
 		public static CGAffineTransform Multiply (CGAffineTransform a, CGAffineTransform b) =>
 			new CGAffineTransform (a.xx * b.xx + a.yx * b.xy, a.xx * b.yx + a.yx * b.yy, a.xy * b.xx + a.yy * b.xy, a.xy * b.yx + a.yy * b.yy, a.x0 * b.xx + a.y0 * b.xy + b.x0, a.x0 * b.yx + a.y0 * b.yy + b.y0);
 
 		public void Scale (nfloat sx, nfloat sy) => this = Multiply (this, MakeScale (sx, sy));
 		public void Translate (nfloat tx, nfloat ty) => this = Multiply (this, MakeTranslation (tx, ty));
-		public void Rotate (nfloat angle) => this = Multiply (this, MakeRotation (angle));
 
 		public CGPoint TransformPoint (CGPoint point) => new CGPoint (xx * point.X + xy * point.Y + x0, yx * point.X + yy * point.Y + y0);
 	}

@@ -39,27 +39,6 @@ namespace CoreImage
 		}
 
 		public CIImage ImageByApplyingTransform (CGAffineTransform matrix) => new CIImage (modules, CGAffineTransform.Multiply (transform, matrix));
-
-		/// <summary>Renders the image into a bitmap of its extent (each module scaled by the transform).</summary>
-		public CGImage ToCGImage ()
-		{
-			if (cgImage != null)
-				return cgImage;
-			var e = Extent;
-			int w = Math.Max (1, (int) Math.Round ((double) e.Width)), h = Math.Max (1, (int) Math.Round ((double) e.Height));
-			using (var cs = CGColorSpace.CreateDeviceRGB ())
-			using (var ctx = new CGBitmapContext (IntPtr.Zero, w, h, 8, w * 4, cs, CGBitmapFlags.PremultipliedLast)) {
-				int mw = modules.GetLength (0), mh = modules.GetLength (1);
-				nfloat sx = (nfloat) ((double) w / mw), sy = (nfloat) ((double) h / mh);
-				for (int y = 0; y < mh; y++) {
-					for (int x = 0; x < mw; x++) {
-						ctx.SetFillColor (modules [x, y] ? new CGColor (0, 0, 0, 1) : new CGColor (1, 1, 1, 1));
-						ctx.FillRect (new CGRect (x * sx, (mh - 1 - y) * sy, sx, sy));
-					}
-				}
-				return ctx.ToImage ();
-			}
-		}
 	}
 
 	public class CIFilter : NSObject

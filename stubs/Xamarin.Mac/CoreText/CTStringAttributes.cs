@@ -16,8 +16,6 @@ namespace CoreText
 
 		public string FontName { get; }
 
-		public string PostScriptName => FontName;
-
 		public nfloat Size { get; }
 
 		public void Dispose () { }
@@ -25,7 +23,6 @@ namespace CoreText
 
 	public class CTStringAttributes
 	{
-		public static readonly NSString FontKey = new NSString ("NSFont");
 		public static readonly NSString ForegroundColorFromContextKey = new NSString ("CTForegroundColorFromContext");
 
 		public CTStringAttributes () : this (new NSMutableDictionary ()) { }

@@ -49,8 +49,6 @@ namespace Foundation
 
 		public static T [] ArrayFromHandle<T> (IntPtr handle, Converter<IntPtr, T> creator) => (Runtime.GetNSObject (handle) as NSArray)?.items.Select (i => creator (i?.Handle ?? IntPtr.Zero)).ToArray ();
 
-		public static string [] StringArrayFromHandle (IntPtr handle) => (Runtime.GetNSObject (handle) as NSArray)?.items.Select (i => i?.ToString ()).ToArray ();
-
 		public static T [] EnumsFromHandle<T> (IntPtr handle) where T : struct, IConvertible => (Runtime.GetNSObject (handle) as NSArray)?.items.Select (i => (T) Enum.ToObject (typeof (T), (i as NSNumber)?.Int64Value ?? 0)).ToArray ();
 
 		public NSObject [] ToArray () => items.ToArray ();
@@ -67,8 +65,6 @@ namespace Foundation
 
 		public virtual NSObject FirstObject => items.Count == 0 ? null : items [0];
 
-		public virtual NSObject LastObject => items.Count == 0 ? null : items [items.Count - 1];
-
 		public virtual NSArray Filter (NSPredicate predicate) => new NSArray (items.Where (predicate.EvaluateWithObject));
 
 		public virtual NSArray Sort (NSSortDescriptor [] sortDescriptors) => new NSArray (NSSortDescriptor.Sort (items, sortDescriptors));
@@ -76,8 +72,6 @@ namespace Foundation
 		public virtual NSArray AddObjects (NSObject [] otherArray) => new NSArray (items.Concat (otherArray));
 
 		public virtual NSArray AddObject (NSObject anObject) => new NSArray (items.Concat (new [] { anObject }));
-
-		public virtual NSArray SubarrayWithRange (NSRange range) => new NSArray (items.Skip ((int) range.Location).Take ((int) range.Length));
 
 		public override NSObject ValueForKey (NSString key)
 		{
@@ -150,41 +144,17 @@ namespace Foundation
 
 		public virtual void Insert (NSObject obj, nint index) => items.Insert ((int) index, obj);
 
-		public virtual void RemoveLastObject () => items.RemoveAt (items.Count - 1);
-
 		public virtual void RemoveObject (nint index) => items.RemoveAt ((int) index);
-
-		public virtual void ReplaceObject (nint index, NSObject withObject) => items [(int) index] = withObject;
 
 		public virtual void RemoveAllObjects () => items.Clear ();
 
 		public void Remove (NSObject obj) => items.RemoveAll (i => Equals (i, obj));
-
-		public void RemoveObjectsAtIndexes (NSIndexSet indexSet)
-		{
-			foreach (var i in indexSet.ToArray ().Reverse ())
-				items.RemoveAt ((int) i);
-		}
 
 		public void InsertObjects (NSObject [] objects, NSIndexSet atIndexes)
 		{
 			var idx = atIndexes.ToArray ();
 			for (int i = 0; i < objects.Length; i++)
 				items.Insert ((int) idx [i], objects [i]);
-		}
-
-		public virtual void ExchangeObject (nint atIndex, nint withObjectAtIndex)
-		{
-			var t = items [(int) atIndex];
-			items [(int) atIndex] = items [(int) withObjectAtIndex];
-			items [(int) withObjectAtIndex] = t;
-		}
-
-		public void SortUsingDescriptors (NSSortDescriptor [] sortDescriptors)
-		{
-			var sorted = NSSortDescriptor.Sort (items, sortDescriptors).ToList ();
-			items.Clear ();
-			items.AddRange (sorted);
 		}
 	}
 
@@ -229,11 +199,7 @@ namespace Foundation
 					items.Add (v);
 		}
 
-		public static NSSet MakeNSObjectSet<T> (T [] values) where T : class, INativeObject => new NSSet (values.Select (v => (NSObject) (object) v));
-
 		public virtual nuint Count => (nuint) items.Count;
-
-		public virtual NSObject AnyObject => items.FirstOrDefault ();
 
 		public virtual bool Contains (NSObject id) => items.Contains (id);
 
@@ -242,10 +208,6 @@ namespace Foundation
 		public virtual NSObject [] ToArray () => items.ToArray ();
 
 		public T [] ToArray<T> () where T : class, INativeObject => items.OfType<T> ().ToArray ();
-
-		public virtual NSArray AllObjects => NSArray.FromNSObjects (items.ToArray ());
-
-		public virtual NSSet SetByAddingObjectsFromSet (NSSet other) => new NSSet (items.Concat (other.items));
 
 		public IEnumerator<NSObject> GetEnumerator () => items.ToList ().GetEnumerator ();
 

@@ -16,8 +16,6 @@ namespace Foundation
 
 		public NSCoder () { }
 
-		public virtual bool AllowsKeyedCoding => true;
-
 		public bool ContainsKey (string key) => values.ContainsKey (key);
 
 		public void Encode (NSObject val, string key) => values [key] = val;
@@ -29,28 +27,12 @@ namespace Foundation
 		public void Encode (byte [] v, string key) => values [key] = v;
 
 		T Get<T> (string key) => values.TryGetValue (key, out var v) && v is T t ? t : default (T);
-
-		public NSObject DecodeObject (string key) => Get<NSObject> (key);
-		public bool DecodeBool (string key) => Get<bool> (key);
-		public int DecodeInt (string key) => Get<int> (key);
-		public long DecodeLong (string key) => Get<long> (key);
-		public float DecodeFloat (string key) => Get<float> (key);
-		public double DecodeDouble (string key) => Get<double> (key);
-		public byte [] DecodeBytes (string key) => Get<byte []> (key);
 	}
 
 	public class NSKeyedArchiver : NSCoder
 	{
 		/// <summary>Writes a property list of the object; objects that have no property-list form are kept in process and written by reference.</summary>
 		public static NSData ArchivedDataWithRootObject (NSObject root) => NSData.FromString (PropertyList.Write (root));
-
-		public static NSData GetArchivedData (NSObject obj, bool requiringSecureCoding, out NSError error)
-		{
-			error = null;
-			return ArchivedDataWithRootObject (obj);
-		}
-
-		public static bool ArchiveRootObjectToFile (NSObject root, string file) => ArchivedDataWithRootObject (root).Save (file, true);
 	}
 
 	public class NSKeyedUnarchiver : NSCoder
@@ -65,25 +47,14 @@ namespace Foundation
 				throw new ObjCException (new NSException ("NSInvalidArgumentException", "*** -[NSKeyedUnarchiver initForReadingWithData:]: incomprehensible archive", null));
 			}
 		}
-
-		public static NSObject UnarchiveFile (string file) => UnarchiveObject (NSData.FromFile (file));
-
-		public static NSObject GetUnarchivedObject (Class cls, NSData data, out NSError error)
-		{
-			error = null;
-			return UnarchiveObject (data);
-		}
 	}
 
 	public class NSError : NSObject
 	{
 		public static readonly NSString CocoaErrorDomain = new NSString ("NSCocoaErrorDomain");
-		public static readonly NSString PosixErrorDomain = new NSString ("NSPOSIXErrorDomain");
 		public static readonly NSString OsStatusErrorDomain = new NSString ("NSOSStatusErrorDomain");
 		public static readonly NSString LocalizedDescriptionKey = new NSString ("NSLocalizedDescription");
 		public static readonly NSString LocalizedFailureReasonErrorKey = new NSString ("NSLocalizedFailureReason");
-		public static readonly NSString FilePathErrorKey = new NSString ("NSFilePath");
-		public static readonly NSString UnderlyingErrorKey = new NSString ("NSUnderlyingError");
 
 		public NSError () : this (new NSString ("Mono.Unknown"), 0, null) { }
 
@@ -97,10 +68,6 @@ namespace Foundation
 			Code = code;
 			UserInfo = userInfo ?? new NSDictionary ();
 		}
-
-		public static NSError FromDomain (NSString domain, nint code) => new NSError (domain, code, null);
-
-		public static NSError FromDomain (NSString domain, nint code, NSDictionary userInfo) => new NSError (domain, code, userInfo);
 
 		internal static NSError FromException (Exception e)
 		{
@@ -117,8 +84,6 @@ namespace Foundation
 		public virtual string LocalizedDescription => UserInfo [LocalizedDescriptionKey]?.ToString () ?? string.Format ("The operation couldn’t be completed. ({0} error {1}.)", Domain, Code);
 
 		public virtual string LocalizedFailureReason => UserInfo [LocalizedFailureReasonErrorKey]?.ToString ();
-
-		public virtual string LocalizedRecoverySuggestion => UserInfo ["NSLocalizedRecoverySuggestion"]?.ToString ();
 
 		public override string Description => string.Format ("Error Domain={0} Code={1} \"{2}\"", Domain, Code, LocalizedDescription);
 
@@ -143,8 +108,6 @@ namespace Foundation
 		public virtual string Reason { get; }
 
 		public virtual NSDictionary UserInfo { get; }
-
-		public virtual string [] CallStackSymbols => new string [0];
 
 		public override string Description => Reason;
 	}
@@ -190,8 +153,6 @@ namespace Foundation
 
 		public virtual nuint FirstIndex => indexes.Count == 0 ? (nuint) (ulong) NSRange.NotFound : indexes.Min;
 
-		public virtual nuint LastIndex => indexes.Count == 0 ? (nuint) (ulong) NSRange.NotFound : indexes.Max;
-
 		public virtual bool Contains (nuint index) => indexes.Contains (index);
 
 		public bool Contains (nint index) => index >= 0 && indexes.Contains ((nuint) (ulong) (long) index);
@@ -201,10 +162,6 @@ namespace Foundation
 		public nuint [] ToArray () => indexes.ToArray ();
 
 		public T [] ToArray<T> () => indexes.Select (i => (T) Convert.ChangeType ((ulong) i, typeof (T))).ToArray ();
-
-		public HashSet<nuint> ToHashSet () => new HashSet<nuint> (indexes);
-
-		public virtual nuint IndexGreaterThan (nuint index) => indexes.Where (i => i > index).DefaultIfEmpty ((nuint) (ulong) NSRange.NotFound).First ();
 
 		public IEnumerator<nuint> GetEnumerator () => indexes.ToList ().GetEnumerator ();
 
@@ -252,15 +209,9 @@ namespace Foundation
 
 		public static NSIndexPath FromIndexes (nuint [] indexes) => new NSIndexPath ((nuint []) indexes.Clone ());
 
-		public virtual NSIndexPath IndexPathByAddingIndex (nuint index) => new NSIndexPath (path.Concat (new [] { index }).ToArray ());
-
-		public virtual NSIndexPath IndexPathByRemovingLastIndex () => new NSIndexPath (path.Take (Math.Max (0, path.Length - 1)).ToArray ());
-
 		public virtual nuint IndexAtPosition (nint position) => path [(int) position];
 
 		public virtual nuint Length => (nuint) path.Length;
-
-		public nuint [] GetIndexes () => (nuint []) path.Clone ();
 
 		public nint Compare (NSIndexPath other)
 		{
@@ -324,17 +275,7 @@ namespace Foundation
 
 		public static NSUrl FromFilename (string url) => new NSUrl (url, Directory.Exists (url));
 
-		public static NSUrl CreateFileUrl (string path, bool isDir, NSUrl relativeToUrl) => new NSUrl (path, isDir);
-
-		public static NSUrl CreateFileUrl (string [] pathComponents) => FromFilename (System.IO.Path.Combine (pathComponents));
-
 		public virtual string AbsoluteString => uri != null && uri.IsAbsoluteUri ? uri.AbsoluteUri : text;
-
-		public virtual NSUrl AbsoluteUrl => this;
-
-		public virtual string RelativeString => text;
-
-		public virtual string RelativePath => Path;
 
 		public virtual string Scheme => uri != null && uri.IsAbsoluteUri ? uri.Scheme : null;
 
@@ -365,22 +306,12 @@ namespace Foundation
 
 		public virtual string LastPathComponent => System.IO.Path.GetFileName (Path ?? string.Empty);
 
-		public virtual string PathExtension => (System.IO.Path.GetExtension (Path ?? string.Empty) ?? string.Empty).TrimStart ('.');
-
-		public virtual string [] PathComponents => (Path ?? string.Empty).Split (new [] { '/' }, StringSplitOptions.RemoveEmptyEntries).Select ((c, i) => c).Prepend ("/").ToArray ();
-
 		public virtual NSUrl Append (string pathComponent, bool isDirectory)
 		{
 			if (IsFileUrl)
 				return new NSUrl (System.IO.Path.Combine (Path, pathComponent), isDirectory);
 			return new NSUrl (AbsoluteString.TrimEnd ('/') + "/" + Uri.EscapeUriString (pathComponent) + (isDirectory ? "/" : string.Empty));
 		}
-
-		public NSUrl AppendPathComponent (NSString pathComponent) => Append (pathComponent, false);
-
-		public NSUrl AppendPathComponent (string pathComponent) => Append (pathComponent, false);
-
-		public virtual NSUrl RemoveLastPathComponent () => IsFileUrl ? new NSUrl (System.IO.Path.GetDirectoryName (Path) ?? "/", true) : new NSUrl (new Uri (uri, ".").AbsoluteUri);
 
 		public override string Description => AbsoluteString;
 
@@ -411,8 +342,6 @@ namespace Foundation
 		public static NSUrlRequest FromUrl (NSUrl url) => new NSUrlRequest (url);
 
 		public virtual NSUrl Url { get; protected set; }
-
-		public virtual NSUrl MainDocumentURL => Url;
 
 		public virtual NSUrlRequestCachePolicy CachePolicy { get; protected set; }
 
@@ -478,8 +407,6 @@ namespace Foundation
 		public virtual long ExpectedContentLength { get; }
 
 		public virtual string TextEncodingName { get; }
-
-		public virtual string SuggestedFilename => Url?.LastPathComponent;
 	}
 
 	public class NSAttributedString : NSObject
@@ -564,22 +491,9 @@ namespace Foundation
 
 		public virtual void Insert (NSAttributedString attrString, nint location) => text = text.Insert ((int) location, attrString.text);
 
-		public virtual void DeleteRange (NSRange range) => text = text.Remove ((int) range.Location, (int) range.Length);
-
 		public virtual void Replace (NSRange range, string newValue) => text = text.Remove ((int) range.Location, (int) range.Length).Insert ((int) range.Location, newValue ?? string.Empty);
 
 		public virtual void SetAttributes (NSDictionary attributes, NSRange range) => this.attributes = attributes;
-
-		public void AddAttribute (NSString attributeName, NSObject value, NSRange range)
-		{
-			var d = new NSMutableDictionary (attributes);
-			d [attributeName] = value;
-			attributes = d;
-		}
-
-		public virtual void BeginEditing () { }
-
-		public virtual void EndEditing () { }
 	}
 
 	/// <summary>A typed view over a dictionary of string attributes (the AppKit form).</summary>
@@ -599,34 +513,12 @@ namespace Foundation
 
 		public NSDictionary Dictionary { get; }
 
-		protected void SetNativeValue (NSString key, NSObject value)
-		{
-			if (Dictionary is NSMutableDictionary d)
-				d.SetObject (value, key);
-		}
-
-		protected NSObject GetNativeValue (NSString key) => Dictionary [key];
-
-		protected void SetStringValue (NSString key, string value) => SetNativeValue (key, value == null ? null : new NSString (value));
-
 		protected string GetStringValue (NSString key) => Dictionary [key]?.ToString ();
-
-		protected void SetNumberValue (NSString key, nint? value) => SetNativeValue (key, value.HasValue ? NSNumber.FromNInt (value.Value) : null);
-
-		protected nint? GetNIntValue (NSString key) => (Dictionary [key] as NSNumber)?.NIntValue;
-
-		protected void SetBooleanValue (NSString key, bool? value) => SetNativeValue (key, value.HasValue ? NSNumber.FromBoolean (value.Value) : null);
-
-		protected bool? GetBoolValue (NSString key) => (Dictionary [key] as NSNumber)?.BoolValue;
 	}
 
 	public class NSValueTransformer : NSObject
 	{
 		static readonly Dictionary<string, NSValueTransformer> registry = new Dictionary<string, NSValueTransformer> ();
-
-		public static readonly NSString BooleanTransformerName = new NSString ("NSNegateBoolean");
-		public static readonly NSString IsNilTransformerName = new NSString ("NSIsNil");
-		public static readonly NSString IsNotNilTransformerName = new NSString ("NSIsNotNil");
 
 		static NSValueTransformer ()
 		{
@@ -703,13 +595,6 @@ namespace Foundation
 
 		public static void SetValueTransformer (NSValueTransformer transformer, NSString name) => SetValueTransformer (transformer, name?.ToString ());
 
-		public static string [] ValueTransformerNames {
-			get {
-				lock (registry)
-					return registry.Keys.ToArray ();
-			}
-		}
-
 		sealed class BlockTransformer : NSValueTransformer
 		{
 			readonly Func<NSObject, NSObject> forward, reverse;
@@ -784,17 +669,7 @@ namespace Foundation
 			}
 		}
 
-		public static NSLocale CurrentLocale => new NSLocale (CultureInfo.CurrentCulture.Name);
-
-		public static NSLocale SystemLocale => new NSLocale (string.Empty);
-
-		public static string [] PreferredLanguages => new [] { CultureInfo.CurrentUICulture.Name.Length == 0 ? "en" : CultureInfo.CurrentUICulture.Name };
-
 		public virtual string Identifier => culture.Name.Replace ('-', '_');
-
-		public virtual string LocaleIdentifier => Identifier;
-
-		public virtual string LanguageCode => culture.TwoLetterISOLanguageName;
 
 		public virtual string CountryCode => culture.Name.Contains ("-") ? culture.Name.Substring (culture.Name.LastIndexOf ('-') + 1) : null;
 	}
@@ -839,8 +714,6 @@ namespace Foundation
 		public virtual bool Ascending { get; }
 
 		public virtual Selector Selector { get; }
-
-		public virtual NSSortDescriptor ReversedSortDescriptor => new NSSortDescriptor (Key, !Ascending, Selector);
 
 		public virtual NSComparisonResult Compare (NSObject object1, NSObject object2)
 		{

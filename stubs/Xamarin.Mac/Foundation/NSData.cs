@@ -112,18 +112,6 @@ namespace Foundation
 
 		public static NSData FromArray (byte [] buffer) => new NSData ((byte []) buffer.Clone ());
 
-		public static NSData FromBytes (IntPtr bytes, nuint size)
-		{
-			var data = new byte [(int) size];
-			if (size > 0)
-				Marshal.Copy (bytes, data, 0, data.Length);
-			return new NSData (data);
-		}
-
-		public static NSData FromBytesNoCopy (IntPtr bytes, nuint size) => FromBytes (bytes, size);
-
-		public static NSData FromBytesNoCopy (IntPtr bytes, nuint size, bool freeWhenDone) => FromBytes (bytes, size);
-
 		public static NSData FromStream (Stream stream)
 		{
 			if (stream == null)
@@ -175,39 +163,11 @@ namespace Foundation
 
 		public byte [] ToArray () => (byte []) bytes.Clone ();
 
-		public virtual Stream AsStream () => new MemoryStream (bytes, false);
-
-		public virtual string GetBase64EncodedString (NSDataBase64EncodingOptions options)
-		{
-			var s = Convert.ToBase64String (bytes);
-			int width = (options & NSDataBase64EncodingOptions.SixtyFourCharacterLineLength) != 0 ? 64 : (options & NSDataBase64EncodingOptions.SeventySixCharacterLineLength) != 0 ? 76 : 0;
-			if (width == 0)
-				return s;
-			string eol = (options & NSDataBase64EncodingOptions.EndLineWithCarriageReturn) != 0 && (options & NSDataBase64EncodingOptions.EndLineWithLineFeed) == 0 ? "\r"
-				: (options & NSDataBase64EncodingOptions.EndLineWithLineFeed) != 0 && (options & NSDataBase64EncodingOptions.EndLineWithCarriageReturn) == 0 ? "\n" : "\r\n";
-			var sb = new StringBuilder ();
-			for (int i = 0; i < s.Length; i += width) {
-				if (i > 0)
-					sb.Append (eol);
-				sb.Append (s, i, Math.Min (width, s.Length - i));
-			}
-			return sb.ToString ();
-		}
-
-		public virtual NSData GetBase64EncodedData (NSDataBase64EncodingOptions options) => FromString (GetBase64EncodedString (options), NSStringEncoding.ASCIIStringEncoding);
-
 		public NSString ToString (NSStringEncoding encoding) => new NSString (NSString.GetEncoding (encoding).GetString (bytes));
 
 		public override string ToString () => Encoding.UTF8.GetString (bytes);
 
 		public override string Description => "<" + BitConverter.ToString (bytes).Replace ("-", string.Empty).ToLowerInvariant () + ">";
-
-		public virtual NSData Subdata (NSRange range)
-		{
-			var data = new byte [(int) range.Length];
-			Array.Copy (bytes, (int) range.Location, data, 0, data.Length);
-			return new NSData (data);
-		}
 
 		public bool Save (string file, bool auxiliaryFile, out NSError error)
 		{
@@ -267,12 +227,6 @@ namespace Foundation
 		public NSMutableData () { }
 
 		public NSMutableData (nuint capacity) { }
-
-		public static NSMutableData FromCapacity (nint capacity) => new NSMutableData ();
-
-		public static NSMutableData FromLength (nint length) => new NSMutableData { bytes = new byte [(int) length] };
-
-		public virtual void AppendData (NSData other) => AppendBytes (other.bytes);
 
 		public void AppendBytes (byte [] data)
 		{

@@ -97,16 +97,6 @@ namespace Foundation
 
 		public static NSDictionary FromUrl (NSUrl url) => url?.IsFileUrl == true ? FromFile (url.Path) : null;
 
-		public bool WriteToFile (string path, bool useAuxiliaryFile)
-		{
-			try {
-				File.WriteAllText (path, PropertyList.Write (this));
-				return true;
-			} catch (Exception) {
-				return false;
-			}
-		}
-
 		public virtual nuint Count => (nuint) keys.Count;
 
 		public virtual NSObject [] Keys => keys.ToArray ();
@@ -118,10 +108,6 @@ namespace Foundation
 			int i = key == null ? -1 : keys.IndexOf (key);
 			return i < 0 ? null : values [i];
 		}
-
-		public virtual NSObject [] ObjectsForKeys (NSArray keys, NSObject marker) => keys.Select (k => ObjectForKey (k) ?? marker).ToArray ();
-
-		public virtual NSObject [] KeysForObject (NSObject obj) => keys.Where ((k, i) => Equals (values [i], obj)).ToArray ();
 
 		public bool ContainsKey (NSObject key) => keys.Contains (key);
 
@@ -279,8 +265,6 @@ namespace Foundation
 
 		public bool Remove (NSObject key) => Delete (key);
 
-		public virtual void RemoveObjectForKey (NSObject key) => Delete (key);
-
 		public virtual void RemoveAllObjects ()
 		{
 			keys.Clear ();
@@ -304,10 +288,6 @@ namespace Foundation
 		}
 
 		public override void SetValueForKey (NSObject value, NSString key) => SetObject (value, key);
-
-		public void LowlevelSetObject (NSObject obj, IntPtr key) => SetObject (obj, ObjCRuntime.Runtime.GetNSObject (key));
-
-		public void LowlevelSetObject (string str, IntPtr key) => SetObject (new NSString (str), ObjCRuntime.Runtime.GetNSObject (key));
 	}
 
 	/// <summary>Property lists in their XML form: dict, array, string, integer, real, true/false, date, data.</summary>

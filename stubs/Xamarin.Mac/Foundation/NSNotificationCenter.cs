@@ -89,12 +89,6 @@ namespace Foundation
 
 		public void RemoveObserver (NSObject observer, string aName, NSObject anObject = null) => RemoveObserver (observer, aName == null ? null : new NSString (aName), anObject);
 
-		public void RemoveObservers (IEnumerable<NSObject> keys)
-		{
-			foreach (var k in keys)
-				RemoveObserver (k);
-		}
-
 		public virtual void PostNotification (NSNotification notification)
 		{
 			List<Registration> targets;
@@ -107,14 +101,6 @@ namespace Foundation
 					Runtime.InvokeSelector (r.Observer, r.Selector, notification);
 			}
 		}
-
-		public void PostNotificationName (string aName, NSObject anObject) => PostNotification (NSNotification.FromName (aName, anObject));
-
-		public void PostNotificationName (string aName, NSObject anObject, NSDictionary aUserInfo) => PostNotification (NSNotification.FromName (aName, anObject, aUserInfo));
-
-		public void PostNotificationName (NSString aName, NSObject anObject) => PostNotification (new NSNotification (aName, anObject, null));
-
-		public void PostNotificationName (NSString aName, NSObject anObject, NSDictionary aUserInfo) => PostNotification (new NSNotification (aName, anObject, aUserInfo));
 	}
 
 	public enum NSRunLoopMode
@@ -186,8 +172,6 @@ namespace Foundation
 
 		public virtual bool IsValid { get; private set; } = true;
 
-		public virtual double Tolerance { get; set; }
-
 		public NSObject UserInfo { get; set; }
 
 		public virtual void Fire ()
@@ -257,10 +241,6 @@ namespace Foundation
 		/// <summary>There is one run loop: the main-thread queue.</summary>
 		public static NSRunLoop Current => main;
 
-		public void AddTimer (NSTimer timer, NSRunLoopMode forMode) => NSTimer.Schedule (timer);
-
-		public void AddTimer (NSTimer timer, NSString forMode) => NSTimer.Schedule (timer);
-
 		/// <summary>Runs the queued actions and due timers on the calling (main) thread until the date.</summary>
 		public void RunUntil (NSDate date)
 		{
@@ -293,15 +273,11 @@ namespace Foundation
 	{
 		public static bool IsMain => MainThreadQueue.IsMainThread;
 
-		public static bool IsMultiThreaded => true;
-
 		public virtual bool IsMainThread => IsMain;
 
 		public static NSThread Current => new NSThread ();
 
 		public static NSThread MainThread => new NSThread ();
-
-		public static void SleepFor (double timeInterval) => Thread.Sleep (TimeSpan.FromSeconds (timeInterval));
 	}
 
 	public class NSAutoreleasePool : NSObject

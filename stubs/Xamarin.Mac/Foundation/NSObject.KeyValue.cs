@@ -393,13 +393,6 @@ namespace Foundation
 			DidChangeValue (forKey);
 		}
 
-		/// <summary>True while someone observes the key (or a key path that starts with it) on this object.</summary>
-		internal bool IsObserved (string key)
-		{
-			lock (kvoLock)
-				return observations != null && observations.ContainsKey (key);
-		}
-
 		static string FirstKey (string keyPath)
 		{
 			int dot = keyPath.IndexOf ('.');

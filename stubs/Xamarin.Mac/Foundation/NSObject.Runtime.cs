@@ -57,8 +57,6 @@ namespace Foundation
 			});
 		}
 
-		public virtual string DebugDescription => Description;
-
 		[Export ("performSelector:")]
 		public virtual NSObject PerformSelector (Selector aSelector) => Runtime.InvokeSelector (this, aSelector) as NSObject;
 
@@ -98,8 +96,6 @@ namespace Foundation
 		}
 
 		public void Invoke (Action action, TimeSpan delay) => Invoke (action, delay.TotalSeconds);
-
-		public static void InvokeInBackground (Action action) => System.Threading.ThreadPool.QueueUserWorkItem (_ => action ());
 
 		/// <summary>An immutable copy (NSCopying): immutable values are their own copy; others answer copyWithZone:.</summary>
 		[Export ("copy")]

@@ -152,21 +152,7 @@ namespace Foundation
 			return new NSRange (start, end - start);
 		}
 
-		public NSString LowerCaseString => new NSString (value.ToLowerInvariant ());
-
-		public NSString UppercaseString => new NSString (value.ToUpperInvariant ());
-
-		public NSString Capitalize () => new NSString (System.Globalization.CultureInfo.InvariantCulture.TextInfo.ToTitleCase (value));
-
-		public NSString StringByAppendingPathComponent (NSString str) => new NSString (System.IO.Path.Combine (value, str));
-
 		public NSString LastPathComponent => new NSString (System.IO.Path.GetFileName (value.TrimEnd ('/')));
-
-		public NSString PathExtension => new NSString ((System.IO.Path.GetExtension (value) ?? string.Empty).TrimStart ('.'));
-
-		public NSString ExpandTildeInPath () => new NSString (value.StartsWith ("~", System.StringComparison.Ordinal) ? System.Environment.GetFolderPath (System.Environment.SpecialFolder.UserProfile) + value.Substring (1) : value);
-
-		public NSString StringByExpandingTildeInPath () => ExpandTildeInPath ();
 
 		public nint Compare (NSString aString) => string.CompareOrdinal (value, aString?.value);
 

@@ -36,25 +36,9 @@ namespace Foundation
 
 		public static NSBundle FromPath (string path) => Directory.Exists (path) ? new NSBundle (Path.GetFullPath (path), null) : null;
 
-		public static NSBundle FromIdentifier (string str) => str == MainBundle.BundleIdentifier ? MainBundle : null;
-
-		public static NSBundle FromClass (Class c) => MainBundle;
-
 		public static NSBundle [] _AllBundles => new [] { MainBundle };
 
-		public virtual string BundlePath => path;
-
-		public virtual NSUrl BundleUrl => NSUrl.FromFilename (path);
-
-		public virtual string ResourcePath => path;
-
-		public virtual NSUrl ResourceUrl => NSUrl.FromFilename (path);
-
 		public virtual string ExecutablePath => assembly?.Location;
-
-		public virtual string PrivateFrameworksPath => Path.Combine (path, "Frameworks");
-
-		public virtual string BuiltinPluginsPath => Path.Combine (path, "PlugIns");
 
 		public virtual string BundleIdentifier {
 			get {
@@ -86,10 +70,6 @@ namespace Foundation
 			}
 		}
 
-		public NSObject ObjectForInfoDictionary (string key) => InfoDictionary [key];
-
-		public virtual NSDictionary LocalizedInfoDictionary => InfoDictionary;
-
 		public virtual string PathForResource (string name, string ofType) => PathForResource (name, ofType, null);
 
 		public virtual string PathForResource (string name, string ofType, string subpath)
@@ -103,33 +83,11 @@ namespace Foundation
 			return null;
 		}
 
-		public virtual string [] PathsForResources (string fileExtension)
-		{
-			var ext = "." + fileExtension.TrimStart ('.');
-			return Directory.Exists (path) ? Directory.GetFiles (path).Where (f => f.EndsWith (ext, StringComparison.OrdinalIgnoreCase)).ToArray () : new string [0];
-		}
-
-		public virtual NSUrl GetUrlForResource (string name, string fileExtension)
-		{
-			var p = PathForResource (name, fileExtension);
-			return p == null ? null : NSUrl.FromFilename (p);
-		}
-
-		public virtual NSUrl GetUrlForResource (string name, string fileExtension, string subdirectory)
-		{
-			var p = PathForResource (name, fileExtension, subdirectory);
-			return p == null ? null : NSUrl.FromFilename (p);
-		}
-
 		public virtual string LocalizedString (string key, string value, string table) => string.IsNullOrEmpty (value) ? key : value;
-
-		public string GetLocalizedString (NSString key, NSString value = null, NSString table = null) => string.IsNullOrEmpty (value) ? key : value;
 
 		public virtual bool Load () => true;
 
 		public virtual bool IsLoaded => true;
-
-		public virtual string [] PreferredLocalizations => NSLocale.PreferredLanguages;
 	}
 
 	public class NSUserDefaults : NSObject
@@ -143,8 +101,6 @@ namespace Foundation
 		public NSUserDefaults (string suiteName) { }
 
 		public static NSUserDefaults StandardUserDefaults => standard ?? (standard = new NSUserDefaults ());
-
-		public static void ResetStandardUserDefaults () => standard = null;
 
 		public virtual NSObject this [string key] {
 			get => ObjectForKey (key);
@@ -179,25 +135,6 @@ namespace Foundation
 
 		public virtual void RemoveObject (string defaultName) => SetValueForKey (null, new NSString (defaultName));
 
-		public virtual void RegisterDefaults (NSDictionary registrationDictionary)
-		{
-			lock (values)
-				foreach (var p in registrationDictionary)
-					registered [p.Key.ToString ()] = p.Value;
-		}
-
-		public virtual string StringForKey (string defaultName) => ObjectForKey (defaultName) is NSString s ? (string) s : (ObjectForKey (defaultName) as NSNumber)?.StringValue;
-
-		public virtual NSArray ArrayForKey (string defaultName) => ObjectForKey (defaultName) as NSArray;
-
-		public virtual NSDictionary DictionaryForKey (string defaultName) => ObjectForKey (defaultName) as NSDictionary;
-
-		public virtual NSData DataForKey (string defaultName) => ObjectForKey (defaultName) as NSData;
-
-		public virtual string [] StringArrayForKey (string defaultName) => ArrayForKey (defaultName)?.OfType<NSString> ().Select (s => (string) s).ToArray ();
-
-		public virtual NSUrl URLForKey (string defaultName) => ObjectForKey (defaultName) as NSUrl ?? (ObjectForKey (defaultName) is NSString s ? new NSUrl (s) : null);
-
 		double Number (string key)
 		{
 			var o = ObjectForKey (key);
@@ -210,27 +147,9 @@ namespace Foundation
 			return 0;
 		}
 
-		public virtual nint IntForKey (string defaultName) => (nint) (long) Number (defaultName);
-
-		public virtual float FloatForKey (string defaultName) => (float) Number (defaultName);
-
-		public virtual double DoubleForKey (string defaultName) => Number (defaultName);
-
 		public virtual bool BoolForKey (string defaultName) => Number (defaultName) != 0;
 
 		public virtual void SetString (string value, string defaultName) => SetValueForKey (value == null ? null : new NSString (value), new NSString (defaultName));
-
-		public virtual void SetInt (nint value, string defaultName) => SetValueForKey (NSNumber.FromNInt (value), new NSString (defaultName));
-
-		public virtual void SetFloat (float value, string defaultName) => SetValueForKey (NSNumber.FromFloat (value), new NSString (defaultName));
-
-		public virtual void SetDouble (double value, string defaultName) => SetValueForKey (NSNumber.FromDouble (value), new NSString (defaultName));
-
-		public virtual void SetBool (bool value, string defaultName) => SetValueForKey (NSNumber.FromBoolean (value), new NSString (defaultName));
-
-		public virtual void SetURL (NSUrl url, string defaultName) => SetValueForKey (url, new NSString (defaultName));
-
-		public virtual bool Synchronize () => true;
 
 		public virtual NSDictionary ToDictionary ()
 		{
@@ -282,24 +201,7 @@ namespace Foundation
 
 		public virtual string HostName => System.Net.Dns.GetHostName ();
 
-		public virtual string GloballyUniqueString => Guid.NewGuid ().ToString ().ToUpperInvariant ();
-
 		public virtual nint ProcessorCount => System.Environment.ProcessorCount;
-
-		public virtual nint ActiveProcessorCount => System.Environment.ProcessorCount;
-
-		public virtual double SystemUptime => System.Environment.TickCount / 1000.0;
-
-		public virtual ulong PhysicalMemory {
-			get {
-				try {
-					var line = File.ReadLines ("/proc/meminfo").FirstOrDefault (l => l.StartsWith ("MemTotal:", StringComparison.Ordinal));
-					return line == null ? 0 : ulong.Parse (line.Split (new [] { ' ' }, StringSplitOptions.RemoveEmptyEntries) [1]) * 1024;
-				} catch (IOException) {
-					return 0;
-				}
-			}
-		}
 
 		/// <summary>The host's kernel version (the host is not macOS).</summary>
 		public virtual NSOperatingSystemVersion OperatingSystemVersion {
@@ -310,20 +212,6 @@ namespace Foundation
 		}
 
 		public virtual string OperatingSystemVersionString => System.Environment.OSVersion.VersionString;
-
-		public bool IsOperatingSystemAtLeastVersion (NSOperatingSystemVersion version)
-		{
-			var v = OperatingSystemVersion;
-			if (v.Major != version.Major)
-				return v.Major > version.Major;
-			if (v.Minor != version.Minor)
-				return v.Minor > version.Minor;
-			return v.PatchVersion >= version.PatchVersion;
-		}
-
-		public NSObject BeginActivity (NSActivityOptions options, string reason) => new NSObject ();
-
-		public void EndActivity (NSObject activity) { }
 	}
 
 	[Flags]
@@ -473,23 +361,11 @@ namespace Foundation
 
 	public class NSFileAttributes
 	{
-		public bool? AppendOnly { get; set; }
 		public bool? Busy { get; set; }
-		public bool? ExtensionHidden { get; set; }
 		public NSDate CreationDate { get; set; }
-		public string OwnerAccountName { get; set; }
-		public string GroupOwnerAccountName { get; set; }
-		public nint? SystemNumber { get; set; }
-		public nuint? DeviceIdentifier { get; set; }
-		public nuint? GroupOwnerAccountID { get; set; }
 		public bool? Immutable { get; set; }
 		public NSDate ModificationDate { get; set; }
-		public nuint? OwnerAccountID { get; set; }
-		public nuint? HfsCreatorCode { get; set; }
-		public nuint? HfsTypeCode { get; set; }
 		public short? PosixPermissions { get; set; }
-		public nint? ReferenceCount { get; set; }
-		public nuint? SystemFileNumber { get; set; }
 		public ulong? Size { get; set; }
 		public NSFileType? Type { get; set; }
 	}
@@ -509,18 +385,6 @@ namespace Foundation
 	{
 		public static NSFileManager DefaultManager { get; } = new NSFileManager ();
 
-		public virtual string CurrentDirectory => Directory.GetCurrentDirectory ();
-
-		public virtual bool ChangeCurrentDirectory (string path)
-		{
-			try {
-				Directory.SetCurrentDirectory (path);
-				return true;
-			} catch (Exception) {
-				return false;
-			}
-		}
-
 		public virtual bool FileExists (string path) => File.Exists (path) || Directory.Exists (path);
 
 		public bool FileExists (string path, ref bool isDirectory)
@@ -528,14 +392,6 @@ namespace Foundation
 			isDirectory = Directory.Exists (path);
 			return isDirectory || File.Exists (path);
 		}
-
-		public virtual bool IsReadableFile (string path) => FileExists (path);
-
-		public virtual bool IsWritableFile (string path) => FileExists (path) && (Directory.Exists (path) || !new FileInfo (path).IsReadOnly);
-
-		public virtual bool IsDeletableFile (string path) => FileExists (path);
-
-		public virtual bool IsExecutableFile (string path) => FileExists (path) && Mono (path, p => (p & 0x49) != 0);
 
 		static bool Mono (string path, Func<int, bool> test)
 		{
@@ -584,16 +440,6 @@ namespace Foundation
 		}
 
 		public bool CreateDirectory (NSUrl url, bool createIntermediates, NSDictionary attributes, out NSError error) => CreateDirectory (url.Path, createIntermediates, attributes, out error);
-
-		public bool CreateFile (string path, NSData data, NSDictionary attr = null)
-		{
-			try {
-				File.WriteAllBytes (path, data?.ToArray () ?? new byte [0]);
-				return true;
-			} catch (Exception) {
-				return false;
-			}
-		}
 
 		public bool Remove (string path, out NSError error)
 		{
@@ -693,29 +539,6 @@ namespace Foundation
 			}
 		}
 
-		public virtual string [] GetDirectoryContent (string path, out NSError err)
-		{
-			err = null;
-			try {
-				return Directory.GetFileSystemEntries (path).Select (Path.GetFileName).ToArray ();
-			} catch (Exception e) {
-				err = NSError.FromException (e);
-				return null;
-			}
-		}
-
-		public virtual string [] GetDirectoryContentRecursive (string path, out NSError error)
-		{
-			error = null;
-			try {
-				var root = Path.GetFullPath (path).TrimEnd ('/') + "/";
-				return Directory.GetFileSystemEntries (path, "*", SearchOption.AllDirectories).Select (p => Path.GetFullPath (p).Substring (root.Length)).ToArray ();
-			} catch (Exception e) {
-				error = NSError.FromException (e);
-				return null;
-			}
-		}
-
 		public NSFileAttributes GetAttributes (string path) => GetAttributes (path, out _);
 
 		public NSFileAttributes GetAttributes (string path, out NSError error)
@@ -762,8 +585,6 @@ namespace Foundation
 				return false;
 			}
 		}
-
-		public NSUrl [] GetUrls (NSSearchPathDirectory directory, NSSearchPathDomain domains) => NSSearchPath.GetDirectories (directory, domains, true).Select (p => new NSUrl (p, true)).ToArray ();
 
 		public NSUrl GetUrl (NSSearchPathDirectory directory, NSSearchPathDomain domain, NSUrl url, bool shouldCreate, out NSError error)
 		{
@@ -839,7 +660,6 @@ namespace Foundation
 		public virtual NSDate ExpiresDate { get; }
 		public virtual bool IsSecure { get; }
 		public virtual bool IsHttpOnly { get; }
-		public virtual bool IsSessionOnly => ExpiresDate == null;
 
 		internal bool Matches (NSUrl url)
 		{
@@ -896,21 +716,13 @@ namespace Foundation
 			lock (cookies)
 				return cookies.Where (c => c.Matches (url)).ToArray ();
 		}
-
-		public virtual void RemoveCookiesSinceDate (NSDate date)
-		{
-			lock (cookies)
-				cookies.Clear ();
-		}
 	}
 
 	public class NSAppleScript : NSObject
 	{
 		public static readonly NSString ErrorMessage = new NSString ("NSAppleScriptErrorMessage");
 		public static readonly NSString ErrorNumber = new NSString ("NSAppleScriptErrorNumber");
-		public static readonly NSString ErrorAppName = new NSString ("NSAppleScriptErrorAppName");
 		public static readonly NSString ErrorBriefMessage = new NSString ("NSAppleScriptErrorBriefMessage");
-		public static readonly NSString ErrorRange = new NSString ("NSAppleScriptErrorRange");
 
 		public NSAppleScript (string source) { Source = source; }
 
@@ -926,18 +738,6 @@ namespace Foundation
 
 		/// <summary>This host has no AppleScript (OSA): the script does not run and the error says so.</summary>
 		public virtual NSAppleEventDescriptor ExecuteAndReturnError (out NSDictionary errorInfo)
-		{
-			errorInfo = Unavailable ();
-			return null;
-		}
-
-		public virtual bool CompileAndReturnError (out NSDictionary errorInfo)
-		{
-			errorInfo = Unavailable ();
-			return false;
-		}
-
-		public virtual NSAppleEventDescriptor ExecuteAppleEvent (NSAppleEventDescriptor eventDescriptor, out NSDictionary errorInfo)
 		{
 			errorInfo = Unavailable ();
 			return null;
@@ -962,27 +762,15 @@ namespace Foundation
 
 		NSAppleEventDescriptor (string s) { StringValue = s; }
 
-		public static NSAppleEventDescriptor DescriptorWithString (string str) => new NSAppleEventDescriptor (str);
-
-		public static NSAppleEventDescriptor ListDescriptor => new NSAppleEventDescriptor ();
-
 		public virtual string StringValue { get; }
 
 		public virtual int Int32Value => int.TryParse (StringValue, out var i) ? i : 0;
 
 		public virtual bool BooleanValue => StringValue == "true" || Int32Value != 0;
 
-		public virtual nint NumberOfItems => items.Count;
-
-		public NSAppleEventDescriptor DescriptorAtIndex (nint index) => index >= 1 && index <= items.Count ? items [(int) index - 1] : null;
-
-		public void InsertDescriptor (NSAppleEventDescriptor descriptor, nint index) => items.Insert ((int) Math.Max (0, Math.Min (items.Count, index - 1)), descriptor);
-
 		public NSAppleEventDescriptor ParamDescriptorForKeyword (uint keyword) => parameters.TryGetValue (keyword, out var d) ? d : null;
 
 		public NSAppleEventDescriptor DescriptorForKeyword (uint keyword) => ParamDescriptorForKeyword (keyword);
-
-		public void SetParamDescriptorforKeyword (NSAppleEventDescriptor descriptor, uint keyword) => parameters [keyword] = descriptor;
 
 		public override string Description => StringValue ?? "<NSAppleEventDescriptor>";
 	}
@@ -1035,30 +823,6 @@ namespace Foundation
 			lock (handlers)
 				handlers [(eventClass, eventID)] = (handler, handleEventSelector);
 		}
-
-		public void RemoveEventHandler (AEEventClass eventClass, AEEventID eventID)
-		{
-			lock (handlers)
-				handlers.Remove ((eventClass, eventID));
-		}
-
-		public virtual NSAppleEventDescriptor CurrentAppleEvent { get; private set; }
-
-		/// <summary>Hands an Apple event to the handler set for it (there is no system that sends them here; the stand-in may).</summary>
-		internal bool Dispatch (AEEventClass eventClass, AEEventID eventID, NSAppleEventDescriptor evt)
-		{
-			(NSObject, Selector) h;
-			lock (handlers)
-				if (!handlers.TryGetValue ((eventClass, eventID), out h))
-					return false;
-			CurrentAppleEvent = evt;
-			try {
-				Runtime.InvokeSelector (h.Item1, h.Item2, evt, new NSAppleEventDescriptor ());
-			} finally {
-				CurrentAppleEvent = null;
-			}
-			return true;
-		}
 	}
 
 	public class NSUserNotification : NSObject
@@ -1066,18 +830,11 @@ namespace Foundation
 		public string Title { get; set; }
 		public string Subtitle { get; set; }
 		public string InformativeText { get; set; }
-		public string SoundName { get; set; }
 		public NSDictionary UserInfo { get; set; }
-		public bool HasActionButton { get; set; }
-		public string ActionButtonTitle { get; set; }
-		public string OtherButtonTitle { get; set; }
-		public NSDate DeliveryDate { get; set; }
 		public NSDate ActualDeliveryDate { get; internal set; }
 		public bool Presented { get; internal set; }
 		public string Identifier { get; set; }
 		public NSUserNotificationActivationType ActivationType { get; internal set; }
-
-		public static readonly NSString NSUserNotificationDefaultSoundName = new NSString ("DefaultSound");
 	}
 
 	public enum NSUserNotificationActivationType : long
@@ -1118,13 +875,6 @@ namespace Foundation
 
 		public UNCShouldPresentNotification ShouldPresentNotification { get; set; }
 
-		public virtual NSUserNotification [] DeliveredNotifications {
-			get {
-				lock (delivered)
-					return delivered.ToArray ();
-			}
-		}
-
 		public virtual void DeliverNotification (NSUserNotification notification)
 		{
 			notification.ActualDeliveryDate = NSDate.Now;
@@ -1132,20 +882,6 @@ namespace Foundation
 			lock (delivered)
 				delivered.Add (notification);
 			DidDeliverNotification?.Invoke (this, new UNCDidDeliverNotificationEventArgs (notification));
-		}
-
-		public virtual void ScheduleNotification (NSUserNotification notification) => DeliverNotification (notification);
-
-		public virtual void RemoveDeliveredNotification (NSUserNotification notification)
-		{
-			lock (delivered)
-				delivered.Remove (notification);
-		}
-
-		public virtual void RemoveAllDeliveredNotifications ()
-		{
-			lock (delivered)
-				delivered.Clear ();
 		}
 
 		/// <summary>Acts as the user who clicks a delivered notification.</summary>

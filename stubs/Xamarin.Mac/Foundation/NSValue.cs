@@ -49,12 +49,6 @@ namespace Foundation
 
 		public static NSValue FromRange (NSRange range) => new NSValue (range);
 
-		public static NSValue FromRectangleF (System.Drawing.RectangleF rect) => new NSValue (new CGRect (rect.X, rect.Y, rect.Width, rect.Height));
-
-		public static NSValue FromPointF (System.Drawing.PointF point) => new NSValue (new CGPoint (point.X, point.Y));
-
-		public static NSValue FromSizeF (System.Drawing.SizeF size) => new NSValue (new CGSize (size.Width, size.Height));
-
 		public virtual CGRect CGRectValue => value is CGRect r ? r : default (CGRect);
 
 		public virtual CGPoint CGPointValue => value is CGPoint p ? p : default (CGPoint);
@@ -62,12 +56,6 @@ namespace Foundation
 		public virtual CGSize CGSizeValue => value is CGSize s ? s : default (CGSize);
 
 		public virtual NSRange RangeValue => value is NSRange r ? r : default (NSRange);
-
-		public System.Drawing.RectangleF RectangleFValue => new System.Drawing.RectangleF ((float) CGRectValue.X, (float) CGRectValue.Y, (float) CGRectValue.Width, (float) CGRectValue.Height);
-
-		public System.Drawing.PointF PointFValue => new System.Drawing.PointF ((float) CGPointValue.X, (float) CGPointValue.Y);
-
-		public System.Drawing.SizeF SizeFValue => new System.Drawing.SizeF ((float) CGSizeValue.Width, (float) CGSizeValue.Height);
 
 		public override bool Equals (object obj) => obj is NSValue v && !(obj is NSNumber) && Equals (v.value, value);
 
@@ -102,10 +90,6 @@ namespace Foundation
 		public NSNumber (nuint value) : this ((ulong) value) { }
 
 		public static NSNumber FromBoolean (bool value) => new NSNumber (value);
-		public static NSNumber FromSByte (sbyte value) => new NSNumber (value);
-		public static NSNumber FromByte (byte value) => new NSNumber (value);
-		public static NSNumber FromInt16 (short value) => new NSNumber (value);
-		public static NSNumber FromUInt16 (ushort value) => new NSNumber (value);
 		public static NSNumber FromInt32 (int value) => new NSNumber (value);
 		public static NSNumber FromUInt32 (uint value) => new NSNumber (value);
 		public static NSNumber FromInt64 (long value) => new NSNumber (value);
@@ -113,8 +97,6 @@ namespace Foundation
 		public static NSNumber FromFloat (float value) => new NSNumber (value);
 		public static NSNumber FromDouble (double value) => new NSNumber (value);
 		public static NSNumber FromNFloat (nfloat value) => new NSNumber (value);
-		public static NSNumber FromNInt (nint value) => new NSNumber (value);
-		public static NSNumber FromNUInt (nuint value) => new NSNumber (value);
 
 		public static NSNumber FromObject (object value)
 		{
@@ -144,9 +126,6 @@ namespace Foundation
 		public virtual float FloatValue => (float) d;
 		public virtual double DoubleValue => d;
 		public virtual nfloat NFloatValue => (nfloat) d;
-		public virtual nint NIntValue => (nint) l;
-		public virtual nuint NUIntValue => (nuint) ul;
-		public virtual decimal NSDecimalValue => (decimal) d;
 
 		public virtual string StringValue => kind == 'd' ? d.ToString (CultureInfo.InvariantCulture) : kind == 'u' ? ul.ToString (CultureInfo.InvariantCulture) : l.ToString (CultureInfo.InvariantCulture);
 
@@ -154,11 +133,7 @@ namespace Foundation
 
 		public override string ToString () => StringValue;
 
-		public string DescriptionWithLocale (NSLocale locale) => StringValue;
-
 		public nint Compare (NSNumber other) => CompareTo (other);
-
-		public bool IsEqualToNumber (NSNumber other) => Equals (other);
 
 		public int CompareTo (NSNumber other)
 		{
@@ -224,27 +199,15 @@ namespace Foundation
 
 		public virtual double SecondsSinceReferenceDate => seconds;
 
-		public double SecondsSince1970 => seconds + 978307200.0;
-
 		public static NSDate FromTimeIntervalSinceReferenceDate (double secs) => new NSDate (secs);
-
-		public static NSDate FromTimeIntervalSince1970 (double secs) => new NSDate (secs - 978307200.0);
 
 		public static NSDate FromTimeIntervalSinceNow (double secs) => new NSDate (Now.seconds + secs);
 
 		public NSDate AddSeconds (double secs) => new NSDate (seconds + secs);
 
-		public double GetSecondsSince (NSDate anotherDate) => seconds - anotherDate.seconds;
-
-		public double SecondsSinceNow => seconds - Now.seconds;
-
 		public nint Compare (NSDate other) => seconds.CompareTo (other.seconds);
 
 		public int CompareTo (NSDate other) => other == null ? 1 : seconds.CompareTo (other.seconds);
-
-		public NSDate EarlierDate (NSDate anotherDate) => anotherDate.seconds < seconds ? anotherDate : this;
-
-		public NSDate LaterDate (NSDate anotherDate) => anotherDate.seconds > seconds ? anotherDate : this;
 
 		public override bool Equals (object obj) => obj is NSDate o && o.seconds == seconds;
 

@@ -131,12 +131,7 @@ namespace Metal
 		public nuint Width { get; set; }
 		public nuint Height { get; set; }
 		public nuint Depth { get; set; } = 1;
-		public nuint MipmapLevelCount { get; set; } = 1;
 		public MTLTextureUsage Usage { get; set; } = MTLTextureUsage.ShaderRead;
-		public MTLResourceOptions ResourceOptions { get; set; }
-
-		public static MTLTextureDescriptor CreateTexture2DDescriptor (MTLPixelFormat pixelFormat, nuint width, nuint height, bool mipmapped) =>
-			new MTLTextureDescriptor { PixelFormat = pixelFormat, Width = width, Height = height };
 	}
 
 	public class MTLVertexAttributeDescriptor : NSObject
@@ -181,7 +176,6 @@ namespace Metal
 	public class MTLRenderPipelineColorAttachmentDescriptor : NSObject
 	{
 		public MTLPixelFormat PixelFormat { get; set; }
-		public bool BlendingEnabled { get; set; }
 	}
 
 	public class MTLRenderPipelineColorAttachmentDescriptorArray : DescriptorArray<MTLRenderPipelineColorAttachmentDescriptor> { }

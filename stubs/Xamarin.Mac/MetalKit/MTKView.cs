@@ -22,14 +22,6 @@ namespace MetalKit
 
 		public virtual MTLClearColor ClearColor { get; set; } = new MTLClearColor (0, 0, 0, 1);
 
-		public virtual CGSize DrawableSize { get; set; }
-
-		public virtual bool Paused { get; set; }
-
-		public virtual bool EnableSetNeedsDisplay { get; set; }
-
-		public virtual nint PreferredFramesPerSecond { get; set; } = 60;
-
 		public virtual IMTLDrawable CurrentDrawable => null;
 
 		public virtual MTLRenderPassDescriptor CurrentRenderPassDescriptor => Device == null ? null : MTLRenderPassDescriptor.CreateRenderPassDescriptor ();

@@ -95,15 +95,6 @@ namespace ObjCRuntime
 
 		public string Name { get; }
 
-		public Class SuperClass {
-			get {
-				Type t;
-				lock (handles)
-					types.TryGetValue (Handle, out t);
-				return t?.BaseType == null ? null : new Class (t.BaseType);
-			}
-		}
-
 		internal static string RegisteredName (Type type)
 		{
 			var reg = type.GetCustomAttributes (typeof (RegisterAttribute), false).OfType<RegisterAttribute> ().FirstOrDefault ();
@@ -159,18 +150,6 @@ namespace ObjCRuntime
 		public static T GetNSObject<T> (IntPtr ptr) where T : NSObject => GetNSObject (ptr) as T;
 
 		public static T GetNSObject<T> (IntPtr ptr, bool owns) where T : NSObject => GetNSObject (ptr) as T;
-
-		public static T GetINativeObject<T> (IntPtr ptr, bool owns) where T : class, INativeObject => GetNSObject (ptr) as T;
-
-		public static void ConnectMethod (Type type, MethodInfo method, Selector selector)
-		{
-		}
-
-		public static void RegisterAssembly (Assembly a)
-		{
-		}
-
-		public static string GetSelectorName (Selector sel) => sel?.Name;
 
 		/// <summary>Sends a message: calls the member of the target exported under the selector's name.</summary>
 		internal static object InvokeSelector (NSObject target, Selector selector, params object [] args)
@@ -274,8 +253,6 @@ namespace ObjCRuntime
 			var p = dlsym (handle, symbol);
 			return p == IntPtr.Zero ? IntPtr.Zero : Marshal.ReadIntPtr (p);
 		}
-
-		public static IntPtr GetIntPtr (IntPtr handle, string symbol) => GetIndirect (handle, symbol);
 
 		public static int GetInt32 (IntPtr handle, string symbol)
 		{

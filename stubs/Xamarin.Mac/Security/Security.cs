@@ -66,8 +66,6 @@ namespace Security
 		public NSDate CreationDate { get; set; }
 		public NSDate ModificationDate { get; set; }
 		public SecAccessible Accessible { get; set; }
-		public bool Invisible { get; set; }
-		public bool IsNegative { get; set; }
 
 		public SecRecord Clone () => (SecRecord) MemberwiseClone ();
 
@@ -194,8 +192,6 @@ namespace Security
 
 		public static SecPolicy CreateSslPolicy (bool server, string hostName) => new SecPolicy (server, hostName);
 
-		public static SecPolicy CreateBasicX509Policy () => new SecPolicy (false, null);
-
 		public void Dispose () { }
 	}
 
@@ -212,12 +208,6 @@ namespace Security
 		public IntPtr Handle => IntPtr.Zero;
 
 		internal X509Certificate2 Certificate { get; }
-
-		public string SubjectSummary => Certificate.GetNameInfo (X509NameType.SimpleName, false);
-
-		public NSData DerData => NSData.FromArray (Certificate.RawData);
-
-		public X509Certificate ToX509Certificate () => Certificate;
 
 		public X509Certificate2 ToX509Certificate2 () => Certificate;
 

@@ -48,8 +48,6 @@ namespace SystemConfiguration
 
 		public bool Schedule (CFRunLoop runLoop, string mode) => true;
 
-		public bool Unschedule () => true;
-
 		/// <summary>Reachable when an interface that is up (other than loopback) carries an address of the target's family.</summary>
 		public StatusCode GetFlags (out NetworkReachabilityFlags flags)
 		{
@@ -95,9 +93,5 @@ namespace CoreFoundation
 		public static CFRunLoop Current { get; } = new CFRunLoop ();
 
 		public static CFRunLoop Main => Current;
-
-		public static string ModeDefault => "kCFRunLoopDefaultMode";
-
-		public static string ModeCommon => "kCFRunLoopCommonModes";
 	}
 }

@@ -34,8 +34,6 @@ namespace WebKit
 			set => MainFrame.LoadRequest (new NSUrlRequest (new NSUrl (value)));
 		}
 
-		public virtual string MainFrameTitle => MainFrame.DomDocument.Title;
-
 		public virtual string CustomUserAgent { get; set; }
 
 		public virtual WebPreferences Preferences { get; set; } = new WebPreferences ();
@@ -170,11 +168,7 @@ namespace WebKit
 	{
 		public virtual bool JavaScriptEnabled { get; set; } = true;
 
-		public virtual bool JavaScriptCanOpenWindowsAutomatically { get; set; }
-
 		public virtual bool PlugInsEnabled { get; set; }
-
-		public virtual bool AutosaveEnabled { get; set; }
 
 		public virtual bool JavaEnabled { get; set; }
 	}
@@ -206,8 +200,6 @@ namespace WebKit
 		public virtual void FailedProvisionalLoad (WebView sender, NSError error, WebFrame forFrame) { }
 
 		public virtual void FailedLoadWithError (WebView sender, NSError error, WebFrame forFrame) { }
-
-		public virtual void ReceivedTitle (WebView sender, string title, WebFrame forFrame) { }
 	}
 
 	public class WebPolicyDelegate : NSObject
@@ -264,8 +256,6 @@ namespace WebKit
 
 		public virtual string NodeValue { get; set; }
 
-		public virtual string TextContent { get; set; } = string.Empty;
-
 		public virtual DomNodeList ChildNodes { get; } = new DomNodeList ();
 	}
 
@@ -284,10 +274,6 @@ namespace WebKit
 	{
 		public virtual string Title { get; set; } = string.Empty;
 
-		public virtual DomElement DocumentElement => null;
-
-		public virtual DomElement GetElementById (string elementId) => null;
-
 		public virtual DomNodeList GetElementsByTagName (string tagname) => new DomNodeList ();
 	}
 
@@ -301,8 +287,6 @@ namespace WebKit
 
 		public virtual void SetAttribute (string name, string value) => attributes [name] = value;
 
-		public virtual bool HasAttribute (string name) => name != null && attributes.ContainsKey (name);
-
 		public virtual DomNodeList GetElementsByTagName (string name) => new DomNodeList ();
 
 		public virtual void Focus () { }
@@ -311,8 +295,6 @@ namespace WebKit
 	public partial class DomHtmlElement : DomElement
 	{
 		public virtual string IdName { get; set; } = string.Empty;
-
-		public virtual string InnerHTML { get; set; } = string.Empty;
 
 		public virtual string InnerText { get; set; } = string.Empty;
 

@@ -64,11 +64,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 			get { return results.Count; }
 		}
 
-		public int FailureCount
-		{
-			get { return results.Count(r => r.Status == BatchActionResultStatus.Failure); }
-		}
-
 		public void Add(BatchActionResult result)
 		{
 			if (result != null)

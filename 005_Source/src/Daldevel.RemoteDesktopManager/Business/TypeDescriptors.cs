@@ -169,11 +169,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 		{
 		}
 
-		public virtual bool SupportPassword
-		{
-			get { return true; }
-		}
-
 		/// <summary>
 		/// The style of the HTML export for the data entries of this type: the type's image, under the class name those entries take.
 		/// </summary>

@@ -40,35 +40,5 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			get { return new[] { "Name", "SubKeyCount", "ValueCount" }; }
 		}
-
-		/// <summary>Lists the sub-keys of a sub-key of the current key.</summary>
-		public void OpenKey(string subKeyName)
-		{
-			if (string.IsNullOrEmpty(subKeyName))
-			{
-				return;
-			}
-
-			KeyPath = KeyPath.TrimEnd('\\') + "\\" + subKeyName;
-			Refresh();
-		}
-
-		/// <summary>Lists the sub-keys of the parent of the current key.</summary>
-		public void OpenParentKey()
-		{
-			var index = KeyPath.LastIndexOf('\\');
-			if (index <= 0 || KeyPath.EndsWith(":", StringComparison.Ordinal))
-			{
-				return;
-			}
-
-			KeyPath = KeyPath.Substring(0, index);
-			if (KeyPath.EndsWith(":", StringComparison.Ordinal))
-			{
-				KeyPath += "\\";
-			}
-
-			Refresh();
-		}
 	}
 }

@@ -59,11 +59,5 @@ namespace Daldevel.RemoteDesktopManager
 				DidChangeValue("token");
 			}
 		}
-
-		/// <summary>The page where Dropbox shows the code to paste.</summary>
-		public string AuthorizeUrl
-		{
-			get { return "https://www.dropbox.com/oauth2/authorize?response_type=code&client_id=" + Uri.EscapeDataString(AppKey ?? string.Empty); }
-		}
 	}
 }

@@ -100,24 +100,6 @@ namespace Daldevel.RemoteDesktopManager
 			}
 		}
 
-		/// <summary>Checks or unchecks an entry loaded.</summary>
-		public void SetIncluded(Connection connection, bool included)
-		{
-			if (connection == null)
-			{
-				return;
-			}
-
-			if (included)
-			{
-				excluded.Remove(connection);
-			}
-			else
-			{
-				excluded.Add(connection);
-			}
-		}
-
 		/// <summary>OK needs an entry kept, a file (asked for when none was typed) and, to encrypt, a password.</summary>
 		public override bool OnBeforeOKClick()
 		{

@@ -34,35 +34,6 @@ namespace Daldevel.RemoteDesktopManager
         {
             get { return this.keywords; }
         }
-
-        /// <summary>Adds a tag (shown again if the user had removed it).</summary>
-        public void AddKeyword(string text)
-        {
-            if (string.IsNullOrWhiteSpace(text))
-                return;
-
-            text = text.Trim();
-            var existing = this.keywords.FirstOrDefault(k => string.Equals(k.Text, text, StringComparison.OrdinalIgnoreCase));
-            if (existing != null)
-            {
-                existing.isVisible = true;
-                return;
-            }
-
-            if (!this.AllowNew)
-                return;
-
-            WillChangeValue("keywords");
-            this.keywords.Add(new KeywordModel(text));
-            DidChangeValue("keywords");
-        }
-
-        /// <summary>Removes a tag from the result.</summary>
-        public void RemoveKeyword(KeywordModel keyword)
-        {
-            if (keyword != null)
-                keyword.isVisible = false;
-        }
     }
 
     /// <summary>One tag of the tag dialog.</summary>
