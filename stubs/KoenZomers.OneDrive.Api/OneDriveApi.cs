@@ -1,6 +1,4 @@
-// OneDriveApi: a OneDrive account through the Microsoft Graph drive API: the OAuth 2.0 sign-in (authorization code or
-// refresh token, on the identity platform's endpoint of the account's kind), and the files of the drive addressed by their
-// path from the drive's root ("/Documents/report.docx"): list, get, create a folder, copy, move, rename, delete, upload, download.
+// Stands in for KoenZomers.OneDrive.Api's OneDriveApi: sign-in and the drive's files by path, on the Microsoft Graph drive API.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,10 +8,12 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
+using KoenZomers.OneDrive.Api.Entities;
+using KoenZomers.OneDrive.Api.Exceptions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-namespace Daldevel.RemoteDesktopManager
+namespace KoenZomers.OneDrive.Api
 {
 	public abstract class OneDriveApi
 	{
@@ -30,15 +30,12 @@ namespace Daldevel.RemoteDesktopManager
 			ClientSecret = clientSecret;
 		}
 
-		/// <summary>The uploads' progress.</summary>
-		public event EventHandler<OneDriveUploadProgressChangedEventArgs> UploadProgressChanged;
+		private string ClientId { get; }
 
-		public string ClientId { get; }
-
-		public string ClientSecret { get; }
+		private string ClientSecret { get; }
 
 		/// <summary>Where the sign-in page sends the browser back with the authorization code.</summary>
-		public string AuthenticationRedirectUrl { get; set; } = "https://login.microsoftonline.com/common/oauth2/nativeclient";
+		private string AuthenticationRedirectUrl => "https://login.microsoftonline.com/common/oauth2/nativeclient";
 
 		/// <summary>The tokens of the signed-in account; null until a sign-in succeeds.</summary>
 		public OneDriveAccessToken AccessToken { get; protected set; }
@@ -274,7 +271,6 @@ namespace Daldevel.RemoteDesktopManager
 							return null;
 						}
 
-						UploadProgressChanged?.Invoke(this, new OneDriveUploadProgressChangedEventArgs(length, length));
 						return JsonConvert.DeserializeObject<OneDriveItem>(await response.Content.ReadAsStringAsync().ConfigureAwait(false));
 					}
 				}
@@ -312,8 +308,6 @@ namespace Daldevel.RemoteDesktopManager
 							}
 
 							sent += read;
-							UploadProgressChanged?.Invoke(this, new OneDriveUploadProgressChangedEventArgs(sent, length));
-
 							if (sent >= length)
 							{
 								return JsonConvert.DeserializeObject<OneDriveItem>(await response.Content.ReadAsStringAsync().ConfigureAwait(false));

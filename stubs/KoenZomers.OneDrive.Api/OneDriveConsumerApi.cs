@@ -1,5 +1,5 @@
-// OneDriveConsumerApi: a personal (Microsoft account) OneDrive.
-namespace Daldevel.RemoteDesktopManager
+// Stands in for KoenZomers.OneDrive.Api's OneDriveConsumerApi: a personal (Microsoft account) OneDrive.
+namespace KoenZomers.OneDrive.Api
 {
 	public class OneDriveConsumerApi : OneDriveApi
 	{

@@ -1,6 +1,5 @@
-// OneDriveForBusinessO365Api: the OneDrive for Business of an Office 365 (work or school) account, through the
-// application the organization registered (its client ID and secret).
-namespace Daldevel.RemoteDesktopManager
+// Stands in for KoenZomers.OneDrive.Api's OneDriveForBusinessO365Api: an Office 365 account's OneDrive for Business, through the organization's application.
+namespace KoenZomers.OneDrive.Api
 {
 	public class OneDriveForBusinessO365Api : OneDriveApi
 	{

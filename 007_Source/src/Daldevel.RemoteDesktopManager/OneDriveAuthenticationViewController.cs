@@ -7,6 +7,7 @@ using Client;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
+using KoenZomers.OneDrive.Api;
 
 namespace Daldevel.RemoteDesktopManager
 {

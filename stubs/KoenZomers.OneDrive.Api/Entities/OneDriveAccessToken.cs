@@ -1,8 +1,8 @@
-// The tokens of a signed-in OneDrive account: the access token of the calls and the refresh token kept in the entry.
+// Stands in for KoenZomers.OneDrive.Api's OneDriveAccessToken: the tokens of a signed-in account.
 using System;
 using Newtonsoft.Json;
 
-namespace Daldevel.RemoteDesktopManager
+namespace KoenZomers.OneDrive.Api.Entities
 {
 	public class OneDriveAccessToken
 	{
@@ -14,9 +14,6 @@ namespace Daldevel.RemoteDesktopManager
 
 		[JsonProperty("expires_in")]
 		public int AccessTokenExpirationDuration { get; set; }
-
-		[JsonProperty("token_type")]
-		public string TokenType { get; set; }
 
 		[JsonIgnore]
 		public DateTime ExpiresAt { get; set; }

@@ -1,7 +1,7 @@
-// A list of OneDrive items as the drive API returns it: the items, and the link to the next page when there are more.
+// Stands in for KoenZomers.OneDrive.Api's OneDriveCollectionResponse: a page of items and the link to the next page.
 using Newtonsoft.Json;
 
-namespace Daldevel.RemoteDesktopManager
+namespace KoenZomers.OneDrive.Api.Entities
 {
 	public class OneDriveCollectionResponse<T>
 	{

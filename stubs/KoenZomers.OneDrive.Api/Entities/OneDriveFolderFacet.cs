@@ -1,11 +1,7 @@
-// Present on a OneDrive item that is a folder: how many children it has.
-using Newtonsoft.Json;
-
-namespace Daldevel.RemoteDesktopManager
+// Stands in for KoenZomers.OneDrive.Api's OneDriveFolderFacet: present on an item that is a folder.
+namespace KoenZomers.OneDrive.Api.Entities
 {
 	public class OneDriveFolderFacet
 	{
-		[JsonProperty("childCount")]
-		public long ChildCount { get; set; }
 	}
 }

@@ -1,8 +1,8 @@
-// A OneDrive file or folder, as the Microsoft Graph drive API describes it.
+// Stands in for KoenZomers.OneDrive.Api's OneDriveItem: a OneDrive file or folder, as the Microsoft Graph drive API describes it.
 using System;
 using Newtonsoft.Json;
 
-namespace Daldevel.RemoteDesktopManager
+namespace KoenZomers.OneDrive.Api.Entities
 {
 	public class OneDriveItem
 	{

@@ -1,15 +1,12 @@
-// Where a OneDrive item is: its parent's ID and path ("/drive/root:/Documents").
+// Stands in for KoenZomers.OneDrive.Api's OneDriveItemReference: an item's parent, its ID and path ("/drive/root:/Documents").
 using Newtonsoft.Json;
 
-namespace Daldevel.RemoteDesktopManager
+namespace KoenZomers.OneDrive.Api.Entities
 {
 	public class OneDriveItemReference
 	{
 		[JsonProperty("id")]
 		public string Id { get; set; }
-
-		[JsonProperty("driveId")]
-		public string DriveId { get; set; }
 
 		[JsonProperty("path")]
 		public string Path { get; set; }

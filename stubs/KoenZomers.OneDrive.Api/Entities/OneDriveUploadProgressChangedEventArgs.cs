@@ -1,18 +1,12 @@
-// How far an upload to OneDrive has gone.
+// Stands in for KoenZomers.OneDrive.Api's OneDriveUploadProgressChangedEventArgs: how far an upload has gone.
 using System;
 
-namespace Daldevel.RemoteDesktopManager
+namespace KoenZomers.OneDrive.Api.Entities
 {
 	public class OneDriveUploadProgressChangedEventArgs : EventArgs
 	{
-		public OneDriveUploadProgressChangedEventArgs(long bytesSent, long totalBytes)
-		{
-			BytesSent = bytesSent;
-			TotalBytes = totalBytes;
-		}
+		public long BytesSent { get; set; }
 
-		public long BytesSent { get; }
-
-		public long TotalBytes { get; }
+		public long TotalBytes { get; set; }
 	}
 }

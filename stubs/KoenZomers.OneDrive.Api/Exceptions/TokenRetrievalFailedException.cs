@@ -1,7 +1,7 @@
-// No OneDrive token could be had (no refresh token kept, or the sign-in was refused): the account must be signed in again.
+// Stands in for KoenZomers.OneDrive.Api's TokenRetrievalFailedException: no token could be had (none kept, or the sign-in was refused).
 using System;
 
-namespace Daldevel.RemoteDesktopManager
+namespace KoenZomers.OneDrive.Api.Exceptions
 {
 	public class TokenRetrievalFailedException : Exception
 	{

@@ -16,6 +16,7 @@ using static Daldevel.RemoteDesktopManager.Kernel;
 using System.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using KoenZomers.OneDrive.Api;
 
 namespace Daldevel.RemoteDesktopManager.Services
 {

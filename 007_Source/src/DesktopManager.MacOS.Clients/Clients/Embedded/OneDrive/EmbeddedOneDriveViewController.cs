@@ -12,6 +12,9 @@ using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;
 using Foundation;
+using KoenZomers.OneDrive.Api;
+using KoenZomers.OneDrive.Api.Entities;
+using KoenZomers.OneDrive.Api.Exceptions;
 
 namespace Daldevel.RemoteDesktopManager
 {
