@@ -66,8 +66,8 @@ namespace RemoteDesktopManager.Tests
 
 					var explorer = OpenInTab<EmbeddedFtpNativeViewController>(entry);
 
-					Assert.True(SftpTests.WaitFor(() => explorer.RemoteItems.Any(x => x.Name == name && x.FullPath == remote && x.Size == 3)), explorer.RemoteFolder);
-					Assert.Equal(Path.Combine("/home", user), explorer.RemoteFolder);
+					Assert.True(SftpTests.WaitFor(() => SftpTests.RemoteRows(explorer).Any(r => r.SequenceEqual(new[] { name, "3" }))), SftpTests.RemoteFolder(explorer));
+					Assert.Equal(Path.Combine("/home", user), SftpTests.RemoteFolder(explorer));
 					Close(explorer);
 				});
 			}

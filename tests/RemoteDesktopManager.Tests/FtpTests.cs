@@ -42,12 +42,8 @@ namespace RemoteDesktopManager.Tests
 					MainThreadQueue.Invoke(() => result = (EmbeddedConnectionResult)ConnectionManager.OpenConnection(entry, new OpenConnectionParameter(OpenConnectionMode.Embedded)));
 					var explorer = (EmbeddedFtpNativeViewController)EmbeddedViewManager.GetEmbeddedView(result);
 
-					Assert.True(SftpTests.WaitFor(() => explorer.RemoteItems.Any(x => x.Name == name)), explorer.RemoteFolder);
-					MainThreadQueue.Invoke(() =>
-					{
-						explorer.RemoteFilesView.SelectRow(Array.FindIndex(explorer.RemoteItems, x => x.Name == name), false);
-						explorer.DownloadButton.PerformClick(null);
-					});
+					Assert.True(SftpTests.WaitFor(() => SftpTests.RemoteRows(explorer).Any(r => r[0] == name)), SftpTests.RemoteFolder(explorer));
+					SftpTests.Download(explorer, name);
 
 					var path = Path.Combine(local, name);
 					Assert.True(SftpTests.WaitFor(() => !result.EmbeddedContainer.IsProcessing && File.Exists(path) && new FileInfo(path).Length == content.Length));

@@ -29,6 +29,37 @@ namespace RemoteDesktopManager.Tests
 			return true;
 		}
 
+		// A file transfer tab's remote list as it shows it: each row's cells (name, size).
+		internal static string[][] RemoteRows(NSViewController explorer)
+		{
+			string[][] rows = null;
+			MainThreadQueue.Invoke(() =>
+			{
+				var list = ProgramServices.Descendants(explorer.View).OfType<NSTableView>().Single();
+				rows = Enumerable.Range(0, (int)list.RowCount).Select(r => list.GetRowView(r, false).Subviews.OfType<NSTableCellView>().Select(c => c.TextField.StringValue).ToArray()).ToArray();
+			});
+			return rows;
+		}
+
+		// The remote folder a file transfer tab shows in its path field.
+		internal static string RemoteFolder(NSViewController explorer)
+		{
+			string folder = null;
+			MainThreadQueue.Invoke(() => folder = ProgramServices.Descendants(explorer.View).OfType<NSTextField>().Single(f => f.PlaceholderString == "Remote path").StringValue);
+			return folder;
+		}
+
+		// The user selects the remote file in the list and presses Download.
+		internal static void Download(NSViewController explorer, string name)
+		{
+			var row = Array.FindIndex(RemoteRows(explorer), r => r[0] == name);
+			MainThreadQueue.Invoke(() =>
+			{
+				ProgramServices.Descendants(explorer.View).OfType<NSTableView>().Single().SelectRow(row, false);
+				ProgramServices.Descendants(explorer.View).OfType<NSButton>().Single(b => b.Title == "Download").PerformClick(null);
+			});
+		}
+
 		[Fact]
 		public void SftpEntryListsTheHomeFolderAndDownloadsAFile()
 		{
@@ -60,12 +91,8 @@ namespace RemoteDesktopManager.Tests
 					MainThreadQueue.Invoke(() => result = (EmbeddedConnectionResult)ConnectionManager.OpenConnection(entry, new OpenConnectionParameter(OpenConnectionMode.Embedded)));
 					var explorer = (EmbeddedFtpNativeViewController)EmbeddedViewManager.GetEmbeddedView(result);
 
-					Assert.True(WaitFor(() => explorer.RemoteItems.Any(x => x.Name == name)), explorer.RemoteFolder);
-					MainThreadQueue.Invoke(() =>
-					{
-						explorer.RemoteFilesView.SelectRow(Array.FindIndex(explorer.RemoteItems, x => x.Name == name), false);
-						explorer.DownloadButton.PerformClick(null);
-					});
+					Assert.True(WaitFor(() => RemoteRows(explorer).Any(r => r[0] == name)), RemoteFolder(explorer));
+					Download(explorer, name);
 
 					var path = Path.Combine(local, name);
 					Assert.True(WaitFor(() => !result.EmbeddedContainer.IsProcessing && File.Exists(path)));

@@ -76,32 +76,6 @@ namespace Daldevel.RemoteDesktopManager
 			}
 		}
 
-		/// <summary>
-		/// The remote folder listed; empty before the first listing.
-		/// </summary>
-		public string RemoteFolder
-		{
-			get { return m_remoteFolder; }
-		}
-
-		/// <summary>
-		/// The files and folders of the remote folder, as the list shows them.
-		/// </summary>
-		public FileTransferItem[] RemoteItems
-		{
-			get { return m_remoteItems; }
-		}
-
-		public NSTableView RemoteFilesView
-		{
-			get { return tvRemoteFiles; }
-		}
-
-		public NSButton DownloadButton
-		{
-			get { return butDownload; }
-		}
-
 		#endregion
 
 		#region View
