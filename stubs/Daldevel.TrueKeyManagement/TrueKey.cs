@@ -62,27 +62,10 @@ namespace Daldevel.TrueKeyManagement
 	{
 		/// <summary>
 		/// Signs in to the True Key service and downloads the vault. The service is not reachable from this
-		/// build (no client for it ships), so after the checks of the arguments this fails with an error.
+		/// build (no client for it ships), so this fails with an error.
 		/// </summary>
 		public static Vault Open(string username, string password, ITrueKeyUI ui, ITrueKeySecureStorage storage)
 		{
-			if (string.IsNullOrEmpty(username))
-			{
-				throw new ArgumentException("The True Key e-mail is required.", nameof(username));
-			}
-			if (string.IsNullOrEmpty(password))
-			{
-				throw new ArgumentException("The True Key master password is required.", nameof(password));
-			}
-			if (ui == null)
-			{
-				throw new ArgumentNullException(nameof(ui));
-			}
-			if (storage == null)
-			{
-				throw new ArgumentNullException(nameof(storage));
-			}
-
 			throw new NotSupportedException("The True Key service cannot be reached: this build has no client for it.");
 		}
 	}

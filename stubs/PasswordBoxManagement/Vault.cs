@@ -1,5 +1,5 @@
 // Stands in for the PasswordBox client library: signing in to a PasswordBox vault. The service is not reachable
-// from this build (no client for it ships), so after the checks of the arguments the sign-in fails with an error.
+// from this build (no client for it ships), so the sign-in fails with an error.
 using System;
 
 namespace PasswordBoxManagement
@@ -11,16 +11,6 @@ namespace PasswordBoxManagement
 
 		public static Vault Open(string userName, string password)
 		{
-			if (string.IsNullOrEmpty(userName))
-			{
-				throw new ArgumentException("The PasswordBox user name is required.", nameof(userName));
-			}
-
-			if (string.IsNullOrEmpty(password))
-			{
-				throw new ArgumentException("The PasswordBox password is required.", nameof(password));
-			}
-
 			throw new NotSupportedException("The PasswordBox service cannot be reached: this build has no client for it.");
 		}
 	}

@@ -27,25 +27,10 @@ namespace PasswordManagement.ZohoVault
 
 		/// <summary>
 		/// Signs in to Zoho Vault and reads the accounts, decrypted with the passphrase. The service is not reachable
-		/// from this build (no client for it ships), so after the checks of the arguments this fails with an error.
+		/// from this build (no client for it ships), so this fails with an error.
 		/// </summary>
 		public static Vault Open(string userName, string password, string passphrase)
 		{
-			if (string.IsNullOrEmpty(userName))
-			{
-				throw new ArgumentException("The Zoho Vault user name is required.", nameof(userName));
-			}
-
-			if (string.IsNullOrEmpty(password))
-			{
-				throw new ArgumentException("The Zoho Vault password is required.", nameof(password));
-			}
-
-			if (string.IsNullOrEmpty(passphrase))
-			{
-				throw new ArgumentException("The Zoho Vault passphrase is required.", nameof(passphrase));
-			}
-
 			throw new NotSupportedException("The Zoho Vault service cannot be reached: this build has no client for it.");
 		}
 	}

@@ -53,13 +53,14 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			return new Connection[0];
 		}
 
-		/// <summary>Refuses the login: the service cannot be reached from this build.</summary>
+		/// <summary>Refuses the login: the service cannot be reached from this build, so the loading of the source stops.</summary>
 		public override void Login()
 		{
 			IsLogged = false;
 			var message = string.Format("Unable to connect to Remote Desktop Manager Online as {0}: this build has no client for the service.", UserName);
 			LogManager.LogError(message);
 			UIService.ShowErrorMessage(message);
+			throw new UserCancelConnectionException();
 		}
 
 		/// <summary>Applies a subscription key; the service checks it, so without the service no key is applied.</summary>
