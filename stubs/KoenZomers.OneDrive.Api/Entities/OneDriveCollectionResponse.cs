@@ -1,6 +1,7 @@
+// Stands in for KoenZomers.OneDrive.Api's OneDriveCollectionResponse: a page of items and the link to the next page.
 using Newtonsoft.Json;
 
-namespace Daldevel.RemoteDesktopManager
+namespace KoenZomers.OneDrive.Api.Entities
 {
 	public class OneDriveCollectionResponse<T>
 	{

@@ -1,6 +1,7 @@
+// Stands in for KoenZomers.OneDrive.Api's TokenRetrievalFailedException: no token could be had (none kept, or the sign-in was refused).
 using System;
 
-namespace Daldevel.RemoteDesktopManager
+namespace KoenZomers.OneDrive.Api.Exceptions
 {
 	public class TokenRetrievalFailedException : Exception
 	{

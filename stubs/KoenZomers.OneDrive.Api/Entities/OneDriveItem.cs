@@ -1,7 +1,8 @@
+// Stands in for KoenZomers.OneDrive.Api's OneDriveItem: a OneDrive file or folder, as the Microsoft Graph drive API describes it.
 using System;
 using Newtonsoft.Json;
 
-namespace Daldevel.RemoteDesktopManager
+namespace KoenZomers.OneDrive.Api.Entities
 {
 	public class OneDriveItem
 	{

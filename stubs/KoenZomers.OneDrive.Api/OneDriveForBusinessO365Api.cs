@@ -1,4 +1,5 @@
-namespace Daldevel.RemoteDesktopManager
+// Stands in for KoenZomers.OneDrive.Api's OneDriveForBusinessO365Api: an Office 365 account's OneDrive for Business, through the organization's application.
+namespace KoenZomers.OneDrive.Api
 {
 	public class OneDriveForBusinessO365Api : OneDriveApi
 	{

@@ -1,7 +1,8 @@
+// Stands in for KoenZomers.OneDrive.Api's OneDriveAccessToken: the tokens of a signed-in account.
 using System;
 using Newtonsoft.Json;
 
-namespace Daldevel.RemoteDesktopManager
+namespace KoenZomers.OneDrive.Api.Entities
 {
 	public class OneDriveAccessToken
 	{
@@ -13,9 +14,6 @@ namespace Daldevel.RemoteDesktopManager
 
 		[JsonProperty("expires_in")]
 		public int AccessTokenExpirationDuration { get; set; }
-
-		[JsonProperty("token_type")]
-		public string TokenType { get; set; }
 
 		[JsonIgnore]
 		public DateTime ExpiresAt { get; set; }
