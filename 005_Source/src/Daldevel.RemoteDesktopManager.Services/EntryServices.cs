@@ -209,8 +209,8 @@ namespace Daldevel.RemoteDesktopManager.Services
 		}
 
 		/// <summary>
-		/// Adds dropped files to the current data source in the folder: the entries of .rdm files when importing,
-		/// else a document entry for each file (a link to it, or its content when importing).
+		/// Adds dropped files to the current data source in the folder: the entries of .rdm files and an RDP entry for
+		/// each .rdp file when importing, else a document entry for each file (a link to it, or its content when importing).
 		/// </summary>
 		public void ImportOrLinkFiles(string[] files, bool import, string folder)
 		{
@@ -232,6 +232,14 @@ namespace Daldevel.RemoteDesktopManager.Services
 						Kernel.ConnectionService.AddConnection(dataSource, imported);
 					}
 
+					continue;
+				}
+
+				if (import && string.Equals(Path.GetExtension(file), ".rdp", StringComparison.OrdinalIgnoreCase))
+				{
+					var rdp = RDPFileHandler.Read(file);
+					rdp.Group = folder ?? string.Empty;
+					Kernel.ConnectionService.AddConnection(dataSource, rdp);
 					continue;
 				}
 

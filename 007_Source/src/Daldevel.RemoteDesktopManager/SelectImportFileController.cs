@@ -1,5 +1,5 @@
-// Chooses the files an import adds to the data source (.rdm files are imported, other files become document
-// entries) and the folder they go in.
+// Chooses the files an import adds to the data source (.rdm files are imported, .rdp files become RDP entries, other
+// files document entries) and the folder they go in.
 using System;
 using System.Collections.Generic;
 using System.IO;
