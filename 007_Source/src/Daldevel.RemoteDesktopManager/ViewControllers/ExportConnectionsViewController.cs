@@ -1,5 +1,4 @@
-// The dialog that exports several entries: which of them go to the file, the file, and whether the credentials
-// are kept, encrypted with a password.
+// The dialog that exports several entries: which of them go to the file (asked for by the export of its type).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,9 +15,6 @@ namespace Daldevel.RemoteDesktopManager
 	{
 		private readonly List<Connection> connections = new List<Connection>();
 		private readonly HashSet<Connection> excluded = new HashSet<Connection>();
-		private string _exportFilePath = string.Empty;
-		private bool _encryptedWith64;
-		private string _encryptedPassword = string.Empty;
 
 		#region Constructors
 
@@ -54,42 +50,6 @@ namespace Daldevel.RemoteDesktopManager
 			}
 		}
 
-		[Export("exportFilePath")]
-		public string ExportFilePath
-		{
-			get { return _exportFilePath; }
-			set
-			{
-				WillChangeValue("exportFilePath");
-				_exportFilePath = value ?? string.Empty;
-				DidChangeValue("exportFilePath");
-			}
-		}
-
-		[Export("encryptedWith64")]
-		public bool EncryptedWith64
-		{
-			get { return _encryptedWith64; }
-			set
-			{
-				WillChangeValue("encryptedWith64");
-				_encryptedWith64 = value;
-				DidChangeValue("encryptedWith64");
-			}
-		}
-
-		[Export("encryptedPassword")]
-		public string EncryptedPassword
-		{
-			get { return _encryptedPassword; }
-			set
-			{
-				WillChangeValue("encryptedPassword");
-				_encryptedPassword = value ?? string.Empty;
-				DidChangeValue("encryptedPassword");
-			}
-		}
-
 		/// <summary>The entries offered, all checked.</summary>
 		public void LoadConnections(Connection[] connections)
 		{
@@ -120,7 +80,7 @@ namespace Daldevel.RemoteDesktopManager
 			}
 		}
 
-		/// <summary>OK needs an entry kept, a file (asked for when none was typed) and, to encrypt, a password.</summary>
+		/// <summary>OK needs an entry kept.</summary>
 		public override bool OnBeforeOKClick()
 		{
 			var kept = MainConnections;
@@ -129,23 +89,6 @@ namespace Daldevel.RemoteDesktopManager
 				return false;
 			}
 
-			if (EncryptedWith64 && string.IsNullOrEmpty(EncryptedPassword))
-			{
-				return false;
-			}
-
-			if (string.IsNullOrEmpty(ExportFilePath))
-			{
-				var name = kept.Length == 1 ? FileManager.ReplaceInvalidChars(kept[0].Name ?? string.Empty) : string.Empty;
-				DialogHelper.ShowSavePanel(ApplicationManager.Descriptor.DefaultFilter, name, false, true, path => ExportFilePath = path, false);
-			}
-
-			if (string.IsNullOrEmpty(ExportFilePath))
-			{
-				return false;
-			}
-
-			ExportFilePath = FileManager.EnsureConnectionFileExtension(ExportFilePath);
 			return base.OnBeforeOKClick();
 		}
 	}

@@ -1,5 +1,5 @@
-// The dialog that exports the entry selected: the entry with its sub-entries, or its sub-entries alone; the file, and
-// whether the credentials are kept, encrypted with a password.
+// The dialog that exports the entry selected: the entry with its sub-entries, or its sub-entries alone (the file is
+// asked for by the export of its type).
 using System;
 using System.Linq;
 using AppKit;
@@ -15,9 +15,6 @@ namespace Daldevel.RemoteDesktopManager
 	{
 		private readonly Connection connection;
 		private bool _includeEntry = true;
-		private string _exportFilePath = string.Empty;
-		private bool _encryptedWith64;
-		private string _encryptedPassword = string.Empty;
 
 		#region Constructors
 
@@ -76,43 +73,7 @@ namespace Daldevel.RemoteDesktopManager
 			}
 		}
 
-		[Export("exportFilePath")]
-		public string ExportFilePath
-		{
-			get { return _exportFilePath; }
-			set
-			{
-				WillChangeValue("exportFilePath");
-				_exportFilePath = value ?? string.Empty;
-				DidChangeValue("exportFilePath");
-			}
-		}
-
-		[Export("encryptedWith64")]
-		public bool EncryptedWith64
-		{
-			get { return _encryptedWith64; }
-			set
-			{
-				WillChangeValue("encryptedWith64");
-				_encryptedWith64 = value;
-				DidChangeValue("encryptedWith64");
-			}
-		}
-
-		[Export("encryptedPassword")]
-		public string EncryptedPassword
-		{
-			get { return _encryptedPassword; }
-			set
-			{
-				WillChangeValue("encryptedPassword");
-				_encryptedPassword = value ?? string.Empty;
-				DidChangeValue("encryptedPassword");
-			}
-		}
-
-		/// <summary>OK needs something to export, a file (asked for when none was typed) and, to encrypt, a password.</summary>
+		/// <summary>OK needs something to export.</summary>
 		public override bool OnBeforeOKClick()
 		{
 			if (connection == null || (MainConnection == null && Connections.Length == 0))
@@ -120,23 +81,6 @@ namespace Daldevel.RemoteDesktopManager
 				return false;
 			}
 
-			if (EncryptedWith64 && string.IsNullOrEmpty(EncryptedPassword))
-			{
-				return false;
-			}
-
-			if (string.IsNullOrEmpty(ExportFilePath))
-			{
-				var name = FileManager.ReplaceInvalidChars(connection.Name ?? string.Empty);
-				DialogHelper.ShowSavePanel(ApplicationManager.Descriptor.DefaultFilter, name, false, true, path => ExportFilePath = path, false);
-			}
-
-			if (string.IsNullOrEmpty(ExportFilePath))
-			{
-				return false;
-			}
-
-			ExportFilePath = FileManager.EnsureConnectionFileExtension(ExportFilePath);
 			return base.OnBeforeOKClick();
 		}
 	}

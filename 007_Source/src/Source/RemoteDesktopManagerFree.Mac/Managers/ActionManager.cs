@@ -364,11 +364,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 						{
 							if (viewController.MainConnection != null)
 							{
-								Export(viewController.ExportFilePath, new Connection[] { viewController.MainConnection }, encryptedWith64: viewController.EncryptedWith64, password: viewController.EncryptedPassword);
+								ExportConnections(new Connection[] { viewController.MainConnection }, connectionExportType, null, window);
 								return;
 							}
 
-							Export(viewController.ExportFilePath, viewController.Connections, encryptedWith64: viewController.EncryptedWith64, password: viewController.EncryptedPassword);
+							ExportConnections(viewController.Connections, connectionExportType, null, window);
 						}
 					};
 
@@ -394,7 +394,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 					{
 						viewController.MainConnections.ForEach(c => c.Expanded = true);
 						
-						Export(viewController.ExportFilePath, viewController.MainConnections, viewController.EncryptedWith64, viewController.EncryptedPassword);
+						ExportConnections(viewController.MainConnections, connectionExportType, null, window);
 					}
 				};
 
