@@ -213,7 +213,15 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string Name { get; set; } = string.Empty;
 
-		public string NameExpanded { get; set; } = string.Empty;
+		/// <summary>The name with its variables replaced, where a caller replaced them; the name otherwise.</summary>
+		[System.Xml.Serialization.XmlIgnore]
+		public string NameExpanded
+		{
+			get { return string.IsNullOrEmpty(nameExpanded) ? Name : nameExpanded; }
+			set { nameExpanded = value; }
+		}
+
+		private string nameExpanded;
 
 		public string NameFormatted { get; set; } = string.Empty;
 

@@ -51,7 +51,8 @@ namespace Client
 		}
 
 		/// <summary>
-		/// The index of the page shown (-1 when none is); setting it shows that page and loads it.
+		/// The index of the page shown (-1 when none is); setting it shows that page, and loads it when the view is in a
+		/// window (not while its nib loads, before its dashboard has an entry: the dashboard loads it when it gets one).
 		/// </summary>
 		public int SelectedTab
 		{
@@ -65,7 +66,10 @@ namespace Client
 
 				_selectedTab = value;
 				ShowSelectedPage();
-				ReloadSelectedTab();
+				if (Window != null)
+				{
+					ReloadSelectedTab();
+				}
 			}
 		}
 

@@ -15,7 +15,8 @@ namespace Daldevel.RemoteDesktopManager.Forms
 		private static MainForm instance;
 
 		private readonly ConnectionListViewController navigation;
-		private NSViewController dashboard;
+		private ConnectionModelViewController dashboard;
+		private readonly Client.ObservingHandler selectionObserver = new Client.ObservingHandler();
 		private NavigationFavoriteViewController favorites;
 		private NavigationOpenedSessionsViewController openedSessions;
 		private NSSplitView splitView;
@@ -33,20 +34,21 @@ namespace Daldevel.RemoteDesktopManager.Forms
 		}
 
 		/// <summary>
-		/// Lays out the window: the search field, the navigation, and the tabs with the dashboard. The subclass calls it
-		/// once its menus exist, which the dashboard's action panel takes its items from.
+		/// Lays out the window: the search field, the navigation, and the tabs with the dashboard of the navigation's
+		/// selection. The subclass calls it once its menus exist, which the dashboards' action panels take their items from.
 		/// </summary>
 		protected void CreateContent()
 		{
 			var window = Window;
-			dashboard = CreateDashboard(navigation);
 
 			searchField = new NSSearchField(new CGRect(0, 0, 200, 22));
 			searchField.Activated += (sender, e) => ApplyFilter();
 
-			dashboardTab = new NSTabViewItem { Label = "Dashboard", View = dashboard.View };
 			tabView = new NSTabView(new CGRect(0, 0, 700, 600));
+			dashboardTab = new NSTabViewItem { Label = "Dashboard", View = new NSView(tabView.Bounds) };
 			tabView.Add(dashboardTab);
+			ShowDashboard();
+			selectionObserver.StartObserving(navigation, "ConnectionModel", Foundation.NSKeyValueObservingOptions.New, (keyPath, item, change) => ShowDashboard());
 
 			splitView = new NSSplitView(new CGRect(0, 0, 1000, 600)) { IsVertical = true };
 			splitView.AddSubview(navigation.View);
@@ -156,9 +158,28 @@ namespace Daldevel.RemoteDesktopManager.Forms
 		}
 
 		/// <summary>
-		/// Makes the dashboard that shows the navigation's selection.
+		/// The dashboard of the entry's kind (the root's for none), made on first use.
 		/// </summary>
-		protected abstract NSViewController CreateDashboard(ConnectionListViewController navigation);
+		protected abstract ConnectionModelViewController DashboardOf(Connection connection);
+
+		/// <summary>
+		/// Shows in the dashboard's tab the dashboard of the navigation's selected entry, on that entry.
+		/// </summary>
+		private void ShowDashboard()
+		{
+			var model = navigation.ConnectionModel;
+			var shown = DashboardOf(model?.Connection);
+			if (shown != dashboard)
+			{
+				shown.View.Frame = dashboardTab.View.Bounds;
+				shown.View.Hidden = dashboard != null && dashboard.View.Hidden;
+				dashboard?.SaveOptions();
+				dashboard = shown;
+				dashboardTab.View.Subviews = new[] { shown.View };
+			}
+
+			dashboard.ConnectionModel = model;
+		}
 
 		public NSTabView TabView
 		{

@@ -1,8 +1,11 @@
-// The main window of the Mac client: its window, its menus (main menu bar, entry context menu, menu of the opened tab)
-// and the names the Mac views reach it by.
+// The main window of the Mac client: its window, its menus (main menu bar, entry context menu, menu of the opened tab),
+// the dashboards of the kinds of entries and the names the Mac views reach it by.
+using System;
+using System.Collections.Generic;
 using AppKit;
 using CoreGraphics;
 using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
@@ -17,6 +20,7 @@ namespace RemoteDesktopManager
 		private readonly MainMenuManager mainMenuManager;
 		private readonly SessionMenuManager contextMenuManager;
 		private readonly EmbeddedMenuManager embeddedMenuManager;
+		private readonly Dictionary<Type, ConnectionModelViewController> dashboards = new Dictionary<Type, ConnectionModelViewController>();
 
 		public MainWindowController()
 			: base(new MainWindow())
@@ -89,9 +93,47 @@ namespace RemoteDesktopManager
 			}
 		}
 
-		protected override NSViewController CreateDashboard(ConnectionListViewController navigation)
+		protected override ConnectionModelViewController DashboardOf(Connection connection)
 		{
-			return new DashboardGroupViewController(navigation);
+			var kind = DashboardKind(connection);
+			if (!dashboards.TryGetValue(kind, out var dashboard))
+			{
+				dashboard = kind == typeof(DashboardGroupViewController) ? new DashboardGroupViewController(Navigation) : (ConnectionModelViewController)Activator.CreateInstance(kind);
+				dashboards[kind] = dashboard;
+				if (dashboard is DashboardConnectionViewController connectionDashboard)
+				{
+					EmbeddedViewManager.FreEmbeddedDashboard = connectionDashboard;
+				}
+			}
+
+			return dashboard;
+		}
+
+		// Each kind of entry has its dashboard: a folder the group's (a smart folder, which lists the entries matching its
+		// name or tags, its own), a session any kind that opens.
+		private static Type DashboardKind(Connection connection)
+		{
+			switch (connection?.ConnectionType)
+			{
+				case null:
+					return typeof(DashboardRootViewController);
+				case ConnectionType.Group:
+					var smartFolder = connection.SmartFolder;
+					return smartFolder != null && (!string.IsNullOrEmpty(smartFolder.NameToSearch) || !string.IsNullOrEmpty(smartFolder.TagsToSearch))
+						? typeof(DashboardSmartFolderViewController) : typeof(DashboardGroupViewController);
+				case ConnectionType.Contact:
+					return typeof(DashboardContactViewController);
+				case ConnectionType.Credential:
+					return typeof(DashboardCredentialViewController);
+				case ConnectionType.DataEntry:
+					return typeof(DashboardDataEntryViewController);
+				case ConnectionType.Document:
+					return typeof(DashboardDocumentViewController);
+				case ConnectionType.SessionTool:
+					return typeof(DashboardMacroScriptViewController);
+				default:
+					return typeof(DashboardConnectionViewController);
+			}
 		}
 
 		/// <summary>

@@ -277,12 +277,6 @@ namespace Daldevel.RemoteDesktopManager.Services
                 {
                     if (subForm is IEmbeddedContainerView containerView)
                     {
-                        //protect the quick connect viewer and other tabs that are not connections
-                        if (containerView.EmbeddedView is EmbeddedDashboardViewController)
-                        {
-                            continue;
-                        }
-
                         if (containerView.Connection is { } existing)
                         {
                             if (existing.ID != connection.ID)

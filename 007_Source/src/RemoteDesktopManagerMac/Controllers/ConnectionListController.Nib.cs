@@ -26,6 +26,12 @@ namespace Daldevel.RemoteDesktopManager
 			tcItems.AvoidsEmptySelection = false;
 			ovItems.Bind("content", tcItems, "arrangedObjects", ObjectHelper.NSDictionaryEmpty);
 			ovItems.Bind("selectionIndexPaths", tcItems, "selectionIndexPaths", ObjectHelper.NSDictionaryEmpty);
+			// The selected entry (ConnectionModel, which the main window's dashboard shows) changes with the selection.
+			observer.StartObserving(tcItems, "selectionIndexPaths", NSKeyValueObservingOptions.New, (keyPath, item, change) =>
+			{
+				WillChangeValue("ConnectionModel");
+				DidChangeValue("ConnectionModel");
+			});
 		}
 	}
 }
