@@ -33,5 +33,42 @@ namespace RemoteDesktopManager.Tests
 			Assert.Contains(dashboard.View, Descendants(App.FrmMain.Window.ContentView));
 			Assert.Contains("admin", Descendants(dashboard.View).OfType<WebView>().First().MainFrame.Html);
 		}
+
+		// Web entries set to open embedded, opened from the entry menu in tabs of the main window while the program's
+		// main-thread queue runs; `user` then acts on the window's tabs (on the main thread), and the tabs left are closed.
+		static void WithTabs(Action<NSTabView> user, params string[] names)
+		{
+			RunAsUser(() => MainThreadQueue.Invoke(() =>
+			{
+				try
+				{
+					SelectNewSQLiteSource();
+					InitializeMainWindow();
+					foreach (var name in names)
+						OpenFromMenu.Open(new Connection { ID = Guid.NewGuid(), Name = name, ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://" + name + ".example/", OpenEmbedded = true });
+					user(App.FrmMain.TabView);
+				}
+				finally
+				{
+					EmbeddedViewManager.CloseAllEmbeddedView();
+				}
+			}));
+		}
+
+		// Two entries are open in tabs; the user clicks the tab of the first one, then chooses Close current (an item of
+		// the main menu's Window menu): that tab closes, the other stays.
+		[Fact]
+		public void CloseCurrentClosesTheTabTheUserSelected()
+		{
+			string[] left = null;
+			WithTabs(tabView =>
+			{
+				tabView.Select(tabView.Items.Single(t => t.Label == "intranet"));
+				var closeCurrent = (ToolStripMenuItem)App.MainMenuManager.MnuWindow.DropDownItems.ToArray().Single(i => i.Text == Res.mnuCloseCurrent);
+				closeCurrent.PerformAction(closeCurrent);
+				left = tabView.Items.Skip(1).Select(t => t.Label).ToArray();
+			}, "intranet", "wiki");
+			Assert.Equal(new[] { "wiki" }, left);
+		}
 	}
 }

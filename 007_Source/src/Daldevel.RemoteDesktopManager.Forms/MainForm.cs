@@ -45,6 +45,7 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			searchField.Activated += (sender, e) => ApplyFilter();
 
 			tabView = new NSTabView(new CGRect(0, 0, 700, 600));
+			tabView.Delegate = new TabViewDelegate();
 			dashboardTab = new NSTabViewItem { Label = "Dashboard", View = new NSView(tabView.Bounds) };
 			tabView.Add(dashboardTab);
 			ShowDashboard();
@@ -179,6 +180,17 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			}
 
 			dashboard.ConnectionModel = model;
+		}
+
+		/// <summary>
+		/// The user selects a tab: its session becomes the current one, which the tab commands act on.
+		/// </summary>
+		private class TabViewDelegate : NSTabViewDelegate
+		{
+			public override void DidSelect(NSTabView tabView, NSTabViewItem item)
+			{
+				EmbeddedViewManager.TabSelected(item);
+			}
 		}
 
 		public NSTabView TabView

@@ -305,6 +305,22 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			_current = null;
 		}
 
+		/// <summary>
+		/// The user selected a tab of the main window: its session becomes the current one (none for the dashboard's tab).
+		/// </summary>
+		public static void TabSelected(NSTabViewItem item)
+		{
+			var container = TabItems_.FirstOrDefault(t => t.Value == item).Key;
+			if (container == null)
+			{
+				FocusDashboard();
+			}
+			else if (container != _current)
+			{
+				Focus(container);
+			}
+		}
+
 		private static void Focus(IEmbeddedContainerView container)
 		{
 			_current = container;
