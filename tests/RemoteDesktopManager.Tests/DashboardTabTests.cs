@@ -70,5 +70,28 @@ namespace RemoteDesktopManager.Tests
 			}, "intranet", "wiki");
 			Assert.Equal(new[] { "wiki" }, left);
 		}
+
+		// An entry is open in a tab; the user chooses View > Opened sessions (data source), then (local): the list holds
+		// the tab's session.
+		[Fact]
+		public void OpenedSessionsListsTheSessionOfATab()
+		{
+			string[] titles = null;
+			WithTabs(tabView =>
+			{
+				try
+				{
+					foreach (var item in new[] { App.MainMenuManager.MnuOpenedConnectionGlobal, App.MainMenuManager.MnuOpenedConnectionLocal })
+						item.PerformAction(item);
+					Assert.Contains(App.FrmMain.OpenedSessions.View, Descendants(App.FrmMain.Window.ContentView));
+					titles = App.FrmMain.OpenedSessions.ListModel.RowsReadOnly.Select(r => r["Title"].ToString()).ToArray();
+				}
+				finally
+				{
+					App.ViewMode = ViewMode.Navigation;
+				}
+			}, "intranet");
+			Assert.Equal(new[] { "intranet" }, titles);
+		}
 	}
 }

@@ -1,4 +1,5 @@
-// OpenedConnectionManager: the sessions opened in this run, as watchers, until they end or are closed.
+// OpenedConnectionManager: the sessions opened in this run, as watchers, until they end or are closed; the sessions
+// opened in tabs are the tabs'.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,7 +29,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
 					StartTime = w.ConnectionResult.OpenedDate,
 					OpenedMode = w.ConnectionResult.OpenConnectionMode.ToString(),
 					Image = w.Connection != null ? w.Connection.SmallImage : null,
-				}).ToArray();
+				}).Concat(Kernel.EmbeddedViewService.EmbeddedConnectionsConnected.Select(c => new OpenedConnection
+				{
+					ConnectionID = c.Connection.ID,
+					ID = c.Connection.ID.ToString(),
+					Title = c.Title,
+					StartTime = c.StartTime,
+					OpenedMode = c.OpenConnectionMode.ToString(),
+					Image = c.Connection.SmallImage,
+				})).ToArray();
 			}
 		}
 
