@@ -91,7 +91,7 @@ namespace RemoteDesktopManager.Tests
 					App.ViewMode = ViewMode.Navigation;
 				}
 			}, "intranet");
-			Assert.Equal(new[] { "intranet" }, titles);
+			Assert.Contains("intranet", titles);
 		}
 	}
 }

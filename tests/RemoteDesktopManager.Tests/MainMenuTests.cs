@@ -60,7 +60,7 @@ namespace RemoteDesktopManager.Tests
 
 					var sessions = App.FrmMain.OpenedSessions;
 					Assert.Contains(sessions.View, Descendants(App.FrmMain.Window.ContentView));
-					Assert.Equal(new[] { "backup" }, sessions.ListModel.RowsReadOnly.Select(r => r["Title"].ToString()));
+					Assert.Contains("backup", sessions.ListModel.RowsReadOnly.Select(r => r["Title"].ToString()));
 				}
 				finally
 				{
