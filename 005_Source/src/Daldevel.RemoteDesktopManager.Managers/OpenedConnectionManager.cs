@@ -27,7 +27,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
 					StartTime = w.ConnectionResult.OpenedDate,
 					OpenedMode = w.ConnectionResult.OpenConnectionMode.ToString(),
 					Image = w.Connection != null ? w.Connection.SmallImage : null,
-				}).ToArray();
+				}).Concat(Kernel.EmbeddedViewService.EmbeddedConnectionsConnected.Select(c => new OpenedConnection
+				{
+					ConnectionID = c.Connection.ID,
+					ID = c.Connection.ID.ToString(),
+					Title = c.Title,
+					StartTime = c.StartTime,
+					OpenedMode = c.OpenConnectionMode.ToString(),
+					Image = c.Connection.SmallImage,
+				})).ToArray();
 			}
 		}
 
