@@ -156,7 +156,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string CredentialManagerEntry { get; set; } = string.Empty;
 
-		public CredentialResolverConnectionType CredentialType { get; set; }
+		public CredentialResolverConnectionType CredentialType { get; set; } = CredentialResolverConnectionType.Default;
 
 		public bool CyberArkAimUseMyAccountSettings { get; set; }
 

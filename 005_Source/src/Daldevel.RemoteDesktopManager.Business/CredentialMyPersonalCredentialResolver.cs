@@ -14,22 +14,22 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool IsConfigured
 		{
-			get { return this.Credentials != null && !string.IsNullOrEmpty(this.Credentials.HostUserName); }
+			get { return this.Credentials != null && !string.IsNullOrEmpty(this.Credentials.Credentials.UserName); }
 		}
 
 		public string UserName
 		{
-			get { return this.Credentials != null ? this.Credentials.HostUserName : string.Empty; }
+			get { return this.Credentials != null ? this.Credentials.Credentials.UserName : string.Empty; }
 		}
 
 		public string Domain
 		{
-			get { return this.Credentials != null ? this.Credentials.HostDomain : string.Empty; }
+			get { return this.Credentials != null ? this.Credentials.Credentials.Domain : string.Empty; }
 		}
 
 		public string Password
 		{
-			get { return this.Credentials != null ? this.Credentials.HostPassword : string.Empty; }
+			get { return this.Credentials != null ? this.Credentials.Credentials.Password : string.Empty; }
 		}
 	}
 }

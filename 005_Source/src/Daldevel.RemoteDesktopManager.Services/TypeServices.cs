@@ -229,6 +229,12 @@ namespace Daldevel.RemoteDesktopManager.Services
 				return null;
 			}
 
+			if (credentialConnectionID == global::Client.Scaffolds.ConnectionModel.PersonalCredentialID)
+			{
+				var personal = TemplateManager.ResolveMyDefaultCredentials();
+				return new CredentialInfo { UserName = personal.UserName, Password = personal.Password, Domain = personal.Domain, Description = connection.Name };
+			}
+
 			var credentialConnection = FindConnection(credentialConnectionID);
 
 			if (credentialConnection != null && credentialConnection.ID != connection.ID && credentialConnection.ConnectionType == ConnectionType.Credential)

@@ -1,5 +1,5 @@
-// The web browser service of the Mac client: opens an address in the default browser through NSWorkspace, or in the
-// browser the entry names when that application is installed.
+// The web browser service of the Mac client: opens an address (an entry's with its variables replaced) in the default
+// browser through NSWorkspace, or in the browser the entry names when that application is installed.
 using System;
 using System.Diagnostics;
 using AppKit;
@@ -37,7 +37,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
 			try
 			{
-				var address = url.Trim();
+				var address = connection == null ? url.Trim() : Kernel.VariableService.ReplaceVariables(url.Trim(), true, false, connection);
 				if (address.IndexOf("://", StringComparison.Ordinal) < 0)
 				{
 					address = new UriBuilder(address).Uri.AbsoluteUri;

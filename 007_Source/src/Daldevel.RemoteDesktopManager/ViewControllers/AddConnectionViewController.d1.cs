@@ -1,4 +1,4 @@
-// The "add an entry" dialog's list of kinds: the session types the view model allows; OK makes a new entry of the kind chosen.
+// The "add an entry" dialog's list of kinds: the session types and credential kinds the view model allows; OK makes a new entry of the kind chosen.
 using System;
 using System.Linq;
 using AppKit;
@@ -33,19 +33,38 @@ namespace Daldevel.RemoteDesktopManager
 				}
 			}
 
+			if (ViewModel == null || ViewModel.CanLoadCredentialTypes)
+			{
+				foreach (var name in Enum.GetNames(typeof(CredentialResolverConnectionType)))
+				{
+					TypeList.AddItem(nameof(ConnectionType.Credential) + name);
+				}
+			}
+
 			View.AddSubview(TypeList);
 		}
 
-		/// <summary>OK with a kind chosen: the entries to add are one new entry of that kind.</summary>
+		/// <summary>OK with a kind chosen: the entries to add are one new entry of that kind (a credential entry of the credential kind).</summary>
 		public override bool OnBeforeOKClick()
 		{
+			var title = TypeList?.TitleOfSelectedItem ?? string.Empty;
 			ConnectionType type;
-			if (TypeList == null || !Enum.TryParse(TypeList.TitleOfSelectedItem, out type))
+			CredentialResolverConnectionType credentialType;
+			if (Enum.TryParse(title, out type))
+			{
+				CurrentConnections = new[] { ConnectionManager.CreateNewConnection(string.Empty, string.Empty, type) };
+			}
+			else if (title.StartsWith(nameof(ConnectionType.Credential)) && Enum.TryParse(title.Substring(nameof(ConnectionType.Credential).Length), out credentialType))
+			{
+				var credential = ConnectionManager.CreateNewConnection(string.Empty, string.Empty, ConnectionType.Credential);
+				credential.Credentials.CredentialType = credentialType;
+				CurrentConnections = new[] { credential };
+			}
+			else
 			{
 				return false;
 			}
 
-			CurrentConnections = new[] { ConnectionManager.CreateNewConnection(string.Empty, string.Empty, type) };
 			return base.OnBeforeOKClick();
 		}
 	}

@@ -32,7 +32,7 @@ namespace Daldevel.RemoteDesktopManager
 
     [Register ("DefaultCredentialSettingsViewController")]
     [EditorForTypeDescriptor(typeof(DefaultCredentialResolverConnectionTypeDescriptor))]
-    public class DefaultCredentialSettingsViewController : BaseSettingsViewController
+    public partial class DefaultCredentialSettingsViewController : BaseSettingsViewController
     {
         #region Variables
 
