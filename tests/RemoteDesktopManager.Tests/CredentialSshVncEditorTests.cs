@@ -1,8 +1,12 @@
 using System;
 using System.Linq;
+using System.Threading;
+using Foundation;
 using AppKit;
+using Daldevel.Protocols;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Managers;
 using Xunit;
 using static RemoteDesktopManager.Tests.ProgramServices;
@@ -54,6 +58,47 @@ namespace RemoteDesktopManager.Tests
 			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(WebEntry(global::Client.Scaffolds.ConnectionModel.PersonalCredentialID)), "xdg-open");
 
 			Assert.Equal("xdg-open\nhttps://intranet.example/login?u=ada&p=l0velace\n", launched);
+		}
+
+		// The user types the host, port, user name and password in the general tab of the type's editor.
+		static void TypeHostAndCredentials(BaseSettingsViewController editor, string host, int port, string userName, string password)
+		{
+			var views = Descendants(editor.View).ToList();
+			views.OfType<NSTextField>().First(f => f.PlaceholderString == Res.lblHost).StringValue = host;
+			views.OfType<global::Client.Controls.PortSelectorView>().First().Value = port;
+			views.OfType<NSTextField>().First(f => f.PlaceholderString == Res.lblUserName).StringValue = userName;
+			views.OfType<global::Client.Controls.RDMPasswordTextField>().First().StringValue = password;
+		}
+
+		// The SSH shell entry saved with what was typed opens (double-click: the embedded terminal) on the test sshd.
+		[Fact]
+		public void SshShellEditorTakesTheTypedHostAndPortTheTerminalOpensOn()
+		{
+			string Setting(string name, string value) => Environment.GetEnvironmentVariable("RDM_TEST_SSH_" + name) ?? value;
+			var saved = EditorTests.Edit<SshShellConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.SSHShell, Terminal = { AlwaysAcceptFingerprint = true } },
+				editor => TypeHostAndCredentials(editor, Setting("HOST", "127.0.0.1"), int.Parse(Setting("PORT", "2322")), Setting("USER", "rdmtest"), Setting("PASSWORD", "rdm-Test-42")));
+
+			RunAsUser(() =>
+			{
+				EmbeddedConnectionResult opened = null;
+				MainThreadQueue.Invoke(() => opened = (EmbeddedConnectionResult)ConnectionManager.OpenConnection(saved, new OpenConnectionParameter(OpenConnectionMode.Embedded)));
+				var terminal = ((IDaldevelTerminalViewController)EmbeddedViewManager.GetEmbeddedView(opened)).Terminal;
+				for (var end = DateTime.UtcNow.AddSeconds(30); !terminal.IsConnected && DateTime.UtcNow < end; Thread.Sleep(100)) { }
+				Assert.True(terminal.IsConnected, terminal.TerminalControl.Text);
+				MainThreadQueue.Invoke(() => EmbeddedViewManager.Close(opened.EmbeddedContainer));
+			});
+		}
+
+		// The VNC entry saved with what was typed opens: the Mac's open command gets its vnc:// address with the port.
+		[Fact]
+		public void VncEditorTakesTheTypedHostAndPortTheConnectorOpens()
+		{
+			var saved = EditorTests.Edit<VNCConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.VNC },
+				editor => TypeHostAndCredentials(editor, "mac02.example", 5901, "ada", "p w"));
+
+			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(saved), "open");
+
+			Assert.Equal("open\nvnc://ada:p+w@mac02.example:5901\n", launched);
 		}
 	}
 }

@@ -1876,6 +1876,14 @@ namespace Client.Scaffolds
 			}
 		}
 
+		[Export("Username")]
+		[Export("username")]
+		public string Username
+		{
+			get { return this.TerminalConnection.Username; }
+			set { this.Change("Username", () => this.TerminalConnection.Username = value); }
+		}
+
 		public TerminalConnection TerminalConnection
 		{
 			get { return this.terminalConnectionField; }

@@ -258,6 +258,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string gbPasswordTemplates => "Password templates";
         public static string gbPermissions => "Permissions";
         public static string gbPointingDevice => "Pointing device";
+        public static string gbPortForwarding => "Port forwarding";
         public static string gbPrinters => "Printers";
         public static string gbPrivileges => "Privileges";
         public static string gbProcessor => "Processor";

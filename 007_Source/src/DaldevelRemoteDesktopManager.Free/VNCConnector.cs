@@ -36,6 +36,8 @@ namespace Daldevel.RemoteDesktopManager
                 var command = new StringBuilder();
                 command.Append("vnc://");
                 command.Append($"{System.Web.HttpUtility.UrlEncode(user)}:{System.Web.HttpUtility.UrlEncode(password)}@{System.Web.HttpUtility.UrlEncode(connection.VNC.Host)}");
+                if (connection.VNC.Port > 0)
+                    command.Append($":{connection.VNC.Port}");
                 command.Append(Environment.NewLine);
                 Process process = Process.Start(new ProcessStartInfo() {FileName = "open", Arguments = command.ToString(), UseShellExecute = true });
 				return new ConnectionResult(ConnectionType.VNC, connection, openConnectionMode, process);
