@@ -46,6 +46,28 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("xdg-open\nhttps://intranet.example/login?u=ada&p=Pa55+word\n", launched);
 		}
 
+		// Add entry: the user picks a credential kind in the list of kinds; the credential added is of that kind.
+		[Fact]
+		public void AddEntryAddsACredentialOfTheKindPicked()
+		{
+			var folder = new Connection { ID = Guid.NewGuid(), Name = "db", Group = "db", ConnectionType = ConnectionType.Group };
+			SelectNewSQLiteSource(folder);
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(folder) };
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				var controllers = Descendants(e.Window.ContentView).Select(v => v.NextResponder).ToList();
+				var chooser = controllers.OfType<AddConnectionViewController>().FirstOrDefault();
+				var editor = controllers.OfType<ConnectionHostViewController>().FirstOrDefault();
+				chooser?.TypeList.SelectItemWithTitle(nameof(ConnectionType.Credential) + nameof(CredentialResolverConnectionType.ConnectionString));
+				if (editor != null)
+					editor.ConnectionViewController.ConnectionModel.Name = "db credential";
+				Press(e, chooser == null && editor == null ? Res.butNewEntry : Res.butOk);
+			};
+			WhileUserAnswers(user, () => menu.MnuAddEntry.PerformAction(menu.MnuAddEntry));
+
+			Assert.Equal(CredentialResolverConnectionType.ConnectionString, DataSourceManager.DataSource.GetConnections().Single(c => c.ConnectionType == ConnectionType.Credential).Credentials.CredentialType);
+		}
+
 		// File > My default credentials: the user types them; a web entry set to use them opens with them.
 		[Fact]
 		public void MyDefaultCredentialsAreUsedByTheEntryThatUsesThem()
