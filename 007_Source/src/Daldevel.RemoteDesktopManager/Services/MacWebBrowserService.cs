@@ -35,7 +35,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
 			try
 			{
-				var address = url.Trim();
+				var address = connection == null ? url.Trim() : Kernel.VariableService.ReplaceVariables(url.Trim(), true, false, connection);
 				if (address.IndexOf("://", StringComparison.Ordinal) < 0)
 				{
 					address = new UriBuilder(address).Uri.AbsoluteUri;

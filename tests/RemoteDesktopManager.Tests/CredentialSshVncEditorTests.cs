@@ -1,0 +1,126 @@
+using System;
+using System.Linq;
+using System.Threading;
+using Foundation;
+using AppKit;
+using Daldevel.Protocols;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+using Daldevel.RemoteDesktopManager.Managers;
+using Xunit;
+using static RemoteDesktopManager.Tests.ProgramServices;
+using Res = Daldevel.RemoteDesktopManager.Properties.UIResources;
+
+namespace RemoteDesktopManager.Tests
+{
+	// A new credential (entry menu, Add credential) and the user's default credentials (File > My default credentials)
+	// hold the user name and password typed; the SSH shell and VNC editors take the host and port typed.
+	public class CredentialSshVncEditorTests : ProgramStateTest
+	{
+		// The user types the user name and password in the credential editor shown and presses OK.
+		static EventHandler<ModalEventArgs> TypesCredentials(string userName, string password) => (sender, e) =>
+		{
+			var editor = Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<DefaultCredentialSettingsViewController>().First();
+			Descendants(editor.View).OfType<NSTextField>().First(f => f.PlaceholderString == Res.lblUserName).StringValue = userName;
+			Descendants(editor.View).OfType<global::Client.Controls.RDMPasswordTextField>().First().StringValue = password;
+			if (string.IsNullOrEmpty(editor.ConnectionModel.Name))
+				editor.ConnectionModel.Name = "admin credential";
+			Press(e, Res.butOk);
+		};
+
+		static Connection WebEntry(string credentialConnectionID) => new Connection { ID = Guid.NewGuid(), Name = "intranet", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example/login?u=$USERNAME$&p=$PASSWORD$", CredentialConnectionID = credentialConnectionID };
+
+		// The credential added in the folder is saved; a web entry that uses it opens with its user name and password.
+		[Fact]
+		public void AddedCredentialGivesTheTypedUserNameAndPasswordToTheEntryThatUsesIt()
+		{
+			var folder = new Connection { ID = Guid.NewGuid(), Name = "web", Group = "web", ConnectionType = ConnectionType.Group };
+			SelectNewSQLiteSource(folder);
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(folder) };
+			WhileUserAnswers(TypesCredentials("ada", "Pa55 word"), () => menu.MnuAddCredential.PerformAction(menu.MnuAddCredential));
+
+			var credential = DataSourceManager.DataSource.GetConnections().Single(c => c.ConnectionType == ConnectionType.Credential);
+			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(WebEntry(credential.ID.ToString()), false, credential), "xdg-open");
+
+			Assert.Equal("xdg-open\nhttps://intranet.example/login?u=ada&p=Pa55+word\n", launched);
+		}
+
+		// Add entry: the user picks a credential kind in the list of kinds; the credential added is of that kind.
+		[Fact]
+		public void AddEntryAddsACredentialOfTheKindPicked()
+		{
+			var folder = new Connection { ID = Guid.NewGuid(), Name = "db", Group = "db", ConnectionType = ConnectionType.Group };
+			SelectNewSQLiteSource(folder);
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(folder) };
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				var controllers = Descendants(e.Window.ContentView).Select(v => v.NextResponder).ToList();
+				var chooser = controllers.OfType<AddConnectionViewController>().FirstOrDefault();
+				var editor = controllers.OfType<ConnectionHostViewController>().FirstOrDefault();
+				chooser?.TypeList.SelectItemWithTitle(nameof(ConnectionType.Credential) + nameof(CredentialResolverConnectionType.ConnectionString));
+				if (editor != null)
+					editor.ConnectionViewController.ConnectionModel.Name = "db credential";
+				Press(e, chooser == null && editor == null ? Res.butNewEntry : Res.butOk);
+			};
+			WhileUserAnswers(user, () => menu.MnuAddEntry.PerformAction(menu.MnuAddEntry));
+
+			Assert.Equal(CredentialResolverConnectionType.ConnectionString, DataSourceManager.DataSource.GetConnections().Single(c => c.ConnectionType == ConnectionType.Credential).Credentials.CredentialType);
+		}
+
+		// File > My default credentials: the user types them; a web entry set to use them opens with them.
+		[Fact]
+		public void MyDefaultCredentialsAreUsedByTheEntryThatUsesThem()
+		{
+			SelectNewSQLiteSource();
+			InitializeMainWindow();
+			var item = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuMyDefaultCredentials;
+			WhileUserAnswers(TypesCredentials("ada", "l0velace"), () => item.PerformAction(item));
+
+			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(WebEntry(global::Client.Scaffolds.ConnectionModel.PersonalCredentialID)), "xdg-open");
+
+			Assert.Equal("xdg-open\nhttps://intranet.example/login?u=ada&p=l0velace\n", launched);
+		}
+
+		// The user types the host, port, user name and password in the general tab of the type's editor.
+		static void TypeHostAndCredentials(BaseSettingsViewController editor, string host, int port, string userName, string password)
+		{
+			var views = Descendants(editor.View).ToList();
+			views.OfType<NSTextField>().First(f => f.PlaceholderString == Res.lblHost).StringValue = host;
+			views.OfType<global::Client.Controls.PortSelectorView>().First().Value = port;
+			views.OfType<NSTextField>().First(f => f.PlaceholderString == Res.lblUserName).StringValue = userName;
+			views.OfType<global::Client.Controls.RDMPasswordTextField>().First().StringValue = password;
+		}
+
+		// The SSH shell entry saved with what was typed opens (double-click: the embedded terminal) on the test sshd.
+		[Fact]
+		public void SshShellEditorTakesTheTypedHostAndPortTheTerminalOpensOn()
+		{
+			string Setting(string name, string value) => Environment.GetEnvironmentVariable("RDM_TEST_SSH_" + name) ?? value;
+			var saved = EditorTests.Edit<SshShellConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.SSHShell, Terminal = { AlwaysAcceptFingerprint = true } },
+				editor => TypeHostAndCredentials(editor, Setting("HOST", "127.0.0.1"), int.Parse(Setting("PORT", "2322")), Setting("USER", "rdmtest"), Setting("PASSWORD", "rdm-Test-42")));
+
+			RunAsUser(() =>
+			{
+				EmbeddedConnectionResult opened = null;
+				MainThreadQueue.Invoke(() => opened = (EmbeddedConnectionResult)ConnectionManager.OpenConnection(saved, new OpenConnectionParameter(OpenConnectionMode.Embedded)));
+				var terminal = ((IDaldevelTerminalViewController)EmbeddedViewManager.GetEmbeddedView(opened)).Terminal;
+				for (var end = DateTime.UtcNow.AddSeconds(30); !terminal.IsConnected && DateTime.UtcNow < end; Thread.Sleep(100)) { }
+				Assert.True(terminal.IsConnected, terminal.TerminalControl.Text);
+				MainThreadQueue.Invoke(() => EmbeddedViewManager.Close(opened.EmbeddedContainer));
+			});
+		}
+
+		// The VNC entry saved with what was typed opens: the Mac's open command gets its vnc:// address with the port.
+		[Fact]
+		public void VncEditorTakesTheTypedHostAndPortTheConnectorOpens()
+		{
+			var saved = EditorTests.Edit<VNCConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.VNC },
+				editor => TypeHostAndCredentials(editor, "mac02.example", 5901, "ada", "p w"));
+
+			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(saved), "open");
+
+			Assert.Equal("open\nvnc://ada:p+w@mac02.example:5901\n", launched);
+		}
+	}
+}
