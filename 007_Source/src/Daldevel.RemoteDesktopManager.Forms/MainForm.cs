@@ -406,7 +406,8 @@ namespace Daldevel.RemoteDesktopManager.Forms
 
 		public void ToggleDetails()
 		{
-			tabView.Hidden = !tabView.Hidden;
+			OptionManager.Options.HideDetailsPanel = !OptionManager.Options.HideDetailsPanel;
+			tabView.Hidden = OptionManager.Options.HideDetailsPanel;
 		}
 
 		public void ToggleNavigation()
@@ -414,8 +415,11 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			navigation.View.Hidden = !navigation.View.Hidden;
 		}
 
+		/// <summary>The window's layout as at its start: the navigation, the dashboard and the details shown again.</summary>
 		public void ReinitializeWindow()
 		{
+			OptionManager.Options.HideDetailsPanel = false;
+			navigation.View.Hidden = dashboard.View.Hidden = tabView.Hidden = false;
 			splitView.AdjustSubviews();
 		}
 

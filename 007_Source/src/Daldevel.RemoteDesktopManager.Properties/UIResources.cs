@@ -15,7 +15,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string DashboardRootViewController => "DashboardRootViewController";
         public static string DataEntryDashboardViewController => "DataEntryDashboardViewController";
         public static string DatabaseType => "Database type";
-        public static string DiscardButtonLabel => "Discard button label";
+        public static string DiscardButtonLabel => "Cancel";
         public static string EntriesSize => "Entries size";
         public static string ExportDBSize => "Export DB size";
         public static string ExportDocument => "Export document";
@@ -87,12 +87,12 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string ModMenuNoFilter => "Mod menu no filter";
         public static string ModMenuShowAllProperties => "Mod menu show all properties";
         public static string OK => "OK";
-        public static string PreferncesDiscardChangeMsg => "Prefernces discard change msg: {0}";
-        public static string PreferncesDiscardChanges => "Prefernces discard changes";
+        public static string PreferncesDiscardChangeMsg => "Do you want to save the changes you made in {0}?";
+        public static string PreferncesDiscardChanges => "Discard changes";
         public static string PrivateKeyUseSshAgent => "Private key use ssh agent";
         public static string RepositoriesTab_Title => "Repositories tab";
         public static string SSHTerminal => "SSH terminal";
-        public static string SaveButtonLabel => "Save button label";
+        public static string SaveButtonLabel => "Save";
         public static string SessionUserOverridesSize => "Session user overrides size";
         public static string StatisticsCredentials => "Statistics credentials";
         public static string StatisticsDocuments => "Statistics documents";

@@ -1,5 +1,6 @@
 // The main window of the Mac client: its window, its menus (main menu bar, entry context menu, menu of the opened tab)
 // and the names the Mac views reach it by.
+using System.Linq;
 using AppKit;
 using CoreGraphics;
 using Daldevel.RemoteDesktopManager;
@@ -29,7 +30,7 @@ namespace RemoteDesktopManager
 			embeddedMenuManager = new EmbeddedMenuManager();
 
 			var mainMenu = NSApplication.SharedApplication.MainMenu ?? new NSMenu("MainMenu");
-			foreach (var item in mainMenuManager.Menus)
+			foreach (var item in mainMenuManager.Menus.Append(mainMenuManager.MnuWindow))
 			{
 				var menuItem = item as NSMenuItem;
 				if (menuItem != null && mainMenu.IndexOf(menuItem) < 0)

@@ -541,6 +541,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
             MnuFavoriteConnection.Enabled = true;
             MnuFavoriteConnection.Checked = FavoriteManager.IsCurrent;
 
+            MnuToggleDetails.Text = OptionManager.Options.HideDetailsPanel ? UIResources.mnuShowDetails : UIResources.mnuHideDetails;
+
             MnuMRUConnection.Enabled = true;
             MnuMRUConnection.Checked = ViewController.ViewMode == ViewMode.MRU;
 
@@ -738,7 +740,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             MnuFile.DropDownItems.AddRange(new IToolStripMenuItem[]
             {
-                MnuGoOffline, MnuGoOnline, MnuLockApplication, MnuMyDataSourceInfo, MnuRDMO, MnuRDMOBackup, MnuRefresh, MnuForceRefresh, MnuDataSources, MnuChangeMasterKey, MnuManagePassword, MnuImport, MnuExport,
+                MnuGoOffline, MnuGoOnline, MnuLockApplication, MnuMyDataSourceInfo, MnuMyAccountInfo, MnuRDMO, MnuRDMOBackup, MnuRefresh, MnuForceRefresh, MnuDataSources, MnuWorkspaces, MnuChangeMasterKey, MnuManagePassword, MnuImport, MnuExport,
                 MnuOptions, MnuDefaultSettings, MnuExit
             });
 
@@ -1172,7 +1174,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             MnuTools.DropDownItems.AddRange(new IToolStripMenuItem[]
             {
-                MnuExtensionsManager, MnuPasswordGenerator, MnuPasswordAnalyzer, MnuMyInventory
+                MnuExtensionsManager, MnuPasswordGenerator, MnuPasswordAnalyzer, MnuMyInventory, MnuTrpPlayer
             });
 
             MnuTools.Name = MacModifierConsts.ApplicationMenuCommandTagPrefix + Constants.ToolsMenuNameKey; //"mnuTools"
@@ -1203,9 +1205,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             MnuView.DropDownItems.AddRange(new IToolStripMenuItem[]
             {
-                MnuAllConnection, MnuPersonalConnection, MnuOpenedConnection, MnuMRUConnection, MnuFavoriteConnection, MnuViewCredentials,
+                MnuAllConnection, MnuPersonalConnection, MnuOpenedConnection, MnuOpenedConnectionLocal, MnuOpenedConnectionGlobal, MnuMRUConnection, MnuFavoriteConnection, MnuViewCredentials,
                 MnuViewPlayList, MnuQuickConnect, toolStripSeparator1, MnuViewConnectionLogLocal, MnuViewConnectionLogGlobal, MnuViewTodoGlobal, MnuAdvancedSearch, MnuMultiVaultAdvancedSearch,
-                MnuFilterFocus, MnuFilterSearch
+                MnuFilterFocus, MnuFilterSearch, new ToolStripSeparator(), MnuToggleNavigation, MnuToggleDashboard, MnuToggleDetails
             });
             MnuView.Name = MacModifierConsts.ApplicationMenuCommandTagPrefix + Constants.ViewMenuNameKey; //"mnuView"
             MnuView.Text = UIResources.mnuView;

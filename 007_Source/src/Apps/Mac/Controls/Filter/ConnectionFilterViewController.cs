@@ -160,6 +160,7 @@ namespace Daldevel.RemoteDesktopManager
             m_filter.AutoresizingMask = ObjectHelper.NSViewResizingMaskFill;
             m_filter.Cell.PlaceholderString = UIResources.gbSearch;
 			m_filter.WeakDelegate = this;
+			m_filter.Activated += (sender, e) => ApplyResearch();
 
 			NSMenu menu = new NSMenu("AAA");
 			NSMenuItem item = new NSMenuItem(UIResources.ModMenuNoFilter);

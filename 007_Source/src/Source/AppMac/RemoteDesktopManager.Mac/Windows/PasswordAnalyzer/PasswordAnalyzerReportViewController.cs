@@ -13,7 +13,7 @@ using WebKit;
 namespace Daldevel.RemoteDesktopManager
 {
     [Register("PasswordAnalyzerReportViewController")]
-    public class PasswordAnalyzerReportViewController : BaseViewController
+    public partial class PasswordAnalyzerReportViewController : BaseViewController
     {
         private readonly NSButton btEdit = new NSButton();
         private readonly NSButton btn_Forbidden = new NSButton();

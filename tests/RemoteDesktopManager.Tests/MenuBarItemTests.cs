@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using AppKit;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
+using Foundation;
+using Xunit;
+using static RemoteDesktopManager.Tests.ProgramServices;
+using static RemoteDesktopManager.Tests.NavigationTests;
+using Res = Daldevel.RemoteDesktopManager.Properties.UIResources;
+
+namespace RemoteDesktopManager.Tests
+{
+	// The items of the menu bar that the main menu makes, chosen as the user chooses them.
+	public class MenuBarItemTests : ProgramStateTest
+	{
+		readonly NSMenu menuBar = NSApplication.SharedApplication.MainMenu;
+
+		public override void Dispose()
+		{
+			NSApplication.SharedApplication.MainMenu = menuBar;
+			base.Dispose();
+		}
+
+		static Connection Entry(string name, string password = null)
+		{
+			var entry = new Connection { ID = Guid.NewGuid(), Name = name, ConnectionType = ConnectionType.SSHShell };
+			entry.Terminal.Host = name + ".example";
+			entry.Terminal.Password = password;
+			return entry;
+		}
+
+		// The program's start with the entries: options loaded, an empty menu bar, the main window made and loaded.
+		static void Start(params Connection[] entries)
+		{
+			SelectNewSQLiteSource(entries);
+			OptionManager.LoadOptions();
+			NSApplication.SharedApplication.MainMenu = null;
+			InitializeMainWindow();
+			App.RefreshView();
+		}
+
+		// The menu of the menu bar of that title.
+		static NSMenu Menu(string title) => NSApplication.SharedApplication.MainMenu.Items.Single(i => i.Title == title).Submenu;
+
+		// The shown items of the menu, at every depth.
+		static IEnumerable<NSMenuItem> Shown(NSMenu menu) =>
+			menu.Items.Where(i => !i.Hidden).SelectMany(i => new[] { i }.Concat(i.Submenu == null ? new NSMenuItem[0] : Shown(i.Submenu)));
+
+		static void Choose(NSMenu menu, object item) => menu.PerformActionForItem(menu.IndexOf((NSMenuItem)item));
+
+		static T Shown<T>(ModalEventArgs e) where T : class =>
+			Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<T>().FirstOrDefault();
+
+		// The Window menu holds Reset layout, Close current and Close all; the View toggles, My account info (default
+		// credentials, private key), Workspaces (new, manage) and the terminal playback are shown in the menus of the menu
+		// bar; the View menu holds the opened sessions (local, data source) after Opened sessions (shown for a data source
+		// with a log).
+		[Fact]
+		public void TheMenuBarShowsTheItemsTheMainMenuMakes()
+		{
+			Start();
+			var menus = App.MainMenuManager;
+			var shown = NSApplication.SharedApplication.MainMenu.Items.SelectMany(i => Shown(i.Submenu)).ToArray();
+
+			Assert.Equal(new[] { Res.mnuResetLayout, Res.mnuCloseCurrent, Res.mnuCloseAll }, Menu(Res.mnuWindow).Items.Select(i => i.Title));
+			Assert.All(new object[]
+			{
+				menus.MnuToggleNavigation, menus.MnuToggleDashboard, menus.MnuToggleDetails, menus.MnuMyDefaultCredentials, menus.MnuMyDefaultPrivateKey,
+				menus.MnuWorkspacesCreate, menus.MnuWorkspacesManage, menus.MnuTrpPlayer
+			}, item => Assert.Contains((NSMenuItem)item, shown));
+			var view = Menu(Res.mnuView).Items;
+			Assert.Equal(new object[] { menus.MnuOpenedConnection, menus.MnuOpenedConnectionLocal, menus.MnuOpenedConnectionGlobal },
+				view.Skip(Array.IndexOf(view, (NSMenuItem)menus.MnuOpenedConnection)).Take(3));
+		}
+
+		// View > Hide details hides the details and the item then reads Show details; with the navigation and the dashboard
+		// hidden too, Window > Reset layout shows all three again.
+		[Fact]
+		public void ToggleDetailsHidesTheDetailsAndResetLayoutShowsEveryPane()
+		{
+			Start(Entry("web01"));
+			var menus = App.MainMenuManager;
+			var window = App.FrmMain;
+
+			Choose(Menu(Res.mnuView), menus.MnuToggleDetails);
+			Assert.True(window.TabView.Hidden);
+			Assert.Equal(Res.mnuShowDetails, menus.MnuToggleDetails.Text);
+
+			Choose(Menu(Res.mnuView), menus.MnuToggleNavigation);
+			Choose(Menu(Res.mnuView), menus.MnuToggleDashboard);
+			Choose(Menu(Res.mnuWindow), menus.MnuResetLayout);
+			Assert.False(window.TabView.Hidden || window.Navigation.View.Hidden || window.Dashboard.View.Hidden);
+			Assert.Equal(Res.mnuHideDetails, menus.MnuToggleDetails.Text);
+		}
+
+		// View > Filter (the search prompt): the user types "web" in its search field; the navigation lists the entries
+		// whose name holds it.
+		[Fact]
+		public void TheFilterPromptNarrowsTheNavigation()
+		{
+			Start(Entry("db01"), Entry("web01"), Entry("web02"));
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				var field = Descendants(e.Window.ContentView).OfType<NSSearchField>().Single();
+				field.StringValue = "web";
+				field.SendAction(field.Action, field.Target);
+			};
+
+			WhileUserAnswers(user, () => Choose(Menu(Res.mnuView), App.MainMenuManager.MnuFilterSearch));
+
+			Assert.Equal(new[] { "[]", "web01", "web02" }, Rows());
+		}
+
+		// File > Preferences: the user ticks the three boxes of General > Application close, which the options take; then he
+		// changes the Security page and closes the window: the alert asks him in plain words, and he discards the change.
+		[Fact]
+		public void PreferencesTakeTheApplicationCloseBoxesAndAskBeforeDiscardingChanges()
+		{
+			Start();
+			Choose(Menu(Res.mnuFile), App.MainMenuManager.MnuOptions);
+			var window = NSApplication.SharedApplication.Windows.Last(w => w.WindowController is OptionsWindowController);
+			var general = Descendants(window.ContentView).Select(v => v.NextResponder).OfType<PagedPreferencesViewController>().First();
+			var sideBar = (NSTreeController)typeof(PagedPreferencesViewController).GetProperty("tcPreferencesTabs", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(general);
+			sideBar.SetSelectionIndexPath(NSIndexPath.FromIndex(2));
+			var page = Descendants(window.ContentView).Select(v => v.NextResponder).OfType<ApplicationCloseGeneralPreferencesViewController>().First();
+			var boxes = Descendants(page.View).OfType<NSButton>().ToArray();
+			foreach (var box in boxes)
+				box.PerformClick(null);
+			var options = OptionManager.Options;
+			Assert.Equal(new[] { true, false, false }, new[] { options.ConfirmExit, options.CheckOpenedConnectionOnClose, options.CheckCheckedOutConnectionOnClose });
+			boxes[0].PerformClick(null); // the next tests quit without being asked
+
+			// the user clicks Security in the window's toolbar (the stand-in draws no toolbar: its item's click is raised)
+			var toolbar = window.Toolbar;
+			var security = toolbar.Delegate.WillInsertItem(toolbar, Res.gbSecurity, true);
+			toolbar.SelectedItemIdentifier = security.Identifier;
+			((EventHandler)typeof(NSToolbarItem).GetField("Activated", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(security))(security, EventArgs.Empty);
+			var securityPage = Descendants(window.ContentView).Select(v => v.NextResponder).OfType<SecurityPreferencesViewController>().First();
+			securityPage.SetValueForKey(NSNumber.FromBoolean(true), (NSString)"encryptWithApplicationPassword");
+			NSAlert alert = null;
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				alert = e.Alert;
+				e.Result = 1000 + Array.FindIndex(e.Alert.Buttons, b => b.Title == Res.PreferncesDiscardChanges);
+			};
+			WhileUserAnswers(user, () => window.PerformClose(null));
+
+			Assert.Equal("Do you want to save the changes you made in " + Res.gbSecurity + "?", alert.MessageText);
+			Assert.Equal(new[] { "Discard changes", "Cancel", "Save" }, alert.Buttons.Select(b => b.Title));
+			Assert.False(window.IsVisible);
+		}
+
+		// Tools > Password analyzer opens the report of the entries that have a password.
+		[Fact]
+		public void PasswordAnalyzerOpensTheReportOfTheEntriesWithAPassword()
+		{
+			Start(Entry("db01", "Winter-2024"), Entry("web01"));
+			string[] listed = null;
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+				listed = Shown<PasswordAnalyzerReportViewController>(e)?.SessionDataListModel.Select(m => m.Name).ToArray();
+
+			WhileUserAnswers(user, () => Choose(Menu(Res.mnuTools), App.MainMenuManager.MnuPasswordAnalyzer));
+
+			Assert.Equal(new[] { "db01" }, listed);
+		}
+	}
+}
