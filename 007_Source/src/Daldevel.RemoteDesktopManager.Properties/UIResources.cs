@@ -870,7 +870,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string mnuWakeOnLan => "Wake on lan";
         public static string mnuWindow => "Window";
         public static string mnuWorkspaces => "Workspaces";
-        public static string mnuWorkspacesWithEllipsis => "Workspaces with ellipsis";
+        public static string mnuWorkspacesWithEllipsis => "Workspaces...";
         public static string msgConnectionData => "Connection data";
         public static string msgConnectionDataNoData => "Connection data no data";
         public static string msgDatabaseDataTotalSize => "Database data total size: {0}";
