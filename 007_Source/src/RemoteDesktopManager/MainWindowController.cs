@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using AppKit;
 using CoreGraphics;
 using Daldevel.RemoteDesktopManager;
@@ -31,7 +32,7 @@ namespace RemoteDesktopManager
 			embeddedMenuManager = new EmbeddedMenuManager();
 
 			var mainMenu = NSApplication.SharedApplication.MainMenu ?? new NSMenu("MainMenu");
-			foreach (var item in mainMenuManager.Menus)
+			foreach (var item in mainMenuManager.Menus.Append(mainMenuManager.MnuWindow))
 			{
 				var menuItem = item as NSMenuItem;
 				if (menuItem != null && mainMenu.IndexOf(menuItem) < 0)
