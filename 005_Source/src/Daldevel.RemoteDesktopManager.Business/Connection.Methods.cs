@@ -85,6 +85,69 @@ namespace Daldevel.RemoteDesktopManager.Business
 			set { this.Terminal = value; }
 		}
 
+		// "host:port" as typed (quick connect): the host and port of the entry's type, which its connector reads.
+		[XmlIgnore]
+		public string HostWithPort
+		{
+			get
+			{
+				switch (this.ConnectionType)
+				{
+					case ConnectionType.SSHShell:
+					case ConnectionType.SSHTunnel:
+					case ConnectionType.SSHPortForward:
+					case ConnectionType.Telnet:
+					case ConnectionType.TelnetConfigured:
+					case ConnectionType.Terminal:
+						return BusinessHelper.AddPortToHost(this.Terminal.Host, this.Terminal.HostPort);
+					case ConnectionType.VNC:
+					case ConnectionType.AppleRemoteDesktop:
+						return BusinessHelper.AddPortToHost(this.VNC.Host, this.VNC.Port);
+					case ConnectionType.FTP:
+						return BusinessHelper.AddPortToHost(this.FTP.Host, this.FTP.Port);
+					case ConnectionType.WebBrowser:
+					case ConnectionType.Web:
+						return this.WebBrowserUrl;
+					default:
+						return BusinessHelper.AddPortToHost(this.Host, this.HostPort);
+				}
+			}
+			set
+			{
+				string host = BusinessHelper.TrimPort(value);
+				int port = BusinessHelper.ExtractPort(value, 0);
+				switch (this.ConnectionType)
+				{
+					case ConnectionType.SSHShell:
+					case ConnectionType.SSHTunnel:
+					case ConnectionType.SSHPortForward:
+					case ConnectionType.Telnet:
+					case ConnectionType.TelnetConfigured:
+					case ConnectionType.Terminal:
+						this.Terminal.Host = host;
+						this.Terminal.HostPort = port > 0 ? port : this.Terminal.HostPort;
+						break;
+					case ConnectionType.VNC:
+					case ConnectionType.AppleRemoteDesktop:
+						this.VNC.Host = host;
+						this.VNC.Port = port > 0 ? port : this.VNC.Port;
+						break;
+					case ConnectionType.FTP:
+						this.FTP.Host = host;
+						this.FTP.Port = port > 0 ? port : this.FTP.Port;
+						break;
+					case ConnectionType.WebBrowser:
+					case ConnectionType.Web:
+						this.WebBrowserUrl = value;
+						break;
+					default:
+						this.Host = host;
+						this.HostPort = port > 0 ? port : this.HostPort;
+						break;
+				}
+			}
+		}
+
 		public void Initialize()
 		{
 			if (this.ID == System.Guid.Empty)

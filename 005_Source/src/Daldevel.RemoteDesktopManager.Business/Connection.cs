@@ -156,8 +156,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string HostUserName { get; set; } = string.Empty;
 
-		public string HostWithPort { get; set; } = string.Empty;
-
 		public HyperVConnection HyperV { get; set; } = new HyperVConnection();
 
 		public Guid ID { get; set; }
