@@ -110,11 +110,23 @@ CREATE TABLE IF NOT EXISTS UserConfigurationInformation (
 	SettingType INT NOT NULL,
 	SettingValue TEXT NULL)";
 
+		private const string Version3 = @"
+CREATE TABLE IF NOT EXISTS {0}Attachment (
+	ID VARCHAR(36) NOT NULL PRIMARY KEY,
+	ConnectionID VARCHAR(36) NOT NULL,
+	Title VARCHAR(255) NULL,
+	Filename VARCHAR(1024) NULL,
+	IsPrivate INT NOT NULL DEFAULT 0,
+	Size INT NULL,
+	CreationDate DATETIME NULL,
+	Data LONGBLOB NULL)";
+
 		/// <summary>The upgrade actions of the data source, with its table prefix.</summary>
 		public static IEnumerable<DatabaseUpgradeAction> For(DatabaseConnectionDataSource dataSource)
 		{
 			yield return new DatabaseUpgradeAction(1, Version1.Replace("{0}", dataSource.SQLTablePrefix));
 			yield return new DatabaseUpgradeAction(2, Version2);
+			yield return new DatabaseUpgradeAction(3, Version3.Replace("{0}", dataSource.SQLTablePrefix));
 		}
 	}
 }

@@ -232,9 +232,53 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		}
 	}
 
-	/// <summary>Attachments kept in the data source's database.</summary>
+	/// <summary>Attachments kept in the data source's database, in the attachment table that the schema creates.</summary>
 	public class DatabaseAttachmentSubDataSource : AttachmentSubDataSource
 	{
+		private DatabaseConnectionDataSource DataSource => Parent as DatabaseConnectionDataSource;
+
+		private string Table => DataSource.SQLTablePrefix + "Attachment";
+
+		public override SortableBindingList<AttachmentItem> GetAttachments(Connection connection)
+		{
+			var result = new SortableBindingList<AttachmentItem>();
+			var rows = DataSource.GetData($"SELECT ID, Title, Filename, Size, CreationDate FROM {Table} WHERE ConnectionID = @ConnectionID AND IsPrivate = 0 ORDER BY CreationDate",
+				new[] { DataSource.CreateParameter("ConnectionID", connection.ID) }).Rows;
+			foreach (DataRow row in rows)
+			{
+				result.Add(new AttachmentItem
+				{
+					ID = new Guid(Convert.ToString(row["ID"])),
+					ConnectionID = connection.ID,
+					Title = Convert.ToString(row["Title"]),
+					Filename = Convert.ToString(row["Filename"]),
+					Size = row["Size"] == DBNull.Value ? 0 : Convert.ToInt32(row["Size"]),
+					CreationDateTime = row["CreationDate"] == DBNull.Value ? DateTime.MinValue : Convert.ToDateTime(row["CreationDate"])
+				});
+			}
+
+			return result;
+		}
+
+		public override byte[] GetDocument(AttachmentItem attachmentItem)
+		{
+			return DataSource.ExecuteScalar<byte[]>($"SELECT Data FROM {Table} WHERE ID = @ID", new[] { DataSource.CreateParameter("ID", attachmentItem.ID) });
+		}
+
+		public override void SaveAttachment(AttachmentItem attachmentItem, string attachmentPath, byte[] data)
+		{
+			DataSource.ExecuteNonQuery($"REPLACE INTO {Table} (ID, ConnectionID, Title, Filename, IsPrivate, Size, CreationDate, Data) VALUES (@ID, @ConnectionID, @Title, @Filename, @IsPrivate, @Size, @CreationDate, @Data)", new[]
+			{
+				DataSource.CreateParameter("ID", attachmentItem.ID),
+				DataSource.CreateParameter("ConnectionID", attachmentItem.ConnectionID),
+				DataSource.CreateParameter("Title", attachmentItem.Title),
+				DataSource.CreateParameter("Filename", System.IO.Path.GetFileName(attachmentPath)),
+				DataSource.CreateParameter("IsPrivate", attachmentItem.IsPrivate ? 1 : 0),
+				DataSource.CreateParameter("Size", data?.Length ?? 0),
+				DataSource.CreateParameter("CreationDate", attachmentItem.CreationDateTime),
+				DataSource.CreateParameter("Data", data)
+			});
+		}
 	}
 
 	/// <summary>Users, roles, vaults and the rights of the logged user.</summary>

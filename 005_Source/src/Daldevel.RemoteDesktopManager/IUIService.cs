@@ -152,6 +152,7 @@ namespace Daldevel.RemoteDesktopManager
 		IOfflinePasswordResult ShowOfflinePassword(string password, bool isForceClearVisible);
 		void ShowOpenPanel(string[] extensions, bool mutipleSelection, Action<string[]> action, bool asynchronous = true);
 		string ShowPassPortalOrganizationPassphrase();
+		void ShowPasswordHistory(Business.Connection connection);
 		IPromptAuthenticationRequestResult ShowPromptAuthenticationRequest(SshAuthenticationRequestItemCollection items);
 		void ShowRDMOExpiredSubscriptionMessage(string message);
 		IExportModeResult ShowSelectExportMode(Action<IExportModeResult> done);

@@ -362,10 +362,16 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			InitViewItem(MnuViewRemoteTask, "MnuViewRemoteTask", UIResources.mnuViewRemoteTask, MnuViewRemoteTask_Click);
 			InitViewItem(MnuViewTerminalServer, "MnuViewTerminalServer", UIResources.mnuViewTerminalServer, MnuViewTerminalServer_Click);
 			InitViewItem(MnuViewTodo, "MnuViewTodo", UIResources.mnuViewTodo, MnuViewTodo_Click);
+			InitViewItem(MnuViewPasswordHistory, "MnuViewPasswordHistory", UIResources.mnuViewPasswordHistory, MnuViewPasswordHistory_Click);
+			InitViewItem(MnuViewConnectionHistory, "MnuViewConnectionHistory", UIResources.mnuViewConnectionHistory, MnuViewConnectionHistory_Click);
+			InitViewItem(MnuViewAttachments, "MnuViewAttachments", UIResources.mnuViewAttachments, MnuViewAttachments_Click);
 
 			MnuView.DropDownItems.AddRange(new IToolStripMenuItem[]
 			{
 				MnuViewTodo,
+				MnuViewPasswordHistory,
+				MnuViewConnectionHistory,
+				MnuViewAttachments,
 				SepViewManagement,
 				MnuViewRemoteTools,
 				SepViewConsole,
@@ -918,6 +924,36 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		private void MnuTerminalSessions_Click(object sender, EventArgs e)
 		{
 			SessionToolManager.OpenTerminalSessions(Source);
+		}
+
+		private void MnuViewPasswordHistory_Click(object sender, EventArgs e)
+		{
+			UIService.ShowPasswordHistory(Source.CurrentConnectionWithGroup);
+		}
+
+		private void MnuViewConnectionHistory_Click(object sender, EventArgs e)
+		{
+			ActionManager.ViewConnectionHistory(Source.CurrentConnectionWithGroup);
+		}
+
+		/// <summary>
+		/// Lists the entry's attachments; the one the user picks is opened.
+		/// </summary>
+		private void MnuViewAttachments_Click(object sender, EventArgs e)
+		{
+			Connection connection = Source.CurrentConnectionWithGroup;
+			if (connection == null)
+			{
+				return;
+			}
+
+			AttachmentItem[] attachments = AttachmentManager.GetAttachments(connection).ToArray();
+			string[] titles = attachments.Select(a => string.IsNullOrEmpty(a.Title) ? a.Filename : a.Title).ToArray();
+			int index = Array.IndexOf(titles, UIService.ShowSelectFromStringList("Title", UIResources.mnuViewAttachments, titles));
+			if (index >= 0)
+			{
+				AttachmentManager.View(attachments[index]);
+			}
 		}
 
 		private void MnuUpdateDocument_Click(object sender, EventArgs e)

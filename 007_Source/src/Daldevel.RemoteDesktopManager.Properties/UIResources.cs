@@ -848,12 +848,15 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string mnuUpdateDocument => "Update document";
         public static string mnuUsers => "Users";
         public static string mnuView => "View";
+        public static string mnuViewAttachments => "Attachments";
+        public static string mnuViewConnectionHistory => "History";
         public static string mnuViewConnectionLogGlobal => "View connection log global";
         public static string mnuViewConnectionLogLocal => "View connection log local";
         public static string mnuViewCredentials => "View credentials";
         public static string mnuViewDeleted => "View deleted";
         public static string mnuViewLog => "View log";
         public static string mnuViewOnly => "View only";
+        public static string mnuViewPasswordHistory => "Password history";
         public static string mnuViewSessionLogs => "View session logs";
         public static string mnuViewTodoGlobal => "View todo global";
         public static string mnuViewRemotePrinter => "Printers";

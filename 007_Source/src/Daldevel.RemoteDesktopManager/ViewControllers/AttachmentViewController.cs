@@ -64,5 +64,12 @@ namespace Daldevel.RemoteDesktopManager
 				DidChangeValue("fileName");
 			}
 		}
+
+		/// <summary>The attachment takes the file chosen, whose content is saved with it.</summary>
+		public override bool OnBeforeOKClick()
+		{
+			Attachment.Filename = FileName;
+			return base.OnBeforeOKClick();
+		}
 	}
 }

@@ -122,6 +122,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
                 if (exists)
                 {
+                    if (Log.IsVersionHistorySupported)
+                    {
+                        SaveConnectionHistory(connection, dbTransaction);
+                    }
+
                     UpdateConnection(connection, dbTransaction, provider, repositoryID);
                 }
                 else
@@ -575,6 +580,20 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             };
 
             ExecuteNonQuery($@"DELETE FROM {SQLTablePrefix}Connection WHERE ID=@ID;", dbTransaction, parameters);
+        }
+
+        // The version that the update replaces goes to the history of the entry.
+        protected virtual void SaveConnectionHistory(Connection connection, IDbTransaction dbTransaction)
+        {
+            string versionQuery = $@"INSERT INTO {SQLTablePrefix}ConnectionHistory (HistoryID, VHTechnology, IsDeleted, UpdateTime, WindowsUser, DataSourceUser, ID, Data)
+                            SELECT @HistoryID, t.Technology, 0 as IsDeleted , @DateTime , @WinUser , @NAME, t.ID, t.Data FROM {SQLTablePrefix}Connection t WHERE ID = @ID;";
+            List<IDbDataParameter> versionParameters = new List<IDbDataParameter>();
+            versionParameters.Add(CreateParameter("HistoryID", Guid.NewGuid()));
+            versionParameters.Add(CreateParameter("DateTime", DateTime.UtcNow));
+            versionParameters.Add(CreateParameter("WinUser", ToDBString(SecurityManager.CurrentWindowsUserName)));
+            versionParameters.Add(CreateParameter("NAME", ToDBString(SecurityManager.CurrentLoggedUserName)));
+            versionParameters.Add(CreateParameter("ID", GetGuidValue(connection.ID)));
+            ExecuteNonQuery(versionQuery, dbTransaction, versionParameters.ToArray());
         }
 
         protected virtual void DetectDuplicateRoots(Connection root, IDbTransaction dbTransaction, string repositoryId, bool update)
