@@ -124,7 +124,7 @@ namespace RemoteDesktopManager.Tests
 			var window = NSApplication.SharedApplication.Windows.Last(w => w.WindowController is OptionsWindowController);
 			var general = Descendants(window.ContentView).Select(v => v.NextResponder).OfType<PagedPreferencesViewController>().First();
 			var sideBar = (NSTreeController)typeof(PagedPreferencesViewController).GetProperty("tcPreferencesTabs", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(general);
-			sideBar.SetSelectionIndexPath(NSIndexPath.FromIndex(2));
+			sideBar.SetSelectionIndexPaths(new[] { NSIndexPath.FromIndex(2) });
 			var page = Descendants(window.ContentView).Select(v => v.NextResponder).OfType<ApplicationCloseGeneralPreferencesViewController>().First();
 			var boxes = Descendants(page.View).OfType<NSButton>().ToArray();
 			foreach (var box in boxes)
