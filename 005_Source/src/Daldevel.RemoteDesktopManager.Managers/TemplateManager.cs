@@ -116,7 +116,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			if (addConnection && DataSourceManager.DataSource != null)
 			{
-				Kernel.ConnectionService.AddConnection(DataSourceManager.DataSource, connection);
+				ConnectionManager.AddConnection(DataSourceManager.DataSource, connection, true);
 			}
 		}
 

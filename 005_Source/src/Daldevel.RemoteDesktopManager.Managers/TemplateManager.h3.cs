@@ -98,16 +98,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return true;
 		}
 
-		/// <summary>The name of the template the entry was made from; empty when none (or it no longer exists).</summary>
+		/// <summary>The name of the template (a saved template keeps it as its template name, its entry name empty).</summary>
 		public static string GetTemplateName(Connection connection)
 		{
-			if (connection == null || string.IsNullOrEmpty(connection.TemplateSourceID))
+			if (connection == null)
 			{
 				return string.Empty;
 			}
 
-			var template = FindTemplate(connection.TemplateSourceID);
-			return template != null ? template.Name : string.Empty;
+			return string.IsNullOrEmpty(connection.TemplateName) ? connection.Name : connection.TemplateName;
 		}
 
 		/// <summary>The entry made from a template remembers it; with resetID it also takes an ID of its own.</summary>

@@ -121,10 +121,10 @@ namespace Client
 
 			var localTemplates = Kernel.TemplateService.LocalTemplates;
 
-			foreach (var template in (templates ?? new Connection[0]).OrderBy(t => t.Name, StringComparer.CurrentCultureIgnoreCase))
+			foreach (var template in (templates ?? new Connection[0]).OrderBy(t => Kernel.TemplateService.GetTemplateName(t), StringComparer.CurrentCultureIgnoreCase))
 			{
 				var isLocal = localTemplates != null && localTemplates.Any(t => t.ID == template.ID);
-				table.Rows.Add(template.ID, template.ID, Kernel.ImageService.GetLargeImage(template), template.Name, isLocal ? UIResources.lblLocal : UIResources.lblShared);
+				table.Rows.Add(template.ID, template.ID, Kernel.ImageService.GetLargeImage(template), Kernel.TemplateService.GetTemplateName(template), isLocal ? UIResources.lblLocal : UIResources.lblShared);
 			}
 
 			return table;

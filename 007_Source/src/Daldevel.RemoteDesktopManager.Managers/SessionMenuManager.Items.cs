@@ -437,7 +437,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			foreach (Connection template in TemplateManager.Templates)
 			{
-				var item = new ToolStripMenuItem(template.Name);
+				var item = new ToolStripMenuItem(TemplateManager.GetTemplateName(template));
 				item.Tag = template.ID.ToString();
 				item.Command = new Command { Target = this, Handler = AddFromTemplateToolStripMenuItemOnClick };
 				MnuAddFromTemplate.DropDownItems.Add(item);

@@ -32,6 +32,7 @@ namespace Daldevel.RemoteDesktopManager
 		public ConnectionHostViewController(BaseConnectionViewController connectionViewController, Connection connection, ConnectionType connectionType, ConnectionOverrideMode overrideMode, ConnectionEditMode editMode, bool isNew)
 		{
 			ConnectionViewController = connectionViewController ?? throw new ArgumentNullException(nameof(connectionViewController));
+			ConnectionViewController.ConnectionEditMode = editMode;
 			Connection = connection;
 			ConnectionType = connectionType;
 			OverrideMode = overrideMode;

@@ -1,0 +1,57 @@
+using System;
+using System.Linq;
+using AppKit;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Forms;
+using Daldevel.RemoteDesktopManager.Managers;
+using Xunit;
+using static RemoteDesktopManager.Tests.ProgramServices;
+using Res = Daldevel.RemoteDesktopManager.Properties.UIResources;
+
+namespace RemoteDesktopManager.Tests
+{
+	public class TemplatePlayListAddOnTests : ProgramStateTest
+	{
+		static T Shown<T>(ModalEventArgs e) where T : class =>
+			e.Window == null ? null : Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<T>().FirstOrDefault();
+
+		// Save as template chosen on web01: the user names the template in the editor and presses OK. The application menu's
+		// Default settings > Templates lists it by that name, Add from template offers it, and choosing it (a new entry, not a
+		// sub-entry of web01, named in its editor) adds an entry with web01's host.
+		[Fact]
+		public void ASavedTemplateIsOfferedAndAddsAnEntryLikeIt()
+		{
+			var web = new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured, Host = "web01.example" };
+			ProgramServices.SelectNewSQLiteSource(web);
+			OptionManager.LoadOptions(); // the start loads the options, and checks the (free) licence the menus wait for
+			InitializeMainWindow();
+			App.RefreshView();
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections()) };
+			var name = "Web servers";
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				if (Shown<NewItemTypeSelectionViewController>(e) != null)
+					Press(e, Res.butNewEntry); // not as a sub-entry of web01
+				else
+				{
+					Shown<ConnectionHostViewController>(e).ConnectionViewController.ConnectionModel.Name = name;
+					Press(e, Res.butOk);
+				}
+			};
+
+			WhileUserAnswers(user, () => menu.MnuSaveAsTemplate.PerformAction(menu.MnuSaveAsTemplate));
+			name = "web02";
+			string[] listed = null;
+			var templates = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuTemplates;
+			WhileUserAnswers((sender, e) => listed = Shown<TemplateOptionsViewController>(e).Templates.RowsReadOnly.Select(r => r["Name"].ToString()).ToArray(), () => templates.PerformAction(templates));
+			Assert.Equal(new[] { "Web servers" }, listed);
+			menu.MnuAddFromTemplate.Submenu.Update();
+			var offered = menu.MnuAddFromTemplate.DropDownItems.Single(i => i.Text == "Web servers");
+			WhileUserAnswers(user, () => ((global::Client.ToolStripMenuItem)offered).PerformAction(offered));
+
+			var added = DataSourceManager.DataSource.GetConnections().Where(c => !c.IsTemplate && c.ID != web.ID);
+			Assert.Equal("web01.example", Assert.Single(added).Host);
+		}
+	}
+}
