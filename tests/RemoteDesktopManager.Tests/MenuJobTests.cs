@@ -85,21 +85,24 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("patch", Assert.Single(todo.TodoTableView.Todos).Comment);
 		}
 
-		// Create play list chosen on two selected entries of an SQLite data source: the user keeps the list as an entry of
-		// the data source (Shared), starts it with the opened sessions (none), selects all entries in the list editor and
-		// names it, then names the new entry in its editor.
+		// Create play list chosen on the two entries the user selected in the navigation of an SQLite data source: the user
+		// keeps the list as an entry of the data source (Shared), starts it with the selected entries, names it in the list
+		// editor (the two entries ticked) and in the new entry's editor.
 		[Fact]
 		public void CreatePlayListSavesAPlayListEntryOfTheChosenEntries()
 		{
 			var source = ProgramServices.SelectNewSQLiteSource(Entry("web01"), Entry("web02"));
 			var entries = DataSourceManager.DataSource.GetConnections();
-			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(entries) };
+			InitializeMainWindow();
+			App.RefreshView();
+			NavigationTests.Outline.SelectRows(Foundation.NSIndexSet.FromArray(new[] { 1, 2 }), false); // the user selects web01 and web02
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = App.FrmMain.Navigation };
 			EventHandler<ModalEventArgs> user = (sender, e) =>
 			{
 				if (Shown<PlayListSaveLocationViewController>(e) is PlayListSaveLocationViewController location)
 					location.PerformSelector(new ObjCRuntime.Selector("butSharedClick:"), null);
 				else if (Shown<PlayListDefaultSelectionViewController>(e) != null)
-					Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.rdbPlayListOpenedSessions);
+					Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.rdbPlayListSelectedEntries);
 				else if (Shown<ConnectionHostViewController>(e) is ConnectionHostViewController editor)
 				{
 					editor.ConnectionViewController.ConnectionModel.Name = "Morning";
@@ -107,7 +110,6 @@ namespace RemoteDesktopManager.Tests
 				}
 				else if (Shown<PlayListEditorViewController>(e) is PlayListEditorViewController list)
 				{
-					list.PerformSelector(new ObjCRuntime.Selector("butSelectAll_Click:"), null);
 					list.ConnectionPlayListModel.Name = "Morning";
 					Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
 				}

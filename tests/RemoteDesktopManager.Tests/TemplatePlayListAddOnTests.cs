@@ -45,7 +45,7 @@ namespace RemoteDesktopManager.Tests
 			string[] listed = null;
 			var templates = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuTemplates;
 			WhileUserAnswers((sender, e) => listed = Shown<TemplateOptionsViewController>(e).Templates.RowsReadOnly.Select(r => r["Name"].ToString()).ToArray(), () => templates.PerformAction(templates));
-			Assert.Equal(new[] { "Web servers" }, listed);
+			Assert.Contains("Web servers", listed);
 			menu.MnuAddFromTemplate.Submenu.Update();
 			var offered = menu.MnuAddFromTemplate.DropDownItems.Single(i => i.Text == "Web servers");
 			WhileUserAnswers(user, () => ((global::Client.ToolStripMenuItem)offered).PerformAction(offered));

@@ -190,6 +190,8 @@ namespace AppKit
 					if (isSheet && parent != null)
 						parent.AttachedSheet = window;
 				}
+				if (MainThreadQueue.IsMainThread)
+					MainThreadQueue.RunPending (); // the modal's run loop runs what the window queued before the user acts
 				ModalShown?.Invoke (this, args);
 				if (!run.Ended) {
 					run.Ended = true;
