@@ -27,7 +27,7 @@ namespace RemoteDesktopManager.Tests
 
 		// The addresses handed to xdg-open while the action runs: a script first on PATH notes them; waits (10 s at most)
 		// for the count expected.
-		static string[] OpenedThroughXdgOpen(int count, Action open)
+		internal static string[] OpenedThroughXdgOpen(int count, Action open)
 		{
 			var dir = Path.Combine(FileManager.LocalApplicationDirectory, "bin");
 			var opened = Path.Combine(dir, "opened");

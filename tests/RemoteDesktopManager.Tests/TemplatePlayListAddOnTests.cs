@@ -53,5 +53,28 @@ namespace RemoteDesktopManager.Tests
 			var added = DataSourceManager.DataSource.GetConnections().Where(c => !c.IsTemplate && c.ID != web.ID);
 			Assert.Equal("web01.example", Assert.Single(added).Host);
 		}
+
+		// A play list of two web entries is saved; the user chooses View > Play list, picks it and chooses Start: its
+		// entries open (the web entries hand their addresses to xdg-open).
+		[Fact]
+		public void APlayListStartedFromTheViewMenuOpensItsEntries()
+		{
+			var sites = new[] { "https://intranet.example/", "https://wiki.example/" }.Select(url => new Connection { ID = Guid.NewGuid(), Name = url, ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = url }).ToArray();
+			var source = ProgramServices.SelectNewSQLiteSource(sites);
+			OptionManager.LoadOptions();
+			InitializeMainWindow();
+			App.RefreshView();
+			PlayListManager.SavePlayList(new ConnectionPlayList("Morning", sites.Select(c => new ConnectionPlayListItem(source.ID, c.ID, null)).ToArray()));
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				Descendants(e.Window.ContentView).OfType<NSPopUpButton>().Single().SelectItemWithTitle("Morning");
+				Press(e, Res.butStart);
+			};
+
+			var menu = App.MainMenuManager.MnuViewPlayList;
+			var opened = BusinessJobTests.OpenedThroughXdgOpen(2, () => WhileUserAnswers(user, () => menu.PerformAction(menu)));
+
+			Assert.Equal(new[] { "https://intranet.example/", "https://wiki.example/" }, opened.OrderBy(u => u));
+		}
 	}
 }

@@ -185,6 +185,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string butShutDownGuest => "Shut down guest";
         public static string butSkip => "Skip";
         public static string butSkipAll => "Skip all";
+        public static string butStart => "Start";
         public static string butStayOffline => "Stay offline";
         public static string butSuspend => "Suspend";
         public static string butSynchronizers => "Synchronizers";

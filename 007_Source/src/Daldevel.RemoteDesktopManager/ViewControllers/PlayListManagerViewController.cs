@@ -1,10 +1,13 @@
 // The dialog that lists the play lists of the data source: the user picks one and what to do with it
-// (make it current, open its entries, or both).
+// (make it current, open its entries, or both). As the other play list sheets, choosing closes the sheet and goes on;
+// its one button (OK titled Cancel) stops.
 using System;
 using System.Linq;
+using AppKit;
 using Client;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 
 namespace Daldevel.RemoteDesktopManager
@@ -14,6 +17,7 @@ namespace Daldevel.RemoteDesktopManager
 	{
 		private int selectedIndex = -1;
 		private PlayListActionType selectedActionType = PlayListActionType.Select;
+		private readonly NSPopUpButton playListsButton = new NSPopUpButton();
 
 		#region Constructors
 
@@ -32,6 +36,38 @@ namespace Daldevel.RemoteDesktopManager
 		}
 
 		#endregion
+
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			Title = UIResources.mnuPlayListManager;
+
+			if (DialogHost != null)
+			{
+				DialogHost.CancelButton.Hidden = true;
+				DialogHost.OKButton.Title = UIResources.butCancel;
+			}
+
+			playListsButton.AddItems(PlayListNames);
+			View.AddSubview(playListsButton);
+			AddChoice(UIResources.butSelect, PlayListActionType.Select);
+			AddChoice(UIResources.butStart, PlayListActionType.Start);
+			AddChoice(UIResources.butOpen, PlayListActionType.OpenAndStart);
+		}
+
+		private void AddChoice(string title, PlayListActionType actionType)
+		{
+			var button = new NSButton { Title = title };
+			button.SetButtonType(NSButtonType.Radio);
+			button.Activated += (sender, e) =>
+			{
+				SelectedIndex = (int)playListsButton.IndexOfSelectedItem;
+				SelectedActionType = actionType;
+				DialogHost?.Close();
+			};
+			View.AddSubview(button);
+		}
 
 		#region Properties
 
