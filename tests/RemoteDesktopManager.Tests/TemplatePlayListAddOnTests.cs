@@ -76,5 +76,23 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Equal(new[] { "https://intranet.example/", "https://wiki.example/" }, opened.OrderBy(u => u));
 		}
+
+		// Tools > Extensions manager: its dialog lists the add-ons the program loaded at its start (integrated entry, VPN
+		// and import types).
+		[Fact]
+		public void TheExtensionsManagerListsTheLoadedAddOns()
+		{
+			ProgramServices.SelectNewSQLiteSource();
+			OptionManager.LoadOptions();
+			InitializeMainWindow();
+			App.RefreshView();
+			string[] listed = null;
+			EventHandler<ModalEventArgs> user = (sender, e) => listed = Descendants(e.Window.ContentView).OfType<NSTextField>().Select(f => f.StringValue).ToArray();
+
+			var menu = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuExtensionsManager;
+			WhileUserAnswers(user, () => menu.PerformAction(menu));
+
+			Assert.Subset(listed.ToHashSet(), new[] { "Text (Session)", "PDF (Session)", "NoMachine (Session)", "OpenVPN (VPN)" }.ToHashSet());
+		}
 	}
 }

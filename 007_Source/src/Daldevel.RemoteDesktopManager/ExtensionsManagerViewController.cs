@@ -1,13 +1,11 @@
-// The dialog of the extensions (add-ons): one line per extension found (name, installed version, file), and a button
+// The dialog of the extensions (add-ons): one line per extension the program loaded (name and kind), and a button
 // that opens the folder where extensions are installed.
 using System;
-using System.Linq;
 using AppKit;
 using CoreGraphics;
 using Client;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
-using RemoteDesktopManager.AddOn;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -23,7 +21,7 @@ namespace Daldevel.RemoteDesktopManager
 
 		public override void LoadView()
 		{
-			var addOns = (AddOnManager.AddOnInfos ?? new AddOnInfo[0]).Where(a => a != null).ToArray();
+			var addOns = AddOnManager.AddOnDescriptors;
 			var height = (Math.Max(1, addOns.Length) + 1) * RowHeight + 24;
 
 			var view = new BaseView();
@@ -34,7 +32,7 @@ namespace Daldevel.RemoteDesktopManager
 			{
 				top -= RowHeight;
 				var addOn = addOns[i];
-				var line = NSTextField.CreateLabel(string.Format("{0} {1} ({2})", addOn.Name, addOn.InstalledVersion, addOn.FileName));
+				var line = NSTextField.CreateLabel(string.Format("{0} ({1})", addOn.Name, AddOnManager.ToString(addOn.AddOnType)));
 				line.Frame = new CGRect(8, top, Width - 16, RowHeight);
 				view.AddSubview(line);
 			}

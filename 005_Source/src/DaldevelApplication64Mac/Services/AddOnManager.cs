@@ -79,6 +79,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
         }
 
+        public static AddOnDescriptor[] AddOnDescriptors
+        {
+            get { return _addOnDescriptors.ToArray(); }
+        }
+
         private static RemoteDesktopManagerProxy _proxy;
         public static IRemoteDesktopManagerProxy Proxy
         {
