@@ -1,11 +1,9 @@
 using System;
-using System.Linq;
 using AppKit;
 using CoreGraphics;
 using Client;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
-using RemoteDesktopManager.AddOn;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -21,7 +19,7 @@ namespace Daldevel.RemoteDesktopManager
 
 		public override void LoadView()
 		{
-			var addOns = (AddOnManager.AddOnInfos ?? new AddOnInfo[0]).Where(a => a != null).ToArray();
+			var addOns = AddOnManager.AddOnDescriptors;
 			var height = (Math.Max(1, addOns.Length) + 1) * RowHeight + 24;
 
 			var view = new BaseView();
@@ -32,7 +30,7 @@ namespace Daldevel.RemoteDesktopManager
 			{
 				top -= RowHeight;
 				var addOn = addOns[i];
-				var line = NSTextField.CreateLabel(string.Format("{0} {1} ({2})", addOn.Name, addOn.InstalledVersion, addOn.FileName));
+				var line = NSTextField.CreateLabel(string.Format("{0} ({1})", addOn.Name, AddOnManager.ToString(addOn.AddOnType)));
 				line.Frame = new CGRect(8, top, Width - 16, RowHeight);
 				view.AddSubview(line);
 			}

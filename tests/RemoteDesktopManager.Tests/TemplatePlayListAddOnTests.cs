@@ -1,0 +1,98 @@
+using System;
+using System.Linq;
+using AppKit;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Forms;
+using Daldevel.RemoteDesktopManager.Managers;
+using Xunit;
+using static RemoteDesktopManager.Tests.ProgramServices;
+using Res = Daldevel.RemoteDesktopManager.Properties.UIResources;
+
+namespace RemoteDesktopManager.Tests
+{
+	public class TemplatePlayListAddOnTests : ProgramStateTest
+	{
+		static T Shown<T>(ModalEventArgs e) where T : class =>
+			e.Window == null ? null : Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<T>().FirstOrDefault();
+
+		// Save as template chosen on web01: the user names the template in the editor and presses OK. The application menu's
+		// Default settings > Templates lists it by that name, Add from template offers it, and choosing it (a new entry, not a
+		// sub-entry of web01, named in its editor) adds an entry with web01's host.
+		[Fact]
+		public void ASavedTemplateIsOfferedAndAddsAnEntryLikeIt()
+		{
+			var web = new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured, Host = "web01.example" };
+			ProgramServices.SelectNewSQLiteSource(web);
+			OptionManager.LoadOptions(); // the start loads the options, and checks the (free) licence the menus wait for
+			InitializeMainWindow();
+			App.RefreshView();
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections()) };
+			var name = "Web servers";
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				if (Shown<NewItemTypeSelectionViewController>(e) != null)
+					Press(e, Res.butNewEntry); // not as a sub-entry of web01
+				else
+				{
+					Shown<ConnectionHostViewController>(e).ConnectionViewController.ConnectionModel.Name = name;
+					Press(e, Res.butOk);
+				}
+			};
+
+			WhileUserAnswers(user, () => menu.MnuSaveAsTemplate.PerformAction(menu.MnuSaveAsTemplate));
+			name = "web02";
+			string[] listed = null;
+			var templates = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuTemplates;
+			WhileUserAnswers((sender, e) => listed = Shown<TemplateOptionsViewController>(e).Templates.RowsReadOnly.Select(r => r["Name"].ToString()).ToArray(), () => templates.PerformAction(templates));
+			Assert.Contains("Web servers", listed);
+			menu.MnuAddFromTemplate.Submenu.Update();
+			var offered = menu.MnuAddFromTemplate.DropDownItems.Single(i => i.Text == "Web servers");
+			WhileUserAnswers(user, () => ((global::Client.ToolStripMenuItem)offered).PerformAction(offered));
+
+			var added = DataSourceManager.DataSource.GetConnections().Where(c => !c.IsTemplate && c.ID != web.ID);
+			Assert.Equal("web01.example", Assert.Single(added).Host);
+		}
+
+		// A play list of two web entries is saved; the user chooses View > Play list, picks it and chooses Start: its
+		// entries open (the web entries hand their addresses to xdg-open).
+		[Fact]
+		public void APlayListStartedFromTheViewMenuOpensItsEntries()
+		{
+			var sites = new[] { "https://intranet.example/", "https://wiki.example/" }.Select(url => new Connection { ID = Guid.NewGuid(), Name = url, ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = url }).ToArray();
+			var source = ProgramServices.SelectNewSQLiteSource(sites);
+			OptionManager.LoadOptions();
+			InitializeMainWindow();
+			App.RefreshView();
+			PlayListManager.SavePlayList(new ConnectionPlayList("Morning", sites.Select(c => new ConnectionPlayListItem(source.ID, c.ID, null)).ToArray()));
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				Descendants(e.Window.ContentView).OfType<NSPopUpButton>().Single().SelectItemWithTitle("Morning");
+				Press(e, Res.butStart);
+			};
+
+			var menu = App.MainMenuManager.MnuViewPlayList;
+			var opened = BusinessJobTests.OpenedThroughXdgOpen(2, () => WhileUserAnswers(user, () => menu.PerformAction(menu)));
+
+			Assert.Equal(new[] { "https://intranet.example/", "https://wiki.example/" }, opened.OrderBy(u => u));
+		}
+
+		// Tools > Extensions manager: its dialog lists the add-ons the program loaded at its start (integrated entry, VPN
+		// and import types).
+		[Fact]
+		public void TheExtensionsManagerListsTheLoadedAddOns()
+		{
+			ProgramServices.SelectNewSQLiteSource();
+			OptionManager.LoadOptions();
+			InitializeMainWindow();
+			App.RefreshView();
+			string[] listed = null;
+			EventHandler<ModalEventArgs> user = (sender, e) => listed = Descendants(e.Window.ContentView).OfType<NSTextField>().Select(f => f.StringValue).ToArray();
+
+			var menu = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuExtensionsManager;
+			WhileUserAnswers(user, () => menu.PerformAction(menu));
+
+			Assert.Subset(listed.ToHashSet(), new[] { "Text (Session)", "PDF (Session)", "NoMachine (Session)", "OpenVPN (VPN)" }.ToHashSet());
+		}
+	}
+}
