@@ -95,7 +95,8 @@ namespace RemoteDesktopManager.Tests
 			var entries = DataSourceManager.DataSource.GetConnections();
 			InitializeMainWindow();
 			App.RefreshView();
-			NavigationTests.Outline.SelectRows(Foundation.NSIndexSet.FromArray(new[] { 1, 2 }), false); // the user selects web01 and web02
+			NavigationTests.Outline.SelectRow(1, false); // the user selects web01 and web02
+			NavigationTests.Outline.SelectRow(2, true);
 			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = App.FrmMain.Navigation };
 			EventHandler<ModalEventArgs> user = (sender, e) =>
 			{
