@@ -49,9 +49,8 @@ namespace RemoteDesktopManager.Tests
 			DataSourceManager.SelectDataSource();
 		}
 
-		// From the start: Data sources, Add, the type, its settings, OK; two entries added from the entry menu; the program
-		// quit (reopening the last data source) and started again. Gives the data source then opened.
-		static BaseConnectionDataSource CreateFillAndRestart<T>(string name, Action<DataSourceViewController> settings, params string[] hosts)
+		// From the start: Data sources, Add, the type, its settings, OK. Gives the configuration folder.
+		static string StartAndAdd<T>(string name, Action<DataSourceViewController> settings)
 		{
 			var config = Path.Combine(Path.GetTempPath(), "rdm-ds-" + Guid.NewGuid().ToString("N"));
 			Start(config);
@@ -72,7 +71,22 @@ namespace RemoteDesktopManager.Tests
 				return UIResources.butOk;
 			});
 			Assert.Equal(name, DataSourceManager.DataSource.Name);
+			return config;
+		}
 
+		// The program quit (keeping the current data source as the one to reopen, as the option asks) and started again.
+		static void Restart(string config)
+		{
+			OptionManager.Options.ReOpenLastDatasource = true;
+			ActionManager.SetDefaultDatasource();
+			Start(config);
+		}
+
+		// The data source added from the start; two entries added from the entry menu; the program quit and started again.
+		// Gives the data source then opened.
+		static BaseConnectionDataSource CreateFillAndRestart<T>(string name, Action<DataSourceViewController> settings, params string[] hosts)
+		{
+			var config = StartAndAdd<T>(name, settings);
 			var entries = new SessionMenuManager(SessionMenuMode.Drawers) { Source = App.FrmMain };
 			foreach (var host in hosts)
 			{
@@ -91,10 +105,7 @@ namespace RemoteDesktopManager.Tests
 				});
 			}
 
-			// the quit keeps the current data source as the one to reopen, as the option asks
-			OptionManager.Options.ReOpenLastDatasource = true;
-			ActionManager.SetDefaultDatasource();
-			Start(config);
+			Restart(config);
 			Assert.Equal(name, DataSourceManager.DataSource.Name);
 			Assert.IsType<T>(DataSourceManager.DataSource);
 			Assert.Equal(hosts, DataSourceManager.DataSource.GetConnections().Where(c => hosts.Contains(c.Name)).Select(c => c.Host).OrderBy(h => h));
@@ -122,21 +133,34 @@ namespace RemoteDesktopManager.Tests
 			Assert.True(File.Exists(file));
 		}
 
-		// The server and database that .ci/run starts and creates on loopback; the environment may name others.
+		// The server and database that .ci/run starts and creates on loopback; the environment may name others. In the Free
+		// edition the loader opens no entry of this Enterprise data source: an entry that another user of the database
+		// added is not shown, at the switch nor after a restart.
 		[Fact]
-		public void MariaDBDataSourceKeepsTwoEntriesAcrossARestartAndRefusesAWrongPassword()
+		public void MariaDBDataSourceShowsNoEntryInTheFreeEditionAndRefusesAWrongPassword()
 		{
-			var run = Guid.NewGuid().ToString("N").Substring(0, 8);
-			var source = (MariaDBConnectionDataSource)CreateFillAndRestart<MariaDBConnectionDataSource>("MariaDB tests", s =>
+			var config = StartAndAdd<MariaDBConnectionDataSource>("MariaDB tests", s =>
 			{
 				s.Host = Environment.GetEnvironmentVariable("RDM_MARIADB_HOST") ?? "127.0.0.1";
 				s.Database = Environment.GetEnvironmentVariable("RDM_MARIADB_DATABASE") ?? "rdm_tests";
 				s.UserName = Environment.GetEnvironmentVariable("RDM_MARIADB_USER") ?? "rdm";
 				s.Password = Environment.GetEnvironmentVariable("RDM_MARIADB_PASSWORD") ?? "rdm";
-			}, "web05.example." + run, "web06.example." + run);
-
-			foreach (var entry in source.GetConnections().Where(c => c.Host.EndsWith(run)))
-				Assert.True(source.DeleteConnection(entry));
+			});
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "web05.example." + Guid.NewGuid().ToString("N").Substring(0, 8), ConnectionType = ConnectionType.RDPConfigured };
+			var source = DataSourceManager.DataSource;
+			Assert.Empty(NavigationTests.Rows());
+			source.SaveConnection(entry);
+			try
+			{
+				Restart(config);
+				Assert.IsType<MariaDBConnectionDataSource>(DataSourceManager.DataSource);
+				Assert.Empty(NavigationTests.Rows());
+				Assert.Contains(DataSourceManager.DataSource.GetConnections(), c => c.ID == entry.ID);
+			}
+			finally
+			{
+				source.DeleteConnection(entry);
+			}
 
 			// Set to ask for the password at each opening, as saved: the user types a wrong one in the login dialog, and
 			// the server refuses the opening.

@@ -202,8 +202,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		/// <summary>
 		/// Opens the current data source (at the start, the default one, which the quit marks as the last used when the
-		/// options ask to reopen it; else the first configured one): reads its settings and its entries, from the
-		/// offline cache when the source cannot be reached.
+		/// options ask to reopen it; else the first configured one) through the loader of ConnectionManager: its login,
+		/// its edition and trial checks, its master key, its settings and entries, offline when it can't be reached.
 		/// </summary>
 		public static void SelectDataSource()
 		{
@@ -215,41 +215,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			}
 
 			DataSource = dataSource;
-
-			try
-			{
-				if (!dataSource.Initialize())
-				{
-					if (!OfflineManager.GoOfflineFromException())
-					{
-						return;
-					}
-				}
-
-				ConnectionManager.DataSourceSettings = OfflineManager.GetDataSourceSettings(dataSource);
-
-				if (!ApplyPolicies(ConnectionManager.DataSourceSettings))
-				{
-					return;
-				}
-
-				if (!dataSource.IsOffline)
-				{
-					ConnectionManager.Connections = dataSource.GetConnections();
-					OfflineManager.Save(dataSource);
-				}
-
-				ConnectionManager.IsReady = true;
-			}
-			catch (Exception ex)
-			{
-				LogManager.LogError(ex);
-
-				if (OfflineManager.GoOfflineFromException())
-				{
-					ConnectionManager.IsReady = true;
-				}
-			}
+			ConnectionManager.RefreshConnections();
 		}
 
 		/// <summary>

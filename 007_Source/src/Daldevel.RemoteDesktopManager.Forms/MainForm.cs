@@ -312,6 +312,12 @@ namespace Daldevel.RemoteDesktopManager.Forms
 				return;
 			}
 
+			// The refresh asked by the user (File > Refresh) or by a change of the source reads the source again.
+			if (checkOnline)
+			{
+				ConnectionManager.RefreshConnections();
+			}
+
 			RefreshAllConnectionView(false, checkOnline);
 		}
 
