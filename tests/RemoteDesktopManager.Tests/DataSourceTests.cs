@@ -22,11 +22,14 @@ namespace RemoteDesktopManager.Tests
 	// restart of the program.
 	public class DataSourceTests : ProgramStateTest
 	{
-		// The user answers the dialog shown: acts on its controller, then presses the button it names (none: Cancel).
+		// The user answers the dialog shown (an alert is another handler's): acts on its controller, then presses the button it
+		// names (none: Cancel).
 		static void Answer(Action action, Func<object, Func<string, NSButton>, string> user)
 		{
 			EventHandler<ModalEventArgs> handler = (sender, e) =>
 			{
+				if (e.Alert != null)
+					return;
 				Func<string, NSButton> button = title => e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == title && !b.Hidden);
 				var press = user(Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<global::Client.BaseViewController>().First(), button);
 				if (press != null)
@@ -55,7 +58,13 @@ namespace RemoteDesktopManager.Tests
 			var config = Path.Combine(Path.GetTempPath(), "rdm-ds-" + Guid.NewGuid().ToString("N"));
 			Start(config);
 			Assert.Equal(DataSourceStore.DefaultDataSourceName, DataSourceManager.DataSource.Name);
+			Add<T>(name, settings);
+			return config;
+		}
 
+		// Data sources, Add, the type, its settings, OK: the program switches to the data source added.
+		internal static void Add<T>(string name, Action<DataSourceViewController> settings)
+		{
 			var menuItem = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuDataSources;
 			Answer(() => menuItem.PerformAction(menuItem), (controller, button) =>
 			{
@@ -71,7 +80,6 @@ namespace RemoteDesktopManager.Tests
 				return UIResources.butOk;
 			});
 			Assert.Equal(name, DataSourceManager.DataSource.Name);
-			return config;
 		}
 
 		// The program quit (keeping the current data source as the one to reopen, as the option asks) and started again.
@@ -84,7 +92,7 @@ namespace RemoteDesktopManager.Tests
 
 		// The data source added from the start; two entries added from the entry menu; the program quit and started again.
 		// Gives the data source then opened.
-		static BaseConnectionDataSource CreateFillAndRestart<T>(string name, Action<DataSourceViewController> settings, params string[] hosts)
+		internal static BaseConnectionDataSource CreateFillAndRestart<T>(string name, Action<DataSourceViewController> settings, params string[] hosts)
 		{
 			var config = StartAndAdd<T>(name, settings);
 			var entries = new SessionMenuManager(SessionMenuMode.Drawers) { Source = App.FrmMain };

@@ -97,12 +97,17 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return true;
 
 			LogSilentError(exception);
-			return HandleException(exception);
+			return ErrorManager.HandleError(exception);
 		}
 
+		// An error that no handler knows is shown to the user.
 		public static bool HandleException(Exception exception)
 		{
-			return ErrorManager.HandleError(exception);
+			if (ErrorManager.HandleError(exception))
+				return true;
+
+			Kernel.UIService?.ShowErrorMessage(exception.Message);
+			return true;
 		}
 
 		public static void LogToFile(string fileName, string message)

@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using AppKit;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Managers;
+using Xunit;
+using static RemoteDesktopManager.Tests.ProgramServices;
+using static RemoteDesktopManager.Tests.NavigationTests;
+
+namespace RemoteDesktopManager.Tests
+{
+	// The data source opened by the program's loader (the start, a switch, File > Refresh), the lock of the application and
+	// the registration, from the program's menus.
+	public class LoaderLockRegisterTests : ProgramStateTest
+	{
+		// The alerts shown while the action runs (their messages); the user presses OK.
+		static List<string> Alerts(Action action)
+		{
+			var messages = new List<string>();
+			WhileUserAnswers((sender, e) => { if (e.Alert != null) messages.Add(e.Alert.MessageText); }, action);
+			return messages;
+		}
+
+		// An XML data source on an encrypted file, with an entry; the user adds a second XML data source on that file with a
+		// wrong master key: the loader's message, and the navigation no longer shows the first data source's entry.
+		[Fact]
+		public void ASecondXmlSourceWithAWrongMasterKeyGetsTheMessage()
+		{
+			var file = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N") + ".xml");
+			DataSourceTests.CreateFillAndRestart<XmlConnectionDataSource>("Right key", s => { s.Database = file; s.Password = "right key"; }, "web01.example");
+			Assert.Contains("web01.example", Rows());
+
+			var alerts = Alerts(() => DataSourceTests.Add<XmlConnectionDataSource>("Wrong key", s => { s.Database = file; s.Password = "wrong key"; }));
+
+			Assert.Equal(new[] { "The key is wrong or the data is damaged." }, alerts);
+			Assert.DoesNotContain("web01.example", Rows());
+		}
+
+		// The navigation shows db01; another program adds web01 to the SQLite file; the user chooses File > Refresh: the
+		// navigation shows web01 too.
+		[Fact]
+		public void RefreshShowsAnEntryAddedOutsideTheProgram()
+		{
+			var source = SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "db01", ConnectionType = ConnectionType.RDPConfigured });
+			InitializeMainWindow();
+			Assert.Equal(new[] { "[]", "db01" }, Rows());
+
+			var outside = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
+			Assert.True(outside.Initialize());
+			outside.SaveConnection(new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured });
+
+			var refresh = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuRefresh;
+			refresh.PerformAction(refresh);
+			Assert.Equal(new[] { "[]", "db01", "web01" }, Rows());
+		}
+	}
+}
