@@ -57,5 +57,23 @@ namespace RemoteDesktopManager.Tests
 			refresh.PerformAction(refresh);
 			Assert.Equal(new[] { "[]", "db01", "web01" }, Rows());
 		}
+
+		// The user chooses Help > Register in the Free edition: the free registration dialog; he closes it, and the program
+		// stays in the Free edition.
+		[Fact]
+		public void RegisterShowsTheFreeRegistrationDialog()
+		{
+			SelectNewSQLiteSource();
+			InitializeMainWindow();
+			var shown = new List<object>();
+
+			var register = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuRegisterVersion;
+			WhileUserAnswers((sender, e) => shown.Add(Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<global::Client.BaseViewController>().First()),
+				() => register.PerformAction(register));
+
+			Assert.IsType<RegistrationFreeOptionsViewController>(shown.Single());
+			Assert.True(RegistrationManager.IsFreeEdition);
+			Assert.False(RegistrationManager.IsEnterpriseEdition);
+		}
 	}
 }

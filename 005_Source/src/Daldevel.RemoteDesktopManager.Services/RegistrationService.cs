@@ -47,16 +47,21 @@ namespace Daldevel.RemoteDesktopManager.Services
 			NSWorkspace.SharedWorkspace.OpenUrl(new NSUrl(home + "trial/"));
 		}
 
+		// The registration dialog; the serial it saved is checked again.
 		public bool ShowRegisterEnterprise(bool showTrial, bool showFree)
 		{
+			bool hasChanges;
+			Kernel.UIService.ShowRegistrationOption(out hasChanges);
 			RegistrationManager.CheckRegistration();
 			return RegistrationManager.IsEnterpriseEdition;
 		}
 
+		// The free registration dialog (the user may quit the program from it).
 		public bool ShowRegisterFree()
 		{
+			var registered = Kernel.UIService.ShowFreeRegistration();
 			RegistrationManager.CheckRegistration(false);
-			return RegistrationManager.IsFreeEdition;
+			return registered && RegistrationManager.IsFreeEdition;
 		}
 
 		public bool ValidateEnterprise()

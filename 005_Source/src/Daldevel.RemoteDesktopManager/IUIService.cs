@@ -154,6 +154,8 @@ namespace Daldevel.RemoteDesktopManager
 		string ShowPassPortalOrganizationPassphrase();
 		IPromptAuthenticationRequestResult ShowPromptAuthenticationRequest(SshAuthenticationRequestItemCollection items);
 		void ShowRDMOExpiredSubscriptionMessage(string message);
+		bool ShowFreeRegistration();
+		bool ShowRegistrationOption(out bool hasChanges);
 		IExportModeResult ShowSelectExportMode(Action<IExportModeResult> done);
 		Task<ISelectTrueKeyEntryResult> ShowSelectTrueKeyEntry(CredentialsConnection connection);
 		void OpenTrueKey(CredentialsConnection connection, Action<IOpenTrueKeyResult> done);
