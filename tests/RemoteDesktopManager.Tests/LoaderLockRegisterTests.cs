@@ -75,5 +75,55 @@ namespace RemoteDesktopManager.Tests
 			Assert.True(RegistrationManager.IsFreeEdition);
 			Assert.False(RegistrationManager.IsEnterpriseEdition);
 		}
+
+		// With the application password set (Preferences > Security), the user chooses File > Lock application: the main
+		// window goes and the menu items don't act. Back from the Dock, he types a wrong password (refused with the message),
+		// then the right one: the main window is back.
+		[Fact]
+		public void LockApplicationThenAWrongAndTheRightPassword()
+		{
+			SelectNewSQLiteSource();
+			OptionManager.LoadOptions();
+			InitializeMainWindow();
+			Kernel.LockService.SaveApplicationLogon("Right-pa55", 1000);
+			try
+			{
+				var window = App.FrmMain.Window;
+				window.MakeKeyAndOrderFront(null);
+				var lockItem = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuLockApplication;
+				App.FrmMain.SetControlStates(); // the menu's states, worked out again as the user opens it
+				lockItem.PerformAction(lockItem);
+				Assert.False(window.IsVisible);
+
+				var typed = new Queue<string>(new[] { string.Empty, "wrong", "Right-pa55" });
+				var alerts = new List<string>();
+				EventHandler<ModalEventArgs> user = (sender, e) =>
+				{
+					if (e.Alert != null)
+						alerts.Add(e.Alert.MessageText);
+					else
+					{
+						Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<LoginPasswordViewController>().First().Password = typed.Dequeue();
+						Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
+					}
+				};
+				var dock = new global::RemoteDesktopManager.AppDelegate();
+				var refresh = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuRefresh;
+				WhileUserAnswers(user, () => refresh.PerformAction(refresh));
+				Assert.False(window.IsVisible);
+				WhileUserAnswers(user, () => dock.ApplicationShouldHandleReopen(NSApplication.SharedApplication, false));
+				Assert.Equal(new[] { "Invalid password entered" }, alerts);
+				Assert.False(window.IsVisible);
+
+				WhileUserAnswers(user, () => dock.ApplicationShouldHandleReopen(NSApplication.SharedApplication, false));
+				Assert.True(window.IsVisible);
+				Assert.False(Kernel.LockService.IsLocked);
+			}
+			finally
+			{
+				Kernel.LockService.ClearApplicationLogon();
+				ApplicationLock.IsLocked = false;
+			}
+		}
 	}
 }

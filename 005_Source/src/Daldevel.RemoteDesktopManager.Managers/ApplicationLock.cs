@@ -156,7 +156,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
-		/// Locks the program when a lock is set up; hides it too when asked.
+		/// Locks the program when a lock is set up: its main window goes until it is unlocked; hides it too when asked.
 		/// </summary>
 		public static void Lock(bool minimize)
 		{
@@ -164,6 +164,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return;
 
 			IsLocked = true;
+			Kernel.UIService?.LockUI();
 
 			if (minimize)
 			{

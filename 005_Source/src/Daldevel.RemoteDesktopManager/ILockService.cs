@@ -20,6 +20,7 @@ namespace Daldevel.RemoteDesktopManager
 		bool ProtectWithFingerprint { get; set; }
 		string Yubikey { get; set; }
 		void ClearApplicationLogon();
+		bool EnsureApplicationUnlocked(string password);
 		void EnsureLockedIfNeeded();
 		void Lock(bool minimize);
 		void SaveApplicationLogon(string password, int nIterations = 1000);

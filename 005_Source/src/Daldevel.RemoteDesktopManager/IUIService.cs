@@ -155,6 +155,8 @@ namespace Daldevel.RemoteDesktopManager
 		IPromptAuthenticationRequestResult ShowPromptAuthenticationRequest(SshAuthenticationRequestItemCollection items);
 		void ShowRDMOExpiredSubscriptionMessage(string message);
 		bool ShowFreeRegistration();
+		void LockUI();
+		bool UnlockUI();
 		bool ShowRegistrationOption(out bool hasChanges);
 		IExportModeResult ShowSelectExportMode(Action<IExportModeResult> done);
 		Task<ISelectTrueKeyEntryResult> ShowSelectTrueKeyEntry(CredentialsConnection connection);

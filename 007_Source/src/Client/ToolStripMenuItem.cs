@@ -148,9 +148,9 @@ namespace Client
 		public Func<bool> ShouldEnable { get; set; }
 
 		/// <summary>
-		/// The item stays usable while the application is locked.
+		/// The item is locked with the application: while it is locked, choosing the item asks to unlock it first.
 		/// </summary>
-		public bool CanLock { get; set; }
+		public bool CanLock { get; set; } = true;
 
 		public new object Tag { get; set; }
 
@@ -221,7 +221,7 @@ namespace Client
 		/// </summary>
 		public void PerformAction(object sender)
 		{
-			if (!Enabled)
+			if (!Enabled || (CanLock && !Daldevel.RemoteDesktopManager.App.UnlockApplication()))
 			{
 				return;
 			}

@@ -27,6 +27,12 @@ namespace RemoteDesktopManager
 
         public override bool ApplicationShouldHandleReopen (NSApplication sender, bool hasVisibleWindows)
         {
+            if (LockService.IsLocked)
+            {
+                App.UnlockApplication();
+                return true;
+            }
+
             if (OptionManager.Options.MainWindowCloseButtonBehavior == MainWindowCloseButtonBehavior.Hide)
             {
                 if(ApplicationManager.MainForm is NSWindowController main)
