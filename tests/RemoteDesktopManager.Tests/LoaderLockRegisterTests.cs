@@ -17,7 +17,7 @@ namespace RemoteDesktopManager.Tests
 	// the registration, from the program's menus.
 	public class LoaderLockRegisterTests : ProgramStateTest
 	{
-		// The alerts shown while the action runs (their messages); the user presses OK.
+		// The messages of the alerts shown while the action runs.
 		static List<string> Alerts(Action action)
 		{
 			var messages = new List<string>();
@@ -40,8 +40,8 @@ namespace RemoteDesktopManager.Tests
 			Assert.DoesNotContain("web01.example", Rows());
 		}
 
-		// The navigation shows db01; another program adds web01 to the SQLite file; the user chooses File > Refresh: the
-		// navigation shows web01 too.
+		// The navigation shows db01; another program (its data source set up as this one) adds web01 to the SQLite file;
+		// the user chooses File > Refresh: the navigation shows web01 too.
 		[Fact]
 		public void RefreshShowsAnEntryAddedOutsideTheProgram()
 		{
