@@ -154,6 +154,10 @@ namespace Daldevel.RemoteDesktopManager
 		void ShowPasswordHistory(Business.Connection connection);
 		IPromptAuthenticationRequestResult ShowPromptAuthenticationRequest(SshAuthenticationRequestItemCollection items);
 		void ShowRDMOExpiredSubscriptionMessage(string message);
+		bool ShowFreeRegistration();
+		void LockUI();
+		bool UnlockUI();
+		bool ShowRegistrationOption(out bool hasChanges);
 		IExportModeResult ShowSelectExportMode(Action<IExportModeResult> done);
 		Task<ISelectTrueKeyEntryResult> ShowSelectTrueKeyEntry(CredentialsConnection connection);
 		void OpenTrueKey(CredentialsConnection connection, Action<IOpenTrueKeyResult> done);

@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using AppKit;
+using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Managers;
+using Xunit;
+using static RemoteDesktopManager.Tests.ProgramServices;
+using static RemoteDesktopManager.Tests.NavigationTests;
+
+namespace RemoteDesktopManager.Tests
+{
+	// The data source opened by the program's loader (the start, a switch, File > Refresh), the lock of the application and
+	// the registration, from the program's menus.
+	public class LoaderLockRegisterTests : ProgramStateTest
+	{
+		// The messages of the alerts shown while the action runs.
+		static List<string> Alerts(Action action)
+		{
+			var messages = new List<string>();
+			WhileUserAnswers((sender, e) => { if (e.Alert != null) messages.Add(e.Alert.MessageText); }, action);
+			return messages;
+		}
+
+		// An XML data source on an encrypted file, with an entry; the user adds a second XML data source on that file with a
+		// wrong master key: the loader's message, and the navigation no longer shows the first data source's entry.
+		[Fact]
+		public void ASecondXmlSourceWithAWrongMasterKeyGetsTheMessage()
+		{
+			var file = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N") + ".xml");
+			DataSourceTests.CreateFillAndRestart<XmlConnectionDataSource>("Right key", s => { s.Database = file; s.Password = "right key"; }, "web01.example");
+			Assert.Contains("web01.example", Rows());
+
+			var alerts = Alerts(() => DataSourceTests.Add<XmlConnectionDataSource>("Wrong key", s => { s.Database = file; s.Password = "wrong key"; }));
+
+			Assert.Equal(new[] { "The key is wrong or the data is damaged." }, alerts);
+			Assert.DoesNotContain("web01.example", Rows());
+		}
+
+		// The navigation shows db01; another program (its data source set up as this one) adds web01 to the SQLite file;
+		// the user chooses File > Refresh: the navigation shows web01 too.
+		[Fact]
+		public void RefreshShowsAnEntryAddedOutsideTheProgram()
+		{
+			var source = SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "db01", ConnectionType = ConnectionType.RDPConfigured });
+			InitializeMainWindow();
+			Assert.Equal(new[] { "[]", "db01" }, Rows());
+
+			var outside = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
+			Assert.True(outside.Initialize());
+			outside.SaveConnection(new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured });
+
+			var refresh = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuRefresh;
+			refresh.PerformAction(refresh);
+			Assert.Equal(new[] { "[]", "db01", "web01" }, Rows());
+		}
+
+		// The user chooses Help > Register in the Free edition: the free registration dialog; he closes it, and the program
+		// stays in the Free edition.
+		[Fact]
+		public void RegisterShowsTheFreeRegistrationDialog()
+		{
+			SelectNewSQLiteSource();
+			InitializeMainWindow();
+			var shown = new List<object>();
+
+			var register = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuRegisterVersion;
+			WhileUserAnswers((sender, e) => shown.Add(Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<global::Client.BaseViewController>().First()),
+				() => register.PerformAction(register));
+
+			Assert.IsType<RegistrationFreeOptionsViewController>(shown.Single());
+			Assert.True(RegistrationManager.IsFreeEdition);
+			Assert.False(RegistrationManager.IsEnterpriseEdition);
+		}
+
+		// With the application password set (Preferences > Security), the user chooses File > Lock application: the main
+		// window goes and the menu items don't act. Back from the Dock, he types a wrong password (refused with the message),
+		// then the right one: the main window is back.
+		[Fact]
+		public void LockApplicationThenAWrongAndTheRightPassword()
+		{
+			SelectNewSQLiteSource();
+			OptionManager.LoadOptions();
+			InitializeMainWindow();
+			Kernel.LockService.SaveApplicationLogon("Right-pa55", 1000);
+			try
+			{
+				var window = App.FrmMain.Window;
+				window.MakeKeyAndOrderFront(null);
+				var lockItem = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuLockApplication;
+				App.FrmMain.SetControlStates(); // the menu's states, worked out again as the user opens it
+				lockItem.PerformAction(lockItem);
+				Assert.False(window.IsVisible);
+
+				var typed = new Queue<string>(new[] { string.Empty, "wrong", "Right-pa55" });
+				var alerts = new List<string>();
+				EventHandler<ModalEventArgs> user = (sender, e) =>
+				{
+					if (e.Alert != null)
+						alerts.Add(e.Alert.MessageText);
+					else
+					{
+						Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<LoginPasswordViewController>().First().Password = typed.Dequeue();
+						Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
+					}
+				};
+				var dock = new global::RemoteDesktopManager.AppDelegate();
+				var refresh = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuRefresh;
+				WhileUserAnswers(user, () => refresh.PerformAction(refresh));
+				Assert.False(window.IsVisible);
+				WhileUserAnswers(user, () => dock.ApplicationShouldHandleReopen(NSApplication.SharedApplication, false));
+				Assert.Equal(new[] { "Invalid password entered" }, alerts);
+				Assert.False(window.IsVisible);
+
+				WhileUserAnswers(user, () => dock.ApplicationShouldHandleReopen(NSApplication.SharedApplication, false));
+				Assert.True(window.IsVisible);
+				Assert.False(Kernel.LockService.IsLocked);
+			}
+			finally
+			{
+				Kernel.LockService.ClearApplicationLogon();
+				ApplicationLock.IsLocked = false;
+			}
+		}
+	}
+}
