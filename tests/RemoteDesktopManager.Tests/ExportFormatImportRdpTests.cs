@@ -24,6 +24,8 @@ namespace RemoteDesktopManager.Tests
 		// panel with the files given.
 		static void Choose(string[] files, params string[] path)
 		{
+			App.RefreshView();
+			NavigationTests.Outline.SelectRow(Array.IndexOf(NavigationTests.Rows(), "web01"), false); // the user clicks an entry
 			var item = path.Aggregate(App.MainMenuManager.MnuFile, (menu, title) => menu.DropDownItems.Single(i => i.Text == title));
 			EventHandler<ModalEventArgs> user = (sender, e) =>
 			{

@@ -47,7 +47,11 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			dashboardTab = new NSTabViewItem { Label = "Dashboard", View = new NSView(tabView.Bounds) };
 			tabView.Add(dashboardTab);
 			ShowDashboard();
-			selectionObserver.StartObserving(navigation, "ConnectionModel", Foundation.NSKeyValueObservingOptions.New, (keyPath, item, change) => ShowDashboard());
+			selectionObserver.StartObserving(navigation, "ConnectionModel", Foundation.NSKeyValueObservingOptions.New, (keyPath, item, change) =>
+			{
+				ShowDashboard();
+				SetControlStates();
+			});
 
 			splitView = new NSSplitView(new CGRect(0, 0, 1000, 600)) { IsVertical = true };
 			splitView.AddSubview(navigation.View);
