@@ -206,11 +206,6 @@ namespace Client
 			set { base.Submenu = value; }
 		}
 
-		public bool HasSubmenu
-		{
-			get { return _dropDownItems.Count > 0 || base.Submenu != null; }
-		}
-
 		#endregion
 
 		#region Methods

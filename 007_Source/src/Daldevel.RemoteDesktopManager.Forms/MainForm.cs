@@ -239,11 +239,6 @@ namespace Daldevel.RemoteDesktopManager.Forms
 
 		public bool UseSilentRefresh { get; set; }
 
-		public bool DashboardVisible
-		{
-			get { return !dashboard.View.Hidden; }
-		}
-
 		#endregion
 
 		#region Start
