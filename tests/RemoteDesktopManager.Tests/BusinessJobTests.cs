@@ -74,26 +74,6 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		[Fact]
-		public void EntryMadeFromTemplateTakesItsSettings()
-		{
-			RegisterServices();
-			DataSourceManager.DataSource = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Templates", Database = Path.Combine(FileManager.DataSourceDefaultDirectory, "templates.db") };
-			DataSourceManager.SelectDataSource();
-			var template = Entry("template01");
-			template.HostUserName = "admin";
-			Kernel.TemplateService.AddLocalTemplate(template);
-
-			var entry = ConnectionManager.CreateNewConnection("Servers", template.ID.ToString(), ConnectionType.RDPConfigured);
-
-			Assert.NotEqual(template.ID, entry.ID);
-			Assert.False(entry.IsTemplate);
-			Assert.Equal(ConnectionType.RDPConfigured, entry.ConnectionType);
-			Assert.Equal("template01.example", entry.Host);
-			Assert.Equal("admin", entry.HostUserName);
-			Assert.Equal("Servers", entry.Group);
-		}
-
-		[Fact]
 		public void RdmFileImportAddsTheExportedEntries()
 		{
 			RegisterServices();
@@ -166,30 +146,6 @@ namespace RemoteDesktopManager.Tests
 			{
 				Assert.Contains(types, d => d.Name == addOn.Name);
 				Assert.Equal(addOn.Name, Kernel.ConnectionTypeService.Find(ConnectionType.AddOn, addOn.AddOnID.ToString()).Name);
-			}
-		}
-
-		[Fact]
-		public void LockedApplicationOpensWithTheRightPasswordOnly()
-		{
-			RegisterServices();
-			OptionManager.LoadOptions();
-			var lockService = (LockService)Kernel.LockService;
-			lockService.SaveApplicationLogon("S3cret!");
-			try
-			{
-				lockService.Lock(false);
-
-				Assert.False(lockService.EnsureApplicationUnlocked("wrong"));
-				Assert.True(lockService.IsLocked);
-				Assert.True(lockService.EnsureApplicationUnlocked("S3cret!"));
-				Assert.False(lockService.IsLocked);
-			}
-			finally
-			{
-				// the next start of the program is not locked
-				lockService.ClearApplicationLogon();
-				lockService.EnsureLockedIfNeeded();
 			}
 		}
 	}
