@@ -42,7 +42,7 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			searchField = new NSSearchField(new CGRect(0, 0, 200, 22));
 			searchField.Activated += (sender, e) => ApplyFilter();
 
-			tabView = new NSTabView(new CGRect(0, 0, 700, 600));
+			tabView = new NSTabView(new CGRect(0, 0, 700, 600)) { Hidden = OptionManager.Options.HideDetailsPanel };
 			tabView.Delegate = new TabViewDelegate();
 			dashboardTab = new NSTabViewItem { Label = "Dashboard", View = new NSView(tabView.Bounds) };
 			tabView.Add(dashboardTab);
