@@ -73,6 +73,7 @@ namespace RemoteDesktopManager.Tests
 		public void MyDefaultCredentialsAreUsedByTheEntryThatUsesThem()
 		{
 			SelectNewSQLiteSource();
+			OptionManager.LoadOptions(); // the start loads the options, and checks the (free) licence the menus wait for
 			InitializeMainWindow();
 			var item = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuMyDefaultCredentials;
 			WhileUserAnswers(TypesCredentials("ada", "l0velace"), () => item.PerformAction(item));
