@@ -37,7 +37,7 @@ namespace Daldevel.Utils
 			{
 				return value;
 			}
-			return new string(value.Where(c => c >= 32 && System.Array.IndexOf(PathUtils.InvalidPathChars, c) < 0).ToArray());
+			return new string(value.Where(c => c >= 32 && System.Array.IndexOf(System.IO.Path.GetInvalidPathChars(), c) < 0).ToArray());
 		}
 
 		public static SecureString ToSecureString(this string value)

@@ -48,12 +48,13 @@ namespace RemoteDesktopManager.Tests
 			return web.MainFrame.Html;
 		}
 
-		// A web entry set to open embedded: its page loads the entry's address in a tab.
+		// A web entry set to open embedded: its page loads the entry's address in a tab, its user name and password in
+		// the place of their variables, as opened in the browser.
 		[Fact]
 		public void WebEntryLoadsItsAddressInATab()
 		{
-			OpenInTab(new Connection { Name = "intranet", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example/start?a=1" }, view =>
-				Assert.Equal("https://intranet.example/start?a=1", Assert.IsType<EmbeddedWebBrowserPagerViewController>(view).WebBrowser.MainFrameUrl));
+			OpenInTab(new Connection { Name = "intranet", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example/start?u=$USERNAME$&p=$PASSWORD$", HostUserName = "ann", HostPassword = "a&b" }, view =>
+				Assert.Equal("https://intranet.example/start?u=ann&p=a%26b", Assert.IsType<EmbeddedWebBrowserPagerViewController>(view).WebBrowser.MainFrameUrl));
 		}
 
 		// The web consoles (LogMeIn, Citrix Web, HP iLO, Splunk, Dell iDRAC): each loads the address of its own settings

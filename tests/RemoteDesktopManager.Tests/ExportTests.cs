@@ -16,6 +16,7 @@ namespace RemoteDesktopManager.Tests
 			{
 				new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured, Host = "web01.example" },
 				new Connection { ID = Guid.NewGuid(), Name = "db01", ConnectionType = ConnectionType.SSHShell, Host = "db01.example" },
+				new Connection { ID = Guid.NewGuid(), Name = "intranet", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example/app" },
 			};
 
 			var html = HtmlExportManager.Export(entries, "Servers", new HtmlExportParameters());
@@ -23,6 +24,8 @@ namespace RemoteDesktopManager.Tests
 			Assert.Contains("Servers", html);
 			Assert.Contains("web01.example", html);
 			Assert.Contains("db01.example", html);
+			// a row keeps the characters a path may hold
+			Assert.Contains("\"divReportRowData\">TypeWeb Browser (http/https)</div>", html);
 		}
 	}
 }

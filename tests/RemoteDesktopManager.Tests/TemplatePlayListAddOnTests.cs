@@ -46,9 +46,10 @@ namespace RemoteDesktopManager.Tests
 			var templates = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuTemplates;
 			WhileUserAnswers((sender, e) => listed = Shown<TemplateOptionsViewController>(e).Templates.RowsReadOnly.Select(r => r["Name"].ToString()).ToArray(), () => templates.PerformAction(templates));
 			Assert.Contains("Web servers", listed);
-			menu.MnuAddFromTemplate.Submenu.Update();
-			var offered = menu.MnuAddFromTemplate.DropDownItems.Single(i => i.Text == "Web servers");
-			WhileUserAnswers(user, () => ((global::Client.ToolStripMenuItem)offered).PerformAction(offered));
+			var shown = menu.MnuAddFromTemplate.Submenu;
+			shown.Update();
+			var offered = (global::Client.ToolStripMenuItem)shown.Items.Single(i => i.Title == "Web servers");
+			WhileUserAnswers(user, () => offered.PerformAction(offered));
 
 			var added = DataSourceManager.DataSource.GetConnections().Where(c => !c.IsTemplate && c.ID != web.ID);
 			Assert.Equal("web01.example", Assert.Single(added).Host);

@@ -268,13 +268,13 @@ namespace Client
 					handler(menu, EventArgs.Empty);
 				}
 
-				_owner.FillSubmenu(menu);
-
 				handler = _owner.SubMenuDidNeedsUpdate;
 				if (handler != null)
 				{
 					handler(menu, EventArgs.Empty);
 				}
+
+				_owner.FillSubmenu(menu);
 			}
 		}
 	}

@@ -18,9 +18,9 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string ConnectionType_Group => "Group";
         public static string ConnectionType_Session => "Session";
         public static string ConnectionType_SkyDrive => "Sky drive";
-        public static string ConnectionType_TFtp => "T ftp";
+        public static string ConnectionType_TFtp => "TFTP";
         public static string CredentialProfile_DPS => "DPS";
-        public static string CredentialProfile_DaldevelHub => "Daldevel hub";
+        public static string CredentialProfile_DaldevelHub => "Daldevel Hub";
         public static string CredentialResolverConnectionType_CyberArk => "Cyber ark";
         public static string CredentialResolverConnectionType_CyberArkAim => "Cyber ark aim";
         public static string CredentialResolverConnectionType_DPS => "DPS";

@@ -74,7 +74,7 @@ namespace Daldevel.RemoteDesktopManager
 		#region Methods
 
 		/// <summary>
-		/// Takes the address to open, variables expanded; <paramref name="defaultUrl"/> when the entry has none.
+		/// Takes the address to open, the entry's variables replaced; <paramref name="defaultUrl"/> when the entry has none.
 		/// False (nothing to open) stops the opening.
 		/// </summary>
 		public bool SetupUrl(string url, string defaultUrl)
@@ -82,7 +82,7 @@ namespace Daldevel.RemoteDesktopManager
 			var value = string.IsNullOrWhiteSpace(url) ? defaultUrl : url;
 			if (!string.IsNullOrWhiteSpace(value) && Kernel.VariableService != null)
 			{
-				value = Kernel.VariableService.ExpandVariables(value);
+				value = Kernel.VariableService.ReplaceVariables(value, true, false, Connection);
 			}
 
 			if (string.IsNullOrWhiteSpace(value))
