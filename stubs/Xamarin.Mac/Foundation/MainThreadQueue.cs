@@ -1,5 +1,6 @@
 // Stands in for the macOS framework: the main thread's run loop, as a queue of actions that
-// NSApplication.Main runs on the thread that called it until the application terminates.
+// NSApplication.Main runs on the thread that called it until the application terminates. On macOS the process ends
+// there, so a thread that waits for the main thread does not hold the process when it exits.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -11,6 +12,12 @@ namespace Foundation
 		static readonly Queue<Action> queue = new Queue<Action> ();
 		static Thread mainThread;
 		static bool stopped;
+		static readonly ManualResetEvent exiting = new ManualResetEvent (false);
+
+		static MainThreadQueue ()
+		{
+			AppDomain.CurrentDomain.ProcessExit += (sender, e) => exiting.Set ();
+		}
 
 		public static bool IsMainThread => mainThread == null || Thread.CurrentThread == mainThread;
 
@@ -35,7 +42,7 @@ namespace Foundation
 				BeginInvoke (() => {
 					try { action (); } catch (Exception e) { error = e; } finally { done.Set (); }
 				});
-				done.Wait ();
+				WaitHandle.WaitAny (new [] { done.WaitHandle, exiting });
 				if (error != null)
 					throw error;
 			}
