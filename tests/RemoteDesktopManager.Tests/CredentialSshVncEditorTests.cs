@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Foundation;
@@ -68,19 +69,26 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(CredentialResolverConnectionType.ConnectionString, DataSourceManager.DataSource.GetConnections().Single(c => c.ConnectionType == ConnectionType.Credential).Credentials.CredentialType);
 		}
 
-		// File > My default credentials: the user types them; a web entry set to use them opens with them.
+		// File > My default credentials: the user types them; a web entry set to use them opens with them, at the next
+		// start too: they are kept in the user's keychain file (in the data folder; another user's folder has none).
 		[Fact]
 		public void MyDefaultCredentialsAreUsedByTheEntryThatUsesThem()
 		{
+			var data = Path.Combine(Path.GetTempPath(), "rdm-data-" + Guid.NewGuid().ToString("N"));
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
 			SelectNewSQLiteSource();
 			OptionManager.LoadOptions(); // the start loads the options, and checks the (free) licence the menus wait for
 			InitializeMainWindow();
 			var item = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuMyDefaultCredentials;
 			WhileUserAnswers(TypesCredentials("ada", "l0velace"), () => item.PerformAction(item));
 
-			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(WebEntry(global::Client.Scaffolds.ConnectionModel.PersonalCredentialID)), "xdg-open");
+			string Launched() => OpenFromMenu.Launched(() => OpenFromMenu.Open(WebEntry(global::Client.Scaffolds.ConnectionModel.PersonalCredentialID)), "xdg-open");
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", data + "-other");
+			var other = Launched();
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
 
-			Assert.Equal("xdg-open\nhttps://intranet.example/login?u=ada&p=l0velace\n", launched);
+			Assert.Equal("xdg-open\nhttps://intranet.example/login?u=&p=\n", other);
+			Assert.Equal("xdg-open\nhttps://intranet.example/login?u=ada&p=l0velace\n", Launched());
 		}
 
 		// The user types the host, port, user name and password in the general tab of the type's editor.

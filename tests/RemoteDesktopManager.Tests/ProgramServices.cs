@@ -84,12 +84,12 @@ namespace RemoteDesktopManager.Tests
 	}
 
 	// A test that changes what the program holds for the whole process (the current data source, the main window, the
-	// configuration folder) gives it back when it ends: the next test finds the program as it was.
+	// configuration and data folders) gives it back when it ends: the next test finds the program as it was.
 	public abstract class ProgramStateTest : IDisposable
 	{
 		static readonly FieldInfo window = typeof(App).GetField("frmMain", BindingFlags.NonPublic | BindingFlags.Static);
 		static readonly FieldInfo mainForm = typeof(MainForm).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
-		readonly object[] previous = { DataSourceManager.DataSource, window.GetValue(null), mainForm.GetValue(null), Environment.GetEnvironmentVariable("XDG_CONFIG_HOME") };
+		readonly object[] previous = { DataSourceManager.DataSource, window.GetValue(null), mainForm.GetValue(null), Environment.GetEnvironmentVariable("XDG_CONFIG_HOME"), Environment.GetEnvironmentVariable("XDG_DATA_HOME") };
 
 		// A new main window, made as the program's start makes it (an earlier test may have left one).
 		protected static void InitializeMainWindow()
@@ -104,6 +104,7 @@ namespace RemoteDesktopManager.Tests
 			window.SetValue(null, previous[1]);
 			mainForm.SetValue(null, previous[2]);
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", (string)previous[3]);
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", (string)previous[4]);
 		}
 	}
 

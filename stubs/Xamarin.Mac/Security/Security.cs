@@ -1,9 +1,12 @@
-// Stands in for the macOS framework (Security): a keychain kept in memory for the life of the process, and
-// certificate trust evaluated with the host's certificate store (System.Security.Cryptography.X509Certificates).
+// Stands in for the macOS framework (Security): the user's keychain, a file in the user's data folder that outlives the
+// process, and certificate trust evaluated with the host's certificate store (System.Security.Cryptography.X509Certificates).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
+using System.Xml.Linq;
 using Foundation;
 using ObjCRuntime;
 
@@ -90,21 +93,58 @@ namespace Security
 		public void Dispose () { }
 	}
 
-	/// <summary>The keychain: items live in memory for the life of the process (there is no keychain service on this host).</summary>
+	/// <summary>The keychain: its items are kept in Keychains/login.keychain in the user's data folder ($XDG_DATA_HOME, else
+	/// ~/.local/share), read when first used (and when that folder changes) and written on each change.</summary>
 	public static class SecKeyChain
 	{
 		static readonly List<SecRecord> items = new List<SecRecord> ();
+		static string file;
+
+		// The items of the keychain file; under lock (items).
+		static List<SecRecord> Items {
+			get {
+				var path = Path.Combine (Environment.GetFolderPath (Environment.SpecialFolder.LocalApplicationData), "Keychains", "login.keychain");
+				if (path != file) {
+					file = path;
+					items.Clear ();
+					if (File.Exists (file))
+						items.AddRange (XElement.Load (file).Elements ().Select (Read));
+				}
+				return items;
+			}
+		}
+
+		static SecRecord Read (XElement element)
+		{
+			var record = new SecRecord ((SecKind) Enum.Parse (typeof (SecKind), (string) element.Attribute (nameof (SecRecord.Kind))));
+			foreach (var a in element.Attributes ().Where (a => a.Name != nameof (SecRecord.Kind))) {
+				var p = typeof (SecRecord).GetProperty (a.Name.LocalName);
+				p.SetValue (record, p.PropertyType == typeof (NSData) ? NSData.FromArray (Convert.FromBase64String (a.Value))
+					: p.PropertyType == typeof (NSDate) ? NSDate.FromTimeIntervalSinceReferenceDate (double.Parse (a.Value, CultureInfo.InvariantCulture))
+					: p.PropertyType.IsEnum ? Enum.Parse (p.PropertyType, a.Value) : Convert.ChangeType (a.Value, p.PropertyType, CultureInfo.InvariantCulture));
+			}
+			return record;
+		}
+
+		static void Save ()
+		{
+			object Text (object v) => v is NSData d ? Convert.ToBase64String (d.ToArray ()) : v is NSDate date ? date.SecondsSinceReferenceDate.ToString ("R", CultureInfo.InvariantCulture) : Convert.ToString (v, CultureInfo.InvariantCulture);
+			Directory.CreateDirectory (Path.GetDirectoryName (file));
+			new XElement ("keychain", items.Select (i => new XElement ("item", typeof (SecRecord).GetProperties ()
+				.Where (p => p.GetValue (i) != null).Select (p => new XAttribute (p.Name, Text (p.GetValue (i))))))).Save (file);
+		}
 
 		public static SecStatusCode Add (SecRecord record)
 		{
 			if (record == null)
 				throw new ArgumentNullException (nameof (record));
 			lock (items) {
-				if (items.Any (i => i.Kind == record.Kind && i.Account == record.Account && i.Service == record.Service && i.Server == record.Server && i.Label == record.Label && i.Port == record.Port))
+				if (Items.Any (i => i.Kind == record.Kind && i.Account == record.Account && i.Service == record.Service && i.Server == record.Server && i.Label == record.Label && i.Port == record.Port))
 					return SecStatusCode.DuplicateItem;
 				var copy = record.Clone ();
 				copy.CreationDate = copy.ModificationDate = NSDate.Now;
 				items.Add (copy);
+				Save ();
 			}
 			return SecStatusCode.Success;
 		}
@@ -112,7 +152,8 @@ namespace Security
 		public static SecStatusCode Remove (SecRecord record)
 		{
 			lock (items) {
-				int n = items.RemoveAll (i => i.Matches (record));
+				int n = Items.RemoveAll (i => i.Matches (record));
+				Save ();
 				return n > 0 ? SecStatusCode.Success : SecStatusCode.ItemNotFound;
 			}
 		}
@@ -120,13 +161,14 @@ namespace Security
 		public static SecStatusCode Update (SecRecord query, SecRecord newAttributes)
 		{
 			lock (items) {
-				var found = items.Where (i => i.Matches (query)).ToList ();
+				var found = Items.Where (i => i.Matches (query)).ToList ();
 				if (found.Count == 0)
 					return SecStatusCode.ItemNotFound;
 				foreach (var i in found) {
 					i.CopyAttributes (newAttributes);
 					i.ModificationDate = NSDate.Now;
 				}
+				Save ();
 			}
 			return SecStatusCode.Success;
 		}
@@ -134,7 +176,7 @@ namespace Security
 		public static SecRecord QueryAsRecord (SecRecord query, out SecStatusCode result)
 		{
 			lock (items) {
-				var found = items.FirstOrDefault (i => i.Matches (query));
+				var found = Items.FirstOrDefault (i => i.Matches (query));
 				result = found == null ? SecStatusCode.ItemNotFound : SecStatusCode.Success;
 				return found?.Clone ();
 			}
@@ -143,7 +185,7 @@ namespace Security
 		public static SecRecord [] QueryAsRecord (SecRecord query, int max, out SecStatusCode result)
 		{
 			lock (items) {
-				var found = items.Where (i => i.Matches (query)).Take (max).Select (i => i.Clone ()).ToArray ();
+				var found = Items.Where (i => i.Matches (query)).Take (max).Select (i => i.Clone ()).ToArray ();
 				result = found.Length == 0 ? SecStatusCode.ItemNotFound : SecStatusCode.Success;
 				return found.Length == 0 ? null : found;
 			}
