@@ -153,18 +153,23 @@ namespace RemoteDesktopManager.Tests
 			Assert.False(window.IsVisible);
 		}
 
-		// Tools > Password analyzer opens the report of the entries that have a password.
+		// Tools > Password analyzer opens the report of the entries that have a password: its table shows their names and
+		// folders under the titles of its columns.
 		[Fact]
 		public void PasswordAnalyzerOpensTheReportOfTheEntriesWithAPassword()
 		{
-			Start(Entry("db01", "Winter-2024"), Entry("web01"));
-			string[] listed = null;
+			var db = Entry("db01", "abc");
+			db.Group = "servers";
+			Start(db, Entry("web01"), Entry("vault01", "k7#Qz!v9-Lm2$Wx4p"));
+			NSTableView table = null;
 			EventHandler<ModalEventArgs> user = (sender, e) =>
-				listed = Shown<PasswordAnalyzerReportViewController>(e)?.SessionDataListModel.Select(m => m.Name).ToArray();
+				table = Shown<PasswordAnalyzerReportViewController>(e) == null ? table : Descendants(e.Window.ContentView).OfType<NSTableView>().Single();
 
 			WhileUserAnswers(user, () => Choose(Menu(Res.mnuTools), App.MainMenuManager.MnuPasswordAnalyzer));
 
-			Assert.Equal(new[] { "db01" }, listed);
+			Assert.Equal(new[] { "Name", "Folder", "Pwned" }, table.TableColumns().Select(c => c.Title));
+			var rows = Enumerable.Range(0, (int)table.RowCount).Select(r => string.Join("|", new[] { 0, 1 }.Select(c => ((NSTableCellView)table.GetView(c, r, false)).TextField.StringValue)));
+			Assert.Equal(new[] { "db01|servers", "vault01|" }, rows.OrderBy(r => r));
 		}
 	}
 }

@@ -476,6 +476,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string lblProcessor => "Processor";
         public static string lblPromptForCredentialsOfflineWarningDouble => "Prompt for credentials offline warning double: {0}, {1}";
         public static string lblPromptForCredentialsOfflineWarningSingle => "Prompt for credentials offline warning single: {0}";
+        public static string lblPwned => "Pwned";
         public static string lblRDP => "RDP";
         public static string lblRDPEngineMac => "RDP engine mac";
         public static string lblRefactorEntryAddText => "Refactor entry add text";

@@ -1,5 +1,7 @@
 // Stands in for the macOS framework (AppKit): table and outline views. ReloadData asks the data source (or the bound
 // array/tree controller) for the rows and the delegate for the views of the cells; selection goes through the delegate.
+// A table column's value binding (to an array controller's arrangedObjects.key) gives the table its rows, one a value,
+// and each cell view its object value and text, as Cocoa does; the table reloads when they change.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,6 +38,18 @@ namespace AppKit
 		public virtual bool Editable { get; set; } = true;
 
 		public virtual bool Hidden { get; set; }
+
+		[Export ("value")]
+		NSObject Value {
+			get => Values;
+			set {
+				Values = value as NSArray;
+				TableView?.ReloadData ();
+			}
+		}
+
+		/// <summary>The values of the rows, one a row, that the value binding gives; null when the column is not bound.</summary>
+		internal NSArray Values { get; private set; }
 	}
 
 	public partial class NSTableHeaderCell : NSTextFieldCell
@@ -150,7 +164,7 @@ namespace AppKit
 		public virtual NSTableColumn FindTableColumn (NSString identifier) => columns.FirstOrDefault (c => c.Identifier == identifier?.ToString ());
 
 		/// <summary>The number of rows: the data source's, or the bound controller's arranged objects.</summary>
-		internal virtual int CountRows () => (int) (DataSource?.GetRowCount (this) ?? 0);
+		internal virtual int CountRows () => DataSource != null ? (int) DataSource.GetRowCount (this) : columns.FirstOrDefault (c => c.Values != null)?.Values.items.Count ?? 0;
 
 		internal virtual NSTableRowView MakeRow (int row)
 		{
@@ -158,14 +172,13 @@ namespace AppKit
 			rowView.Frame = new CGRect (0, row * (RowHeight + IntercellSpacing.Height), Frame.Width, RowHeight);
 			foreach (var column in columns.DefaultIfEmpty (null)) {
 				var cell = Delegate?.GetViewForItem (this, column, row);
-				if (cell == null && DataSource != null) {
-					var value = DataSource.GetObjectValue (this, column, row);
-					if (value != null) {
-						var made = MakeCellView (column?.Identifier);
-						made.ObjectValue = value;
-						made.TextField.StringValue = value.ToString ();
-						cell = made;
-					}
+				var value = DataSource == null ? column?.Values?.items.ElementAtOrDefault (row) : cell == null ? DataSource.GetObjectValue (this, column, row) : null;
+				if (cell == null && value != null)
+					cell = MakeCellView (column?.Identifier);
+				if (value != null && cell is NSTableCellView view) {
+					view.ObjectValue = value is NSNull ? null : value;
+					if (view.TextField != null)
+						view.TextField.StringValue = view.ObjectValue?.ToString () ?? string.Empty;
 				}
 				if (cell != null)
 					rowView.AddSubview (cell);

@@ -1,5 +1,6 @@
 using AppKit;
 using Client;
+using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 
 namespace Daldevel.RemoteDesktopManager
@@ -9,16 +10,17 @@ namespace Daldevel.RemoteDesktopManager
 	public partial class PasswordAnalyzerReportViewController
 	{
 		private static readonly string[] SessionColumns = { "name", "group" };
+		private static readonly string[] SessionColumnTitles = { UIResources.lblName, UIResources.gbFolder };
 
 		public override void LoadView()
 		{
 			tvSessions = new NSTableView();
-			foreach (var key in SessionColumns)
+			for (var i = 0; i < SessionColumns.Length; i++)
 			{
-				tvSessions.AddColumn(new NSTableColumn(key));
+				tvSessions.AddColumn(new NSTableColumn(SessionColumns[i]) { Title = SessionColumnTitles[i] });
 			}
 
-			tvSessions.AddColumn(new NSTableColumn("pwned"));
+			tvSessions.AddColumn(new NSTableColumn("pwned") { Title = UIResources.lblPwned });
 
 			base.LoadView();
 			acSessions.Bind("content", this, "sessionDataListModel", ObjectHelper.NSDictionaryEmpty);
