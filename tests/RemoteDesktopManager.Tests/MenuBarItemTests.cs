@@ -76,8 +76,8 @@ namespace RemoteDesktopManager.Tests
 				view.Skip(Array.IndexOf(view, (NSMenuItem)menus.MnuOpenedConnection)).Take(3));
 		}
 
-		// View > Hide details hides the details and the item then reads Show details; with the navigation and the dashboard
-		// hidden too, Window > Reset layout shows all three again.
+		// View > Hide details hides the details and the item then reads Show details, and File > Preferences opened and
+		// closed leaves them hidden; with the navigation and the dashboard hidden too, Window > Reset layout shows all three again.
 		[Fact]
 		public void ToggleDetailsHidesTheDetailsAndResetLayoutShowsEveryPane()
 		{
@@ -86,7 +86,9 @@ namespace RemoteDesktopManager.Tests
 			var window = App.FrmMain;
 
 			Choose(Menu(Res.mnuView), menus.MnuToggleDetails);
-			Assert.True(window.TabView.Hidden);
+			Choose(Menu(Res.mnuFile), menus.MnuOptions);
+			NSApplication.SharedApplication.Windows.Last(w => w.WindowController is OptionsWindowController).PerformClose(null);
+			Assert.True(window.TabView.Hidden && OptionManager.Options.HideDetailsPanel);
 			Assert.Equal(Res.mnuShowDetails, menus.MnuToggleDetails.Text);
 
 			Choose(Menu(Res.mnuView), menus.MnuToggleNavigation);

@@ -451,11 +451,11 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			navigation.View.Hidden = !navigation.View.Hidden;
 		}
 
-		/// <summary>The window's layout as at its start: the navigation, the dashboard and the details shown again.</summary>
+		/// <summary>The window's layout as at its start: the navigation and the dashboard shown, the details as the options say.</summary>
 		public void ReinitializeWindow()
 		{
-			OptionManager.Options.HideDetailsPanel = false;
-			navigation.View.Hidden = dashboard.View.Hidden = tabView.Hidden = false;
+			navigation.View.Hidden = dashboard.View.Hidden = false;
+			tabView.Hidden = OptionManager.Options.HideDetailsPanel;
 			splitView.AdjustSubviews();
 		}
 

@@ -1799,6 +1799,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         private void mnuResetLayout_Click(object sender, EventArgs e)
         {
+            OptionManager.Options.HideDetailsPanel = false;
             MainForm.ReinitializeWindow();
             MainForm.ReinitializeSplitDetail();
             MainForm.UpdateDataSourceAndRepositoryLocation();
