@@ -75,5 +75,24 @@ namespace RemoteDesktopManager.Tests
 			Choose(EntryMenu.MnuEditConnection);
 			Assert.Equal(new[] { "[]", "db01", "web02" }, Rows());
 		}
+
+		// The user clicks web01 (in the folder A), chooses File > Refresh, then Command-clicks db01: the entry menu's states
+		// are worked out on the two entries.
+		[Fact]
+		public void AfterARefreshTheEntryMenuActsOnTheEntriesTheUserSelects()
+		{
+			SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "db01", ConnectionType = ConnectionType.RDPConfigured },
+				new Connection { ID = Guid.NewGuid(), Name = "web01", Group = "A", ConnectionType = ConnectionType.RDPConfigured });
+			OptionManager.LoadOptions();
+			InitializeMainWindow();
+			App.RefreshView();
+
+			Outline.SelectRow(Array.IndexOf(Rows(), "web01"), false);
+			((ToolStripMenuItem)App.MainMenuManager.MnuRefresh).PerformAction(null);
+			Outline.SelectRow(Array.IndexOf(Rows(), "db01"), true);
+			EntryMenu.SetControlStates();
+
+			Assert.Equal(new[] { "db01", "web01" }, App.FrmMain.Navigation.CurrentConnections.Select(c => c.Name));
+		}
 	}
 }

@@ -453,7 +453,8 @@ namespace AppKit
 
 		public virtual void ExpandItem (NSObject item) => ExpandItem (item, false);
 
-		/// <summary>Expands an item (asking the delegate's ShouldExpandItem) and reloads the rows.</summary>
+		/// <summary>Expands an item (asking the delegate's ShouldExpandItem) and reloads the rows; the selected items stay
+		/// selected on the rows they move to.</summary>
 		public virtual void ExpandItem (NSObject item, bool expandChildren)
 		{
 			var _ = RowCount;
@@ -465,8 +466,10 @@ namespace AppKit
 			}
 			if (!Expandable (item) || !(Delegate?.ShouldExpandItem (this, item) ?? true))
 				return;
+			var selectedItems = SelectedRows.ToArray ().Select (i => ItemAtRow ((nint) (long) i)).ToList ();
 			expanded.Add (item);
 			ReloadData ();
+			SetSelected (selectedItems.Select (i => (nuint) (long) RowForItem (i)));
 			if (expandChildren)
 				foreach (var child in visible.Where (v => GetParent (v) == item).ToList ())
 					ExpandItem (child, true);
