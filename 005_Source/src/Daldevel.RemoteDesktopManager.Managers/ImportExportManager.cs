@@ -105,6 +105,31 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return new ImportResult(added.ToArray(), failed.ToArray());
 		}
 
+		/// <summary>
+		/// The entries of an .rdm file. For one exported with a password, the user is asked for it: a wrong one is refused
+		/// with a message, and the file gives no entries then (nor when the user cancels).
+		/// </summary>
+		public static Connection[] ReadRDMFile(string fileName)
+		{
+			if (!IsProtectedFile(fileName))
+				return Kernel.ImportExportService.ReadConnectionsFromRDMFile(fileName);
+
+			var password = Kernel.UIService.ShowLoginPassword(Path.GetFileName(fileName));
+			if (string.IsNullOrEmpty(password))
+				return new Connection[0];
+
+			try
+			{
+				var xml = EncryptionManager.DecryptBasic(XDocument.Load(fileName).Root.Value, password);
+				return SerializationManager.LoadObjectFromString<List<Connection>>(xml).ToArray();
+			}
+			catch (System.Security.Cryptography.CryptographicException)
+			{
+				Kernel.UIService.ShowErrorMessage(Properties.MsgResources.InvalidPasswordEntered);
+				return new Connection[0];
+			}
+		}
+
 		public static void RegisterAddOn(ISessionImportAddOn importAddOn, bool isAddOn)
 		{
 			if (importAddOn == null || _importAddOns.Any(a => a.AddOnID == importAddOn.AddOnID))

@@ -223,7 +223,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 			{
 				if (import && string.Equals(Path.GetExtension(file), FileManager.ConnectionFileExtension, StringComparison.OrdinalIgnoreCase))
 				{
-					foreach (var connection in ReadConnectionsFromRDMFile(file))
+					foreach (var connection in ImportExportManager.ReadRDMFile(file))
 					{
 						var imported = connection.Clone(false, true);
 						imported.Group = string.IsNullOrEmpty(folder) ? imported.Group : folder;
