@@ -48,12 +48,23 @@ namespace RemoteDesktopManager.Tests
 			return web.MainFrame.Html;
 		}
 
-		// A web entry set to open embedded: its page loads the entry's address in a tab.
+		// A web entry set to open embedded: its page loads the entry's address in a tab. While the tab is open, the entry
+		// is opened, embedded (the tab menu's Reconnect is enabled); once the tab is closed, it is no more.
 		[Fact]
 		public void WebEntryLoadsItsAddressInATab()
 		{
-			OpenInTab(new Connection { Name = "intranet", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example/start?a=1" }, view =>
-				Assert.Equal("https://intranet.example/start?a=1", Assert.IsType<EmbeddedWebBrowserPagerViewController>(view).WebBrowser.MainFrameUrl));
+			var entry = new Connection { Name = "intranet", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example/start?a=1" };
+			OpenInTab(entry, view =>
+			{
+				Assert.Equal("https://intranet.example/start?a=1", Assert.IsType<EmbeddedWebBrowserPagerViewController>(view).WebBrowser.MainFrameUrl);
+				MainThreadQueue.Invoke(() =>
+				{
+					var tabMenu = ((global::RemoteDesktopManager.MainWindowController)MainForm.Instance).EmbeddedMenuManager;
+					tabMenu.SetControlStates();
+					Assert.Equal(new[] { true, true, true }, new[] { OpenedConnectionManager.IsOpened(entry), OpenedConnectionManager.IsOpenedEmbedded(entry), tabMenu.MnuReconnect.Enabled });
+				});
+			});
+			Assert.False(OpenedConnectionManager.IsOpened(entry));
 		}
 
 		// The web consoles (LogMeIn, Citrix Web, HP iLO, Splunk, Dell iDRAC): each loads the address of its own settings

@@ -41,6 +41,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Connectors.Results
 				if (ClosedByUser)
 					return true;
 
+				if (ConnectionResult is EmbeddedConnectionResult embedded)
+					return embedded.IsClosed || EmbeddedViewManager.GetEmbeddedView(embedded) == null;
+
 				var process = ConnectionResult.Process;
 				if (process != null)
 				{
@@ -63,6 +66,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Connectors.Results
 		public void Close()
 		{
 			ClosedByUser = true;
+			(ConnectionResult as EmbeddedConnectionResult)?.Close();
 			Kill(ConnectionResult.Process);
 			CloseVPN();
 		}

@@ -3,7 +3,7 @@ using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Business.Connectors.Results
 {
-    public class EmbeddedConnectionResult : ConnectionResult
+    public class EmbeddedConnectionResult : CustomConnectionResult
     {
         public EmbeddedConnectionResult(ConnectionType connectionType, Connection connection, OpenConnectionMode openConnectionMode)
             : base(connectionType, connection, openConnectionMode)

@@ -19,7 +19,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		{
 			get
 			{
-				return Watchers.Select(w => new OpenedConnection
+				return Watchers.Where(w => !w.IsEmbedded).Select(w => new OpenedConnection
 				{
 					ConnectionID = w.Connection != null ? w.Connection.ID : Guid.Empty,
 					ID = w.Connection != null ? w.Connection.ID.ToString() : w.ID.ToString(),
