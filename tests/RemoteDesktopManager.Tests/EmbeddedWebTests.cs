@@ -49,12 +49,23 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		// A web entry set to open embedded: its page loads the entry's address in a tab, its user name and password in
-		// the place of their variables, as opened in the browser.
+		// the place of their variables, as opened in the browser. While the tab is open, the entry is opened, embedded
+		// (the tab menu's Reconnect is enabled); once the tab is closed, it is no more.
 		[Fact]
 		public void WebEntryLoadsItsAddressInATab()
 		{
-			OpenInTab(new Connection { Name = "intranet", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example/start?u=$USERNAME$&p=$PASSWORD$", HostUserName = "ann", HostPassword = "a&b" }, view =>
-				Assert.Equal("https://intranet.example/start?u=ann&p=a%26b", Assert.IsType<EmbeddedWebBrowserPagerViewController>(view).WebBrowser.MainFrameUrl));
+			var entry = new Connection { Name = "intranet", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example/start?u=$USERNAME$&p=$PASSWORD$", HostUserName = "ann", HostPassword = "a&b" };
+			OpenInTab(entry, view =>
+			{
+				Assert.Equal("https://intranet.example/start?u=ann&p=a%26b", Assert.IsType<EmbeddedWebBrowserPagerViewController>(view).WebBrowser.MainFrameUrl);
+				MainThreadQueue.Invoke(() =>
+				{
+					var tabMenu = ((global::RemoteDesktopManager.MainWindowController)MainForm.Instance).EmbeddedMenuManager;
+					tabMenu.SetControlStates();
+					Assert.Equal(new[] { true, true, true }, new[] { OpenedConnectionManager.IsOpened(entry), OpenedConnectionManager.IsOpenedEmbedded(entry), tabMenu.MnuReconnect.Enabled });
+				});
+			});
+			Assert.False(OpenedConnectionManager.IsOpened(entry));
 		}
 
 		// The web consoles (LogMeIn, Citrix Web, HP iLO, Splunk, Dell iDRAC): each loads the address of its own settings
