@@ -153,7 +153,8 @@ namespace Security
 		{
 			lock (items) {
 				int n = Items.RemoveAll (i => i.Matches (record));
-				Save ();
+				if (n > 0)
+					Save ();
 				return n > 0 ? SecStatusCode.Success : SecStatusCode.ItemNotFound;
 			}
 		}

@@ -9,24 +9,23 @@ namespace Daldevel.RemoteDesktopManager
 	// and folder, which show the rows its array controller arranges from sessionDataListModel, and the pwned column.
 	public partial class PasswordAnalyzerReportViewController
 	{
-		private static readonly string[] SessionColumns = { "name", "group" };
-		private static readonly string[] SessionColumnTitles = { UIResources.lblName, UIResources.gbFolder };
+		private static readonly (string Key, string Title)[] SessionColumns = { ("name", UIResources.lblName), ("group", UIResources.gbFolder) };
 
 		public override void LoadView()
 		{
 			tvSessions = new NSTableView();
-			for (var i = 0; i < SessionColumns.Length; i++)
+			foreach (var column in SessionColumns)
 			{
-				tvSessions.AddColumn(new NSTableColumn(SessionColumns[i]) { Title = SessionColumnTitles[i] });
+				tvSessions.AddColumn(new NSTableColumn(column.Key) { Title = column.Title });
 			}
 
 			tvSessions.AddColumn(new NSTableColumn("pwned") { Title = UIResources.lblPwned });
 
 			base.LoadView();
 			acSessions.Bind("content", this, "sessionDataListModel", ObjectHelper.NSDictionaryEmpty);
-			foreach (var key in SessionColumns)
+			foreach (var column in SessionColumns)
 			{
-				tvSessions.FindTableColumn((NSString)key).Bind((NSString)"value", acSessions, "arrangedObjects." + key, null);
+				tvSessions.FindTableColumn((NSString)column.Key).Bind((NSString)"value", acSessions, "arrangedObjects." + column.Key, null);
 			}
 
 			View.AddSubview(tvSessions);
