@@ -18,12 +18,13 @@ namespace RemoteDesktopManager.Tests
 	public class DashboardTabTests : ProgramStateTest
 	{
 		// The user clicks the credential admin in the navigation: the main window shows the credential dashboard, whose
-		// overview holds the entry's name.
+		// overview holds the entry's name; then the web entry intranet, whose dashboard shows its address.
 		[Fact]
 		public void ClickingAnEntryShowsTheDashboardOfItsKindWithItsName()
 		{
 			SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "db01", ConnectionType = ConnectionType.RDPConfigured },
-				new Connection { ID = Guid.NewGuid(), Name = "admin", ConnectionType = ConnectionType.Credential });
+				new Connection { ID = Guid.NewGuid(), Name = "admin", ConnectionType = ConnectionType.Credential },
+				new Connection { ID = Guid.NewGuid(), Name = "intranet", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example/" });
 			InitializeMainWindow();
 			App.RefreshView();
 
@@ -32,6 +33,10 @@ namespace RemoteDesktopManager.Tests
 			var dashboard = Assert.IsType<DashboardCredentialViewController>(App.FrmMain.Dashboard);
 			Assert.Contains(dashboard.View, Descendants(App.FrmMain.Window.ContentView));
 			Assert.Contains("admin", Descendants(dashboard.View).OfType<WebView>().First().MainFrame.Html);
+
+			Outline.SelectRow(Array.IndexOf(Rows(), "intranet"), false);
+
+			Assert.Contains("\"divReportRowData\">URLhttps://intranet.example/</div>", Descendants(App.FrmMain.Dashboard.View).OfType<WebView>().First().MainFrame.Html);
 		}
 
 		// Web entries set to open embedded, opened from the entry menu in tabs of the main window while the program's

@@ -26,6 +26,7 @@ namespace RemoteDesktopManager.Tests
 			Assert.Contains("db01.example", html);
 			// a row keeps the characters a path may hold
 			Assert.Contains("\"divReportRowData\">TypeWeb Browser (http/https)</div>", html);
+			Assert.Contains("\"divReportRowData\">URLhttps://intranet.example/app</div>", html);
 		}
 	}
 }

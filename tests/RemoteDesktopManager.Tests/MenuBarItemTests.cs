@@ -156,7 +156,8 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		// Tools > Password analyzer opens the report of the entries that have a password: its table shows their names and
-		// folders under the titles of its columns.
+		// folders under the titles of its columns; the user ticks Show pwned password analysis, then Show all: the Pwned
+		// column shows each password's strength, and none for the entry without a password.
 		[Fact]
 		public void PasswordAnalyzerOpensTheReportOfTheEntriesWithAPassword()
 		{
@@ -164,14 +165,26 @@ namespace RemoteDesktopManager.Tests
 			db.Group = "servers";
 			Start(db, Entry("web01"), Entry("vault01", "k7#Qz!v9-Lm2$Wx4p"));
 			NSTableView table = null;
+			string[] listed = null, all = null;
+			Func<string[]> rows = () => Enumerable.Range(0, (int)table.RowCount).Select(r => string.Join("|", new[] { 0, 1 }.Select(c => ((NSTableCellView)table.GetView(c, r, false)).TextField.StringValue)
+				.Concat(new[] { table.GetView(2, r, false) is NSView cell ? ((global::Client.Controls.PasswordQualityView)cell.Subviews[0]).Strength.ToString() : "none" }))).OrderBy(r => r).ToArray();
 			EventHandler<ModalEventArgs> user = (sender, e) =>
-				table = Shown<PasswordAnalyzerReportViewController>(e) == null ? table : Descendants(e.Window.ContentView).OfType<NSTableView>().Single();
+			{
+				if (Shown<PasswordAnalyzerReportViewController>(e) == null)
+					return;
+				table = Descendants(e.Window.ContentView).OfType<NSTableView>().Single();
+				listed = rows();
+				foreach (var box in new[] { Res.lblShowPwnedPasswordAnalysis, Res.cbShowAll })
+					Press(e, box);
+				all = rows();
+			};
 
 			WhileUserAnswers(user, () => Choose(Menu(Res.mnuTools), App.MainMenuManager.MnuPasswordAnalyzer));
 
 			Assert.Equal(new[] { "Name", "Folder", "Pwned" }, table.TableColumns().Select(c => c.Title));
-			var rows = Enumerable.Range(0, (int)table.RowCount).Select(r => string.Join("|", new[] { 0, 1 }.Select(c => ((NSTableCellView)table.GetView(c, r, false)).TextField.StringValue)));
-			Assert.Equal(new[] { "db01|servers", "vault01|" }, rows.OrderBy(r => r));
+			Assert.Equal(new[] { "db01|servers|1", "vault01||4" }, listed);
+			Assert.False(table.FindTableColumn((NSString)"pwned").Hidden);
+			Assert.Equal(new[] { "db01|servers|1", "vault01||4", "web01||none" }, all);
 		}
 	}
 }

@@ -264,6 +264,7 @@ namespace Daldevel.RemoteDesktopManager.Business
             }
 
             HtmlExportManager.WriteLabelRow("divReportRowData", "Username", ConnectionTypeManager.GetHostUserName(connection, false), body);
+            HtmlExportManager.WriteLabelRow("divReportRowData", "URL", connection.WebBrowserUrl, body);
 
             return body.ToString();
         }

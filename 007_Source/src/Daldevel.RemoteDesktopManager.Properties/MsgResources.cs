@@ -5,7 +5,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
     public static partial class MsgResources
     {
         public static string ADatabaseUpgradeIsRequiredConnectTo => "A database upgrade is required connect to";
-        public static string ADatabaseUpgradeIsRequiredIfYouDontUpgradeTheDataSourceWillNotBeAvailableUpgradeNow => "A database upgrade is required if you dont upgrade the data source will not be available upgrade now";
+        public static string ADatabaseUpgradeIsRequiredIfYouDontUpgradeTheDataSourceWillNotBeAvailableUpgradeNow => "A database upgrade is required if you don't upgrade the data source will not be available upgrade now";
         public static string APasswordMustBeSelected => "A password must be selected";
         public static string APushMessageHasBeenSentToXPleaseCheckYourDeviceConfirmAndThenPressOk => "A push message has been sent to {0} please check your device confirm and then press ok: {1}";
         public static string ASecureCodeIsRequired => "A secure code is required";
@@ -47,8 +47,8 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string BiometryAuthenticationIsOnlyAvailableOnMacOSSierraOrHigher => "Biometry authentication is only available on macOS Sierra or higher";
         public static string BtnAllSessionViewEmbedded => "Open All Entries Embedded";
         public static string Cancel => "Cancel";
-        public static string CantAuthenticateWithBiometrics => "Cant authenticate with biometrics";
-        public static string CantJumpThroughRDPLegacyEngineSession => "Cant jump through RDP legacy engine session";
+        public static string CantAuthenticateWithBiometrics => "Can't authenticate with biometrics";
+        public static string CantJumpThroughRDPLegacyEngineSession => "Can't jump through RDP legacy engine session";
         public static string ChangeHostname => "Change hostname";
         public static string ClearPasswordHistory => "Clear password history";
         public static string ClientNameWCredentialTypeXUsernameYDescriptionZ => "Client name w credential type {0} username {1} description {2}: {3}";
@@ -295,7 +295,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string TheCurrentDataSourceSubscriptionIsInvalid => "The current data source subscription is invalid";
         public static string TheDataSourceIsOffline => "The data source is offline";
         public static string TheDataSourceIsOfflineDoYouWantToConnectInOfflineMode => "The data source is offline do you want to connect in offline mode";
-        public static string TheDataSourceXCantBeLoadedWithAnExpiredTrial => "The data source {0} cant be loaded with an expired trial";
+        public static string TheDataSourceXCantBeLoadedWithAnExpiredTrial => "The data source {0} can't be loaded with an expired trial";
         public static string TheEmailHasInvalidFormat => "The email has invalid format";
         public static string TheEmailXIsNotValid => "The email {0} is not valid";
         public static string TheEndpointIsRequired => "The endpoint is required";
@@ -325,8 +325,8 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string TheOfflinePasswordIsRequired => "The offline password is required";
         public static string TheOrganizationPassphraseIsRequired => "The organization passphrase is required";
         public static string ThePassphraseEnteredIsInvalid => "The passphrase entered is invalid";
-        public static string ThePasswordCantBeSetBecauseLoginAlreadyExistsButCreated => "The password cant be set because login already exists but created";
-        public static string ThePasswordCantBeSetLoginAlreadyExistsButCreated => "The password cant be set login already exists but created";
+        public static string ThePasswordCantBeSetBecauseLoginAlreadyExistsButCreated => "The password can't be set because login already exists but created";
+        public static string ThePasswordCantBeSetLoginAlreadyExistsButCreated => "The password can't be set, login already exists but created";
         public static string ThePasswordDoesNotMeetThePasswordTemplateRequirements => "The password does not meet the password template requirements";
         public static string ThePasswordIsOnlyAvailableForAnAdministrator => "The password is only available for an administrator";
         public static string ThePasswordIsRequired => "The password is required";
@@ -349,8 +349,8 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string TheEntryXIsExpiredUseItAnyway => "The entry {0} is expired. Do you want to use it anyway?";
         public static string TheSubscriptionKeyIsInvalid => "The subscription key is invalid";
         public static string TheTemplateNameIsRequired => "The template name is required";
-        public static string TheTrustRelationshipCouldntBeEstablishedWithTheRemoteHost => "The trust relationship couldnt be established with the remote host";
-        public static string TheUrlDoesntStartWithHttpOrHttpsDoYouWantToContinue => "The url doesnt start with http or https do you want to continue";
+        public static string TheTrustRelationshipCouldntBeEstablishedWithTheRemoteHost => "The trust relationship couldn't be established with the remote host";
+        public static string TheUrlDoesntStartWithHttpOrHttpsDoYouWantToContinue => "The URL doesn't start with http or https do you want to continue";
         public static string TheUrlIsNotValid => "The url is not valid";
         public static string TheUrlIsRequired => "The url is required";
         public static string TheUserAlreadyExists => "The user already exists";
@@ -480,7 +480,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string VirtualMachineXCouldNotBeFound => "Virtual machine {0} could not be found";
         public static string WakeOnLANFailedPleaseVerifyYourSettings => "Wake on LAN failed please verify your settings";
         public static string Warning => "Warning";
-        public static string WarningHistoricalSessionHistoryDetailInformationWillNotBeAvailableForCompareOnceYouveAppliedTheNewSecurityProviderSettings => "Warning historical session history detail information will not be available for compare once youve applied the new security provider settings";
+        public static string WarningHistoricalSessionHistoryDetailInformationWillNotBeAvailableForCompareOnceYouveAppliedTheNewSecurityProviderSettings => "Warning historical session history detail information will not be available for compare once you've applied the new security provider settings";
         public static string WaykChat => "Wayk chat";
         public static string WaykSession => "Wayk session";
         public static string XAttachments => "{0} attachments";
@@ -495,7 +495,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string Yes => "Yes";
         public static string YouAreAboutToExecuteX => "You are about to execute {0}";
         public static string YouAreAboutToExecuteXOnY => "You are about to execute {0} on {1}";
-        public static string YouDontHaveTheRightInUserSecurity => "You dont have the right in user security";
+        public static string YouDontHaveTheRightInUserSecurity => "You don't have the right in user security";
         public static string YouHaveEnteredAKeyOfType => "You have entered a key of type";
         public static string YouWillLoseAllYourOfflineModificationsDoYouWantToContinue => "You will lose all your offline modifications do you want to continue";
         public static string YourDataSourceInformationHasBeenSentForAnalysisThankYou => "Your data source information has been sent for analysis thank you";
@@ -507,7 +507,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string YourRemoteDesktopManagerOnlineSubscriptionIsExpiredYouAreInGracePeriod => "Your remote desktop manager online subscription is expired you are in grace period";
         public static string YourSelectionContains => "Your selection contains";
         public static string YourTicketHasBeenSubmittedThankYou => "Your ticket has been submitted thank you";
-        public static string YoureAboutToClearYourOfflineCacheAreYouSureYouWantToContinue => "Youre about to clear your offline cache are you sure you want to continue";
+        public static string YoureAboutToClearYourOfflineCacheAreYouSureYouWantToContinue => "You're about to clear your offline cache are you sure you want to continue";
         public static string YubikeyIsInvalid => "Yubikey is invalid";
     }
 }

@@ -30,7 +30,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string FrmConnectionViewHistory_WizardTitle => "Connection view history";
         public static string FrmCopyOptions_WizardTitle => "Copy options";
         public static string FrmDashlaneUKIValidationCode_WizardTitle => "Dashlane UKI validation code";
-        public static string FrmDataEntryEquivalentURLs_WizardTitle => "Data entry equivalent UR ls";
+        public static string FrmDataEntryEquivalentURLs_WizardTitle => "Data entry equivalent URLs";
         public static string FrmDebugLevel_WizardTitle => "Debug level";
         public static string FrmDiagnoseMCDFOfflineCache_WizardTitle => "Diagnose MCDF offline cache";
         public static string FrmDiagnoseOfflineCache_WizardTitle_SQLite => "Diagnose offline cache";
@@ -38,8 +38,8 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string FrmDiagnostic_WizardTitle => "Diagnostic";
         public static string FrmEditPasswordComplexity_WizardTitle => "Edit password complexity";
         public static string FrmEmbeddedInventoryReport_Inventory_Title => "Embedded inventory report: {0}, {1}";
-        public static string FrmEnterAVMId_Title => "Enter AVM id";
-        public static string FrmEnterAVMName_Title => "Enter AVM name";
+        public static string FrmEnterAVMId_Title => "Enter a VM ID";
+        public static string FrmEnterAVMName_Title => "Enter a VM name";
         public static string FrmGoogleDriveLogin_WizardTitle => "Google drive login";
         public static string FrmGoogleDriveMyAccountSettings_WizardTitle => "Google drive my account settings";
         public static string FrmGroupInfo_WizardTitle => "Group info";
@@ -120,7 +120,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string butClearHistory => "Clear history";
         public static string butClearLog => "Clear log";
         public static string butClose => "Close";
-        public static string butCloseAndDontAskAgain => "Close and dont ask again";
+        public static string butCloseAndDontAskAgain => "Close and don't ask again";
         public static string butCloseNow => "Close now";
         public static string butCloseVPN => "Close VPN";
         public static string butCloud => "Cloud";
@@ -384,7 +384,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string lblDisconnected => "Disconnected";
         public static string lblDoYouReallyWantToCloseTheApplication => "Do you really want to close the application";
         public static string lblDomainVariables => "Domain variables";
-        public static string lblDontShowAgain => "Dont show again";
+        public static string lblDontShowAgain => "Don't show again";
         public static string lblDownloading => "Downloading";
         public static string lblDriverLicense => "Driver license";
         public static string lblDuplicateTemplate => "Duplicate template";
@@ -519,8 +519,8 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string lblTags => "Tags";
         public static string lblTargetVersion => "Target version";
         public static string lblTemplateName => "Template name";
-        public static string lblTheAuthenticityOfHostXCantBeEstablished => "The authenticity of host {0} cant be established";
-        public static string lblTheCertificateForXCouldntBeVerifiedDoYouWantToContinue => "The certificate for {0} couldnt be verified do you want to continue";
+        public static string lblTheAuthenticityOfHostXCantBeEstablished => "The authenticity of host {0} can't be established";
+        public static string lblTheCertificateForXCouldntBeVerifiedDoYouWantToContinue => "The certificate for {0} couldn't be verified do you want to continue";
         public static string lblTimeZone => "Time zone";
         public static string lblTodo => "Todo";
         public static string lblTools => "Tools";

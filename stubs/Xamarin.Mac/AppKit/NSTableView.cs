@@ -211,8 +211,13 @@ namespace AppKit
 				NotifySelectionChanged ();
 		}
 
-		/// <summary>A cell view as a nib's prototype gives it: a text field and an image view.</summary>
-		public virtual NSView MakeView (string identifier, NSObject owner) => MakeCellView (identifier);
+		readonly Dictionary<string, Func<NSView>> prototypes = new Dictionary<string, Func<NSView>> ();
+
+		/// <summary>The prototype cell view that a nib holds for an identifier (stand-in: what makes it), which MakeView makes.</summary>
+		public void RegisterPrototype (string identifier, Func<NSView> prototype) => prototypes [identifier] = prototype;
+
+		/// <summary>A cell view as a nib's prototype gives it: the one given for the identifier, else a text field and an image view.</summary>
+		public virtual NSView MakeView (string identifier, NSObject owner) => identifier != null && prototypes.TryGetValue (identifier, out var prototype) ? prototype () : MakeCellView (identifier);
 
 		static NSTableCellView MakeCellView (string identifier)
 		{

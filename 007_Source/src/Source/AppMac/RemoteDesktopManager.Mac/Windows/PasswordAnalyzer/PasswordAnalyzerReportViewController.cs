@@ -286,7 +286,7 @@ namespace Daldevel.RemoteDesktopManager
                 
                 var result = tableView.MakeView(tableColumn.Identifier, this);
 
-                if (tableColumn.Identifier == "Pwned" && result != null)
+                if (tableColumn.Identifier == "pwned" && result != null)
                 {
                     if (!result.Subviews.IsNullOrEmpty())
                     {
