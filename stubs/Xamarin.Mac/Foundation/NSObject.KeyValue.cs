@@ -168,6 +168,7 @@ namespace Foundation
 			case null: return null;
 			case NSObject o: return o;
 			case NSObject [] array: return NSArray.FromNSObjects (array); // an exported NSObject[] is an NSArray to Objective-C
+			case string [] strings: return NSArray.FromStrings (strings); // and an exported string[] an NSArray of NSStrings
 			case string s: return new NSString (s);
 			case bool b: return NSNumber.FromBoolean (b);
 			case Enum e: return NSNumber.FromInt64 (Convert.ToInt64 (e));
