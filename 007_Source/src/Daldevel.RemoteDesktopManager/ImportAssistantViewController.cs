@@ -4,6 +4,7 @@ using AppKit;
 using Client;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 
 namespace Daldevel.RemoteDesktopManager
@@ -52,6 +53,15 @@ namespace Daldevel.RemoteDesktopManager
 					.Distinct(StringComparer.OrdinalIgnoreCase)
 					.ToArray();
 			}
+		}
+
+		/// <summary>The field of the host names.</summary>
+		public override void LoadView()
+		{
+			base.LoadView();
+			var hosts = new NSTextField { PlaceholderString = UIResources.lblHostNames };
+			hosts.Bind("value", this, "hostNames", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(hosts);
 		}
 
 		public override bool OnBeforeOKClick()

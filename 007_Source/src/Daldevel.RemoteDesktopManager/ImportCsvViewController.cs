@@ -7,7 +7,9 @@ using AppKit;
 using Client;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
+using ObjCRuntime;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -47,6 +49,16 @@ namespace Daldevel.RemoteDesktopManager
 
 		/// <summary>How many entries the last import added.</summary>
 		public int ImportedCount { get; private set; }
+
+		/// <summary>The field of the file and its Browse button.</summary>
+		public override void LoadView()
+		{
+			base.LoadView();
+			var file = new NSTextField { PlaceholderString = MsgResources.File };
+			file.Bind("value", this, "fileName", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(file);
+			View.AddSubview(new NSButton { Title = UIResources.butBrowse, Action = new Selector("butBrowse_Click:"), Target = this });
+		}
 
 		[Action("butBrowse_Click:")]
 		public void Browse(NSObject sender)

@@ -6,6 +6,7 @@ using AppKit;
 using Client;
 using Client.Scaffolds;
 using Foundation;
+using ObjCRuntime;
 using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager
@@ -148,6 +149,34 @@ namespace Daldevel.RemoteDesktopManager
 
 		/// <summary>The password the user chose, once the dialog closed by OK.</summary>
 		public string SelectedPassword { get; private set; } = string.Empty;
+
+		#endregion
+
+		#region Controls
+
+		/// <summary>The length field, a box for each kind of character, the password and the Generate and Copy buttons.</summary>
+		public override void LoadView()
+		{
+			base.LoadView();
+			var length = new NSTextField { PlaceholderString = UIResources.lblLength };
+			length.Bind("value", this, "length", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(length);
+
+			foreach (var kind in new (string Key, string Title)[] { ("useLowerCase", UIResources.lblUseLowerCase), ("useUpperCase", UIResources.lblUseUpperCase), ("useNumeric", UIResources.lblUseNumeric), ("useSymbol", UIResources.lblUseSymbol) })
+			{
+				var box = new NSButton { Title = kind.Title };
+				box.SetButtonType(NSButtonType.Switch);
+				box.Bind("value", this, kind.Key, ObjectHelper.NSDictionaryEmpty);
+				View.AddSubview(box);
+			}
+
+			var password = new NSTextField { PlaceholderString = UIResources.lblPassword };
+			password.Bind("value", this, "password", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(password);
+
+			View.AddSubview(new NSButton { Title = UIResources.butGenerate, Action = new Selector("butGenerate_Click:"), Target = this });
+			View.AddSubview(new NSButton { Title = UIResources.butCopy, Action = new Selector("butCopy_Click:"), Target = this });
+		}
 
 		#endregion
 

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using AppKit;
 using Client;
 using Foundation;
 using Daldevel.RemoteDesktopManager.Managers;
@@ -81,6 +82,21 @@ namespace Daldevel.RemoteDesktopManager
 		#endregion
 
 		#region Methods
+
+		/// <summary>The host field and the popup of the kinds of session.</summary>
+		public override void LoadView()
+		{
+			base.LoadView();
+			var host = new NSTextField { PlaceholderString = UIResources.lblHost };
+			host.Bind("value", this, "hostName", ObjectHelper.NSDictionaryEmpty);
+
+			var type = new NSPopUpButton();
+			type.Bind("content", this, "types", ObjectHelper.NSDictionaryEmpty);
+			type.Bind("selectedValue", this, "selectedType", ObjectHelper.NSDictionaryEmpty);
+
+			View.AddSubview(host);
+			View.AddSubview(type);
+		}
 
 		public override bool OnBeforeOKClick()
 		{

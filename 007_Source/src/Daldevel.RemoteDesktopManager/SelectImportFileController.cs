@@ -4,7 +4,9 @@ using System.IO;
 using System.Linq;
 using AppKit;
 using Client;
+using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
+using ObjCRuntime;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -55,6 +57,13 @@ namespace Daldevel.RemoteDesktopManager
 			get { return fileUrls; }
 		}
 
+		/// <summary>The files chosen, as the list shows them.</summary>
+		[Export("files")]
+		public string[] Files
+		{
+			get { return GetFilesList(); }
+		}
+
 		public string[] GetFilesList()
 		{
 			return fileUrls.ToArray();
@@ -63,6 +72,7 @@ namespace Daldevel.RemoteDesktopManager
 		/// <summary>Adds files to the list (once each, those that exist).</summary>
 		public void AddFiles(IEnumerable<string> files)
 		{
+			WillChangeValue("files");
 			foreach (var file in (files ?? Enumerable.Empty<string>()).Where(f => !string.IsNullOrEmpty(f) && File.Exists(f)))
 			{
 				if (!fileUrls.Contains(file))
@@ -70,6 +80,20 @@ namespace Daldevel.RemoteDesktopManager
 					fileUrls.Add(file);
 				}
 			}
+
+			DidChangeValue("files");
+		}
+
+		/// <summary>The list of the files chosen, and the Browse and Remove buttons.</summary>
+		public override void LoadView()
+		{
+			base.LoadView();
+			var files = new NSTableView();
+			files.AddColumn(new NSTableColumn("files") { Title = MsgResources.Files });
+			files.TableColumns()[0].Bind("value", this, "files", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(files);
+			View.AddSubview(new NSButton { Title = UIResources.butBrowse, Action = new Selector("butBrowse_Click:"), Target = this });
+			View.AddSubview(new NSButton { Title = UIResources.butRemove, Action = new Selector("butRemove_Click:"), Target = this });
 		}
 
 		[Action("butBrowse_Click:")]
@@ -81,7 +105,9 @@ namespace Daldevel.RemoteDesktopManager
 		[Action("butRemove_Click:")]
 		public void RemoveAll(NSObject sender)
 		{
+			WillChangeValue("files");
 			fileUrls.Clear();
+			DidChangeValue("files");
 		}
 
 		public override bool OnBeforeOKClick()

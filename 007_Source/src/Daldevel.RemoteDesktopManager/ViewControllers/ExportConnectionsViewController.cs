@@ -61,6 +61,29 @@ namespace Daldevel.RemoteDesktopManager
 			}
 		}
 
+		/// <summary>A box for each entry offered, checked; unchecked, the entry is left out.</summary>
+		public override void LoadView()
+		{
+			base.LoadView();
+			foreach (var connection in connections)
+			{
+				var check = new NSButton { Title = connection.Name, State = NSCellStateValue.On };
+				check.SetButtonType(NSButtonType.Switch);
+				check.Activated += (sender, e) =>
+				{
+					if (check.State == NSCellStateValue.On)
+					{
+						excluded.Remove(connection);
+					}
+					else
+					{
+						excluded.Add(connection);
+					}
+				};
+				View.AddSubview(check);
+			}
+		}
+
 		/// <summary>OK needs an entry kept.</summary>
 		public override bool OnBeforeOKClick()
 		{

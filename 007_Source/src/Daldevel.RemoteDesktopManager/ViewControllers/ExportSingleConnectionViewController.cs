@@ -5,6 +5,7 @@ using Client;
 using Foundation;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -69,6 +70,16 @@ namespace Daldevel.RemoteDesktopManager
 
 				return connection.Children.Where(c => c != null).ToArray();
 			}
+		}
+
+		/// <summary>The Include the entry box.</summary>
+		public override void LoadView()
+		{
+			base.LoadView();
+			var includeEntry = new NSButton { Title = UIResources.lblIncludeEntry };
+			includeEntry.SetButtonType(NSButtonType.Switch);
+			includeEntry.Bind("value", this, "includeEntry", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(includeEntry);
 		}
 
 		/// <summary>OK needs something to export.</summary>

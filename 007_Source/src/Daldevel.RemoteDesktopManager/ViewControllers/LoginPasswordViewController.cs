@@ -5,6 +5,7 @@ using AppKit;
 using Client;
 using Foundation;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -50,6 +51,15 @@ namespace Daldevel.RemoteDesktopManager
 				_password = value;
 				DidChangeValue("password");
 			}
+		}
+
+		/// <summary>The secure field of the password.</summary>
+		public override void LoadView()
+		{
+			base.LoadView();
+			var password = new NSSecureTextField { PlaceholderString = UIResources.lblPassword };
+			password.Bind("value", this, "password", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(password);
 		}
 
 		public override void AwakeFromNib()

@@ -5,6 +5,7 @@ using AppKit;
 using Client;
 using Foundation;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -60,6 +61,21 @@ namespace Daldevel.RemoteDesktopManager
 		}
 
 		public Action<string> Done { get; set; }
+
+		/// <summary>The Include credentials box and the secure field of the master key.</summary>
+		public override void LoadView()
+		{
+			base.LoadView();
+			var includeCredentials = new NSButton { Title = UIResources.lblIncludeCredentials };
+			includeCredentials.SetButtonType(NSButtonType.Switch);
+			includeCredentials.Bind("value", this, "includeCredentials", ObjectHelper.NSDictionaryEmpty);
+
+			var masterKey = new NSSecureTextField { PlaceholderString = UIResources.lblPassword };
+			masterKey.Bind("value", this, "masterKey", ObjectHelper.NSDictionaryEmpty);
+
+			View.AddSubview(includeCredentials);
+			View.AddSubview(masterKey);
+		}
 
 		/// <summary>Shows the dialog, then asks where to save; Done gets the file chosen.</summary>
 		public void Show()
