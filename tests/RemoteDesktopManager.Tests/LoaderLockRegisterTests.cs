@@ -103,7 +103,7 @@ namespace RemoteDesktopManager.Tests
 						alerts.Add(e.Alert.MessageText);
 					else
 					{
-						Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<LoginPasswordViewController>().First().Password = typed.Dequeue();
+						Descendants(e.Window.ContentView).OfType<NSSecureTextField>().Single().StringValue = typed.Dequeue();
 						Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
 					}
 				};

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using AppKit;
@@ -6,6 +7,7 @@ using Foundation;
 using Daldevel.RemoteDesktopManager;
 using Xunit;
 using static RemoteDesktopManager.Tests.ProgramServices;
+using MsgResources = Daldevel.RemoteDesktopManager.Properties.MsgResources;
 using UIResources = Daldevel.RemoteDesktopManager.Properties.UIResources;
 
 namespace RemoteDesktopManager.Tests
@@ -16,38 +18,54 @@ namespace RemoteDesktopManager.Tests
 		static T Shown<T>(ModalEventArgs e) where T : class =>
 			e.Window == null ? null : Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<T>().FirstOrDefault();
 
-		// Quick connect chosen in the main menu: the user types the sshd's host:port and picks SSH; the SSH session asks
-		// the user to trust the key of that server (the user disconnects).
+		// Quick connect chosen in the main menu: the user empties the host field and presses OK (the message), then types
+		// the sshd's host:port and picks SSH; the SSH session asks the user to trust the key of that server (the user
+		// disconnects). Chosen again, the field shows that host; the user types another name of the same server.
 		[Fact]
-		public void QuickConnectSshReachesTheTypedHostAndPort()
+		public void QuickConnectSshReachesTheTypedHosts()
 		{
 			ProgramServices.SelectNewSQLiteSource();
 			InitializeMainWindow();
-			var asked = new ManualResetEventSlim();
-			string message = null;
+			var hosts = new Queue<string>(new[] { "127.0.0.1:2322", "localhost:2322" });
+			var asked = new SemaphoreSlim(0);
+			var shown = new List<string>();
+			var alerts = new List<string>();
+			var servers = new List<string>();
 			EventHandler<ModalEventArgs> user = (sender, e) =>
 			{
-				if (Shown<QuickConnectViewController>(e) is QuickConnectViewController quick)
+				if (e.Alert != null)
+					alerts.Add(e.Alert.MessageText);
+				else if (Shown<QuickConnectViewController>(e) != null)
 				{
-					quick.HostName = "127.0.0.1:2322";
-					quick.SelectedType = "SSH";
+					var host = Descendants(e.Window.ContentView).OfType<NSTextField>().Single(f => f.PlaceholderString == UIResources.lblHost);
+					shown.Add(host.StringValue);
+					host.StringValue = string.Empty;
+					Press(e, UIResources.butOk);
+					host.StringValue = hosts.Dequeue();
+					Descendants(e.Window.ContentView).OfType<NSPopUpButton>().Single().SelectItemWithTitle("SSH");
 					Press(e, UIResources.butOk);
 				}
 				else if (Shown<ServerMismatchViewController>(e) is ServerMismatchViewController server)
 				{
-					message = server.Message;
+					servers.Add(server.Message);
 					Press(e, UIResources.butDisconnect);
-					asked.Set();
+					asked.Release();
 				}
 			};
 			WhileUserAnswers(user, () => RunAsUser(() =>
 			{
 				var item = (global::Client.ToolStripMenuItem)App.FrmMain.MainMenuManager.MnuQuickConnect;
-				MainThreadQueue.Invoke(() => item.PerformAction(item));
-				Assert.True(asked.Wait(TimeSpan.FromSeconds(30)));
+				for (int i = 0; i < 2; i++)
+				{
+					MainThreadQueue.Invoke(() => item.PerformAction(item));
+					Assert.True(asked.Wait(TimeSpan.FromSeconds(30)));
+				}
 			}));
 
-			Assert.Contains("127.0.0.1:2322", message);
+			Assert.Equal(new[] { MsgResources.PleaseEnterAHostName, MsgResources.PleaseEnterAHostName }, alerts);
+			Assert.Equal("127.0.0.1:2322", shown[1]);
+			Assert.Contains("127.0.0.1:2322", servers[0]);
+			Assert.Contains("localhost:2322", servers[1]);
 		}
 	}
 }
