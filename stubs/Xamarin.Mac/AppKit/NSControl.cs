@@ -493,14 +493,15 @@ namespace AppKit
 
 		public virtual void SelectItem (NSMenuItem item) => SelectItem ((nint) Array.IndexOf (menu.Items, item));
 
-		/// <summary>The items of a content or contentValues binding.</summary>
+		/// <summary>The items of a content or contentValues binding (the titles of contentValues keep the objects of content).</summary>
 		internal void SetContent (NSObject content, bool objects)
 		{
 			var title = TitleOfSelectedItem;
+			var old = menu.Items;
 			menu.RemoveAllItems ();
 			if (content is NSArray array)
 				foreach (var o in array)
-					menu.AddItem (new NSMenuItem (o?.ToString () ?? string.Empty) { RepresentedObject = objects ? o : null });
+					menu.AddItem (new NSMenuItem (o?.ToString () ?? string.Empty) { RepresentedObject = objects ? o : menu.Count < old.Length ? old [menu.Count].RepresentedObject : null });
 			var i = title == null ? -1 : IndexOfItem (title);
 			SelectItem (i >= 0 ? i : menu.Count > 0 ? 0 : -1);
 		}

@@ -71,9 +71,9 @@ namespace AppKit
 
 		static readonly ConditionalWeakTable<NSObject, Dictionary<string, Binding>> table = new ConditionalWeakTable<NSObject, Dictionary<string, Binding>> ();
 
-		static readonly string [] standard = { "value", "enabled", "hidden", "editable", "selectable", "title", "toolTip", "image", "selectedIndex", "selectedValue", "content", "contentValues", "textColor", "backgroundColor", "selectionIndexPaths" };
+		static readonly string [] standard = { "value", "enabled", "hidden", "editable", "selectable", "title", "toolTip", "image", "selectedIndex", "selectedValue", "selectedObject", "content", "contentValues", "textColor", "backgroundColor", "selectionIndexPaths" };
 
-		static readonly string [] twoWay = { "value", "selectedIndex", "selectedValue", "selectionIndexPaths" };
+		static readonly string [] twoWay = { "value", "selectedIndex", "selectedValue", "selectedObject", "selectionIndexPaths" };
 
 		public static void Bind (NSObject target, NSString binding, NSObject observable, string keyPath, NSDictionary options)
 		{
@@ -227,6 +227,10 @@ namespace AppKit
 			case "selectedValue":
 				if (target is NSPopUpButton pv)
 					return new Accessor { Key = "indexOfSelectedItem", Get = () => pv.TitleOfSelectedItem == null ? null : new NSString (pv.TitleOfSelectedItem), Set = v => pv.SelectItemWithTitle (Text (v)) };
+				break;
+			case "selectedObject":
+				if (target is NSPopUpButton po)
+					return new Accessor { Key = "indexOfSelectedItem", Get = () => po.SelectedItem?.RepresentedObject, Set = v => po.SelectItem ((nint) Array.FindIndex (po.Items (), i => Equals (i.RepresentedObject, v))) };
 				break;
 			case "content":
 			case "contentValues":
