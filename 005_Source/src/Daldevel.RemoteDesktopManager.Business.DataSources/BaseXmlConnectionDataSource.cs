@@ -135,12 +135,18 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			}
 		}
 
-		/// <summary>Decrypts with the current master key, or with the previous one while the document still has it.</summary>
+		/// <summary>
+		/// Decrypts with the current master key, which is then the one in use (also when kept with the settings only), or
+		/// with the previous one while the document still has it.
+		/// </summary>
 		private string DecryptDocument(string data)
 		{
 			try
 			{
-				return EncryptionManager.DecryptBasic(data, CurrentMasterKey);
+				var key = CurrentMasterKey;
+				var text = EncryptionManager.DecryptBasic(data, key);
+				MasterKey = key.ToSecureString();
+				return text;
 			}
 			catch (Exception) when (OldMasterKey != null)
 			{
