@@ -321,6 +321,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string lblAnUnexpectedDatabaseSchemaError => "An unexpected database schema error";
         public static string lblApplication => "Application";
         public static string lblApplicationCommunicatorRunning => "Application communicator running";
+        public static string lblApplicationPassword => "Application password";
         public static string lblApplyFilter => "Apply filter";
         public static string lblAutoRefresh => "Auto refresh";
         public static string lblAutoRefreshInterval => "Auto refresh interval";
@@ -333,8 +334,10 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string lblCodecLevel => "Codec level";
         public static string lblCompanyVariables => "Company variables";
         public static string lblComputerHardwareVariables => "Computer hardware variables";
+        public static string lblComputerPassword => "Computer password";
         public static string lblConfigureLaterByUser => "Configure later by user";
         public static string lblConfirmExit => "Confirm exit";
+        public static string lblConfirmMasterKey => "Confirm master key";
         public static string lblConnectionStatusConnected => "Connection status connected";
         public static string lblConnectionStatusNotConnected => "Connection status not connected";
         public static string lblCurrentVersion => "Current version";
@@ -447,6 +450,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string lblMacroScriptTool => "Macro script tool";
         public static string lblManagement => "Management";
         public static string lblMaskThePassword => "Mask the password";
+        public static string lblMasterKey => "Master key";
         public static string lblMatchingEntrieslist => "Matching entrieslist";
         public static string lblMembership => "Membership";
         public static string lblMemoryUsageValue => "Memory usage value: {0}, {1}";
@@ -476,6 +480,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string lblProcessor => "Processor";
         public static string lblPromptForCredentialsOfflineWarningDouble => "Prompt for credentials offline warning double: {0}, {1}";
         public static string lblPromptForCredentialsOfflineWarningSingle => "Prompt for credentials offline warning single: {0}";
+        public static string lblPromptForOfflineAccess => "Prompt for offline access";
         public static string lblPwned => "Pwned";
         public static string lblRDP => "RDP";
         public static string lblRDPEngineMac => "RDP engine";
@@ -524,6 +529,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string lblTimeZone => "Time zone";
         public static string lblTodo => "Todo";
         public static string lblTools => "Tools";
+        public static string lblTrustThisDevice => "Trust this device";
         public static string lblType => "Type";
         public static string lblUnParent => "Un parent";
         public static string lblUnknown => "Unknown";

@@ -64,6 +64,18 @@ namespace Daldevel.RemoteDesktopManager
 		/// </summary>
 		public BaseConnectionDataSource CurrentDataSourceType => SelectedDataSourceType?.DataSource;
 
+		/// <summary>The popup of the types, showing their names, bound to the chosen one.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			var types = new NSPopUpButton();
+			types.Bind("content", this, "dataSourceTypes", ObjectHelper.NSDictionaryEmpty);
+			types.Bind("contentValues", this, "dataSourceTypes.name", ObjectHelper.NSDictionaryEmpty);
+			types.Bind("selectedObject", this, "selectedDataSourceType", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(types);
+		}
+
 		public override bool OnBeforeOKClick()
 		{
 			return CurrentDataSourceType != null && base.OnBeforeOKClick();

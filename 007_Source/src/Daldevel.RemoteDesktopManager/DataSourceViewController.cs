@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using AppKit;
 using Client;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
@@ -113,6 +114,39 @@ namespace Daldevel.RemoteDesktopManager
 				WillChangeValue("password");
 				_password = value;
 				DidChangeValue("password");
+			}
+		}
+
+		/// <summary>The fields of the name and user name, and of the server, database or file and password its type takes.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			var fields = new List<(NSTextField Field, string Key)>
+			{
+				(new NSTextField { PlaceholderString = UIResources.lblName }, "name"),
+				(new NSTextField { PlaceholderString = UIResources.lblUserName }, "userName")
+			};
+			switch (_dataSource)
+			{
+				case MySQLConnectionDataSource _:
+					fields.Add((new NSTextField { PlaceholderString = UIResources.lblHost }, "host"));
+					fields.Add((new NSTextField { PlaceholderString = UIResources.lblDatabase }, "database"));
+					fields.Add((new NSSecureTextField { PlaceholderString = UIResources.lblPassword }, "password"));
+					break;
+				case DatabaseConnectionDataSource _:
+					fields.Add((new NSTextField { PlaceholderString = UIResources.lblDatabase }, "database"));
+					break;
+				case XmlConnectionDataSource _:
+					fields.Add((new NSTextField { PlaceholderString = MsgResources.File }, "database"));
+					fields.Add((new NSSecureTextField { PlaceholderString = UIResources.lblPassword }, "password"));
+					break;
+			}
+
+			foreach (var field in fields)
+			{
+				field.Field.Bind("value", this, field.Key, ObjectHelper.NSDictionaryEmpty);
+				View.AddSubview(field.Field);
 			}
 		}
 

@@ -87,6 +87,17 @@ namespace Daldevel.RemoteDesktopManager
 
 		#endregion
 
+		/// <summary>The popup of the data sources, bound to the current one.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			var names = new NSPopUpButton();
+			names.Bind("content", this, "DataSourceNames", ObjectHelper.NSDictionaryEmpty);
+			names.Bind("selectedIndex", this, "CurrentIndex", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(names);
+		}
+
 		/// <summary>
 		/// The user picks the type of the new data source, then gives its name and settings; it becomes the current one.
 		/// </summary>

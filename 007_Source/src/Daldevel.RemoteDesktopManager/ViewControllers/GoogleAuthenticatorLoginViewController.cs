@@ -4,6 +4,7 @@ using System.Linq;
 using AppKit;
 using Client;
 using Foundation;
+using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager
@@ -35,6 +36,20 @@ namespace Daldevel.RemoteDesktopManager
 		}
 
 		#endregion
+
+		/// <summary>The field of the code and the Trust this device box.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			var key = new NSTextField { PlaceholderString = UIResources.lblTwoFactorCode };
+			key.Bind("value", this, "key", ObjectHelper.NSDictionaryEmpty);
+			var trust = new NSButton { Title = UIResources.lblTrustThisDevice };
+			trust.SetButtonType(NSButtonType.Switch);
+			trust.Bind("value", this, "trustThisDevice", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(key);
+			View.AddSubview(trust);
+		}
 
 		[Export("account")]
 		public string Account

@@ -4,6 +4,7 @@ using System.Linq;
 using AppKit;
 using Client;
 using Foundation;
+using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager
@@ -34,6 +35,16 @@ namespace Daldevel.RemoteDesktopManager
 		}
 
 		#endregion
+
+		/// <summary>The field of the email.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			var email = new NSTextField { PlaceholderString = UIResources.lblEmailAddress };
+			email.Bind("value", this, "email", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(email);
+		}
 
 		[Export("email")]
 		public string Email

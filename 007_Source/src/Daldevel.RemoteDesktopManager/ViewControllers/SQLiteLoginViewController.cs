@@ -4,6 +4,7 @@ using System.Linq;
 using AppKit;
 using Client;
 using Foundation;
+using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager
@@ -39,6 +40,16 @@ namespace Daldevel.RemoteDesktopManager
 		}
 
 		#endregion
+
+		/// <summary>The secure field of the password.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			var password = new NSSecureTextField { PlaceholderString = UIResources.lblPassword };
+			password.Bind("value", this, "password", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(password);
+		}
 
 		[Export("isOfflinePrompt")]
 		public bool IsOfflinePrompt

@@ -57,6 +57,19 @@ namespace Daldevel.RemoteDesktopManager
 			}
 		}
 
+		/// <summary>The secure fields of the key and of its confirmation.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			foreach (var field in new[] { (UIResources.lblMasterKey, "masterKey"), (UIResources.lblConfirmMasterKey, "confirmMasterKey") })
+			{
+				var secureField = new NSSecureTextField { PlaceholderString = field.Item1 };
+				secureField.Bind("value", this, field.Item2, ObjectHelper.NSDictionaryEmpty);
+				View.AddSubview(secureField);
+			}
+		}
+
 		/// <summary>
 		/// The key must be typed the same twice.
 		/// </summary>

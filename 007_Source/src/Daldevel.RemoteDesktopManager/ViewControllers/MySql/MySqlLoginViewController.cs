@@ -4,6 +4,7 @@ using System.Linq;
 using AppKit;
 using Client;
 using Foundation;
+using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Business;
 using System.Security;
 using Daldevel.Utils;
@@ -39,6 +40,19 @@ namespace Daldevel.RemoteDesktopManager
 		}
 
 		#endregion
+
+		/// <summary>The fields of the user name and of the password (secure).</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			var userName = new NSTextField { PlaceholderString = UIResources.lblUserName };
+			userName.Bind("value", this, "userName", ObjectHelper.NSDictionaryEmpty);
+			var password = new NSSecureTextField { PlaceholderString = UIResources.lblPassword };
+			password.Bind("value", this, "passwordText", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(userName);
+			View.AddSubview(password);
+		}
 
 		[Export("userName")]
 		public string UserName

@@ -18,7 +18,7 @@ namespace Daldevel.RemoteDesktopManager
     using Daldevel.RemoteDesktopManager.Business;
 
     [Register("SecurityPreferencesViewController")]
-    public class SecurityPreferencesViewController : BasePreferencesViewController
+    public partial class SecurityPreferencesViewController : BasePreferencesViewController
     {
         [Export("accountNameOverride")]
         private string GoogleAuthenticatorAccountNameOverride
