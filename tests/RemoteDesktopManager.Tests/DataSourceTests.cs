@@ -13,6 +13,7 @@ using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Utils;
 using Xunit;
+using MsgResources = Daldevel.RemoteDesktopManager.Properties.MsgResources;
 using UIResources = Daldevel.RemoteDesktopManager.Properties.UIResources;
 using static RemoteDesktopManager.Tests.ProgramServices;
 
@@ -53,7 +54,7 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		// From the start: Data sources, Add, the type, its settings, OK. Gives the configuration folder.
-		static string StartAndAdd<T>(string name, Action<DataSourceViewController> settings)
+		static string StartAndAdd<T>(string name, params (string Placeholder, string Text)[] settings) where T : BaseConnectionDataSource, new()
 		{
 			var config = Path.Combine(Path.GetTempPath(), "rdm-ds-" + Guid.NewGuid().ToString("N"));
 			Start(config);
@@ -62,8 +63,9 @@ namespace RemoteDesktopManager.Tests
 			return config;
 		}
 
-		// Data sources, Add, the type, its settings, OK: the program switches to the data source added.
-		internal static void Add<T>(string name, Action<DataSourceViewController> settings)
+		// Data sources, Add, the type picked in the popup, its name and settings typed in the fields of those placeholders, OK:
+		// the program switches to the data source added.
+		internal static void Add<T>(string name, params (string Placeholder, string Text)[] settings) where T : BaseConnectionDataSource, new()
 		{
 			var menuItem = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuDataSources;
 			Answer(() => menuItem.PerformAction(menuItem), (controller, button) =>
@@ -71,12 +73,10 @@ namespace RemoteDesktopManager.Tests
 				if (controller is DataSourceOptionsViewController)
 					button(UIResources.butAdd).PerformClick(null);
 				if (controller is AddDataSourceViewController types)
-					types.SelectedDataSourceType = types.DataSourceTypes.Single(t => t.DataSource.GetType() == typeof(T));
+					Descendants(types.View).OfType<NSPopUpButton>().Single().SelectItemWithTitle(new T().TypeName);
 				if (controller is DataSourceViewController dataSource)
-				{
-					dataSource.Name = name;
-					settings(dataSource);
-				}
+					foreach (var field in new[] { (UIResources.lblName, name) }.Concat(settings))
+						Type(dataSource.View, field.Item1, field.Item2);
 				return UIResources.butOk;
 			});
 			Assert.Equal(name, DataSourceManager.DataSource.Name);
@@ -92,7 +92,7 @@ namespace RemoteDesktopManager.Tests
 
 		// The data source added from the start; two entries added from the entry menu; the program quit and started again.
 		// Gives the data source then opened.
-		internal static BaseConnectionDataSource CreateFillAndRestart<T>(string name, Action<DataSourceViewController> settings, params string[] hosts)
+		internal static BaseConnectionDataSource CreateFillAndRestart<T>(string name, (string, string)[] settings, params string[] hosts) where T : BaseConnectionDataSource, new()
 		{
 			var config = StartAndAdd<T>(name, settings);
 			var entries = new SessionMenuManager(SessionMenuMode.Drawers) { Source = App.FrmMain };
@@ -120,25 +120,61 @@ namespace RemoteDesktopManager.Tests
 			return DataSourceManager.DataSource;
 		}
 
+		// Then File > Change master key: the confirmation typed otherwise is refused with the message; typed the same, the file
+		// takes the new key and no longer opens with the first one.
 		[Fact]
-		public void XmlDataSourceKeepsTwoEntriesAcrossARestartAndRefusesAnotherMasterKey()
+		public void XmlDataSourceKeepsTwoEntriesAcrossARestartAndTakesANewMasterKey()
 		{
 			var file = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N") + ".xml");
-			var source = (XmlConnectionDataSource)CreateFillAndRestart<XmlConnectionDataSource>("Xml tests", s => { s.Database = file; s.Password = "right key"; }, "web01.example", "web02.example");
-
+			var source = (XmlConnectionDataSource)CreateFillAndRestart<XmlConnectionDataSource>("Xml tests", new[] { (MsgResources.File, file), (UIResources.lblPassword, "right key") }, "web01.example", "web02.example");
 			Assert.True(File.Exists(file));
-			// the master key prompt answered with another key: the file's check fails
-			source.MasterKey = "wrong key".ToSecureString();
+
+			var change = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuChangeMasterKey;
+			var alerts = LoaderLockRegisterTests.Alerts(() => Answer(() => change.PerformAction(change), (controller, button) =>
+			{
+				var view = ((XmlDataSourceChangeMasterKeyViewController)controller).View;
+				Type(view, UIResources.lblMasterKey, "new key");
+				Type(view, UIResources.lblConfirmMasterKey, "other key");
+				button(UIResources.butOk).PerformClick(null);
+				Type(view, UIResources.lblConfirmMasterKey, "new key");
+				return UIResources.butOk;
+			}));
+
+			Assert.Equal(new[] { MsgResources.TheConfirmedPasswordDoesNotMatch }, alerts);
+			Assert.Contains(source.GetConnections(), c => c.Name == "web01.example");
+			// the master key prompt answered with the first key: the file's check fails
+			source.MasterKey = "right key".ToSecureString();
 			Assert.Throws<CryptographicException>(() => source.GetConnections());
 		}
 
+		// Then Data sources: OK with no name for a new data source is refused with the message, and the user cancels it; he
+		// picks the first data source in the popup, and the program switches back to it.
 		[Fact]
-		public void SQLiteDataSourceKeepsTwoEntriesAcrossARestart()
+		public void SQLiteDataSourceKeepsTwoEntriesAcrossARestartThenTheUserSwitchesBack()
 		{
 			var file = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N") + ".db");
-			CreateFillAndRestart<SQLiteConnectionDataSource>("SQLite tests", s => s.Database = file, "web03.example", "web04.example");
-
+			CreateFillAndRestart<SQLiteConnectionDataSource>("SQLite tests", new[] { (UIResources.lblDatabase, file) }, "web03.example", "web04.example");
 			Assert.True(File.Exists(file));
+
+			var menuItem = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuDataSources;
+			var alerts = LoaderLockRegisterTests.Alerts(() => Answer(() => menuItem.PerformAction(menuItem), (controller, button) =>
+			{
+				if (controller is DataSourceViewController dataSource)
+				{
+					Type(dataSource.View, UIResources.lblName, string.Empty);
+					button(UIResources.butOk).PerformClick(null);
+					return UIResources.butCancel;
+				}
+				if (controller is DataSourceOptionsViewController options)
+				{
+					button(UIResources.butAdd).PerformClick(null);
+					Descendants(options.View).OfType<NSPopUpButton>().Single().SelectItemWithTitle(DataSourceStore.DefaultDataSourceName);
+				}
+				return UIResources.butOk;
+			}));
+
+			Assert.Equal(new[] { MsgResources.TheDataSourceNameIsRequired }, alerts);
+			Assert.Equal(DataSourceStore.DefaultDataSourceName, DataSourceManager.DataSource.Name);
 		}
 
 		// The server and database that .ci/run starts and creates on loopback; the environment may name others. In the Free
@@ -147,13 +183,11 @@ namespace RemoteDesktopManager.Tests
 		[Fact]
 		public void MariaDBDataSourceShowsNoEntryInTheFreeEditionAndRefusesAWrongPassword()
 		{
-			var config = StartAndAdd<MariaDBConnectionDataSource>("MariaDB tests", s =>
-			{
-				s.Host = Environment.GetEnvironmentVariable("RDM_MARIADB_HOST") ?? "127.0.0.1";
-				s.Database = Environment.GetEnvironmentVariable("RDM_MARIADB_DATABASE") ?? "rdm_tests";
-				s.UserName = Environment.GetEnvironmentVariable("RDM_MARIADB_USER") ?? "rdm";
-				s.Password = Environment.GetEnvironmentVariable("RDM_MARIADB_PASSWORD") ?? "rdm";
-			});
+			var config = StartAndAdd<MariaDBConnectionDataSource>("MariaDB tests",
+				(UIResources.lblHost, Environment.GetEnvironmentVariable("RDM_MARIADB_HOST") ?? "127.0.0.1"),
+				(UIResources.lblDatabase, Environment.GetEnvironmentVariable("RDM_MARIADB_DATABASE") ?? "rdm_tests"),
+				(UIResources.lblUserName, Environment.GetEnvironmentVariable("RDM_MARIADB_USER") ?? "rdm"),
+				(UIResources.lblPassword, Environment.GetEnvironmentVariable("RDM_MARIADB_PASSWORD") ?? "rdm"));
 			var entry = new Connection { ID = Guid.NewGuid(), Name = "web05.example." + Guid.NewGuid().ToString("N").Substring(0, 8), ConnectionType = ConnectionType.RDPConfigured };
 			var source = DataSourceManager.DataSource;
 			Assert.Empty(NavigationTests.Rows());
@@ -178,7 +212,7 @@ namespace RemoteDesktopManager.Tests
 			Answer(() => Assert.Contains("Access denied", Assert.ThrowsAny<DbException>(() => asking.Initialize()).Message), (controller, button) =>
 			{
 				asked++;
-				((MySqlLoginViewController)controller).PasswordText = "wrong password";
+				Type(((MySqlLoginViewController)controller).View, UIResources.lblPassword, "wrong password");
 				return UIResources.butOk;
 			});
 			Assert.Equal(1, asked);

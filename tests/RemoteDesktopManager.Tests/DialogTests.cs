@@ -7,6 +7,7 @@ using Daldevel.RemoteDesktopManager;
 using Foundation;
 using Xunit;
 using static RemoteDesktopManager.Tests.ProgramServices;
+using UIResources = Daldevel.RemoteDesktopManager.Properties.UIResources;
 
 namespace RemoteDesktopManager.Tests
 {
@@ -54,16 +55,16 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("bank\\ada", chosen);
 		}
 
-		// The login dialogs (their fields are bound to the dialog's keys in the nib: the user's typing is set there).
+		// The login dialogs: what the user typed in their fields.
 		[Fact]
 		public void LoginsReturnWhatTheUserTyped()
 		{
 			var mySql = AsUser(
 				() => Kernel.UIService.ShowMySQLLogin("rdm", true, "rdm_tests"),
-				e => { Shown<MySqlLoginViewController>(e).SetValueForKey(new NSString("admin"), new NSString("userName")); Shown<MySqlLoginViewController>(e).SetValueForKey(new NSString("My5ql!"), new NSString("passwordText")); });
+				e => { Type(e.Window.ContentView, UIResources.lblUserName, "admin"); Type(e.Window.ContentView, UIResources.lblPassword, "My5ql!"); });
 			var sqlite = AsUser(
 				() => Kernel.UIService.ShowSQLiteLogin(null),
-				e => Shown<SQLiteLoginViewController>(e).SetValueForKey(new NSString("Sq1ite!"), new NSString("password")));
+				e => Type(e.Window.ContentView, UIResources.lblPassword, "Sq1ite!"));
 
 			Assert.False(mySql.Cancel);
 			Assert.Equal("admin:My5ql!", mySql.UserName + ":" + new System.Net.NetworkCredential(string.Empty, mySql.Password).Password);
@@ -85,16 +86,17 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("Mast3r-key", result.MasterKey);
 		}
 
-		// The code of the authenticator app typed in the two-factor prompt.
+		// The code of the authenticator app typed in the two-factor prompt, and its Trust this device box ticked.
 		[Fact]
 		public void TwoFactorPromptReturnsTheCode()
 		{
 			var result = AsUser(
 				() => UI.ShowGoogleAuthenticatorLogin("rdm@example.org"),
-				e => Shown<GoogleAuthenticatorLoginViewController>(e).SetValueForKey(new NSString("123456"), new NSString("key")));
+				e => { Type(e.Window.ContentView, UIResources.lblTwoFactorCode, "123456"); Press(e, UIResources.lblTrustThisDevice); });
 
 			Assert.False(result.Canceled);
 			Assert.Equal("123456", result.Key);
+			Assert.True(result.TrustThisDevice);
 		}
 
 		// The password asked for by the CyberArk AIM credential.

@@ -10,6 +10,8 @@ using Daldevel.RemoteDesktopManager.Managers;
 using Xunit;
 using static RemoteDesktopManager.Tests.ProgramServices;
 using static RemoteDesktopManager.Tests.NavigationTests;
+using MsgResources = Daldevel.RemoteDesktopManager.Properties.MsgResources;
+using UIResources = Daldevel.RemoteDesktopManager.Properties.UIResources;
 
 namespace RemoteDesktopManager.Tests
 {
@@ -18,7 +20,7 @@ namespace RemoteDesktopManager.Tests
 	public class LoaderLockRegisterTests : ProgramStateTest
 	{
 		// The messages of the alerts shown while the action runs.
-		static List<string> Alerts(Action action)
+		internal static List<string> Alerts(Action action)
 		{
 			var messages = new List<string>();
 			WhileUserAnswers((sender, e) => { if (e.Alert != null) messages.Add(e.Alert.MessageText); }, action);
@@ -31,10 +33,10 @@ namespace RemoteDesktopManager.Tests
 		public void ASecondXmlSourceWithAWrongMasterKeyGetsTheMessage()
 		{
 			var file = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N") + ".xml");
-			DataSourceTests.CreateFillAndRestart<XmlConnectionDataSource>("Right key", s => { s.Database = file; s.Password = "right key"; }, "web01.example");
+			DataSourceTests.CreateFillAndRestart<XmlConnectionDataSource>("Right key", new[] { (MsgResources.File, file), (UIResources.lblPassword, "right key") }, "web01.example");
 			Assert.Contains("web01.example", Rows());
 
-			var alerts = Alerts(() => DataSourceTests.Add<XmlConnectionDataSource>("Wrong key", s => { s.Database = file; s.Password = "wrong key"; }));
+			var alerts = Alerts(() => DataSourceTests.Add<XmlConnectionDataSource>("Wrong key", (MsgResources.File, file), (UIResources.lblPassword, "wrong key")));
 
 			Assert.Equal(new[] { "The key is wrong or the data is damaged." }, alerts);
 			Assert.DoesNotContain("web01.example", Rows());
@@ -58,8 +60,8 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { "[]", "db01", "web01" }, Rows());
 		}
 
-		// The user chooses Help > Register in the Free edition: the free registration dialog; he closes it, and the program
-		// stays in the Free edition.
+		// The user chooses Help > Register in the Free edition: the free registration dialog; he types his email and presses
+		// OK, and the program stays in the Free edition.
 		[Fact]
 		public void RegisterShowsTheFreeRegistrationDialog()
 		{
@@ -68,8 +70,12 @@ namespace RemoteDesktopManager.Tests
 			var shown = new List<object>();
 
 			var register = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuRegisterVersion;
-			WhileUserAnswers((sender, e) => shown.Add(Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<global::Client.BaseViewController>().First()),
-				() => register.PerformAction(register));
+			WhileUserAnswers((sender, e) =>
+			{
+				shown.Add(Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<global::Client.BaseViewController>().First());
+				Type(e.Window.ContentView, UIResources.lblEmailAddress, "ada@example.org");
+				Press(e, UIResources.butOk);
+			}, () => register.PerformAction(register));
 
 			Assert.IsType<RegistrationFreeOptionsViewController>(shown.Single());
 			Assert.True(RegistrationManager.IsFreeEdition);

@@ -117,7 +117,8 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		// File > Preferences: the user ticks the three boxes of General > Application close, which the options take; then he
-		// changes the Security page and closes the window: the alert asks him in plain words, and he discards the change.
+		// chooses Application password on the Security page and closes the window: the alert asks him in plain words, and he
+		// discards the change.
 		[Fact]
 		public void PreferencesTakeTheApplicationCloseBoxesAndAskBeforeDiscardingChanges()
 		{
@@ -141,7 +142,7 @@ namespace RemoteDesktopManager.Tests
 			toolbar.SelectedItemIdentifier = security.Identifier;
 			((EventHandler)typeof(NSToolbarItem).GetField("Activated", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(security))(security, EventArgs.Empty);
 			var securityPage = Descendants(window.ContentView).Select(v => v.NextResponder).OfType<SecurityPreferencesViewController>().First();
-			securityPage.SetValueForKey(NSNumber.FromBoolean(true), (NSString)"encryptWithApplicationPassword");
+			Descendants(securityPage.View).OfType<NSButton>().First(b => b.Title == Res.lblApplicationPassword).PerformClick(null);
 			NSAlert alert = null;
 			EventHandler<ModalEventArgs> user = (sender, e) =>
 			{

@@ -61,6 +61,10 @@ namespace RemoteDesktopManager.Tests
 		internal static void Press(AppKit.ModalEventArgs e, string title) =>
 			Descendants(e.Window.ContentView).OfType<AppKit.NSButton>().First(b => b.Title == title && !b.Hidden).PerformClick(null);
 
+		// The user types the text into the field of that placeholder (at any depth of the view).
+		internal static void Type(AppKit.NSView view, string placeholder, string text) =>
+			Descendants(view).OfType<AppKit.NSTextField>().First(f => f.PlaceholderString == placeholder).StringValue = text;
+
 		// The views inside a view, at every depth (where a test finds the controls and controllers of a dialog shown).
 		internal static System.Collections.Generic.IEnumerable<AppKit.NSView> Descendants(AppKit.NSView view) =>
 			view.Subviews.SelectMany(v => new[] { v }.Concat(Descendants(v)));
