@@ -136,13 +136,7 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { true, false, false }, new[] { options.ConfirmExit, options.CheckOpenedConnectionOnClose, options.CheckCheckedOutConnectionOnClose });
 			boxes[0].PerformClick(null); // the next tests quit without being asked
 
-			// the user clicks Security in the window's toolbar (the stand-in draws no toolbar: its item's click is raised)
-			var toolbar = window.Toolbar;
-			var security = toolbar.Delegate.WillInsertItem(toolbar, Res.gbSecurity, true);
-			toolbar.SelectedItemIdentifier = security.Identifier;
-			((EventHandler)typeof(NSToolbarItem).GetField("Activated", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(security))(security, EventArgs.Empty);
-			var securityPage = Descendants(window.ContentView).Select(v => v.NextResponder).OfType<SecurityPreferencesViewController>().First();
-			Descendants(securityPage.View).OfType<NSButton>().First(b => b.Title == Res.lblApplicationPassword).PerformClick(null);
+			Descendants(SecurityPage(window).View).OfType<NSButton>().First(b => b.Title == Res.lblApplicationPassword).PerformClick(null);
 			NSAlert alert = null;
 			EventHandler<ModalEventArgs> user = (sender, e) =>
 			{
@@ -154,6 +148,65 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("Do you want to save the changes you made in " + Res.gbSecurity + "?", alert.MessageText);
 			Assert.Equal(new[] { "Discard changes", "Cancel", "Save" }, alert.Buttons.Select(b => b.Title));
 			Assert.False(window.IsVisible);
+		}
+
+		// The Security page of the preferences' window: the user clicks Security in its toolbar (the stand-in draws no
+		// toolbar: its item's click is raised).
+		static SecurityPreferencesViewController SecurityPage(NSWindow window)
+		{
+			var toolbar = window.Toolbar;
+			var security = toolbar.Delegate.WillInsertItem(toolbar, Res.gbSecurity, true);
+			toolbar.SelectedItemIdentifier = security.Identifier;
+			((EventHandler)typeof(NSToolbarItem).GetField("Activated", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(security))(security, EventArgs.Empty);
+			return Descendants(window.ContentView).Select(v => v.NextResponder).OfType<SecurityPreferencesViewController>().First();
+		}
+
+		// File > Preferences > Security: the user ticks Require Google Authenticator and presses Configure; the sheet shows
+		// the secret key, he types a wrong code (the message), then the code his authenticator gives for that key. Saved
+		// when he closes the window, the application lock asks for that authenticator.
+		[Fact]
+		public void SecurityRequiresTheGoogleAuthenticatorConfiguredWithItsCode()
+		{
+			Start();
+			Choose(Menu(Res.mnuFile), App.MainMenuManager.MnuOptions);
+			var window = NSApplication.SharedApplication.Windows.Last(w => w.WindowController is OptionsWindowController);
+			var page = SecurityPage(window);
+			Descendants(page.View).OfType<NSButton>().First(b => b.Title == Res.lblRequireGoogleAuthenticator).PerformClick(null);
+			var messages = new List<string>();
+			string rawKey = null, key = null;
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				if (e.Alert != null)
+				{
+					messages.Add(e.Alert.MessageText);
+					e.Result = 1000 + Array.FindIndex(e.Alert.Buttons, b => b.Title == Res.SaveButtonLabel || b.Title == Res.butOk);
+				}
+				else if (Shown<GoogleAuthenticatorConfigurationViewController>(e) is GoogleAuthenticatorConfigurationViewController sheet)
+				{
+					rawKey = sheet.RawKey;
+					key = Descendants(e.Window.ContentView).OfType<NSTextField>().Single(f => f.PlaceholderString == Res.lblSecretKey).StringValue;
+					Type(e.Window.ContentView, Res.lblValidationCode, "wrong");
+					Press(e, Res.butValidate);
+					Type(e.Window.ContentView, Res.lblValidationCode, GoogleAuthenticatorManager.GetPassword(rawKey, 0));
+					Press(e, Res.butValidate);
+				}
+			};
+			try
+			{
+				WhileUserAnswers(user, () =>
+				{
+					Descendants(page.View).OfType<NSButton>().First(b => b.Title == Res.butConfigure).PerformClick(null);
+					window.PerformClose(null);
+				});
+
+				Assert.Equal(GoogleAuthenticatorManager.GetBase32Secret(rawKey), key);
+				Assert.Equal(new[] { Daldevel.RemoteDesktopManager.Properties.MsgResources.UnableToValidateYourGoogleAuthenticator, string.Format(Res.PreferncesDiscardChangeMsg, Res.gbSecurity) }, messages);
+				Assert.Equal(rawKey, Kernel.LockService.GoogleAuthenticatorKey);
+			}
+			finally
+			{
+				ApplicationLock.GoogleAuthenticatorKey = string.Empty;
+			}
 		}
 
 		// Tools > Password analyzer opens the report of the entries that have a password: its table shows their names and

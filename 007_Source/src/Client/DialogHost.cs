@@ -143,7 +143,10 @@ namespace Client
 					application.BeginSheet(Window, parent);
 				}
 
-				application.RunModalForWindow(Window);
+				if (!IsClosed)
+				{
+					application.RunModalForWindow(Window);
+				}
 
 				if (parent != null)
 				{

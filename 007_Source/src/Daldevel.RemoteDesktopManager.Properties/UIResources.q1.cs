@@ -21,5 +21,29 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string lblIncludeCredentials => "Include the credentials";
 
         public static string lblIncludeEntry => "Include the entry";
+
+        public static string lblDefaultSecurity => "Default security";
+
+        public static string lblEnhancedSecurity => "Enhanced security";
+
+        public static string lblEncryptWithApplicationPassword => "Encrypt with the application password";
+
+        public static string butAdvancedOptions => "Advanced options";
+
+        public static string lblRequireYubikey => "Require a Yubikey";
+
+        public static string lblYubikey => "Yubikey";
+
+        public static string lblRequireGoogleAuthenticator => "Require Google Authenticator";
+
+        public static string lblAccountName => "Account name";
+
+        public static string lblRequireTouchID => "Require Touch ID";
+
+        public static string lblIterations => "Iterations";
+
+        public static string lblSecretKey => "Secret key";
+
+        public static string lblValidationCode => "Validation code";
     }
 }

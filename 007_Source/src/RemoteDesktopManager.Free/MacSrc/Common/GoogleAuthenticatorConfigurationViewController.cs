@@ -29,7 +29,7 @@ namespace Daldevel.RemoteDesktopManager
 
 
     [Register("GoogleAuthenticatorConfigurationViewController")]
-    public class GoogleAuthenticatorConfigurationViewController : BaseViewController
+    public partial class GoogleAuthenticatorConfigurationViewController : BaseViewController
     {
         public GoogleAuthenticatorConfigurationViewController(IntPtr handle) : base(handle) { }
 
@@ -89,7 +89,7 @@ namespace Daldevel.RemoteDesktopManager
             }
         }
 
-        [Export("canSave")]
+        [Export(nameof(CanSave))]
         private bool CanSave
         {
             get { return this._canSave; }

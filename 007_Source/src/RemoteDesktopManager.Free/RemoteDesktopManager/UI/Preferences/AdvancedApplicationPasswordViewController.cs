@@ -1,4 +1,5 @@
 using System;
+using AppKit;
 using Client;
 using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
@@ -39,6 +40,16 @@ namespace Daldevel.RemoteDesktopManager
 				_iterations = value;
 				DidChangeValue("iterations");
 			}
+		}
+
+		/// <summary>The field of the number of rounds.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			var iterations = new NSTextField { PlaceholderString = UIResources.lblIterations };
+			iterations.Bind("value", this, "iterations", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(iterations);
 		}
 
 		public override bool OnBeforeOKClick()

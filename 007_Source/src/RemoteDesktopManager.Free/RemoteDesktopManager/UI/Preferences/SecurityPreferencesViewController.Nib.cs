@@ -5,7 +5,8 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public partial class SecurityPreferencesViewController
 	{
-		/// <summary>The titles of the nib's application password radio buttons, and its offline access box bound to the option.</summary>
+		/// <summary>The titles of the nib's application password and offline security radio buttons, its offline access box bound to the option,
+		/// and the boxes, fields and buttons of the encryption, Yubikey, Google Authenticator and Touch ID.</summary>
 		public override void LoadView()
 		{
 			base.LoadView();
@@ -16,6 +17,39 @@ namespace Daldevel.RemoteDesktopManager
 			chkPromptForOfflineAccess.Title = UIResources.lblPromptForOfflineAccess;
 			chkPromptForOfflineAccess.SetButtonType(NSButtonType.Switch);
 			chkPromptForOfflineAccess.Bind("value", this, "promptForOfflineAccess", ObjectHelper.NSDictionaryEmpty);
+			rbxDefaultSecurity.Title = UIResources.lblDefaultSecurity;
+			rbxEnhancedSecurity.Title = UIResources.lblEnhancedSecurity;
+
+			var boxes = new[]
+			{
+				(UIResources.lblEncryptWithApplicationPassword, "encryptWithApplicationPassword"),
+				(UIResources.lblRequireYubikey, "requireYubikeyAuthentication"),
+				(UIResources.lblRequireGoogleAuthenticator, "requireGoogleAuthenticator"),
+				(UIResources.lblRequireTouchID, "requiresTouchIDAuthentication")
+			};
+			foreach (var (title, key) in boxes)
+			{
+				var box = new NSButton { Title = title };
+				box.SetButtonType(NSButtonType.Switch);
+				box.Bind("value", this, key, ObjectHelper.NSDictionaryEmpty);
+				View.AddSubview(box);
+			}
+
+			((NSButton)View.Subviews[View.Subviews.Length - 1]).Bind("enabled", this, "supportsTouchID", ObjectHelper.NSDictionaryEmpty);
+
+			var fields = new[] { (UIResources.lblYubikey, "yubikey"), (UIResources.lblAccountName, "accountNameOverride") };
+			foreach (var (placeholder, key) in fields)
+			{
+				var field = new NSTextField { PlaceholderString = placeholder };
+				field.Bind("value", this, key, ObjectHelper.NSDictionaryEmpty);
+				View.AddSubview(field);
+			}
+
+			var buttons = new[] { (UIResources.butAdvancedOptions, "butAdvancedOptionsClick:"), (UIResources.butConfigure, "butConfigureClick:") };
+			foreach (var (title, action) in buttons)
+			{
+				View.AddSubview(new NSButton { Title = title, Target = this, Action = new ObjCRuntime.Selector(action) });
+			}
 		}
 	}
 }
