@@ -1,5 +1,6 @@
-// Stands in for the macOS framework (AppKit): level indicators, collection views, OpenGL views, print operations and
-// the drawing helpers that the program calls. They keep their values as plain state; nothing is drawn or printed.
+// Stands in for the macOS framework (AppKit): level indicators, date pickers, collection views, OpenGL views, print
+// operations and the drawing helpers that the program calls. They keep their values as plain state; nothing is drawn
+// or printed.
 using System;
 using CoreGraphics;
 using CoreImage;
@@ -34,6 +35,22 @@ namespace AppKit
 		public virtual double MinValue { get; set; }
 
 		public virtual double MaxValue { get; set; }
+	}
+
+	public partial class NSDatePicker : NSControl
+	{
+		public NSDatePicker () { }
+
+		public NSDatePicker (CGRect frameRect) : base (frameRect) { }
+
+		public NSDatePicker (NSCoder coder) : base (coder) { }
+
+		public NSDatePicker (IntPtr handle) : base (handle) { }
+
+		public virtual NSDate DateValue {
+			get => ObjectValue as NSDate;
+			set => ObjectValue = value;
+		}
 	}
 
 	public partial class NSCollectionView : NSView
