@@ -5,7 +5,9 @@ using AppKit;
 using Client;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
+using ObjCRuntime;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -69,6 +71,9 @@ namespace Daldevel.RemoteDesktopManager
 				vwResults.AddSubview(_resultsViewController.View);
 			}
 
+			View.AddSubview(new NSButton { Title = UIResources.butAdd, Action = new Selector("butAddSearchFieldClick:"), Target = this });
+			View.AddSubview(new NSButton { Title = UIResources.butRemove, Action = new Selector("butRemoveSearchFieldClick:"), Target = this });
+			View.AddSubview(new NSButton { Title = UIResources.butSearch, Action = new Selector("butSearchClick:"), Target = this });
 			AddSearchField(SearchItemType.Name);
 		}
 

@@ -9,7 +9,7 @@ using System.Linq;
 namespace Daldevel.RemoteDesktopManager
 {
     [Register("SearchItemCustomFieldsViewController")]
-    public class SearchItemCustomFieldsViewController : SearchItemViewController
+    public partial class SearchItemCustomFieldsViewController : SearchItemViewController
 	{
 		private bool _checkCaseSensitive;
 		private string _customComboSelectedValue;

@@ -9,7 +9,7 @@ using Core;
 namespace Daldevel.RemoteDesktopManager
 {
     [Register("SearchItemDateTimeViewController")]
-    public class SearchItemDateTimeViewController : SearchItemViewController
+    public partial class SearchItemDateTimeViewController : SearchItemViewController
     {
 		private NSArray _dateFilters;
 		private DateTime _endDateTime;

@@ -6,7 +6,7 @@ using System.Linq;
 namespace Daldevel.RemoteDesktopManager
 {
     [Register("SearchItemTextViewController")]
-    public class SearchItemTextViewController : SearchItemViewController
+    public partial class SearchItemTextViewController : SearchItemViewController
 	{
 		private bool _checkCaseSensitive;
 		private NSArray searchExpressionEnum;

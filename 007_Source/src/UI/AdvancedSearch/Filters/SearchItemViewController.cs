@@ -4,7 +4,7 @@ using System;
 
 namespace Daldevel.RemoteDesktopManager
 {
-    public class SearchItemViewController : Client.BaseViewController
+    public partial class SearchItemViewController : Client.BaseViewController
 	{
 		private BaseSearchFieldViewController _parentController;
 

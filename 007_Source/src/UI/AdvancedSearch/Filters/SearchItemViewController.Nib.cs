@@ -1,0 +1,32 @@
+using AppKit;
+using Daldevel.RemoteDesktopManager.Properties;
+using Foundation;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public partial class SearchItemViewController
+	{
+		/// <summary>A popup of the enum values of the key <paramref name="content"/>, bound to the chosen one.</summary>
+		internal static NSPopUpButton EnumPopup(NSObject controller, string content, string selected)
+		{
+			var popup = new NSPopUpButton();
+			popup.Bind("content", controller, content, ObjectHelper.NSDictionaryEmpty);
+			popup.Bind("contentValues", controller, content + ".Text", ObjectHelper.NSDictionaryEmpty);
+			popup.Bind("selectedObject", controller, selected, ObjectHelper.NSDictionaryEmpty);
+			return popup;
+		}
+
+		/// <summary>The popup of the search expressions, field of the value and case sensitive box of a text criterion's nib.</summary>
+		protected void AddTextControls()
+		{
+			View.AddSubview(EnumPopup(this, "searchExpressions", "selectedSearchExpression"));
+			var value = new NSTextField { PlaceholderString = UIResources.lblValue };
+			value.Bind("value", this, "textValue", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(value);
+			var caseSensitive = new NSButton { Title = UIResources.lblCaseSensitive };
+			caseSensitive.SetButtonType(NSButtonType.Switch);
+			caseSensitive.Bind("value", this, "checkCaseSensitive", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(caseSensitive);
+		}
+	}
+}
