@@ -1,4 +1,5 @@
 using System;
+using AppKit;
 using Client;
 using Foundation;
 
@@ -28,6 +29,21 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			get { return Title; }
 			set { Title = value; }
+		}
+
+		/// <summary>The popup of the views and the value shown.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			var views = new NSPopUpButton();
+			views.Bind("content", this, "Views", ObjectHelper.NSDictionaryEmpty);
+			views.Bind("selectedIndex", this, "SelectedView", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(views);
+
+			var value = new NSTextField { Editable = false };
+			value.Bind("value", this, "Value", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(value);
 		}
 
 		[Export("Value")]

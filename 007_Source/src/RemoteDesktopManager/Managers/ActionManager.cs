@@ -87,6 +87,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                         frmConsultation.cbView.Items.Add(Properties.UIResources.LblUsername0);
                         frmConsultation.tbText.Text = credential.Password;
                         frmConsultation.cbView.SelectedIndex = 0;    
+                        frmConsultation.cbView.SelectedIndexChanged += (sender, e) => frmConsultation.tbText.Text = frmConsultation.cbView.SelectedIndex == 0 ? credential.Password : credential.UserName;
                         dialogResult = DialogHelper.RunSheet(frmConsultation);
                     }
                     View.MainForm.ActiveWindow.Focus();

@@ -6,7 +6,7 @@ using AppKit;
 namespace Daldevel.RemoteDesktopManager
 {
 	[Register("PlayListSaveLocationViewController")]
-	public class PlayListSaveLocationViewController : BaseViewController
+	public partial class PlayListSaveLocationViewController : BaseViewController
 	{
 		public PlayListSaveLocationViewController(IntPtr handle) : base(handle)
 		{

@@ -19,7 +19,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	#region Parent Classes
     [Register("PlayListEditorViewController")]
-	public class PlayListEditorViewController : BaseViewController
+	public partial class PlayListEditorViewController : BaseViewController
 	{
         #region Variables
 

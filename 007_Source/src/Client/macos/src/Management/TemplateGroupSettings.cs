@@ -30,7 +30,7 @@ namespace Daldevel.RemoteDesktopManager
 	}
 
 	[Register("TemplateGroupSettingsViewController")]
-	public class TemplateGroupSettingsViewController : Client.BaseViewController
+	public partial class TemplateGroupSettingsViewController : Client.BaseViewController
 	{
 		readonly Connection _template;
 		string _templateName;
@@ -88,7 +88,7 @@ namespace Daldevel.RemoteDesktopManager
 
 			if (DialogHost != null)
 			{
-				DialogHost.OKButton.Bind(new NSString(AppkitConstants.Enabled), this, nameof(TemplateName), NSDictionary.FromObjectAndKey(new Client.IsNotNullNorEmptyTransformer(), AppkitConstants.NSValueTransformerBindingOption));
+				DialogHost.OKButton.Bind(new NSString(AppkitConstants.Enabled), this, "templateName", NSDictionary.FromObjectAndKey(new Client.IsNotNullNorEmptyTransformer(), AppkitConstants.NSValueTransformerBindingOption));
 			}
 
 		}

@@ -1,0 +1,23 @@
+using AppKit;
+using Daldevel.RemoteDesktopManager.Properties;
+using ObjCRuntime;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public partial class PlayListSaveLocationViewController
+	{
+		/// <summary>The Local button, and the titles and actions of the nib's Private vault and Shared buttons.</summary>
+		public override void LoadView()
+		{
+			base.LoadView();
+
+			View.AddSubview(new NSButton { Title = UIResources.lblLocal, Action = new Selector("butLocalClick:"), Target = this });
+			butPrivateVault.Title = UIResources.mnuPrivateVault;
+			butPrivateVault.Action = new Selector("butPrivateVaultClick:");
+			butPrivateVault.Target = this;
+			butShared.Title = UIResources.lblShared;
+			butShared.Action = new Selector("butSharedClick:");
+			butShared.Target = this;
+		}
+	}
+}
