@@ -7,7 +7,6 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using AppKit;
-using ObjCRuntime;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Forms;
@@ -114,28 +113,33 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		// A TFTP entry: the Download of its tab asks the entry's host for the remote file typed and saves what comes
-		// back in the local folder. No TFTP server is installed: the test answers the request with one data block.
+		// back in the local folder typed (a folder that does not exist is refused with a message). No TFTP server is
+		// installed: the test answers the request with one data block.
 		[Fact]
 		public void TftpEntryDownloadsTheTypedFile()
 		{
 			var local = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(local);
+			string told = null;
 			using (var server = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
 			{
 				try
 				{
-					ProgramServices.RunAsUser(() =>
+					ProgramServices.WhileUserAnswers((sender, e) => told = e.Alert?.MessageText, () => ProgramServices.RunAsUser(() =>
 					{
 						var entry = new Connection { ID = Guid.NewGuid(), Name = "tftp01", ConnectionType = ConnectionType.TFTP };
 						entry.Ftp.Host = "127.0.0.1";
 						entry.Ftp.Port = ((IPEndPoint)server.Client.LocalEndPoint).Port;
-						entry.Ftp.LocalPath = local;
 
 						var tftp = OpenInTab<EmbeddedNativeTftpViewController>(entry);
 						MainThreadQueue.Invoke(() =>
 						{
-							tftp.SetValueForKey(new NSString("boot/rdm.cfg"), new NSString("remoteFile"));
-							tftp.PerformSelector(new Selector("butDownloadClick:"), null);
+							var download = ProgramServices.Descendants(tftp.View).OfType<NSButton>().Single(b => b.Title == UIResources.butDownload);
+							ProgramServices.Type(tftp.View, UIResources.lblRemoteFile, "boot/rdm.cfg");
+							ProgramServices.Type(tftp.View, UIResources.lblLocalFolder, local + "-missing");
+							download.PerformClick(null);
+							ProgramServices.Type(tftp.View, UIResources.lblLocalFolder, local);
+							download.PerformClick(null);
 						});
 
 						server.Client.ReceiveTimeout = 30000;
@@ -148,13 +152,14 @@ namespace RemoteDesktopManager.Tests
 						Assert.True(SftpTests.WaitFor(() => File.Exists(path)));
 						Assert.Equal("tftp content", File.ReadAllText(path));
 						Close(tftp);
-					});
+					}));
 				}
 				finally
 				{
 					Directory.Delete(local, true);
 				}
 			}
+			Assert.Equal(string.Format(MsgResources.XIsNotAValidDirectory, local + "-missing"), told);
 		}
 
 		// An S3 entry without its access keys: the user is told they are needed and no tab opens (with them, the tab

@@ -54,18 +54,52 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { "prod", "prod" }, DataSourceManager.DataSource.GetConnections().Select(c => c.MetaInformation.Keywords));
 		}
 
-		// Clipboard copy chosen on an entry (the user keeps the copy options), then Clipboard paste: a second entry like it.
+		// Clipboard copy chosen on two entries (the user ticks Change the IDs and Resolve the variables in the copy options,
+		// kept for the next copy), then Clipboard paste: two more entries like them, their variables resolved.
 		[Fact]
-		public void ClipboardCopyThenPasteAddsACopyOfTheEntry()
+		public void ClipboardCopyThenPasteAddsCopiesOfTheEntries()
 		{
-			ProgramServices.SelectNewSQLiteSource(Entry("srv03"));
+			var named = Entry("srv04");
+			named.Host = "$NAME$.example";
+			ProgramServices.SelectNewSQLiteSource(Entry("srv03"), named);
 			InitializeMainWindow();
 			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections()) };
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.lblChangeID);
+				Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.lblResolveVariables);
+				Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
+			};
 
-			WhileUserAnswers((sender, e) => Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk), () => menu.MnuClipboardCopy.PerformAction(menu.MnuClipboardCopy));
+			WhileUserAnswers(user, () => menu.MnuClipboardCopy.PerformAction(menu.MnuClipboardCopy));
 			menu.MnuClipboardPaste.PerformAction(menu.MnuClipboardPaste);
 
-			Assert.Equal(new[] { "srv03.example", "srv03.example" }, DataSourceManager.DataSource.GetConnections().Select(c => c.Host));
+			Assert.Equal(new[] { "$NAME$.example", "srv03.example", "srv03.example", "srv04.example" }, DataSourceManager.DataSource.GetConnections().Select(c => c.Host).OrderBy(h => h));
+			Assert.True(OptionManager.Options.CopyOptionParameters.ChangeID && OptionManager.Options.CopyOptionParameters.ResolveVariables);
+		}
+
+		// View password chosen on a credential data entry: the dialog shows its password; the user picks Username in the
+		// popup, which shows the user name.
+		[Fact]
+		public void ViewPasswordShowsTheDataEntrysPasswordOrUserName()
+		{
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "bank", ConnectionType = ConnectionType.DataEntry, HostUserName = "ada", HostPassword = "s3cret" };
+			entry.DataEntry.ConnectionTypes.Add(new DataEntryConnectionTypeInfo { DataEntryConnectionType = DataEntryConnectionType.Credential });
+			ProgramServices.SelectNewSQLiteSource(entry);
+			InitializeMainWindow();
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(entry) };
+			var shown = new System.Collections.Generic.List<string>();
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				var value = Descendants(e.Window.ContentView).OfType<NSTextField>().Single(f => !f.Editable);
+				shown.Add(value.StringValue);
+				Descendants(e.Window.ContentView).OfType<NSPopUpButton>().Single().SelectItemWithTitle(Daldevel.RemoteDesktopManager.Properties.UIResources.LblUsername0);
+				shown.Add(value.StringValue);
+			};
+
+			WhileUserAnswers(user, () => menu.MnuDataEntryPasswordView.PerformAction(menu.MnuDataEntryPasswordView));
+
+			Assert.Equal(new[] { "s3cret", "ada" }, shown);
 		}
 
 		// Todo chosen on an entry opens a tab listing the entry's to-dos, not another's.
@@ -86,8 +120,9 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		// Create play list chosen on the two entries the user selected in the navigation of an SQLite data source: the user
-		// keeps the list as an entry of the data source (Shared), starts it with the selected entries, names it in the list
-		// editor (the two entries ticked) and in the new entry's editor.
+		// keeps the list as an entry of the data source (Shared), starts it with the selected entries, presses OK in the list
+		// editor (the two entries ticked) without a name (the message), then types its name and wait time, and names the
+		// new entry in its editor.
 		[Fact]
 		public void CreatePlayListSavesAPlayListEntryOfTheChosenEntries()
 		{
@@ -98,10 +133,13 @@ namespace RemoteDesktopManager.Tests
 			NavigationTests.Outline.SelectRow(1, false); // the user selects web01 and web02
 			NavigationTests.Outline.SelectRow(2, true);
 			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = App.FrmMain.Navigation };
+			string told = null;
 			EventHandler<ModalEventArgs> user = (sender, e) =>
 			{
-				if (Shown<PlayListSaveLocationViewController>(e) is PlayListSaveLocationViewController location)
-					location.PerformSelector(new ObjCRuntime.Selector("butSharedClick:"), null);
+				if (e.Alert != null)
+					told = e.Alert.MessageText;
+				else if (Shown<PlayListSaveLocationViewController>(e) != null)
+					Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.lblShared);
 				else if (Shown<PlayListDefaultSelectionViewController>(e) != null)
 					Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.rdbPlayListSelectedEntries);
 				else if (Shown<ConnectionHostViewController>(e) is ConnectionHostViewController editor)
@@ -109,9 +147,11 @@ namespace RemoteDesktopManager.Tests
 					editor.ConnectionViewController.ConnectionModel.Name = "Morning";
 					Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
 				}
-				else if (Shown<PlayListEditorViewController>(e) is PlayListEditorViewController list)
+				else if (Shown<PlayListEditorViewController>(e) != null)
 				{
-					list.ConnectionPlayListModel.Name = "Morning";
+					Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
+					Type(e.Window.ContentView, Daldevel.RemoteDesktopManager.Properties.UIResources.lblName, "Morning");
+					Type(e.Window.ContentView, Daldevel.RemoteDesktopManager.Properties.UIResources.lblWaitTime, "2500");
 					Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
 				}
 			};
@@ -120,7 +160,7 @@ namespace RemoteDesktopManager.Tests
 			var reopened = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
 			Assert.True(reopened.Initialize());
 			var playList = reopened.GetConnections().Single(c => c.ConnectionType == ConnectionType.PlayList);
-			Assert.Equal("Morning", playList.Name);
+			Assert.Equal(new object[] { Daldevel.RemoteDesktopManager.Properties.MsgResources.TheNameIsRequired, "Morning", 2500 }, new object[] { told, playList.Name, playList.PlayList.ConnectionPlayList.WaitTime });
 			Assert.Equal(entries.Select(c => c.ID).OrderBy(g => g), playList.PlayList.ConnectionPlayList.ConnectionIDs.OrderBy(g => g));
 		}
 

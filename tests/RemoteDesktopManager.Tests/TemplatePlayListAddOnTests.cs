@@ -55,6 +55,30 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("web01.example", Assert.Single(added).Host);
 		}
 
+		// Save as template group chosen on two entries: OK stays disabled while the name is empty; the user types the name
+		// and presses OK: the shared templates hold a template group of that name.
+		[Fact]
+		public void SaveAsTemplateGroupKeepsTheTypedName()
+		{
+			ProgramServices.SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured }, new Connection { ID = Guid.NewGuid(), Name = "web02", ConnectionType = ConnectionType.RDPConfigured });
+			OptionManager.LoadOptions();
+			InitializeMainWindow();
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections()) };
+			bool? enabled = null;
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				var ok = Descendants(e.Window.ContentView).OfType<NSButton>().First(b => b.Title == Res.butOk);
+				enabled = ok.Enabled;
+				Type(e.Window.ContentView, Res.lblTemplateName, "Web farm");
+				ok.PerformClick(null);
+			};
+
+			WhileUserAnswers(user, () => menu.MnuSaveAsTemplate.PerformAction(menu.MnuSaveAsTemplate));
+
+			Assert.False(enabled);
+			Assert.Contains(TemplateManager.SharedTemplates, t => t.TemplateName == "Web farm" && t.ConnectionType == ConnectionType.GroupTemplate);
+		}
+
 		// A play list of two web entries is saved; the user chooses View > Play list, picks it and chooses Start: its
 		// entries open (the web entries hand their addresses to xdg-open).
 		[Fact]
