@@ -1,4 +1,5 @@
 using System;
+using AppKit;
 using Client;
 using Client.Scaffolds;
 using Foundation;
@@ -40,6 +41,32 @@ namespace Daldevel.RemoteDesktopManager
 			this.WillChangeValue(key);
 			field = value;
 			this.DidChangeValue(key);
+		}
+
+		/// <summary>Adds a box bound to the key (an override flag of the page, or a value of connectionOverride).</summary>
+		protected void AddBox(string title, string key)
+		{
+			var box = new NSButton { Title = title };
+			box.SetButtonType(NSButtonType.Switch);
+			box.Bind("value", this, key, ObjectHelper.NSDictionaryEmpty);
+			this.View.AddSubview(box);
+		}
+
+		/// <summary>Adds the control of a value of connectionOverride, bound to it.</summary>
+		protected void AddControl(NSView control, string keyPath)
+		{
+			control.Bind("value", this, "connectionOverride." + keyPath, ObjectHelper.NSDictionaryEmpty);
+			this.View.AddSubview(control);
+		}
+
+		/// <summary>Adds a popup of the values of connectionOverride's list, titled by their text, bound to the chosen one.</summary>
+		protected void AddPopup(string values, string selected)
+		{
+			var popup = new NSPopUpButton();
+			popup.Bind("content", this, "connectionOverride." + values, ObjectHelper.NSDictionaryEmpty);
+			popup.Bind("contentValues", this, "connectionOverride." + values + ".Text", ObjectHelper.NSDictionaryEmpty);
+			popup.Bind("selectedObject", this, "connectionOverride." + selected, ObjectHelper.NSDictionaryEmpty);
+			this.View.AddSubview(popup);
 		}
 	}
 }

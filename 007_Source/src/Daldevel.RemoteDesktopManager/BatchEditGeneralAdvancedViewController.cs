@@ -1,5 +1,6 @@
 using System;
 using Foundation;
+using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -20,6 +21,15 @@ namespace Daldevel.RemoteDesktopManager
 
 		public BatchEditGeneralAdvancedViewController() : base(nameof(BatchEditGeneralAdvancedViewController))
 		{
+		}
+
+		/// <summary>The box of each override.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			this.AddBox(UIResources.lblAllowMultipleConnectionPerSession, "overrideAllowOpenMultiple");
+			this.AddBox(UIResources.lblUserNameFormat, "overrideUsernameFormat");
 		}
 
 		[Export("overrideAllowOpenMultiple")]

@@ -1,5 +1,7 @@
 using System;
+using AppKit;
 using Foundation;
+using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -22,6 +24,21 @@ namespace Daldevel.RemoteDesktopManager
 
 		public BatchEditGeneralGeneralViewController() : base(nameof(BatchEditGeneralGeneralViewController))
 		{
+		}
+
+		/// <summary>The box of each override, beside the display mode, the folder, the image and the clipboard box.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			this.AddBox(UIResources.lblDisplay, "overrideDisplay");
+			this.AddPopup("AvailableDisplayModes", "DisplayModeValue");
+			this.AddBox(UIResources.gbFolder, "overrideGroup");
+			this.AddControl(new NSTextField { PlaceholderString = UIResources.gbFolder }, "Group");
+			this.AddBox(UIResources.lblImage, "overrideImage");
+			this.AddControl(new NSImageView(), "Image");
+			this.AddBox(UIResources.mnuClipboard, "overrideClipboard");
+			this.AddBox(UIResources.lblAllowClipboard, "connectionOverride.AllowClipboard");
 		}
 
 		[Export("overrideDisplay")]

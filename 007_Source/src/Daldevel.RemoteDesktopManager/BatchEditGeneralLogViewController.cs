@@ -1,5 +1,6 @@
 using System;
 using Foundation;
+using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -19,6 +20,14 @@ namespace Daldevel.RemoteDesktopManager
 
 		public BatchEditGeneralLogViewController() : base(nameof(BatchEditGeneralLogViewController))
 		{
+		}
+
+		/// <summary>The box of the override.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			this.AddBox(UIResources.gbLogs, "overrideLogs");
 		}
 
 		[Export("overrideLogs")]

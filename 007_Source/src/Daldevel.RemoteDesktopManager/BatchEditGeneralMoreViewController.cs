@@ -1,5 +1,7 @@
 using System;
+using AppKit;
 using Foundation;
+using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -22,6 +24,20 @@ namespace Daldevel.RemoteDesktopManager
 
 		public BatchEditGeneralMoreViewController() : base(nameof(BatchEditGeneralMoreViewController))
 		{
+		}
+
+		/// <summary>The box of each override, beside the description, the keywords, and the expires box and date.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			this.AddBox(UIResources.lblDescription, "overrideDescription");
+			this.AddControl(new NSTextField { PlaceholderString = UIResources.lblDescription }, "ConnectionDescription");
+			this.AddBox(UIResources.lblKeywords, "overrideKeywords");
+			this.AddControl(new NSTextField { PlaceholderString = UIResources.lblKeywords }, "MetaInformation.Keywords");
+			this.AddBox(UIResources.lblExpiration, "overrideExpiration");
+			this.AddBox(UIResources.lblExpires, "expires");
+			this.AddControl(new NSDatePicker(), "MetaInformation.Expiration");
 		}
 
 		[Export("overrideDescription")]

@@ -1,5 +1,6 @@
 using System;
 using Foundation;
+using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -21,6 +22,19 @@ namespace Daldevel.RemoteDesktopManager
 
 		public BatchEditGeneralSecurityViewController() : base(nameof(BatchEditGeneralSecurityViewController))
 		{
+		}
+
+		/// <summary>The box of each override, beside the password variable and clipboard boxes and the password template usage.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			this.AddBox(UIResources.gbGeneral, "overrideGeneral");
+			this.AddBox(UIResources.lblAllowPasswordVariable, "connectionOverride.AllowPasswordVariable");
+			this.AddBox(UIResources.lblAllowClipboard, "connectionOverride.AllowClipboard");
+			this.AddBox(UIResources.gbPermissions, "overridePermission");
+			this.AddBox(UIResources.gbPasswordTemplates, "overrideTemplates");
+			this.AddPopup("Security.PasswordComplexityUsages", "Security.PasswordComplexityUsageValue");
 		}
 
 		[Export("overrideGeneral")]

@@ -1,5 +1,7 @@
 using System;
+using AppKit;
 using Foundation;
+using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -21,6 +23,19 @@ namespace Daldevel.RemoteDesktopManager
 
 		public BatchEditGeneralUserInterfaceViewController() : base(nameof(BatchEditGeneralUserInterfaceViewController))
 		{
+		}
+
+		/// <summary>The box of each override, beside the tab title, the sort priority and the pinned box.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			this.AddBox(UIResources.lblTabTitle, "overrideTabTitle");
+			this.AddControl(new NSTextField { PlaceholderString = UIResources.lblTabTitle }, "TabTitle");
+			this.AddBox(UIResources.lblSortPriority, "overrideSortPriority");
+			this.AddControl(new NSTextField { PlaceholderString = UIResources.lblSortPriority }, "SortPriority");
+			this.AddBox(UIResources.lblPinEmbeddedMode, "overridePinEmbeddedMode");
+			this.AddBox(UIResources.lblPinned, "connectionOverride.PinEmbeddedMode");
 		}
 
 		[Export("overrideTabTitle")]

@@ -1,6 +1,7 @@
 using System;
 using Foundation;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -20,6 +21,14 @@ namespace Daldevel.RemoteDesktopManager
 
 		public BatchEditGeneralVPNViewController() : base(nameof(BatchEditGeneralVPNViewController))
 		{
+		}
+
+		/// <summary>The box of the override.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			this.AddBox(UIResources.gbVPN, "overrideVPN");
 		}
 
 		[Export("overrideVPN")]

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using AppKit;
 using Client;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
@@ -66,6 +67,17 @@ namespace Daldevel.RemoteDesktopManager
 		#endregion
 
 		#region Methods
+
+		/// <summary>The popup of the actions' names, bound to the index of the one picked.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			var actions = new NSPopUpButton();
+			actions.Bind("content", this, "ActionNames", ObjectHelper.NSDictionaryEmpty);
+			actions.Bind("selectedIndex", this, "SelectedIndex", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(actions);
+		}
 
 		public override bool OnBeforeOKClick()
 		{

@@ -6,6 +6,7 @@ using Client;
 using Foundation;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -105,9 +106,18 @@ namespace Daldevel.RemoteDesktopManager
 			}
 		}
 
+		/// <summary>The fields of the host, user name, domain and password, and the page of the entry's type.</summary>
 		public override void AwakeFromNib()
 		{
 			base.AwakeFromNib();
+
+			foreach (var field in new[] { ("host", UIResources.lblHost), ("userName", UIResources.lblUserName), ("domain", UIResources.lblDomainName), ("password", UIResources.lblPassword) })
+			{
+				var textField = field.Item1 == "password" ? new NSSecureTextField() : new NSTextField();
+				textField.PlaceholderString = field.Item2;
+				textField.Bind("value", this, field.Item1, ObjectHelper.NSDictionaryEmpty);
+				View.AddSubview(textField);
+			}
 
 			OverrideSettingsController = CreateOverrideSettingsController();
 			if (OverrideSettingsController != null)
