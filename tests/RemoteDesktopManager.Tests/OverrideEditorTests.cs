@@ -9,6 +9,7 @@ using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Managers;
 using Xunit;
 using static RemoteDesktopManager.Tests.ProgramServices;
+using UIResources = Daldevel.RemoteDesktopManager.Properties.UIResources;
 
 namespace RemoteDesktopManager.Tests
 {
@@ -16,13 +17,14 @@ namespace RemoteDesktopManager.Tests
 	// items: the user types in the editor or the override dialog, presses OK, and what was typed is kept.
 	public class OverrideEditorTests : ProgramStateTest
 	{
-		// The entry is saved in a new selected SQLite data source and selected in the entry menu; the item of the menu is
+		// The entries are saved in a new selected SQLite data source and selected in the entry menu; the item of the menu is
 		// chosen while the user acts in each modal shown.
-		static void Choose(Connection entry, Func<SessionMenuManager, global::Client.ToolStripMenuItem> item, Action<ModalEventArgs> user)
+		static void Choose(Func<SessionMenuManager, global::Client.ToolStripMenuItem> item, Action<ModalEventArgs> user, params Connection[] entries)
 		{
-			entry.Name = "entry01";
-			ProgramServices.SelectNewSQLiteSource(entry);
-			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections().Single()) };
+			for (int i = 0; i < entries.Length; i++)
+				entries[i].Name = "entry0" + (i + 1);
+			ProgramServices.SelectNewSQLiteSource(entries);
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections()) };
 			EventHandler<ModalEventArgs> handler = (sender, e) => user(e);
 			ProgramServices.WhileUserAnswers(handler, () => item(menu).PerformAction(item(menu)));
 		}
@@ -78,32 +80,32 @@ namespace RemoteDesktopManager.Tests
 		public void OverrideEditIsRefusedInTheFreeEdition()
 		{
 			var shown = new List<string>();
-			Choose(new Connection { ID = Guid.NewGuid(), ConnectionType = ConnectionType.SSHShell }, m => m.MnuEditConnectionOverride,
-				e => shown.Add(e.Alert?.MessageText ?? e.Window.ContentView.GetType().Name));
+			Choose(m => m.MnuEditConnectionOverride, e => shown.Add(e.Alert?.MessageText ?? e.Window.ContentView.GetType().Name),
+				new Connection { ID = Guid.NewGuid(), ConnectionType = ConnectionType.SSHShell });
 
 			Assert.Equal(new[] { "This feature is only available in the Enterprise edition." }, shown);
 		}
 
-		// Batch edit > local override on an SSH entry: the override dialog holds the override settings page of the entry's
-		// type; the host, user name and password the user types there are kept as this computer's override of the entry
-		// (the password encrypted with the entry's ID).
+		// Batch edit > local override on two SSH entries: the override dialog holds the override settings page of their type;
+		// the host, user name and password the user types there are kept as this computer's override of each entry (the
+		// password encrypted with the entry's ID).
 		[Fact]
 		public void BatchLocalOverrideSavesTheTypedOverride()
 		{
-			var entry = new Connection { ID = Guid.NewGuid(), ConnectionType = ConnectionType.SSHShell };
+			var entries = new[] { new Connection { ID = Guid.NewGuid(), ConnectionType = ConnectionType.SSHShell }, new Connection { ID = Guid.NewGuid(), ConnectionType = ConnectionType.SSHShell } };
 			BaseOverrideController page = null;
-			Choose(entry, m => m.MnuBatchEditConnectionLocalOverride, e =>
+			Choose(m => m.MnuBatchEditConnectionLocalOverride, e =>
 			{
-				var dialog = Shown<ConnectionOverrideViewController>(e);
 				page = Shown<BaseOverrideController>(e);
-				foreach (var typed in new[] { "host:ssh02.example", "userName:ada", "password:S5h!" })
-					dialog.SetValueForKey(new Foundation.NSString(typed.Split(':')[1]), new Foundation.NSString(typed.Split(':')[0]));
+				foreach (var typed in new[] { (UIResources.lblHost, "ssh02.example"), (UIResources.lblUserName, "ada"), (UIResources.lblPassword, "S5h!") })
+					Type(e.Window.ContentView, typed.Item1, typed.Item2);
 				Ok(e);
-			});
+			}, entries);
 
 			Assert.IsType<PrivateKeyConnectionOverrideViewController>(page);
-			var saved = SerializationManager.LoadObjectFromFile<List<BaseConnectionOverride>>(System.IO.Path.Combine(FileManager.LocalApplicationDirectory, "ConnectionLocalOverrides.xml"), false).Single(o => o.ConnectionID == entry.ID);
-			Assert.Equal("ssh02.example:ada:S5h!", saved.Host + ":" + saved.UserName + ":" + EncryptionManager.DecryptBasic(saved.SafePassword, entry.ID.ToString()));
+			var saved = SerializationManager.LoadObjectFromFile<List<BaseConnectionOverride>>(System.IO.Path.Combine(FileManager.LocalApplicationDirectory, "ConnectionLocalOverrides.xml"), false);
+			Assert.Equal(new[] { "ssh02.example:ada:S5h!", "ssh02.example:ada:S5h!" }, entries.Select(entry => saved.Single(o => o.ConnectionID == entry.ID))
+				.Select(o => o.Host + ":" + o.UserName + ":" + EncryptionManager.DecryptBasic(o.SafePassword, o.ConnectionID.ToString())));
 		}
 	}
 }

@@ -537,6 +537,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     {
                         bc = connectionOverride.ConnectionOverride.Clone();
                         bc.ConnectionID = connection.ID;
+                        bc.SafePassword = string.IsNullOrEmpty(connectionOverride.Password) ? string.Empty : EncryptionManager.EncryptBasic(connectionOverride.Password, connection.ID.ToString());
                     }
 
                     Kernel.ConnectionOverrideService.AddConnectionOverride(connection, bc, overrideMode);
