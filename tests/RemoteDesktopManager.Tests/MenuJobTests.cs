@@ -9,6 +9,7 @@ using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Managers;
 using Xunit;
 using static RemoteDesktopManager.Tests.ProgramServices;
+using UIResources = Daldevel.RemoteDesktopManager.Properties.UIResources;
 
 namespace RemoteDesktopManager.Tests
 {
@@ -33,8 +34,8 @@ namespace RemoteDesktopManager.Tests
 
 		static Connection Entry(string name) => new Connection { ID = Guid.NewGuid(), Name = name, ConnectionType = ConnectionType.RDPConfigured, Host = name + ".example" };
 
-		// Batch edit general chosen on two entries: the keywords the user gives (overriding them in the More section) are
-		// saved on both.
+		// Batch edit general chosen on two entries: the keywords the user types in the More section (its Keywords box ticked)
+		// are saved on both.
 		[Fact]
 		public void BatchEditGeneralSavesTheKeywordsOnEachEntry()
 		{
@@ -42,16 +43,70 @@ namespace RemoteDesktopManager.Tests
 			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections()) };
 			EventHandler<ModalEventArgs> user = (sender, e) =>
 			{
-				var batch = Shown<BatchEditGeneralViewController>(e);
-				var more = (BatchEditGeneralMoreViewController)typeof(BatchEditGeneralViewController).GetField("_moreViewController", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(batch);
-				more.OverrideKeywords = true;
-				batch.SetValueForKeyPath(new Foundation.NSString("prod"), new Foundation.NSString("connectionOverride.MetaInformation.Keywords"));
-				Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
+				var tabs = Descendants(e.Window.ContentView).OfType<NSTabView>().First();
+				tabs.Select(tabs.Items.First(t => t.Label == UIResources.gbMore));
+				Press(e, UIResources.lblKeywords);
+				Type(e.Window.ContentView, UIResources.lblKeywords, "prod");
+				Press(e, UIResources.butOk);
 			};
 
 			WhileUserAnswers(user, () => menu.MnuBatchEditGeneral.PerformAction(menu.MnuBatchEditGeneral));
 
 			Assert.Equal(new[] { "prod", "prod" }, DataSourceManager.DataSource.GetConnections().Select(c => c.MetaInformation.Keywords));
+		}
+
+		// Batch edit > Change credential on two entries of inherited credentials: the user picks Specific credentials,
+		// unticks the password (the entries keep theirs) and types the user name; both entries get it.
+		[Fact]
+		public void BatchChangeCredentialGivesEachEntryTheTypedUserName()
+		{
+			var entries = new[] { Entry("srv01"), Entry("srv02") };
+			foreach (var entry in entries)
+			{
+				entry.CredentialConnectionID = Daldevel.Utils.MacUtils.BuiltInConnectionId.Inherited;
+				entry.SetPassword("s3cret");
+			}
+			ProgramServices.SelectNewSQLiteSource(entries);
+			InitializeMainWindow();
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections()) };
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				if (Shown<BatchEditChangeCredentialViewController>(e) == null)
+					return;
+				Press(e, UIResources.rdbSpecifiedCredentials);
+				Press(e, UIResources.lblPassword);
+				Type(e.Window.ContentView, UIResources.lblUserName, "ada");
+				Press(e, UIResources.butOk);
+			};
+
+			WhileUserAnswers(user, () => menu.MnuBatchEditChangeCredential.PerformAction(menu.MnuBatchEditChangeCredential));
+
+			Assert.Equal(new[] { ":ada:s3cret", ":ada:s3cret" }, DataSourceManager.DataSource.GetConnections().Select(c => c.CredentialConnectionID + ":" + c.HostUserName + ":" + c.HostPassword));
+		}
+
+		// Batch edit > batch actions on two web entries: OK with no action picked keeps the dialog; the user then picks
+		// Automatic autofill web in the popup, which gives both entries the usual names of the login fields.
+		[Fact]
+		public void BatchActionsRunsThePickedActionOnEachEntry()
+		{
+			ProgramServices.SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.Web }, new Connection { ID = Guid.NewGuid(), Name = "web02", ConnectionType = ConnectionType.Web });
+			InitializeMainWindow();
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections()) };
+			var kept = false;
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				if (!(Shown<BatchActionSelectionViewController>(e) is BatchActionSelectionViewController actions))
+					return;
+				Press(e, UIResources.butOk);
+				kept = !actions.DialogHost.IsClosed;
+				Descendants(e.Window.ContentView).OfType<NSPopUpButton>().Single().SelectItemWithTitle(UIResources.mnuAutomaticAutofillWeb);
+				Press(e, UIResources.butOk);
+			};
+
+			WhileUserAnswers(user, () => menu.MnuBatchEditBatchActions.PerformAction(menu.MnuBatchEditBatchActions));
+
+			Assert.True(kept);
+			Assert.Equal(new[] { "userName,username", "userName,username" }, DataSourceManager.DataSource.GetConnections().Select(c => c.Web.UserNameControlId));
 		}
 
 		// Clipboard copy chosen on an entry (the user keeps the copy options), then Clipboard paste: a second entry like it.
