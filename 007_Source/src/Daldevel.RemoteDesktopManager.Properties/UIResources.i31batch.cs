@@ -33,5 +33,15 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string lblPinned => "Pinned";
 
         public static string lblUserNameFormat => "User name format";
+
+        public static string lblOpenCommentIsRequired => "Comment required when opening";
+
+        public static string lblOpenCommentPrompt => "Opening comment prompt";
+
+        public static string lblWarnIfAlreadyOpened => "Warn if already opened";
+
+        public static string lblCloseCommentIsRequired => "Comment required when closing";
+
+        public static string lblCloseCommentPrompt => "Closing comment prompt";
     }
 }

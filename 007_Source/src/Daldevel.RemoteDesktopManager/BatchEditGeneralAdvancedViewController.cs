@@ -23,13 +23,15 @@ namespace Daldevel.RemoteDesktopManager
 		{
 		}
 
-		/// <summary>The box of each override.</summary>
+		/// <summary>The box of each override, beside the popups of the multiple sessions setting and the user name format.</summary>
 		public override void AwakeFromNib()
 		{
 			base.AwakeFromNib();
 
 			this.AddBox(UIResources.lblAllowMultipleConnectionPerSession, "overrideAllowOpenMultiple");
+			this.AddPopup("AvailableDefaultBooleans", "AllowMultipleConnectionsValue");
 			this.AddBox(UIResources.lblUserNameFormat, "overrideUsernameFormat");
+			this.AddPopup("AvailableUserNameFormats", "UserNameFormatValue");
 		}
 
 		[Export("overrideAllowOpenMultiple")]

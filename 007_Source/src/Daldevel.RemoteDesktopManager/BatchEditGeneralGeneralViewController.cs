@@ -26,13 +26,14 @@ namespace Daldevel.RemoteDesktopManager
 		{
 		}
 
-		/// <summary>The box of each override, beside the display mode, the folder, the image and the clipboard box.</summary>
+		/// <summary>The box of each override, beside the display mode and monitor, the folder, the image and the clipboard box.</summary>
 		public override void AwakeFromNib()
 		{
 			base.AwakeFromNib();
 
 			this.AddBox(UIResources.lblDisplay, "overrideDisplay");
 			this.AddPopup("AvailableDisplayModes", "DisplayModeValue");
+			this.AddControl(new NSTextField { PlaceholderString = UIResources.gbMonitors }, "DisplayMonitor");
 			this.AddBox(UIResources.gbFolder, "overrideGroup");
 			this.AddControl(new NSTextField { PlaceholderString = UIResources.gbFolder }, "Group");
 			this.AddBox(UIResources.lblImage, "overrideImage");

@@ -1,4 +1,5 @@
 using System;
+using AppKit;
 using Foundation;
 using Daldevel.RemoteDesktopManager.Properties;
 
@@ -22,12 +23,17 @@ namespace Daldevel.RemoteDesktopManager
 		{
 		}
 
-		/// <summary>The box of the override.</summary>
+		/// <summary>The box of the override, beside the comment and warning settings of the opening and closing.</summary>
 		public override void AwakeFromNib()
 		{
 			base.AwakeFromNib();
 
 			this.AddBox(UIResources.gbLogs, "overrideLogs");
+			this.AddBox(UIResources.lblOpenCommentIsRequired, "connectionOverride.OpenCommentIsRequired");
+			this.AddControl(new NSTextField { PlaceholderString = UIResources.lblOpenCommentPrompt }, "OpenCommentPrompt");
+			this.AddBox(UIResources.lblWarnIfAlreadyOpened, "connectionOverride.WarnIfAlreadyOpened");
+			this.AddBox(UIResources.lblCloseCommentIsRequired, "connectionOverride.CloseCommentIsRequired");
+			this.AddControl(new NSTextField { PlaceholderString = UIResources.lblCloseCommentPrompt }, "CloseCommentPrompt");
 		}
 
 		[Export("overrideLogs")]
