@@ -18,7 +18,7 @@ namespace Daldevel.RemoteDesktopManager
     using Foundation;
 
     [Register("BatchEditGeneralViewController")]
-    public class BatchEditGeneralViewController : BaseViewController
+    public partial class BatchEditGeneralViewController : BaseViewController
     {
         readonly List<BaseBatchEditGeneralViewController> _batchViewController = new List<BaseBatchEditGeneralViewController>();
         readonly List<TabPage> _tabPages = new List<TabPage>();
