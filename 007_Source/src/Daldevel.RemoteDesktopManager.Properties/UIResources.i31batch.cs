@@ -10,6 +10,8 @@ namespace Daldevel.RemoteDesktopManager.Properties
 
         public static string rdbPrivateVaultSearchCredential => "Private vault search";
 
+        public static string lblPrivateVaultSearchString => "Search string";
+
         public static string butChangeCredentialFolder => "Change folder";
 
         public static string lblDisplay => "Display";

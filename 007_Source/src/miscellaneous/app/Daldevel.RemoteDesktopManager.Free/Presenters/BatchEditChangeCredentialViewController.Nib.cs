@@ -6,7 +6,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public partial class BatchEditChangeCredentialViewController
 	{
-		/// <summary>The radios of the credential modes, the boxes and fields of the user name and domain, the password box, and the buttons of the credential entry, its folder and its dynamic value.</summary>
+		/// <summary>The radios of the credential modes, the boxes and fields of the user name and domain, the password box, the private vault search, and the buttons of the credential entry, its folder and its dynamic value.</summary>
 		public override void LoadView()
 		{
 			base.LoadView();
@@ -27,6 +27,10 @@ namespace Daldevel.RemoteDesktopManager
 
 			AddButton(UIResources.lblPassword, NSButtonType.Switch, "hasPassword");
 			pvPassword.TextField.PlaceholderString = UIResources.lblPassword;
+
+			var search = new NSTextField { PlaceholderString = UIResources.lblPrivateVaultSearchString };
+			search.Bind("value", batchEditConnection, "CredentialPrivateVaultSearchString", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(search);
 
 			foreach (var button in new[] { (UIResources.butBrowse, "butBrowseCredentialsClick:"), (UIResources.butChangeCredentialFolder, "butChangeCredentialConnectionGroupClick:"),
 				(UIResources.butSelect, "butSelectDynamicValueClick:"), (UIResources.butClear, "butClearCredentialDynamicValueClick:") })
