@@ -1,5 +1,6 @@
 using System;
 using Foundation;
+using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -20,6 +21,17 @@ namespace Daldevel.RemoteDesktopManager
 
 		public BatchEditGeneralAdvancedViewController() : base(nameof(BatchEditGeneralAdvancedViewController))
 		{
+		}
+
+		/// <summary>The box of each override, beside the popups of the multiple sessions setting and the user name format.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			this.AddBox(UIResources.lblAllowMultipleConnectionPerSession, "overrideAllowOpenMultiple");
+			this.AddPopup("AvailableDefaultBooleans", "AllowMultipleConnectionsValue");
+			this.AddBox(UIResources.lblUserNameFormat, "overrideUsernameFormat");
+			this.AddPopup("AvailableUserNameFormats", "UserNameFormatValue");
 		}
 
 		[Export("overrideAllowOpenMultiple")]
