@@ -597,17 +597,6 @@ namespace AppKit
 		public virtual NSImageFrameStyle ImageFrameStyle { get; set; }
 	}
 
-	/// <summary>A date picker: its date is its object value (what its value binding shows and sets).</summary>
-	public partial class NSDatePicker : NSControl
-	{
-		public NSDatePicker () { }
-
-		public virtual NSDate DateValue {
-			get => ObjectValue as NSDate;
-			set => ObjectValue = value;
-		}
-	}
-
 	public partial class NSProgressIndicator : NSView
 	{
 		public NSProgressIndicator () { }
