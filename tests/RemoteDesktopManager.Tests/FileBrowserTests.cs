@@ -113,7 +113,8 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		// A TFTP entry: the Download of its tab asks the entry's host for the remote file typed and saves what comes
-		// back in the local folder typed (a folder that does not exist is refused with a message). No TFTP server is
+		// back in the local folder typed (a folder that does not exist is refused with a message); its Upload sends the
+		// local file typed. No TFTP server is
 		// installed: the test answers the request with one data block.
 		[Fact]
 		public void TftpEntryDownloadsTheTypedFile()
@@ -151,6 +152,17 @@ namespace RemoteDesktopManager.Tests
 						var path = Path.Combine(local, "rdm.cfg");
 						Assert.True(SftpTests.WaitFor(() => File.Exists(path)));
 						Assert.Equal("tftp content", File.ReadAllText(path));
+
+						// the user sends that file back: its write request reaches the server
+						MainThreadQueue.Invoke(() =>
+						{
+							ProgramServices.Type(tftp.View, UIResources.lblLocalFile, path);
+							ProgramServices.Descendants(tftp.View).OfType<NSButton>().Single(b => b.Title == UIResources.butUpload).PerformClick(null);
+						});
+						var request = server.Receive(ref client);
+						while (request[1] == 4) // the download's last acknowledgement
+							request = server.Receive(ref client);
+						Assert.Equal("\0\u0002rdm.cfg\0octet\0", Encoding.ASCII.GetString(request));
 						Close(tftp);
 					}));
 				}

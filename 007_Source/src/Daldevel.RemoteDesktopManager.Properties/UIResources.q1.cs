@@ -45,5 +45,9 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string lblSecretKey => "Secret key";
 
         public static string lblValidationCode => "Validation code";
+
+        public static string lblLocalFile => "Local file";
+
+        public static string butUpload => "Upload";
     }
 }

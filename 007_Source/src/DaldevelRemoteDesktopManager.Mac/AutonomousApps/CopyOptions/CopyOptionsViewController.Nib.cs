@@ -5,7 +5,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public partial class CopyOptionsViewController
 	{
-		/// <summary>A box for each copy parameter, bound to the copy parameters.</summary>
+		/// <summary>A box for each copy parameter, bound to the copy parameters (the sub connections' where there are some), and the preview's Close button.</summary>
 		public override void LoadView()
 		{
 			base.LoadView();
@@ -16,7 +16,14 @@ namespace Daldevel.RemoteDesktopManager
 				box.SetButtonType(NSButtonType.Switch);
 				box.Bind("value", this, "copyParameters." + parameter.Key, ObjectHelper.NSDictionaryEmpty);
 				View.AddSubview(box);
+				if (parameter.Key == "IncludeSubConnections")
+				{
+					box.Bind("enabled", this, "hasSubConnections", ObjectHelper.NSDictionaryEmpty);
+				}
 			}
+
+			winPreview.ContentView = winPreview.ContentView ?? new NSView();
+			winPreview.ContentView.AddSubview(new NSButton { Title = UIResources.butClose, Action = new ObjCRuntime.Selector("butClosePreviewWindowClick:"), Target = this });
 		}
 	}
 }

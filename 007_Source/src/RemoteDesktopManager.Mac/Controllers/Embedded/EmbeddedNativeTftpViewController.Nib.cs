@@ -6,19 +6,28 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public partial class EmbeddedNativeTftpViewController
 	{
-		/// <summary>The remote file and local folder fields, and the Download button.</summary>
+		/// <summary>The remote file and local folder fields, with Browse and Download; the local file field, with Browse and Upload.</summary>
 		public override void LoadView()
 		{
 			base.LoadView();
 
-			foreach (var field in new (string Key, string Placeholder)[] { ("remoteFile", UIResources.lblRemoteFile), ("localFolder", UIResources.lblLocalFolder) })
+			var rows = new (string Key, string Placeholder, string Browse, string Title, string Action)[]
 			{
-				var textField = new NSTextField { PlaceholderString = field.Placeholder };
-				textField.Bind("value", this, field.Key, ObjectHelper.NSDictionaryEmpty);
+				("remoteFile", UIResources.lblRemoteFile, null, null, null),
+				("localFolder", UIResources.lblLocalFolder, "butBrowseLocalFolderClick:", UIResources.butDownload, "butDownloadClick:"),
+				("localFile", UIResources.lblLocalFile, "butBrowseLocalFileClick:", UIResources.butUpload, "butUploadClick:")
+			};
+			foreach (var row in rows)
+			{
+				var textField = new NSTextField { PlaceholderString = row.Placeholder };
+				textField.Bind("value", this, row.Key, ObjectHelper.NSDictionaryEmpty);
 				View.AddSubview(textField);
+				if (row.Browse != null)
+				{
+					View.AddSubview(new NSButton { Title = UIResources.butBrowse, Action = new Selector(row.Browse), Target = this });
+					View.AddSubview(new NSButton { Title = row.Title, Action = new Selector(row.Action), Target = this });
+				}
 			}
-
-			View.AddSubview(new NSButton { Title = UIResources.butDownload, Action = new Selector("butDownloadClick:"), Target = this });
 		}
 	}
 }

@@ -6,7 +6,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public partial class PlayListSaveLocationViewController
 	{
-		/// <summary>The Local button, and the titles and actions of the nib's Private vault and Shared buttons.</summary>
+		/// <summary>The Local button, and the titles, actions and hiding of the nib's Private vault and Shared buttons.</summary>
 		public override void LoadView()
 		{
 			base.LoadView();
@@ -18,6 +18,8 @@ namespace Daldevel.RemoteDesktopManager
 			butShared.Title = UIResources.lblShared;
 			butShared.Action = new Selector("butSharedClick:");
 			butShared.Target = this;
+			butPrivateVault.Bind("hidden", this, "hidePrivateVault", ObjectHelper.NSDictionaryEmpty);
+			butShared.Bind("hidden", this, "hideShared", ObjectHelper.NSDictionaryEmpty);
 		}
 	}
 }
