@@ -34,8 +34,8 @@ namespace RemoteDesktopManager.Tests
 
 		static Connection Entry(string name) => new Connection { ID = Guid.NewGuid(), Name = name, ConnectionType = ConnectionType.RDPConfigured, Host = name + ".example" };
 
-		// Batch edit general chosen on two entries: the keywords the user types in the More section (its Keywords box ticked)
-		// are saved on both.
+		// Batch edit general chosen on two entries: the keywords the user types in the More section (its row clicked in the
+		// outline, its Keywords box ticked) are saved on both.
 		[Fact]
 		public void BatchEditGeneralSavesTheKeywordsOnEachEntry()
 		{
@@ -43,8 +43,7 @@ namespace RemoteDesktopManager.Tests
 			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections()) };
 			EventHandler<ModalEventArgs> user = (sender, e) =>
 			{
-				var tabs = Descendants(e.Window.ContentView).OfType<NSTabView>().First();
-				tabs.Select(tabs.Items.First(t => t.Label == UIResources.gbMore));
+				Descendants(e.Window.ContentView).OfType<NSOutlineView>().Single().SelectRow(1, false); // the user clicks More
 				Press(e, UIResources.lblKeywords);
 				Type(e.Window.ContentView, UIResources.lblKeywords, "prod");
 				Press(e, UIResources.butOk);

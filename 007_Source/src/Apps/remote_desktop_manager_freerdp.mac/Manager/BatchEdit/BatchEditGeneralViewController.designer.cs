@@ -166,7 +166,7 @@ namespace Daldevel.RemoteDesktopManager
             NSObjectExtensions.Bind(this._advancedViewController, "connectionOverride", this, "connectionOverride", null);
             TreeNode detailsNode = this.CreateSection(null, UIResources.gbAdvanced, Sections.Advanced, this._advancedViewController, Resources.DetailsTemplate);
             
-            this._observingHandler.StartObserving(this.SectionsModel, "arrangedObjects", NSKeyValueObservingOptions.New, this.OutlineViewSelectionChanged);
+            this._observingHandler.StartObserving(this.tcSections, "selectionIndexPaths", NSKeyValueObservingOptions.New, this.OutlineViewSelectionChanged);
 
             this.PrepareViewControllersSize();
         }
