@@ -85,9 +85,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			return !string.IsNullOrWhiteSpace(name) && SavedSearches.Any(s => string.Equals(s.Name, name.Trim(), StringComparison.CurrentCultureIgnoreCase));
 		}
 
-		/// <summary>The criterion as the search lists it: its kind, named in words ("CreationDate" is "Creation date").</summary>
+		/// <summary>The criterion as the search lists it: its kind, named in words ("CreationDate" is "Creation date"), with the values of its popup for an entry type, contact, domain, host, OS, password strength or server role.</summary>
 		public static SearchDescriptor GetDescriptor(SearchItemType searchItemType)
 		{
+			var descriptor = new SearchDescriptor[] { new SearchConnectionTypeDescriptor(), new SearchContactReferenceDescriptor(), new SearchDomainDescriptor(), new SearchHostDescriptor(), new SearchOSDescriptor(), new SearchPasswordStrengthDescriptor(), new SearchServerRoleDescriptor() }.FirstOrDefault(d => d.SearchItemType == searchItemType);
+			if (descriptor != null)
+			{
+				return descriptor;
+			}
+
 			var words = Regex.Replace(searchItemType.ToString().Replace("_", " "), "(?<=[a-z])(?=[A-Z])", " ").ToLowerInvariant();
 			return new SearchDescriptor(searchItemType, char.ToUpperInvariant(words[0]) + words.Substring(1));
 		}

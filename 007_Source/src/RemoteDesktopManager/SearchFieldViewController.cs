@@ -295,7 +295,7 @@ namespace Daldevel.RemoteDesktopManager
 	}
 
 	[Register("SearchItemComboEnumViewController")]
-	public class SearchItemComboEnumViewController : SearchItemViewController
+	public partial class SearchItemComboEnumViewController : SearchItemViewController
 	{
 		#region Fields
 
@@ -380,7 +380,7 @@ namespace Daldevel.RemoteDesktopManager
 	}
 
 	[Register("SearchItemComboTextViewController")]
-	public class SearchItemComboTextViewController : SearchItemViewController
+	public partial class SearchItemComboTextViewController : SearchItemViewController
 	{
 		#region Fields
 
