@@ -14,11 +14,12 @@ namespace RemoteDesktopManager.Tests
 	public class AdvancedSearchTests : ProgramStateTest
 	{
 		// The window's name criterion, set to contain "web", finds web01 and web02 (Remove keeps that only criterion); an
-		// ID criterion added, its value typed with spaces around the ID of web02, leaves web02.
+		// ID criterion added, its value typed with spaces around the ID of web02, leaves web02; that one removed, an entry
+		// type criterion set to SSHShell leaves web01, the SSH shell.
 		[Fact]
 		public void CriteriaTypedInTheWindowFindTheMatchingEntries()
 		{
-			var entries = new[] { "web01", "web02", "db01" }.Select(n => new Connection { ID = Guid.NewGuid(), Name = n, ConnectionType = ConnectionType.RDPConfigured }).ToArray();
+			var entries = new[] { "web01", "web02", "db01" }.Select(n => new Connection { ID = Guid.NewGuid(), Name = n, ConnectionType = n == "web01" ? ConnectionType.SSHShell : ConnectionType.RDPConfigured }).ToArray();
 			SelectNewSQLiteSource(entries);
 			OptionManager.LoadOptions();
 			InitializeMainWindow();
@@ -43,6 +44,11 @@ namespace RemoteDesktopManager.Tests
 			press(UIResources.butAdd);
 			pick("Id");
 			Assert.Equal(new[] { "web02" }, search(" " + entries[1].ID + " "));
+			press(UIResources.butRemove);
+			press(UIResources.butAdd);
+			pick("Connection type");
+			pick("SSHShell");
+			Assert.Equal(new[] { "web01" }, search("web"));
 			window.PerformClose(null);
 		}
 	}
