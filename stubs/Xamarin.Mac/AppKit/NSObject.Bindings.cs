@@ -236,6 +236,8 @@ namespace AppKit
 			case "contentValues":
 				if (target is NSPopUpButton pc)
 					return new Accessor { Set = v => pc.SetContent (v, binding == "content") };
+				if (target is NSComboBox cc)
+					return new Accessor { Set = v => { cc.RemoveAll (); cc.Add ((v as NSArray)?.ToArray () ?? new NSObject [0]); } };
 				break;
 			}
 			return Kvc (target, binding);
