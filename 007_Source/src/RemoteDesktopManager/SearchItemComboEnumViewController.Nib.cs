@@ -1,3 +1,5 @@
+using AppKit;
+
 namespace Daldevel.RemoteDesktopManager
 {
 	public partial class SearchItemComboEnumViewController
@@ -6,7 +8,10 @@ namespace Daldevel.RemoteDesktopManager
 		public override void AwakeFromNib()
 		{
 			base.AwakeFromNib();
-			AddComboPopup();
+			var values = new NSPopUpButton();
+			values.Bind("content", this, "comboContent", ObjectHelper.NSDictionaryEmpty);
+			values.Bind("selectedValue", this, "comboSelectedValue", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(values);
 		}
 	}
 }

@@ -16,29 +16,18 @@ namespace Daldevel.RemoteDesktopManager
 			return popup;
 		}
 
-		/// <summary>The popup of the values (comboContent) of a combo criterion's nib, bound to the chosen one.</summary>
-		protected void AddComboPopup()
-		{
-			var combo = new NSPopUpButton();
-			combo.Bind("content", this, "comboContent", ObjectHelper.NSDictionaryEmpty);
-			combo.Bind("selectedValue", this, "comboSelectedValue", ObjectHelper.NSDictionaryEmpty);
-			View.AddSubview(combo);
-		}
-
-		/// <summary>The popup of the search expressions, field of the value (popup of the values for a combo criterion) and case sensitive box of a text criterion's nib.</summary>
+		/// <summary>The popup of the search expressions, field of the value (a combo box of the values for a combo criterion) and case sensitive box of a text criterion's nib.</summary>
 		protected void AddTextControls(bool combo = false)
 		{
 			View.AddSubview(EnumPopup(this, "searchExpressions", "selectedSearchExpression"));
+			var value = combo ? new NSComboBox() : new NSTextField();
+			value.PlaceholderString = UIResources.lblValue;
 			if (combo)
 			{
-				AddComboPopup();
+				value.Bind("content", this, "comboContent", ObjectHelper.NSDictionaryEmpty);
 			}
-			else
-			{
-				var value = new NSTextField { PlaceholderString = UIResources.lblValue };
-				value.Bind("value", this, "textValue", ObjectHelper.NSDictionaryEmpty);
-				View.AddSubview(value);
-			}
+			value.Bind("value", this, combo ? "comboSelectedValue" : "textValue", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(value);
 			var caseSensitive = new NSButton { Title = UIResources.lblCaseSensitive };
 			caseSensitive.SetButtonType(NSButtonType.Switch);
 			caseSensitive.Bind("value", this, "checkCaseSensitive", ObjectHelper.NSDictionaryEmpty);
