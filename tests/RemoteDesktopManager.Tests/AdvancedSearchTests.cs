@@ -33,7 +33,7 @@ namespace RemoteDesktopManager.Tests
 			Func<string, string[]> search = value =>
 			{
 				pick("Contains");
-				Descendants(window.ContentView).OfType<NSTextField>().Last(f => f.PlaceholderString == UIResources.lblValue).StringValue = value;
+				Descendants(window.ContentView).OfType<NSTextField>().Last(f => f.PlaceholderString == UIResources.lbl_VALUE).StringValue = value;
 				press(UIResources.butSearch);
 				var list = Descendants(window.ContentView).OfType<NSOutlineView>().Single();
 				return Enumerable.Range(0, (int)list.RowCount).Select(r => ((list.ItemAtRow(r) as NSTreeNode)?.RepresentedObject as global::Client.ITagNode)?.Tag).OfType<Connection>().Select(c => c.Name).ToArray();

@@ -21,7 +21,7 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			View.AddSubview(EnumPopup(this, "searchExpressions", "selectedSearchExpression"));
 			var value = combo ? new NSComboBox() : new NSTextField();
-			value.PlaceholderString = UIResources.lblValue;
+			value.PlaceholderString = UIResources.lbl_VALUE;
 			if (combo)
 			{
 				value.Bind("content", this, "comboContent", ObjectHelper.NSDictionaryEmpty);
