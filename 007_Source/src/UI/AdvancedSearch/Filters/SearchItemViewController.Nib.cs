@@ -16,12 +16,17 @@ namespace Daldevel.RemoteDesktopManager
 			return popup;
 		}
 
-		/// <summary>The popup of the search expressions, field of the value and case sensitive box of a text criterion's nib.</summary>
-		protected void AddTextControls()
+		/// <summary>The popup of the search expressions, field of the value (a combo box of the values for a combo criterion) and case sensitive box of a text criterion's nib.</summary>
+		protected void AddTextControls(bool combo = false)
 		{
 			View.AddSubview(EnumPopup(this, "searchExpressions", "selectedSearchExpression"));
-			var value = new NSTextField { PlaceholderString = UIResources.lblValue };
-			value.Bind("value", this, "textValue", ObjectHelper.NSDictionaryEmpty);
+			var value = combo ? new NSComboBox() : new NSTextField();
+			value.PlaceholderString = UIResources.lbl_VALUE;
+			if (combo)
+			{
+				value.Bind("content", this, "comboContent", ObjectHelper.NSDictionaryEmpty);
+			}
+			value.Bind("value", this, combo ? "comboSelectedValue" : "textValue", ObjectHelper.NSDictionaryEmpty);
 			View.AddSubview(value);
 			var caseSensitive = new NSButton { Title = UIResources.lblCaseSensitive };
 			caseSensitive.SetButtonType(NSButtonType.Switch);
