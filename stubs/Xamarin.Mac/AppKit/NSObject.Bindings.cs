@@ -71,9 +71,9 @@ namespace AppKit
 
 		static readonly ConditionalWeakTable<NSObject, Dictionary<string, Binding>> table = new ConditionalWeakTable<NSObject, Dictionary<string, Binding>> ();
 
-		static readonly string [] standard = { "value", "enabled", "hidden", "editable", "selectable", "title", "toolTip", "image", "selectedIndex", "selectedValue", "selectedObject", "content", "contentValues", "textColor", "backgroundColor", "selectionIndexPaths" };
+		static readonly string [] standard = { "value", "enabled", "hidden", "editable", "selectable", "title", "toolTip", "image", "selectedIndex", "selectedValue", "selectedObject", "content", "contentValues", "textColor", "backgroundColor", "selectionIndexPaths", "attributedString" };
 
-		static readonly string [] twoWay = { "value", "selectedIndex", "selectedValue", "selectedObject", "selectionIndexPaths" };
+		static readonly string [] twoWay = { "value", "selectedIndex", "selectedValue", "selectedObject", "selectionIndexPaths", "attributedString" };
 
 		public static void Bind (NSObject target, NSString binding, NSObject observable, string keyPath, NSDictionary options)
 		{
@@ -231,6 +231,10 @@ namespace AppKit
 			case "selectedObject":
 				if (target is NSPopUpButton po)
 					return new Accessor { Key = "indexOfSelectedItem", Get = () => po.SelectedItem?.RepresentedObject, Set = v => po.SelectItem ((nint) Array.FindIndex (po.Items (), i => Equals (i.RepresentedObject, v))) };
+				break;
+			case "attributedString":
+				if (target is NSTextView rich)
+					return new Accessor { Key = "value", Get = () => new NSAttributedString (rich.Value), Set = v => rich.Value = (v as NSAttributedString)?.Value ?? Text (v) };
 				break;
 			case "content":
 			case "contentValues":
