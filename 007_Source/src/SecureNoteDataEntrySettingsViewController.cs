@@ -9,7 +9,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	[Register ("SecureNoteDataEntrySettingsViewController")]
 	[EditorForTypeDescriptor (typeof (DataEntrySecureNoteConnectionTypeDescriptor))]
-	public class SecureNoteDataEntrySettingsViewController: BaseDataEntrySettingsViewController
+	public partial class SecureNoteDataEntrySettingsViewController: BaseDataEntrySettingsViewController
 	{
 		private MarkdownEditorViewController mMarkdownViewController = new MarkdownEditorViewController();
 		

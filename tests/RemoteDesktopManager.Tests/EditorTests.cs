@@ -8,6 +8,7 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
 using Xunit;
 using static RemoteDesktopManager.Tests.ProgramServices;
 
@@ -75,14 +76,14 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("Pa55word", saved.Credentials.Password);
 		}
 
-		// The note typed (in the text view the nib binds to the editor's plainText) is saved when OK is pressed.
+		// The note typed in the editor's text view is saved when OK is pressed.
 		[Fact]
 		public void SecureNoteEditorSavesTheTypedNote()
 		{
 			var note = new Connection { ConnectionType = ConnectionType.DataEntry, DataEntry = { SecureNoteType = SecureNoteType.Text } };
 			note.DataEntry.ConnectionTypes.Add(new DataEntryConnectionTypeInfo { DataEntryConnectionType = DataEntryConnectionType.SecureNote });
 
-			var saved = Edit<SecureNoteDataEntrySettingsViewController>(note, editor => editor.SetValueForKey(new Foundation.NSString("door code 4711"), new Foundation.NSString("plainText")));
+			var saved = Edit<SecureNoteDataEntrySettingsViewController>(note, editor => Descendants(editor.View).OfType<NSTextView>().First().Value = "door code 4711");
 
 			Assert.Equal("door code 4711", saved.DataEntry.SecureNoteRtf);
 		}
@@ -182,16 +183,15 @@ namespace RemoteDesktopManager.Tests
 		{
 			EventHandler<ModalEventArgs> picker = (sender, e) =>
 			{
-				var chosen = e.Window == null ? null : Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<SelectPleasantPasswordServerEntryViewController>().FirstOrDefault();
-				if (chosen != null)
+				if (e.Window != null && Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<SelectPleasantPasswordServerEntryViewController>().Any())
 				{
-					chosen.PleasantPasswordServerId = "7f3a";
-					chosen.PleasantPasswordServerName = "db-admin";
-					Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
+					Type(e.Window.ContentView, UIResources.lblId, "7f3a");
+					Type(e.Window.ContentView, UIResources.lblName, "db-admin");
+					Press(e, UIResources.butOk);
 				}
 			};
 			var pleasant = Edit<PleasantPasswordServerCredentialSettingsViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.PleasantPasswordServer, PleasantPasswordServerWebUrl = "https://vault.example", PleasantPasswordServerUserName = "ada", PleasantPasswordServerPassword = "pw" } },
-				editor => WhileUserAnswers(picker, () => typeof(PleasantPasswordServerCredentialSettingsViewController).GetMethod("butBrowseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(editor, new object[] { null })));
+				editor => WhileUserAnswers(picker, () => Descendants(editor.View).OfType<NSButton>().First(b => b.Title == UIResources.butBrowse).PerformClick(null)));
 			var onePassword = Edit<OnePasswordCredentialSettingsViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.OnePassword, OnePasswordMode = OnePasswordModeType.Custom } },
 				editor => editor.ConnectionModel.Credentials.OnePasswordDatabasePassword = "1pw");
 			var dps = Edit<DPSCredentialsSettingViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.DPS, DPSRepositoryName = "main", DPSRepositoryID = "r1", DPSCredentialId = "c1" } },
@@ -257,14 +257,14 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("G00gle!", saved.GoogleDrive.Password);
 		}
 
-		// The user picks the machine by name (the mode the nib's radio buttons bind): the name is saved, the ID dropped.
+		// The user picks the machine by name and types it: the name is saved, the ID dropped.
 		[Fact]
 		public void HyperVEditorSavesTheMachineChosenByName()
 		{
 			var saved = Edit<HyperVConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.HyperV, HyperV = { MachineID = "4d2f" } }, editor =>
 			{
-				editor.SetValueForKey(Foundation.NSNumber.FromInt32(1), new Foundation.NSString("mode"));
-				editor.ConnectionModel.HyperV.MachineName = "vm02";
+				Descendants(editor.View).OfType<NSPopUpButton>().First().SelectItemWithTitle(UIResources.lblByName);
+				Type(editor.View, UIResources.lblMachineName, "vm02");
 			});
 
 			Assert.Equal("vm02:", saved.HyperV.MachineName + ":" + saved.HyperV.MachineID);

@@ -4,6 +4,7 @@ using System.Linq;
 using AppKit;
 using Client;
 using Foundation;
+using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager
@@ -37,6 +38,19 @@ namespace Daldevel.RemoteDesktopManager
 		#endregion
 
 		public CredentialsConnection Connection { get; set; }
+
+		/// <summary>The fields of the entry's ID and name.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			foreach (var field in new[] { (UIResources.lblId, "pleasantPasswordServerId"), (UIResources.lblName, "pleasantPasswordServerName") })
+			{
+				var textField = new NSTextField { PlaceholderString = field.Item1 };
+				textField.Bind("value", this, field.Item2, ObjectHelper.NSDictionaryEmpty);
+				View.AddSubview(textField);
+			}
+		}
 
 		[Export("pleasantPasswordServerId")]
 		public string PleasantPasswordServerId

@@ -10,7 +10,7 @@ namespace Daldevel.RemoteDesktopManager
 {
     [Register("PleasantPasswordServerCredentialSettingsViewController")]
     [EditorForTypeDescriptor(typeof(PleasantPasswordServerCredentialResolverConnectionTypeDescriptor))]
-    public class PleasantPasswordServerCredentialSettingsViewController : BaseSettingsViewController
+    public partial class PleasantPasswordServerCredentialSettingsViewController : BaseSettingsViewController
     {
         private bool isAccountValid;
 

@@ -15,7 +15,7 @@ using Daldevel.RemoteDesktopManager.Properties;
 namespace Daldevel.RemoteDesktopManager
 {
     [Register("HyperVConnectionSettingsViewController"), EditorForTypeDescriptor(typeof(HyperVConsoleConnectionTypeDescriptor))]
-    public class HyperVConnectionSettingsViewController : BaseSettingsViewController
+    public partial class HyperVConnectionSettingsViewController : BaseSettingsViewController
     {
         #region Variables
 

@@ -1,0 +1,21 @@
+namespace Daldevel.RemoteDesktopManager.Properties
+{
+    public static partial class UIResources
+    {
+        public static string lblReveal => "Reveal";
+
+        public static string lblUrl => "URL";
+
+        public static string butOpenWebsite => "Open website";
+
+        public static string lblConsole => "Console";
+
+        public static string lblByName => "By name";
+
+        public static string lblById => "By ID";
+
+        public static string lblMachineId => "Machine ID";
+
+        public static string butCreateHyperVSession => "Create an RDP Hyper-V session";
+    }
+}
