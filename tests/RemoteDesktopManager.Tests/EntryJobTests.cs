@@ -87,7 +87,7 @@ namespace RemoteDesktopManager.Tests
 				}
 				else if (editor != null)
 				{
-					editor.ConnectionViewController.ConnectionModel.Name = name;
+					Type(e.Window.ContentView, Daldevel.RemoteDesktopManager.Properties.UIResources.lblName, name);
 					editor.ConnectionViewController.Connection.Host = host;
 					button(Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
 					if (editor.DialogHost != null && !editor.DialogHost.IsClosed)

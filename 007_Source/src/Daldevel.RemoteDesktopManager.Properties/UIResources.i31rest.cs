@@ -17,5 +17,21 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string lblMachineId => "Machine ID";
 
         public static string butCreateHyperVSession => "Create an RDP Hyper-V session";
+
+        public static string lblDisplayMode => "Display";
+
+        public static string butBrowseCredentials => "Browse credentials";
+
+        public static string butBrowsePrivilegedAccounts => "Browse privileged accounts";
+
+        public static string butChangeCredentialsFolder => "Change the credentials folder";
+
+        public static string butSetEmbeddedCredentials => "Set embedded credentials";
+
+        public static string butChangeEmbeddedCredentials => "Change embedded credentials";
+
+        public static string butMyCredentials => "My credentials";
+
+        public static string butSelectFromList => "Select from list";
     }
 }

@@ -103,7 +103,7 @@ namespace Daldevel.RemoteDesktopManager
     [Register("ConnectionViewController")]
     [ViewForConnectionType((ConnectionType)0)]
     [ViewForConnectionType((ConnectionType)1)]
-    public class ConnectionViewController : BaseConnectionViewController
+    public partial class ConnectionViewController : BaseConnectionViewController
     {
         NSArray availableDisplayModes = new NSArray();
         [Export("availableDisplayModes")]
