@@ -120,6 +120,31 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { "web01:web01.example.net" }, reopened.GetConnections().Select(c => c.Name + ":" + c.Host));
 		}
 
+		// Add to-do chosen on the entry: OK without a name is refused with a message; the name and comment typed are saved.
+		[Fact]
+		public void AddTodoSavesTheTypedNameAndCommentAndRefusesNoName()
+		{
+			var menu = MenuOnNewEntry(out var source);
+			var alerts = new System.Collections.Generic.List<string>();
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				if (e.Alert != null)
+				{
+					alerts.Add(e.Alert.MessageText);
+					return;
+				}
+				Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
+				Type(e.Window.ContentView, Daldevel.RemoteDesktopManager.Properties.UIResources.lblName, "patch");
+				Type(e.Window.ContentView, Daldevel.RemoteDesktopManager.Properties.UIResources.lblComment, "reboot after");
+				Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
+			};
+			WhileUserAnswers(user, () => menu.MnuAddTodo.PerformAction(menu.MnuAddTodo));
+
+			var todo = Assert.Single(source.Todo.GetTodo(new TodoFilter()));
+			Assert.Equal(new[] { Daldevel.RemoteDesktopManager.Properties.MsgResources.TheEntryNameIsRequired }, alerts);
+			Assert.Equal("patch:reboot after", todo.Name + ":" + todo.Comment);
+		}
+
 		[Fact]
 		public void AddEntrySavesTheTypedValuesAndRefusesAnEmptyName()
 		{

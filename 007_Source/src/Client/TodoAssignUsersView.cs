@@ -17,7 +17,7 @@ using Daldevel.Sparkle;
 namespace Daldevel.RemoteDesktopManager
 {
 	[Register ("TodoAssignmentsViewController")]
-	public class TodoAssignmentsViewController : BaseViewController
+	public partial class TodoAssignmentsViewController : BaseViewController
     {
         string comment;
         TodoStatus status;

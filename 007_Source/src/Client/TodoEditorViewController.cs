@@ -11,7 +11,7 @@ using Daldevel.RemoteDesktopManager.Services;
 namespace Daldevel.RemoteDesktopManager
 {
 	[Register ("TodoEditorViewController")]
-	public class TodoEditorViewController : BaseViewController
+	public partial class TodoEditorViewController : BaseViewController
     {
         private readonly TodoAssignmentsViewController todoAssignmentsViewController = new TodoAssignmentsViewController();
 

@@ -33,5 +33,13 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string butMyCredentials => "My credentials";
 
         public static string butSelectFromList => "Select from list";
+
+        public static string lblPriority => "Priority";
+
+        public static string lblDueDate => "Due date";
+
+        public static string lblComment => "Comment";
+
+        public static string butCurrentUser => "Current user";
     }
 }
