@@ -157,8 +157,8 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("uptime", saved.CommandLine);
 		}
 
-		// The web, wallet and credential data entry editors each keep the value typed (the credential's user name, when
-		// it is also used in the browser).
+		// The web, wallet and credential data entry editors each keep the value typed (the web entry's URL and the
+		// equivalent URLs typed one a line; the credential's user name, when it is also used in the browser).
 		[Fact]
 		public void DataEntryEditorsSaveTheTypedValues()
 		{
@@ -169,11 +169,21 @@ namespace RemoteDesktopManager.Tests
 				return entry;
 			}
 
-			var web = Edit<WebDataEntrySettingsViewController>(DataEntry(DataEntryConnectionType.Web), editor => editor.ConnectionModel.DataEntry.Url = "https://web02.example");
+			EventHandler<ModalEventArgs> urls = (sender, e) =>
+			{
+				Descendants(e.Window.ContentView).OfType<NSTextView>().Single().Value = "https://web02.example.org\nhttps://web02.example.net";
+				Press(e, UIResources.butOk);
+			};
+			var web = Edit<WebDataEntrySettingsViewController>(DataEntry(DataEntryConnectionType.Web), editor =>
+			{
+				Type(editor.View, UIResources.lblUrl, "https://web02.example");
+				WhileUserAnswers(urls, () => Descendants(editor.View).OfType<NSButton>().First(b => b.Title == UIResources.butEquivalentUrls).PerformClick(null));
+			});
 			var wallet = Edit<WalletDataEntrySettingsViewController>(DataEntry(DataEntryConnectionType.Wallet), editor => editor.ConnectionModel.DataEntry.WalletDriverLicense = "D-4711");
-			var credential = Edit<CredentialDataEntrySettingsViewController>(DataEntry(DataEntryConnectionType.Credential, DataEntryConnectionType.Browser), editor => editor.ConnectionModel.DataEntry.UserName = "ada");
+			var credential = Edit<CredentialDataEntrySettingsViewController>(DataEntry(DataEntryConnectionType.Credential, DataEntryConnectionType.Browser), editor => Type(editor.View, UIResources.lblUserName, "ada"));
 
 			Assert.Equal("https://web02.example D-4711 ada", $"{web.DataEntry.Url} {wallet.DataEntry.WalletDriverLicense} {credential.DataEntry.UserName}");
+			Assert.Equal("https://web02.example.org, https://web02.example.net", web.DataEntry.Urls);
 		}
 
 		// The Pleasant Password Server editor takes the entry the user picks in the server's picker; the 1Password and

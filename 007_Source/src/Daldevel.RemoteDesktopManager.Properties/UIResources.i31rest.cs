@@ -41,5 +41,15 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string lblComment => "Comment";
 
         public static string butCurrentUser => "Current user";
+
+        public static string butAdvancedSettings => "Advanced settings";
+
+        public static string butEquivalentUrls => "Equivalent URLs";
+
+        public static string butNavigate => "Navigate";
+
+        public static string butOTPSettings => "One-time password settings";
+
+        public static string butTemplate => "Template";
     }
 }

@@ -26,7 +26,7 @@ namespace Daldevel.RemoteDesktopManager
 
 
 	[Register("EquivalentUrlsViewController")]
-	public class EquivalentUrlsViewController : BaseViewController
+	public partial class EquivalentUrlsViewController : BaseViewController
 	{
 		private string _urls;
 		public EquivalentUrlsViewController(IntPtr handle) : base(handle) { }

@@ -11,7 +11,7 @@ namespace Daldevel.RemoteDesktopManager
 {
     [Register("WebDataEntrySettingsViewController")]
     [EditorForTypeDescriptorAttribute(typeof(DataEntryWebConnectionTypeDescriptor))]
-    public class WebDataEntrySettingsViewController : BaseDataEntrySettingsViewController
+    public partial class WebDataEntrySettingsViewController : BaseDataEntrySettingsViewController
     {
         #region Constructors
 

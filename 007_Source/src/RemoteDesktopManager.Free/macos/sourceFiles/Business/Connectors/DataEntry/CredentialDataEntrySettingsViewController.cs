@@ -11,7 +11,7 @@ namespace Daldevel.RemoteDesktopManager
     using Foundation;
 
     [RegisterAttribute("CredentialDataEntrySettingsViewController"), EditorForTypeDescriptor(typeof(DataEntryCredentialConnectionTypeDescriptor))]
-    public class CredentialDataEntrySettingsViewController : BaseDataEntrySettingsViewController
+    public partial class CredentialDataEntrySettingsViewController : BaseDataEntrySettingsViewController
     {
         public CredentialDataEntrySettingsViewController(nint handle)
             : base(handle)
