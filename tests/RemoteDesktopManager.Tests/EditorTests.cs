@@ -119,13 +119,13 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(file + " " + file, word.Document.Filename + " " + pdf.Document.Filename);
 		}
 
-		// The folder renamed in its editor takes the entries it holds along.
+		// The folder renamed in its editor's name field takes the entries it holds along.
 		[Fact]
 		public void FolderRenamedInItsEditorTakesItsEntries()
 		{
 			var entry = new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.WebBrowser, Group = "entry01" };
 			Edit<ComputerGroupSettingsViewController>(new Connection { ConnectionType = ConnectionType.Group, Group = "entry01", GroupDetails = { GroupType = GroupConnectionType.Server } },
-				editor => editor.ConnectionModel.Name = "hosts", entry);
+				editor => Type(editor.View.Window.ContentView, UIResources.lblName, "hosts"), entry);
 
 			Assert.Equal("hosts", DataSourceManager.DataSource.GetConnections().Single(c => c.ID == entry.ID).Group);
 		}

@@ -18,7 +18,7 @@ namespace Daldevel.RemoteDesktopManager
 {
     [Register("ConnectionGroupViewController")]
     [ViewForConnectionType(ConnectionType.Group)]
-    public class ConnectionGroupViewController : BaseConnectionViewController
+    public partial class ConnectionGroupViewController : BaseConnectionViewController
     {
         #region Constructors
 
