@@ -34,7 +34,7 @@ namespace Daldevel.RemoteDesktopManager
 	
 	[Register ("SoftwareDataEntrySettingsController")]
 	[EditorForTypeDescriptor (typeof (DataEntrySoftwareConnectionTypeDescriptor))]
-	public class SoftwareDataEntrySettingsController : BaseDataEntrySettingsViewController
+	public partial class SoftwareDataEntrySettingsController : BaseDataEntrySettingsViewController
 	{
 		// Constructors first then other...
 		

@@ -226,7 +226,7 @@ namespace RemoteDesktopManager.Tests
 		public void ProxyEditorsSaveTheirHosts()
 		{
 			var server = Edit<ProxyServerConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.ProxyServer },
-				editor => editor.ConnectionModel.ProxyServer.Host = "proxy02.example");
+				editor => Type(editor.View, UIResources.lblHost, "proxy02.example"));
 			var tunnel = Edit<ProxyTunnelConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.ProxyTunnel }, editor =>
 			{
 				editor.ConnectionModel.ProxyTunnel.ProxyHost = "proxy02.example";

@@ -51,5 +51,19 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string butOTPSettings => "One-time password settings";
 
         public static string butTemplate => "Template";
+
+        public static string butTestConnection => "Test connection";
+
+        public static string butCheck => "Check";
+
+        public static string butOpenKeychain => "Open Keychain Access";
+
+        public static string lblCredentialEntry => "Credential entry";
+
+        public static string lblFirstName => "First name";
+
+        public static string lblLastName => "Last name";
+
+        public static string lblSkype => "Skype";
     }
 }

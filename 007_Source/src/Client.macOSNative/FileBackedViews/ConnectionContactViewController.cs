@@ -16,7 +16,7 @@ namespace Daldevel.RemoteDesktopManager
 {
     [Register("ConnectionContactViewController")]
     [ViewForConnectionType(ConnectionType.Contact)]
-    public class ConnectionContactViewController : BaseConnectionViewController
+    public partial class ConnectionContactViewController : BaseConnectionViewController
     {
         NSBox _bHeaderBox;
         NSTextField _txtFirstName;

@@ -10,7 +10,7 @@ namespace Daldevel.RemoteDesktopManager
 {
     [Register("AppleKeychainCredentialSettingsViewController")]
     [EditorForTypeDescriptor(typeof(AppleKeychainCredentialResolverConnectionTypeDescriptor))]
-    public class AppleKeychainCredentialSettingsViewController : BaseSettingsViewController
+    public partial class AppleKeychainCredentialSettingsViewController : BaseSettingsViewController
     {
         #region Constructors
 

@@ -17,7 +17,7 @@ namespace Daldevel.RemoteDesktopManager
     [EditorForTypeDescriptor(typeof(ContactTypeCustomerDescriptor))]
     [EditorForTypeDescriptor(typeof(ContactTypeEmployeeDescriptor))]
     [EditorForTypeDescriptor(typeof(ContactTypeDefaultDescriptor))]
-    public class ContactSettingsViewController : BaseSettingsViewController
+    public partial class ContactSettingsViewController : BaseSettingsViewController
     {
 
         #region Variables

@@ -11,7 +11,7 @@ namespace Daldevel.RemoteDesktopManager
 {
     [Register("PasswordVaultManagerCredentialSettingsViewController")]
     [EditorForTypeDescriptor(typeof(PasswordVaultManagerCredentialResolverConnectionTypeDescriptor))]
-    public class PasswordVaultManagerCredentialSettingsViewController : BaseSettingsViewController
+    public partial class PasswordVaultManagerCredentialSettingsViewController : BaseSettingsViewController
     {
         #region Constructors
 

@@ -13,7 +13,7 @@ using Daldevel.RemoteDesktopManager.Properties;
 namespace Daldevel.RemoteDesktopManager
 {
     [Register("ProxyServerConnectionSettingsViewController"), EditorForTypeDescriptor(typeof(ProxyServerConnectionTypeDescriptor))]
-    public class ProxyServerConnectionSettingsViewController : BaseSettingsViewController
+    public partial class ProxyServerConnectionSettingsViewController : BaseSettingsViewController
     {
         #region Constructors
         public ProxyServerConnectionSettingsViewController(IntPtr handle) : base(handle) { }
