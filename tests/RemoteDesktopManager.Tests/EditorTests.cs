@@ -52,7 +52,7 @@ namespace RemoteDesktopManager.Tests
 		public void FtpEditorSavesTheHost()
 		{
 			var saved = Edit<FtpConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.FTP, FTP = { Host = "ftp01" } },
-				editor => editor.ConnectionModel.FTP.Host = "ftp02.example");
+				editor => Type(editor.View, UIResources.lblHost, "ftp02.example"));
 
 			Assert.Equal("ftp02.example", saved.FTP.Host);
 		}

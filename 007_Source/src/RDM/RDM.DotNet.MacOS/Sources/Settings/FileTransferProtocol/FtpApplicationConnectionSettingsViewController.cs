@@ -13,7 +13,7 @@ using Daldevel.Utils;
 namespace Daldevel.RemoteDesktopManager
 {
 	[Register("FtpApplicationConnectionSettingsViewController")]
-	public class FtpApplicationConnectionSettingsViewController : BaseSettingsViewController
+	public partial class FtpApplicationConnectionSettingsViewController : BaseSettingsViewController
 	{
 		#region  Manage default constructors
 

@@ -19,7 +19,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	[Register("FtpConnectionSettingsViewController")]
 	[EditorForTypeDescriptor(typeof(FtpConnectionTypeDescriptor))]
-	public class FtpConnectionSettingsViewController : BaseSettingsViewController
+	public partial class FtpConnectionSettingsViewController : BaseSettingsViewController
 	{	
 		#region  Manage default constructors
 
