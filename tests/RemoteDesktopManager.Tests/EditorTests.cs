@@ -61,7 +61,7 @@ namespace RemoteDesktopManager.Tests
 		public void TelnetEditorSavesTheHost()
 		{
 			var saved = Edit<TelnetTerminalConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.Telnet },
-				editor => editor.ConnectionModel.Terminal.Host = "tel02.example");
+				editor => Type(editor.View, UIResources.lblHost, "tel02.example"));
 
 			Assert.Equal("tel02.example", saved.Terminal.Host);
 		}
@@ -152,7 +152,7 @@ namespace RemoteDesktopManager.Tests
 		public void SshCommandLineToolEditorSavesTheCommand()
 		{
 			var saved = Edit<SSHCommandLineConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.SessionTool, Tools = { ConnectionType = SessionToolConnectionType.SSHCommandLine } },
-				editor => editor.ConnectionModel.CommandLine = "uptime");
+				editor => Type(editor.View, UIResources.lblCommandLine, "uptime"));
 
 			Assert.Equal("uptime", saved.CommandLine);
 		}
@@ -253,7 +253,7 @@ namespace RemoteDesktopManager.Tests
 		public void JumpDesktopEditorSavesTheHost()
 		{
 			var saved = Edit<JumpDesktopConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.JumpDesktop },
-				editor => editor.ConnectionModel.JumpDesktop.Host = "jump02.example");
+				editor => Type(editor.View, UIResources.lblHost, "jump02.example"));
 
 			Assert.Equal("jump02.example", saved.JumpDesktop.Host);
 		}

@@ -65,5 +65,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string lblLastName => "Last name";
 
         public static string lblSkype => "Skype";
+
+        public static string lblCommandLine => "Command line";
     }
 }

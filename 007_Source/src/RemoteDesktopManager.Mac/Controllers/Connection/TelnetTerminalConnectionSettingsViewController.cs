@@ -13,7 +13,7 @@ namespace Daldevel.RemoteDesktopManager
 {
     [Register ("TelnetTerminalConnectionSettingsViewController")]
     [EditorForTypeDescriptor(typeof (TelnetTerminalConnectionTypeDescriptor))]
-    public class TelnetTerminalConnectionSettingsViewController : BaseSettingsViewController
+    public partial class TelnetTerminalConnectionSettingsViewController : BaseSettingsViewController
     {
         PortSelectorView _telnetPort;
         PortSelectorView _telnetProxyPort;

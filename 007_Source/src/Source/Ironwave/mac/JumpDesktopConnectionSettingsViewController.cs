@@ -14,7 +14,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	[Register("JumpDesktopConnectionSettingsViewController")]
 	[EditorForTypeDescriptor(typeof(Daldevel.RemoteDesktopManager.Business.JumpDesktopConnectionTypeDescriptor))]
-	public class JumpDesktopConnectionSettingsViewController : BaseSettingsViewController
+	public partial class JumpDesktopConnectionSettingsViewController : BaseSettingsViewController
 	{
 		public JumpDesktopConnectionSettingsViewController(IntPtr handle) : base(handle) { }
 		[Export("initWithCoder:")]

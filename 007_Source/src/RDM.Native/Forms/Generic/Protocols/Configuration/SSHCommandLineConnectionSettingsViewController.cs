@@ -7,7 +7,7 @@ namespace Daldevel.RemoteDesktopManager
 {
     [Register("SSHCommandLineConnectionSettingsViewController")]
     [EditorForTypeDescriptorAttribute(typeof(Daldevel.RemoteDesktopManager.Business.SSHCommandLineSessionToolConnectionTypeDescriptor))]
-    public class SSHCommandLineConnectionSettingsViewController : BaseSettingsViewController
+    public partial class SSHCommandLineConnectionSettingsViewController : BaseSettingsViewController
     {
         public SSHCommandLineConnectionSettingsViewController(IntPtr handle) : base(handle)
         {
