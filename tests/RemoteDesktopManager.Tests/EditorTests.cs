@@ -92,7 +92,7 @@ namespace RemoteDesktopManager.Tests
 		public void FolderEditorSavesTheServerHost()
 		{
 			var saved = Edit<ComputerGroupSettingsViewController>(new Connection { ConnectionType = ConnectionType.Group, Group = "entry01", GroupDetails = { GroupType = GroupConnectionType.Server } },
-				editor => editor.ConnectionModel.GroupDetails.Host = "srv02.example");
+				editor => Type(editor.View, UIResources.lblHost, "srv02.example"));
 
 			Assert.Equal("srv02.example", saved.GroupDetails.Host);
 		}

@@ -67,5 +67,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string lblSkype => "Skype";
 
         public static string lblCommandLine => "Command line";
+
+        public static string butSelectComputer => "Select a computer";
     }
 }

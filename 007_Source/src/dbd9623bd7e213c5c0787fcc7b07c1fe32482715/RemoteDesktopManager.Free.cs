@@ -412,7 +412,7 @@ namespace Daldevel.RemoteDesktopManager {
     [global::Client.EditorForTypeDescriptorAttribute(typeof(Daldevel.RemoteDesktopManager.Business.GroupWorkstationConnectionTypeDescriptor))]
     [global::Client.EditorForTypeDescriptorAttribute(typeof(Daldevel.RemoteDesktopManager.Business.GroupComputerConnectionTypeDescriptor))]
     [global::Foundation.RegisterAttribute("ComputerGroupSettingsViewController")]
-    public class ComputerGroupSettingsViewController : Daldevel.RemoteDesktopManager.BaseGroupSettingsViewController {
+    public partial class ComputerGroupSettingsViewController : Daldevel.RemoteDesktopManager.BaseGroupSettingsViewController {
         
         private static readonly GroupConnectionType[] _checkPasswordTypes = new GroupConnectionType[] {
                     GroupConnectionType.Computer,
