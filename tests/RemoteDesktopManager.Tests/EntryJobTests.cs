@@ -120,6 +120,27 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { "web01:web01.example.net" }, reopened.GetConnections().Select(c => c.Name + ":" + c.Host));
 		}
 
+		// Sort entries chosen on two entries: Up with no entry selected moves none; the second one selected and moved up
+		// comes first once OK is pressed.
+		[Fact]
+		public void SortEntriesMovesTheSelectedEntryUp()
+		{
+			var source = ProgramServices.SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "web01" }, new Connection { ID = Guid.NewGuid(), Name = "web02" });
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(source.GetConnections()) };
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butUp);
+				Descendants(e.Window.ContentView).OfType<NSTableView>().Single().SelectRow(1, false);
+				Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butUp);
+				Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
+			};
+			WhileUserAnswers(user, () => menu.MnuSortEntries.PerformAction(menu.MnuSortEntries));
+
+			var reopened = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
+			Assert.True(reopened.Initialize());
+			Assert.Equal(new[] { "web02", "web01" }, reopened.GetConnections().OrderBy(c => c.SortPriority).Select(c => c.Name));
+		}
+
 		// Add to-do chosen on the entry: OK without a name is refused with a message; the name and comment typed are saved.
 		[Fact]
 		public void AddTodoSavesTheTypedNameAndCommentAndRefusesNoName()

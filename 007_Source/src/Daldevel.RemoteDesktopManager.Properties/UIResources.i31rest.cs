@@ -69,5 +69,11 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string lblCommandLine => "Command line";
 
         public static string butSelectComputer => "Select a computer";
+
+        public static string butUp => "Up";
+
+        public static string butDown => "Down";
+
+        public static string butSortByName => "Sort by name";
     }
 }

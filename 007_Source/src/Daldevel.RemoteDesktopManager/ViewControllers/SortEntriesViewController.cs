@@ -5,6 +5,7 @@ using AppKit;
 using Client;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 
 namespace Daldevel.RemoteDesktopManager
@@ -58,6 +59,13 @@ namespace Daldevel.RemoteDesktopManager
 		/// <summary>The entries in the order they will show.</summary>
 		public List<Connection> Connections { get; private set; } = new List<Connection>();
 
+		/// <summary>The names of the entries in their order: the rows of the table.</summary>
+		[Export("names")]
+		public string[] Names
+		{
+			get { return Connections.Select(c => c.Name).ToArray(); }
+		}
+
 		/// <summary>True when there are too many entries to sort here.</summary>
 		public bool ConnectionsOverflow
 		{
@@ -96,13 +104,32 @@ namespace Daldevel.RemoteDesktopManager
 		[Action("butSortByName_Click:")]
 		private void ButSortByName_Click(NSObject sender)
 		{
+			WillChangeValue("names");
 			Connections = Connections.OrderBy(c => c.Name, StringComparer.CurrentCultureIgnoreCase).ToList();
+			DidChangeValue("names");
 			SelectedIndex = -1;
 		}
 
 		#endregion
 
 		#region Methods
+
+		/// <summary>The table of the entries, whose selected row is the selected index, and the Up, Down and Sort by name buttons.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			var entries = new NSTableView();
+			var names = new NSTableColumn("name");
+			entries.AddColumn(names);
+			names.Bind("value", this, "names", ObjectHelper.NSDictionaryEmpty);
+			entries.SelectionDidChange += (sender, e) => SelectedIndex = (int)entries.SelectedRow;
+			View.AddSubview(entries);
+			foreach (var button in new[] { (UIResources.butUp, "butUp_Click:"), (UIResources.butDown, "butDown_Click:"), (UIResources.butSortByName, "butSortByName_Click:") })
+			{
+				View.AddSubview(new NSButton { Title = button.Item1, Action = new ObjCRuntime.Selector(button.Item2), Target = this });
+			}
+		}
 
 		/// <summary>Saves the order: each entry whose place changed gets its new sort priority.</summary>
 		public override bool OnBeforeOKClick()
@@ -146,8 +173,10 @@ namespace Daldevel.RemoteDesktopManager
 			}
 
 			var connection = Connections[SelectedIndex];
+			WillChangeValue("names");
 			Connections.RemoveAt(SelectedIndex);
 			Connections.Insert(target, connection);
+			DidChangeValue("names");
 			SelectedIndex = target;
 		}
 
