@@ -267,17 +267,25 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("G00gle!", saved.GoogleDrive.Password);
 		}
 
-		// The user picks the machine by name and types it: the name is saved, the ID dropped.
+		// The user picks the machine by name and types it: the name is saved, the ID dropped; the host is the computer
+		// typed in Browse's dialog (after OK with none was refused).
 		[Fact]
 		public void HyperVEditorSavesTheMachineChosenByName()
 		{
+			EventHandler<ModalEventArgs> computer = (sender, e) =>
+			{
+				Press(e, UIResources.butOk);
+				Type(e.Window.ContentView, UIResources.lblMachineName, "hv02.example");
+				Press(e, UIResources.butOk);
+			};
 			var saved = Edit<HyperVConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.HyperV, HyperV = { MachineID = "4d2f" } }, editor =>
 			{
+				WhileUserAnswers(computer, () => Descendants(editor.View).OfType<NSButton>().First(b => b.Title == UIResources.butBrowse).PerformClick(null));
 				Descendants(editor.View).OfType<NSPopUpButton>().First().SelectItemWithTitle(UIResources.lblByName);
 				Type(editor.View, UIResources.lblMachineName, "vm02");
 			});
 
-			Assert.Equal("vm02:", saved.HyperV.MachineName + ":" + saved.HyperV.MachineID);
+			Assert.Equal("hv02.example/vm02:", saved.HyperV.Host + "/" + saved.HyperV.MachineName + ":" + saved.HyperV.MachineID);
 		}
 
 		// The port typed in the general tab's port field reaches the entry through the tab's VNCPort.

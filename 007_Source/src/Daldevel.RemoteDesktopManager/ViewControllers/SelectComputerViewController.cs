@@ -5,6 +5,7 @@ using AppKit;
 using Client;
 using Foundation;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -44,6 +45,16 @@ namespace Daldevel.RemoteDesktopManager
 				_computer = value;
 				DidChangeValue("computer");
 			}
+		}
+
+		/// <summary>The field of the computer's name.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			var computer = new NSTextField { PlaceholderString = UIResources.lblMachineName };
+			computer.Bind("value", this, "computer", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(computer);
 		}
 
 		public override bool OnBeforeOKClick()
