@@ -120,6 +120,34 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { "web01:web01.example.net" }, reopened.GetConnections().Select(c => c.Name + ":" + c.Host));
 		}
 
+		// Edit, then the general page's Jump (None): the other entry chosen in the Jump dialog is saved as the jump host.
+		[Fact]
+		public void EditJumpSavesTheChosenJumpHost()
+		{
+			var source = ProgramServices.SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured }, new Connection { ID = Guid.NewGuid(), Name = "gw01", ConnectionType = ConnectionType.RDPConfigured });
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(source.GetConnections().Single(c => c.Name == "web01")) };
+			EventHandler<ModalEventArgs> jump = (sender, e) =>
+			{
+				var hosts = Descendants(e.Window.ContentView).OfType<NSPopUpButton>().Single();
+				hosts.SelectItemWithTitle("gw01");
+				hosts.PerformClick(null);
+				Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
+			};
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				if (e.Window != null && Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<ConnectionHostViewController>().Any())
+				{
+					WhileUserAnswers(jump, () => Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.lblNone));
+					Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
+				}
+			};
+			WhileUserAnswers(user, () => menu.MnuEditConnection.PerformAction(menu.MnuEditConnection));
+
+			var reopened = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
+			Assert.True(reopened.Initialize());
+			Assert.Equal(reopened.GetConnections().Single(c => c.Name == "gw01").ID, reopened.GetConnections().Single(c => c.Name == "web01").Jump.ConnectionID);
+		}
+
 		// Sort entries chosen on two entries: Up with no entry selected moves none; the second one selected and moved up
 		// comes first once OK is pressed.
 		[Fact]

@@ -1,9 +1,12 @@
 using System;
 using System.Linq;
+using AppKit;
 using Client;
 using Client.Scaffolds;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
+using ObjCRuntime;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -54,6 +57,23 @@ namespace Daldevel.RemoteDesktopManager
 		public string SelectedConnectionName
 		{
 			get { return _selectedConnection != null ? _selectedConnection.Name : string.Empty; }
+		}
+
+		/// <summary>The popup of the entries the session may go through (none first), showing the chosen one.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			var candidates = new NSPopUpButton { Action = new Selector("candidateChosen:"), Target = this };
+			candidates.AddItems(new[] { UIResources.lblNone }.Concat(Candidates.Select(c => c.Name)).ToArray());
+			candidates.SelectItem(Array.IndexOf(Candidates, _selectedConnection) + 1);
+			View.AddSubview(candidates);
+		}
+
+		[Action("candidateChosen:")]
+		private void CandidateChosen(NSObject sender)
+		{
+			SelectedConnection = Candidates.ElementAtOrDefault((int)((NSPopUpButton)sender).IndexOfSelectedItem - 1);
 		}
 
 		public override bool OnBeforeOKClick()
