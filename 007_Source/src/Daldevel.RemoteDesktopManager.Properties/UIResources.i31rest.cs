@@ -75,5 +75,11 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string butDown => "Down";
 
         public static string butSortByName => "Sort by name";
+
+        public static string butBrowseLogFile => "Browse the log file";
+
+        public static string butGetNewUKI => "Get a new UKI";
+
+        public static string lblUseMyAccountSettings => "Use my account settings";
     }
 }

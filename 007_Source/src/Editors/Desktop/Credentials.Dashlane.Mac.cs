@@ -13,7 +13,7 @@ namespace Daldevel.RemoteDesktopManager
 {
     [Register("DashlaneCredentialSettingsViewController")]
     [EditorForTypeDescriptor(typeof(DashlaneCredentialResolverConnectionTypeDescriptor))]
-    public class DashlaneCredentialSettingsViewController : BaseSettingsViewController
+    public partial class DashlaneCredentialSettingsViewController : BaseSettingsViewController
     {
         #region IBOutlet
         #pragma warning disable 0649

@@ -13,7 +13,7 @@ namespace Daldevel.RemoteDesktopManager
 {
     [EditorForTypeDescriptor(typeof(PMProCredentialResolverConnectionTypeDescriptor))]
     [Register("PMProCredentialSettingsViewController")]
-    public class PMProCredentialSettingsViewController : BaseSettingsViewController
+    public partial class PMProCredentialSettingsViewController : BaseSettingsViewController
     {
         public PMProCredentialSettingsViewController(IntPtr handle) : base(handle)
         {

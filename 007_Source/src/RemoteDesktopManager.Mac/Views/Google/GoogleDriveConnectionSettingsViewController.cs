@@ -18,7 +18,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	[EditorForTypeDescriptor(typeof(GoogleDriveConnectionTypeDescriptor))]
 	[Register ("GoogleDriveConnectionSettingsViewController")]
-	public class GoogleDriveConnectionSettingsViewController : BaseSettingsViewController
+	public partial class GoogleDriveConnectionSettingsViewController : BaseSettingsViewController
     {
         private string accountStatus;
         private bool loginEnabled;

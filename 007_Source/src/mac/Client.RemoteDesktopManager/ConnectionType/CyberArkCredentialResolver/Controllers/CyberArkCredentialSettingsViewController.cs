@@ -6,7 +6,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	[Register ("CyberArkCredentialSettingsViewController")]
 	[EditorForTypeDescriptor (typeof(global::Daldevel.RemoteDesktopManager.Business.CyberArkCredentialResolverConnectionTypeDescriptor))]
-	public class CyberArkCredentialSettingsViewController : global::Daldevel.RemoteDesktopManager.BaseSettingsViewController {
+	public partial class CyberArkCredentialSettingsViewController : global::Daldevel.RemoteDesktopManager.BaseSettingsViewController {
 		public CyberArkCredentialSettingsViewController (IntPtr handle) : base (handle) {}
 		[Export ("initWithCoder:")]
 		public CyberArkCredentialSettingsViewController (NSCoder coder) : base (coder) {}
