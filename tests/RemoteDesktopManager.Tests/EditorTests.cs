@@ -101,7 +101,7 @@ namespace RemoteDesktopManager.Tests
 		public void ContactEditorSavesTheEmail()
 		{
 			var saved = Edit<ContactSettingsViewController>(new Connection { ConnectionType = ConnectionType.Contact, MetaInformation = { ContactType = ContactConnectionType.Default, FirstName = "Ada", LastName = "Byron" } },
-				editor => editor.ConnectionModel.MetaInformation.Email = "ada@example.org");
+				editor => Type(editor.View.Window.ContentView, UIResources.lblEmailAddress, "ada@example.org"));
 
 			Assert.Equal("ada@example.org", saved.MetaInformation.Email);
 		}

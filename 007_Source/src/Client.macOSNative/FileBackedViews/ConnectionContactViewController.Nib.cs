@@ -6,7 +6,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public partial class ConnectionContactViewController
 	{
-		/// <summary>The nib's first name, last name and company fields, and its Email, Skype and Website buttons.</summary>
+		/// <summary>The nib's first name, last name, company, email, Skype and website fields, and its Email, Skype and Website buttons.</summary>
 		public override void LoadView()
 		{
 			base.LoadView();
@@ -17,7 +17,7 @@ namespace Daldevel.RemoteDesktopManager
 
 			txtFirstName.PlaceholderString = UIResources.lblFirstName;
 			txtFirstName.Bind("value", ConnectionModel.MetaInformation, "FirstName", ObjectHelper.NSDictionaryEmpty);
-			foreach (var field in new[] { (UIResources.lblLastName, "LastName"), (UIResources.lblCompany, "Company") })
+			foreach (var field in new[] { (UIResources.lblLastName, "LastName"), (UIResources.lblCompany, "Company"), (UIResources.lblEmailAddress, "Email"), (UIResources.lblSkype, "Skype"), (UIResources.lblWebsite, "Website") })
 			{
 				var textField = new NSTextField { PlaceholderString = field.Item1 };
 				textField.Bind("value", ConnectionModel.MetaInformation, field.Item2, ObjectHelper.NSDictionaryEmpty);
