@@ -244,7 +244,7 @@ namespace RemoteDesktopManager.Tests
 		public void ScreenConnectEditorSavesTheSession()
 		{
 			var saved = Edit<ScreenConnectConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.ScreenConnect },
-				editor => editor.ConnectionModel.ScreenConnect.SessionMachineName = "desk02");
+				editor => Type(editor.View, UIResources.lblSession, "desk02"));
 
 			Assert.Equal("desk02", saved.ScreenConnect.SessionMachineName);
 		}

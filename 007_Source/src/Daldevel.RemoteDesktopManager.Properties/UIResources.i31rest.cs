@@ -81,5 +81,9 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string butGetNewUKI => "Get a new UKI";
 
         public static string lblUseMyAccountSettings => "Use my account settings";
+
+        public static string lblSession => "Session";
+
+        public static string lblGroupFilter => "Group filter";
     }
 }

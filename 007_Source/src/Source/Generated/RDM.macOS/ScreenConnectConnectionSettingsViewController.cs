@@ -15,7 +15,7 @@ using RemoteDesktopManager.AddOn;
 namespace Daldevel.RemoteDesktopManager
 {
 	[Register("ScreenConnectConnectionSettingsViewController"),EditorForTypeDescriptorAttribute(typeof(ScreenConnectConnectionTypeDescriptor))]
-	public class ScreenConnectConnectionSettingsViewController : BaseSettingsViewController
+	public partial class ScreenConnectConnectionSettingsViewController : BaseSettingsViewController
 	{
 		private ScreenConnectServer serverInfo;
 		private bool extensionVersionSelected;
