@@ -8,6 +8,7 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
 using Xunit;
 using static RemoteDesktopManager.Tests.ProgramServices;
 
@@ -51,7 +52,7 @@ namespace RemoteDesktopManager.Tests
 		public void FtpEditorSavesTheHost()
 		{
 			var saved = Edit<FtpConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.FTP, FTP = { Host = "ftp01" } },
-				editor => editor.ConnectionModel.FTP.Host = "ftp02.example");
+				editor => Type(editor.View, UIResources.lblHost, "ftp02.example"));
 
 			Assert.Equal("ftp02.example", saved.FTP.Host);
 		}
@@ -60,7 +61,7 @@ namespace RemoteDesktopManager.Tests
 		public void TelnetEditorSavesTheHost()
 		{
 			var saved = Edit<TelnetTerminalConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.Telnet },
-				editor => editor.ConnectionModel.Terminal.Host = "tel02.example");
+				editor => Type(editor.View, UIResources.lblHost, "tel02.example"));
 
 			Assert.Equal("tel02.example", saved.Terminal.Host);
 		}
@@ -75,14 +76,14 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("Pa55word", saved.Credentials.Password);
 		}
 
-		// The note typed (in the text view the nib binds to the editor's plainText) is saved when OK is pressed.
+		// The note typed in the editor's text view is saved when OK is pressed.
 		[Fact]
 		public void SecureNoteEditorSavesTheTypedNote()
 		{
 			var note = new Connection { ConnectionType = ConnectionType.DataEntry, DataEntry = { SecureNoteType = SecureNoteType.Text } };
 			note.DataEntry.ConnectionTypes.Add(new DataEntryConnectionTypeInfo { DataEntryConnectionType = DataEntryConnectionType.SecureNote });
 
-			var saved = Edit<SecureNoteDataEntrySettingsViewController>(note, editor => editor.SetValueForKey(new Foundation.NSString("door code 4711"), new Foundation.NSString("plainText")));
+			var saved = Edit<SecureNoteDataEntrySettingsViewController>(note, editor => Descendants(editor.View).OfType<NSTextView>().First().Value = "door code 4711");
 
 			Assert.Equal("door code 4711", saved.DataEntry.SecureNoteRtf);
 		}
@@ -91,7 +92,7 @@ namespace RemoteDesktopManager.Tests
 		public void FolderEditorSavesTheServerHost()
 		{
 			var saved = Edit<ComputerGroupSettingsViewController>(new Connection { ConnectionType = ConnectionType.Group, Group = "entry01", GroupDetails = { GroupType = GroupConnectionType.Server } },
-				editor => editor.ConnectionModel.GroupDetails.Host = "srv02.example");
+				editor => Type(editor.View, UIResources.lblHost, "srv02.example"));
 
 			Assert.Equal("srv02.example", saved.GroupDetails.Host);
 		}
@@ -100,7 +101,7 @@ namespace RemoteDesktopManager.Tests
 		public void ContactEditorSavesTheEmail()
 		{
 			var saved = Edit<ContactSettingsViewController>(new Connection { ConnectionType = ConnectionType.Contact, MetaInformation = { ContactType = ContactConnectionType.Default, FirstName = "Ada", LastName = "Byron" } },
-				editor => editor.ConnectionModel.MetaInformation.Email = "ada@example.org");
+				editor => Type(editor.View.Window.ContentView, UIResources.lblEmailAddress, "ada@example.org"));
 
 			Assert.Equal("ada@example.org", saved.MetaInformation.Email);
 		}
@@ -118,13 +119,13 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(file + " " + file, word.Document.Filename + " " + pdf.Document.Filename);
 		}
 
-		// The folder renamed in its editor takes the entries it holds along.
+		// The folder renamed in its editor's name field takes the entries it holds along.
 		[Fact]
 		public void FolderRenamedInItsEditorTakesItsEntries()
 		{
 			var entry = new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.WebBrowser, Group = "entry01" };
 			Edit<ComputerGroupSettingsViewController>(new Connection { ConnectionType = ConnectionType.Group, Group = "entry01", GroupDetails = { GroupType = GroupConnectionType.Server } },
-				editor => editor.ConnectionModel.Name = "hosts", entry);
+				editor => Type(editor.View.Window.ContentView, UIResources.lblName, "hosts"), entry);
 
 			Assert.Equal("hosts", DataSourceManager.DataSource.GetConnections().Single(c => c.ID == entry.ID).Group);
 		}
@@ -151,13 +152,13 @@ namespace RemoteDesktopManager.Tests
 		public void SshCommandLineToolEditorSavesTheCommand()
 		{
 			var saved = Edit<SSHCommandLineConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.SessionTool, Tools = { ConnectionType = SessionToolConnectionType.SSHCommandLine } },
-				editor => editor.ConnectionModel.CommandLine = "uptime");
+				editor => Type(editor.View, UIResources.lblCommandLine, "uptime"));
 
 			Assert.Equal("uptime", saved.CommandLine);
 		}
 
-		// The web, wallet and credential data entry editors each keep the value typed (the credential's user name, when
-		// it is also used in the browser).
+		// The web, wallet and credential data entry editors each keep the value typed (the web entry's URL and the
+		// equivalent URLs typed one a line; the credential's user name, when it is also used in the browser).
 		[Fact]
 		public void DataEntryEditorsSaveTheTypedValues()
 		{
@@ -168,11 +169,21 @@ namespace RemoteDesktopManager.Tests
 				return entry;
 			}
 
-			var web = Edit<WebDataEntrySettingsViewController>(DataEntry(DataEntryConnectionType.Web), editor => editor.ConnectionModel.DataEntry.Url = "https://web02.example");
+			EventHandler<ModalEventArgs> urls = (sender, e) =>
+			{
+				Descendants(e.Window.ContentView).OfType<NSTextView>().Single().Value = "https://web02.example.org\nhttps://web02.example.net";
+				Press(e, UIResources.butOk);
+			};
+			var web = Edit<WebDataEntrySettingsViewController>(DataEntry(DataEntryConnectionType.Web), editor =>
+			{
+				Type(editor.View, UIResources.lblUrl, "https://web02.example");
+				WhileUserAnswers(urls, () => Descendants(editor.View).OfType<NSButton>().First(b => b.Title == UIResources.butEquivalentUrls).PerformClick(null));
+			});
 			var wallet = Edit<WalletDataEntrySettingsViewController>(DataEntry(DataEntryConnectionType.Wallet), editor => editor.ConnectionModel.DataEntry.WalletDriverLicense = "D-4711");
-			var credential = Edit<CredentialDataEntrySettingsViewController>(DataEntry(DataEntryConnectionType.Credential, DataEntryConnectionType.Browser), editor => editor.ConnectionModel.DataEntry.UserName = "ada");
+			var credential = Edit<CredentialDataEntrySettingsViewController>(DataEntry(DataEntryConnectionType.Credential, DataEntryConnectionType.Browser), editor => Type(editor.View, UIResources.lblUserName, "ada"));
 
 			Assert.Equal("https://web02.example D-4711 ada", $"{web.DataEntry.Url} {wallet.DataEntry.WalletDriverLicense} {credential.DataEntry.UserName}");
+			Assert.Equal("https://web02.example.org, https://web02.example.net", web.DataEntry.Urls);
 		}
 
 		// The Pleasant Password Server editor takes the entry the user picks in the server's picker; the 1Password and
@@ -182,16 +193,15 @@ namespace RemoteDesktopManager.Tests
 		{
 			EventHandler<ModalEventArgs> picker = (sender, e) =>
 			{
-				var chosen = e.Window == null ? null : Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<SelectPleasantPasswordServerEntryViewController>().FirstOrDefault();
-				if (chosen != null)
+				if (e.Window != null && Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<SelectPleasantPasswordServerEntryViewController>().Any())
 				{
-					chosen.PleasantPasswordServerId = "7f3a";
-					chosen.PleasantPasswordServerName = "db-admin";
-					Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
+					Type(e.Window.ContentView, UIResources.lblId, "7f3a");
+					Type(e.Window.ContentView, UIResources.lblName, "db-admin");
+					Press(e, UIResources.butOk);
 				}
 			};
 			var pleasant = Edit<PleasantPasswordServerCredentialSettingsViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.PleasantPasswordServer, PleasantPasswordServerWebUrl = "https://vault.example", PleasantPasswordServerUserName = "ada", PleasantPasswordServerPassword = "pw" } },
-				editor => WhileUserAnswers(picker, () => typeof(PleasantPasswordServerCredentialSettingsViewController).GetMethod("butBrowseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(editor, new object[] { null })));
+				editor => WhileUserAnswers(picker, () => Descendants(editor.View).OfType<NSButton>().First(b => b.Title == UIResources.butBrowse).PerformClick(null)));
 			var onePassword = Edit<OnePasswordCredentialSettingsViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.OnePassword, OnePasswordMode = OnePasswordModeType.Custom } },
 				editor => editor.ConnectionModel.Credentials.OnePasswordDatabasePassword = "1pw");
 			var dps = Edit<DPSCredentialsSettingViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.DPS, DPSRepositoryName = "main", DPSRepositoryID = "r1", DPSCredentialId = "c1" } },
@@ -216,7 +226,7 @@ namespace RemoteDesktopManager.Tests
 		public void ProxyEditorsSaveTheirHosts()
 		{
 			var server = Edit<ProxyServerConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.ProxyServer },
-				editor => editor.ConnectionModel.ProxyServer.Host = "proxy02.example");
+				editor => Type(editor.View, UIResources.lblHost, "proxy02.example"));
 			var tunnel = Edit<ProxyTunnelConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.ProxyTunnel }, editor =>
 			{
 				editor.ConnectionModel.ProxyTunnel.ProxyHost = "proxy02.example";
@@ -234,7 +244,7 @@ namespace RemoteDesktopManager.Tests
 		public void ScreenConnectEditorSavesTheSession()
 		{
 			var saved = Edit<ScreenConnectConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.ScreenConnect },
-				editor => editor.ConnectionModel.ScreenConnect.SessionMachineName = "desk02");
+				editor => Type(editor.View, UIResources.lblSession, "desk02"));
 
 			Assert.Equal("desk02", saved.ScreenConnect.SessionMachineName);
 		}
@@ -243,7 +253,7 @@ namespace RemoteDesktopManager.Tests
 		public void JumpDesktopEditorSavesTheHost()
 		{
 			var saved = Edit<JumpDesktopConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.JumpDesktop },
-				editor => editor.ConnectionModel.JumpDesktop.Host = "jump02.example");
+				editor => Type(editor.View, UIResources.lblHost, "jump02.example"));
 
 			Assert.Equal("jump02.example", saved.JumpDesktop.Host);
 		}
@@ -257,17 +267,25 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("G00gle!", saved.GoogleDrive.Password);
 		}
 
-		// The user picks the machine by name (the mode the nib's radio buttons bind): the name is saved, the ID dropped.
+		// The user picks the machine by name and types it: the name is saved, the ID dropped; the host is the computer
+		// typed in Browse's dialog (after OK with none was refused).
 		[Fact]
 		public void HyperVEditorSavesTheMachineChosenByName()
 		{
+			EventHandler<ModalEventArgs> computer = (sender, e) =>
+			{
+				Press(e, UIResources.butOk);
+				Type(e.Window.ContentView, UIResources.lblMachineName, "hv02.example");
+				Press(e, UIResources.butOk);
+			};
 			var saved = Edit<HyperVConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.HyperV, HyperV = { MachineID = "4d2f" } }, editor =>
 			{
-				editor.SetValueForKey(Foundation.NSNumber.FromInt32(1), new Foundation.NSString("mode"));
-				editor.ConnectionModel.HyperV.MachineName = "vm02";
+				WhileUserAnswers(computer, () => Descendants(editor.View).OfType<NSButton>().First(b => b.Title == UIResources.butBrowse).PerformClick(null));
+				Descendants(editor.View).OfType<NSPopUpButton>().First().SelectItemWithTitle(UIResources.lblByName);
+				Type(editor.View, UIResources.lblMachineName, "vm02");
 			});
 
-			Assert.Equal("vm02:", saved.HyperV.MachineName + ":" + saved.HyperV.MachineID);
+			Assert.Equal("hv02.example/vm02:", saved.HyperV.Host + "/" + saved.HyperV.MachineName + ":" + saved.HyperV.MachineID);
 		}
 
 		// The port typed in the general tab's port field reaches the entry through the tab's VNCPort.

@@ -87,7 +87,7 @@ namespace RemoteDesktopManager.Tests
 				}
 				else if (editor != null)
 				{
-					editor.ConnectionViewController.ConnectionModel.Name = name;
+					Type(e.Window.ContentView, Daldevel.RemoteDesktopManager.Properties.UIResources.lblName, name);
 					editor.ConnectionViewController.Connection.Host = host;
 					button(Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
 					if (editor.DialogHost != null && !editor.DialogHost.IsClosed)
@@ -118,6 +118,80 @@ namespace RemoteDesktopManager.Tests
 			var reopened = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
 			Assert.True(reopened.Initialize());
 			Assert.Equal(new[] { "web01:web01.example.net" }, reopened.GetConnections().Select(c => c.Name + ":" + c.Host));
+		}
+
+		// Edit, then the general page's Jump (None): the other entry chosen in the Jump dialog is saved as the jump host.
+		[Fact]
+		public void EditJumpSavesTheChosenJumpHost()
+		{
+			var source = ProgramServices.SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured }, new Connection { ID = Guid.NewGuid(), Name = "gw01", ConnectionType = ConnectionType.RDPConfigured });
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(source.GetConnections().Single(c => c.Name == "web01")) };
+			EventHandler<ModalEventArgs> jump = (sender, e) =>
+			{
+				var hosts = Descendants(e.Window.ContentView).OfType<NSPopUpButton>().Single();
+				hosts.SelectItemWithTitle("gw01");
+				hosts.PerformClick(null);
+				Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
+			};
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				if (e.Window != null && Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<ConnectionHostViewController>().Any())
+				{
+					WhileUserAnswers(jump, () => Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.lblNone));
+					Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
+				}
+			};
+			WhileUserAnswers(user, () => menu.MnuEditConnection.PerformAction(menu.MnuEditConnection));
+
+			var reopened = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
+			Assert.True(reopened.Initialize());
+			Assert.Equal(reopened.GetConnections().Single(c => c.Name == "gw01").ID, reopened.GetConnections().Single(c => c.Name == "web01").Jump.ConnectionID);
+		}
+
+		// Sort entries chosen on two entries: Up with no entry selected moves none; the second one selected and moved up
+		// comes first once OK is pressed.
+		[Fact]
+		public void SortEntriesMovesTheSelectedEntryUp()
+		{
+			var source = ProgramServices.SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "web01" }, new Connection { ID = Guid.NewGuid(), Name = "web02" });
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(source.GetConnections()) };
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butUp);
+				Descendants(e.Window.ContentView).OfType<NSTableView>().Single().SelectRow(1, false);
+				Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butUp);
+				Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
+			};
+			WhileUserAnswers(user, () => menu.MnuSortEntries.PerformAction(menu.MnuSortEntries));
+
+			var reopened = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
+			Assert.True(reopened.Initialize());
+			Assert.Equal(new[] { "web02", "web01" }, reopened.GetConnections().OrderBy(c => c.SortPriority).Select(c => c.Name));
+		}
+
+		// Add to-do chosen on the entry: OK without a name is refused with a message; the name and comment typed are saved.
+		[Fact]
+		public void AddTodoSavesTheTypedNameAndCommentAndRefusesNoName()
+		{
+			var menu = MenuOnNewEntry(out var source);
+			var alerts = new System.Collections.Generic.List<string>();
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				if (e.Alert != null)
+				{
+					alerts.Add(e.Alert.MessageText);
+					return;
+				}
+				Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
+				Type(e.Window.ContentView, Daldevel.RemoteDesktopManager.Properties.UIResources.lblName, "patch");
+				Type(e.Window.ContentView, Daldevel.RemoteDesktopManager.Properties.UIResources.lblComment, "reboot after");
+				Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
+			};
+			WhileUserAnswers(user, () => menu.MnuAddTodo.PerformAction(menu.MnuAddTodo));
+
+			var todo = Assert.Single(source.Todo.GetTodo(new TodoFilter()));
+			Assert.Equal(new[] { Daldevel.RemoteDesktopManager.Properties.MsgResources.TheEntryNameIsRequired }, alerts);
+			Assert.Equal("patch:reboot after", todo.Name + ":" + todo.Comment);
 		}
 
 		[Fact]
