@@ -56,6 +56,32 @@ namespace RemoteDesktopManager.Tests
 			});
 		}
 
+		// A proxy tunnel entry: its tab shows the tunnel connected, from the local port it listens on to the entry's host
+		// and port. Without a remote port, the user is told it is invalid and no tab opens.
+		[Fact]
+		public void ProxyTunnelEntryShowsItsSourceAndDestination()
+		{
+			string told = null;
+			ProgramServices.WhileUserAnswers((sender, e) => told = e.Alert?.InformativeText + e.Alert?.MessageText, () => ProgramServices.RunAsUser(() =>
+			{
+				var entry = new Connection { ID = Guid.NewGuid(), Name = "tunnel", ConnectionType = ConnectionType.ProxyTunnel, OpenEmbedded = true };
+				entry.ProxyTunnel.ProxyHost = "127.0.0.1";
+				entry.ProxyTunnel.Host = "rdp01.example";
+				MainThreadQueue.Invoke(() => OpenFromMenu.Open(entry));
+				Assert.Null(EmbeddedViewManager.GetEmbeddedView(entry));
+				Assert.Contains(Daldevel.RemoteDesktopManager.Properties.MsgResources.TheRemotePortIsInvalidPleaseVerifyYourSettings, told);
+
+				entry.ProxyTunnel.Port = 3389;
+				string[] shown = null;
+				MainThreadQueue.Invoke(() => OpenFromMenu.Open(entry));
+				var tunnel = (BaseEmbeddedViewController)EmbeddedViewManager.GetEmbeddedView(entry);
+				MainThreadQueue.Invoke(() => shown = ProgramServices.Descendants(tunnel.View).OfType<NSTextField>().Select(f => f.PlaceholderString + "=" + f.StringValue).ToArray());
+				Assert.Equal(new[] { "=" + Daldevel.RemoteDesktopManager.Properties.UIResources.lblConnectionStatusConnected, "Source=localhost", "Destination=rdp01.example", "Destination port=3389" }, shown.Where(s => !s.StartsWith("Source port=")));
+				Assert.NotEqual("Source port=0", shown.Single(s => s.StartsWith("Source port=")));
+				MainThreadQueue.Invoke(() => EmbeddedViewManager.Close(tunnel.EmbeddedContainer));
+			}));
+		}
+
 		// An SSH entry opened in an external window (Putty type, SSH shell mode) hands osascript the AppleScript its
 		// connector builds, which runs ssh on the entry's user, host and port.
 		[Fact]

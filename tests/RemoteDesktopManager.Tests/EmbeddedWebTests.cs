@@ -116,12 +116,19 @@ namespace RemoteDesktopManager.Tests
 				Assert.Contains("pc01.example", ShownHtml(Assert.IsType<EmbeddedInventoryReportViewController>(view))));
 		}
 
-		// An HTML document entry: its document is shown in a tab.
+		// An HTML document entry: its document is shown in a tab, whose Edit button opens the entry's editor.
 		[Fact]
 		public void HtmlDocumentEntryShowsItsDocumentInATab()
 		{
-			OpenInTab(new Connection { Name = "page", ConnectionType = ConnectionType.Document, Document = new DocumentConnection { DocumentType = DocumentConnectionType.HtmlEditor, Data = System.Text.Encoding.UTF8.GetBytes("<p>Hello <b>world</b></p>") } }, view =>
-				Assert.Contains("<p>Hello <b>world</b></p>", ShownHtml(Assert.IsType<EmbeddedHtmlEditorViewController>(view))));
+			BaseSettingsViewController editor = null;
+			ProgramServices.WhileUserAnswers((sender, e) => editor = ProgramServices.Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<BaseSettingsViewController>().FirstOrDefault(),
+				() => OpenInTab(new Connection { Name = "page", ConnectionType = ConnectionType.Document, Document = new DocumentConnection { DocumentType = DocumentConnectionType.HtmlEditor, Data = System.Text.Encoding.UTF8.GetBytes("<p>Hello <b>world</b></p>") } }, view =>
+				{
+					Assert.Contains("<p>Hello <b>world</b></p>", ShownHtml(Assert.IsType<EmbeddedHtmlEditorViewController>(view)));
+					MainThreadQueue.Invoke(() => ProgramServices.Descendants(view.View).OfType<AppKit.NSButton>().Single(b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butEdit).PerformClick(null));
+				}));
+
+			Assert.Equal("page", editor?.ConnectionModel.Name);
 		}
 	}
 }

@@ -78,7 +78,7 @@ namespace RemoteDesktopManager.Tests
 			}
 		}
 
-		// An SSH tunnel entry: its tab connects to the server and forwards the entry's local port (here to the sshd
+		// An SSH tunnel entry: its tab connects to the server, shows it connected, and forwards the local port it shows (here to the sshd
 		// itself, whose banner comes back through the tunnel).
 		[Fact]
 		public void SshTunnelEntryForwardsItsLocalPort()
@@ -102,6 +102,8 @@ namespace RemoteDesktopManager.Tests
 					var tunnel = OpenInTab<EmbeddedSshTerminalTunnelViewController>(entry);
 
 					Assert.True(SftpTests.WaitFor(() => tunnel.Terminal.IsConnected));
+					Assert.True(SftpTests.WaitFor(() => ProgramServices.Descendants(tunnel.View).OfType<NSTextField>().Any(f => f.StringValue == UIResources.lblConnectionStatusConnected)));
+					Assert.Equal(localPort.ToString(), ProgramServices.Descendants(tunnel.View).OfType<NSTextField>().Single(f => f.PlaceholderString == UIResources.lblSourcePort).StringValue);
 					using (var client = new TcpClient("127.0.0.1", localPort) { ReceiveTimeout = 30000 })
 						Assert.StartsWith("SSH-2.0-", new StreamReader(client.GetStream()).ReadLine());
 					Close(tunnel);

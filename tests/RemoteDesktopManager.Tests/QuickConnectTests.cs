@@ -19,7 +19,7 @@ namespace RemoteDesktopManager.Tests
 			e.Window == null ? null : Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<T>().FirstOrDefault();
 
 		// Quick connect chosen in the main menu: the user empties the host field and presses OK (the message), then types
-		// the sshd's host:port and picks SSH; the SSH session asks the user to trust the key of that server (the user
+		// the sshd's host:port and picks SSH; the SSH session asks the user to trust the key of that server, showing its fingerprint (the user
 		// disconnects). Chosen again, the field shows that host; the user types another name of the same server.
 		[Fact]
 		public void QuickConnectSshReachesTheTypedHosts()
@@ -45,9 +45,9 @@ namespace RemoteDesktopManager.Tests
 					Descendants(e.Window.ContentView).OfType<NSPopUpButton>().Single().SelectItemWithTitle("SSH");
 					Press(e, UIResources.butOk);
 				}
-				else if (Shown<ServerMismatchViewController>(e) is ServerMismatchViewController server)
+				else if (Shown<ServerMismatchViewController>(e) != null)
 				{
-					servers.Add(server.Message);
+					servers.Add(string.Join(" ", Descendants(e.Window.ContentView).OfType<NSTextField>().Select(f => f.StringValue)));
 					Press(e, UIResources.butDisconnect);
 					asked.Release();
 				}
@@ -65,6 +65,7 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { MsgResources.PleaseEnterAHostName, MsgResources.PleaseEnterAHostName }, alerts);
 			Assert.Equal("127.0.0.1:2322", shown[1]);
 			Assert.Contains("127.0.0.1:2322", servers[0]);
+			Assert.Contains(" SHA256:", servers[0]);
 			Assert.Contains("localhost:2322", servers[1]);
 		}
 	}

@@ -19,7 +19,7 @@ using CoreGraphics;
 namespace Daldevel.RemoteDesktopManager
 {
 	[Register("EmbeddedSshTerminalTunnelViewController")]
-	public class EmbeddedSshTerminalTunnelViewController : BaseEmbeddedViewController, IDaldevelTerminalViewController
+	public partial class EmbeddedSshTerminalTunnelViewController : BaseEmbeddedViewController, IDaldevelTerminalViewController
 	{
 		#region Variables
 

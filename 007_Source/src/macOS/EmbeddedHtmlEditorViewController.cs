@@ -14,7 +14,7 @@ using Core.Graphics;
 namespace Daldevel.RemoteDesktopManager
 {
 	[Register ("EmbeddedHtmlEditorViewController")]
-	public class EmbeddedHtmlEditorViewController : BaseEmbeddedViewController
+	public partial class EmbeddedHtmlEditorViewController : BaseEmbeddedViewController
 	{
         private readonly string data;
 

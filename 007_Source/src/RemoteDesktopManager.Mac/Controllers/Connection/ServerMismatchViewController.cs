@@ -9,7 +9,7 @@ using Client;
 namespace Daldevel.RemoteDesktopManager
 {
     [Register(nameof(ServerMismatchViewController))]
-    public class ServerMismatchViewController : BaseViewController
+    public partial class ServerMismatchViewController : BaseViewController
     {
         readonly string _host;
         readonly int _port;

@@ -12,7 +12,7 @@ using Daldevel.RemoteDesktopManager.Services;
 namespace Daldevel.RemoteDesktopManager
 {
     [Register("EmbeddedProxyTunnelViewController")]
-    public class EmbeddedProxyTunnelViewController : BaseEmbeddedViewController
+    public partial class EmbeddedProxyTunnelViewController : BaseEmbeddedViewController
     {
         readonly NSDictionary _logTextAttributes;
 
