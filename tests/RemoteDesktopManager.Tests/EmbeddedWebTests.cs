@@ -9,6 +9,7 @@ using Daldevel.RemoteDesktopManager.Managers;
 using Foundation;
 using WebKit;
 using Xunit;
+using UIResources = Daldevel.RemoteDesktopManager.Properties.UIResources;
 
 namespace RemoteDesktopManager.Tests
 {
@@ -108,12 +109,39 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { "xdg-open\nhttps://idrac02.example/\n", "xdg-open\nhttps://ilo02.example/\n", "xdg-open\nhttps://logmein02.example/\n" }, launched);
 		}
 
-		// An inventory report entry on a host: the report of the inventory gathered is shown in a tab.
+		// An inventory report entry on a host: the report of the inventory gathered is shown in a tab titled with the host,
+		// and its Save button writes it to the file the user names (Save to entry is disabled: the report belongs to no
+		// other entry); Refresh asks for the sections to show, where the user ticks Show products.
 		[Fact]
 		public void InventoryReportEntryShowsItsReportInATab()
 		{
-			OpenInTab(new Connection { Name = "inventory", ConnectionType = ConnectionType.InventoryReport, InventoryReport = new InventoryReportConnection { Host = "pc01.example" } }, view =>
-				Assert.Contains("pc01.example", ShownHtml(Assert.IsType<EmbeddedInventoryReportViewController>(view))));
+			var file = System.IO.Path.GetTempFileName();
+			EventHandler<AppKit.ModalEventArgs> user = (sender, e) =>
+			{
+				if (e.Panel != null)
+					e.Panel.Url = NSUrl.FromFilename(file);
+				else if (e.IsSheet) // the options, answered once as a sheet of the main window
+				{
+					ProgramServices.Press(e, UIResources.lblShowProducts);
+					ProgramServices.Press(e, UIResources.butOk);
+				}
+			};
+			ProgramServices.WhileUserAnswers(user, () =>
+				OpenInTab(new Connection { Name = "inventory", ConnectionType = ConnectionType.InventoryReport, InventoryReport = new InventoryReportConnection { Host = "pc01.example" } }, view =>
+				{
+					Assert.Contains("pc01.example", ShownHtml(Assert.IsType<EmbeddedInventoryReportViewController>(view)));
+					MainThreadQueue.Invoke(() =>
+					{
+						var buttons = ProgramServices.Descendants(view.View).OfType<AppKit.NSButton>().ToList();
+						Assert.Contains(ProgramServices.Descendants(view.View).OfType<AppKit.NSTextField>(), f => f.StringValue.Contains("pc01.example"));
+						Assert.False(buttons.Single(b => b.Title == UIResources.butSaveToEntry).Enabled);
+						buttons.Single(b => b.Title == UIResources.butSave).PerformClick(null);
+						buttons.Single(b => b.Title == UIResources.butRefresh).PerformClick(null);
+					});
+					Assert.True(view.Connection.InventoryReport.ShowProducts);
+				}));
+
+			Assert.Contains("pc01.example", System.IO.File.ReadAllText(file));
 		}
 
 		// An HTML document entry: its document is shown in a tab, whose Edit button opens the entry's editor.
@@ -125,7 +153,7 @@ namespace RemoteDesktopManager.Tests
 				() => OpenInTab(new Connection { Name = "page", ConnectionType = ConnectionType.Document, Document = new DocumentConnection { DocumentType = DocumentConnectionType.HtmlEditor, Data = System.Text.Encoding.UTF8.GetBytes("<p>Hello <b>world</b></p>") } }, view =>
 				{
 					Assert.Contains("<p>Hello <b>world</b></p>", ShownHtml(Assert.IsType<EmbeddedHtmlEditorViewController>(view)));
-					MainThreadQueue.Invoke(() => ProgramServices.Descendants(view.View).OfType<AppKit.NSButton>().Single(b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butEdit).PerformClick(null));
+					MainThreadQueue.Invoke(() => ProgramServices.Descendants(view.View).OfType<AppKit.NSButton>().Single(b => b.Title == UIResources.butEdit).PerformClick(null));
 				}));
 
 			Assert.Equal("page", editor?.ConnectionModel.Name);

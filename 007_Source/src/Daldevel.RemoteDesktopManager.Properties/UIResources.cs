@@ -37,7 +37,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string FrmDiagnoseSQLiteOfflineCache_WizardTitle => "Diagnose SQLite offline cache";
         public static string FrmDiagnostic_WizardTitle => "Diagnostic";
         public static string FrmEditPasswordComplexity_WizardTitle => "Edit password complexity";
-        public static string FrmEmbeddedInventoryReport_Inventory_Title => "Embedded inventory report: {0}, {1}";
+        public static string FrmEmbeddedInventoryReport_Inventory_Title => "Inventory of {0}";
         public static string FrmEnterAVMId_Title => "Enter a VM ID";
         public static string FrmEnterAVMName_Title => "Enter a VM name";
         public static string FrmGoogleDriveLogin_WizardTitle => "Google drive login";

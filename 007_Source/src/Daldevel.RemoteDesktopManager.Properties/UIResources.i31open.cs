@@ -13,5 +13,11 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string lblDestination => "Destination";
 
         public static string lblDestinationPort => "Destination port";
+
+        public static string butSaveToEntry => "Save to entry";
+
+        public static string butLoadInventory => "Load inventory";
+
+        public static string butSaveInventory => "Save inventory";
     }
 }

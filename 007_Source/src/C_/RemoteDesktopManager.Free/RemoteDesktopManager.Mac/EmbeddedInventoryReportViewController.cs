@@ -61,9 +61,9 @@ namespace Daldevel.RemoteDesktopManager
             get => _canCompare;
             set
             {
-                WillChangeValue(nameof(CanCompare));
+                WillChangeValue("canCompare");
                 _canCompare = value;
-                DidChangeValue(nameof(CanCompare));
+                DidChangeValue("canCompare");
             }
         }
 
@@ -73,9 +73,9 @@ namespace Daldevel.RemoteDesktopManager
             get => _generating;
             set
             {
-                WillChangeValue(nameof(Generating));
+                WillChangeValue("generating");
                 _generating = value;
-                DidChangeValue(nameof(Generating));
+                DidChangeValue("generating");
 
                 if (EmbeddedContainer != null)
                 {
@@ -92,9 +92,9 @@ namespace Daldevel.RemoteDesktopManager
             get => _canSaveToConnection;
             set
             {
-                WillChangeValue(nameof(CanSaveToConnection));
+                WillChangeValue("canSaveToConnection");
                 _canSaveToConnection = value;
-                DidChangeValue(nameof(CanSaveToConnection));
+                DidChangeValue("canSaveToConnection");
 
                 if (butSaveToConnectionWidth != null)
                 {
@@ -113,9 +113,9 @@ namespace Daldevel.RemoteDesktopManager
             get => _host;
             set
             {
-                WillChangeValue(nameof(Host));
+                WillChangeValue("host");
                 _host = value;
-                DidChangeValue(nameof(Host));
+                DidChangeValue("host");
             }
         }
 
@@ -125,9 +125,9 @@ namespace Daldevel.RemoteDesktopManager
             get => _hostBold;
             set
             {
-                WillChangeValue(nameof(HostBold));
+                WillChangeValue("hostBold");
                 _hostBold = value;
-                DidChangeValue(nameof(HostBold));
+                DidChangeValue("hostBold");
             }
         }
 

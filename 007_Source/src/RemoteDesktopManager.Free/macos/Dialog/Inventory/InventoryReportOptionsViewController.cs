@@ -12,7 +12,7 @@ using Daldevel.RemoteDesktopManager.Properties;
 namespace Daldevel.RemoteDesktopManager
 {
     [Register("InventoryReportOptionsViewController")]
-    public class InventoryReportOptionsViewController : BaseViewController
+    public partial class InventoryReportOptionsViewController : BaseViewController
     {
         #region Variables
 
