@@ -9,6 +9,7 @@ using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Managers;
 using Xunit;
+using UIResources = Daldevel.RemoteDesktopManager.Properties.UIResources;
 
 namespace RemoteDesktopManager.Tests
 {
@@ -84,14 +85,25 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("open\nvnc://:p+w@mac01.example\n", launched);
 		}
 
-		// A ScreenConnect entry: the Mac's open command gets the address of its session on the server.
+		// A ScreenConnect entry that asks for the password: the login shows the entry's user name, the user types the
+		// password and connects; the Mac's open command gets the address of its session on the server.
 		[Fact]
 		public void ScreenConnectEntryHandsItsSessionAddressToOpen()
 		{
 			var entry = new Connection { ID = Guid.NewGuid(), Name = "support", ConnectionType = ConnectionType.ScreenConnect };
 			entry.ScreenConnect.Host = "sc.example";
 			entry.ScreenConnect.SessionMachineName = "pc 01";
-			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(entry), "open");
+			entry.ScreenConnect.UserName = "tech";
+			entry.ScreenConnect.AlwaysAskForPassword = true;
+			string shown = null, launched = null;
+			ProgramServices.WhileUserAnswers((sender, e) =>
+			{
+				shown = ProgramServices.Descendants(e.Window.ContentView).OfType<AppKit.NSTextField>().Single(f => f.PlaceholderString == UIResources.lblUserName).StringValue;
+				ProgramServices.Type(e.Window.ContentView, UIResources.lblPassword, "s3cret");
+				ProgramServices.Press(e, UIResources.butConnect);
+			}, () => launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(entry), "open"));
+
+			Assert.Equal("tech", shown);
 
 			Assert.StartsWith("open\nhttps://sc.example/Host#", launched);
 			Assert.EndsWith("///pc%2001/Join\n", launched);

@@ -9,7 +9,7 @@ using Client;
 namespace Daldevel.RemoteDesktopManager
 {
     [Register("ScreenConnectLoginViewController")]
-    public class ScreenConnectLoginViewController : BasePasswordViewController
+    public partial class ScreenConnectLoginViewController : BasePasswordViewController
     {
 		public ScreenConnectLoginViewController(IntPtr handle) : base(handle) { }
         [Export("initWithCoder:")]
