@@ -44,13 +44,18 @@ namespace RemoteDesktopManager.Tests
 			}
 		}
 
-		// The list picker (the vault accounts, templates and alternate hosts are picked in it): the row the user selects.
+		// The list picker (the vault accounts, templates and alternate hosts are picked in it): OK without a row is
+		// refused; the row the user then selects in its table.
 		[Fact]
 		public void ListPickerReturnsTheChosenRow()
 		{
 			var chosen = AsUser(
 				() => Kernel.UIService.ShowSelectFromStringList("LastPass", string.Empty, new[] { "mail\\ada", "bank\\ada" }),
-				e => Shown<SelectFromListViewController>(e).ListModel.SelectionIndexes = NSIndexSet.FromIndex(1));
+				e =>
+				{
+					Press(e, UIResources.butOk);
+					Descendants(e.Window.ContentView).OfType<NSTableView>().Single().SelectRow(1, false);
+				});
 
 			Assert.Equal("bank\\ada", chosen);
 		}

@@ -147,14 +147,21 @@ namespace RemoteDesktopManager.Tests
 			}
 		}
 
-		// A host entry with one session under it: opening the host opens that session (here a web page).
+		// A host entry with two sessions under it: opening the host lists them; OK without one is refused, then the user
+		// selects the second and it opens (here a web page).
 		[Fact]
 		public void HostEntryOpensItsSession()
 		{
 			var host = new Connection { ID = Guid.NewGuid(), Name = "srv01", ConnectionType = ConnectionType.Host };
+			host.AddChild(new Connection { ID = Guid.NewGuid(), Name = "srv01 web", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://srv01.example/" });
 			host.AddChild(new Connection { ID = Guid.NewGuid(), Name = "srv01 admin", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://srv01.example/admin" });
-
-			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(host), "xdg-open");
+			string launched = null;
+			ProgramServices.WhileUserAnswers((sender, e) =>
+			{
+				ProgramServices.Press(e, UIResources.butOk);
+				ProgramServices.Descendants(e.Window.ContentView).OfType<AppKit.NSTableView>().Single().SelectRow(1, false);
+				ProgramServices.Press(e, UIResources.butOk);
+			}, () => launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(host), "xdg-open"));
 
 			Assert.Equal("xdg-open\nhttps://srv01.example/admin\n", launched);
 		}

@@ -46,5 +46,36 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			Connections = connections ?? new Connection[0];
 		}
+
+		public override bool OnBeforeOKClick()
+		{
+			return SelectedConnection != null;
+		}
+
+		/// <summary>The table of the entries' names; the rows the user selects are the selected nodes.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			var table = new NSTableView { DataSource = new NamesDataSource(this) };
+			table.AddColumn(new NSTableColumn("name") { Title = Properties.UIResources.lblName });
+			table.SelectionDidChange += (sender, e) =>
+				SelectedNodes = table.SelectedRows.Select(row => (ITreeListNode)new TreeListNode { Tag = Connections[(int)row] }).ToArray();
+			View.AddSubview(table);
+		}
+
+		private sealed class NamesDataSource : NSTableViewDataSource
+		{
+			private readonly SelectEntryViewController owner;
+
+			public NamesDataSource(SelectEntryViewController owner)
+			{
+				this.owner = owner;
+			}
+
+			public override nint GetRowCount(NSTableView tableView) => owner.Connections.Length;
+
+			public override NSObject GetObjectValue(NSTableView tableView, NSTableColumn tableColumn, nint row) => new NSString(owner.Connections[(int)row].Name);
+		}
 	}
 }

@@ -88,5 +88,35 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			return ListModel.HasSelection;
 		}
+
+		/// <summary>The table of the rows, a column for each binding; the rows the user selects are the list's selection.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			var table = new NSTableView { AllowsMultipleSelection = MultiSelect, DataSource = new RowsDataSource(ListModel) };
+			foreach (var binding in Bindings ?? new ColumnBinding[0])
+			{
+				table.AddColumn(new NSTableColumn(binding.DataPropertyName) { Title = binding.HeaderText ?? string.Empty });
+			}
+
+			table.SelectionDidChange += (sender, e) => ListModel.SelectionIndexes = table.SelectedRows;
+			View.AddSubview(table);
+		}
+
+		private sealed class RowsDataSource : NSTableViewDataSource
+		{
+			private readonly DataTableModel list;
+
+			public RowsDataSource(DataTableModel list)
+			{
+				this.list = list;
+			}
+
+			public override nint GetRowCount(NSTableView tableView) => list.RowCount;
+
+			public override NSObject GetObjectValue(NSTableView tableView, NSTableColumn tableColumn, nint row) =>
+				new NSString(list.RowsReadOnly.ElementAt((int)row)[tableColumn.Identifier]?.ToString() ?? string.Empty);
+		}
 	}
 }
