@@ -11,6 +11,8 @@ using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Managers;
 using Foundation;
 using Xunit;
+using MsgResources = Daldevel.RemoteDesktopManager.Properties.MsgResources;
+using UIResources = Daldevel.RemoteDesktopManager.Properties.UIResources;
 
 namespace RemoteDesktopManager.Tests
 {
@@ -69,17 +71,51 @@ namespace RemoteDesktopManager.Tests
 				entry.ProxyTunnel.Host = "rdp01.example";
 				MainThreadQueue.Invoke(() => OpenFromMenu.Open(entry));
 				Assert.Null(EmbeddedViewManager.GetEmbeddedView(entry));
-				Assert.Contains(Daldevel.RemoteDesktopManager.Properties.MsgResources.TheRemotePortIsInvalidPleaseVerifyYourSettings, told);
+				Assert.Contains(MsgResources.TheRemotePortIsInvalidPleaseVerifyYourSettings, told);
 
 				entry.ProxyTunnel.Port = 3389;
 				string[] shown = null;
 				MainThreadQueue.Invoke(() => OpenFromMenu.Open(entry));
 				var tunnel = (BaseEmbeddedViewController)EmbeddedViewManager.GetEmbeddedView(entry);
 				MainThreadQueue.Invoke(() => shown = ProgramServices.Descendants(tunnel.View).OfType<NSTextField>().Select(f => f.PlaceholderString + "=" + f.StringValue).ToArray());
-				Assert.Equal(new[] { "=" + Daldevel.RemoteDesktopManager.Properties.UIResources.lblConnectionStatusConnected, "Source=localhost", "Destination=rdp01.example", "Destination port=3389" }, shown.Where(s => !s.StartsWith("Source port=")));
+				Assert.Equal(new[] { "=" + UIResources.lblConnectionStatusConnected, "Source=localhost", "Destination=rdp01.example", "Destination port=3389" }, shown.Where(s => !s.StartsWith("Source port=")));
 				Assert.NotEqual("Source port=0", shown.Single(s => s.StartsWith("Source port=")));
 				MainThreadQueue.Invoke(() => EmbeddedViewManager.Close(tunnel.EmbeddedContainer));
 			}));
+		}
+
+		// A VMware console entry without its password: the login shows the user name and the user types the password;
+		// the tab (no vCenter answers here) has the Auto refresh box, which the user ticks.
+		[Fact]
+		public void VMwareEntryAsksForThePassword()
+		{
+			string shown = null;
+			var autoRefresh = OptionManager.Options.AutoRefreshVMwareHostSystem;
+			ProgramServices.WhileUserAnswers((sender, e) =>
+			{
+				if (e.Alert != null)
+					return;
+				shown = ProgramServices.Descendants(e.Window.ContentView).OfType<NSTextField>().Single(f => f.PlaceholderString == UIResources.lblUserName).StringValue;
+				ProgramServices.Type(e.Window.ContentView, UIResources.lblPassword, "s3cret");
+				ProgramServices.Press(e, UIResources.butOk);
+			}, () => ProgramServices.RunAsUser(() =>
+			{
+				var entry = new Connection { ID = Guid.NewGuid(), Name = "vcenter", ConnectionType = ConnectionType.VMWare, OpenEmbedded = true };
+				entry.VMWare.Server = "127.0.0.1";
+				entry.VMWare.UserName = "admin";
+				MainThreadQueue.Invoke(() =>
+				{
+					OpenFromMenu.Open(entry);
+					var tab = (BaseEmbeddedViewController)EmbeddedViewManager.GetEmbeddedView(entry);
+					Assert.Equal("s3cret", tab.Connection.VMWare.Password);
+					ProgramServices.Descendants(tab.View).OfType<NSButton>().Single(b => b.Title == UIResources.lblAutoRefresh).PerformClick(null);
+					EmbeddedViewManager.Close(tab.EmbeddedContainer);
+				});
+			}));
+
+			Assert.Equal("admin", shown);
+			Assert.NotEqual(autoRefresh, OptionManager.Options.AutoRefreshVMwareHostSystem);
+			OptionManager.Options.AutoRefreshVMwareHostSystem = autoRefresh;
 		}
 
 		// An SSH entry opened in an external window (Putty type, SSH shell mode) hands osascript the AppleScript its

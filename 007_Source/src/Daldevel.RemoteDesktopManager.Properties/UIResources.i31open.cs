@@ -19,5 +19,15 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string butLoadInventory => "Load inventory";
 
         public static string butSaveInventory => "Save inventory";
+
+        public static string lblStatus => "Status";
+
+        public static string lblHostMemory => "Host memory";
+
+        public static string lblGuestMemory => "Guest memory";
+
+        public static string lblPath => "Path";
+
+        public static string lblNote => "Note";
     }
 }

@@ -67,6 +67,7 @@ namespace Daldevel.RemoteDesktopManager
 
 		public Core.Graphics.IImage Icon { get; set; }
 
+		/// <summary>The title, and the user name and password fields bound to the login.</summary>
 		public override void AwakeFromNib()
 		{
 			base.AwakeFromNib();
@@ -74,6 +75,12 @@ namespace Daldevel.RemoteDesktopManager
 			if (!string.IsNullOrEmpty(_title))
 			{
 				Title = _title;
+			}
+
+			foreach (var field in new (NSTextField Field, string Key)[] { (new NSTextField { PlaceholderString = Properties.UIResources.lblUserName }, "username"), (new NSSecureTextField { PlaceholderString = Properties.UIResources.lblPassword }, "password") })
+			{
+				field.Field.Bind("value", this, field.Key, ObjectHelper.NSDictionaryEmpty);
+				View.AddSubview(field.Field);
 			}
 		}
 	}

@@ -19,7 +19,7 @@ using System.Windows.Forms;
 namespace Daldevel.RemoteDesktopManager
 {
 	[Register("EmbeddedVMwareConsoleViewController")]
-	public class EmbeddedVMwareConsoleViewController : BaseEmbeddedViewController
+	public partial class EmbeddedVMwareConsoleViewController : BaseEmbeddedViewController
 	{
 		private NSButton connectButton;
 		private NSButton newVmrcButton;
