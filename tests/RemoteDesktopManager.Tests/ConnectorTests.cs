@@ -84,40 +84,6 @@ namespace RemoteDesktopManager.Tests
 			}));
 		}
 
-		// A VMware console entry without its password: the login shows the user name and the user types the password;
-		// the tab (no vCenter answers here) has the Auto refresh box, which the user ticks.
-		[Fact]
-		public void VMwareEntryAsksForThePassword()
-		{
-			string shown = null;
-			var autoRefresh = OptionManager.Options.AutoRefreshVMwareHostSystem;
-			ProgramServices.WhileUserAnswers((sender, e) =>
-			{
-				if (e.Alert != null)
-					return;
-				shown = ProgramServices.Descendants(e.Window.ContentView).OfType<NSTextField>().Single(f => f.PlaceholderString == UIResources.lblUserName).StringValue;
-				ProgramServices.Type(e.Window.ContentView, UIResources.lblPassword, "s3cret");
-				ProgramServices.Press(e, UIResources.butOk);
-			}, () => ProgramServices.RunAsUser(() =>
-			{
-				var entry = new Connection { ID = Guid.NewGuid(), Name = "vcenter", ConnectionType = ConnectionType.VMWare, OpenEmbedded = true };
-				entry.VMWare.Server = "127.0.0.1";
-				entry.VMWare.UserName = "admin";
-				MainThreadQueue.Invoke(() =>
-				{
-					OpenFromMenu.Open(entry);
-					var tab = (BaseEmbeddedViewController)EmbeddedViewManager.GetEmbeddedView(entry);
-					Assert.Equal("s3cret", tab.Connection.VMWare.Password);
-					ProgramServices.Descendants(tab.View).OfType<NSButton>().Single(b => b.Title == UIResources.lblAutoRefresh).PerformClick(null);
-					EmbeddedViewManager.Close(tab.EmbeddedContainer);
-				});
-			}));
-
-			Assert.Equal("admin", shown);
-			Assert.NotEqual(autoRefresh, OptionManager.Options.AutoRefreshVMwareHostSystem);
-			OptionManager.Options.AutoRefreshVMwareHostSystem = autoRefresh;
-		}
-
 		// An SSH entry opened in an external window (Putty type, SSH shell mode) hands osascript the AppleScript its
 		// connector builds, which runs ssh on the entry's user, host and port.
 		[Fact]

@@ -268,22 +268,27 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("Host: hv01.example\nVirtual machine: vm02\n", ProgramServices.Descendants(tab.View).OfType<NSTextView>().Single().Value);
 		}
 
-		// A VMware dashboard entry without credentials asks for them in a login sheet, then opens its tab and loads the
-		// virtual machines from the server (no vSphere client here: the user is told they could not be loaded).
+		// A VMware dashboard entry without credentials asks for them in a login sheet, where the user types them, then
+		// opens its tab and loads the virtual machines from the server (no vSphere client here: the user is told they
+		// could not be loaded); the user ticks the tab's Auto refresh box.
 		[Fact]
 		public void VmwareDashboardAsksForCredentialsThenLoadsTheMachines()
 		{
 			var entry = new Connection { ID = Guid.NewGuid(), Name = "esx", ConnectionType = ConnectionType.VMWare, VMWare = { Server = "127.0.0.1" } };
+			var autoRefresh = OptionManager.Options.AutoRefreshVMwareHostSystem;
 			var alerts = Alerts(() => OpenFromMenu.Open(entry), window =>
 			{
-				var login = ProgramServices.Descendants(window.ContentView).Select(v => v.NextResponder).OfType<LoginUsernamePasswordViewController>().First();
-				login.Username = "root";
-				login.Password = "vm!";
+				ProgramServices.Type(window.ContentView, UIResources.lblUserName, "root");
+				ProgramServices.Type(window.ContentView, UIResources.lblPassword, "vm!");
 				window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == UIResources.butOk).PerformClick(null);
 			}, count: 2);
 
-			Assert.IsType<EmbeddedVMwareConsoleViewController>(EmbeddedViewManager.GetEmbeddedView(entry));
+			var tab = Assert.IsType<EmbeddedVMwareConsoleViewController>(EmbeddedViewManager.GetEmbeddedView(entry));
 			Assert.Equal(new[] { null, MsgResources.CouldNotLoadVirtualMachines }, alerts);
+			Assert.Equal("root:vm!", tab.Connection.VMWare.UserName + ":" + tab.Connection.VMWare.Password);
+			ProgramServices.Descendants(tab.View).OfType<NSButton>().Single(b => b.Title == UIResources.lblAutoRefresh).PerformClick(null);
+			Assert.NotEqual(autoRefresh, OptionManager.Options.AutoRefreshVMwareHostSystem);
+			OptionManager.Options.AutoRefreshVMwareHostSystem = autoRefresh;
 		}
 	}
 }
