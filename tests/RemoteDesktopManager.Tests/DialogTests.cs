@@ -110,7 +110,7 @@ namespace RemoteDesktopManager.Tests
 		{
 			var result = AsUser(
 				() => UI.PromptCyberArkAIMPassword(),
-				e => Shown<CyberArkAimEnterPasswordViewController>(e).Password = "Pa55word");
+				e => Type(e.Window.ContentView, UIResources.lblPassword, "Pa55word"));
 
 			Assert.Equal("Pa55word", result.Result);
 		}

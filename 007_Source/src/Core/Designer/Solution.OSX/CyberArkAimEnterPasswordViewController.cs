@@ -8,7 +8,7 @@ using Core.Graphics;
 namespace Daldevel.RemoteDesktopManager
 {
 	[Register("CyberArkAimEnterPasswordViewController")]
-	public class CyberArkAimEnterPasswordViewController : BaseViewController
+	public partial class CyberArkAimEnterPasswordViewController : BaseViewController
 	{
 		private String _password;
 		[Export("password")]
