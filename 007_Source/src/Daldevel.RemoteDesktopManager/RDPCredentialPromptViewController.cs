@@ -82,5 +82,20 @@ namespace Daldevel.RemoteDesktopManager
 				DidChangeValue("serverExplanation");
 			}
 		}
+
+		/// <summary>The sentence naming the server, and the user name, domain and password fields bound to the credentials.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			var explanation = NSTextField.CreateLabel(string.Empty);
+			explanation.Bind("value", this, "serverExplanation", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(explanation);
+			foreach (var field in new (NSTextField Field, string Key)[] { (new NSTextField { PlaceholderString = Properties.UIResources.lblUserName }, "username"), (new NSTextField { PlaceholderString = Properties.UIResources.lblDomainName }, "domain"), (new NSSecureTextField { PlaceholderString = Properties.UIResources.lblPassword }, "password") })
+			{
+				field.Field.Bind("value", this, field.Key, ObjectHelper.NSDictionaryEmpty);
+				View.AddSubview(field.Field);
+			}
+		}
 	}
 }
