@@ -216,7 +216,7 @@ namespace RemoteDesktopManager.Tests
 		public void OneDriveEditorSavesThePassword()
 		{
 			var saved = Edit<OneDriveConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.OneDrive },
-				editor => editor.ConnectionModel.SkyDrive.Password = "0neDrive!");
+				editor => Type(editor.View, UIResources.lblPassword, "0neDrive!"));
 
 			Assert.Equal("0neDrive!", saved.SkyDrive.Password);
 		}

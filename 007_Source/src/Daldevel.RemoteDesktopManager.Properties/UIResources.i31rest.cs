@@ -85,5 +85,9 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string lblSession => "Session";
 
         public static string lblGroupFilter => "Group filter";
+
+        public static string butDeveloperHelp => "Developer help";
+
+        public static string butOnlineHelp => "Online help";
     }
 }
