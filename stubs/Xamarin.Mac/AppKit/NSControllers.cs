@@ -254,19 +254,33 @@ namespace AppKit
 	{
 		readonly List<NSTreeNode> children = new List<NSTreeNode> ();
 
+		// how a tree controller's node makes its children: when they are first asked for, as AppKit does
+		Action make;
+
 		public NSTreeNode (NSObject modelObject) { RepresentedObject = modelObject; }
 
 		public NSTreeNode (IntPtr handle) : base (handle) { }
+
+		List<NSTreeNode> Made {
+			get {
+				var m = make;
+				make = null;
+				m?.Invoke ();
+				return children;
+			}
+		}
+
+		internal void MakeChildrenLater (Action make) => this.make = make;
 
 		public virtual NSObject RepresentedObject { get; }
 
 		public virtual NSTreeNode ParentNode { get; private set; }
 
-		public virtual NSTreeNode [] Children => children.ToArray ();
+		public virtual NSTreeNode [] Children => Made.ToArray ();
 
-		public virtual NSTreeNode [] ChildNodes => children.ToArray ();
+		public virtual NSTreeNode [] ChildNodes => Made.ToArray ();
 
-		public virtual bool IsLeaf => children.Count == 0;
+		public virtual bool IsLeaf => Made.Count == 0;
 
 		public virtual NSIndexPath IndexPath {
 			get {
@@ -282,7 +296,7 @@ namespace AppKit
 			var node = this;
 			for (nint i = 0; node != null && i < (nint) indexPath.Length; i++) {
 				var at = (int) indexPath.IndexAtPosition (i);
-				node = at < node.children.Count ? node.children [at] : null;
+				node = at < node.Made.Count ? node.children [at] : null;
 			}
 			return node;
 		}
@@ -382,7 +396,7 @@ namespace AppKit
 				var child = new NSTreeNode (o);
 				node.Add (child);
 				if (depth < 64)
-					Build (child, ChildrenOf (o), depth + 1);
+					child.MakeChildrenLater (() => Build (child, ChildrenOf (o), depth + 1));
 			}
 		}
 
@@ -400,15 +414,16 @@ namespace AppKit
 			SetSelection (paths);
 		}
 
+		// breadth first: an object near the top is found without making the nodes deep below
 		NSIndexPath Find (NSObject o)
 		{
-			var stack = new Stack<NSTreeNode> (arranged.ChildNodes);
-			while (stack.Count > 0) {
-				var n = stack.Pop ();
+			var queue = new Queue<NSTreeNode> (arranged.ChildNodes);
+			while (queue.Count > 0) {
+				var n = queue.Dequeue ();
 				if (n.RepresentedObject == o)
 					return n.IndexPath;
 				foreach (var c in n.ChildNodes)
-					stack.Push (c);
+					queue.Enqueue (c);
 			}
 			return null;
 		}

@@ -224,6 +224,13 @@ namespace Foundation
 			}
 			if (value is NSDate date && type == typeof (DateTime))
 				return (DateTime) date;
+			if (value is NSArray array && type.IsArray && typeof (NSObject).IsAssignableFrom (type.GetElementType ())) {
+				// an NSArray set on an exported array of objects (NSIndexPath[], ...) is that array
+				var items = array.ToArray ();
+				var typed = Array.CreateInstance (type.GetElementType (), items.Length);
+				Array.Copy (items, typed, items.Length);
+				return typed;
+			}
 			if (value is NSValue v) {
 				if (type == typeof (CoreGraphics.CGRect)) return v.CGRectValue;
 				if (type == typeof (CoreGraphics.CGPoint)) return v.CGPointValue;
