@@ -159,6 +159,39 @@ namespace RemoteDesktopManager.Tests
 			}
 		}
 
+		// A file explorer entry (the Windows Explorer add-on): its tab goes to the folder whose path the user types; Back
+		// goes to the folder above it, Forward back to it.
+		[Fact]
+		public void FileExplorerEntryGoesToTheTypedFolder()
+		{
+			var folder = Path.Combine("/var/tmp", "rdm-" + Guid.NewGuid().ToString("N"), "sub"); // a folder few others change while the test runs
+			Directory.CreateDirectory(folder);
+			try
+			{
+				ProgramServices.RunAsUser(() =>
+				{
+					var entry = new Connection { ID = Guid.NewGuid(), Name = "files", ConnectionType = ConnectionType.AddOn, ConnectionSubType = new Guid(global::RemoteDesktopManager.AddOn.WindowsExplorerAddOn.ADDON_ID).ToString(), OpenEmbedded = true };
+					var explorer = OpenInTab<EmbeddedFileExplorerViewController>(entry);
+					var shown = new System.Collections.Generic.List<string>();
+					MainThreadQueue.Invoke(() =>
+					{
+						ProgramServices.Type(explorer.View, UIResources.lblPath, folder);
+						foreach (var title in new[] { UIResources.butBack, UIResources.butForward })
+						{
+							ProgramServices.Descendants(explorer.View).OfType<NSButton>().Single(b => b.Title == title).PerformClick(null);
+							shown.Add(ProgramServices.Descendants(explorer.View).OfType<NSTextField>().Single(f => f.PlaceholderString == UIResources.lblPath).StringValue);
+						}
+					});
+					Assert.Equal(new[] { Path.GetDirectoryName(folder), folder }, shown);
+					Close(explorer);
+				});
+			}
+			finally
+			{
+				Directory.Delete(Path.GetDirectoryName(folder), true);
+			}
+		}
+
 		// An S3 entry without its access keys: the user is told they are needed and no tab opens (with them, the tab
 		// lists the buckets of Amazon's servers, which a test does not reach).
 		[Fact]

@@ -29,5 +29,11 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string lblPath => "Path";
 
         public static string lblNote => "Note";
+
+        public static string butBack => "Back";
+
+        public static string butForward => "Forward";
+
+        public static string mnuOpenInFinder => "Open in Finder";
     }
 }

@@ -1,0 +1,60 @@
+using AppKit;
+using Client.Controls;
+using Daldevel.RemoteDesktopManager.Properties;
+using Foundation;
+using ObjCRuntime;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public partial class EmbeddedFileExplorerViewController
+	{
+		private static readonly (string Title, string Action, string EnabledKey)[] NibButtons =
+		{
+			(UIResources.butBack, "butBackClick:", "canGoBack"), (UIResources.butForward, "butForwardClick:", "canGoForward"), (UIResources.butInformation, "butInfoClick:", null),
+		};
+
+		private static readonly (string Title, string Action)[] NibMenuItems =
+		{
+			(UIResources.mnuOpenInFinder, "OpenInFinder"), (UIResources.mnuGetInfo, "GetInfo"), (UIResources.lblRename, "Rename"), (UIResources.mnuMoveToTrash, "MoveToTrash"),
+			(UIResources.mnuCopy, "Copy"), (UIResources.mnuPaste, "Paste"), (UIResources.mnuMove, "Move"), (UIResources.mnuNewFolder, "NewFolder"), (UIResources.mnuRefresh, "Refresh"),
+		};
+
+		/// <summary>
+		/// The nib's tree of the folders (the tree controller's folders, its selection the folder shown), the path field, Back,
+		/// Forward and Information, and the items of the menus of the files and of the folders.
+		/// </summary>
+		public override void LoadView()
+		{
+			tcFolders = new NSTreeController { ChildrenKeyPath = "folders", LeafKeyPath = "isLeaf" };
+			ovFolders = new RDMOutlineView();
+			var name = new NSTableColumn("RealName");
+			ovFolders.AddColumn(name);
+			name.Bind((NSString)"value", tcFolders, "arrangedObjects.RealName", null);
+			ovFolders.Bind((NSString)"content", tcFolders, "arrangedObjects", null);
+			ovFolders.Bind((NSString)"selectionIndexPaths", tcFolders, "selectionIndexPaths", null);
+			tcFolders.Bind((NSString)"selectionIndexPaths", this, "selectedFolders", null);
+
+			base.LoadView();
+			View.AddSubview(ovFolders);
+			var path = new NSTextField { PlaceholderString = UIResources.lblPath };
+			path.Bind("value", this, "treePath", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(path);
+			foreach (var item in NibButtons)
+			{
+				var button = new NSButton { Title = item.Title, Action = new Selector(item.Action), Target = this };
+				if (item.EnabledKey != null)
+				{
+					button.Bind("enabled", this, item.EnabledKey, ObjectHelper.NSDictionaryEmpty);
+				}
+
+				View.AddSubview(button);
+			}
+
+			foreach (var item in NibMenuItems)
+			{
+				cvFilesMenu.AddItem(new NSMenuItem(item.Title, new Selector("mnuCollectionView" + item.Action + "Click:"), string.Empty) { Target = this });
+				ovFoldersMenu.AddItem(new NSMenuItem(item.Title, new Selector("mnuTreeView" + item.Action + "Click:"), string.Empty) { Target = this });
+			}
+		}
+	}
+}
