@@ -76,6 +76,35 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("Pa55word", saved.Credentials.Password);
 		}
 
+		// "…" beside the password offers the password generator: cancelled, the typed password stays; the one chosen by OK is saved.
+		[Fact]
+		public void CredentialEditorSavesTheGeneratedPassword()
+		{
+			var generated = new System.Collections.Generic.List<string>();
+			EventHandler<ModalEventArgs> generator = (sender, e) =>
+			{
+				generated.Add(Descendants(e.Window.ContentView).OfType<NSTextField>().First(f => f.PlaceholderString == UIResources.lblPassword).StringValue);
+				Press(e, generated.Count == 1 ? UIResources.butCancel : UIResources.butOk);
+			};
+			var saved = Edit<DefaultCredentialSettingsViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.Default } }, editor =>
+			{
+				var field = Descendants(editor.View).OfType<global::Client.Controls.RDMPasswordTextField>().First();
+				field.StringValue = "Typed1";
+				var options = Descendants(editor.View).OfType<NSButton>().First(b => b.Title == "…" && !b.Hidden);
+				Action generate = () =>
+				{
+					options.PerformClick(null);
+					WhileUserAnswers(generator, () => options.Menu.Items.First(m => m.Title == UIResources.mnuPasswordGenerator).PerformAction());
+				};
+				generate();
+				Assert.Equal("Typed1", field.StringValue);
+				generate();
+			});
+
+			Assert.Equal(2, generated.Count);
+			Assert.Equal(generated[1], saved.Credentials.Password);
+		}
+
 		// The note typed in the editor's text view is saved when OK is pressed.
 		[Fact]
 		public void SecureNoteEditorSavesTheTypedNote()

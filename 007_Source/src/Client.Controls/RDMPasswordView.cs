@@ -1,6 +1,8 @@
 using System;
 using AppKit;
 using CoreGraphics;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 
 namespace Client.Controls
@@ -354,12 +356,27 @@ namespace Client.Controls
 			ToggleButton.SetButtonType(NSButtonType.Toggle);
 			ToggleButton.Activated += (sender, e) => TextField.ShowsText = ToggleButton.State == NSCellStateValue.On;
 
-			OptionButton = new NSButton { Title = "…", BezelStyle = NSBezelStyle.Rounded, Hidden = true };
-			OptionButton.Activated += (sender, e) => OptionButtonClicked?.Invoke(this, EventArgs.Empty);
+			OptionButton = new NSButton { Title = "…", BezelStyle = NSBezelStyle.Rounded, Hidden = true, Menu = new NSMenu() };
+			OptionButton.Menu.AddItem(new NSMenuItem(UIResources.mnuPasswordGenerator, (sender, e) => GeneratePassword()));
+			OptionButton.Activated += (sender, e) =>
+			{
+				OptionButtonClicked?.Invoke(this, EventArgs.Empty);
+				OptionButton.Menu.PopUpMenu(null, CGPoint.Empty, OptionButton);
+			};
 
 			AddSubview(TextField);
 			AddSubview(ToggleButton);
 			AddSubview(OptionButton);
+		}
+
+		/// <summary>Puts the password the user chose in the password generator into the field (none when he cancels).</summary>
+		private void GeneratePassword()
+		{
+			var password = ActionManager.ShowPasswordGenerator(true);
+			if (!string.IsNullOrEmpty(password))
+			{
+				StringValue = password;
+			}
 		}
 
 		#endregion
