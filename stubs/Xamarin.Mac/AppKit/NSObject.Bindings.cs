@@ -71,9 +71,9 @@ namespace AppKit
 
 		static readonly ConditionalWeakTable<NSObject, Dictionary<string, Binding>> table = new ConditionalWeakTable<NSObject, Dictionary<string, Binding>> ();
 
-		static readonly string [] standard = { "value", "enabled", "hidden", "editable", "selectable", "title", "toolTip", "image", "selectedIndex", "selectedValue", "selectedObject", "content", "contentValues", "textColor", "backgroundColor", "selectionIndexPaths", "attributedString" };
+		static readonly string [] standard = { "value", "enabled", "hidden", "editable", "selectable", "title", "toolTip", "image", "selectedIndex", "selectedValue", "selectedObject", "content", "contentValues", "textColor", "backgroundColor", "selectionIndexPaths", "selectionIndexes", "attributedString" };
 
-		static readonly string [] twoWay = { "value", "selectedIndex", "selectedValue", "selectedObject", "selectionIndexPaths", "attributedString" };
+		static readonly string [] twoWay = { "value", "selectedIndex", "selectedValue", "selectedObject", "selectionIndexPaths", "selectionIndexes", "attributedString" };
 
 		public static void Bind (NSObject target, NSString binding, NSObject observable, string keyPath, NSDictionary options)
 		{

@@ -1,7 +1,8 @@
 // Stands in for the macOS framework (AppKit): table and outline views. ReloadData asks the data source (or the bound
 // array/tree controller) for the rows and the delegate for the views of the cells; selection goes through the delegate.
 // A table column's value binding (to an array controller's arrangedObjects.key) gives the table its rows, one a value,
-// and each cell view its object value and text, as Cocoa does; the table reloads when they change.
+// and each cell view its object value and text, as Cocoa does; the table reloads when they change. Its selectionIndexes
+// (a nib binds it to an array controller's) are the selected rows.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -252,6 +253,12 @@ namespace AppKit
 			}
 		}
 
+		[Export ("selectionIndexes")]
+		NSIndexSet SelectionIndexes {
+			get => SelectedRows;
+			set => SetSelected (value ?? new NSIndexSet ());
+		}
+
 		internal virtual bool ShouldSelect (nint row) => Delegate?.ShouldSelectRow (this, row) ?? true;
 
 		public virtual void SelectRow (nint row, bool byExtendingSelection)
@@ -296,6 +303,8 @@ namespace AppKit
 			var n = NSNotification.FromName ("NSTableViewSelectionDidChangeNotification", this);
 			Delegate?.SelectionDidChange (n);
 			SelectionDidChange?.Invoke (this, EventArgs.Empty);
+			WillChangeValue ("selectionIndexes");
+			DidChangeValue ("selectionIndexes");
 		}
 
 		/// <summary>A double-click on a row, as the user would make it: sets ClickedRow, then sends DoubleAction and DoubleClick.</summary>
