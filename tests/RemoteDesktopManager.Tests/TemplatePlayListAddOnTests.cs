@@ -55,6 +55,57 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("web01.example", Assert.Single(added).Host);
 		}
 
+		// Templates chosen: Edit with no template selected does nothing; Add (an RDP template named in its editor) lists it;
+		// selected in the table, Edit renames it and Delete (answered Yes) removes it.
+		[Fact]
+		public void TemplatesAddsEditsAndDeletesTheSelectedTemplate()
+		{
+			ProgramServices.SelectNewSQLiteSource();
+			OptionManager.LoadOptions();
+			InitializeMainWindow();
+			var name = "Web";
+			string renamed = null;
+			string[] left = null;
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				if (e.Alert != null)
+				{
+					e.Result = 1000 + Array.FindIndex(e.Alert.Buttons, b => b.Title == Res.butYes);
+					return;
+				}
+				var views = Descendants(e.Window.ContentView).ToList();
+				if (Shown<AddConnectionViewController>(e) is AddConnectionViewController chooser)
+				{
+					chooser.TypeList.SelectItemWithTitle(nameof(ConnectionType.RDPConfigured));
+					Press(e, Res.butOk);
+					return;
+				}
+				if (Shown<TemplateOptionsViewController>(e) == null)
+				{
+					Type(e.Window.ContentView, name == "Web" ? Res.lblName : Res.lblTemplateName, name); // the new one is named as an entry
+					Press(e, Res.butOk);
+					return;
+				}
+				var table = views.OfType<NSTableView>().Single();
+				Action<string> click = tip => views.OfType<NSButton>().First(b => b.ToolTip == tip).PerformClick(null);
+				Func<string[]> rows = () => Enumerable.Range(0, (int)table.RowCount).Select(r => ((NSTableCellView)table.GetView(0, r, false)).TextField.StringValue).ToArray();
+				click(Res.lblEditTemplate);
+				click(Res.lblAddTemplate);
+				table.SelectRow(Array.IndexOf(rows(), "Web"), false);
+				name = "Web2";
+				click(Res.lblEditTemplate);
+				renamed = string.Join(",", rows());
+				table.SelectRow(Array.IndexOf(rows(), "Web2"), false);
+				click(Res.lblDeleteTemplate);
+				left = rows();
+			};
+			var templates = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuTemplates;
+			WhileUserAnswers(user, () => templates.PerformAction(templates));
+
+			Assert.Equal("Web2", renamed);
+			Assert.Empty(left);
+		}
+
 		// Save as template group chosen on two entries: OK stays disabled while the name is empty; the user types the name
 		// and presses OK: the shared templates hold a template group of that name.
 		[Fact]

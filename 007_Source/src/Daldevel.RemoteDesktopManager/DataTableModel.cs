@@ -30,6 +30,19 @@ namespace Daldevel.RemoteDesktopManager
 			get { return BackingTable.Rows.AsReadOnly(); }
 		}
 
+		/// <summary>
+		/// The rows, each a dictionary of its columns' values (what the columns of a table bind to).
+		/// </summary>
+		[Export("rows")]
+		public NSArray Rows
+		{
+			get
+			{
+				var keys = BackingTable.Columns.Select(column => (NSObject)new NSString(column.ColumnName)).ToArray();
+				return NSArray.FromNSObjects(RowsReadOnly.Select(row => NSDictionary.FromObjectsAndKeys(row.ItemArray.Select(value => value as NSObject ?? new NSString(value?.ToString() ?? string.Empty)).ToArray(), keys)).ToArray());
+			}
+		}
+
 		[Export("rowCount")]
 		public int RowCount
 		{
