@@ -169,7 +169,8 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { "web02", "web01" }, reopened.GetConnections().OrderBy(c => c.SortPriority).Select(c => c.Name));
 		}
 
-		// Add to-do chosen on the entry: OK without a name is refused with a message; the name and comment typed are saved.
+		// Add to-do chosen on the entry: OK without a name is refused with a message; the name and comment typed and the due date
+		// picked (once the Due date box is ticked) are saved.
 		[Fact]
 		public void AddTodoSavesTheTypedNameAndCommentAndRefusesNoName()
 		{
@@ -185,13 +186,15 @@ namespace RemoteDesktopManager.Tests
 				Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
 				Type(e.Window.ContentView, Daldevel.RemoteDesktopManager.Properties.UIResources.lblName, "patch");
 				Type(e.Window.ContentView, Daldevel.RemoteDesktopManager.Properties.UIResources.lblComment, "reboot after");
+				Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.lblDueDate);
+				Descendants(e.Window.ContentView).OfType<NSDatePicker>().Single(p => p.Enabled).DateValue = (Foundation.NSDate)new DateTime(2027, 3, 1, 12, 0, 0, DateTimeKind.Utc);
 				Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
 			};
 			WhileUserAnswers(user, () => menu.MnuAddTodo.PerformAction(menu.MnuAddTodo));
 
 			var todo = Assert.Single(source.Todo.GetTodo(new TodoFilter()));
 			Assert.Equal(new[] { Daldevel.RemoteDesktopManager.Properties.MsgResources.TheEntryNameIsRequired }, alerts);
-			Assert.Equal("patch:reboot after", todo.Name + ":" + todo.Comment);
+			Assert.Equal("patch:reboot after:2027-03-01", todo.Name + ":" + todo.Comment + ":" + todo.DueDate?.ToString("yyyy-MM-dd"));
 		}
 
 		[Fact]

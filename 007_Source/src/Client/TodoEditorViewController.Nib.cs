@@ -5,7 +5,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public partial class TodoEditorViewController
 	{
-		/// <summary>The nib's entry and creation date, the name, description and priority fields, and the Due date box.</summary>
+		/// <summary>The nib's entry and creation date, the name, description and priority fields, the Due date box, and the due date picker it enables.</summary>
 		public override void LoadView()
 		{
 			base.LoadView();
@@ -20,6 +20,10 @@ namespace Daldevel.RemoteDesktopManager
 			dueDate.SetButtonType(NSButtonType.Switch);
 			dueDate.Bind("value", this, "dueDateChecked", ObjectHelper.NSDictionaryEmpty);
 			View.AddSubview(dueDate);
+			var dueDatePicker = new NSDatePicker();
+			dueDatePicker.Bind("value", this, "dueDate", ObjectHelper.NSDictionaryEmpty);
+			dueDatePicker.Bind("enabled", this, "dueDateChecked", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(dueDatePicker);
 		}
 	}
 }
