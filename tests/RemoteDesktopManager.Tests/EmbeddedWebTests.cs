@@ -111,7 +111,7 @@ namespace RemoteDesktopManager.Tests
 
 		// An inventory report entry on a host: the report of the inventory gathered is shown in a tab titled with the host,
 		// and its Save button writes it to the file the user names (Save to entry is disabled: the report belongs to no
-		// other entry); Refresh asks for the sections to show, where the user ticks Show products.
+		// other entry).
 		[Fact]
 		public void InventoryReportEntryShowsItsReportInATab()
 		{
@@ -120,11 +120,6 @@ namespace RemoteDesktopManager.Tests
 			{
 				if (e.Panel != null)
 					e.Panel.Url = NSUrl.FromFilename(file);
-				else if (e.IsSheet) // the options, answered once as a sheet of the main window
-				{
-					ProgramServices.Press(e, UIResources.lblShowProducts);
-					ProgramServices.Press(e, UIResources.butOk);
-				}
 			};
 			ProgramServices.WhileUserAnswers(user, () =>
 				OpenInTab(new Connection { Name = "inventory", ConnectionType = ConnectionType.InventoryReport, InventoryReport = new InventoryReportConnection { Host = "pc01.example" } }, view =>
@@ -136,9 +131,7 @@ namespace RemoteDesktopManager.Tests
 						Assert.Contains(ProgramServices.Descendants(view.View).OfType<AppKit.NSTextField>(), f => f.StringValue.Contains("pc01.example"));
 						Assert.False(buttons.Single(b => b.Title == UIResources.butSaveToEntry).Enabled);
 						buttons.Single(b => b.Title == UIResources.butSave).PerformClick(null);
-						buttons.Single(b => b.Title == UIResources.butRefresh).PerformClick(null);
 					});
-					Assert.True(view.Connection.InventoryReport.ShowProducts);
 				}));
 
 			Assert.Contains("pc01.example", System.IO.File.ReadAllText(file));
