@@ -142,7 +142,16 @@ namespace AppKit
 
 		public virtual NSView View {
 			get => view ?? ViewController?.View;
-			set => view = value;
+			set {
+				var shown = TabView?.Selected == this;
+				if (shown)
+					View?.RemoveFromSuperview ();
+				view = value;
+				if (shown && value != null) {
+					value.Frame = TabView.Bounds;
+					TabView.AddSubview (value);
+				}
+			}
 		}
 	}
 
