@@ -141,9 +141,9 @@ namespace RemoteDesktopManager.Tests
 		{
 			var file = Path.GetTempFileName();
 			var word = Edit<GeneralDocumentSettingsViewController>(new Connection { ConnectionType = ConnectionType.Document, Document = { DocumentType = DocumentConnectionType.Word } },
-				editor => editor.ConnectionModel.Document.Filename = file);
+				editor => Type(editor.View, UIResources.lblLocalFile, file));
 			var pdf = Edit<PDFDocumentSettingsViewController>(new Connection { ConnectionType = ConnectionType.Document, Document = { DocumentType = DocumentConnectionType.PDF } },
-				editor => editor.ConnectionModel.Document.Filename = file);
+				editor => Type(editor.View, UIResources.lblLocalFile, file));
 
 			Assert.Equal(file + " " + file, word.Document.Filename + " " + pdf.Document.Filename);
 		}

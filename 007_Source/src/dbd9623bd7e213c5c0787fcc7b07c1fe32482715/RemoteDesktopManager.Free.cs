@@ -22,7 +22,7 @@ namespace Daldevel.RemoteDesktopManager {
     [global::Client.EditorForTypeDescriptorAttribute(typeof(Daldevel.RemoteDesktopManager.Business.PhonebookDocumentTypeDescriptor))]
     [global::Client.EditorForTypeDescriptorAttribute(typeof(Daldevel.RemoteDesktopManager.Business.OneNoteDocumentTypeDescriptor))]
     [global::Client.EditorForTypeDescriptorAttribute(typeof(Daldevel.RemoteDesktopManager.Business.ImageDocumentTypeDescriptor))]
-    public class GeneralDocumentSettingsViewController : Daldevel.RemoteDesktopManager.BaseSettingsViewController {
+    public partial class GeneralDocumentSettingsViewController : Daldevel.RemoteDesktopManager.BaseSettingsViewController {
         public GeneralDocumentSettingsViewController(System.IntPtr handle) : 
                 base(handle) {
         }
