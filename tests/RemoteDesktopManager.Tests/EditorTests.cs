@@ -258,11 +258,12 @@ namespace RemoteDesktopManager.Tests
 				editor => Type(editor.View, UIResources.lblHost, "proxy02.example"));
 			var tunnel = Edit<ProxyTunnelConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.ProxyTunnel }, editor =>
 			{
-				editor.ConnectionModel.ProxyTunnel.ProxyHost = "proxy02.example";
-				editor.ConnectionModel.ProxyTunnel.LocalHost = "127.0.0.1";
-				editor.ConnectionModel.ProxyTunnel.LocalPort = 13389;
-				editor.ConnectionModel.ProxyTunnel.Host = "rdp02.example";
-				editor.ConnectionModel.ProxyTunnel.Port = 3389;
+				Type(editor.View, UIResources.lblProxyHost, "proxy02.example");
+				Type(editor.View, UIResources.lblLocalHost, "127.0.0.1");
+				Type(editor.View, UIResources.lblRemoteHost, "rdp02.example");
+				var ports = Descendants(editor.View).OfType<global::Client.Controls.PortSelectorView>().ToArray();
+				ports[0].Value = 13389;
+				ports[2].Value = 3389;
 			});
 
 			Assert.Equal("proxy02.example:8999", server.ProxyServer.Host + ":" + server.ProxyServer.Port);

@@ -14,7 +14,7 @@ namespace Daldevel.RemoteDesktopManager
 {
     [EditorForTypeDescriptor(typeof(ProxyTunnelConnectionTypeDescriptor))]
 	[Register("ProxyTunnelConnectionSettingsViewController")]
-    public class ProxyTunnelConnectionSettingsViewController : BaseSettingsViewController
+    public partial class ProxyTunnelConnectionSettingsViewController : BaseSettingsViewController
 	{
         private readonly ObservingHandler observingHandler = new ObservingHandler();
         private bool _isVpn = false;
