@@ -33,7 +33,7 @@ namespace Daldevel.RemoteDesktopManager
 	
 	[Register ("WalletDataEntrySettingsViewController")]
 	[EditorForTypeDescriptor (typeof (DataEntryWalletConnectionTypeDescriptor))]
-	public class WalletDataEntrySettingsViewController : BaseSettingsViewController
+	public partial class WalletDataEntrySettingsViewController : BaseSettingsViewController
 	{
 		private bool driverLicenseHidden = true;
 		private bool membershipHidden = true;

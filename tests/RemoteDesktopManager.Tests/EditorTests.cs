@@ -208,7 +208,7 @@ namespace RemoteDesktopManager.Tests
 				Type(editor.View, UIResources.lblUrl, "https://web02.example");
 				WhileUserAnswers(urls, () => Descendants(editor.View).OfType<NSButton>().First(b => b.Title == UIResources.butEquivalentUrls).PerformClick(null));
 			});
-			var wallet = Edit<WalletDataEntrySettingsViewController>(DataEntry(DataEntryConnectionType.Wallet), editor => editor.ConnectionModel.DataEntry.WalletDriverLicense = "D-4711");
+			var wallet = Edit<WalletDataEntrySettingsViewController>(DataEntry(DataEntryConnectionType.Wallet), editor => Type(editor.View, UIResources.lblDriverLicense, "D-4711"));
 			var credential = Edit<CredentialDataEntrySettingsViewController>(DataEntry(DataEntryConnectionType.Credential, DataEntryConnectionType.Browser), editor => Type(editor.View, UIResources.lblUserName, "ada"));
 
 			Assert.Equal("https://web02.example D-4711 ada", $"{web.DataEntry.Url} {wallet.DataEntry.WalletDriverLicense} {credential.DataEntry.UserName}");

@@ -1,0 +1,22 @@
+using AppKit;
+using Daldevel.RemoteDesktopManager.Properties;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public partial class WalletDataEntrySettingsViewController
+	{
+		/// <summary>The nib's driver license and membership fields, each shown for its wallet type.</summary>
+		public override void LoadView()
+		{
+			base.LoadView();
+
+			foreach (var (placeholder, key, hidden) in new[] { (UIResources.lblDriverLicense, "WalletDriverLicense", "driverLicenseHidden"), (UIResources.lblMembership, "WalletMembership", "membershipHidden") })
+			{
+				var field = new NSTextField { PlaceholderString = placeholder };
+				field.Bind("value", ConnectionModel.DataEntry, key, ObjectHelper.NSDictionaryEmpty);
+				field.Bind("hidden", this, hidden, ObjectHelper.NSDictionaryEmpty);
+				View.AddSubview(field);
+			}
+		}
+	}
+}
