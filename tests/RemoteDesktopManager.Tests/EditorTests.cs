@@ -324,7 +324,7 @@ namespace RemoteDesktopManager.Tests
 		{
 			var saved = Edit<AppleRemoteDesktopConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.AppleRemoteDesktop }, editor =>
 			{
-				editor.ConnectionModel.VNC.Host = "mac02.example";
+				Type(editor.View, UIResources.lblHost, "mac02.example");
 				Descendants(editor.View).OfType<global::Client.Controls.PortSelectorView>().First().Value = 5901;
 			});
 

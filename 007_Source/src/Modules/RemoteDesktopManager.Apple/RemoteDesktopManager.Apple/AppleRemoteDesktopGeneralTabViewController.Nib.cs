@@ -1,0 +1,20 @@
+using AppKit;
+using Daldevel.RemoteDesktopManager.Properties;
+using ObjCRuntime;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public partial class AppleRemoteDesktopGeneralTabViewController
+	{
+		/// <summary>The nib's host field with Browse.</summary>
+		public override void LoadView()
+		{
+			base.LoadView();
+
+			var host = new NSTextField { PlaceholderString = UIResources.lblHost };
+			host.Bind("value", ConnectionModel.VNC, "Host", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(host);
+			View.AddSubview(new NSButton { Title = UIResources.butBrowse, Action = new Selector("butBrowseClick:"), Target = this });
+		}
+	}
+}
