@@ -165,11 +165,11 @@ namespace RemoteDesktopManager.Tests
 		{
 			Connection AddOn(string id) => new Connection { ConnectionType = ConnectionType.AddOn, ConnectionSubType = new Guid(id).ToString() };
 
-			var noMachine = Edit<NoMachineSettingsViewController>(AddOn(global::RemoteDesktopManager.AddOn.NoMachineAddOn.ADDON_ID), editor => editor.ConfigurationModel.Profile = "/home/ada/office.nxs");
+			var noMachine = Edit<NoMachineSettingsViewController>(AddOn(global::RemoteDesktopManager.AddOn.NoMachineAddOn.ADDON_ID), editor => Type(editor.View, UIResources.lblProfile, "/home/ada/office.nxs"));
 			var vmrc = Edit<VMwareVmrcSettingsViewController>(AddOn(global::RemoteDesktopManager.AddOn.VMwareVmrcAddOn.ADDON_ID), editor =>
 			{
-				editor.ConfigurationModel.Hostname = "esx02.example";
-				editor.ConfigurationModel.VMName = "vm02";
+				Type(editor.View, UIResources.lblHost, "esx02.example");
+				Type(editor.View, UIResources.lblVMName, "vm02");
 			});
 
 			Assert.Equal("/home/ada/office.nxs", global::RemoteDesktopManager.AddOn.NoMachineConfiguration.FromXml(noMachine.AddOn.Properties).Profile);

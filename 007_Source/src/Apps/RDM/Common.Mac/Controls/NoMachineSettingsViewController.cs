@@ -13,7 +13,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	[Register("NoMachineSettingsViewController")]
 	[EditorForAddOn(typeof(NoMachineAddOn))]
-	public class NoMachineSettingsViewController : BaseSettingsViewController
+	public partial class NoMachineSettingsViewController : BaseSettingsViewController
 	{
 		#region Fields
 

@@ -26,7 +26,7 @@ namespace Daldevel.RemoteDesktopManager
 
     [Register("VMwareVmrcSettingsViewController")]
     [EditorForAddOn(typeof(global::RemoteDesktopManager.AddOn.VMwareVmrcAddOn))]
-    public class VMwareVmrcSettingsViewController : BaseSettingsViewController
+    public partial class VMwareVmrcSettingsViewController : BaseSettingsViewController
     {
 		private readonly ObservingHandler _ObservingHandler = new ObservingHandler();
 		private RDMPasswordView _pvPassword;

@@ -1,0 +1,26 @@
+using AppKit;
+using Daldevel.RemoteDesktopManager.Properties;
+
+namespace Daldevel.RemoteDesktopManager
+{
+	public partial class VMwareVmrcSettingsViewController
+	{
+		/// <summary>The nib's host field and console tabs (unsupported, VM name, VM ID).</summary>
+		public override void LoadView()
+		{
+			tvConsoleSettings = NibTabs.TabView(3);
+			base.LoadView();
+
+			var host = new NSTextField { PlaceholderString = UIResources.lblHost };
+			host.Bind("value", this, "configurationModel.Hostname", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(host);
+			View.AddSubview(tvConsoleSettings);
+			foreach (var (tab, placeholder, key) in new[] { (1, UIResources.lblVMName, "configurationModel.VMName"), (2, UIResources.lblVMId, "configurationModel.VMid") })
+			{
+				var field = new NSTextField { PlaceholderString = placeholder };
+				field.Bind("value", this, key, ObjectHelper.NSDictionaryEmpty);
+				tvConsoleSettings.Items[tab].View.AddSubview(field);
+			}
+		}
+	}
+}
