@@ -232,9 +232,9 @@ namespace RemoteDesktopManager.Tests
 			var pleasant = Edit<PleasantPasswordServerCredentialSettingsViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.PleasantPasswordServer, PleasantPasswordServerWebUrl = "https://vault.example", PleasantPasswordServerUserName = "ada", PleasantPasswordServerPassword = "pw" } },
 				editor => WhileUserAnswers(picker, () => Descendants(editor.View).OfType<NSButton>().First(b => b.Title == UIResources.butBrowse).PerformClick(null)));
 			var onePassword = Edit<OnePasswordCredentialSettingsViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.OnePassword, OnePasswordMode = OnePasswordModeType.Custom } },
-				editor => editor.ConnectionModel.Credentials.OnePasswordDatabasePassword = "1pw");
+				editor => Type(editor.View, UIResources.lblPassword, "1pw"));
 			var dps = Edit<DPSCredentialsSettingViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.DPS, DPSRepositoryName = "main", DPSRepositoryID = "r1", DPSCredentialId = "c1" } },
-				editor => editor.ConnectionModel.Credentials.DPSServer = "https://dps.example");
+				editor => Type(editor.View, UIResources.lblServerUrl, "https://dps.example"));
 
 			Assert.Equal("db-admin 7f3a https://dps.example", $"{pleasant.Credentials.PleasantPasswordServerCredentialName} {pleasant.Credentials.PleasantPasswordServerCredentialID} {dps.Credentials.DPSServer}");
 			Assert.Equal(CredentialResolverConnectionType.OnePassword, onePassword.Credentials.CredentialType);

@@ -1,3 +1,5 @@
+using Daldevel.RemoteDesktopManager.Properties;
+
 namespace Daldevel.RemoteDesktopManager
 {
 	public partial class OnePasswordCredentialSettingsViewController
@@ -7,6 +9,7 @@ namespace Daldevel.RemoteDesktopManager
 			tvHostMode = NibTabs.TabView(2);
 			base.LoadView();
 			View.AddSubview(tvHostMode);
+			pvPassword.TextField.PlaceholderString = UIResources.lblPassword;
 		}
 	}
 }

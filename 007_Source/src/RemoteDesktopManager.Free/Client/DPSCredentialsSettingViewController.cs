@@ -8,7 +8,7 @@ namespace Daldevel.RemoteDesktopManager
 {
     [Client.EditorForTypeDescriptorAttribute(typeof(Business.DPSCredentialResolverConnectionTypeDescriptor))]
     [Foundation.RegisterAttribute("DPSCredentialsSettingViewController")]
-    public class DPSCredentialsSettingViewController : BaseSettingsViewController
+    public partial class DPSCredentialsSettingViewController : BaseSettingsViewController
     {
         #region Constructors
 
