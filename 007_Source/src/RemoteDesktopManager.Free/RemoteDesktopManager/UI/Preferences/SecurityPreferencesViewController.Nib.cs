@@ -32,10 +32,13 @@ namespace Daldevel.RemoteDesktopManager
 				var box = new NSButton { Title = title };
 				box.SetButtonType(NSButtonType.Switch);
 				box.Bind("value", this, key, ObjectHelper.NSDictionaryEmpty);
+				if (key == "requiresTouchIDAuthentication")
+				{
+					box.Bind("enabled", this, "supportsTouchID", ObjectHelper.NSDictionaryEmpty);
+				}
+
 				View.AddSubview(box);
 			}
-
-			((NSButton)View.Subviews[View.Subviews.Length - 1]).Bind("enabled", this, "supportsTouchID", ObjectHelper.NSDictionaryEmpty);
 
 			var fields = new[] { (UIResources.lblYubikey, "yubikey"), (UIResources.lblAccountName, "accountNameOverride") };
 			foreach (var (placeholder, key) in fields)
