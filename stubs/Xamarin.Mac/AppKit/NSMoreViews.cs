@@ -62,6 +62,21 @@ namespace AppKit
 		public NSCollectionView (NSCoder coder) : base (coder) { }
 
 		public NSCollectionView (IntPtr handle) : base (handle) { }
+
+		/// <summary>The represented objects of the items (a nib binds it to an array controller's arrangedObjects).</summary>
+		public virtual NSObject [] Content { get; set; } = new NSObject [0];
+
+		NSIndexSet selectionIndexes = new NSIndexSet ();
+
+		/// <summary>The selected items, as the user selects them; observers (and so a selectionIndexes binding) are told.</summary>
+		public virtual NSIndexSet SelectionIndexes {
+			get => selectionIndexes;
+			set {
+				WillChangeValue ("selectionIndexes");
+				selectionIndexes = value ?? new NSIndexSet ();
+				DidChangeValue ("selectionIndexes");
+			}
+		}
 	}
 
 	public partial class NSCollectionViewItem : NSViewController
