@@ -176,13 +176,16 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(string.Format(MsgResources.XIsNotAValidDirectory, local + "-missing"), told);
 		}
 
-		// A file explorer entry (the Windows Explorer add-on): its tab goes to the folder whose path the user types; Back
-		// goes to the folder above it, Forward back to it.
+		// A file explorer entry (the Windows Explorer add-on): its tab goes to the folder whose path the user types, whose
+		// grid lists its files, folders first; a double-click with no file selected does nothing, on a folder goes into it;
+		// Back goes to the folder above it, Forward back to it.
 		[Fact]
 		public void FileExplorerEntryGoesToTheTypedFolder()
 		{
 			var folder = Path.Combine("/var/tmp", "rdm-" + Guid.NewGuid().ToString("N"), "sub"); // a folder few others change while the test runs
+			var parent = Path.GetDirectoryName(folder);
 			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(parent, "a.txt"), string.Empty);
 			try
 			{
 				ProgramServices.RunAsUser(() =>
@@ -190,22 +193,34 @@ namespace RemoteDesktopManager.Tests
 					var entry = new Connection { ID = Guid.NewGuid(), Name = "files", ConnectionType = ConnectionType.AddOn, ConnectionSubType = new Guid(global::RemoteDesktopManager.AddOn.WindowsExplorerAddOn.ADDON_ID).ToString(), OpenEmbedded = true };
 					var explorer = OpenInTab<EmbeddedFileExplorerViewController>(entry);
 					var shown = new System.Collections.Generic.List<string>();
+					string[] listed = null;
 					MainThreadQueue.Invoke(() =>
 					{
-						ProgramServices.Type(explorer.View, UIResources.lblPath, folder);
+						var views = ProgramServices.Descendants(explorer.View).ToList();
+						var grid = views.OfType<NSCollectionView>().Single();
+						Action show = () => shown.Add(views.OfType<NSTextField>().Single(f => f.PlaceholderString == UIResources.lblPath).StringValue);
+						ProgramServices.Type(explorer.View, UIResources.lblPath, parent);
+						listed = grid.Content.Cast<global::Client.PathNode>().Select(n => n.RealName).ToArray();
+						foreach (var selected in new[] { new NSIndexSet(), new NSIndexSet(0u) })
+						{
+							grid.SelectionIndexes = selected;
+							grid.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, default, 0, 0, 0, null, 0, 2, 1));
+							show();
+						}
 						foreach (var title in new[] { UIResources.butBack, UIResources.butForward })
 						{
-							ProgramServices.Descendants(explorer.View).OfType<NSButton>().Single(b => b.Title == title).PerformClick(null);
-							shown.Add(ProgramServices.Descendants(explorer.View).OfType<NSTextField>().Single(f => f.PlaceholderString == UIResources.lblPath).StringValue);
+							views.OfType<NSButton>().Single(b => b.Title == title).PerformClick(null);
+							show();
 						}
 					});
-					Assert.Equal(new[] { Path.GetDirectoryName(folder), folder }, shown);
+					Assert.Equal(new[] { "sub", "a.txt" }, listed);
+					Assert.Equal(new[] { parent, folder, parent, folder }, shown);
 					Close(explorer);
 				});
 			}
 			finally
 			{
-				Directory.Delete(Path.GetDirectoryName(folder), true);
+				Directory.Delete(parent, true);
 			}
 		}
 

@@ -20,8 +20,9 @@ namespace Daldevel.RemoteDesktopManager
 		};
 
 		/// <summary>
-		/// The nib's tree of the folders (the tree controller's folders, its selection the folder shown), the path field, Back,
-		/// Forward and Information, and the items of the menus of the files and of the folders.
+		/// The nib's tree of the folders (the tree controller's folders, its selection the folder shown), the grid of the files
+		/// of the folder shown (its selection the files the menu acts on), the path field, Back, Forward and Information, and
+		/// the items of the menus of the files and of the folders.
 		/// </summary>
 		public override void LoadView()
 		{
@@ -36,6 +37,9 @@ namespace Daldevel.RemoteDesktopManager
 
 			base.LoadView();
 			View.AddSubview(ovFolders);
+			acFiles.Bind("content", this, "currentNode.allChildren", ObjectHelper.NSDictionaryEmpty);
+			cvFiles.Bind("content", acFiles, "arrangedObjects", ObjectHelper.NSDictionaryEmpty);
+			cvFiles.Bind("selectionIndexes", acFiles, "selectionIndexes", ObjectHelper.NSDictionaryEmpty);
 			var path = new NSTextField { PlaceholderString = UIResources.lblPath };
 			path.Bind("value", this, "treePath", ObjectHelper.NSDictionaryEmpty);
 			View.AddSubview(path);
