@@ -67,6 +67,13 @@ namespace Daldevel.RemoteDesktopManager
 				AlwaysTrust = true;
 				DialogHost.Close(DialogResult.OK);
 			};
+
+			foreach (var key in new[] { "message", "details" })
+			{
+				var label = NSTextField.CreateLabel(string.Empty);
+				label.Bind("value", this, key, ObjectHelper.NSDictionaryEmpty);
+				View.AddSubview(label);
+			}
 		}
 	}
 }
