@@ -177,8 +177,8 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		// A file explorer entry (the Windows Explorer add-on): its tab goes to the folder whose path the user types, whose
-		// grid lists its files, folders first; a double-click with no file selected does nothing, on a folder goes into it;
-		// Back goes to the folder above it, Forward back to it.
+		// grid lists its files, folders first; a double-click with no file selected does nothing, on a folder goes into it,
+		// where the file copied from the grid's menu is pasted; Back goes to the folder above it, Forward back to it.
 		[Fact]
 		public void FileExplorerEntryGoesToTheTypedFolder()
 		{
@@ -193,20 +193,28 @@ namespace RemoteDesktopManager.Tests
 					var entry = new Connection { ID = Guid.NewGuid(), Name = "files", ConnectionType = ConnectionType.AddOn, ConnectionSubType = new Guid(global::RemoteDesktopManager.AddOn.WindowsExplorerAddOn.ADDON_ID).ToString(), OpenEmbedded = true };
 					var explorer = OpenInTab<EmbeddedFileExplorerViewController>(entry);
 					var shown = new System.Collections.Generic.List<string>();
-					string[] listed = null;
+					string[] listed = null, pasted = null;
 					MainThreadQueue.Invoke(() =>
 					{
 						var views = ProgramServices.Descendants(explorer.View).ToList();
 						var grid = views.OfType<NSCollectionView>().Single();
 						Action show = () => shown.Add(views.OfType<NSTextField>().Single(f => f.PlaceholderString == UIResources.lblPath).StringValue);
 						ProgramServices.Type(explorer.View, UIResources.lblPath, parent);
-						listed = grid.Content.Cast<global::Client.PathNode>().Select(n => n.RealName).ToArray();
-						foreach (var selected in new[] { new NSIndexSet(), new NSIndexSet(0u) })
+						Func<string[]> names = () => grid.Content.Cast<global::Client.PathNode>().Select(n => n.RealName).ToArray();
+						Action<string> choose = title => { grid.Menu.Update(); grid.Menu.Items.Single(m => m.Title == title).PerformAction(); };
+						Action<NSIndexSet> doubleClick = rows =>
 						{
-							grid.SelectionIndexes = selected;
+							grid.SelectionIndexes = rows;
 							grid.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, default, 0, 0, 0, null, 0, 2, 1));
 							show();
-						}
+						};
+						listed = names();
+						doubleClick(new NSIndexSet());
+						grid.SelectionIndexes = new NSIndexSet(1u);
+						choose(UIResources.mnuCopy);
+						doubleClick(new NSIndexSet(0u));
+						choose(UIResources.mnuPaste);
+						pasted = names();
 						foreach (var title in new[] { UIResources.butBack, UIResources.butForward })
 						{
 							views.OfType<NSButton>().Single(b => b.Title == title).PerformClick(null);
@@ -215,6 +223,7 @@ namespace RemoteDesktopManager.Tests
 					});
 					Assert.Equal(new[] { "sub", "a.txt" }, listed);
 					Assert.Equal(new[] { parent, folder, parent, folder }, shown);
+					Assert.Equal(new[] { "a.txt" }, pasted);
 					Close(explorer);
 				});
 			}

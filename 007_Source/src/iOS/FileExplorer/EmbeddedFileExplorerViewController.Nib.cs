@@ -1,4 +1,5 @@
 using AppKit;
+using Client;
 using Client.Controls;
 using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
@@ -13,16 +14,17 @@ namespace Daldevel.RemoteDesktopManager
 			(UIResources.butBack, "butBackClick:", "canGoBack"), (UIResources.butForward, "butForwardClick:", "canGoForward"), (UIResources.butInformation, "butInfoClick:", null),
 		};
 
-		private static readonly (string Title, string Action)[] NibMenuItems =
+		private static readonly (string Title, string Action, string FilesEnabledKey, string FoldersEnabledKey)[] NibMenuItems =
 		{
-			(UIResources.mnuOpenInFinder, "OpenInFinder"), (UIResources.mnuGetInfo, "GetInfo"), (UIResources.lblRename, "Rename"), (UIResources.mnuMoveToTrash, "MoveToTrash"),
-			(UIResources.mnuCopy, "Copy"), (UIResources.mnuPaste, "Paste"), (UIResources.mnuMove, "Move"), (UIResources.mnuNewFolder, "NewFolder"), (UIResources.mnuRefresh, "Refresh"),
+			(UIResources.mnuOpenInFinder, "OpenInFinder", null, "clickedRowIsRoot"), (UIResources.mnuGetInfo, "GetInfo", null, "clickedRowIsRoot"), (UIResources.lblRename, "Rename", "hasSelection", "clickedRowIsRoot"),
+			(UIResources.mnuMoveToTrash, "MoveToTrash", "hasSelection", "clickedRowIsRoot"), (UIResources.mnuCopy, "Copy", "hasSelection", "clickedRowIsRoot"), (UIResources.mnuPaste, "Paste", "canPaste", "canPaste"),
+			(UIResources.mnuMove, "Move", "canPaste", "canPaste"), (UIResources.mnuNewFolder, "NewFolder", null, "hasClickedRow"), (UIResources.mnuRefresh, "Refresh", null, "hasClickedRow"),
 		};
 
 		/// <summary>
 		/// The nib's tree of the folders (the tree controller's folders, its selection the folder shown), the grid of the files
 		/// of the folder shown (its selection the files the menu acts on), the path field, Back, Forward and Information, and
-		/// the items of the menus of the files and of the folders.
+		/// the menus of the files and of the folders, whose items are enabled as the file or folder clicked allows.
 		/// </summary>
 		public override void LoadView()
 		{
@@ -54,10 +56,21 @@ namespace Daldevel.RemoteDesktopManager
 				View.AddSubview(button);
 			}
 
+			cvFiles.Menu = cvFilesMenu;
+			ovFolders.Menu = ovFoldersMenu;
+			var notRoot = NSDictionary.FromObjectAndKey(AppkitConstants.NSNegateBooleanTransformerName, AppkitConstants.NSValueTransformerNameBindingOption);
 			foreach (var item in NibMenuItems)
 			{
-				cvFilesMenu.AddItem(new NSMenuItem(item.Title, new Selector("mnuCollectionView" + item.Action + "Click:"), string.Empty) { Target = this });
-				ovFoldersMenu.AddItem(new NSMenuItem(item.Title, new Selector("mnuTreeView" + item.Action + "Click:"), string.Empty) { Target = this });
+				var file = new NSMenuItem(item.Title, new Selector("mnuCollectionView" + item.Action + "Click:"), string.Empty) { Target = this };
+				if (item.FilesEnabledKey != null)
+				{
+					file.Bind("enabled", this, item.FilesEnabledKey, ObjectHelper.NSDictionaryEmpty);
+				}
+
+				var folder = new NSMenuItem(item.Title, new Selector("mnuTreeView" + item.Action + "Click:"), string.Empty) { Target = this };
+				folder.Bind("enabled", this, item.FoldersEnabledKey, item.FoldersEnabledKey == "clickedRowIsRoot" ? notRoot : ObjectHelper.NSDictionaryEmpty);
+				cvFilesMenu.AddItem(file);
+				ovFoldersMenu.AddItem(folder);
 			}
 		}
 	}
