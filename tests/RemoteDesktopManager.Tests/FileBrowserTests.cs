@@ -176,9 +176,10 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(string.Format(MsgResources.XIsNotAValidDirectory, local + "-missing"), told);
 		}
 
-		// A file explorer entry (the Windows Explorer add-on): its tab goes to the folder whose path the user types, whose
-		// grid lists its files, folders first; a double-click with no file selected does nothing, on a folder goes into it,
-		// where the file copied from the grid's menu is pasted; Back goes to the folder above it, Forward back to it.
+		// A file explorer entry (the Windows Explorer add-on): its path field offers the user's folders; its tab goes to the
+		// folder whose path the user types, whose grid lists its files, folders first; a double-click with no file selected
+		// does nothing, on a folder goes into it, where the file copied from the grid's menu is pasted; Back goes to the
+		// folder above it, Forward back to it.
 		[Fact]
 		public void FileExplorerEntryGoesToTheTypedFolder()
 		{
@@ -193,13 +194,14 @@ namespace RemoteDesktopManager.Tests
 					var entry = new Connection { ID = Guid.NewGuid(), Name = "files", ConnectionType = ConnectionType.AddOn, ConnectionSubType = new Guid(global::RemoteDesktopManager.AddOn.WindowsExplorerAddOn.ADDON_ID).ToString(), OpenEmbedded = true };
 					var explorer = OpenInTab<EmbeddedFileExplorerViewController>(entry);
 					var shown = new System.Collections.Generic.List<string>();
-					string[] listed = null, pasted = null;
+					string[] offered = null, listed = null, pasted = null;
 					MainThreadQueue.Invoke(() =>
 					{
 						var views = ProgramServices.Descendants(explorer.View).ToList();
 						var grid = views.OfType<NSCollectionView>().Single();
 						Action show = () => shown.Add(views.OfType<NSTextField>().Single(f => f.PlaceholderString == UIResources.lblPath).StringValue);
 						ProgramServices.Type(explorer.View, UIResources.lblPath, parent);
+						offered = views.OfType<NSComboBox>().Single().Values.Select(v => v.ToString()).ToArray();
 						Func<string[]> names = () => grid.Content.Cast<global::Client.PathNode>().Select(n => n.RealName).ToArray();
 						Action<string> choose = title => { grid.Menu.Update(); grid.Menu.Items.Single(m => m.Title == title).PerformAction(); };
 						Action<NSIndexSet> doubleClick = rows =>
@@ -221,6 +223,7 @@ namespace RemoteDesktopManager.Tests
 							show();
 						}
 					});
+					Assert.Contains(offered, p => p.EndsWith("/Downloads"));
 					Assert.Equal(new[] { "sub", "a.txt" }, listed);
 					Assert.Equal(new[] { parent, folder, parent, folder }, shown);
 					Assert.Equal(new[] { "a.txt" }, pasted);

@@ -23,8 +23,9 @@ namespace Daldevel.RemoteDesktopManager
 
 		/// <summary>
 		/// The nib's tree of the folders (the tree controller's folders, its selection the folder shown), the grid of the files
-		/// of the folder shown (its selection the files the menu acts on), the path field, Back, Forward and Information, and
-		/// the menus of the files and of the folders, whose items are enabled as the file or folder clicked allows.
+		/// of the folder shown (its selection the files the menu acts on), the path field offering the user's folders, Back,
+		/// Forward and Information, and the menus of the files and of the folders, whose items are enabled as the file or
+		/// folder clicked allows.
 		/// </summary>
 		public override void LoadView()
 		{
@@ -42,8 +43,9 @@ namespace Daldevel.RemoteDesktopManager
 			acFiles.Bind("content", this, "currentNode.allChildren", ObjectHelper.NSDictionaryEmpty);
 			cvFiles.Bind("content", acFiles, "arrangedObjects", ObjectHelper.NSDictionaryEmpty);
 			cvFiles.Bind("selectionIndexes", acFiles, "selectionIndexes", ObjectHelper.NSDictionaryEmpty);
-			var path = new NSTextField { PlaceholderString = UIResources.lblPath };
+			var path = new NSComboBox { PlaceholderString = UIResources.lblPath };
 			path.Bind("value", this, "treePath", ObjectHelper.NSDictionaryEmpty);
+			path.Bind("content", this, "availableTreePaths", ObjectHelper.NSDictionaryEmpty);
 			View.AddSubview(path);
 			foreach (var item in NibButtons)
 			{
