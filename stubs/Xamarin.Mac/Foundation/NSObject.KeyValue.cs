@@ -220,6 +220,8 @@ namespace Foundation
 				if (type == typeof (bool)) return bool.TryParse (str, out var b) ? b : (double.TryParse (str, out var db) && db != 0);
 				if (type.IsEnum) return Enum.Parse (type, str, true);
 				if (type == typeof (nfloat)) return (nfloat) double.Parse (str);
+				// a field's text set on a number: AppKit stores the string, whose intValue the code reads
+				if (type == typeof (NSNumber)) return NSNumber.FromDouble (double.TryParse (str, out var dn) ? dn : 0);
 				return Convert.ChangeType (str, type);
 			}
 			if (value is NSDate date && type == typeof (DateTime))
@@ -257,6 +259,7 @@ namespace Foundation
 			public NSObject Owner;
 			// observations of the key paths that the key depends on (keyPathsForValuesAffecting<Key>)
 			public List<Observation> Dependents;
+			public bool Dependent;
 		}
 
 		readonly object kvoLock = new object ();
@@ -448,7 +451,7 @@ namespace Foundation
 			}
 			if (o.KeyPath.IndexOf ('.') >= 0)
 				Rehook (o);
-			else
+			else if (!o.Dependent)
 				HookDependents (o);
 			if ((o.Options & NSKeyValueObservingOptions.Initial) != 0) {
 				var d = new NSMutableDictionary ();
@@ -495,13 +498,21 @@ namespace Foundation
 
 		void HookDependents (Observation o)
 		{
-			foreach (var path in KeyValueAccess.AffectingKeyPaths (GetType (), o.KeyPath)) {
-				if (path == o.KeyPath)
-					continue;
+			// the key paths affecting the key and, through them, those affecting these (as Foundation, also where two keys affect each other)
+			var paths = new List<string> ();
+			var pending = new Queue<string> (new [] { o.KeyPath });
+			while (pending.Count > 0)
+				foreach (var affecting in KeyValueAccess.AffectingKeyPaths (GetType (), pending.Dequeue ()))
+					if (affecting != o.KeyPath && !paths.Contains (affecting)) {
+						paths.Add (affecting);
+						pending.Enqueue (affecting);
+					}
+			foreach (var path in paths) {
 				var outer = o;
 				var dep = new Observation {
 					KeyPath = path,
 					Options = NSKeyValueObservingOptions.New,
+					Dependent = true,
 					Callback = change => {
 						if (change.IsPrior)
 							return;
