@@ -96,7 +96,7 @@ namespace RemoteDesktopManager.Tests
 		{
 			var views = Descendants(editor.View).ToList();
 			views.OfType<NSTextField>().First(f => f.PlaceholderString == Res.lblHost).StringValue = host;
-			views.OfType<global::Client.Controls.PortSelectorView>().First().Value = port;
+			OverrideEditorTests.TypePort(editor.View, port);
 			views.OfType<NSTextField>().First(f => f.PlaceholderString == Res.lblUserName).StringValue = userName;
 			views.OfType<global::Client.Controls.RDMPasswordTextField>().First().StringValue = password;
 		}
@@ -120,16 +120,22 @@ namespace RemoteDesktopManager.Tests
 			});
 		}
 
-		// The VNC entry saved with what was typed opens: the Mac's open command gets its vnc:// address with the port.
+		// The VNC entry saved with what was typed opens: the Mac's open command gets its vnc:// address with the port. The
+		// advanced tab keeps the compression level typed for the Tight encoding.
 		[Fact]
 		public void VncEditorTakesTheTypedHostAndPortTheConnectorOpens()
 		{
-			var saved = EditorTests.Edit<VNCConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.VNC },
-				editor => TypeHostAndCredentials(editor, "mac02.example", 5901, "ada", "p w"));
+			var saved = EditorTests.Edit<VNCConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.VNC, VNC = { PreferredEncoding = PreferredEncodingEnum.Tight } }, editor =>
+			{
+				TypeHostAndCredentials(editor, "mac02.example", 5901, "ada", "p w");
+				Descendants(editor.View).OfType<NSTabView>().First().SelectAt(1);
+				Type(editor.View, Res.lblCompressionLevel, "6");
+			});
 
 			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(saved), "open");
 
 			Assert.Equal("open\nvnc://ada:p+w@mac02.example:5901\n", launched);
+			Assert.Equal(6, saved.VNC.CustomCompressionLevel);
 		}
 	}
 }

@@ -318,17 +318,21 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("hv02.example/vm02:", saved.HyperV.Host + "/" + saved.HyperV.MachineName + ":" + saved.HyperV.MachineID);
 		}
 
-		// The port typed in the general tab's port field reaches the entry through the tab's VNCPort.
+		// The port typed in the general tab's port field reaches the entry through the tab's VNCPort; the settings tab
+		// keeps the display request ticked and the custom display typed.
 		[Fact]
 		public void AppleRemoteDesktopEditorSavesTheHostAndTypedPort()
 		{
-			var saved = Edit<AppleRemoteDesktopConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.AppleRemoteDesktop }, editor =>
+			var saved = Edit<AppleRemoteDesktopConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.AppleRemoteDesktop, VNC = { SelectDisplayMode = "Custom" } }, editor =>
 			{
 				Type(editor.View, UIResources.lblHost, "mac02.example");
-				Descendants(editor.View).OfType<global::Client.Controls.PortSelectorView>().First().Value = 5901;
+				OverrideEditorTests.TypePort(editor.View, 5901);
+				Descendants(editor.View).OfType<NSTabView>().First().SelectAt(1);
+				Descendants(editor.View).OfType<NSButton>().First(b => b.Title == UIResources.lblVirtualDisplay).PerformClick(null);
+				Type(editor.View, UIResources.lblDisplay, "2");
 			});
 
-			Assert.Equal("mac02.example:5901", saved.VNC.Host + ":" + saved.VNC.Port);
+			Assert.Equal("mac02.example:5901 VirtualDisplay 1", $"{saved.VNC.Host}:{saved.VNC.Port} {saved.VNC.ARDSessionSelectRequestType} {saved.VNC.SelectDisplayIndex}");
 		}
 	}
 }

@@ -34,9 +34,9 @@ namespace RemoteDesktopManager.Tests
 		static void Ok(ModalEventArgs e) => e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
 
 		// The port typed in a port field (the user presses Enter).
-		static void TypePort(NSView view, int port)
+		internal static void TypePort(NSView view, int port)
 		{
-			var field = Descendants(view).OfType<PortSelectorView>().First().Subviews.OfType<NSTextField>().First();
+			var field = Descendants(view).OfType<NSTextField>().First(f => f.PlaceholderString == UIResources.lblPort);
 			field.IntValue = port;
 			field.PerformClick(null);
 		}

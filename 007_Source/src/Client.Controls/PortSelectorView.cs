@@ -139,6 +139,7 @@ namespace Client.Controls
 		private void Setup()
 		{
 			_defaultLabel.Frame = new CGRect(64, 0, 80, 22);
+			_portField.PlaceholderString = Daldevel.RemoteDesktopManager.Properties.UIResources.lblPort;
 			_portField.Activated += (sender, e) =>
 			{
 				Value = _portField.IntValue;

@@ -8,7 +8,7 @@ using Client;
 namespace Daldevel.RemoteDesktopManager
 {
 	[Register("VNCAdvancedTabViewController")]
-    public class VNCAdvancedTabViewController : BaseSettingsViewController
+    public partial class VNCAdvancedTabViewController : BaseSettingsViewController
 	{
         private NSArray _propertyInObserver = null;
 
