@@ -57,11 +57,15 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("ftp02.example", saved.FTP.Host);
 		}
 
+		// The proxy port stays disabled while the entry uses no proxy.
 		[Fact]
 		public void TelnetEditorSavesTheHost()
 		{
-			var saved = Edit<TelnetTerminalConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.Telnet },
-				editor => Type(editor.View, UIResources.lblHost, "tel02.example"));
+			var saved = Edit<TelnetTerminalConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.Telnet }, editor =>
+			{
+				Type(editor.View, UIResources.lblHost, "tel02.example");
+				Assert.False(Descendants(editor.View).OfType<global::Client.Controls.PortSelectorView>().Last().Enabled);
+			});
 
 			Assert.Equal("tel02.example", saved.Terminal.Host);
 		}
@@ -170,10 +174,13 @@ namespace RemoteDesktopManager.Tests
 			{
 				Type(editor.View, UIResources.lblHost, "esx02.example");
 				Type(editor.View, UIResources.lblVMName, "vm02");
+				Type(editor.View, UIResources.lblUserName, "ada");
+				Descendants(editor.View).OfType<NSButton>().First(b => b.Title == UIResources.lblPromptForVMName).PerformClick(null);
 			});
 
 			Assert.Equal("/home/ada/office.nxs", global::RemoteDesktopManager.AddOn.NoMachineConfiguration.FromXml(noMachine.AddOn.Properties).Profile);
-			Assert.Equal("esx02.example/vm02", VmrcConfiguration.FromXml(vmrc.AddOn.Properties).Hostname + "/" + VmrcConfiguration.FromXml(vmrc.AddOn.Properties).VMName);
+			var configuration = VmrcConfiguration.FromXml(vmrc.AddOn.Properties);
+			Assert.Equal("ada@esx02.example/vm02 True", $"{configuration.UserName}@{configuration.Hostname}/{configuration.VMName} {configuration.PromptForVMName}");
 		}
 
 		// The SSH command line session tool keeps the command typed.
@@ -270,13 +277,17 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("proxy02.example>rdp02.example:13389", tunnel.ProxyTunnel.ProxyHost + ">" + tunnel.ProxyTunnel.Host + ":" + tunnel.ProxyTunnel.LocalPort);
 		}
 
+		// The group filter is kept for the extension version (5 or 6).
 		[Fact]
 		public void ScreenConnectEditorSavesTheSession()
 		{
-			var saved = Edit<ScreenConnectConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.ScreenConnect },
-				editor => Type(editor.View, UIResources.lblSession, "desk02"));
+			var saved = Edit<ScreenConnectConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.ScreenConnect, ScreenConnect = { Version = "ForceVersion5Or6" } }, editor =>
+			{
+				Type(editor.View, UIResources.lblSession, "desk02");
+				Type(editor.View, UIResources.lblGroupFilter, "Sales");
+			});
 
-			Assert.Equal("desk02", saved.ScreenConnect.SessionMachineName);
+			Assert.Equal("desk02 Sales", saved.ScreenConnect.SessionMachineName + " " + saved.ScreenConnect.GroupFilter);
 		}
 
 		[Fact]

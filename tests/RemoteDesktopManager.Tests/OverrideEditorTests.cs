@@ -48,8 +48,8 @@ namespace RemoteDesktopManager.Tests
 		{
 			var saved = EditorTests.Edit<WaykConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.Wayk, Host = "123456789" }, editor =>
 			{
-				editor.FriendlyName = "desk02";
-				editor.Username = "ada";
+				Type(editor.View, UIResources.lblFriendlyName, "desk02");
+				Type(editor.View, UIResources.lblUserName, "ada");
 				TypePort(editor.View, 4489);
 				Descendants(editor.View).OfType<RDMPasswordTextField>().First().StringValue = "W4yk!";
 			});

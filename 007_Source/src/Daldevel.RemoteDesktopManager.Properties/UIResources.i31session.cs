@@ -2,6 +2,8 @@ namespace Daldevel.RemoteDesktopManager.Properties
 {
     public static partial class UIResources
     {
+        public static string lblFriendlyName => "Friendly name";
+
         public static string lblAskToShareDisplay => "Ask to share the display";
 
         public static string lblShareDisplay => "Share the display";
@@ -13,5 +15,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string lblCompressionLevel => "Compression level";
 
         public static string lblJpegCompressionLevel => "JPEG compression level";
+
+        public static string lblPromptForVMName => "Prompt for the VM name";
     }
 }

@@ -5,7 +5,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public partial class ScreenConnectConnectionSettingsViewController
 	{
-		/// <summary>The nib's host field, red when it is not a valid address, and its session and group filter boxes.</summary>
+		/// <summary>The nib's host field, red when it is not a valid address, and its session and group filter boxes (the group filter for the extension version).</summary>
 		public override void LoadView()
 		{
 			base.LoadView();
@@ -18,6 +18,7 @@ namespace Daldevel.RemoteDesktopManager
 			cbSessionNames.Bind("value", ConnectionModel.ScreenConnect, "SessionMachineName", ObjectHelper.NSDictionaryEmpty);
 			cbGroupNames.PlaceholderString = UIResources.lblGroupFilter;
 			cbGroupNames.Bind("value", ConnectionModel.ScreenConnect, "GroupFilter", ObjectHelper.NSDictionaryEmpty);
+			cbGroupNames.Bind("enabled", this, "extensionVersionSelected", ObjectHelper.NSDictionaryEmpty);
 		}
 	}
 }

@@ -5,15 +5,23 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public partial class VMwareVmrcSettingsViewController
 	{
-		/// <summary>The nib's host field and console tabs (unsupported, VM name, VM ID).</summary>
+		/// <summary>The nib's host and user name fields, the box to prompt for the VM name, and the console tabs (unsupported, VM name, VM ID).</summary>
 		public override void LoadView()
 		{
 			tvConsoleSettings = NibTabs.TabView(3);
 			base.LoadView();
 
-			var host = new NSTextField { PlaceholderString = UIResources.lblHost };
-			host.Bind("value", this, "configurationModel.Hostname", ObjectHelper.NSDictionaryEmpty);
-			View.AddSubview(host);
+			foreach (var (placeholder, key) in new[] { (UIResources.lblHost, "configurationModel.Hostname"), (UIResources.lblUserName, "configurationModel.UserName") })
+			{
+				var field = new NSTextField { PlaceholderString = placeholder };
+				field.Bind("value", this, key, ObjectHelper.NSDictionaryEmpty);
+				View.AddSubview(field);
+			}
+
+			var prompt = new NSButton { Title = UIResources.lblPromptForVMName };
+			prompt.SetButtonType(NSButtonType.Switch);
+			prompt.Bind("value", this, "configurationModel.PromptForVMName", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(prompt);
 			View.AddSubview(tvConsoleSettings);
 			foreach (var (tab, placeholder, key) in new[] { (1, UIResources.lblVMName, "configurationModel.VMName"), (2, UIResources.lblVMId, "configurationModel.VMid") })
 			{
