@@ -34,9 +34,9 @@ namespace RemoteDesktopManager.Tests
 		static void Ok(ModalEventArgs e) => e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
 
 		// The port typed in a port field (the user presses Enter).
-		static void TypePort(NSView view, int port)
+		internal static void TypePort(NSView view, int port)
 		{
-			var field = Descendants(view).OfType<PortSelectorView>().First().Subviews.OfType<NSTextField>().First();
+			var field = Descendants(view).OfType<NSTextField>().First(f => f.PlaceholderString == UIResources.lblPort);
 			field.IntValue = port;
 			field.PerformClick(null);
 		}
@@ -48,8 +48,8 @@ namespace RemoteDesktopManager.Tests
 		{
 			var saved = EditorTests.Edit<WaykConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.Wayk, Host = "123456789" }, editor =>
 			{
-				editor.FriendlyName = "desk02";
-				editor.Username = "ada";
+				Type(editor.View, UIResources.lblFriendlyName, "desk02");
+				Type(editor.View, UIResources.lblUserName, "ada");
 				TypePort(editor.View, 4489);
 				Descendants(editor.View).OfType<RDMPasswordTextField>().First().StringValue = "W4yk!";
 			});
