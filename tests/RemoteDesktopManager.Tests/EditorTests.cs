@@ -48,13 +48,29 @@ namespace RemoteDesktopManager.Tests
 			return reopened.GetConnections().Single(c => c.ID == entry.ID);
 		}
 
+		// The general page's popups: the credential entry chosen once Linked is the source, and the display mode shown as
+		// chosen, are saved; Linked with no credential chosen falls back to the entry's own credentials.
 		[Fact]
-		public void FtpEditorSavesTheHost()
+		public void FtpEditorSavesTheHostCredentialAndDisplayMode()
 		{
-			var saved = Edit<FtpConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.FTP, FTP = { Host = "ftp01" } },
-				editor => Type(editor.View, UIResources.lblHost, "ftp02.example"));
+			var credential = new Connection { ID = Guid.NewGuid(), Name = "ftp credential", ConnectionType = ConnectionType.Credential };
+			Func<NSView, string, NSPopUpButton> pick = (view, title) =>
+			{
+				var popup = Descendants(view).OfType<NSPopUpButton>().First(p => !p.Hidden && p.IndexOfItem(title) >= 0);
+				popup.SelectItemWithTitle(title);
+				return popup;
+			};
+			var saved = Edit<FtpConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.FTP, FTP = { Host = "ftp01" } }, editor =>
+			{
+				Type(editor.View, UIResources.lblHost, "ftp02.example");
+				pick(editor.View.Window.ContentView, "Linked");
+				pick(editor.View.Window.ContentView, credential.Name);
+				Assert.Equal("Window", pick(editor.View.Window.ContentView, "Window").TitleOfSelectedItem);
+			}, credential);
+			var unlinked = Edit<FtpConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.FTP, FTP = { Host = "ftp01" } }, editor => pick(editor.View.Window.ContentView, "Linked"));
 
-			Assert.Equal("ftp02.example", saved.FTP.Host);
+			Assert.Equal("ftp02.example " + credential.ID + " Window", $"{saved.FTP.Host} {saved.CredentialConnectionID} {saved.DisplayMode}");
+			Assert.Equal(string.Empty, unlinked.CredentialConnectionID ?? string.Empty);
 		}
 
 		[Fact]

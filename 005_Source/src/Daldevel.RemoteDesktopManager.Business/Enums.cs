@@ -293,15 +293,16 @@ namespace Daldevel.RemoteDesktopManager.Business
 		Owner,
 	}
 
+	// The entry editor's names of the credential sources, valued as the CredentialSourceMode of its popup.
 	public enum CredentialMode
 	{
-		DDVault,
-		PrivateVaultSearch,
+		DDVault = CredentialSourceMode.PersonalCredentials,
+		PrivateVaultSearch = CredentialSourceMode.PrivateVault,
 		PrivilegedAccount,
 		RDMCredentials,
-		Session,
-		SingleSessionCredentials,
-		DDVaultMyAccount,
+		Session = CredentialSourceMode.Linked,
+		SingleSessionCredentials = CredentialSourceMode.Connection,
+		DDVaultMyAccount = CredentialSourceMode.MyCredentials,
 	}
 
 	public enum CredentialResolverConnectionType

@@ -51,8 +51,20 @@ namespace Client.Scaffolds
 		[Export("credentialConnection")]
 		public ConnectionModel CredentialConnection
 		{
-			get { return this._credentialConnection; }
-			set { this.Change("CredentialConnection", () => this._credentialConnection = value); }
+			get
+			{
+				// the linked credential entry, found by its ID when none was chosen yet
+				if (this._credentialConnection == null && Daldevel.RemoteDesktopManager.Managers.ConnectionManager.FindConnection(this.Connection.CredentialConnectionID) is Connection linked)
+					this._credentialConnection = new ConnectionModel(linked);
+				return this._credentialConnection;
+			}
+
+			set
+			{
+				this.Change("CredentialConnection", () => this._credentialConnection = value);
+				if (value != null)
+					this.CredentialConnectionID = value.ID.ToString();
+			}
 		}
 
 		private ConnectionModel _credentialConnection;

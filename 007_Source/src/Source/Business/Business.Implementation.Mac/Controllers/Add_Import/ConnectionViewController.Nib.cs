@@ -8,7 +8,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public partial class ConnectionViewController
 	{
-		/// <summary>The nib's name field, the popups of the credential source and display mode, and its buttons: the folder's and the credentials' Browse and the others of the credentials.</summary>
+		/// <summary>The nib's name label and field, the popups of the credential source, the credential and the display mode with the monitor and the unsupported mode's note, the private vault search and the security group, each shown when it applies, and its buttons: the folder's and the credentials' Browse and the others of the credentials.</summary>
 		public override void LoadView()
 		{
 			base.LoadView();
@@ -19,6 +19,9 @@ namespace Daldevel.RemoteDesktopManager
 
 			txtName.PlaceholderString = IsTemplateMode ? UIResources.lblTemplateName : UIResources.lblName;
 			txtName.Bind("value", ConnectionModel, "Name", ObjectHelper.NSDictionaryEmpty);
+			var nameLabel = new NSTextField { Editable = false };
+			nameLabel.Bind("value", this, "lblNameText", ObjectHelper.NSDictionaryEmpty);
+			nameLabel.Bind("textColor", this, "lblNameTextColor", ObjectHelper.NSDictionaryEmpty);
 			var credentialModes = new NSPopUpButton();
 			credentialModes.Bind("content", ConnectionModel, "AvailableCredentialModes", ObjectHelper.NSDictionaryEmpty);
 			credentialModes.Bind("contentValues", ConnectionModel, "AvailableCredentialModes.Text", ObjectHelper.NSDictionaryEmpty);
@@ -28,8 +31,25 @@ namespace Daldevel.RemoteDesktopManager
 			displayModes.Bind("content", this, "availableDisplayModes", ObjectHelper.NSDictionaryEmpty);
 			displayModes.Bind("contentValues", this, "availableDisplayModes.Text", ObjectHelper.NSDictionaryEmpty);
 			displayModes.Bind("selectedObject", ConnectionModel, "DisplayModeValue", ObjectHelper.NSDictionaryEmpty);
-			View.AddSubview(credentialModes);
-			View.AddSubview(displayModes);
+			cbCredentials.Bind("content", ConnectionModel, "AvailableCredentials", ObjectHelper.NSDictionaryEmpty);
+			cbCredentials.Bind("contentValues", ConnectionModel, "AvailableCredentials.Name", ObjectHelper.NSDictionaryEmpty);
+			cbCredentials.Bind("selectedObject", ConnectionModel, "CredentialConnection", ObjectHelper.NSDictionaryEmpty);
+			var monitor = new NSTextField { PlaceholderString = UIResources.gbMonitors };
+			monitor.Bind("value", ConnectionModel, "DisplayMonitor", ObjectHelper.NSDictionaryEmpty);
+			monitor.Bind("enabled", this, "displayMonitorEnabled", ObjectHelper.NSDictionaryEmpty);
+			var shownWhen = new NSDictionary(AppkitConstants.NSValueTransformerNameBindingOption, AppkitConstants.NSNegateBooleanTransformerName);
+			var unsupported = new NSTextField { StringValue = UIResources.lblUnsupportedDisplayMode, Editable = false };
+			unsupported.Bind("hidden", this, "unsupportedDisplayMode", shownWhen);
+			var search = new NSTextField { PlaceholderString = UIResources.lblPrivateVaultSearchString };
+			search.Bind("value", ConnectionModel, "CredentialPrivateVaultSearchString", ObjectHelper.NSDictionaryEmpty);
+			search.Bind("hidden", this, "privateVaultSearch", shownWhen);
+			var securityGroup = new NSTextField { Editable = false };
+			securityGroup.Bind("value", ConnectionModel, "SecurityGroup.Text", ObjectHelper.NSDictionaryEmpty);
+			securityGroup.Bind("hidden", this, "isSecurityGroupAvailable", shownWhen);
+			foreach (var control in new NSView[] { nameLabel, credentialModes, displayModes, monitor, unsupported, search, securityGroup })
+			{
+				View.AddSubview(control);
+			}
 
 			foreach (var button in new[] { (btnBrowseCredentials, UIResources.butBrowseCredentials, "butBrowseCredentialsClick:"), (butChangeCredentialsGroup, UIResources.butChangeCredentialsFolder, "butChangeCredentialsGroupClick:"), (butSetEmbeddedCredential, UIResources.butSetEmbeddedCredentials, "butSetEmbeddedCredentialClick:"), (butChangeEmbeddedCredential, UIResources.butChangeEmbeddedCredentials, "butChangeEmbededCredentialClick:"), (butMyCredentials, UIResources.butMyCredentials, "butMyCredentialsClick:"), (btnSelectFromList, UIResources.butSelectFromList, "btnSelectFromList_Click:"), (btnDeleteSelectedLastPass, UIResources.butClear, "btnDeleteSelectedLastPass_Click:") })
 			{
@@ -42,7 +62,7 @@ namespace Daldevel.RemoteDesktopManager
 			butJump.Action = new Selector("butJumpClick:");
 
 			var privileged = new NSButton { Title = UIResources.butBrowsePrivilegedAccounts, Action = new Selector("butBrowsePrivilegedAccessesClick:"), Target = this };
-			privileged.Bind("hidden", this, "privilegedAccount", new NSDictionary(AppkitConstants.NSValueTransformerNameBindingOption, AppkitConstants.NSNegateBooleanTransformerName));
+			privileged.Bind("hidden", this, "privilegedAccount", shownWhen);
 			View.AddSubview(new NSButton { Title = UIResources.butBrowse, Action = new Selector("butBrowseClick:"), Target = this });
 			View.AddSubview(privileged);
 		}
