@@ -50,24 +50,26 @@ namespace RemoteDesktopManager.Tests
 
 		// The general page's popups: the credential entry chosen once Linked is the source, and the display mode shown as
 		// chosen, are saved; Linked with no credential chosen falls back to the entry's own credentials.
+		// The title chosen in the shown popup that holds it.
+		static NSPopUpButton Pick(NSView view, string title)
+		{
+			var popup = Descendants(view).OfType<NSPopUpButton>().First(p => !p.Hidden && p.IndexOfItem(title) >= 0);
+			popup.SelectItemWithTitle(title);
+			return popup;
+		}
+
 		[Fact]
 		public void FtpEditorSavesTheHostCredentialAndDisplayMode()
 		{
 			var credential = new Connection { ID = Guid.NewGuid(), Name = "ftp credential", ConnectionType = ConnectionType.Credential };
-			Func<NSView, string, NSPopUpButton> pick = (view, title) =>
-			{
-				var popup = Descendants(view).OfType<NSPopUpButton>().First(p => !p.Hidden && p.IndexOfItem(title) >= 0);
-				popup.SelectItemWithTitle(title);
-				return popup;
-			};
 			var saved = Edit<FtpConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.FTP, FTP = { Host = "ftp01" } }, editor =>
 			{
 				Type(editor.View, UIResources.lblHost, "ftp02.example");
-				pick(editor.View.Window.ContentView, "Linked");
-				pick(editor.View.Window.ContentView, credential.Name);
-				Assert.Equal("Window", pick(editor.View.Window.ContentView, "Window").TitleOfSelectedItem);
+				Pick(editor.View.Window.ContentView, "Linked");
+				Pick(editor.View.Window.ContentView, credential.Name);
+				Assert.Equal("Window", Pick(editor.View.Window.ContentView, "Window").TitleOfSelectedItem);
 			}, credential);
-			var unlinked = Edit<FtpConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.FTP, FTP = { Host = "ftp01" } }, editor => pick(editor.View.Window.ContentView, "Linked"));
+			var unlinked = Edit<FtpConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.FTP, FTP = { Host = "ftp01" } }, editor => Pick(editor.View.Window.ContentView, "Linked"));
 
 			Assert.Equal("ftp02.example " + credential.ID + " Window", $"{saved.FTP.Host} {saved.CredentialConnectionID} {saved.DisplayMode}");
 			Assert.Equal(string.Empty, unlinked.CredentialConnectionID ?? string.Empty);
@@ -133,13 +135,19 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("door code 4711", saved.DataEntry.SecureNoteRtf);
 		}
 
+		// The folder's credential entry is the one chosen in its popup once Linked is the source.
 		[Fact]
-		public void FolderEditorSavesTheServerHost()
+		public void FolderEditorSavesTheServerHostAndCredential()
 		{
-			var saved = Edit<ComputerGroupSettingsViewController>(new Connection { ConnectionType = ConnectionType.Group, Group = "entry01", GroupDetails = { GroupType = GroupConnectionType.Server } },
-				editor => Type(editor.View, UIResources.lblHost, "srv02.example"));
+			var credential = new Connection { ID = Guid.NewGuid(), Name = "srv credential", ConnectionType = ConnectionType.Credential };
+			var saved = Edit<ComputerGroupSettingsViewController>(new Connection { ConnectionType = ConnectionType.Group, Group = "entry01", GroupDetails = { GroupType = GroupConnectionType.Server } }, editor =>
+			{
+				Type(editor.View, UIResources.lblHost, "srv02.example");
+				Pick(editor.View.Window.ContentView, "Linked");
+				Pick(editor.View.Window.ContentView, credential.Name);
+			}, credential);
 
-			Assert.Equal("srv02.example", saved.GroupDetails.Host);
+			Assert.Equal("srv02.example " + credential.ID, saved.GroupDetails.Host + " " + saved.CredentialConnectionID);
 		}
 
 		[Fact]

@@ -8,7 +8,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public partial class ConnectionGroupViewController
 	{
-		/// <summary>The nib's name and parent folder fields, the popup of the credential source, Jump, and the credentials' buttons, each shown when its source takes it.</summary>
+		/// <summary>The nib's name and parent folder fields, the popups of the credential source and of the credential, the private vault search, Jump, and the credentials' buttons, each shown when its source takes it.</summary>
 		public override void LoadView()
 		{
 			base.LoadView();
@@ -32,6 +32,17 @@ namespace Daldevel.RemoteDesktopManager
 				control.Bind("hidden", this, button.Item3, shownWhen);
 				View.AddSubview(control);
 			}
+
+			var credentials = new NSPopUpButton();
+			credentials.Bind("content", ConnectionModel, "AvailableCredentials", ObjectHelper.NSDictionaryEmpty);
+			credentials.Bind("contentValues", ConnectionModel, "AvailableCredentials.Name", ObjectHelper.NSDictionaryEmpty);
+			credentials.Bind("selectedObject", ConnectionModel, "CredentialConnection", ObjectHelper.NSDictionaryEmpty);
+			credentials.Bind("hidden", this, "showCredentialsPopup", shownWhen);
+			var search = new NSTextField { PlaceholderString = UIResources.lblPrivateVaultSearchString };
+			search.Bind("value", ConnectionModel, "CredentialPrivateVaultSearchString", ObjectHelper.NSDictionaryEmpty);
+			search.Bind("hidden", this, "privateVaultSearch", shownWhen);
+			View.AddSubview(credentials);
+			View.AddSubview(search);
 		}
 	}
 }
