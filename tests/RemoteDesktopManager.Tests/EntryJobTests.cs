@@ -120,7 +120,8 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { "web01:web01.example.net" }, reopened.GetConnections().Select(c => c.Name + ":" + c.Host));
 		}
 
-		// Edit, then the general page's Jump (None): the other entry chosen in the Jump dialog is saved as the jump host.
+		// Edit, then the general page's Jump (None): the other entry chosen in the Jump dialog is saved as the jump host; the
+		// monitor field, disabled in the Auto display mode, takes the monitor once Fullscreen is chosen.
 		[Fact]
 		public void EditJumpSavesTheChosenJumpHost()
 		{
@@ -138,6 +139,11 @@ namespace RemoteDesktopManager.Tests
 				if (e.Window != null && Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<ConnectionHostViewController>().Any())
 				{
 					WhileUserAnswers(jump, () => Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.lblNone));
+					var monitor = Descendants(e.Window.ContentView).OfType<NSTextField>().First(f => f.PlaceholderString == Daldevel.RemoteDesktopManager.Properties.UIResources.gbMonitors);
+					Assert.False(monitor.Enabled);
+					Descendants(e.Window.ContentView).OfType<NSPopUpButton>().First(p => p.IndexOfItem("Fullscreen") >= 0).SelectItemWithTitle("Fullscreen");
+					Assert.True(monitor.Enabled);
+					Type(e.Window.ContentView, Daldevel.RemoteDesktopManager.Properties.UIResources.gbMonitors, "2");
 					Press(e, Daldevel.RemoteDesktopManager.Properties.UIResources.butOk);
 				}
 			};
@@ -145,7 +151,9 @@ namespace RemoteDesktopManager.Tests
 
 			var reopened = new SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
 			Assert.True(reopened.Initialize());
-			Assert.Equal(reopened.GetConnections().Single(c => c.Name == "gw01").ID, reopened.GetConnections().Single(c => c.Name == "web01").Jump.ConnectionID);
+			var web01 = reopened.GetConnections().Single(c => c.Name == "web01");
+			Assert.Equal(reopened.GetConnections().Single(c => c.Name == "gw01").ID, web01.Jump.ConnectionID);
+			Assert.Equal(ConnectionDisplayMode.Fullscreen + " 2", web01.DisplayMode + " " + web01.DisplayMonitor);
 		}
 
 		// Sort entries chosen on two entries: Up with no entry selected moves none; the second one selected and moved up

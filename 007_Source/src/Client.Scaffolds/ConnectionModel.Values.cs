@@ -120,8 +120,11 @@ namespace Client.Scaffolds
 
 			set
 			{
-				if (value != null)
-					this.Change("DisplayModeValue", () => this.Connection.DisplayMode = (ConnectionDisplayMode)value.Value);
+				if (value == null)
+					return;
+				this.WillChangeValue("DisplayMode");
+				this.Change("DisplayModeValue", () => this.Connection.DisplayMode = (ConnectionDisplayMode)value.Value);
+				this.DidChangeValue("DisplayMode");
 			}
 		}
 	}
