@@ -1,12 +1,14 @@
 using AppKit;
+using Client;
 using Daldevel.RemoteDesktopManager.Properties;
+using Foundation;
 using ObjCRuntime;
 
 namespace Daldevel.RemoteDesktopManager
 {
 	public partial class ConnectionDocumentViewController
 	{
-		/// <summary>The nib's name field, the folder's Browse, and the popup of the display modes.</summary>
+		/// <summary>The nib's name field, the folder's Browse, and the popup of the display modes with the monitor field (enabled as the mode allows) and the unsupported mode's note.</summary>
 		public override void LoadView()
 		{
 			base.LoadView();
@@ -17,7 +19,14 @@ namespace Daldevel.RemoteDesktopManager
 			displayModes.Bind("content", this, "availableDisplayModes", ObjectHelper.NSDictionaryEmpty);
 			displayModes.Bind("contentValues", this, "availableDisplayModes.Text", ObjectHelper.NSDictionaryEmpty);
 			displayModes.Bind("selectedObject", ConnectionModel, "DisplayModeValue", ObjectHelper.NSDictionaryEmpty);
+			var monitor = new NSTextField { PlaceholderString = UIResources.gbMonitors };
+			monitor.Bind("value", ConnectionModel, "DisplayMonitor", ObjectHelper.NSDictionaryEmpty);
+			monitor.Bind("enabled", this, "displayMonitorEnabled", ObjectHelper.NSDictionaryEmpty);
+			var unsupported = new NSTextField { StringValue = UIResources.lblUnsupportedDisplayMode, Editable = false };
+			unsupported.Bind("hidden", this, "unsupportedDisplayMode", new NSDictionary(AppkitConstants.NSValueTransformerNameBindingOption, AppkitConstants.NSNegateBooleanTransformerName));
 			View.AddSubview(displayModes);
+			View.AddSubview(monitor);
+			View.AddSubview(unsupported);
 			View.AddSubview(new NSButton { Title = UIResources.butBrowse, Action = new Selector("butBrowserClick:"), Target = this });
 		}
 	}
