@@ -48,8 +48,8 @@ namespace RemoteDesktopManager.Tests
 			return reopened.GetConnections().Single(c => c.ID == entry.ID);
 		}
 
-		// The general page's popups: the credential entry chosen once Linked is the source, and the display mode shown as
-		// chosen, are saved; Linked with no credential chosen falls back to the entry's own credentials.
+		// The general page's popups: Linked shows Browse credentials (not the embedded credentials' Set); the credential
+		// entry chosen then, and the display mode shown as chosen, are saved; Linked with no credential chosen falls back to the entry's own credentials.
 		// The title chosen in the shown popup that holds it.
 		static NSPopUpButton Pick(NSView view, string title)
 		{
@@ -66,6 +66,8 @@ namespace RemoteDesktopManager.Tests
 			{
 				Type(editor.View, UIResources.lblHost, "ftp02.example");
 				Pick(editor.View.Window.ContentView, "Linked");
+				var shown = Descendants(editor.View.Window.ContentView).OfType<NSButton>().Where(b => !b.Hidden && (b.Title == UIResources.butBrowseCredentials || b.Title == UIResources.butSetEmbeddedCredentials));
+				Assert.Equal(new[] { UIResources.butBrowseCredentials }, shown.Select(b => b.Title));
 				Pick(editor.View.Window.ContentView, credential.Name);
 				Assert.Equal("Window", Pick(editor.View.Window.ContentView, "Window").TitleOfSelectedItem);
 			}, credential);

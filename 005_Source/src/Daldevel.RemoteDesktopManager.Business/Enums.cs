@@ -299,7 +299,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 		DDVault = CredentialSourceMode.PersonalCredentials,
 		PrivateVaultSearch = CredentialSourceMode.PrivateVault,
 		PrivilegedAccount,
-		RDMCredentials,
+		RDMCredentials = CredentialSourceMode.Managed,
 		Session = CredentialSourceMode.Linked,
 		SingleSessionCredentials = CredentialSourceMode.Connection,
 		DDVaultMyAccount = CredentialSourceMode.MyCredentials,
