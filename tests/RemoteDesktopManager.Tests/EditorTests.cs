@@ -48,8 +48,6 @@ namespace RemoteDesktopManager.Tests
 			return reopened.GetConnections().Single(c => c.ID == entry.ID);
 		}
 
-		// The general page's popups: Linked shows Browse credentials (not the embedded credentials' Set); the credential
-		// entry chosen then, and the display mode shown as chosen, are saved; Linked with no credential chosen falls back to the entry's own credentials.
 		// The title chosen in the shown popup that holds it.
 		static NSPopUpButton Pick(NSView view, string title)
 		{
@@ -58,6 +56,9 @@ namespace RemoteDesktopManager.Tests
 			return popup;
 		}
 
+		// The general page's popups: Linked shows Browse credentials (not the embedded credentials' Set); the credential
+		// entry chosen then (shown again when the entry is edited again) and the display mode shown as chosen are saved;
+		// Linked with no credential chosen falls back to the entry's own credentials.
 		[Fact]
 		public void FtpEditorSavesTheHostCredentialAndDisplayMode()
 		{
@@ -71,6 +72,7 @@ namespace RemoteDesktopManager.Tests
 				Pick(editor.View.Window.ContentView, credential.Name);
 				Assert.Equal("Window", Pick(editor.View.Window.ContentView, "Window").TitleOfSelectedItem);
 			}, credential);
+			Edit<FtpConnectionSettingsViewController>(saved, editor => Assert.Contains(Descendants(editor.View.Window.ContentView).OfType<NSPopUpButton>(), p => !p.Hidden && p.TitleOfSelectedItem == credential.Name), credential);
 			var unlinked = Edit<FtpConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.FTP, FTP = { Host = "ftp01" } }, editor => Pick(editor.View.Window.ContentView, "Linked"));
 
 			Assert.Equal("ftp02.example " + credential.ID + " Window", $"{saved.FTP.Host} {saved.CredentialConnectionID} {saved.DisplayMode}");

@@ -2,6 +2,7 @@ namespace Client.Scaffolds
 {
 	using System;
 	using System.Collections.Generic;
+	using System.Linq;
 	using Daldevel.RemoteDesktopManager.Business;
 	using Foundation;
 
@@ -53,9 +54,9 @@ namespace Client.Scaffolds
 		{
 			get
 			{
-				// the linked credential entry, found by its ID when none was chosen yet
-				if (this._credentialConnection == null && Daldevel.RemoteDesktopManager.Managers.ConnectionManager.FindConnection(this.Connection.CredentialConnectionID) is Connection linked)
-					this._credentialConnection = new ConnectionModel(linked);
+				// the linked credential entry, among the available ones, when none was chosen yet
+				if (this._credentialConnection == null && Guid.TryParse(this.Connection.CredentialConnectionID, out var id))
+					this._credentialConnection = this.AvailableCredentials.OfType<ConnectionModel>().FirstOrDefault(c => c.ID == id);
 				return this._credentialConnection;
 			}
 
