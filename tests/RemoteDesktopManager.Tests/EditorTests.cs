@@ -58,7 +58,7 @@ namespace RemoteDesktopManager.Tests
 
 		// The general page's popups: Linked shows Browse credentials (not the embedded credentials' Set); the credential
 		// entry chosen then (shown again when the entry is edited again) and the display mode shown as chosen are saved;
-		// Linked with no credential chosen falls back to the entry's own credentials.
+		// Linked with no credential chosen falls back to the entry's own credentials; the private vault's search is typed.
 		[Fact]
 		public void FtpEditorSavesTheHostCredentialAndDisplayMode()
 		{
@@ -74,9 +74,16 @@ namespace RemoteDesktopManager.Tests
 			}, credential);
 			Edit<FtpConnectionSettingsViewController>(saved, editor => Assert.Contains(Descendants(editor.View.Window.ContentView).OfType<NSPopUpButton>(), p => !p.Hidden && p.TitleOfSelectedItem == credential.Name), credential);
 			var unlinked = Edit<FtpConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.FTP, FTP = { Host = "ftp01" } }, editor => Pick(editor.View.Window.ContentView, "Linked"));
+			var searched = Edit<FtpConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.FTP, FTP = { Host = "ftp01" } }, editor =>
+			{
+				Pick(editor.View.Window.ContentView, "Private vault");
+				Assert.DoesNotContain(Descendants(editor.View.Window.ContentView).OfType<NSTextField>(), f => f.Hidden && f.PlaceholderString == UIResources.lblPrivateVaultSearchString);
+				Type(editor.View.Window.ContentView, UIResources.lblPrivateVaultSearchString, "ftp*");
+			});
 
 			Assert.Equal("ftp02.example " + credential.ID + " Window", $"{saved.FTP.Host} {saved.CredentialConnectionID} {saved.DisplayMode}");
 			Assert.Equal(string.Empty, unlinked.CredentialConnectionID ?? string.Empty);
+			Assert.Equal("ftp*", searched.CredentialPrivateVaultSearchString);
 		}
 
 		[Fact]
