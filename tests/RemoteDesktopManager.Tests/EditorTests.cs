@@ -48,13 +48,42 @@ namespace RemoteDesktopManager.Tests
 			return reopened.GetConnections().Single(c => c.ID == entry.ID);
 		}
 
-		[Fact]
-		public void FtpEditorSavesTheHost()
+		// The title chosen in the shown popup that holds it.
+		static NSPopUpButton Pick(NSView view, string title)
 		{
-			var saved = Edit<FtpConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.FTP, FTP = { Host = "ftp01" } },
-				editor => Type(editor.View, UIResources.lblHost, "ftp02.example"));
+			var popup = Descendants(view).OfType<NSPopUpButton>().First(p => !p.Hidden && p.IndexOfItem(title) >= 0);
+			popup.SelectItemWithTitle(title);
+			return popup;
+		}
 
-			Assert.Equal("ftp02.example", saved.FTP.Host);
+		// The general page's popups: Linked shows Browse credentials (not the embedded credentials' Set); the credential
+		// entry chosen then (shown again when the entry is edited again) and the display mode shown as chosen are saved;
+		// Linked with no credential chosen falls back to the entry's own credentials; the private vault's search is typed.
+		[Fact]
+		public void FtpEditorSavesTheHostCredentialAndDisplayMode()
+		{
+			var credential = new Connection { ID = Guid.NewGuid(), Name = "ftp credential", ConnectionType = ConnectionType.Credential };
+			var saved = Edit<FtpConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.FTP, FTP = { Host = "ftp01" } }, editor =>
+			{
+				Type(editor.View, UIResources.lblHost, "ftp02.example");
+				Pick(editor.View.Window.ContentView, "Linked");
+				var shown = Descendants(editor.View.Window.ContentView).OfType<NSButton>().Where(b => !b.Hidden && (b.Title == UIResources.butBrowseCredentials || b.Title == UIResources.butSetEmbeddedCredentials));
+				Assert.Equal(new[] { UIResources.butBrowseCredentials }, shown.Select(b => b.Title));
+				Pick(editor.View.Window.ContentView, credential.Name);
+				Assert.Equal("Window", Pick(editor.View.Window.ContentView, "Window").TitleOfSelectedItem);
+			}, credential);
+			Edit<FtpConnectionSettingsViewController>(saved, editor => Assert.Contains(Descendants(editor.View.Window.ContentView).OfType<NSPopUpButton>(), p => !p.Hidden && p.TitleOfSelectedItem == credential.Name), credential);
+			var unlinked = Edit<FtpConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.FTP, FTP = { Host = "ftp01" } }, editor => Pick(editor.View.Window.ContentView, "Linked"));
+			var searched = Edit<FtpConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.FTP, FTP = { Host = "ftp01" } }, editor =>
+			{
+				Pick(editor.View.Window.ContentView, "Private vault");
+				Assert.DoesNotContain(Descendants(editor.View.Window.ContentView).OfType<NSTextField>(), f => f.Hidden && f.PlaceholderString == UIResources.lblPrivateVaultSearchString);
+				Type(editor.View.Window.ContentView, UIResources.lblPrivateVaultSearchString, "ftp*");
+			});
+
+			Assert.Equal("ftp02.example " + credential.ID + " Window", $"{saved.FTP.Host} {saved.CredentialConnectionID} {saved.DisplayMode}");
+			Assert.Equal(string.Empty, unlinked.CredentialConnectionID ?? string.Empty);
+			Assert.Equal("ftp*", searched.CredentialPrivateVaultSearchString);
 		}
 
 		// The proxy port stays disabled while the entry uses no proxy.
@@ -121,13 +150,19 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("door code 4711", saved.DataEntry.SecureNoteRtf);
 		}
 
+		// The folder's credential entry is the one chosen in its popup once Linked is the source.
 		[Fact]
-		public void FolderEditorSavesTheServerHost()
+		public void FolderEditorSavesTheServerHostAndCredential()
 		{
-			var saved = Edit<ComputerGroupSettingsViewController>(new Connection { ConnectionType = ConnectionType.Group, Group = "entry01", GroupDetails = { GroupType = GroupConnectionType.Server } },
-				editor => Type(editor.View, UIResources.lblHost, "srv02.example"));
+			var credential = new Connection { ID = Guid.NewGuid(), Name = "srv credential", ConnectionType = ConnectionType.Credential };
+			var saved = Edit<ComputerGroupSettingsViewController>(new Connection { ConnectionType = ConnectionType.Group, Group = "entry01", GroupDetails = { GroupType = GroupConnectionType.Server } }, editor =>
+			{
+				Type(editor.View, UIResources.lblHost, "srv02.example");
+				Pick(editor.View.Window.ContentView, "Linked");
+				Pick(editor.View.Window.ContentView, credential.Name);
+			}, credential);
 
-			Assert.Equal("srv02.example", saved.GroupDetails.Host);
+			Assert.Equal("srv02.example " + credential.ID, saved.GroupDetails.Host + " " + saved.CredentialConnectionID);
 		}
 
 		[Fact]

@@ -2,6 +2,7 @@ namespace Client.Scaffolds
 {
 	using System;
 	using System.Collections.Generic;
+	using System.Linq;
 	using Daldevel.RemoteDesktopManager.Business;
 	using Foundation;
 
@@ -51,8 +52,20 @@ namespace Client.Scaffolds
 		[Export("credentialConnection")]
 		public ConnectionModel CredentialConnection
 		{
-			get { return this._credentialConnection; }
-			set { this.Change("CredentialConnection", () => this._credentialConnection = value); }
+			get
+			{
+				// the linked credential entry, among the available ones, when none was chosen yet
+				if (this._credentialConnection == null && Guid.TryParse(this.Connection.CredentialConnectionID, out var id))
+					this._credentialConnection = this.AvailableCredentials.OfType<ConnectionModel>().FirstOrDefault(c => c.ID == id);
+				return this._credentialConnection;
+			}
+
+			set
+			{
+				this.Change("CredentialConnection", () => this._credentialConnection = value);
+				if (value != null)
+					this.CredentialConnectionID = value.ID.ToString();
+			}
 		}
 
 		private ConnectionModel _credentialConnection;
