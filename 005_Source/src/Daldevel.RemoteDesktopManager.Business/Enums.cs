@@ -336,12 +336,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 		UseTheFollowing = CredentialSourceMode.Connection,
 	}
 
+	// The entry editor's general page reads Managed as 2.
 	public enum CredentialSourceMode
 	{
 		Connection,
 		Inherit,
-		Linked,
 		Managed,
+		Linked,
 		MergeWithSelectedCredentialEntry,
 		MyCredentials,
 		MySymon,

@@ -187,7 +187,7 @@ namespace Daldevel.RemoteDesktopManager
         {
             get
             {
-                if (ConnectionModel != null && ConnectionModel.CredentialSourceModeValue != null && ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialMode.RDMCredentials)
+                if (ConnectionModel != null && ConnectionModel.CredentialSourceModeValue != null && ConnectionModel.CredentialSourceModeValue.Value == 2)
                     return showEmbededCredential;
 
                 return false;
@@ -199,7 +199,7 @@ namespace Daldevel.RemoteDesktopManager
         {
             get
             {
-                if (ConnectionModel != null && ConnectionModel.CredentialSourceModeValue != null && ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialMode.RDMCredentials)
+                if (ConnectionModel != null && ConnectionModel.CredentialSourceModeValue != null && ConnectionModel.CredentialSourceModeValue.Value == 2)
                     return !showEmbededCredential;
 
                 return false;
