@@ -5,7 +5,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public partial class WalletDataEntrySettingsViewController
 	{
-		/// <summary>The nib's driver license and membership fields, each shown for its wallet type.</summary>
+		/// <summary>The nib's label of the wallet type, and its driver license, membership and social security number fields, each shown for its wallet type.</summary>
 		public override void LoadView()
 		{
 			base.LoadView();
@@ -17,6 +17,11 @@ namespace Daldevel.RemoteDesktopManager
 				field.Bind("hidden", this, hidden, ObjectHelper.NSDictionaryEmpty);
 				View.AddSubview(field);
 			}
+			pvSocialSecurityNumber.TextField.PlaceholderString = UIResources.lblSocialSecurityNumber;
+			pvSocialSecurityNumber.Bind("hidden", this, "socialSecurityNumberHidden", ObjectHelper.NSDictionaryEmpty);
+			var label = NSTextField.CreateLabel(string.Empty);
+			label.Bind("value", this, "walletTypeLabel", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(label);
 		}
 	}
 }

@@ -135,17 +135,24 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("ada@example.org", saved.MetaInformation.Email);
 		}
 
-		// The PDF editor shows the general document page in its tab.
+		// The PDF editor shows the general document page in its tab. The local file is typed or chosen by Browse; the URL
+		// radio takes the URL typed.
 		[Fact]
 		public void DocumentEditorsSaveTheFile()
 		{
 			var file = Path.GetTempFileName();
+			EventHandler<ModalEventArgs> panel = (sender, e) => e.Panel.Url = Foundation.NSUrl.FromFilename(file);
 			var word = Edit<GeneralDocumentSettingsViewController>(new Connection { ConnectionType = ConnectionType.Document, Document = { DocumentType = DocumentConnectionType.Word } },
-				editor => Type(editor.View, UIResources.lblLocalFile, file));
-			var pdf = Edit<PDFDocumentSettingsViewController>(new Connection { ConnectionType = ConnectionType.Document, Document = { DocumentType = DocumentConnectionType.PDF } },
-				editor => Type(editor.View, UIResources.lblLocalFile, file));
+				editor => WhileUserAnswers(panel, () => Descendants(editor.View).OfType<NSButton>().First(b => b.Title == UIResources.butBrowse).PerformClick(null)));
+			var pdf = Edit<PDFDocumentSettingsViewController>(new Connection { ConnectionType = ConnectionType.Document, Document = { DocumentType = DocumentConnectionType.PDF } }, editor =>
+			{
+				Type(editor.View, UIResources.lblLocalFile, file);
+				Descendants(editor.View).OfType<NSButton>().First(b => b.Title == UIResources.lblUrl).PerformClick(null);
+				Type(editor.View, UIResources.lblUrl, "https://docs.example/a.pdf");
+			});
 
-			Assert.Equal(file + " " + file, word.Document.Filename + " " + pdf.Document.Filename);
+			Assert.Equal(file + " https://docs.example/a.pdf", word.Document.Filename + " " + pdf.Document.Filename);
+			Assert.Equal(DocumentDataMode.LocalFileWithDocumentBrowser, pdf.Document.DocumentDataMode);
 		}
 
 		// The folder renamed in its editor's name field takes the entries it holds along.
@@ -170,10 +177,12 @@ namespace RemoteDesktopManager.Tests
 			{
 				Type(editor.View, UIResources.lblHost, "esx02.example");
 				Type(editor.View, UIResources.lblVMName, "vm02");
+				Descendants(editor.View).OfType<NSButton>().First(b => b.Title == UIResources.lblPromptForVMName).PerformClick(null);
 			});
 
 			Assert.Equal("/home/ada/office.nxs", global::RemoteDesktopManager.AddOn.NoMachineConfiguration.FromXml(noMachine.AddOn.Properties).Profile);
 			Assert.Equal("esx02.example/vm02", VmrcConfiguration.FromXml(vmrc.AddOn.Properties).Hostname + "/" + VmrcConfiguration.FromXml(vmrc.AddOn.Properties).VMName);
+			Assert.True(VmrcConfiguration.FromXml(vmrc.AddOn.Properties).PromptForVMName);
 		}
 
 		// The SSH command line session tool keeps the command typed.
@@ -187,7 +196,8 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		// The web, wallet and credential data entry editors each keep the value typed (the web entry's URL and the
-		// equivalent URLs typed one a line; the credential's user name, when it is also used in the browser).
+		// equivalent URLs typed one a line; the driver license, labelled by its wallet type, the social security number
+		// hidden; the credential's user name, when it is also used in the browser).
 		[Fact]
 		public void DataEntryEditorsSaveTheTypedValues()
 		{
@@ -208,7 +218,12 @@ namespace RemoteDesktopManager.Tests
 				Type(editor.View, UIResources.lblUrl, "https://web02.example");
 				WhileUserAnswers(urls, () => Descendants(editor.View).OfType<NSButton>().First(b => b.Title == UIResources.butEquivalentUrls).PerformClick(null));
 			});
-			var wallet = Edit<WalletDataEntrySettingsViewController>(DataEntry(DataEntryConnectionType.Wallet), editor => Type(editor.View, UIResources.lblDriverLicense, "D-4711"));
+			var wallet = Edit<WalletDataEntrySettingsViewController>(DataEntry(DataEntryConnectionType.Wallet), editor =>
+			{
+				Assert.Contains(Descendants(editor.View).OfType<NSTextField>(), f => f.StringValue == UIResources.lblDriverLicense + ":");
+				Assert.True(Descendants(editor.View).OfType<global::Client.Controls.RDMPasswordView>().Single().Hidden);
+				Type(editor.View, UIResources.lblDriverLicense, "D-4711");
+			});
 			var credential = Edit<CredentialDataEntrySettingsViewController>(DataEntry(DataEntryConnectionType.Credential, DataEntryConnectionType.Browser), editor => Type(editor.View, UIResources.lblUserName, "ada"));
 
 			Assert.Equal("https://web02.example D-4711 ada", $"{web.DataEntry.Url} {wallet.DataEntry.WalletDriverLicense} {credential.DataEntry.UserName}");
@@ -261,13 +276,20 @@ namespace RemoteDesktopManager.Tests
 				Type(editor.View, UIResources.lblProxyHost, "proxy02.example");
 				Type(editor.View, UIResources.lblLocalHost, "127.0.0.1");
 				Type(editor.View, UIResources.lblRemoteHost, "rdp02.example");
-				var ports = Descendants(editor.View).OfType<global::Client.Controls.PortSelectorView>().ToArray();
-				ports[0].Value = 13389;
-				ports[2].Value = 3389;
+				TypePort(editor.View, 0, "13389");
+				TypePort(editor.View, 2, "3389");
 			});
 
 			Assert.Equal("proxy02.example:8999", server.ProxyServer.Host + ":" + server.ProxyServer.Port);
 			Assert.Equal("proxy02.example>rdp02.example:13389", tunnel.ProxyTunnel.ProxyHost + ">" + tunnel.ProxyTunnel.Host + ":" + tunnel.ProxyTunnel.LocalPort);
+		}
+
+		// The user types the port into the field of the view's port control at that index, and presses Return.
+		internal static void TypePort(NSView view, int index, string port)
+		{
+			var field = Descendants(view).OfType<global::Client.Controls.PortSelectorView>().ElementAt(index).Subviews.OfType<NSTextField>().First();
+			field.StringValue = port;
+			field.PerformClick(null);
 		}
 
 		[Fact]

@@ -21,14 +21,18 @@ namespace RemoteDesktopManager.Tests
 			return (TPart)(editor.GetType().GetProperty(name, own)?.GetValue(editor) ?? editor.GetType().GetField(name, own).GetValue(editor));
 		}
 
-		// The VPN editor's tunnel page edits the entry: the remote port typed there is saved with the tunnel.
+		// The VPN editor's tunnel page edits the entry: the remote port typed there is saved with the tunnel, and with a
+		// dynamic port ticked no local port is asked for.
 		[Fact]
 		public void ProxyTunnelVpnEditorSavesTheTypedPort()
 		{
-			var saved = EditorTests.Edit<ProxyTunnelVPNSettingsViewController>(new Connection { ConnectionType = ConnectionType.VPN, VPN = { Application = VPNApplication.ProxyTunnel }, ProxyTunnel = { ProxyHost = "proxy01.example", LocalHost = "127.0.0.1", LocalPort = 13389, Host = "rdp01.example" } },
-				editor => Part<global::Client.Controls.PortSelectorView>(Part<ProxyTunnelConnectionSettingsViewController>(editor, "SubSettingsViewController"), "psRemotePort").Value = 3390);
+			var saved = EditorTests.Edit<ProxyTunnelVPNSettingsViewController>(new Connection { ConnectionType = ConnectionType.VPN, VPN = { Application = VPNApplication.ProxyTunnel }, ProxyTunnel = { ProxyHost = "proxy01.example", LocalHost = "127.0.0.1", Host = "rdp01.example" } }, editor =>
+			{
+				Descendants(editor.View).OfType<NSButton>().First(b => b.Title == UIResources.lblUseDynamicPort).PerformClick(null);
+				EditorTests.TypePort(editor.View, 2, "3390");
+			});
 
-			Assert.Equal("rdp01.example:3390", saved.ProxyTunnel.Host + ":" + saved.ProxyTunnel.Port);
+			Assert.Equal("rdp01.example:3390 True", saved.ProxyTunnel.Host + ":" + saved.ProxyTunnel.Port + " " + saved.VPN.UseDynamicPort);
 		}
 
 		// The card number, expiration month, verified-by, secure code, password and valid-from month/year typed in their

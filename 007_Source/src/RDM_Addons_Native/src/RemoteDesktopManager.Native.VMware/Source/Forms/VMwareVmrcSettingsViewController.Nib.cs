@@ -21,6 +21,10 @@ namespace Daldevel.RemoteDesktopManager
 				field.Bind("value", this, key, ObjectHelper.NSDictionaryEmpty);
 				tvConsoleSettings.Items[tab].View.AddSubview(field);
 			}
+			var promptForVMName = new NSButton { Title = UIResources.lblPromptForVMName };
+			promptForVMName.SetButtonType(NSButtonType.Switch);
+			promptForVMName.Bind("value", this, "configurationModel.PromptForVMName", ObjectHelper.NSDictionaryEmpty);
+			tvConsoleSettings.Items[1].View.AddSubview(promptForVMName);
 		}
 	}
 }
