@@ -20,7 +20,8 @@ namespace RemoteDesktopManager.Tests
 	{
 		// The entry (with the others beside it) is saved in a new selected SQLite data source; Edit is chosen on it in the
 		// entry menu; the user acts in the type's editor shown (T, found among the dialog's controllers) and presses OK
-		// (a dialog the user opens from the editor is answered by the test's own handler). The entry as saved.
+		// (a dialog or alert the user brings up from the editor is answered by the test's own handler; no alert shows on
+		// OK). The entry as saved.
 		internal static Connection Edit<T>(Connection entry, Action<T> user, params Connection[] others) where T : BaseSettingsViewController
 		{
 			entry.ID = Guid.NewGuid();
@@ -28,9 +29,10 @@ namespace RemoteDesktopManager.Tests
 			var source = ProgramServices.SelectNewSQLiteSource(others.Prepend(entry).ToArray());
 			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections().Single(c => c.ID == entry.ID)) };
 			var shown = 0;
+			var ok = false;
 			EventHandler<ModalEventArgs> handler = (sender, e) =>
 			{
-				Assert.Null(e.Alert?.MessageText);
+				Assert.False(ok && e.Alert != null, e.Alert?.MessageText);
 				var editor = Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<BaseSettingsViewController>().FirstOrDefault();
 				if (editor == null)
 				{
@@ -38,6 +40,7 @@ namespace RemoteDesktopManager.Tests
 				}
 				user(Assert.IsType<T>(editor));
 				shown++;
+				ok = true;
 				e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
 			};
 			ProgramServices.WhileUserAnswers(handler, () => menu.MnuEditConnection.PerformAction(menu.MnuEditConnection));
@@ -231,7 +234,7 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		// The Pleasant Password Server editor takes the entry the user picks in the server's picker; the 1Password and
-		// DPS editors keep their vault and server.
+		// DPS editors keep their vault and server, and their Browse of the vaults asks first for the URL of the vaults.
 		[Fact]
 		public void VaultCredentialEditorsSaveTheirAccount()
 		{
@@ -246,13 +249,23 @@ namespace RemoteDesktopManager.Tests
 			};
 			var pleasant = Edit<PleasantPasswordServerCredentialSettingsViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.PleasantPasswordServer, PleasantPasswordServerWebUrl = "https://vault.example", PleasantPasswordServerUserName = "ada", PleasantPasswordServerPassword = "pw" } },
 				editor => WhileUserAnswers(picker, () => Descendants(editor.View).OfType<NSButton>().First(b => b.Title == UIResources.butBrowse).PerformClick(null)));
-			var onePassword = Edit<OnePasswordCredentialSettingsViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.OnePassword, OnePasswordMode = OnePasswordModeType.Custom } },
-				editor => Type(editor.View, UIResources.lblPassword, "1pw"));
-			var dps = Edit<DPSCredentialsSettingViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.DPS, DPSRepositoryName = "main", DPSRepositoryID = "r1", DPSCredentialId = "c1" } },
-				editor => Type(editor.View, UIResources.lblServerUrl, "https://dps.example"));
+			var alerts = new System.Collections.Generic.List<string>();
+			EventHandler<ModalEventArgs> told = (sender, e) => alerts.Add(e.Alert.MessageText);
+			void Browse(NSView view, string title) => WhileUserAnswers(told, () => Descendants(view).OfType<NSButton>().First(b => b.Title == title && !b.Hidden).PerformClick(null));
+			var onePassword = Edit<OnePasswordCredentialSettingsViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.OnePassword, OnePasswordMode = OnePasswordModeType.Custom, OnePasswordWebHostMode = OnePasswordWebHostMode.WebBrowserHost } }, editor =>
+			{
+				Type(editor.View, UIResources.lblPassword, "1pw");
+				Browse(editor.View, UIResources.butBrowseVaults);
+			});
+			var dps = Edit<DPSCredentialsSettingViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.DPS, DPSRepositoryName = "main", DPSRepositoryID = "r1", DPSCredentialId = "c1" } }, editor =>
+			{
+				Browse(editor.View, UIResources.butBrowseVaults);
+				Type(editor.View, UIResources.lblServerUrl, "https://dps.example");
+			});
 
 			Assert.Equal("db-admin 7f3a https://dps.example", $"{pleasant.Credentials.PleasantPasswordServerCredentialName} {pleasant.Credentials.PleasantPasswordServerCredentialID} {dps.Credentials.DPSServer}");
 			Assert.Equal(CredentialResolverConnectionType.OnePassword, onePassword.Credentials.CredentialType);
+			Assert.Equal(new[] { MsgResources.TheUrlIsRequired, MsgResources.TheServerUrlIsRequired }, alerts);
 		}
 
 		// The editor refuses OK unless its macro delay field (the entry's delay, 2000 ms in a new entry) holds 2000 to 999999 ms.
