@@ -297,6 +297,46 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("proxy02.example>rdp02.example:13389", tunnel.ProxyTunnel.ProxyHost + ">" + tunnel.ProxyTunnel.Host + ":" + tunnel.ProxyTunnel.LocalPort);
 		}
 
+		// Passportal's Browse asks first for the endpoint; then for the organization passphrase (when prompted for) before
+		// showing the passwords of the server, which tells it cannot be reached and shows none; the account and the prompt
+		// with the password list at opening are saved.
+		[Fact]
+		public void PassPortalEditorSavesItsAccount()
+		{
+			var alerts = new System.Collections.Generic.List<string>();
+			var passwordsShown = false;
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				if (e.Alert != null)
+					alerts.Add(e.Alert.MessageText);
+				else if (Descendants(e.Window.ContentView).Any(f => (f as NSTextField)?.PlaceholderString == UIResources.lblOrganizationPassphrase))
+				{
+					Type(e.Window.ContentView, UIResources.lblOrganizationPassphrase, "org-pass");
+					Press(e, UIResources.butOk);
+				}
+				else if (Descendants(e.Window.ContentView).Any(f => (f as NSTextField)?.PlaceholderString == UIResources.lblFilter))
+				{
+					Type(e.Window.ContentView, UIResources.lblFilter, "db");
+					passwordsShown = true;
+				}
+			};
+			var saved = Edit<PassPortalCredentialSettingsViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.PassPortal } }, editor =>
+			{
+				NSButton Button(string title) => Descendants(editor.View).OfType<NSButton>().First(b => b.Title == title);
+				WhileUserAnswers(user, () => Button(UIResources.butBrowse).PerformClick(null));
+				Type(editor.View, UIResources.lblUserName, "ada");
+				Type(editor.View, UIResources.lblPassword, "pp-pw");
+				Type(editor.View, UIResources.lblEndpoint, "127.0.0.1:9");
+				Button(UIResources.lblPromptForOrganizationPassphrase).PerformClick(null);
+				Button(UIResources.lblPromptWithPasswordList).PerformClick(null);
+				WhileUserAnswers(user, () => Button(UIResources.butBrowse).PerformClick(null));
+			});
+
+			Assert.Equal("ada 127.0.0.1:9 True", $"{saved.Credentials.PassPortalUsername} {saved.Credentials.PassPortalEndPoint} {saved.Credentials.PassPortalPromptWithPasswordList}");
+			Assert.Equal(MsgResources.TheEndpointIsRequired, alerts[0]);
+			Assert.True(passwordsShown && alerts.Count > 1, string.Join("; ", alerts));
+		}
+
 		// The user types the port into the field of the view's port control at that index, and presses Return.
 		internal static void TypePort(NSView view, int index, string port)
 		{

@@ -45,5 +45,14 @@ namespace Daldevel.RemoteDesktopManager
 				DidChangeValue("passphrase");
 			}
 		}
+
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			var passphrase = new NSSecureTextField { PlaceholderString = Properties.UIResources.lblOrganizationPassphrase };
+			passphrase.Bind("value", this, "passphrase", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(passphrase);
+		}
 	}
 }
