@@ -21,5 +21,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string lblPromptWithPasswordList => "Prompt with the password list";
 
         public static string lblUseDynamicPort => "Use a dynamic port";
+
+        public static string lblUseUnifiedVPN => "Use the unified VPN settings";
     }
 }

@@ -7,7 +7,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public partial class ProxyTunnelConnectionSettingsViewController
 	{
-		/// <summary>The nib's proxy, local and remote host fields, and (in a VPN) the Use a dynamic port box.</summary>
+		/// <summary>The nib's proxy, local and remote host fields, and (in a VPN) the Use a dynamic port and Use the unified VPN settings boxes.</summary>
 		public override void LoadView()
 		{
 			base.LoadView();
@@ -18,11 +18,14 @@ namespace Daldevel.RemoteDesktopManager
 				field.Bind("value", this, key, ObjectHelper.NSDictionaryEmpty);
 				View.AddSubview(field);
 			}
-			var dynamicPort = new NSButton { Title = UIResources.lblUseDynamicPort };
-			dynamicPort.SetButtonType(NSButtonType.Switch);
-			dynamicPort.Bind("value", this, "vpnConfiguration.UseDynamicPort", ObjectHelper.NSDictionaryEmpty);
-			dynamicPort.Bind("hidden", this, "isVpn", NSDictionary.FromObjectAndKey(AppkitConstants.NSNegateBooleanTransformerName, AppkitConstants.NSValueTransformerNameBindingOption));
-			View.AddSubview(dynamicPort);
+			foreach (var (title, key) in new[] { (UIResources.lblUseDynamicPort, "vpnConfiguration.UseDynamicPort"), (UIResources.lblUseUnifiedVPN, "connectionModel.VPN.UseUnifiedVPN") })
+			{
+				var box = new NSButton { Title = title };
+				box.SetButtonType(NSButtonType.Switch);
+				box.Bind("value", this, key, ObjectHelper.NSDictionaryEmpty);
+				box.Bind("hidden", this, "isVpn", NSDictionary.FromObjectAndKey(AppkitConstants.NSNegateBooleanTransformerName, AppkitConstants.NSValueTransformerNameBindingOption));
+				View.AddSubview(box);
+			}
 		}
 	}
 }
