@@ -298,13 +298,13 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		// Passportal's Browse asks first for the endpoint; then for the organization passphrase (when prompted for) before
-		// showing the passwords of the server, which tells it cannot be reached and shows none; the account and the prompt
-		// with the password list at opening are saved.
+		// showing the passwords of the server, which tells it cannot be reached (again on Refresh) and shows none; the
+		// account and the prompt with the password list at opening are saved.
 		[Fact]
 		public void PassPortalEditorSavesItsAccount()
 		{
 			var alerts = new System.Collections.Generic.List<string>();
-			var passwordsShown = false;
+			var refreshTold = false;
 			EventHandler<ModalEventArgs> user = (sender, e) =>
 			{
 				if (e.Alert != null)
@@ -317,7 +317,9 @@ namespace RemoteDesktopManager.Tests
 				else if (Descendants(e.Window.ContentView).Any(f => (f as NSTextField)?.PlaceholderString == UIResources.lblFilter))
 				{
 					Type(e.Window.ContentView, UIResources.lblFilter, "db");
-					passwordsShown = true;
+					var told = alerts.Count;
+					Descendants(e.Window.ContentView).OfType<NSOutlineView>().Single().Menu.Items.Single(i => i.Title == UIResources.mnuRefresh).PerformAction();
+					refreshTold = alerts.Count > told;
 				}
 			};
 			var saved = Edit<PassPortalCredentialSettingsViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.PassPortal } }, editor =>
@@ -334,7 +336,7 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Equal("ada 127.0.0.1:9 True", $"{saved.Credentials.PassPortalUsername} {saved.Credentials.PassPortalEndPoint} {saved.Credentials.PassPortalPromptWithPasswordList}");
 			Assert.Equal(MsgResources.TheEndpointIsRequired, alerts[0]);
-			Assert.True(passwordsShown && alerts.Count > 1, string.Join("; ", alerts));
+			Assert.True(refreshTold, string.Join("; ", alerts));
 		}
 
 		// The user types the port into the field of the view's port control at that index, and presses Return.
