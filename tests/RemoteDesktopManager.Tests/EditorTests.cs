@@ -108,16 +108,21 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(generated[1], saved.Credentials.Password);
 		}
 
-		// The note typed in the editor's text view is saved when OK is pressed.
+		// The note typed in the editor's text view (a Markdown note's, in its Markdown editor) is saved when OK is pressed.
 		[Fact]
 		public void SecureNoteEditorSavesTheTypedNote()
 		{
-			var note = new Connection { ConnectionType = ConnectionType.DataEntry, DataEntry = { SecureNoteType = SecureNoteType.Text } };
-			note.DataEntry.ConnectionTypes.Add(new DataEntryConnectionTypeInfo { DataEntryConnectionType = DataEntryConnectionType.SecureNote });
+			Connection Note(SecureNoteType type)
+			{
+				var note = new Connection { ConnectionType = ConnectionType.DataEntry, DataEntry = { SecureNoteType = type } };
+				note.DataEntry.ConnectionTypes.Add(new DataEntryConnectionTypeInfo { DataEntryConnectionType = DataEntryConnectionType.SecureNote });
+				return note;
+			}
 
-			var saved = Edit<SecureNoteDataEntrySettingsViewController>(note, editor => Descendants(editor.View).OfType<NSTextView>().First().Value = "door code 4711");
+			var saved = Edit<SecureNoteDataEntrySettingsViewController>(Note(SecureNoteType.Text), editor => editor.View.Subviews.OfType<NSTextView>().First().Value = "door code 4711");
+			var markdown = Edit<SecureNoteDataEntrySettingsViewController>(Note(SecureNoteType.Markdown), editor => Descendants(editor.View).OfType<NSTextView>().Single().Value = "# Door");
 
-			Assert.Equal("door code 4711", saved.DataEntry.SecureNoteRtf);
+			Assert.Equal("door code 4711 # Door", saved.DataEntry.SecureNoteRtf + " " + markdown.DataEntry.SecureNoteRtf);
 		}
 
 		[Fact]

@@ -34,5 +34,15 @@ namespace Daldevel.RemoteDesktopManager
 				DidChangeValue("text");
 			}
 		}
+
+		/// <summary>The nib's text view of the Markdown source.</summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+
+			var text = new AppKit.NSTextView();
+			text.Bind("value", this, "text", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(text);
+		}
 	}
 }
