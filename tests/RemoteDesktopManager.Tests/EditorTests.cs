@@ -20,7 +20,8 @@ namespace RemoteDesktopManager.Tests
 	{
 		// The entry (with the others beside it) is saved in a new selected SQLite data source; Edit is chosen on it in the
 		// entry menu; the user acts in the type's editor shown (T, found among the dialog's controllers) and presses OK
-		// (a dialog the user opens from the editor is answered by the test's own handler). The entry as saved.
+		// (a dialog or alert the user brings up from the editor is answered by the test's own handler; no alert shows on
+		// OK). The entry as saved.
 		internal static Connection Edit<T>(Connection entry, Action<T> user, params Connection[] others) where T : BaseSettingsViewController
 		{
 			entry.ID = Guid.NewGuid();
@@ -28,9 +29,10 @@ namespace RemoteDesktopManager.Tests
 			var source = ProgramServices.SelectNewSQLiteSource(others.Prepend(entry).ToArray());
 			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections().Single(c => c.ID == entry.ID)) };
 			var shown = 0;
+			var ok = false;
 			EventHandler<ModalEventArgs> handler = (sender, e) =>
 			{
-				Assert.Null(e.Alert?.MessageText);
+				Assert.False(ok && e.Alert != null, e.Alert?.MessageText);
 				var editor = Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<BaseSettingsViewController>().FirstOrDefault();
 				if (editor == null)
 				{
@@ -38,6 +40,7 @@ namespace RemoteDesktopManager.Tests
 				}
 				user(Assert.IsType<T>(editor));
 				shown++;
+				ok = true;
 				e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
 			};
 			ProgramServices.WhileUserAnswers(handler, () => menu.MnuEditConnection.PerformAction(menu.MnuEditConnection));
@@ -138,16 +141,21 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(generated[1], saved.Credentials.Password);
 		}
 
-		// The note typed in the editor's text view is saved when OK is pressed.
+		// The note typed in the editor's text view (a Markdown note's, in its Markdown editor) is saved when OK is pressed.
 		[Fact]
 		public void SecureNoteEditorSavesTheTypedNote()
 		{
-			var note = new Connection { ConnectionType = ConnectionType.DataEntry, DataEntry = { SecureNoteType = SecureNoteType.Text } };
-			note.DataEntry.ConnectionTypes.Add(new DataEntryConnectionTypeInfo { DataEntryConnectionType = DataEntryConnectionType.SecureNote });
+			Connection Note(SecureNoteType type)
+			{
+				var note = new Connection { ConnectionType = ConnectionType.DataEntry, DataEntry = { SecureNoteType = type } };
+				note.DataEntry.ConnectionTypes.Add(new DataEntryConnectionTypeInfo { DataEntryConnectionType = DataEntryConnectionType.SecureNote });
+				return note;
+			}
 
-			var saved = Edit<SecureNoteDataEntrySettingsViewController>(note, editor => Descendants(editor.View).OfType<NSTextView>().First().Value = "door code 4711");
+			var saved = Edit<SecureNoteDataEntrySettingsViewController>(Note(SecureNoteType.Text), editor => editor.View.Subviews.OfType<NSTextView>().First().Value = "door code 4711");
+			var markdown = Edit<SecureNoteDataEntrySettingsViewController>(Note(SecureNoteType.Markdown), editor => Descendants(editor.View).OfType<NSTextView>().Single().Value = "# Door");
 
-			Assert.Equal("door code 4711", saved.DataEntry.SecureNoteRtf);
+			Assert.Equal("door code 4711 # Door", saved.DataEntry.SecureNoteRtf + " " + markdown.DataEntry.SecureNoteRtf);
 		}
 
 		// The folder's credential entry is the one chosen in its popup once Linked is the source.
@@ -174,17 +182,24 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("ada@example.org", saved.MetaInformation.Email);
 		}
 
-		// The PDF editor shows the general document page in its tab.
+		// The PDF editor shows the general document page in its tab. The local file is typed or chosen by Browse; the URL
+		// radio takes the URL typed.
 		[Fact]
 		public void DocumentEditorsSaveTheFile()
 		{
 			var file = Path.GetTempFileName();
+			EventHandler<ModalEventArgs> panel = (sender, e) => e.Panel.Url = Foundation.NSUrl.FromFilename(file);
 			var word = Edit<GeneralDocumentSettingsViewController>(new Connection { ConnectionType = ConnectionType.Document, Document = { DocumentType = DocumentConnectionType.Word } },
-				editor => Type(editor.View, UIResources.lblLocalFile, file));
-			var pdf = Edit<PDFDocumentSettingsViewController>(new Connection { ConnectionType = ConnectionType.Document, Document = { DocumentType = DocumentConnectionType.PDF } },
-				editor => Type(editor.View, UIResources.lblLocalFile, file));
+				editor => WhileUserAnswers(panel, () => Descendants(editor.View).OfType<NSButton>().First(b => b.Title == UIResources.butBrowse).PerformClick(null)));
+			var pdf = Edit<PDFDocumentSettingsViewController>(new Connection { ConnectionType = ConnectionType.Document, Document = { DocumentType = DocumentConnectionType.PDF } }, editor =>
+			{
+				Type(editor.View, UIResources.lblLocalFile, file);
+				Descendants(editor.View).OfType<NSButton>().First(b => b.Title == UIResources.lblUrl).PerformClick(null);
+				Type(editor.View, UIResources.lblUrl, "https://docs.example/a.pdf");
+			});
 
-			Assert.Equal(file + " " + file, word.Document.Filename + " " + pdf.Document.Filename);
+			Assert.Equal(file + " https://docs.example/a.pdf", word.Document.Filename + " " + pdf.Document.Filename);
+			Assert.Equal(DocumentDataMode.LocalFileWithDocumentBrowser, pdf.Document.DocumentDataMode);
 		}
 
 		// The folder renamed in its editor's name field takes the entries it holds along.
@@ -229,7 +244,8 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		// The web, wallet and credential data entry editors each keep the value typed (the web entry's URL and the
-		// equivalent URLs typed one a line; the credential's user name, when it is also used in the browser).
+		// equivalent URLs typed one a line; the driver license, labelled by its wallet type, the social security number
+		// hidden; the credential's user name, when it is also used in the browser).
 		[Fact]
 		public void DataEntryEditorsSaveTheTypedValues()
 		{
@@ -250,7 +266,12 @@ namespace RemoteDesktopManager.Tests
 				Type(editor.View, UIResources.lblUrl, "https://web02.example");
 				WhileUserAnswers(urls, () => Descendants(editor.View).OfType<NSButton>().First(b => b.Title == UIResources.butEquivalentUrls).PerformClick(null));
 			});
-			var wallet = Edit<WalletDataEntrySettingsViewController>(DataEntry(DataEntryConnectionType.Wallet), editor => Type(editor.View, UIResources.lblDriverLicense, "D-4711"));
+			var wallet = Edit<WalletDataEntrySettingsViewController>(DataEntry(DataEntryConnectionType.Wallet), editor =>
+			{
+				Assert.Contains(Descendants(editor.View).OfType<NSTextField>(), f => f.StringValue == UIResources.lblDriverLicense + ":");
+				Assert.True(Descendants(editor.View).OfType<global::Client.Controls.RDMPasswordView>().Single().Hidden);
+				Type(editor.View, UIResources.lblDriverLicense, "D-4711");
+			});
 			var credential = Edit<CredentialDataEntrySettingsViewController>(DataEntry(DataEntryConnectionType.Credential, DataEntryConnectionType.Browser), editor => Type(editor.View, UIResources.lblUserName, "ada"));
 
 			Assert.Equal("https://web02.example D-4711 ada", $"{web.DataEntry.Url} {wallet.DataEntry.WalletDriverLicense} {credential.DataEntry.UserName}");
@@ -258,7 +279,7 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		// The Pleasant Password Server editor takes the entry the user picks in the server's picker; the 1Password and
-		// DPS editors keep their vault and server.
+		// DPS editors keep their vault and server, and their Browse of the vaults asks first for the URL of the vaults.
 		[Fact]
 		public void VaultCredentialEditorsSaveTheirAccount()
 		{
@@ -273,13 +294,23 @@ namespace RemoteDesktopManager.Tests
 			};
 			var pleasant = Edit<PleasantPasswordServerCredentialSettingsViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.PleasantPasswordServer, PleasantPasswordServerWebUrl = "https://vault.example", PleasantPasswordServerUserName = "ada", PleasantPasswordServerPassword = "pw" } },
 				editor => WhileUserAnswers(picker, () => Descendants(editor.View).OfType<NSButton>().First(b => b.Title == UIResources.butBrowse).PerformClick(null)));
-			var onePassword = Edit<OnePasswordCredentialSettingsViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.OnePassword, OnePasswordMode = OnePasswordModeType.Custom } },
-				editor => Type(editor.View, UIResources.lblPassword, "1pw"));
-			var dps = Edit<DPSCredentialsSettingViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.DPS, DPSRepositoryName = "main", DPSRepositoryID = "r1", DPSCredentialId = "c1" } },
-				editor => Type(editor.View, UIResources.lblServerUrl, "https://dps.example"));
+			var alerts = new System.Collections.Generic.List<string>();
+			EventHandler<ModalEventArgs> told = (sender, e) => alerts.Add(e.Alert.MessageText);
+			void Browse(NSView view, string title) => WhileUserAnswers(told, () => Descendants(view).OfType<NSButton>().First(b => b.Title == title && !b.Hidden).PerformClick(null));
+			var onePassword = Edit<OnePasswordCredentialSettingsViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.OnePassword, OnePasswordMode = OnePasswordModeType.Custom, OnePasswordWebHostMode = OnePasswordWebHostMode.WebBrowserHost } }, editor =>
+			{
+				Type(editor.View, UIResources.lblPassword, "1pw");
+				Browse(editor.View, UIResources.butBrowseVaults);
+			});
+			var dps = Edit<DPSCredentialsSettingViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.DPS, DPSRepositoryName = "main", DPSRepositoryID = "r1", DPSCredentialId = "c1" } }, editor =>
+			{
+				Browse(editor.View, UIResources.butBrowseVaults);
+				Type(editor.View, UIResources.lblServerUrl, "https://dps.example");
+			});
 
 			Assert.Equal("db-admin 7f3a https://dps.example", $"{pleasant.Credentials.PleasantPasswordServerCredentialName} {pleasant.Credentials.PleasantPasswordServerCredentialID} {dps.Credentials.DPSServer}");
 			Assert.Equal(CredentialResolverConnectionType.OnePassword, onePassword.Credentials.CredentialType);
+			Assert.Equal(new[] { MsgResources.TheUrlIsRequired, MsgResources.TheServerUrlIsRequired }, alerts);
 		}
 
 		// The editor refuses OK unless its macro delay field (the entry's delay, 2000 ms in a new entry) holds 2000 to 999999 ms.
@@ -303,13 +334,54 @@ namespace RemoteDesktopManager.Tests
 				Type(editor.View, UIResources.lblProxyHost, "proxy02.example");
 				Type(editor.View, UIResources.lblLocalHost, "127.0.0.1");
 				Type(editor.View, UIResources.lblRemoteHost, "rdp02.example");
-				var ports = Descendants(editor.View).OfType<global::Client.Controls.PortSelectorView>().ToArray();
-				ports[0].Value = 13389;
-				ports[2].Value = 3389;
+				OverrideEditorTests.TypePort(editor.View, 13389);
+				OverrideEditorTests.TypePort(editor.View, 3389, 2);
 			});
 
 			Assert.Equal("proxy02.example:8999", server.ProxyServer.Host + ":" + server.ProxyServer.Port);
 			Assert.Equal("proxy02.example>rdp02.example:13389", tunnel.ProxyTunnel.ProxyHost + ">" + tunnel.ProxyTunnel.Host + ":" + tunnel.ProxyTunnel.LocalPort);
+		}
+
+		// Passportal's Browse asks first for the endpoint; then for the organization passphrase (when prompted for) before
+		// showing the passwords of the server, which tells it cannot be reached (again on Refresh) and shows none; the
+		// account and the prompt with the password list at opening are saved.
+		[Fact]
+		public void PassPortalEditorSavesItsAccount()
+		{
+			var alerts = new System.Collections.Generic.List<string>();
+			var refreshTold = false;
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				if (e.Alert != null)
+					alerts.Add(e.Alert.MessageText);
+				else if (Descendants(e.Window.ContentView).Any(f => (f as NSTextField)?.PlaceholderString == UIResources.lblOrganizationPassphrase))
+				{
+					Type(e.Window.ContentView, UIResources.lblOrganizationPassphrase, "org-pass");
+					Press(e, UIResources.butOk);
+				}
+				else if (Descendants(e.Window.ContentView).Any(f => (f as NSTextField)?.PlaceholderString == UIResources.lblFilter))
+				{
+					Type(e.Window.ContentView, UIResources.lblFilter, "db");
+					var told = alerts.Count;
+					Descendants(e.Window.ContentView).OfType<NSOutlineView>().Single().Menu.Items.Single(i => i.Title == UIResources.mnuRefresh).PerformAction();
+					refreshTold = alerts.Count > told;
+				}
+			};
+			var saved = Edit<PassPortalCredentialSettingsViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.PassPortal } }, editor =>
+			{
+				NSButton Button(string title) => Descendants(editor.View).OfType<NSButton>().First(b => b.Title == title);
+				WhileUserAnswers(user, () => Button(UIResources.butBrowse).PerformClick(null));
+				Type(editor.View, UIResources.lblUserName, "ada");
+				Type(editor.View, UIResources.lblPassword, "pp-pw");
+				Type(editor.View, UIResources.lblEndpoint, "127.0.0.1:9");
+				Button(UIResources.lblPromptForOrganizationPassphrase).PerformClick(null);
+				Button(UIResources.lblPromptWithPasswordList).PerformClick(null);
+				WhileUserAnswers(user, () => Button(UIResources.butBrowse).PerformClick(null));
+			});
+
+			Assert.Equal("ada 127.0.0.1:9 True", $"{saved.Credentials.PassPortalUsername} {saved.Credentials.PassPortalEndPoint} {saved.Credentials.PassPortalPromptWithPasswordList}");
+			Assert.Equal(MsgResources.TheEndpointIsRequired, alerts[0]);
+			Assert.True(refreshTold, string.Join("; ", alerts));
 		}
 
 		// The group filter is kept for the extension version (5 or 6).

@@ -34,9 +34,9 @@ namespace RemoteDesktopManager.Tests
 		static void Ok(ModalEventArgs e) => e.Window.ContentView.Subviews.OfType<NSButton>().First(b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
 
 		// The port typed in a port field (the user presses Enter).
-		internal static void TypePort(NSView view, int port)
+		internal static void TypePort(NSView view, int port, int index = 0)
 		{
-			var field = Descendants(view).OfType<NSTextField>().First(f => f.PlaceholderString == UIResources.lblPort);
+			var field = Descendants(view).OfType<NSTextField>().Where(f => f.PlaceholderString == UIResources.lblPort).ElementAt(index);
 			field.IntValue = port;
 			field.PerformClick(null);
 		}

@@ -15,7 +15,5 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string lblCompressionLevel => "Compression level";
 
         public static string lblJpegCompressionLevel => "JPEG compression level";
-
-        public static string lblPromptForVMName => "Prompt for the VM name";
     }
 }

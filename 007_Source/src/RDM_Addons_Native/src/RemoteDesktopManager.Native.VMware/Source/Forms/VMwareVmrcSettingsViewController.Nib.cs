@@ -5,7 +5,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public partial class VMwareVmrcSettingsViewController
 	{
-		/// <summary>The nib's host and user name fields, the box to prompt for the VM name, and the console tabs (unsupported, VM name, VM ID).</summary>
+		/// <summary>The nib's host and user name fields, and the console tabs (unsupported; VM name, with the box to prompt for it; VM ID).</summary>
 		public override void LoadView()
 		{
 			tvConsoleSettings = NibTabs.TabView(3);
@@ -18,10 +18,6 @@ namespace Daldevel.RemoteDesktopManager
 				View.AddSubview(field);
 			}
 
-			var prompt = new NSButton { Title = UIResources.lblPromptForVMName };
-			prompt.SetButtonType(NSButtonType.Switch);
-			prompt.Bind("value", this, "configurationModel.PromptForVMName", ObjectHelper.NSDictionaryEmpty);
-			View.AddSubview(prompt);
 			View.AddSubview(tvConsoleSettings);
 			foreach (var (tab, placeholder, key) in new[] { (1, UIResources.lblVMName, "configurationModel.VMName"), (2, UIResources.lblVMId, "configurationModel.VMid") })
 			{
@@ -29,6 +25,10 @@ namespace Daldevel.RemoteDesktopManager
 				field.Bind("value", this, key, ObjectHelper.NSDictionaryEmpty);
 				tvConsoleSettings.Items[tab].View.AddSubview(field);
 			}
+			var promptForVMName = new NSButton { Title = UIResources.lblPromptForVMName };
+			promptForVMName.SetButtonType(NSButtonType.Switch);
+			promptForVMName.Bind("value", this, "configurationModel.PromptForVMName", ObjectHelper.NSDictionaryEmpty);
+			tvConsoleSettings.Items[1].View.AddSubview(promptForVMName);
 		}
 	}
 }
