@@ -15,10 +15,7 @@ namespace Daldevel.RemoteDesktopManager
 
 			txtName.PlaceholderString = UIResources.lblName;
 			txtName.Bind("value", ConnectionModel, "Name", ObjectHelper.NSDictionaryEmpty);
-			var displayModes = new NSPopUpButton();
-			displayModes.Bind("content", this, "availableDisplayModes", ObjectHelper.NSDictionaryEmpty);
-			displayModes.Bind("contentValues", this, "availableDisplayModes.Text", ObjectHelper.NSDictionaryEmpty);
-			displayModes.Bind("selectedObject", ConnectionModel, "DisplayModeValue", ObjectHelper.NSDictionaryEmpty);
+			var displayModes = NibPopups.Popup(this, "availableDisplayModes", ConnectionModel, "DisplayModeValue");
 			var monitor = new NSTextField { PlaceholderString = UIResources.gbMonitors };
 			monitor.Bind("value", ConnectionModel, "DisplayMonitor", ObjectHelper.NSDictionaryEmpty);
 			monitor.Bind("enabled", this, "displayMonitorEnabled", ObjectHelper.NSDictionaryEmpty);

@@ -12,16 +12,10 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			base.AwakeFromNib();
 
-			var statuses = new NSPopUpButton();
-			statuses.Bind("content", this, "statuses", ObjectHelper.NSDictionaryEmpty);
-			statuses.Bind("contentValues", this, "statuses.Text", ObjectHelper.NSDictionaryEmpty);
-			statuses.Bind("selectedObject", this, "currentStatus", ObjectHelper.NSDictionaryEmpty);
+			var statuses = NibPopups.Popup(this, "statuses", this, "currentStatus");
 			var comment = new NSTextField { PlaceholderString = UIResources.lblComment };
 			comment.Bind("value", this, "comment", ObjectHelper.NSDictionaryEmpty);
-			var users = new NSPopUpButton();
-			users.Bind("content", this, "userNames", ObjectHelper.NSDictionaryEmpty);
-			users.Bind("contentValues", this, "userNames.key", ObjectHelper.NSDictionaryEmpty);
-			users.Bind("selectedObject", this, "currentUserName", ObjectHelper.NSDictionaryEmpty);
+			var users = NibPopups.Popup(this, "userNames", this, "currentUserName", "key");
 			var currentUser = new NSButton { Title = UIResources.butCurrentUser, Action = new Selector("butCurrentUser_Click:"), Target = this };
 			var notSupported = new NSDictionary(Client.AppkitConstants.NSValueTransformerNameBindingOption, Client.AppkitConstants.NSNegateBooleanTransformerName);
 			users.Bind("hidden", this, "isUserSupported", notSupported);

@@ -69,10 +69,7 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			base.AwakeFromNib();
 
-			var types = new NSPopUpButton();
-			types.Bind("content", this, "dataSourceTypes", ObjectHelper.NSDictionaryEmpty);
-			types.Bind("contentValues", this, "dataSourceTypes.name", ObjectHelper.NSDictionaryEmpty);
-			types.Bind("selectedObject", this, "selectedDataSourceType", ObjectHelper.NSDictionaryEmpty);
+			var types = NibPopups.Popup(this, "dataSourceTypes", this, "selectedDataSourceType", "name");
 			View.AddSubview(types);
 		}
 

@@ -62,10 +62,7 @@ namespace Daldevel.RemoteDesktopManager
 		/// <summary>Adds a popup of the values of connectionOverride's list, titled by their text, bound to the chosen one.</summary>
 		protected void AddPopup(string values, string selected)
 		{
-			var popup = new NSPopUpButton();
-			popup.Bind("content", this, "connectionOverride." + values, ObjectHelper.NSDictionaryEmpty);
-			popup.Bind("contentValues", this, "connectionOverride." + values + ".Text", ObjectHelper.NSDictionaryEmpty);
-			popup.Bind("selectedObject", this, "connectionOverride." + selected, ObjectHelper.NSDictionaryEmpty);
+			var popup = NibPopups.Popup(this, "connectionOverride." + values, this, "connectionOverride." + selected);
 			this.View.AddSubview(popup);
 		}
 	}

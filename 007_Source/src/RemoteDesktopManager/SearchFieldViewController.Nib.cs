@@ -6,7 +6,7 @@ namespace Daldevel.RemoteDesktopManager
 		public override void AwakeFromNib()
 		{
 			base.AwakeFromNib();
-			View.AddSubview(SearchItemViewController.EnumPopup(this, "searchItemTypes", "selectedSearchItem"));
+			View.AddSubview(NibPopups.Popup(this, "searchItemTypes", this, "selectedSearchItem"));
 		}
 	}
 }

@@ -12,10 +12,7 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			base.LoadView();
 
-			var authentication = new NSPopUpButton();
-			authentication.Bind("content", this, "AvailableVNCAuthentificationType", ObjectHelper.NSDictionaryEmpty);
-			authentication.Bind("contentValues", this, "AvailableVNCAuthentificationType.Text", ObjectHelper.NSDictionaryEmpty);
-			authentication.Bind("selectedObject", ConnectionModel.VNC, "VNCAuthentificationTypeValue", ObjectHelper.NSDictionaryEmpty);
+			var authentication = NibPopups.Popup(this, "AvailableVNCAuthentificationType", ConnectionModel.VNC, "VNCAuthentificationTypeValue");
 			View.AddSubview(authentication);
 			foreach (var (title, key) in new[] { (UIResources.lblAskToShareDisplay, "askToShareDisplay"), (UIResources.lblShareDisplay, "shareDisplay"), (UIResources.lblVirtualDisplay, "virtualDisplay") })
 			{

@@ -8,7 +8,7 @@ namespace Daldevel.RemoteDesktopManager
 		public override void LoadView()
 		{
 			base.LoadView();
-			View.AddSubview(EnumPopup(this, "dateFilters", "selectedDateFilter"));
+			View.AddSubview(NibPopups.Popup(this, "dateFilters", this, "selectedDateFilter"));
 			foreach (var key in new[] { "startDateTime", "endDateTime" })
 			{
 				var picker = new NSDatePicker();

@@ -6,20 +6,10 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public partial class SearchItemViewController
 	{
-		/// <summary>A popup of the enum values of the key <paramref name="content"/>, bound to the chosen one.</summary>
-		internal static NSPopUpButton EnumPopup(NSObject controller, string content, string selected)
-		{
-			var popup = new NSPopUpButton();
-			popup.Bind("content", controller, content, ObjectHelper.NSDictionaryEmpty);
-			popup.Bind("contentValues", controller, content + ".Text", ObjectHelper.NSDictionaryEmpty);
-			popup.Bind("selectedObject", controller, selected, ObjectHelper.NSDictionaryEmpty);
-			return popup;
-		}
-
 		/// <summary>The popup of the search expressions, field of the value (a combo box of the values for a combo criterion) and case sensitive box of a text criterion's nib.</summary>
 		protected void AddTextControls(bool combo = false)
 		{
-			View.AddSubview(EnumPopup(this, "searchExpressions", "selectedSearchExpression"));
+			View.AddSubview(NibPopups.Popup(this, "searchExpressions", this, "selectedSearchExpression"));
 			var value = combo ? new NSComboBox() : new NSTextField();
 			value.PlaceholderString = UIResources.lbl_VALUE;
 			if (combo)

@@ -17,10 +17,7 @@ namespace Daldevel.RemoteDesktopManager
 			txtName.Bind("value", ConnectionModel, "Name", ObjectHelper.NSDictionaryEmpty);
 			cbxGroups.PlaceholderString = UIResources.gbFolder;
 			cbxGroups.Bind("value", this, "group", ObjectHelper.NSDictionaryEmpty);
-			var credentialModes = new NSPopUpButton();
-			credentialModes.Bind("content", ConnectionModel, "AvailableCredentialModes", ObjectHelper.NSDictionaryEmpty);
-			credentialModes.Bind("contentValues", ConnectionModel, "AvailableCredentialModes.Text", ObjectHelper.NSDictionaryEmpty);
-			credentialModes.Bind("selectedObject", ConnectionModel, "CredentialSourceModeValue", ObjectHelper.NSDictionaryEmpty);
+			var credentialModes = NibPopups.Popup(ConnectionModel, "AvailableCredentialModes", ConnectionModel, "CredentialSourceModeValue");
 			View.AddSubview(credentialModes);
 			butJump.Target = this;
 			butJump.Action = new Selector("butJumpClick:");
@@ -33,10 +30,7 @@ namespace Daldevel.RemoteDesktopManager
 				View.AddSubview(control);
 			}
 
-			var credentials = new NSPopUpButton();
-			credentials.Bind("content", ConnectionModel, "AvailableCredentials", ObjectHelper.NSDictionaryEmpty);
-			credentials.Bind("contentValues", ConnectionModel, "AvailableCredentials.Name", ObjectHelper.NSDictionaryEmpty);
-			credentials.Bind("selectedObject", ConnectionModel, "CredentialConnection", ObjectHelper.NSDictionaryEmpty);
+			var credentials = NibPopups.Popup(ConnectionModel, "AvailableCredentials", ConnectionModel, "CredentialConnection", "Name");
 			credentials.Bind("hidden", this, "showCredentialsPopup", shownWhen);
 			var search = new NSTextField { PlaceholderString = UIResources.lblPrivateVaultSearchString };
 			search.Bind("value", ConnectionModel, "CredentialPrivateVaultSearchString", ObjectHelper.NSDictionaryEmpty);
