@@ -143,10 +143,7 @@ namespace Client
 					application.BeginSheet(Window, parent);
 				}
 
-				if (!IsClosed)
-				{
-					application.RunModalForWindow(Window);
-				}
+				application.RunModalForWindow(Window);
 
 				if (parent != null)
 				{

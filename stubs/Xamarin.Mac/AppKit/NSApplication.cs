@@ -217,6 +217,10 @@ namespace AppKit
 
 		public virtual nint RunModalForWindow (NSWindow theWindow)
 		{
+			if (theWindow != null && theWindow == answeredSheet) {
+				answeredSheet = null;
+				return (nint) answeredSheetResult;
+			}
 			if (theWindow is NSAlert.AlertWindow alertWindow) {
 				var parent = alertWindow.SheetParent;
 				alertWindow.SheetParent = null;
@@ -271,9 +275,13 @@ namespace AppKit
 
 		// Sheets (the application's form)
 
+		// a sheet begun with no handler is answered as it is shown; the RunModalForWindow that follows (its run loop in AppKit) gives that answer
+		NSWindow answeredSheet;
+		long answeredSheetResult;
+
 		public virtual void BeginSheet (NSWindow sheet, NSWindow docWindow)
 		{
-			NSWindow.RunSheet (docWindow, sheet, null);
+			NSWindow.RunSheet (docWindow, sheet, result => { answeredSheet = sheet; answeredSheetResult = result; });
 		}
 
 		public virtual void BeginSheet (NSWindow sheet, NSWindow docWindow, NSObject modalDelegate, Selector didEndSelector, IntPtr contextInfo)
