@@ -301,6 +301,9 @@ namespace RemoteDesktopManager.Tests
 			{
 				Type(editor.View, UIResources.lblPassword, "1pw");
 				Browse(editor.View, UIResources.butBrowseVaults);
+				Type(editor.View, UIResources.lblUserName, "ada@example.com");
+				Type(editor.View, UIResources.lblUrl, "https://team.1password.example");
+				Browse(editor.View, UIResources.butBrowseVaults);
 			});
 			var dps = Edit<DPSCredentialsSettingViewController>(new Connection { ConnectionType = ConnectionType.Credential, Credentials = { CredentialType = CredentialResolverConnectionType.DPS, DPSRepositoryName = "main", DPSRepositoryID = "r1", DPSCredentialId = "c1" } }, editor =>
 			{
@@ -309,8 +312,8 @@ namespace RemoteDesktopManager.Tests
 			});
 
 			Assert.Equal("db-admin 7f3a https://dps.example", $"{pleasant.Credentials.PleasantPasswordServerCredentialName} {pleasant.Credentials.PleasantPasswordServerCredentialID} {dps.Credentials.DPSServer}");
-			Assert.Equal(CredentialResolverConnectionType.OnePassword, onePassword.Credentials.CredentialType);
-			Assert.Equal(new[] { MsgResources.TheUrlIsRequired, MsgResources.TheServerUrlIsRequired }, alerts);
+			Assert.Equal("ada@example.com https://team.1password.example", $"{onePassword.Credentials.OnePasswordUsername} {onePassword.Credentials.OnePasswordWebUrl}");
+			Assert.Equal(new[] { MsgResources.TheUrlIsRequired, string.Format(MsgResources.UnableToRetrieveXCredentials, BusinessResources.CredentialResolverConnectionType_OnePassword), MsgResources.TheServerUrlIsRequired }, alerts);
 		}
 
 		// The editor refuses OK unless its macro delay field (the entry's delay, 2000 ms in a new entry) holds 2000 to 999999 ms.

@@ -8,6 +8,8 @@ namespace Daldevel.RemoteDesktopManager.Properties
 
         public static string butBrowseVaults => "Browse the vaults";
 
+        public static string lblAlwaysPromptForPassword => "Always prompt for the password";
+
         public static string lblEndpoint => "Endpoint";
 
         public static string lblFilter => "Filter";
