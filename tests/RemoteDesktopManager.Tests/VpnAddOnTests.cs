@@ -286,9 +286,11 @@ namespace RemoteDesktopManager.Tests
 			var tab = Assert.IsType<EmbeddedVMwareConsoleViewController>(EmbeddedViewManager.GetEmbeddedView(entry));
 			Assert.Equal(new[] { null, MsgResources.CouldNotLoadVirtualMachines }, alerts);
 			Assert.Equal("root:vm!", tab.Connection.VMWare.UserName + ":" + tab.Connection.VMWare.Password);
-			ProgramServices.Descendants(tab.View).OfType<NSButton>().Single(b => b.Title == UIResources.lblAutoRefresh).PerformClick(null);
+			var autoRefreshBox = ProgramServices.Descendants(tab.View).OfType<NSButton>().Single(b => b.Title == UIResources.lblAutoRefresh);
+			autoRefreshBox.PerformClick(null);
 			Assert.NotEqual(autoRefresh, OptionManager.Options.AutoRefreshVMwareHostSystem);
-			OptionManager.Options.AutoRefreshVMwareHostSystem = autoRefresh;
+			// unticked again, so that its timer does not load the machines during the next tests
+			autoRefreshBox.PerformClick(null);
 		}
 	}
 }
