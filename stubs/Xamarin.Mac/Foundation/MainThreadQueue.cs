@@ -53,6 +53,8 @@ namespace Foundation
 		{
 			mainThread = Thread.CurrentThread;
 			stopped = false;
+			var previous = SynchronizationContext.Current;
+			SynchronizationContext.SetSynchronizationContext (Context.Main);
 			while (true) {
 				Action action = null;
 				lock (queue) {
@@ -66,6 +68,19 @@ namespace Foundation
 				action?.Invoke ();
 				Timers.RunDue ();
 			}
+			SynchronizationContext.SetSynchronizationContext (previous);
+		}
+
+		/// <summary>The main thread's synchronization context, as AppKit's: what is posted to it runs on this queue.</summary>
+		sealed class Context : SynchronizationContext
+		{
+			internal static readonly Context Main = new Context ();
+
+			public override void Post (SendOrPostCallback d, object state) => BeginInvoke (() => d (state));
+
+			public override void Send (SendOrPostCallback d, object state) => Invoke (() => d (state));
+
+			public override SynchronizationContext CreateCopy () => this;
 		}
 
 		/// <summary>Runs what is queued now and the timers that are due, then returns.</summary>
