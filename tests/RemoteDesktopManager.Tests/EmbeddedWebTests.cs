@@ -111,27 +111,44 @@ namespace RemoteDesktopManager.Tests
 
 		// An inventory report entry on a host: the report of the inventory gathered is shown in a tab titled with the host,
 		// and its Save button writes it to the file the user names (Save to entry is disabled: the report belongs to no
-		// other entry).
+		// other entry; Compare too, with no two inventories selected). Load inventory shows the sections of the inventory
+		// file the user picks in the tree; Refresh, where the user ticks Show products in the options, the one gathered again.
 		[Fact]
 		public void InventoryReportEntryShowsItsReportInATab()
 		{
 			var file = System.IO.Path.GetTempFileName();
+			var inventory = System.IO.Path.GetTempFileName();
+			SerializationManager.SaveObjectToFile(inventory, new InventorySystemInformation { Shares = new[] { new RemoteShare { Name = "public" } } });
 			EventHandler<AppKit.ModalEventArgs> user = (sender, e) =>
 			{
 				if (e.Panel != null)
-					e.Panel.Url = NSUrl.FromFilename(file);
+					e.Panel.Url = NSUrl.FromFilename(e.Panel is AppKit.NSOpenPanel ? inventory : file);
+				else if (e.IsSheet) // the options
+				{
+					ProgramServices.Press(e, UIResources.lblShowProducts);
+					ProgramServices.Press(e, UIResources.butOk);
+				}
 			};
 			ProgramServices.WhileUserAnswers(user, () =>
 				OpenInTab(new Connection { Name = "inventory", ConnectionType = ConnectionType.InventoryReport, InventoryReport = new InventoryReportConnection { Host = "pc01.example" } }, view =>
 				{
 					Assert.Contains("pc01.example", ShownHtml(Assert.IsType<EmbeddedInventoryReportViewController>(view)));
+					var tree = ProgramServices.Descendants(view.View).OfType<AppKit.NSOutlineView>().Single();
+					var sections = new System.Collections.Generic.List<string>();
 					MainThreadQueue.Invoke(() =>
 					{
 						var buttons = ProgramServices.Descendants(view.View).OfType<AppKit.NSButton>().ToList();
 						Assert.Contains(ProgramServices.Descendants(view.View).OfType<AppKit.NSTextField>(), f => f.StringValue.Contains("pc01.example"));
-						Assert.False(buttons.Single(b => b.Title == UIResources.butSaveToEntry).Enabled);
+						Assert.False(buttons.Single(b => b.Title == UIResources.butSaveToEntry).Enabled || buttons.Single(b => b.Title == UIResources.butCompare).Enabled);
 						buttons.Single(b => b.Title == UIResources.butSave).PerformClick(null);
+						buttons.Single(b => b.Title == UIResources.butLoadInventory).PerformClick(null);
+						sections.Add(((AppKit.NSTreeNode)tree.ItemAtRow(0)).RepresentedObject.ValueForKey((NSString)"Text").ToString());
+						buttons.Single(b => b.Title == UIResources.butRefresh).PerformClick(null);
 					});
+					for (var end = DateTime.UtcNow.AddSeconds(30); DateTime.UtcNow < end && sections.Count == 1; Thread.Sleep(100))
+						MainThreadQueue.Invoke(() => sections.AddRange(tree.RowCount == 0 ? new[] { "" } : new string[0]));
+					Assert.Equal(new[] { UIResources.lblShares, "" }, sections);
+					Assert.True(view.Connection.InventoryReport.ShowProducts);
 				}));
 
 			Assert.Contains("pc01.example", System.IO.File.ReadAllText(file));

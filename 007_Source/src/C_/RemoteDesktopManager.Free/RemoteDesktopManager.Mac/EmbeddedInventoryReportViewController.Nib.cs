@@ -16,7 +16,7 @@ namespace Daldevel.RemoteDesktopManager
 			(UIResources.butLoadInventory, "mnuLoadInventoryClick:", null), (UIResources.butSaveInventory, "mnuSaveInventoryClick:", null),
 		};
 
-		/// <summary>The nib's title of the host, its buttons and menu items, the tabs bound to the one shown, and the overlay shown while the inventory is gathered.</summary>
+		/// <summary>The nib's title of the host, its buttons and menu items, the report's tree of sections, the table of the inventories saved, the tabs bound to the one shown, and the overlay shown while the inventory is gathered.</summary>
 		public override void LoadView()
 		{
 			base.LoadView();
@@ -35,6 +35,20 @@ namespace Daldevel.RemoteDesktopManager
 				View.AddSubview(button);
 			}
 
+			tcReport.ChildrenKeyPath = "Children";
+			tcReport.LeafKeyPath = "IsLeaf";
+			tcReport.Bind("content", this, "reportTree.Children", ObjectHelper.NSDictionaryEmpty);
+			var section = new NSTableColumn("Text");
+			ovReport.AddColumn(section);
+			section.Bind("value", tcReport, "arrangedObjects.Text", ObjectHelper.NSDictionaryEmpty);
+			ovReport.Bind("content", tcReport, "arrangedObjects", ObjectHelper.NSDictionaryEmpty);
+			var history = new NSTableView { AllowsMultipleSelection = true };
+			var date = new NSTableColumn("CreationDateTime");
+			history.AddColumn(date);
+			date.Bind("value", acHistory, "arrangedObjects.CreationDateTime", ObjectHelper.NSDictionaryEmpty);
+			history.Bind("content", acHistory, "arrangedObjects", ObjectHelper.NSDictionaryEmpty);
+			history.Bind("selectionIndexes", acHistory, "selectionIndexes", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(history);
 			tabControls.Bind("selectedIndex", this, "selectedTab", ObjectHelper.NSDictionaryEmpty);
 			loLoadingOverlay.Bind("hidden", this, "generating", NSDictionary.FromObjectAndKey(AppkitConstants.NSNegateBooleanTransformerName, AppkitConstants.NSValueTransformerNameBindingOption));
 		}
