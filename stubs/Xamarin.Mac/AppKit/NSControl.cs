@@ -30,7 +30,7 @@ namespace AppKit
 					try {
 						m.Invoke (target, call);
 					} catch (TargetInvocationException e) when (e.InnerException != null) {
-						throw e.InnerException;
+						System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture (e.InnerException).Throw ();
 					}
 					return true;
 				}

@@ -597,7 +597,8 @@ namespace Foundation
 			try {
 				value = a.Get (target);
 			} catch (TargetInvocationException e) when (e.InnerException != null) {
-				throw e.InnerException;
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture (e.InnerException).Throw ();
+				throw;
 			}
 			return true;
 		}
@@ -614,7 +615,7 @@ namespace Foundation
 			try {
 				a.Set (target, NSObject.FromObjC (value, a.SetType));
 			} catch (TargetInvocationException e) when (e.InnerException != null) {
-				throw e.InnerException;
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture (e.InnerException).Throw ();
 			}
 			return true;
 		}
