@@ -1,7 +1,5 @@
 using AppKit;
-using Client;
 using Daldevel.RemoteDesktopManager.Properties;
-using Foundation;
 using ObjCRuntime;
 
 namespace Daldevel.RemoteDesktopManager
@@ -15,15 +13,11 @@ namespace Daldevel.RemoteDesktopManager
 
 			txtName.PlaceholderString = UIResources.lblName;
 			txtName.Bind("value", ConnectionModel, "Name", ObjectHelper.NSDictionaryEmpty);
-			var displayModes = NibPopups.Popup(this, "availableDisplayModes", ConnectionModel, "DisplayModeValue");
-			var monitor = new NSTextField { PlaceholderString = UIResources.gbMonitors };
-			monitor.Bind("value", ConnectionModel, "DisplayMonitor", ObjectHelper.NSDictionaryEmpty);
-			monitor.Bind("enabled", this, "displayMonitorEnabled", ObjectHelper.NSDictionaryEmpty);
-			var unsupported = new NSTextField { StringValue = UIResources.lblUnsupportedDisplayMode, Editable = false };
-			unsupported.Bind("hidden", this, "unsupportedDisplayMode", new NSDictionary(AppkitConstants.NSValueTransformerNameBindingOption, AppkitConstants.NSNegateBooleanTransformerName));
-			View.AddSubview(displayModes);
-			View.AddSubview(monitor);
-			View.AddSubview(unsupported);
+			foreach (var control in DisplayModeControls())
+			{
+				View.AddSubview(control);
+			}
+
 			View.AddSubview(new NSButton { Title = UIResources.butBrowse, Action = new Selector("butBrowserClick:"), Target = this });
 		}
 	}

@@ -22,21 +22,17 @@ namespace Daldevel.RemoteDesktopManager
 			butJump.Target = this;
 			butJump.Action = new Selector("butJumpClick:");
 
-			var shownWhen = new NSDictionary(AppkitConstants.NSValueTransformerNameBindingOption, AppkitConstants.NSNegateBooleanTransformerName);
 			foreach (var button in new[] { (UIResources.butBrowseCredentials, "butBrowseCredentialsList:", "showCredentialsPopup"), (UIResources.butChangeCredentialsFolder, "butChangeCredentialsGroupClick:", "showCredentialsGroup"), (UIResources.butSetEmbeddedCredentials, "butSetEmbeddedCredentialsClick:", "showSetEmbeddedCredentials"), (UIResources.butChangeEmbeddedCredentials, "butChangeEmbeddedCredentialsClick:", "showEmbeddedCredentials"), (UIResources.butMyCredentials, "butMyCredentialsClick:", "showMyCredentials"), (UIResources.butSelectFromList, "butSelectFromListClick:", "showSelectFromList"), (UIResources.butClear, "butDeleteSelectedLastPassClick:", "showDeleteSelectedLastPass") })
 			{
 				var control = new NSButton { Title = button.Item1, Action = new Selector(button.Item2), Target = this };
-				control.Bind("hidden", this, button.Item3, shownWhen);
+				control.Bind("hidden", this, button.Item3, ShownWhen);
 				View.AddSubview(control);
 			}
 
 			var credentials = NibPopups.Popup(ConnectionModel, "AvailableCredentials", ConnectionModel, "CredentialConnection", "Name");
-			credentials.Bind("hidden", this, "showCredentialsPopup", shownWhen);
-			var search = new NSTextField { PlaceholderString = UIResources.lblPrivateVaultSearchString };
-			search.Bind("value", ConnectionModel, "CredentialPrivateVaultSearchString", ObjectHelper.NSDictionaryEmpty);
-			search.Bind("hidden", this, "privateVaultSearch", shownWhen);
+			credentials.Bind("hidden", this, "showCredentialsPopup", ShownWhen);
 			View.AddSubview(credentials);
-			View.AddSubview(search);
+			View.AddSubview(PrivateVaultSearchField());
 		}
 	}
 }

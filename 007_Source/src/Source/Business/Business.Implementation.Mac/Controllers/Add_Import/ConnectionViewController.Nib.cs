@@ -1,3 +1,4 @@
+using System.Linq;
 using AppKit;
 using Client;
 using Daldevel.RemoteDesktopManager.Properties;
@@ -24,21 +25,11 @@ namespace Daldevel.RemoteDesktopManager
 			nameLabel.Bind("textColor", this, "lblNameTextColor", ObjectHelper.NSDictionaryEmpty);
 			var credentialModes = NibPopups.Popup(ConnectionModel, "AvailableCredentialModes", ConnectionModel, "CredentialSourceModeValue");
 			credentialModes.Bind("enabled", this, "canChangeCredentialsMode", ObjectHelper.NSDictionaryEmpty);
-			var displayModes = NibPopups.Popup(this, "availableDisplayModes", ConnectionModel, "DisplayModeValue");
 			NibPopups.Popup(ConnectionModel, "AvailableCredentials", ConnectionModel, "CredentialConnection", "Name", cbCredentials);
-			var monitor = new NSTextField { PlaceholderString = UIResources.gbMonitors };
-			monitor.Bind("value", ConnectionModel, "DisplayMonitor", ObjectHelper.NSDictionaryEmpty);
-			monitor.Bind("enabled", this, "displayMonitorEnabled", ObjectHelper.NSDictionaryEmpty);
-			var shownWhen = new NSDictionary(AppkitConstants.NSValueTransformerNameBindingOption, AppkitConstants.NSNegateBooleanTransformerName);
-			var unsupported = new NSTextField { StringValue = UIResources.lblUnsupportedDisplayMode, Editable = false };
-			unsupported.Bind("hidden", this, "unsupportedDisplayMode", shownWhen);
-			var search = new NSTextField { PlaceholderString = UIResources.lblPrivateVaultSearchString };
-			search.Bind("value", ConnectionModel, "CredentialPrivateVaultSearchString", ObjectHelper.NSDictionaryEmpty);
-			search.Bind("hidden", this, "privateVaultSearch", shownWhen);
 			var securityGroup = new NSTextField { Editable = false };
 			securityGroup.Bind("value", ConnectionModel, "SecurityGroup.Text", ObjectHelper.NSDictionaryEmpty);
-			securityGroup.Bind("hidden", this, "isSecurityGroupAvailable", shownWhen);
-			foreach (var control in new NSView[] { nameLabel, credentialModes, displayModes, monitor, unsupported, search, securityGroup })
+			securityGroup.Bind("hidden", this, "isSecurityGroupAvailable", ShownWhen);
+			foreach (var control in new NSView[] { nameLabel, credentialModes, PrivateVaultSearchField(), securityGroup }.Concat(DisplayModeControls()))
 			{
 				View.AddSubview(control);
 			}
@@ -54,7 +45,7 @@ namespace Daldevel.RemoteDesktopManager
 			butJump.Action = new Selector("butJumpClick:");
 
 			var privileged = new NSButton { Title = UIResources.butBrowsePrivilegedAccounts, Action = new Selector("butBrowsePrivilegedAccessesClick:"), Target = this };
-			privileged.Bind("hidden", this, "privilegedAccount", shownWhen);
+			privileged.Bind("hidden", this, "privilegedAccount", ShownWhen);
 			View.AddSubview(new NSButton { Title = UIResources.butBrowse, Action = new Selector("butBrowseClick:"), Target = this });
 			View.AddSubview(privileged);
 		}
