@@ -56,21 +56,26 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		// Templates chosen: Edit with no template selected does nothing; Add (an RDP template named in its editor) lists it;
-		// selected in the table, Edit renames it and Delete (answered Yes) removes it.
+		// selected in the table, Edit renames it, Export saves it to a file and Delete (answered Yes) removes it; Import
+		// brings it in from that file again, named in its editor.
 		[Fact]
-		public void TemplatesAddsEditsAndDeletesTheSelectedTemplate()
+		public void TemplatesAddsEditsExportsDeletesAndImportsTemplates()
 		{
 			ProgramServices.SelectNewSQLiteSource();
 			OptionManager.LoadOptions();
 			InitializeMainWindow();
 			var name = "Web";
 			string renamed = null;
-			string[] left = null;
+			string[] left = null, imported = null;
+			var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".rdm");
 			EventHandler<ModalEventArgs> user = (sender, e) =>
 			{
-				if (e.Alert != null)
+				if (e.Panel != null || e.Alert != null)
 				{
-					e.Result = 1000 + Array.FindIndex(e.Alert.Buttons, b => b.Title == Res.butYes);
+					if (e.Panel != null)
+						e.Panel.Url = Foundation.NSUrl.FromFilename(file);
+					else
+						e.Result = 1000 + Array.FindIndex(e.Alert.Buttons, b => b.Title == Res.butYes);
 					return;
 				}
 				var views = Descendants(e.Window.ContentView).ToList();
@@ -87,7 +92,7 @@ namespace RemoteDesktopManager.Tests
 					return;
 				}
 				var table = views.OfType<NSTableView>().Single();
-				Action<string> click = tip => views.OfType<NSButton>().First(b => b.ToolTip == tip).PerformClick(null);
+				Action<string> click = tip => views.OfType<NSButton>().First(b => b.ToolTip == tip && !b.Hidden).PerformClick(null);
 				Func<string[]> rows = () => Enumerable.Range(0, (int)table.RowCount).Select(r => ((NSTableCellView)table.GetView(0, r, false)).TextField.StringValue).ToArray();
 				click(Res.lblEditTemplate);
 				click(Res.lblAddTemplate);
@@ -96,14 +101,19 @@ namespace RemoteDesktopManager.Tests
 				click(Res.lblEditTemplate);
 				renamed = string.Join(",", rows());
 				table.SelectRow(Array.IndexOf(rows(), "Web2"), false);
+				click(Res.lblExportTemplate);
 				click(Res.lblDeleteTemplate);
 				left = rows();
+				name = "Imported";
+				click(Res.lblImportTemplate);
+				imported = rows();
 			};
 			var templates = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuTemplates;
 			WhileUserAnswers(user, () => templates.PerformAction(templates));
 
 			Assert.Equal("Web2", renamed);
 			Assert.Empty(left);
+			Assert.Equal(new[] { "Imported" }, imported);
 		}
 
 		// Save as template group chosen on two entries: OK stays disabled while the name is empty; the user types the name

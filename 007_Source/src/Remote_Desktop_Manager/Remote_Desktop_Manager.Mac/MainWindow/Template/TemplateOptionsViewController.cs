@@ -59,7 +59,8 @@ namespace Daldevel.RemoteDesktopManager
 			var btnImport = abActions.AddActionButton(OnImportClick, Properties.Resources.ImportDBTemplate, UIResources.lblImportTemplate);
 			var btnExport = abActions.AddActionButton(OnExportClick, Properties.Resources.ExportDBTemplate, UIResources.lblExportTemplate);
 
-			btnAdd.Bind(AppkitConstants.NSHidden, this, "canAddTemplate", null);
+			btnAdd.Bind(new NSString(AppkitConstants.NSHidden), this, "canAddTemplate"
+				, NSDictionary.FromObjectAndKey(new NSString("NSNegateBoolean"), AppkitConstants.NSValueTransformerNameBindingOption));
 			btnDelete.Bind(new NSString(AppkitConstants.NSHidden), this, "canAddTemplate"
 				, NSDictionary.FromObjectAndKey(new NSString("NSNegateBoolean"), AppkitConstants.NSValueTransformerNameBindingOption));
 			btnDelete.Bind(AppkitConstants.NSEnabled, this, "canEditSharedTemplate", null);
@@ -71,7 +72,8 @@ namespace Daldevel.RemoteDesktopManager
 			btnDuplicate.Bind(new NSString(AppkitConstants.NSHidden), this, "canAddTemplate"
 				, NSDictionary.FromObjectAndKey(new NSString("NSNegateBoolean"), AppkitConstants.NSValueTransformerNameBindingOption));
 			btnDuplicate.Bind(AppkitConstants.NSEnabled, this, "canEditSharedTemplate", null);
-			btnImport.Bind(AppkitConstants.NSHidden, this, "canAddTemplate", null);
+			btnImport.Bind(new NSString(AppkitConstants.NSHidden), this, "canAddTemplate"
+				, NSDictionary.FromObjectAndKey(new NSString("NSNegateBoolean"), AppkitConstants.NSValueTransformerNameBindingOption));
 			btnExport.Bind(new NSString(AppkitConstants.NSHidden), this, "canAddTemplate"
 				, NSDictionary.FromObjectAndKey(new NSString("NSNegateBoolean"), AppkitConstants.NSValueTransformerNameBindingOption));
 
