@@ -13,13 +13,9 @@ namespace RemoteDesktopManager.Tests
 	// View > Advanced search: the user picks the field and expression of each criterion, types its value and searches.
 	public class AdvancedSearchTests : ProgramStateTest
 	{
-		// The window's name criterion, set to contain "web", finds web01 and web02 (Remove keeps that only criterion); an
-		// ID criterion added, its value typed with spaces around the ID of web02, leaves web02; that one removed, an entry
-		// type criterion set to SSHShell leaves web01, the SSH shell.
-		[Fact]
-		public void CriteriaTypedInTheWindowFindTheMatchingEntries()
+		// The entries in a new data source; View > Advanced search chosen: its window.
+		static NSWindow OpenSearch(params Connection[] entries)
 		{
-			var entries = new[] { "web01", "web02", "db01" }.Select(n => new Connection { ID = Guid.NewGuid(), Name = n, ConnectionType = n == "web01" ? ConnectionType.SSHShell : ConnectionType.RDPConfigured }).ToArray();
 			SelectNewSQLiteSource(entries);
 			OptionManager.LoadOptions();
 			InitializeMainWindow();
@@ -27,28 +23,74 @@ namespace RemoteDesktopManager.Tests
 			App.FrmMain.SetControlStates(); // the menu's states, worked out again as the user opens it
 			var item = (global::Client.ToolStripMenuItem)App.FrmMain.MainMenuManager.MnuAdvancedSearch;
 			item.PerformAction(item);
-			var window = NSApplication.SharedApplication.Windows.Last(w => w.WindowController is AdvancedSearchWindowController);
-			Action<string> press = title => Descendants(window.ContentView).OfType<NSButton>().First(b => b.Title == title).PerformClick(null);
-			Action<string> pick = title => Descendants(window.ContentView).OfType<NSPopUpButton>().Last(p => p.IndexOfItem(title) >= 0).SelectItemWithTitle(title);
+			return NSApplication.SharedApplication.Windows.Last(w => w.WindowController is AdvancedSearchWindowController);
+		}
+
+		static void Press(NSWindow window, string title) => Descendants(window.ContentView).OfType<NSButton>().First(b => b.Title == title).PerformClick(null);
+
+		static void Pick(NSWindow window, string title) => Descendants(window.ContentView).OfType<NSPopUpButton>().Last(p => p.IndexOfItem(title) >= 0).SelectItemWithTitle(title);
+
+		// The value typed, Search pressed: the names of the entries listed.
+		static string[] Search(NSWindow window, string value)
+		{
+			if (value != null)
+				Descendants(window.ContentView).OfType<NSTextField>().Last(f => f.PlaceholderString == UIResources.lbl_VALUE).StringValue = value;
+			Press(window, UIResources.butSearch);
+			var list = Descendants(window.ContentView).OfType<NSOutlineView>().Single();
+			return Enumerable.Range(0, (int)list.RowCount).Select(r => ((list.ItemAtRow(r) as NSTreeNode)?.RepresentedObject as global::Client.ITagNode)?.Tag).OfType<Connection>().Select(c => c.Name).ToArray();
+		}
+
+		// The window's name criterion, set to contain "web", finds web01 and web02 (Remove keeps that only criterion); an
+		// ID criterion added, its value typed with spaces around the ID of web02, leaves web02; that one removed, an entry
+		// type criterion set to SSHShell leaves web01, the SSH shell.
+		[Fact]
+		public void CriteriaTypedInTheWindowFindTheMatchingEntries()
+		{
+			var entries = new[] { "web01", "web02", "db01" }.Select(n => new Connection { ID = Guid.NewGuid(), Name = n, ConnectionType = n == "web01" ? ConnectionType.SSHShell : ConnectionType.RDPConfigured }).ToArray();
+			var window = OpenSearch(entries);
 			Func<string, string[]> search = value =>
 			{
-				pick("Contains");
-				Descendants(window.ContentView).OfType<NSTextField>().Last(f => f.PlaceholderString == UIResources.lbl_VALUE).StringValue = value;
-				press(UIResources.butSearch);
-				var list = Descendants(window.ContentView).OfType<NSOutlineView>().Single();
-				return Enumerable.Range(0, (int)list.RowCount).Select(r => ((list.ItemAtRow(r) as NSTreeNode)?.RepresentedObject as global::Client.ITagNode)?.Tag).OfType<Connection>().Select(c => c.Name).ToArray();
+				Pick(window, "Contains");
+				return Search(window, value);
 			};
 
-			press(UIResources.butRemove);
+			Press(window, UIResources.butRemove);
 			Assert.Equal(new[] { "web01", "web02" }, search("web"));
-			press(UIResources.butAdd);
-			pick("Id");
+			Press(window, UIResources.butAdd);
+			Pick(window, "Id");
 			Assert.Equal(new[] { "web02" }, search(" " + entries[1].ID + " "));
-			press(UIResources.butRemove);
-			press(UIResources.butAdd);
-			pick("Connection type");
-			pick("SSHShell");
+			Press(window, UIResources.butRemove);
+			Press(window, UIResources.butAdd);
+			Pick(window, "Connection type");
+			Pick(window, "SSHShell");
 			Assert.Equal(new[] { "web01" }, search("web"));
+			window.PerformClose(null);
+		}
+
+		// The criterion's field set to Password strength: Very weak finds the entry whose password is "abc", Strong the other;
+		// Server role HyperV the Hyper-V host; Has custom fields, Custom fields containing "server" and Contact (none to
+		// pick) find none, the entries holding neither.
+		[Fact]
+		public void StrengthRoleCustomFieldsAndContactCriteriaMatchWhatTheEntryHolds()
+		{
+			var weak = new Connection { ID = Guid.NewGuid(), Name = "weak", ConnectionType = ConnectionType.RDPConfigured, HostPassword = "abc", Description = "server" };
+			weak.MetaInformation.ServerRoles = ServerFeatureRole.HyperV;
+			var window = OpenSearch(weak, new Connection { ID = Guid.NewGuid(), Name = "strong", ConnectionType = ConnectionType.RDPConfigured, HostPassword = "Tr0ub4dor&3x!" });
+
+			Pick(window, "Password strength");
+			Assert.Equal(new[] { "weak" }, Search(window, null));
+			Pick(window, "Strong");
+			Assert.Equal(new[] { "strong" }, Search(window, null));
+			Pick(window, "Server role");
+			Pick(window, "HyperV");
+			Assert.Equal(new[] { "weak" }, Search(window, null));
+			Pick(window, "Has custom fields");
+			Assert.Empty(Search(window, null));
+			Pick(window, "Custom fields");
+			Pick(window, "Contains");
+			Assert.Empty(Search(window, "server"));
+			Pick(window, "Contact ref");
+			Assert.Empty(Search(window, null));
 			window.PerformClose(null);
 		}
 	}

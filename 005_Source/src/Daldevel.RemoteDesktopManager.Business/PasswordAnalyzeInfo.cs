@@ -32,6 +32,12 @@ namespace Daldevel.RemoteDesktopManager.Business
 		/// <summary>The password is in the user's list of forbidden passwords.</summary>
 		public bool IsForbidden { get; private set; }
 
+		/// <summary>0 (none, or forbidden) to 4 (very strong), as the password quality view shows it.</summary>
+		public int QualityScore
+		{
+			get { return IsForbidden ? 0 : Client.Controls.PasswordQualityView.Evaluate(Password); }
+		}
+
 		/// <summary>The forbidden passwords, as the forbidden password dialog keeps them (one a line).</summary>
 		public static HashSet<string> ForbiddenPasswords()
 		{

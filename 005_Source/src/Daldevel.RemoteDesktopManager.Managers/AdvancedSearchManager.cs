@@ -145,6 +145,16 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				case SearchItemType.Update:
 				case SearchItemType.ModificationDate:
 					return MatchDate(connection.UpdateDateTime, criterion);
+				case SearchItemType.PasswordStrength:
+					var strength = new PasswordAnalyzeInfo(connection).QualityScore;
+					return strength > 0 && strength == Array.IndexOf(new SearchPasswordStrengthDescriptor().GetPasswordStrengthItems(), criterion.Value) + 1;
+				case SearchItemType.ServerRole:
+					ServerFeatureRole role;
+					return Enum.TryParse(criterion.Value, out role) && role != ServerFeatureRole.None && connection.IsOfServerRole(role);
+				case SearchItemType.HasCustomFields:
+				case SearchItemType.CustomFields:
+				case SearchItemType.ContactRef:
+					return false; // the entries hold no custom fields and no contact
 				default:
 					return MatchText(connection.Name, criterion) || MatchText(connection.Host, criterion) || MatchText(connection.Description, criterion);
 			}

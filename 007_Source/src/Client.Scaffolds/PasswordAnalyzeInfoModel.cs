@@ -1,6 +1,5 @@
 namespace Client.Scaffolds
 {
-	using Client.Controls;
 	using Daldevel.RemoteDesktopManager.Business;
 	using Foundation;
 
@@ -25,8 +24,7 @@ namespace Client.Scaffolds
 		[Export("isForbidden")]
 		public bool IsForbidden => this.PasswordAnalyzeInfo.IsForbidden;
 
-		/// <summary>0 (none, or forbidden) to 4 (very strong), as the password quality view shows it.</summary>
 		[Export("qualityScore")]
-		public int QualityScore => this.PasswordAnalyzeInfo.IsForbidden ? 0 : PasswordQualityView.Evaluate(this.PasswordAnalyzeInfo.Password);
+		public int QualityScore => this.PasswordAnalyzeInfo.QualityScore;
 	}
 }
