@@ -63,7 +63,7 @@ namespace RemoteDesktopManager.Tests
 
 		// The user types the text into the field of that placeholder (at any depth of the view).
 		internal static void Type(AppKit.NSView view, string placeholder, string text) =>
-			Descendants(view).OfType<AppKit.NSTextField>().First(f => f.PlaceholderString == placeholder).StringValue = text;
+			Descendants(view).OfType<AppKit.NSTextField>().First(f => f.PlaceholderString == placeholder).TypeText(text);
 
 		// The views inside a view, at every depth (where a test finds the controls and controllers of a dialog shown).
 		internal static System.Collections.Generic.IEnumerable<AppKit.NSView> Descendants(AppKit.NSView view) =>

@@ -304,6 +304,28 @@ namespace AppKit
 			};
 		}
 
+		NSText fieldEditor;
+
+		/// <summary>The field editor, while the user types into the field.</summary>
+		public override NSText CurrentEditor => fieldEditor;
+
+		/// <summary>The user types the text into the field: the field takes it and tells its delegate (controlTextDidChange:,
+		/// whose NSFieldEditor is the field's editor while it edits), as AppKit does as the user types.</summary>
+		public virtual void TypeText (string text)
+		{
+			fieldEditor = new NSTextView ();
+			try {
+				StringValue = text;
+				var notification = NSNotification.FromName ("NSControlTextDidChangeNotification", this, NSDictionary.FromObjectAndKey (fieldEditor, new NSString ("NSFieldEditor")));
+				if (WeakDelegate is NSTextFieldDelegate typed)
+					typed.Changed (notification);
+				else
+					Actions.Perform (new Selector ("controlTextDidChange:"), WeakDelegate, notification);
+			} finally {
+				fieldEditor = null;
+			}
+		}
+
 		/// <summary>Raised when the text changes through editing.</summary>
 		public event EventHandler Changed;
 
