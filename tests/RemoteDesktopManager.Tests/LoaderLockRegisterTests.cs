@@ -82,16 +82,39 @@ namespace RemoteDesktopManager.Tests
 			Assert.False(RegistrationManager.IsEnterpriseEdition);
 		}
 
-		// With the application password set (Preferences > Security), the user chooses File > Lock application: the main
-		// window goes and the menu items don't act. Back from the Dock, he types a wrong password (refused with the message),
-		// then the right one: the main window is back.
+		// File > Preferences > Security: the user chooses Application password and types it, with another confirmation:
+		// Save (asked as he closes the window) is refused with the message; the confirmation typed again, Save keeps it.
+		// After a restart he chooses File > Lock application: the main window goes and the menu items don't act. Back from
+		// the Dock, he types a wrong password (refused with the message), then the right one: the main window is back.
 		[Fact]
-		public void LockApplicationThenAWrongAndTheRightPassword()
+		public void ApplicationPasswordSetInThePreferencesLocksTheApplicationAfterARestart()
 		{
 			SelectNewSQLiteSource();
 			OptionManager.LoadOptions();
 			InitializeMainWindow();
-			Kernel.LockService.SaveApplicationLogon("Right-pa55", 1000);
+			var preferences = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuOptions;
+			preferences.PerformAction(preferences);
+			var options = NSApplication.SharedApplication.Windows.Last(w => w.WindowController is OptionsWindowController);
+			var page = MenuBarItemTests.SecurityPage(options).View;
+			Descendants(page).OfType<NSButton>().First(b => b.Title == UIResources.lblApplicationPassword).PerformClick(null);
+			Type(page, UIResources.lblApplicationPassword, "Right-pa55");
+			var messages = new List<string>();
+			foreach (var confirmation in new[] { "Right-pa56", "Right-pa55" })
+			{
+				Type(page, UIResources.lblConfirmApplicationPassword, confirmation);
+				WhileUserAnswers((sender, e) =>
+				{
+					messages.Add(e.Alert.MessageText);
+					e.Result = 1000 + Array.FindIndex(e.Alert.Buttons, b => b.Title == UIResources.SaveButtonLabel || b.Title == UIResources.butOk);
+				}, () => options.PerformClose(null));
+			}
+
+			var save = string.Format(UIResources.PreferncesDiscardChangeMsg, UIResources.gbSecurity);
+			Assert.Equal(new[] { save, MsgResources.TheApplicationMasterPasswordDoesNotMatch, save }, messages);
+			Assert.False(options.IsVisible);
+			typeof(ApplicationLock).GetField("_settings", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null); // read again from its file
+			OptionManager.LoadOptions();
+			InitializeMainWindow();
 			try
 			{
 				var window = App.FrmMain.Window;

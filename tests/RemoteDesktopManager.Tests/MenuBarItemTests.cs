@@ -152,7 +152,7 @@ namespace RemoteDesktopManager.Tests
 
 		// The Security page of the preferences' window: the user clicks Security in its toolbar (the stand-in draws no
 		// toolbar: its item's click is raised).
-		static SecurityPreferencesViewController SecurityPage(NSWindow window)
+		internal static SecurityPreferencesViewController SecurityPage(NSWindow window)
 		{
 			var toolbar = window.Toolbar;
 			var security = toolbar.Delegate.WillInsertItem(toolbar, Res.gbSecurity, true);

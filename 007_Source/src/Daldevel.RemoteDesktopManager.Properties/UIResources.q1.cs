@@ -40,6 +40,14 @@ namespace Daldevel.RemoteDesktopManager.Properties
 
         public static string lblRequireTouchID => "Require Touch ID";
 
+        public static string lblConfirmApplicationPassword => "Confirm the application password";
+
+        public static string lblOfflinePassword => "Offline password";
+
+        public static string lblConfirmOfflinePassword => "Confirm the offline password";
+
+        public static string butApply => "Apply";
+
         public static string lblIterations => "Iterations";
 
         public static string lblSecretKey => "Secret key";

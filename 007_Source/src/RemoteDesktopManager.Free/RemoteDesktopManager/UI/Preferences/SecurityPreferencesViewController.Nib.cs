@@ -5,8 +5,9 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public partial class SecurityPreferencesViewController
 	{
-		/// <summary>The titles of the nib's application password and offline security radio buttons, its offline access box bound to the option,
-		/// and the boxes, fields and buttons of the encryption, Yubikey, Google Authenticator and Touch ID.</summary>
+		/// <summary>The titles of the nib's application password and offline security radio buttons, the placeholders of its password fields,
+		/// its Apply and Revert buttons, its offline access box bound to the option, and the boxes, fields and buttons of the encryption,
+		/// Yubikey, Google Authenticator and Touch ID.</summary>
 		public override void LoadView()
 		{
 			base.LoadView();
@@ -19,6 +20,14 @@ namespace Daldevel.RemoteDesktopManager
 			chkPromptForOfflineAccess.Bind("value", this, "promptForOfflineAccess", ObjectHelper.NSDictionaryEmpty);
 			rbxDefaultSecurity.Title = UIResources.lblDefaultSecurity;
 			rbxEnhancedSecurity.Title = UIResources.lblEnhancedSecurity;
+			txtApplicationPassword.PlaceholderString = UIResources.lblApplicationPassword;
+			txtConfirmApplicationPassword.PlaceholderString = UIResources.lblConfirmApplicationPassword;
+			txtEnhancedSecurityPassword.PlaceholderString = UIResources.lblOfflinePassword;
+			txtConfirmEnhancedSecurityPassword.PlaceholderString = UIResources.lblConfirmOfflinePassword;
+			butApply.Title = UIResources.butApply;
+			butApply.Activated += (sender, e) => ApplyChanges();
+			butRevert.Title = UIResources.butRevert;
+			butRevert.Activated += (sender, e) => RevertChanges();
 
 			var boxes = new[]
 			{
