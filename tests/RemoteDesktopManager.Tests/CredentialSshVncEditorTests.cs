@@ -69,6 +69,61 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(CredentialResolverConnectionType.ConnectionString, DataSourceManager.DataSource.GetConnections().Single(c => c.ConnectionType == ConnectionType.Credential).Credentials.CredentialType);
 		}
 
+		// Add data entry, New entry: the user types the name and user name of a credential data entry, ticks Use in the web
+		// browser and types the password (the second entry's comes from the "…" generator); the data source opened again
+		// holds both, as credential data entries. OK with no name says that the name is required.
+		[Fact]
+		public void AddedCredentialDataEntriesKeepTheTypedUserNameAndPassword()
+		{
+			var folder = new Connection { ID = Guid.NewGuid(), Name = "bank", Group = "bank", ConnectionType = ConnectionType.Group };
+			var source = SelectNewSQLiteSource(folder);
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(folder) };
+			var alerts = new System.Collections.Generic.List<string>();
+			string generated = null;
+			EventHandler<ModalEventArgs> generator = (sender, e) =>
+			{
+				generated = Descendants(e.Window.ContentView).OfType<NSTextField>().First(f => f.PlaceholderString == Res.lblPassword).StringValue;
+				Press(e, Res.butOk);
+			};
+			void Add(string name, string userName, string password) => WhileUserAnswers((sender, e) =>
+			{
+				if (e.Alert != null)
+				{
+					alerts.Add(e.Alert.MessageText);
+					return;
+				}
+				var views = Descendants(e.Window.ContentView).ToList();
+				var editor = views.Select(v => v.NextResponder).OfType<CredentialDataEntrySettingsViewController>().FirstOrDefault();
+				if (editor == null)
+				{
+					views.OfType<NSButton>().FirstOrDefault(b => b.Title == Res.butNewEntry)?.PerformClick(null);
+					return;
+				}
+				Type(e.Window.ContentView, Res.lblName, name);
+				Type(editor.View, Res.lblUserName, userName);
+				Press(e, Res.lblUseInWebBrowser);
+				var options = views.OfType<NSButton>().First(b => b.Title == "…" && !b.Hidden);
+				if (password != null)
+					views.OfType<global::Client.Controls.RDMPasswordTextField>().Single().StringValue = password;
+				else
+					WhileUserAnswers(generator, () => options.Menu.Items.First(m => m.Title == Res.mnuPasswordGenerator).PerformAction());
+				Press(e, Res.butOk);
+				if (name.Length == 0)
+					Press(e, Res.butCancel);
+			}, () => menu.MnuAddDataEntry.PerformAction(menu.MnuAddDataEntry));
+
+			Add("", "nobody", "none");
+			Add("online banking", "ada", "Pa55 word");
+			Add("broker", "charles", null);
+
+			var reopened = new Daldevel.RemoteDesktopManager.Business.DataSources.SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
+			Assert.True(reopened.Initialize());
+			Assert.False(string.IsNullOrEmpty(generated));
+			Assert.Equal(new[] { Daldevel.RemoteDesktopManager.Properties.MsgResources.TheSessionNameIsRequired }, alerts);
+			Assert.Equal(new[] { "broker charles " + generated + " Credential", "online banking ada Pa55 word Credential" }, reopened.GetConnections().Where(c => c.ConnectionType == ConnectionType.DataEntry)
+				.Select(c => $"{c.Name} {c.DataEntry.UserName} {c.DataEntry.Password} {c.DataEntry.CommonConnectionType()}").OrderBy(x => x));
+		}
+
 		// File > My default credentials: the user types them; a web entry set to use them opens with them, at the next
 		// start too: they are kept in the user's keychain file (in the data folder; another user's folder has none).
 		[Fact]

@@ -787,6 +787,33 @@ namespace Client.Scaffolds
 			set { this.Change("Password", () => this.DataEntryConnection.Password = value); }
 		}
 
+		/// <summary>The password, under the key the credential data entry editor binds its password field to.</summary>
+		[Export("ConnectionPassword")]
+		public string ConnectionPassword
+		{
+			get { return this.DataEntryConnection.Password; }
+			set { this.Change("ConnectionPassword", () => this.DataEntryConnection.Password = value); }
+		}
+
+		/// <summary>Whether the credential is also used in the web browser: the data entry holds the Browser kind (after its
+		/// own kind, which a data entry with none takes first: the kind it is edited as).</summary>
+		[Export("Browser")]
+		public bool Browser
+		{
+			get { return this.DataEntryConnection.HasType(DataEntryConnectionType.Browser); }
+			set
+			{
+				this.Change("Browser", () =>
+				{
+					this.DataEntryConnection.ConnectionTypes.RemoveAll(t => t.DataEntryConnectionType == DataEntryConnectionType.Browser);
+					if (value && this.DataEntryConnection.ConnectionTypes.Count == 0)
+						this.DataEntryConnection.ConnectionTypes.Add(new DataEntryConnectionTypeInfo { DataEntryConnectionType = this.DataEntryConnection.CommonConnectionType() });
+					if (value)
+						this.DataEntryConnection.ConnectionTypes.Add(new DataEntryConnectionTypeInfo { DataEntryConnectionType = DataEntryConnectionType.Browser });
+				});
+			}
+		}
+
 		[Export("PasswordHtmlElementName")]
 		[Export("passwordHtmlElementName")]
 		public string PasswordHtmlElementName

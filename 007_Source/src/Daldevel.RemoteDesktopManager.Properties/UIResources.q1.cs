@@ -226,6 +226,8 @@ namespace Daldevel.RemoteDesktopManager.Properties
 
         public static string butNavigate => "Navigate";
 
+        public static string lblUseInWebBrowser => "Use in the web browser";
+
         public static string butOTPSettings => "One-time password settings";
 
         public static string butTemplate => "Template";

@@ -35,5 +35,19 @@ namespace Daldevel.RemoteDesktopManager
 				DidChangeValue("Password");
 			}
 		}
+
+		/// <summary>The data entry, under the name the credential data entry editor binds its password to (DataSource.ConnectionPassword).</summary>
+		[Export("DataSource")]
+		public Client.Scaffolds.DataEntryConnectionModel DataSource
+		{
+			get { return ConnectionModel?.DataEntry; }
+		}
+
+		/// <summary>Whether the password field can be typed into: a data entry's password is its own.</summary>
+		[Export("UseCommonPassword")]
+		public bool UseCommonPassword
+		{
+			get { return true; }
+		}
 	}
 }

@@ -6,7 +6,8 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public partial class CredentialDataEntrySettingsViewController
 	{
-		/// <summary>The nib's user name and URL fields, and its Navigate, Equivalent URLs and Advanced settings buttons.</summary>
+		/// <summary>The nib's user name and URL fields, its Use in the web browser box (the Browser kind, whose user name and
+		/// password OK keeps), and its Navigate, Equivalent URLs and Advanced settings buttons.</summary>
 		public override void LoadView()
 		{
 			base.LoadView();
@@ -17,6 +18,11 @@ namespace Daldevel.RemoteDesktopManager
 				textField.Bind("value", ConnectionModel.DataEntry, field.Item2, ObjectHelper.NSDictionaryEmpty);
 				View.AddSubview(textField);
 			}
+
+			var browser = new NSButton { Title = UIResources.lblUseInWebBrowser };
+			browser.SetButtonType(NSButtonType.Switch);
+			browser.Bind("value", ConnectionModel.DataEntry, "Browser", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(browser);
 
 			foreach (var button in new[] { (UIResources.butNavigate, "butNavigateUrlClick:"), (UIResources.butEquivalentUrls, "butEquivalentUrlsClick:"), (UIResources.butAdvancedSettings, "butAdvancedSettingsClick:") })
 			{
