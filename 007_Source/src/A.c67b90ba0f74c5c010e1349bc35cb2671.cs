@@ -448,7 +448,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 					}
 					return false;
 				}
-				if (!dataEntry.HasType(DataEntryConnectionType.Database))
+				if (dataEntry.HasType(DataEntryConnectionType.Email) || dataEntry.HasType(DataEntryConnectionType.Wifi))
 				{
 					if (dataEntry.HasType(DataEntryConnectionType.Email))
 					{

@@ -132,16 +132,19 @@ namespace RemoteDesktopManager.Tests
 			Assert.True(OptionManager.Options.CopyOptionParameters.ChangeID && OptionManager.Options.CopyOptionParameters.ResolveVariables);
 		}
 
-		// View password chosen on a credential data entry: the dialog shows its password; the user picks Username in the
-		// popup, which shows the user name.
+		// View password, shown for a credential data entry: the dialog shows the password the data entry holds; the user
+		// picks Username in the popup, which shows its user name.
 		[Fact]
 		public void ViewPasswordShowsTheDataEntrysPasswordOrUserName()
 		{
-			var entry = new Connection { ID = Guid.NewGuid(), Name = "bank", ConnectionType = ConnectionType.DataEntry, HostUserName = "ada", HostPassword = "s3cret" };
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "bank", ConnectionType = ConnectionType.DataEntry, DataEntry = { UserName = "ada", Password = "s3cret" } };
 			entry.DataEntry.ConnectionTypes.Add(new DataEntryConnectionTypeInfo { DataEntryConnectionType = DataEntryConnectionType.Credential });
 			ProgramServices.SelectNewSQLiteSource(entry);
+			OptionManager.LoadOptions(); // the start loads the options, and checks the (free) licence the menus wait for
 			InitializeMainWindow();
 			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(entry) };
+			menu.SetControlStates();
+			Assert.True(menu.MnuDataEntryPasswordView.Visible && menu.MnuDataEntryPasswordView.Enabled);
 			var shown = new System.Collections.Generic.List<string>();
 			EventHandler<ModalEventArgs> user = (sender, e) =>
 			{

@@ -316,6 +316,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 case ConnectionType.Credential:
                     userName = connection.Credentials.UserName;
                     break;
+                case ConnectionType.DataEntry:
+                    userName = connection.DataEntry.UserName;
+                    break;
                 default:
                     userName = null;
                     break;
@@ -355,6 +358,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     break;
                 case ConnectionType.Credential:
                     password = connection.Credentials.Password;
+                    break;
+                case ConnectionType.DataEntry:
+                    password = connection.DataEntry.Password;
                     break;
                 default:
                     password = null;
