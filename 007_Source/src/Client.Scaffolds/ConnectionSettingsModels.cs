@@ -1110,6 +1110,22 @@ namespace Client.Scaffolds
 			set { this.Change("PassiveMode", () => this.FtpConnection.PassiveMode = value); }
 		}
 
+		[Export("Password")]
+		[Export("password")]
+		public string Password
+		{
+			get { return this.FtpConnection.Password; }
+			set { this.Change("Password", () => this.FtpConnection.Password = value); }
+		}
+
+		[Export("Port")]
+		[Export("port")]
+		public int Port
+		{
+			get { return this.FtpConnection.Port; }
+			set { this.Change("Port", () => this.FtpConnection.Port = value); }
+		}
+
 		[Export("SelectedApplication")]
 		[Export("selectedApplication")]
 		public EnumValueModel SelectedApplication
@@ -1439,6 +1455,14 @@ namespace Client.Scaffolds
 		{
 			get { return this.JumpDesktopConnection.Host; }
 			set { this.Change("Host", () => this.JumpDesktopConnection.Host = value); }
+		}
+
+		[Export("Password")]
+		[Export("password")]
+		public string Password
+		{
+			get { return this.JumpDesktopConnection.Password; }
+			set { this.Change("Password", () => this.JumpDesktopConnection.Password = value); }
 		}
 
 		[Export("Port")]
@@ -1936,6 +1960,14 @@ namespace Client.Scaffolds
 		{
 			get { return this.VNCConnection.MsUser; }
 			set { this.Change("MsUser", () => this.VNCConnection.MsUser = value); }
+		}
+
+		[Export("Password")]
+		[Export("password")]
+		public string Password
+		{
+			get { return this.VNCConnection.Password; }
+			set { this.Change("Password", () => this.VNCConnection.Password = value); }
 		}
 
 		[Export("Port")]
