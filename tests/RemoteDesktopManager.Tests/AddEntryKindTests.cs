@@ -13,6 +13,62 @@ namespace RemoteDesktopManager.Tests
 	// The kinds of entries the user adds from the entry menu, and the values typed in their editors, kept.
 	public class AddEntryKindTests : ProgramStateTest
 	{
+		// Entry menu > Add entry, in the folder; the user answers the dialogs: a new entry, the kind chosen in the chooser
+		// (whose kinds are kept), the editor's name typed and the editor's own values set, OK.
+		static string[] Add(global::Client.ToolStripMenuItem item, string kind, Action<NSView> values)
+		{
+			string[] kinds = null;
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				var controllers = Descendants(e.Window.ContentView).Select(v => v.NextResponder).ToList();
+				var chooser = controllers.OfType<AddConnectionViewController>().FirstOrDefault();
+				kinds = chooser?.TypeList.Items().Select(i => i.Title).ToArray() ?? kinds;
+				chooser?.TypeList.SelectItemWithTitle(kind);
+				if (controllers.OfType<ConnectionHostViewController>().Any())
+				{
+					Type(e.Window.ContentView, Res.lblName, kind);
+					values(e.Window.ContentView);
+				}
+				Press(e, controllers.Any(c => c is AddConnectionViewController || c is ConnectionHostViewController) ? Res.butOk : Res.butNewEntry);
+			};
+			WhileUserAnswers(user, () => item.PerformAction(item));
+			return kinds;
+		}
+
+		static SessionMenuManager Menu()
+		{
+			var folder = new Connection { ID = Guid.NewGuid(), Name = "db", Group = "db", ConnectionType = ConnectionType.Group };
+			SelectNewSQLiteSource(folder);
+			return new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(folder) };
+		}
+
+		static string[] Saved(ConnectionType type, Func<Connection, string> value) =>
+			DataSourceManager.DataSource.GetConnections().Where(c => c.ConnectionType == type).Select(c => c.Name + " " + value(c)).ToArray();
+
+		// Add entry: the chooser lists each kind once, by the name of its type (sessions, credentials, data entries...).
+		[Fact]
+		public void TheChooserShowsEachKindOnceByItsName()
+		{
+			var kinds = Add(Menu().MnuAddEntry, "Microsoft Remote Desktop (RDP)", view => { });
+
+			Assert.Equal(kinds.Distinct(), kinds);
+			Assert.Equal(new[] { "Connection String", "Secure Note" }, kinds.Intersect(new[] { "Connection String", "RDPFilename", "VMWare", "AddOn", "Secure Note" }));
+			Assert.Equal(new[] { "Microsoft Remote Desktop (RDP) " + ConnectionType.RDPConfigured }, Saved(ConnectionType.RDPConfigured, c => c.ConnectionType.ToString()));
+		}
+
+		// Add data entry: the chooser lists the data entry kinds only; a secure note and a credit card are added with the
+		// note and the card's value typed in their editors.
+		[Fact]
+		public void AddDataEntryAddsTheKindChosenWithItsValues()
+		{
+			var menu = Menu();
+			var kinds = Add(menu.MnuAddDataEntry, "Secure Note", view => Descendants(view).OfType<NSTextView>().Single().Value = "door 4711");
+			Add(menu.MnuAddDataEntry, "Credit Card", view => Descendants(view).OfType<global::Client.Controls.RDMPasswordTextField>().First().StringValue = "4111");
+
+			Assert.DoesNotContain("Microsoft Remote Desktop (RDP)", kinds);
+			Assert.Equal(new[] { "Secure Note door 4711", "Credit Card 4111" }, Saved(ConnectionType.DataEntry, c => c.DataEntry.SecureNoteRtf + c.DataEntry.CreditCardNumber));
+		}
+
 		// The FTP, Apple Remote Desktop and Jump Desktop editors: the password typed in the password field and the port
 		// typed in the port field are saved.
 		[Fact]

@@ -59,7 +59,7 @@ namespace RemoteDesktopManager.Tests
 				var controllers = Descendants(e.Window.ContentView).Select(v => v.NextResponder).ToList();
 				var chooser = controllers.OfType<AddConnectionViewController>().FirstOrDefault();
 				var editor = controllers.OfType<ConnectionHostViewController>().FirstOrDefault();
-				chooser?.TypeList.SelectItemWithTitle(nameof(ConnectionType.Credential) + nameof(CredentialResolverConnectionType.ConnectionString));
+				chooser?.TypeList.SelectItemWithTitle("Connection String");
 				if (editor != null)
 					editor.ConnectionViewController.ConnectionModel.Name = "db credential";
 				Press(e, chooser == null && editor == null ? Res.butNewEntry : Res.butOk);

@@ -101,7 +101,7 @@ namespace RemoteDesktopManager.Tests
 				Answer(() => entries.MnuAddEntry.PerformAction(entries.MnuAddEntry), (controller, button) =>
 				{
 					if (controller is AddConnectionViewController chooser)
-						chooser.TypeList.SelectItemWithTitle(nameof(ConnectionType.RDPConfigured));
+						chooser.TypeList.SelectItemWithTitle("Microsoft Remote Desktop (RDP)");
 					else if (controller is ConnectionHostViewController editor)
 					{
 						editor.ConnectionViewController.ConnectionModel.Name = host;

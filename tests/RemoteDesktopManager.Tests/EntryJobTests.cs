@@ -82,7 +82,7 @@ namespace RemoteDesktopManager.Tests
 				var editor = controllers.OfType<ConnectionHostViewController>().FirstOrDefault();
 				if (chooser != null)
 				{
-					chooser.TypeList.SelectItemWithTitle(nameof(ConnectionType.RDPConfigured));
+					chooser.TypeList.SelectItemWithTitle("Microsoft Remote Desktop (RDP)");
 					button(Daldevel.RemoteDesktopManager.Properties.UIResources.butOk).PerformClick(null);
 				}
 				else if (editor != null)

@@ -38,7 +38,7 @@ namespace RemoteDesktopManager.Tests
 				var controllers = Descendants(e.Window.ContentView).Select(v => v.NextResponder).ToList();
 				var chooser = controllers.OfType<AddConnectionViewController>().FirstOrDefault();
 				var editor = controllers.OfType<ConnectionHostViewController>().FirstOrDefault();
-				chooser?.TypeList.SelectItemWithTitle(nameof(ConnectionType.RDPConfigured));
+				chooser?.TypeList.SelectItemWithTitle("Microsoft Remote Desktop (RDP)");
 				if (editor != null)
 					editor.ConnectionViewController.ConnectionModel.Name = "web02";
 				var button = chooser != null || editor != null ? Res.butOk : Res.butNewEntry;

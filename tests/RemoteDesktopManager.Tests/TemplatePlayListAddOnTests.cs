@@ -76,7 +76,7 @@ namespace RemoteDesktopManager.Tests
 				var views = Descendants(e.Window.ContentView).ToList();
 				if (Shown<AddConnectionViewController>(e) is AddConnectionViewController chooser)
 				{
-					chooser.TypeList.SelectItemWithTitle(nameof(ConnectionType.RDPConfigured));
+					chooser.TypeList.SelectItemWithTitle("Microsoft Remote Desktop (RDP)");
 					Press(e, Res.butOk);
 					return;
 				}

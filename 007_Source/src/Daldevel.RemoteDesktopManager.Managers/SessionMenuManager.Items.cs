@@ -485,7 +485,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		private void MnuAddDataEntry_Click(object sender, EventArgs e)
 		{
-			AddFromConnectionType(ConnectionType.DataEntry);
+			AddConnection(new ConnectionItemListViewModel { CanLoadSessionTypes = false, CanLoadCredentialTypes = false, CanLoadDocumentTypes = false, CanLoadGroupTypes = false, CanLoadContactTypes = false, CanLoadVPNTypes = false });
 		}
 
 		private void MnuAddSessionScriptTool_Click(object sender, EventArgs e)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using AppKit;
 using CoreGraphics;
@@ -11,8 +12,11 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public partial class AddConnectionViewController
 	{
-		/// <summary>The kinds of entries offered, by their type name.</summary>
+		/// <summary>The kinds of entries offered, by the names of their descriptors.</summary>
 		public NSPopUpButton TypeList { get; private set; }
+
+		/// <summary>What each kind listed makes: a new entry of that kind, in the order of the list.</summary>
+		private readonly List<Func<Connection>> kinds = new List<Func<Connection>>();
 
 		public override void AwakeFromNib()
 		{
@@ -20,50 +24,45 @@ namespace Daldevel.RemoteDesktopManager
 
 			Title = UIResources.mnuAddEntry;
 			TypeList = new NSPopUpButton(new CGRect(12, 12, 240, 26), false);
-			if (ViewModel == null || ViewModel.CanLoadSessionTypes)
-			{
-				// by name: some types have more than one name
-				foreach (var name in Enum.GetNames(typeof(ConnectionType)))
-				{
-					if (ConnectionDefinitionManager.IsSessionType(new Connection { ConnectionType = (ConnectionType)Enum.Parse(typeof(ConnectionType), name) }))
-					{
-						TypeList.AddItem(name);
-					}
-				}
-			}
-
-			if (ViewModel == null || ViewModel.CanLoadCredentialTypes)
-			{
-				foreach (var name in Enum.GetNames(typeof(CredentialResolverConnectionType)))
-				{
-					TypeList.AddItem(nameof(ConnectionType.Credential) + name);
-				}
-			}
-
+			var model = ViewModel ?? new Client.ConnectionItemListViewModel();
+			AddKinds(model.CanLoadSessionTypes, ConnectionTypeManager.Descriptors.Where(d => d.IsUserVisible && ConnectionDefinitionManager.IsSessionType(new Connection { ConnectionType = d.ConnectionType })), d => d.ConnectionType, (c, d) => c.ConnectionSubType = d.SubType);
+			AddKinds(model.CanLoadCredentialTypes, CredentialTypeManager.Descriptors, d => ConnectionType.Credential, (c, d) => c.Credentials.CredentialType = d.ConnectionType);
+			AddKinds(model.CanLoadDataEntryTypes, DataEntryConnectionTypeManager.Descriptors.Where(d => d.IsUserVisible), d => ConnectionType.DataEntry, (c, d) => c.DataEntry.ConnectionTypes.Add(new DataEntryConnectionTypeInfo { DataEntryConnectionType = d.ConnectionType, SubConnectionType = d.SubType }));
+			AddKinds(model.CanLoadDocumentTypes, DocumentTypeManager.Descriptors, d => ConnectionType.Document, (c, d) => c.Document.DocumentType = d.ConnectionType);
+			AddKinds(model.CanLoadGroupTypes, GroupConnectionTypeManager.Descriptors, d => ConnectionType.Group, (c, d) => c.GroupDetails.GroupType = d.ConnectionType);
+			AddKinds(model.CanLoadContactTypes, ContactTypeManager.Descriptors, d => ConnectionType.Contact, (c, d) => c.MetaInformation.ContactType = d.ConnectionType);
+			AddKinds(model.CanLoadVPNTypes, VPNManager.Descriptors, d => ConnectionType.VPN, (c, d) => c.VPN.Application = d.Application);
 			View.AddSubview(TypeList);
 		}
 
-		/// <summary>OK with a kind chosen: the entries to add are one new entry of that kind (a credential entry of the credential kind).</summary>
+		/// <summary>Lists each kind of the descriptors once, by its name (a name already listed is not listed again).</summary>
+		private void AddKinds<T>(bool load, IEnumerable<T> descriptors, Func<T, ConnectionType> type, Action<Connection, T> setKind) where T : IConnectionTypeDescriptor
+		{
+			foreach (var descriptor in load ? descriptors : Enumerable.Empty<T>())
+			{
+				if (TypeList.IndexOfItem(descriptor.Name) < 0)
+				{
+					TypeList.AddItem(descriptor.Name);
+					kinds.Add(() =>
+					{
+						var connection = ConnectionManager.CreateNewConnection(string.Empty, string.Empty, type(descriptor));
+						setKind(connection, descriptor);
+						return connection;
+					});
+				}
+			}
+		}
+
+		/// <summary>OK with a kind chosen: the entries to add are one new entry of that kind.</summary>
 		public override bool OnBeforeOKClick()
 		{
-			var title = TypeList?.TitleOfSelectedItem ?? string.Empty;
-			ConnectionType type;
-			CredentialResolverConnectionType credentialType;
-			if (Enum.TryParse(title, out type))
-			{
-				CurrentConnections = new[] { ConnectionManager.CreateNewConnection(string.Empty, string.Empty, type) };
-			}
-			else if (title.StartsWith(nameof(ConnectionType.Credential)) && Enum.TryParse(title.Substring(nameof(ConnectionType.Credential).Length), out credentialType))
-			{
-				var credential = ConnectionManager.CreateNewConnection(string.Empty, string.Empty, ConnectionType.Credential);
-				credential.Credentials.CredentialType = credentialType;
-				CurrentConnections = new[] { credential };
-			}
-			else
+			var index = (int)TypeList.IndexOfSelectedItem;
+			if (index < 0 || index >= kinds.Count)
 			{
 				return false;
 			}
 
+			CurrentConnections = new[] { kinds[index]() };
 			return base.OnBeforeOKClick();
 		}
 	}
