@@ -83,5 +83,21 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("pw1:2200", Saved<AppleRemoteDesktopConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.AppleRemoteDesktop, VNC = { Host = "mac01" } }, c => c.VNC.Password + ":" + c.VNC.Port));
 			Assert.Equal("pw1:2200", Saved<JumpDesktopConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.JumpDesktop, JumpDesktop = { Host = "jd01" } }, c => c.JumpDesktop.Password + ":" + c.JumpDesktop.Port));
 		}
+	
+		// The Hyper-V editor: the machine name is typed once By name is chosen (its field is disabled before); it is saved,
+		// and shown with By name when the entry is edited again.
+		[Fact]
+		public void HyperVEditorKeepsTheMachineName()
+		{
+			NSTextField Name(NSView view) => Descendants(view).OfType<NSTextField>().First(f => f.PlaceholderString == Res.lblMachineName);
+			NSPopUpButton Mode(NSView view) => Descendants(view).OfType<NSPopUpButton>().First(p => p.IndexOfItem(Res.lblByName) >= 0);
+			var saved = EditorTests.Edit<HyperVConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.HyperV, HyperV = { Host = "hv01" } }, editor =>
+			{
+				Assert.False(Name(editor.View).Enabled);
+				Mode(editor.View).SelectItemWithTitle(Res.lblByName);
+				Name(editor.View).StringValue = "vm01";
+			});
+			EditorTests.Edit<HyperVConnectionSettingsViewController>(saved, editor => Assert.Equal("vm01 " + Res.lblByName, Name(editor.View).StringValue + " " + Mode(editor.View).TitleOfSelectedItem));
+		}
 	}
 }

@@ -71,6 +71,22 @@ namespace Client
 		}
 	}
 
+	/// <summary>True when the number is the one given (a choice among several).</summary>
+	public class IsEqualToTransformer : BooleanValueTransformer
+	{
+		private readonly int _value;
+
+		public IsEqualToTransformer(int value)
+		{
+			_value = value;
+		}
+
+		protected override bool Transform(NSObject value)
+		{
+			return value is NSNumber number && number.Int32Value == _value;
+		}
+	}
+
 	/// <summary>True when the string is null or empty.</summary>
 	public class IsNullOrEmptyTransformer : BooleanValueTransformer
 	{

@@ -1,4 +1,5 @@
 using AppKit;
+using Foundation;
 using Daldevel.RemoteDesktopManager.Properties;
 using ObjCRuntime;
 
@@ -11,10 +12,16 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			base.LoadView();
 
-			foreach (var field in new[] { (UIResources.lblHost, "Host"), (UIResources.lblMachineName, "MachineName"), (UIResources.lblMachineId, "MachineID") })
+			foreach (var field in new[] { (UIResources.lblHost, "Host", HyperVMode.Console), (UIResources.lblMachineName, "MachineName", HyperVMode.ByName), (UIResources.lblMachineId, "MachineID", HyperVMode.ByID) })
 			{
 				var textField = new NSTextField { PlaceholderString = field.Item1 };
 				textField.Bind("value", ConnectionModel.HyperV, field.Item2, ObjectHelper.NSDictionaryEmpty);
+				if (field.Item3 != HyperVMode.Console)
+				{
+					// the name and the ID are typed for the choice of the machine that reads them
+					textField.Bind("enabled", this, "mode", NSDictionary.FromObjectAndKey(new Client.IsEqualToTransformer((int)field.Item3), Client.AppkitConstants.NSValueTransformerBindingOption));
+				}
+
 				View.AddSubview(textField);
 			}
 
