@@ -51,7 +51,7 @@ namespace RemoteDesktopManager.Tests
 		{
 			var kinds = Add(Menu().MnuAddEntry, "Microsoft Remote Desktop (RDP)", view => { });
 
-			Assert.Equal(kinds.Distinct(), kinds);
+			Assert.Single(kinds, "Microsoft Remote Desktop (RDP)");
 			Assert.Equal(new[] { "Connection String", "Secure Note" }, kinds.Intersect(new[] { "Connection String", "RDPFilename", "VMWare", "AddOn", "Secure Note" }));
 			Assert.Equal(new[] { "Microsoft Remote Desktop (RDP) " + ConnectionType.RDPConfigured }, Saved(ConnectionType.RDPConfigured, c => c.ConnectionType.ToString()));
 		}

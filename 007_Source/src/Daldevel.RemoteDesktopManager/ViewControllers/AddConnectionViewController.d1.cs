@@ -32,24 +32,23 @@ namespace Daldevel.RemoteDesktopManager
 			AddKinds(model.CanLoadGroupTypes, GroupConnectionTypeManager.Descriptors, d => ConnectionType.Group, (c, d) => c.GroupDetails.GroupType = d.ConnectionType);
 			AddKinds(model.CanLoadContactTypes, ContactTypeManager.Descriptors, d => ConnectionType.Contact, (c, d) => c.MetaInformation.ContactType = d.ConnectionType);
 			AddKinds(model.CanLoadVPNTypes, VPNManager.Descriptors, d => ConnectionType.VPN, (c, d) => c.VPN.Application = d.Application);
+			TypeList.SelectItem(0);
 			View.AddSubview(TypeList);
 		}
 
-		/// <summary>Lists each kind of the descriptors once, by its name (a name already listed is not listed again).</summary>
+		/// <summary>Lists each kind of the descriptors once, by its name.</summary>
 		private void AddKinds<T>(bool load, IEnumerable<T> descriptors, Func<T, ConnectionType> type, Action<Connection, T> setKind) where T : IConnectionTypeDescriptor
 		{
-			foreach (var descriptor in load ? descriptors : Enumerable.Empty<T>())
+			foreach (var descriptor in load ? descriptors.GroupBy(d => d.Name).Select(g => g.First()) : Enumerable.Empty<T>())
 			{
-				if (TypeList.IndexOfItem(descriptor.Name) < 0)
+				// added to the menu: a kind of another group may have the same name
+				TypeList.Menu.AddItem(new NSMenuItem(descriptor.Name));
+				kinds.Add(() =>
 				{
-					TypeList.AddItem(descriptor.Name);
-					kinds.Add(() =>
-					{
-						var connection = ConnectionManager.CreateNewConnection(string.Empty, string.Empty, type(descriptor));
-						setKind(connection, descriptor);
-						return connection;
-					});
-				}
+					var connection = ConnectionManager.CreateNewConnection(string.Empty, string.Empty, type(descriptor));
+					setKind(connection, descriptor);
+					return connection;
+				});
 			}
 		}
 
