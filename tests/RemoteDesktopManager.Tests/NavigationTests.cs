@@ -76,6 +76,36 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { "[]", "db01", "web02" }, Rows());
 		}
 
+		// Rename puts a field holding the name in web01's row: the name typed there (Return) is saved. Move to folder shows
+		// the folders in its dialog's outline: the two entries selected go into the one the user selects there.
+		[Fact]
+		public void EntriesAreRenamedInTheirRowAndMovedIntoTheFolderChosen()
+		{
+			SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "db01", Group = "A", ConnectionType = ConnectionType.RDPConfigured },
+				new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured });
+			InitializeMainWindow();
+			App.RefreshView();
+
+			Outline.SelectRow(Array.IndexOf(Rows(), "web01"), false);
+			EntryMenu.MnuRenameConnection.PerformAction(null);
+			var field = Descendants(Outline).OfType<NSTextField>().Single();
+			Assert.Equal("web01", field.StringValue);
+			field.StringValue = "web03";
+			field.PerformClick(null);
+			Assert.Equal(new[] { "[]", "web03", "[A]", "db01" }, Rows());
+
+			Outline.SelectRow(Array.IndexOf(Rows(), "web03"), false);
+			Outline.SelectRow(Array.IndexOf(Rows(), "db01"), true);
+			WhileUserAnswers((sender, e) =>
+			{
+				var folders = Descendants(e.Window.ContentView).OfType<NSOutlineView>().Single();
+				folders.SelectRow(Enumerable.Range(0, (int)folders.RowCount).Single(i => ((folders.ItemAtRow(i) as NSTreeNode).RepresentedObject as TreeListNode).Text == "A"), false);
+				Press(e, Res.butOk);
+			}, () => EntryMenu.MnuMoveToAnotherGroup.PerformAction(null));
+			Assert.Equal(new[] { "[A]", "db01", "web03" }, Rows());
+			Assert.Equal("A A", string.Join(" ", DataSourceManager.DataSource.GetConnections().Select(c => c.Group)));
+		}
+
 		// The user clicks web01 (in the folder A), chooses File > Refresh, then Command-clicks db01: the entry menu's states
 		// are worked out on the two entries.
 		[Fact]

@@ -69,6 +69,15 @@ namespace Client
 		[Export("Image")]
 		public int Image { get; set; }
 
+		/// <summary>
+		/// The row itself, as the navigation's columns bind it (arrangedObjects.FirstObject.Text, .Image, .SubItems).
+		/// </summary>
+		[Export("FirstObject")]
+		public ListItem FirstObject
+		{
+			get { return this; }
+		}
+
 		[Export("SubItems")]
 		public NSDictionary SubItems
 		{

@@ -160,6 +160,11 @@ namespace Daldevel.RemoteDesktopManager
 			ovGroups.AllowsMultipleSelection = AllowsMultipleSelection;
 			tcGroups.ChildrenKeyPath = "Children";
 			tcGroups.LeafKeyPath = "IsLeaf";
+			var name = new NSTableColumn("Text");
+			ovGroups.AddColumn(name);
+			name.Bind("value", tcGroups, "arrangedObjects.Text", ObjectHelper.NSDictionaryEmpty);
+			ovGroups.Bind("content", tcGroups, "arrangedObjects", ObjectHelper.NSDictionaryEmpty);
+			ovGroups.Bind("selectionIndexPaths", tcGroups, "selectionIndexPaths", ObjectHelper.NSDictionaryEmpty);
 			ShowTree();
 		}
 

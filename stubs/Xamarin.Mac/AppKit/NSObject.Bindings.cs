@@ -116,6 +116,10 @@ namespace AppKit
 			b.TargetObservation?.Dispose ();
 		}
 
+		/// <summary>The object and key path that a binding of the receiver follows; null when it is not bound.</summary>
+		public static Tuple<NSObject, string> Info (NSObject target, string binding) =>
+			table.TryGetValue (target, out var bindings) && bindings.TryGetValue (binding, out var b) ? Tuple.Create (b.Observable, b.KeyPath) : null;
+
 		static void ModelChanged (Binding b)
 		{
 			if (b.Busy)

@@ -2,7 +2,7 @@
 // array/tree controller) for the rows and the delegate for the views of the cells; selection goes through the delegate.
 // A table column's value binding (to an array controller's arrangedObjects.key) gives the table its rows, one a value,
 // and each cell view its object value and text, as Cocoa does; the table reloads when they change. Its selectionIndexes
-// (a nib binds it to an array controller's) are the selected rows.
+// (a nib binds it to an array controller's) are the selected rows. An outline edits a cell in a field put in its row.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -500,6 +500,25 @@ namespace AppKit
 			if (expandChildren)
 				foreach (var child in visible.Where (v => GetParent (v) == item).ToList ())
 					ExpandItem (child, true);
+		}
+
+		/// <summary>AppKit puts its field editor in the cell: here an editable field in the row, holding the value that the
+		/// column's value binding gives the row's object; its action (Return) ends the editing and sets the text typed there.</summary>
+		public override void EditColumn (nint column, nint row, NSEvent theEvent, bool select)
+		{
+			base.EditColumn (column, row, theEvent, select);
+			var tableColumn = TableColumns ().ElementAtOrDefault ((int) column);
+			var bound = tableColumn == null || !tableColumn.Editable ? null : BindingSupport.Info (tableColumn, "value");
+			var item = (ItemAtRow (row) as NSTreeNode)?.RepresentedObject;
+			if (bound == null || item == null)
+				return;
+			var keyPath = new NSString (bound.Item2.Substring (bound.Item2.IndexOf ('.') + 1));
+			var field = new NSTextField { StringValue = item.ValueForKeyPath (keyPath)?.ToString () ?? string.Empty };
+			field.Activated += (sender, e) => {
+				field.RemoveFromSuperview ();
+				item.SetValueForKeyPath (new NSString (field.StringValue), keyPath);
+			};
+			GetRowView (row, false).AddSubview (field);
 		}
 
 		public virtual void CollapseItem (NSObject item) => CollapseItem (item, false);

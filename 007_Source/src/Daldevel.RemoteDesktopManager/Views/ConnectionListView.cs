@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using AppKit;
 using Client;
 using CoreGraphics;
 using Foundation;
@@ -23,6 +25,18 @@ namespace Daldevel.RemoteDesktopManager
 		[Export("initWithCoder:")]
 		public ConnectionListView(NSCoder coder) : base(coder)
 		{
+		}
+
+		/// <summary>
+		/// The nib's outline holds its outline column, before the columns its controller adds.
+		/// </summary>
+		public override void AwakeFromNib()
+		{
+			base.AwakeFromNib();
+			foreach (var outline in Subviews.OfType<NSOutlineView>())
+			{
+				outline.AddColumn(new NSTableColumn());
+			}
 		}
 
 		/// <summary>
