@@ -243,6 +243,23 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("uptime", saved.CommandLine);
 		}
 
+		// The command line editor's general tab keeps the command, its working directory and the wait for its end; its
+		// parameters tab, the parameter to ask for when it opens.
+		[Fact]
+		public void CommandLineEditorSavesTheCommandAndItsParameters()
+		{
+			var saved = Edit<CmdConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.CommandLine }, editor =>
+			{
+				Type(editor.View, UIResources.lblCommandLine, "/usr/bin/rsync -a {1} /backup");
+				Type(editor.View, UIResources.lblWorkingDirectory, "/home/ada");
+				Descendants(editor.View).OfType<NSButton>().First(b => b.Title == UIResources.lblWaitForApplicationToExit).PerformClick(null);
+				Descendants(editor.View).OfType<NSTabView>().First().SelectAt(2);
+				Descendants(editor.View).OfType<NSButton>().First(b => b.Title == string.Format(UIResources.lblPromptForParameterX, 1)).PerformClick(null);
+			});
+
+			Assert.Equal("/usr/bin/rsync -a {1} /backup /home/ada True 1", $"{saved.CommandLine} {saved.CommandLineWorkingDirectory} {saved.CommandLineWaitForApplicationToExit} {saved.Cmd.Parameter1DataType}");
+		}
+
 		// The web, wallet and credential data entry editors each keep the value typed (the web entry's URL and the
 		// equivalent URLs typed one a line; the driver license, labelled by its wallet type, the social security number
 		// hidden; the credential's user name, when it is also used in the browser).

@@ -246,6 +246,16 @@ namespace Daldevel.RemoteDesktopManager.Properties
 
         public static string lblCommandLine => "Command line";
 
+        public static string lblWorkingDirectory => "Working directory";
+
+        public static string lblUseDefaultWorkingDirectory => "Use the default working directory";
+
+        public static string lblWaitForApplicationToExit => "Wait for the application to exit";
+
+        public static string lblUseShellExecute => "Run through the shell";
+
+        public static string lblPromptForParameterX => "Prompt for parameter {0}";
+
         public static string butSelectComputer => "Select a computer";
 
         public static string butUp => "Up";

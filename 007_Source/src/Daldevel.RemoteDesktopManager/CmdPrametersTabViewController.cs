@@ -1,4 +1,6 @@
 using System;
+using AppKit;
+using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Business;
 using Foundation;
 
@@ -19,6 +21,20 @@ namespace Daldevel.RemoteDesktopManager
 		public CmdPrametersTabViewController(IConnectionTypeDescriptor descriptor)
 			: base(descriptor, "CmdPrametersTabView", NSBundle.MainBundle)
 		{
+		}
+
+		/// <summary>The nib's boxes of the five parameters the command is given: those ticked are asked for when it opens.</summary>
+		public override void LoadView()
+		{
+			base.LoadView();
+
+			for (var i = 1; i <= 5; i++)
+			{
+				var box = new NSButton { Title = string.Format(UIResources.lblPromptForParameterX, i) };
+				box.SetButtonType(NSButtonType.Switch);
+				box.Bind("value", ConnectionModel, "Cmd.Parameter" + i + "DataType", ObjectHelper.NSDictionaryEmpty);
+				View.AddSubview(box);
+			}
 		}
 	}
 }
