@@ -16,7 +16,7 @@ using Res = Daldevel.RemoteDesktopManager.Properties.UIResources;
 namespace RemoteDesktopManager.Tests
 {
 	// A new credential (entry menu, Add credential) and the user's default credentials (File > My default credentials)
-	// hold the user name and password typed; the SSH shell and VNC editors take the host and port typed.
+	// hold the user name and password typed; the SSH shell, VNC, SFTP and SCP editors take the host and port typed.
 	public class CredentialSshVncEditorTests : ProgramStateTest
 	{
 		// The user types the user name and password in the credential editor shown and presses OK.
@@ -118,6 +118,17 @@ namespace RemoteDesktopManager.Tests
 				Assert.True(terminal.IsConnected, terminal.TerminalControl.Text);
 				MainThreadQueue.Invoke(() => EmbeddedViewManager.Close(opened.EmbeddedContainer));
 			});
+		}
+
+		// The SFTP editor keeps what was typed in the entry's FTP settings, which the SFTP browser reads; the SCP editor in
+		// its SCP settings.
+		[Fact]
+		public void SftpAndScpEditorsTakeTheTypedHostAndCredentials()
+		{
+			var sftp = EditorTests.Edit<SftpScpConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.SFTP }, editor => TypeHostAndCredentials(editor, "files02.example", 2222, "ada", "pw1"));
+			var scp = EditorTests.Edit<SftpScpConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.SCP }, editor => TypeHostAndCredentials(editor, "files03.example", 2223, "bob", "pw2"));
+
+			Assert.Equal("ada:pw1@files02.example:2222 bob:pw2@files03.example:2223", $"{sftp.Ftp.UserName}:{sftp.Ftp.Password}@{sftp.Ftp.Host}:{sftp.Ftp.Port} {scp.Scp.UserName}:{scp.Scp.Password}@{scp.Scp.Host}:{scp.Scp.Port}");
 		}
 
 		// The VNC entry saved with what was typed opens: the Mac's open command gets its vnc:// address with the port. The

@@ -1110,12 +1110,36 @@ namespace Client.Scaffolds
 			set { this.Change("PassiveMode", () => this.FtpConnection.PassiveMode = value); }
 		}
 
+		[Export("Password")]
+		[Export("password")]
+		public string Password
+		{
+			get { return this.FtpConnection.Password; }
+			set { this.Change("Password", () => this.FtpConnection.Password = value); }
+		}
+
+		[Export("Port")]
+		[Export("port")]
+		public int Port
+		{
+			get { return this.FtpConnection.Port; }
+			set { this.Change("Port", () => this.FtpConnection.Port = value); }
+		}
+
 		[Export("SelectedApplication")]
 		[Export("selectedApplication")]
 		public EnumValueModel SelectedApplication
 		{
 			get { return new EnumValueModel(this.Application); }
 			set { this.Change("SelectedApplication", () => this.Application = value != null ? (FtpApplication)value.EnumValue : FtpApplication.Default); }
+		}
+
+		[Export("UserName")]
+		[Export("userName")]
+		public string UserName
+		{
+			get { return this.FtpConnection.UserName; }
+			set { this.Change("UserName", () => this.FtpConnection.UserName = value); }
 		}
 	}
 
