@@ -1160,6 +1160,14 @@ namespace Client.Scaffolds
 			get { return new EnumValueModel(this.Application); }
 			set { this.Change("SelectedApplication", () => this.Application = value != null ? (FtpApplication)value.EnumValue : FtpApplication.Default); }
 		}
+
+		[Export("UserName")]
+		[Export("userName")]
+		public string UserName
+		{
+			get { return this.FtpConnection.UserName; }
+			set { this.Change("UserName", () => this.FtpConnection.UserName = value); }
+		}
 	}
 
 	public partial class GoogleDriveConnectionModel : ObservableModel
