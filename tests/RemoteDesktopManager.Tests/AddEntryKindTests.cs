@@ -57,16 +57,19 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		// Add data entry: the chooser lists the data entry kinds only; a secure note and a credit card are added with the
-		// note and the card's value typed in their editors.
+		// note and the card's value typed in their editors. Add document lists the document kinds; a PDF keeps its file.
 		[Fact]
 		public void AddDataEntryAddsTheKindChosenWithItsValues()
 		{
 			var menu = Menu();
 			var kinds = Add(menu.MnuAddDataEntry, "Secure Note", view => Descendants(view).OfType<NSTextView>().Single().Value = "door 4711");
 			Add(menu.MnuAddDataEntry, "Credit Card", view => Descendants(view).OfType<global::Client.Controls.RDMPasswordTextField>().First().StringValue = "4111");
+			var documents = Add(menu.MnuAddDocument, "PDF", view => Type(view, Res.lblLocalFile, "/srv/a.pdf"));
 
 			Assert.DoesNotContain("Microsoft Remote Desktop (RDP)", kinds);
 			Assert.Equal(new[] { "Secure Note door 4711", "Credit Card 4111" }, Saved(ConnectionType.DataEntry, c => c.DataEntry.SecureNoteRtf + c.DataEntry.CreditCardNumber));
+			Assert.DoesNotContain("Secure Note", documents);
+			Assert.Equal(new[] { "PDF /srv/a.pdf" }, Saved(ConnectionType.Document, c => c.Document.Filename));
 		}
 
 		// The FTP, Apple Remote Desktop and Jump Desktop editors: the password typed in the password field and the port

@@ -475,7 +475,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		private void MnuAddDocument_Click(object sender, EventArgs e)
 		{
-			AddFromConnectionType(ConnectionType.Document);
+			AddConnection(new ConnectionItemListViewModel { CanLoadSessionTypes = false, CanLoadCredentialTypes = false, CanLoadDataEntryTypes = false, CanLoadGroupTypes = false, CanLoadContactTypes = false, CanLoadVPNTypes = false });
 		}
 
 		private void MnuAddContact_Click(object sender, EventArgs e)
