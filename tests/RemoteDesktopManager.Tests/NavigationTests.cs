@@ -76,6 +76,26 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { "[]", "db01", "web02" }, Rows());
 		}
 
+		// The user right-clicks db01, web01, then db01 again: each time the entry menu shows the same items, the user name
+		// and password among those of its Clipboard submenu.
+		[Fact]
+		public void TheEntryMenuShowsTheSameItemsEachTimeItOpens()
+		{
+			SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "db01", ConnectionType = ConnectionType.RDPConfigured },
+				new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured });
+			InitializeMainWindow();
+			App.RefreshView();
+
+			var shown = new[] { "db01", "web01", "db01" }.Select(name =>
+			{
+				Outline.ClickedRow = Array.IndexOf(Rows(), name);
+				Outline.Menu.Update();
+				return string.Join(", ", Outline.Menu.Items.Where(i => !i.Hidden).Select(i => i.Title + (i.Submenu == null ? "" : "(" + string.Join(", ", i.Submenu.Items.Select(s => s.Title)) + ")")));
+			}).ToList();
+			Assert.Single(shown.Distinct());
+			Assert.Contains(Res.mnuClipboardUserName + ", " + Res.mnuClipboardPassword + ", " + Res.mnuClipboardDomain, shown[0]);
+		}
+
 		// The user clicks web01 (in the folder A), chooses File > Refresh, then Command-clicks db01: the entry menu's states
 		// are worked out on the two entries.
 		[Fact]

@@ -177,6 +177,24 @@ namespace Client
 
 		public IImage RibbonSmallImage { get; set; }
 
+		/// <summary>
+		/// The menu the item is in. When it leaves it, the items of its drop-down leave its sub-menu, so that the menu
+		/// filled next takes them as a ToolStripItem would (a menu that holds them again gives them back to the sub-menu).
+		/// </summary>
+		public override NSMenu Menu
+		{
+			get { return base.Menu; }
+			set
+			{
+				if (value == null)
+				{
+					base.Submenu?.RemoveAllItems();
+				}
+
+				base.Menu = value;
+			}
+		}
+
 		public List<IToolStripMenuItem> DropDownItems
 		{
 			get { return _dropDownItems; }

@@ -167,7 +167,7 @@ namespace AppKit
 
 		public virtual bool IsSeparatorItem { get; private set; }
 
-		public virtual NSMenu Menu { get; internal set; }
+		public virtual NSMenu Menu { get; set; }
 
 		public virtual NSMenuItem ParentItem {
 			get {
