@@ -166,6 +166,27 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("xdg-open\nhttps://srv01.example/admin\n", launched);
 		}
 
+		// The user chooses Open from credential entry on a web entry: the two credential entries are listed; he selects
+		// the second and presses OK: the entry opens with its user name.
+		[Fact]
+		public void EntryOpensWithTheCredentialEntryChosen()
+		{
+			var web = new Connection { ID = Guid.NewGuid(), Name = "intranet", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example/login?u=$USERNAME$" };
+			var credentials = new[] { "ann", "bob" }.Select(n => new Connection { ID = Guid.NewGuid(), Name = n, ConnectionType = ConnectionType.Credential, Credentials = { UserName = n } }).ToArray();
+			ProgramServices.SelectNewSQLiteSource(credentials.Prepend(web).ToArray());
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(web) };
+			string[] listed = null;
+			ProgramServices.WhileUserAnswers((sender, e) =>
+			{
+				var outline = ProgramServices.Descendants(e.Window.ContentView).OfType<AppKit.NSOutlineView>().Single();
+				listed = Enumerable.Range(0, (int)outline.RowCount).Select(i => outline.GetView(0, i, false).Subviews.OfType<AppKit.NSTextField>().Single().StringValue).ToArray();
+				outline.SelectRow(1, false);
+				ProgramServices.Press(e, UIResources.butOk);
+			}, () => Assert.Equal("xdg-open\nhttps://intranet.example/login?u=bob\n", OpenFromMenu.Launched(() => menu.MnuOpenFromCredentialEntry.PerformAction(null), "xdg-open")));
+
+			Assert.Equal(new[] { "ann", "bob" }, listed);
+		}
+
 		// An RDP entry opened in an external window runs Microsoft's Remote Desktop client: where it is not installed,
 		// the user is told so.
 		[Fact]

@@ -185,6 +185,16 @@ namespace Client
 			}
 		}
 
+		/// <summary>The name shown for the node: its text.</summary>
+		[Export("name")]
+		public string Name
+		{
+			get
+			{
+				return Text;
+			}
+		}
+
 		[Export("Children")]
 		public NSArray Children
 		{

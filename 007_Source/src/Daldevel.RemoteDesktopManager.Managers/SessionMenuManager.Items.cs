@@ -703,7 +703,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		private void MnuOpenFromCredentialEntry_Click(object sender, EventArgs e)
 		{
-			Connection credential = ActionManager.BrowseCredentials(Source.CurrentConnections);
+			Connection credential = ActionManager.BrowseCredentials();
 			if (credential == null)
 			{
 				return;

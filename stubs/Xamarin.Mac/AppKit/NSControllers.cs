@@ -274,6 +274,9 @@ namespace AppKit
 
 		public virtual NSObject RepresentedObject { get; }
 
+		/// <summary>A key the node does not have is its represented object's (what a cell view binds on the item shown).</summary>
+		public override NSObject ValueForUndefinedKey (NSString key) => RepresentedObject != null ? RepresentedObject.ValueForKey (key) : base.ValueForUndefinedKey (key);
+
 		public virtual NSTreeNode ParentNode { get; private set; }
 
 		public virtual NSTreeNode [] Children => Made.ToArray ();

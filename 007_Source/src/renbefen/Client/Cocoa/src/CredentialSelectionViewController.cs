@@ -15,7 +15,7 @@ using ObjCRuntime;
 namespace Daldevel.RemoteDesktopManager
 {
 	[Register("CredentialSelectionViewController")]
-	public class CredentialSelectionViewController : BaseViewController
+	public partial class CredentialSelectionViewController : BaseViewController
 	{
 		const string SelectedNodeKeyPath = "selectedNode";
 
