@@ -9,6 +9,7 @@ using Daldevel.RemoteDesktopManager.Managers;
 using Foundation;
 using WebKit;
 using Xunit;
+using MsgResources = Daldevel.RemoteDesktopManager.Properties.MsgResources;
 using UIResources = Daldevel.RemoteDesktopManager.Properties.UIResources;
 
 namespace RemoteDesktopManager.Tests
@@ -152,6 +153,30 @@ namespace RemoteDesktopManager.Tests
 				}));
 
 			Assert.Contains("pc01.example", System.IO.File.ReadAllText(file));
+		}
+
+		// Tools > Inventory report on an entry: the report of its host, which resolves, shows in a tab titled with the entry;
+		// on an entry whose host does not resolve, the user is told.
+		[Fact]
+		public void InventoryReportOfAnEntryShowsItsHostsReport()
+		{
+			var entries = new[] { "127.0.0.1", "nohost.invalid" }.Select(h => new Connection { ID = Guid.NewGuid(), Name = "pc " + h, ConnectionType = ConnectionType.RDPConfigured, Host = h }).ToArray();
+			ProgramServices.SelectNewSQLiteSource(entries);
+			var alerts = new System.Collections.Generic.List<string>();
+			ProgramServices.WhileUserAnswers((sender, e) => alerts.Add(e.Alert?.MessageText), () => ProgramServices.RunAsUser(() =>
+			{
+				Action<Connection> inventory = entry => MainThreadQueue.Invoke(() => new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(entry) }.MnuInventoryReport.PerformAction(null));
+				MainThreadQueue.Invoke(() => new global::RemoteDesktopManager.MainWindowController());
+				inventory(entries[0]);
+				var tab = MainForm.Instance.TabView.Selected;
+				var view = ProgramServices.Descendants(tab.View).Prepend(tab.View).Select(v => v.NextResponder).OfType<EmbeddedInventoryReportViewController>().First();
+				Assert.Equal(entries[0].Name, tab.Label);
+				Assert.Contains("127.0.0.1", ShownHtml(view));
+				inventory(entries[1]);
+				MainThreadQueue.Invoke(() => EmbeddedViewManager.Close(view.EmbeddedContainer));
+			}));
+
+			Assert.Equal(new[] { MsgResources.UnableToResolveHostName }, alerts);
 		}
 
 		// An HTML document entry: its document is shown in a tab, whose Edit button opens the entry's editor.

@@ -146,7 +146,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
-		/// Reads what the host tells about itself (name, address, system) into the entry's information, and saves it.
+		/// Opens the inventory report of the entry's host in a tab; a host whose name does not resolve is told.
 		/// </summary>
 		public static void StartInventoryReport(Connection connection)
 		{
@@ -156,16 +156,19 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return;
 			}
 
-			UIService.ShowWaitProgress(UIResources.mnuInventoryReport, () =>
+			if (PingManager.ResolveHostIP(host) == null)
 			{
-				IPAddress address = Dns.GetHostAddresses(host).FirstOrDefault();
-				if (address != null)
-				{
-					connection.MetaInformation.IP = address.ToString();
-				}
+				UIService.ShowWarningMessage(MsgResources.UnableToResolveHostName);
+				return;
+			}
 
-				connection.MetaInformation.LastLoadFromInventoryDate = DateTime.Now;
-				ConnectionManager.SaveConnection(ConnectionManager.DataSource, connection);
+			ConnectionManager.OpenConnection(new Connection
+			{
+				ID = Guid.NewGuid(),
+				Name = connection.Name,
+				ConnectionType = ConnectionType.InventoryReport,
+				OpenEmbedded = true,
+				InventoryReport = new InventoryReportConnection { Host = host }
 			});
 		}
 
