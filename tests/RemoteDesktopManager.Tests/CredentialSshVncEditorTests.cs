@@ -69,7 +69,7 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(CredentialResolverConnectionType.ConnectionString, DataSourceManager.DataSource.GetConnections().Single(c => c.ConnectionType == ConnectionType.Credential).Credentials.CredentialType);
 		}
 
-		// Add data entry, New entry: the user types the name and user name of a credential data entry, ticks Use in the web
+		// Add data entry, New entry, the Credential kind: the user types the name and user name of a credential data entry, ticks Use in the web
 		// browser and types the password (the second entry's comes from the "…" generator); the data source opened again
 		// holds both, as credential data entries. OK with no name says that the name is required.
 		[Fact]
@@ -94,9 +94,11 @@ namespace RemoteDesktopManager.Tests
 				}
 				var views = Descendants(e.Window.ContentView).ToList();
 				var editor = views.Select(v => v.NextResponder).OfType<CredentialDataEntrySettingsViewController>().FirstOrDefault();
+				var chooser = views.Select(v => v.NextResponder).OfType<AddConnectionViewController>().FirstOrDefault();
+				chooser?.TypeList.SelectItemWithTitle("Credential");
 				if (editor == null)
 				{
-					views.OfType<NSButton>().FirstOrDefault(b => b.Title == Res.butNewEntry)?.PerformClick(null);
+					views.OfType<NSButton>().FirstOrDefault(b => b.Title == (chooser == null ? Res.butNewEntry : Res.butOk))?.PerformClick(null);
 					return;
 				}
 				Type(e.Window.ContentView, Res.lblName, name);
