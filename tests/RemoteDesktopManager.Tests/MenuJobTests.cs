@@ -54,6 +54,37 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { "prod", "prod" }, DataSourceManager.DataSource.GetConnections().Select(c => c.MetaInformation.Keywords));
 		}
 
+		// web01 of the Local Data Source clicked in the navigation: Edit > Batch edit general gives it the keywords "dev", then Edit > Status > Expired
+		// keeps them.
+		[Fact]
+		public void StatusAfterABatchEditKeepsTheKeywords()
+		{
+			ProgramServices.SelectNewSQLiteSource();
+			var local = DataSourceStore.CreateDefaultDataSource(); // the XML file of a first start
+			Assert.True(local.Initialize() && local.SaveConnection(Entry("web01")) != null);
+			DataSourceManager.DataSource = local;
+			DataSourceManager.SelectDataSource();
+			OptionManager.LoadOptions();
+			InitializeMainWindow();
+			App.RefreshView();
+			NavigationTests.Outline.SelectRow(Array.IndexOf(NavigationTests.Rows(), "web01"), false);
+			var menu = App.MainMenuManager.EditMenuManager;
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				Descendants(e.Window.ContentView).OfType<NSOutlineView>().Single().SelectRow(1, false);
+				Press(e, UIResources.lblKeywords);
+				Type(e.Window.ContentView, UIResources.lblKeywords, "dev");
+				Press(e, UIResources.butOk);
+			};
+
+			WhileUserAnswers(user, () => menu.MnuBatchEditGeneral.PerformAction(menu.MnuBatchEditGeneral));
+			var expired = (global::Client.ToolStripMenuItem)menu.MnuStatus.DropDownItems.Single(i => i.Text == UIResources.lblStatusExpired);
+			expired.PerformAction(expired);
+
+			var saved = DataSourceManager.DataSource.GetConnections().Single();
+			Assert.Equal(("dev", ConnectionStatus.Expire), (saved.MetaInformation.Keywords, saved.Status));
+		}
+
 		// Batch edit > Change credential on two entries of inherited credentials: the user picks Specific credentials,
 		// unticks the password (the entries keep theirs) and types the user name; both entries get it.
 		[Fact]

@@ -113,7 +113,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     ConnectionManager.DataSource.EndBatch();
                 }
             }
-            this.Source.RefreshView();
+            this.Source.RefreshView(true);
         }
 
         [Export("MnuBatchEditResetCredential_Click:")]
@@ -196,7 +196,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     ConnectionService.DataSource.EndBatch();
                 }
             }
-            this.Source.RefreshView();
+            this.Source.RefreshView(true);
         }
 
         [Export("MnuClipboardConnectionString_Click:")]
