@@ -54,7 +54,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			{
 				return false;
 			}
-			if (connection.ConnectionType == ConnectionType.Template)
+			if (connection.ConnectionType == ConnectionType.Template || connection.ConnectionType == ConnectionType.GroupTemplate)
 			{
 				string templateRootGroup = connection.TemplateGroup[0].Group.Split(new string[] { StringTable.Get(17055) }, StringSplitOptions.None)[0];
 				AddFromTemplateGroupViewController controller = new AddFromTemplateGroupViewController(connection.TemplateName, templateRootGroup);

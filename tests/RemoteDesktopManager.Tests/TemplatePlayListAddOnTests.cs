@@ -106,28 +106,37 @@ namespace RemoteDesktopManager.Tests
 			Assert.Empty(left);
 		}
 
-		// Save as template group chosen on two entries: OK stays disabled while the name is empty; the user types the name
-		// and presses OK: the shared templates hold a template group of that name.
+		// web01 and web02 of the folder Web selected in the navigation, Edit > Save as template group: OK stays disabled while
+		// the name is empty; the user types the name and presses OK. Read again from the data source (as at a restart), the
+		// group still holds both; Add from template > Web farm asks the folder (the user types Farm) and adds both there (in the folder selected).
 		[Fact]
-		public void SaveAsTemplateGroupKeepsTheTypedName()
+		public void ATemplateGroupKeepsItsEntriesAndAddsThemInTheFolderAsked()
 		{
-			ProgramServices.SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured }, new Connection { ID = Guid.NewGuid(), Name = "web02", ConnectionType = ConnectionType.RDPConfigured });
+			ProgramServices.SelectNewSQLiteSource(new[] { "web01", "web02" }.Select(n => new Connection { ID = Guid.NewGuid(), Name = n, Group = "Web", ConnectionType = ConnectionType.RDPConfigured }).ToArray());
 			OptionManager.LoadOptions();
 			InitializeMainWindow();
-			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections()) };
+			App.RefreshView();
+			NavigationTests.Outline.SelectRow(Array.IndexOf(NavigationTests.Rows(), "web01"), false);
+			NavigationTests.Outline.SelectRow(Array.IndexOf(NavigationTests.Rows(), "web02"), true);
+			var menu = App.MainMenuManager.EditMenuManager;
 			bool? enabled = null;
 			EventHandler<ModalEventArgs> user = (sender, e) =>
 			{
 				var ok = Descendants(e.Window.ContentView).OfType<NSButton>().First(b => b.Title == Res.butOk);
-				enabled = ok.Enabled;
-				Type(e.Window.ContentView, Res.lblTemplateName, "Web farm");
+				enabled = enabled ?? ok.Enabled;
+				Type(e.Window.ContentView, enabled == false ? Res.lblTemplateName : Res.gbFolder, enabled == false ? "Web farm" : "Farm");
 				ok.PerformClick(null);
 			};
 
 			WhileUserAnswers(user, () => menu.MnuSaveAsTemplate.PerformAction(menu.MnuSaveAsTemplate));
+			((global::Client.ToolStripMenuItem)App.MainMenuManager.MnuRefresh).PerformAction(null);
+			enabled = true;
+			var shown = menu.MnuAddFromTemplate.Submenu;
+			shown.Update();
+			var offered = (global::Client.ToolStripMenuItem)shown.Items.Single(i => i.Title == "Web farm");
+			WhileUserAnswers(user, () => offered.PerformAction(offered));
 
-			Assert.False(enabled);
-			Assert.Contains(TemplateManager.SharedTemplates, t => t.TemplateName == "Web farm" && t.ConnectionType == ConnectionType.GroupTemplate);
+			Assert.Equal(new[] { @"Web\Farm:web01", @"Web\Farm:web02" }, DataSourceManager.DataSource.GetConnections().Where(c => !c.IsTemplate && c.Group != "Web").Select(c => c.Group + ":" + c.Name).OrderBy(n => n));
 		}
 
 		// A play list of two web entries is saved; the user chooses View > Play list, picks it and chooses Start: its

@@ -319,7 +319,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public TeamViewerConnection TeamViewer { get; set; } = new TeamViewerConnection();
 
-		[System.Xml.Serialization.XmlIgnore]
 		public Connection[] TemplateGroup { get; set; }
 
 		public string TemplateName { get; set; } = string.Empty;

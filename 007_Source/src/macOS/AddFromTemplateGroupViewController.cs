@@ -12,7 +12,7 @@ using Core.Graphics;
 namespace Daldevel.RemoteDesktopManager
 {
 	[Register ("AddFromTemplateGroupViewController")]
-	public class AddFromTemplateGroupViewController : BaseViewController
+	public partial class AddFromTemplateGroupViewController : BaseViewController
 	{
         private readonly string templateName;
         private string groupName;
