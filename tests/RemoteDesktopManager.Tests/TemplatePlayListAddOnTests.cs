@@ -139,6 +139,64 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { @"Web\Farm:web01", @"Web\Farm:web02" }, DataSourceManager.DataSource.GetConnections().Where(c => !c.IsTemplate && c.Group != "Web").Select(c => c.Group + ":" + c.Name).OrderBy(n => n));
 		}
 
+		// Edit > Play list > Create play list on web01 of four entries in two folders, kept Local (or Shared) and started with the
+		// selected entries: the user names the list, ticks the entries' boxes in its editor and acts in it; the list saved.
+		static void CreatePlayList(string location, Action<ModalEventArgs, Func<string, NSButton>> edit)
+		{
+			ProgramServices.SelectNewSQLiteSource(new[] { "web01", "web02", "db01", "db02" }.Select(n => new Connection { ID = Guid.NewGuid(), Name = n, Group = n.Substring(0, 2), ConnectionType = ConnectionType.RDPConfigured }).ToArray());
+			OptionManager.LoadOptions();
+			InitializeMainWindow();
+			App.RefreshView();
+			NavigationTests.Outline.SelectRow(Array.IndexOf(NavigationTests.Rows(), "web01"), false);
+			Told = null;
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				if (e.Alert != null)
+					Told = e.Alert.MessageText;
+				else if (Shown<PlayListSaveLocationViewController>(e) != null)
+					Press(e, location);
+				else if (Shown<PlayListDefaultSelectionViewController>(e) != null)
+					Press(e, Res.rdbPlayListSelectedEntries);
+				else if (Shown<ConnectionHostViewController>(e) is ConnectionHostViewController editor)
+				{
+					editor.ConnectionViewController.ConnectionModel.Name = "Morning";
+					Press(e, Res.butOk);
+				}
+				else if (Shown<PlayListEditorViewController>(e) != null)
+				{
+					Type(e.Window.ContentView, Res.lblName, "Morning");
+					Press(e, Res.butExpandAll);
+					var tree = Descendants(e.Window.ContentView).OfType<NSOutlineView>().Single();
+					edit(e, name => Descendants(tree.GetView(0, Enumerable.Range(0, (int)tree.RowCount).Single(r => ((global::Client.TreeListNode)((NSTreeNode)tree.ItemAtRow(r)).RepresentedObject).Text == name), false)).OfType<NSButton>().Single());
+					Press(e, Res.butOk);
+				}
+			};
+			var menu = App.MainMenuManager.EditMenuManager.MnuCreatePlayList;
+			WhileUserAnswers(user, () => menu.PerformAction(menu));
+		}
+
+		static string Told;
+
+		static string[] Names(ConnectionPlayList list) => list.ConnectionIDs.Select(id => DataSourceManager.DataSource.GetConnections().Single(c => c.ID == id).Name).ToArray();
+
+		// OK with web01 unticked (no entry ticked) gives the message; Select all, then db01 and db02 unticked: the Local list
+		// holds web01 and web02.
+		[Fact]
+		public void APlayListHoldsTheEntriesTickedInItsEditor()
+		{
+			CreatePlayList(Res.lblLocal, (e, box) =>
+			{
+				box("web01").PerformClick(null);
+				Press(e, Res.butOk);
+				Press(e, Res.butSelectAll);
+				box("db01").PerformClick(null);
+				box("db02").PerformClick(null);
+			});
+
+			Assert.Equal(Daldevel.RemoteDesktopManager.Properties.MsgResources.NoSessionSelected, Told);
+			Assert.Equal(new[] { "web01", "web02" }, Names(PlayListManager.GetPlayList("Morning")));
+		}
+
 		// A play list of two web entries is saved; the user chooses View > Play list, picks it and chooses Start: its
 		// entries open (the web entries hand their addresses to xdg-open).
 		[Fact]

@@ -194,6 +194,13 @@ namespace Client
 			}
 		}
 
+		/// <summary>The text and the image index that an entry tree's cell shows.</summary>
+		[Export("title")]
+		public string Title => Text;
+
+		[Export("icon")]
+		public int Icon => ImageIndex;
+
 		[Export("IsLeaf")]
 		public bool IsLeaf
 		{

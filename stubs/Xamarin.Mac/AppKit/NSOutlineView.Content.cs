@@ -1,6 +1,7 @@
 // Stands in for the macOS framework (AppKit): the content binding of an outline view (a nib binds it to a tree
 // controller's arrangedObjects): with no data source, its items are the tree controller's nodes (NSTreeNode); its
-// selectionIndexPaths (a nib binds it to the tree controller's): the index paths of the selected rows' nodes.
+// selectionIndexPaths (a nib binds it to the tree controller's): the index paths of the selected rows' nodes. A cell
+// view of a row has the row's node as its object value.
 using System.Linq;
 using Foundation;
 

@@ -436,6 +436,8 @@ namespace AppKit
 			rowView.Frame = new CGRect (0, row * (RowHeight + IntercellSpacing.Height), Frame.Width, RowHeight);
 			foreach (var column in TableColumns ().DefaultIfEmpty (null)) {
 				var cell = Delegate?.GetView (this, column, item);
+				if (content != null && cell is NSTableCellView bound)
+					bound.ObjectValue = item;
 				if (cell == null && DataSource != null) {
 					var value = DataSource.GetObjectValue (this, column, item);
 					if (value != null) {

@@ -14,7 +14,7 @@ using static Daldevel.RemoteDesktopManager.Kernel;
 namespace Daldevel.RemoteDesktopManager
 {
     [Register(nameof(SelectSessionViewController))]
-    public class SelectSessionViewController : BaseViewController
+    public partial class SelectSessionViewController : BaseViewController
     {
 
         private readonly Connection[] _sessions;
