@@ -197,6 +197,30 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { "web01", "web02" }, Names(PlayListManager.GetPlayList("Morning")));
 		}
 
+		// db01 and db02 ticked beside web01, Order: the list shows them as the tree does (db01, db02, web01); the user selects
+		// web01 and presses Up twice, then Down: the Shared list saved (an entry of the data source) holds db01, web01, db02.
+		[Fact]
+		public void ThePlayListsOrderIsTheOneSetInItsOrderDialog()
+		{
+			EventHandler<ModalEventArgs> order = (sender, e) =>
+			{
+				Descendants(e.Window.ContentView).OfType<NSTableView>().Single().SelectRow(2, false);
+				Press(e, Res.butUp);
+				Press(e, Res.butUp);
+				Press(e, Res.butDown);
+				Press(e, Res.butOk);
+			};
+			CreatePlayList(Res.lblShared, (e, box) =>
+			{
+				box("db01").PerformClick(null);
+				box("db02").PerformClick(null);
+				WhileUserAnswers(order, () => Press(e, Res.butOrder));
+			});
+
+			var saved = DataSourceManager.DataSource.GetConnections().Single(c => c.ConnectionType == ConnectionType.PlayList);
+			Assert.Equal(new[] { "db01", "web01", "db02" }, Names(saved.PlayList.ConnectionPlayList));
+		}
+
 		// A play list of two web entries is saved; the user chooses View > Play list, picks it and chooses Start: its
 		// entries open (the web entries hand their addresses to xdg-open).
 		[Fact]

@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using AppKit;
 using Client;
 using Foundation;
+using ObjCRuntime;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -29,7 +32,7 @@ namespace Daldevel.RemoteDesktopManager
 
 		public PlayListOrderEditorViewController(List<Connection> connections) : base("PlayListOrderEditorView", NSBundle.MainBundle)
 		{
-			Connections = new List<Connection>(connections ?? new List<Connection>());
+			Connections = connections ?? new List<Connection>();
 		}
 
 		#endregion
@@ -47,14 +50,43 @@ namespace Daldevel.RemoteDesktopManager
 			set
 			{
 				WillChangeValue("selectedIndex");
+				WillChangeValue("selectionIndexes");
 				_selectedIndex = value;
+				DidChangeValue("selectionIndexes");
 				DidChangeValue("selectedIndex");
 			}
+		}
+
+		/// <summary>The names of the entries, in their play order, that the list shows.</summary>
+		[Export("names")]
+		private NSArray Names => NSArray.FromStrings(Connections.Select(c => c.Name).ToArray());
+
+		/// <summary>The list's selected row: the selected entry's.</summary>
+		[Export("selectionIndexes")]
+		private NSIndexSet SelectionIndexes
+		{
+			get { return SelectedIndex < 0 ? new NSIndexSet() : new NSIndexSet(SelectedIndex); }
+			set { SelectedIndex = value == null || value.Count == 0 ? -1 : (int)value.FirstIndex; }
 		}
 
 		#endregion
 
 		#region Actions
+
+		/// <summary>The nib's list of the entries and its Up and Down buttons.</summary>
+		public override void LoadView()
+		{
+			base.LoadView();
+
+			var table = new NSTableView();
+			var name = new NSTableColumn("Name");
+			table.AddColumn(name);
+			name.Bind("value", this, "names", ObjectHelper.NSDictionaryEmpty);
+			table.Bind("selectionIndexes", this, "selectionIndexes", ObjectHelper.NSDictionaryEmpty);
+			View.AddSubview(table);
+			View.AddSubview(new NSButton { Title = UIResources.butUp, Action = new Selector("butUp_Click:"), Target = this });
+			View.AddSubview(new NSButton { Title = UIResources.butDown, Action = new Selector("butDown_Click:"), Target = this });
+		}
 
 		[Action("butUp_Click:")]
 		private void ButUp_Click(NSObject sender)
@@ -81,8 +113,10 @@ namespace Daldevel.RemoteDesktopManager
 			}
 
 			var connection = Connections[SelectedIndex];
+			WillChangeValue("names");
 			Connections.RemoveAt(SelectedIndex);
 			Connections.Insert(target, connection);
+			DidChangeValue("names");
 			SelectedIndex = target;
 		}
 
