@@ -94,5 +94,22 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Equal(new[] { "db01", "web01" }, App.FrmMain.Navigation.CurrentConnections.Select(c => c.Name));
 		}
+
+		// The navigation read again with its tree's selection on a folder row (as after a save): the Edit menu's states are
+		// worked out, on no entry.
+		[Fact]
+		public void WithAFolderRowSelectedTheEditMenusStatesAreWorkedOut()
+		{
+			SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "web01", Group = "A", ConnectionType = ConnectionType.RDPConfigured });
+			OptionManager.LoadOptions();
+			InitializeMainWindow();
+			App.RefreshView();
+			var tree = (NSTreeController)typeof(ConnectionListViewController).GetProperty("tcItems", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(App.FrmMain.Navigation);
+
+			tree.SetSelectionIndexPaths(new[] { Foundation.NSIndexPath.FromIndex(0) });
+			App.MainMenuManager.EditMenuManager.SetControlStates();
+
+			Assert.False(App.MainMenuManager.EditMenuManager.MnuEditConnection.Enabled);
+		}
 	}
 }

@@ -14,8 +14,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		{
 			this.source = source;
 
-			CurrentConnections = source.CurrentConnections ?? new Connection[0];
-			CurrentConnectionsWithGroups = source.CurrentConnectionsWithGroups ?? new Connection[0];
+			CurrentConnections = (source.CurrentConnections ?? new Connection[0]).Where(c => c != null).ToArray();
+			CurrentConnectionsWithGroups = (source.CurrentConnectionsWithGroups ?? new Connection[0]).Where(c => c != null).ToArray();
 			CurrentConnection = source.CurrentConnection;
 			ConnectionWithGroup = source.CurrentConnectionWithGroup;
 			IsGroupSelected = source.IsGroupSelected;
