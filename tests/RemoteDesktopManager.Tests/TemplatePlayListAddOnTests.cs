@@ -116,28 +116,119 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { "Imported" }, imported);
 		}
 
-		// Save as template group chosen on two entries: OK stays disabled while the name is empty; the user types the name
-		// and presses OK: the shared templates hold a template group of that name.
+		// web01 and web02 of the folder Web selected in the navigation, Edit > Save as template group: OK stays disabled while
+		// the name is empty; the user types the name and presses OK. Read again from the data source (as at a restart), the
+		// group still holds both; Add from template > Web farm asks the folder (the user types Farm) and adds both there (in the folder selected).
 		[Fact]
-		public void SaveAsTemplateGroupKeepsTheTypedName()
+		public void ATemplateGroupKeepsItsEntriesAndAddsThemInTheFolderAsked()
 		{
-			ProgramServices.SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured }, new Connection { ID = Guid.NewGuid(), Name = "web02", ConnectionType = ConnectionType.RDPConfigured });
+			ProgramServices.SelectNewSQLiteSource(new[] { "web01", "web02" }.Select(n => new Connection { ID = Guid.NewGuid(), Name = n, Group = "Web", ConnectionType = ConnectionType.RDPConfigured }).ToArray());
 			OptionManager.LoadOptions();
 			InitializeMainWindow();
-			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections()) };
+			App.RefreshView();
+			NavigationTests.Outline.SelectRow(Array.IndexOf(NavigationTests.Rows(), "web01"), false);
+			NavigationTests.Outline.SelectRow(Array.IndexOf(NavigationTests.Rows(), "web02"), true);
+			var menu = App.MainMenuManager.EditMenuManager;
 			bool? enabled = null;
 			EventHandler<ModalEventArgs> user = (sender, e) =>
 			{
 				var ok = Descendants(e.Window.ContentView).OfType<NSButton>().First(b => b.Title == Res.butOk);
-				enabled = ok.Enabled;
-				Type(e.Window.ContentView, Res.lblTemplateName, "Web farm");
+				enabled = enabled ?? ok.Enabled;
+				Type(e.Window.ContentView, enabled == false ? Res.lblTemplateName : Res.gbFolder, enabled == false ? "Web farm" : "Farm");
 				ok.PerformClick(null);
 			};
 
 			WhileUserAnswers(user, () => menu.MnuSaveAsTemplate.PerformAction(menu.MnuSaveAsTemplate));
+			((global::Client.ToolStripMenuItem)App.MainMenuManager.MnuRefresh).PerformAction(null);
+			enabled = true;
+			var shown = menu.MnuAddFromTemplate.Submenu;
+			shown.Update();
+			var offered = (global::Client.ToolStripMenuItem)shown.Items.Single(i => i.Title == "Web farm");
+			WhileUserAnswers(user, () => offered.PerformAction(offered));
 
-			Assert.False(enabled);
-			Assert.Contains(TemplateManager.SharedTemplates, t => t.TemplateName == "Web farm" && t.ConnectionType == ConnectionType.GroupTemplate);
+			Assert.Equal(new[] { @"Web\Farm:web01", @"Web\Farm:web02" }, DataSourceManager.DataSource.GetConnections().Where(c => !c.IsTemplate && c.Group != "Web").Select(c => c.Group + ":" + c.Name).OrderBy(n => n));
+		}
+
+		// Edit > Play list > Create play list on web01 of four entries in two folders, kept Local (or Shared) and started with the
+		// selected entries: the user names the list, ticks the entries' boxes in its editor and acts in it; the list saved.
+		static void CreatePlayList(string location, Action<ModalEventArgs, Func<string, NSButton>> edit)
+		{
+			ProgramServices.SelectNewSQLiteSource(new[] { "web01", "web02", "db01", "db02" }.Select(n => new Connection { ID = Guid.NewGuid(), Name = n, Group = n.Substring(0, 2), ConnectionType = ConnectionType.RDPConfigured }).ToArray());
+			OptionManager.LoadOptions();
+			InitializeMainWindow();
+			App.RefreshView();
+			NavigationTests.Outline.SelectRow(Array.IndexOf(NavigationTests.Rows(), "web01"), false);
+			Told = null;
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				if (e.Alert != null)
+					Told = e.Alert.MessageText;
+				else if (Shown<PlayListSaveLocationViewController>(e) != null)
+					Press(e, location);
+				else if (Shown<PlayListDefaultSelectionViewController>(e) != null)
+					Press(e, Res.rdbPlayListSelectedEntries);
+				else if (Shown<ConnectionHostViewController>(e) is ConnectionHostViewController editor)
+				{
+					editor.ConnectionViewController.ConnectionModel.Name = "Morning";
+					Press(e, Res.butOk);
+				}
+				else if (Shown<PlayListEditorViewController>(e) != null)
+				{
+					Type(e.Window.ContentView, Res.lblName, "Morning");
+					Press(e, Res.butExpandAll);
+					var tree = Descendants(e.Window.ContentView).OfType<NSOutlineView>().Single();
+					edit(e, name => Descendants(tree.GetView(0, Enumerable.Range(0, (int)tree.RowCount).Single(r => ((global::Client.TreeListNode)((NSTreeNode)tree.ItemAtRow(r)).RepresentedObject).Text == name), false)).OfType<NSButton>().Single());
+					Press(e, Res.butOk);
+				}
+			};
+			var menu = App.MainMenuManager.EditMenuManager.MnuCreatePlayList;
+			WhileUserAnswers(user, () => menu.PerformAction(menu));
+		}
+
+		static string Told;
+
+		static string[] Names(ConnectionPlayList list) => list.ConnectionIDs.Select(id => DataSourceManager.DataSource.GetConnections().Single(c => c.ID == id).Name).ToArray();
+
+		// OK with web01 unticked (no entry ticked) gives the message; Select all, then db01 and db02 unticked: the Local list
+		// holds web01 and web02.
+		[Fact]
+		public void APlayListHoldsTheEntriesTickedInItsEditor()
+		{
+			CreatePlayList(Res.lblLocal, (e, box) =>
+			{
+				box("web01").PerformClick(null);
+				Press(e, Res.butOk);
+				Press(e, Res.butSelectAll);
+				box("db01").PerformClick(null);
+				box("db02").PerformClick(null);
+			});
+
+			Assert.Equal(Daldevel.RemoteDesktopManager.Properties.MsgResources.NoSessionSelected, Told);
+			Assert.Equal(new[] { "web01", "web02" }, Names(PlayListManager.GetPlayList("Morning")));
+		}
+
+		// db01 and db02 ticked beside web01, Order: the list shows them as the tree does (db01, db02, web01); the user selects
+		// web01 and presses Up twice, then Down: the Shared list saved (an entry of the data source) holds db01, web01, db02.
+		[Fact]
+		public void ThePlayListsOrderIsTheOneSetInItsOrderDialog()
+		{
+			EventHandler<ModalEventArgs> order = (sender, e) =>
+			{
+				Descendants(e.Window.ContentView).OfType<NSTableView>().Single().SelectRow(2, false);
+				Press(e, Res.butUp);
+				Press(e, Res.butUp);
+				Press(e, Res.butDown);
+				Press(e, Res.butOk);
+			};
+			CreatePlayList(Res.lblShared, (e, box) =>
+			{
+				box("db01").PerformClick(null);
+				box("db02").PerformClick(null);
+				WhileUserAnswers(order, () => Press(e, Res.butOrder));
+			});
+
+			var saved = DataSourceManager.DataSource.GetConnections().Single(c => c.ConnectionType == ConnectionType.PlayList);
+			Assert.Equal(new[] { "db01", "web01", "db02" }, Names(saved.PlayList.ConnectionPlayList));
 		}
 
 		// A play list of two web entries is saved; the user chooses View > Play list, picks it and chooses Start: its
