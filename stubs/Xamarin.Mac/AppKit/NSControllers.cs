@@ -261,10 +261,6 @@ namespace AppKit
 
 		public NSTreeNode (IntPtr handle) : base (handle) { }
 
-		// a tree controller's node answers a key it has not for its object, as AppKit's proxy nodes do (a cell binds to the
-		// node its row shows)
-		public override NSObject ValueForUndefinedKey (NSString key) => RepresentedObject != null ? RepresentedObject.ValueForKey (key) : base.ValueForUndefinedKey (key);
-
 		List<NSTreeNode> Made {
 			get {
 				var m = make;
