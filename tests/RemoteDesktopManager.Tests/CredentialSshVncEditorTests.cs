@@ -120,6 +120,42 @@ namespace RemoteDesktopManager.Tests
 			});
 		}
 
+		// Two SSH shell entries, each linked in its editor to a credential entry: the one whose credential holds the server's
+		// password opens in a tab, where whoami prints the user; the one whose credential holds a wrong password shows the
+		// authentication error.
+		[Fact]
+		public void SshShellEntryLinkedToACredentialLogsInWithIt()
+		{
+			string Setting(string name, string value) => Environment.GetEnvironmentVariable("RDM_TEST_SSH_" + name) ?? value;
+			string Opened(string password)
+			{
+				var credential = new Connection { ID = Guid.NewGuid(), Name = "ssh credential", ConnectionType = ConnectionType.Credential, Credentials = { UserName = Setting("USER", "rdmtest"), Password = password } };
+				var saved = EditorTests.Edit<SshShellConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.SSHShell, Terminal = { AlwaysAcceptFingerprint = true } }, editor =>
+				{
+					Type(editor.View, Res.lblHost, Setting("HOST", "127.0.0.1"));
+					OverrideEditorTests.TypePort(editor.View, int.Parse(Setting("PORT", "2322")));
+					EditorTests.Pick(editor.View.Window.ContentView, "Linked");
+					EditorTests.Pick(editor.View.Window.ContentView, credential.Name);
+				}, credential);
+				string shown = null;
+				WhileUserAnswers((sender, e) => shown = e.Alert?.InformativeText, () => RunAsUser(() =>
+				{
+					IDaldevelTerminalViewController view = null;
+					MainThreadQueue.Invoke(() => { OpenFromMenu.Open(saved, false, credential); view = (IDaldevelTerminalViewController)EmbeddedViewManager.GetEmbeddedView(saved); });
+					for (var end = DateTime.UtcNow.AddSeconds(30); shown == null && !view.Terminal.IsConnected && DateTime.UtcNow < end; Thread.Sleep(100)) { }
+					if (shown == null)
+						view.Terminal.TerminalControl.SendText("echo $(whoami)-in\r");
+					for (var end = DateTime.UtcNow.AddSeconds(30); shown == null && !view.Terminal.TerminalControl.Text.Contains(Setting("USER", "rdmtest") + "-in") && DateTime.UtcNow < end; Thread.Sleep(100)) { }
+					shown = shown ?? view.Terminal.TerminalControl.Text;
+					MainThreadQueue.Invoke(() => EmbeddedViewManager.Close(((IEmbeddedView)view).EmbeddedContainer));
+				}));
+				return shown;
+			}
+
+			Assert.Contains(Setting("USER", "rdmtest") + "-in", Opened(Setting("PASSWORD", "rdm-Test-42")));
+			Assert.Contains(CompletionCode.AuthenticationFailed.ToString(), Opened("not-the-password"));
+		}
+
 		// The VNC entry saved with what was typed opens: the Mac's open command gets its vnc:// address with the port. The
 		// advanced tab keeps the compression level typed for the Tight encoding.
 		[Fact]

@@ -52,7 +52,7 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		// The title chosen in the shown popup that holds it.
-		static NSPopUpButton Pick(NSView view, string title)
+		internal static NSPopUpButton Pick(NSView view, string title)
 		{
 			var popup = Descendants(view).OfType<NSPopUpButton>().First(p => !p.Hidden && p.IndexOfItem(title) >= 0);
 			popup.SelectItemWithTitle(title);

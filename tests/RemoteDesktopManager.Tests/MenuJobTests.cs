@@ -109,12 +109,12 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		// Clipboard copy chosen on two entries (the user ticks Change the IDs and Resolve the variables in the copy options,
-		// kept for the next copy), then Clipboard paste: two more entries like them, their variables resolved.
+		// kept for the next copy), then Clipboard paste: two more entries like them, their variables resolved (the host of
+		// the SSH shell wiki too, which its terminal settings keep).
 		[Fact]
 		public void ClipboardCopyThenPasteAddsCopiesOfTheEntries()
 		{
-			var named = Entry("srv04");
-			named.Host = "$NAME$.example";
+			var named = new Connection { ID = Guid.NewGuid(), Name = "wiki", ConnectionType = ConnectionType.SSHShell, Terminal = { Host = "$NAME$.example" } };
 			ProgramServices.SelectNewSQLiteSource(Entry("srv03"), named);
 			InitializeMainWindow();
 			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections()) };
@@ -128,7 +128,7 @@ namespace RemoteDesktopManager.Tests
 			WhileUserAnswers(user, () => menu.MnuClipboardCopy.PerformAction(menu.MnuClipboardCopy));
 			menu.MnuClipboardPaste.PerformAction(menu.MnuClipboardPaste);
 
-			Assert.Equal(new[] { "$NAME$.example", "srv03.example", "srv03.example", "srv04.example" }, DataSourceManager.DataSource.GetConnections().Select(c => c.Host).OrderBy(h => h));
+			Assert.Equal(new[] { "$NAME$.example", "srv03.example", "srv03.example", "wiki.example" }, DataSourceManager.DataSource.GetConnections().Select(c => c.HostWithPort).OrderBy(h => h));
 			Assert.True(OptionManager.Options.CopyOptionParameters.ChangeID && OptionManager.Options.CopyOptionParameters.ResolveVariables);
 		}
 

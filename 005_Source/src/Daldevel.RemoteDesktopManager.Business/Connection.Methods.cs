@@ -147,6 +147,31 @@ namespace Daldevel.RemoteDesktopManager.Business
 			}
 		}
 
+		// The settings of the entry's type that keep its host, user name and password; null when the entry keeps them.
+		private object OwnSettings
+		{
+			get
+			{
+				switch (this.ConnectionType)
+				{
+					case ConnectionType.SSHShell:
+					case ConnectionType.SSHTunnel:
+					case ConnectionType.SSHPortForward:
+					case ConnectionType.Telnet:
+					case ConnectionType.TelnetConfigured:
+					case ConnectionType.Terminal:
+						return this.Terminal;
+					case ConnectionType.VNC:
+					case ConnectionType.AppleRemoteDesktop:
+						return this.VNC;
+					case ConnectionType.FTP:
+						return this.FTP;
+					default:
+						return null;
+				}
+			}
+		}
+
 		public void Initialize()
 		{
 			if (this.ID == System.Guid.Empty)

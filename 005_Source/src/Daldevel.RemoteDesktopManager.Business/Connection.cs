@@ -141,7 +141,15 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public bool HasImage { get; set; }
 
-		public string Host { get; set; } = string.Empty;
+		// The host, user name and password set and read under the entry's names are those of its type's settings, which its
+		// connector reads (OwnSettings); the entry keeps its own for the other types.
+		public string Host
+		{
+			get { return this.OwnSettings is TerminalConnection t ? t.Host : this.OwnSettings is VNCConnection v ? v.Host : this.OwnSettings is FtpConnection f ? f.Host : this.host; }
+			set { if (this.OwnSettings is TerminalConnection t) t.Host = value; else if (this.OwnSettings is VNCConnection v) v.Host = value; else if (this.OwnSettings is FtpConnection f) f.Host = value; else this.host = value; }
+		}
+
+		private string host = string.Empty;
 
 		public HostDetailsConnection HostDetails { get; set; } = new HostDetailsConnection();
 
@@ -149,11 +157,23 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string HostFull { get; set; } = string.Empty;
 
-		public string HostPassword { get; set; } = string.Empty;
+		public string HostPassword
+		{
+			get { return this.OwnSettings is TerminalConnection t ? t.Password : this.OwnSettings is VNCConnection v ? v.Password : this.OwnSettings is FtpConnection f ? f.Password : this.hostPassword; }
+			set { if (this.OwnSettings is TerminalConnection t) t.Password = value; else if (this.OwnSettings is VNCConnection v) v.Password = value; else if (this.OwnSettings is FtpConnection f) f.Password = value; else this.hostPassword = value; }
+		}
+
+		private string hostPassword = string.Empty;
 
 		public int HostPort { get; set; }
 
-		public string HostUserName { get; set; } = string.Empty;
+		public string HostUserName
+		{
+			get { return this.OwnSettings is TerminalConnection t ? t.Username : this.OwnSettings is FtpConnection f ? f.UserName : this.hostUserName; }
+			set { if (this.OwnSettings is TerminalConnection t) t.Username = value; else if (this.OwnSettings is FtpConnection f) f.UserName = value; else this.hostUserName = value; }
+		}
+
+		private string hostUserName = string.Empty;
 
 		public HyperVConnection HyperV { get; set; } = new HyperVConnection();
 
