@@ -137,19 +137,13 @@ namespace RemoteDesktopManager.Tests
 					EditorTests.Pick(editor.View.Window.ContentView, "Linked");
 					EditorTests.Pick(editor.View.Window.ContentView, credential.Name);
 				}, credential);
-				string shown = null;
-				WhileUserAnswers((sender, e) => shown = e.Alert?.InformativeText, () => RunAsUser(() =>
+				string shown = null, text = null;
+				WhileUserAnswers((sender, e) => shown = e.Alert?.InformativeText, () => RunAsUser(() => text = SshTerminalTests.Whoami(() =>
 				{
-					IDaldevelTerminalViewController view = null;
-					MainThreadQueue.Invoke(() => { OpenFromMenu.Open(saved, false, credential); view = (IDaldevelTerminalViewController)EmbeddedViewManager.GetEmbeddedView(saved); });
-					for (var end = DateTime.UtcNow.AddSeconds(30); shown == null && !view.Terminal.IsConnected && DateTime.UtcNow < end; Thread.Sleep(100)) { }
-					if (shown == null)
-						view.Terminal.TerminalControl.SendText("echo $(whoami)-in\r");
-					for (var end = DateTime.UtcNow.AddSeconds(30); shown == null && !view.Terminal.TerminalControl.Text.Contains(Setting("USER", "rdmtest") + "-in") && DateTime.UtcNow < end; Thread.Sleep(100)) { }
-					shown = shown ?? view.Terminal.TerminalControl.Text;
-					MainThreadQueue.Invoke(() => EmbeddedViewManager.Close(((IEmbeddedView)view).EmbeddedContainer));
-				}));
-				return shown;
+					OpenFromMenu.Open(saved, false, credential);
+					return (IDaldevelTerminalViewController)EmbeddedViewManager.GetEmbeddedView(saved);
+				}, () => shown)));
+				return text;
 			}
 
 			Assert.Contains(Setting("USER", "rdmtest") + "-in", Opened(Setting("PASSWORD", "rdm-Test-42")));

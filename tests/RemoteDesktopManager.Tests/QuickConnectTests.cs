@@ -4,7 +4,9 @@ using System.Linq;
 using System.Threading;
 using AppKit;
 using Foundation;
+using Daldevel.Protocols;
 using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Managers;
 using Xunit;
 using static RemoteDesktopManager.Tests.ProgramServices;
 using MsgResources = Daldevel.RemoteDesktopManager.Properties.MsgResources;
@@ -67,6 +69,43 @@ namespace RemoteDesktopManager.Tests
 			Assert.Contains("127.0.0.1:2322", servers[0]);
 			Assert.Contains(" SHA256:", servers[0]);
 			Assert.Contains("localhost:2322", servers[1]);
+		}
+
+		// Quick connect to the sshd, SSH, with the user name and password typed in the dialog: with no user name the session
+		// shows the authentication error; with the user's, it logs in, and whoami prints the user.
+		[Fact]
+		public void QuickConnectSshLogsInWithTheTypedUserNameAndPassword()
+		{
+			string Setting(string name, string value) => Environment.GetEnvironmentVariable("RDM_TEST_SSH_" + name) ?? value;
+			ProgramServices.SelectNewSQLiteSource();
+			InitializeMainWindow();
+			var users = new Queue<string>(new[] { string.Empty, Setting("USER", "rdmtest") });
+			string shown = null;
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				if (e.Alert != null)
+					shown = e.Alert.InformativeText;
+				else if (Shown<QuickConnectViewController>(e) != null)
+				{
+					Type(e.Window.ContentView, UIResources.lblHost, Setting("HOST", "127.0.0.1") + ":" + Setting("PORT", "2322"));
+					Descendants(e.Window.ContentView).OfType<NSPopUpButton>().Single().SelectItemWithTitle("SSH");
+					Type(e.Window.ContentView, UIResources.lblUserName, users.Dequeue());
+					Type(e.Window.ContentView, UIResources.lblPassword, Setting("PASSWORD", "rdm-Test-42"));
+					Press(e, UIResources.butOk);
+				}
+				else if (Shown<ServerMismatchViewController>(e) != null)
+					Press(e, UIResources.butResume);
+			};
+			var texts = new List<string>();
+			WhileUserAnswers(user, () => RunAsUser(() =>
+			{
+				var item = (global::Client.ToolStripMenuItem)App.FrmMain.MainMenuManager.MnuQuickConnect;
+				for (int i = 0; i < 2; i++, shown = null)
+					texts.Add(SshTerminalTests.Whoami(() => { item.PerformAction(item); return (IDaldevelTerminalViewController)EmbeddedViewManager.CurrentEmbeddedView; }, () => shown));
+			}));
+
+			Assert.Contains(CompletionCode.AuthenticationFailed.ToString(), texts[0]);
+			Assert.Contains(Setting("USER", "rdmtest") + "-in", texts[1]);
 		}
 	}
 }

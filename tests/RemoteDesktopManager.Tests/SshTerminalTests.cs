@@ -51,6 +51,20 @@ namespace RemoteDesktopManager.Tests
 			return true;
 		}
 
+		// The terminal opened (on the main thread) logs in, and the user has it print whoami's answer: the text it shows
+		// then, else that of the alert shown first. Its tab is closed.
+		internal static string Whoami(Func<IDaldevelTerminalViewController> open, Func<string> alert)
+		{
+			IDaldevelTerminalViewController view = null;
+			MainThreadQueue.Invoke(() => view = open());
+			WaitFor(() => alert() != null || view.Terminal.IsConnected);
+			if (alert() == null)
+				view.Terminal.TerminalControl.SendText("echo $(whoami)-in\r");
+			WaitFor(() => alert() != null || view.Terminal.TerminalControl.Text.Contains(Setting("USER", "rdmtest") + "-in"));
+			MainThreadQueue.Invoke(() => EmbeddedViewManager.Close(((IEmbeddedView)view).EmbeddedContainer));
+			return alert() ?? view.Terminal.TerminalControl.Text;
+		}
+
 		[Fact]
 		public void SshShellEntryShowsTheOutputOfACommand()
 		{

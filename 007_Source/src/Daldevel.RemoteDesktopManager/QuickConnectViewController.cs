@@ -6,6 +6,7 @@ using Foundation;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Services.Managers;
+using Daldevel.Utils;
 
 namespace Daldevel.RemoteDesktopManager
 {
@@ -17,6 +18,8 @@ namespace Daldevel.RemoteDesktopManager
 
 		private string _hostName = string.Empty;
 		private string _selectedType = QuickConnectTypes[0];
+		private NSTextField _userName;
+		private NSTextField _password;
 
 		#region Constructors
 
@@ -83,7 +86,7 @@ namespace Daldevel.RemoteDesktopManager
 
 		#region Methods
 
-		/// <summary>The host field and the popup of the kinds of session.</summary>
+		/// <summary>The host field, the popup of the kinds of session, and the user name and password fields.</summary>
 		public override void LoadView()
 		{
 			base.LoadView();
@@ -96,6 +99,8 @@ namespace Daldevel.RemoteDesktopManager
 
 			View.AddSubview(host);
 			View.AddSubview(type);
+			View.AddSubview(_userName = new NSTextField { PlaceholderString = UIResources.lblUserName });
+			View.AddSubview(_password = new NSSecureTextField { PlaceholderString = UIResources.lblPassword });
 		}
 
 		public override bool OnBeforeOKClick()
@@ -118,6 +123,8 @@ namespace Daldevel.RemoteDesktopManager
 			{
 				HostName = host,
 				QuickConnectType = SelectedType,
+				UserName = _userName.StringValue,
+				Password = _password.StringValue.ToSecureString(),
 			});
 		}
 
