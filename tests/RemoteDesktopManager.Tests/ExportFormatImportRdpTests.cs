@@ -184,15 +184,16 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new nint[] { 2, 0 }, listed);
 		}
 
-		// Import session generic csv: OK with no file does nothing; the user browses to a CSV file of two rows, which the
-		// field then shows: an entry for each row.
+		// Import session generic csv: OK with no file does nothing; the user browses to a CSV file of a web row and an SSH
+		// row, which the field then shows: an entry for each row, whose dashboard shows the web entry's URL and the SSH
+		// entry's host; the web entry opens its address.
 		[Fact]
 		public void ImportCsvAddsAnEntryForEachRow()
 		{
 			SelectNewSQLiteSource();
 			InitializeMainWindow();
 			var file = NewFile("servers.csv");
-			File.WriteAllText(file, "Name,Host\r\nweb01,web01.example\r\ndb01,db01.example\r\n");
+			File.WriteAllText(file, "Name,Type,Host\r\nportal,WebBrowser,https://portal.example/\r\napp02,SSHShell,app02.example\r\n");
 
 			string shown = null;
 			Choose(new string[0], e =>
@@ -202,9 +203,17 @@ namespace RemoteDesktopManager.Tests
 				shown = Descendants(e.Window.ContentView).OfType<NSTextField>().Single(f => f.PlaceholderString == MsgResources.File).StringValue;
 				Press(e, Res.butOk);
 			}, new[] { file }, Res.mnuImport, Res.mnuImportSessionGenericCsv);
+			string Dashboard(string name)
+			{
+				NavigationTests.Outline.SelectRow(Array.IndexOf(NavigationTests.Rows(), name), false);
+				return Descendants(App.FrmMain.Dashboard.View).OfType<WebKit.WebView>().First().MainFrame.Html;
+			}
 
 			Assert.Equal(file, shown);
-			Assert.Equal(new[] { "db01.example", "web01.example" }, DataSourceManager.DataSource.GetConnections().Select(c => c.Host).OrderBy(h => h));
+			Assert.Contains("\"divReportRowData\">URLhttps://portal.example/</div>", Dashboard("portal"));
+			Assert.Contains("\"divReportRowData\">Hostapp02.example</div>", Dashboard("app02"));
+			var portal = DataSourceManager.DataSource.GetConnections().Single(c => c.Name == "portal");
+			Assert.Equal("xdg-open\nhttps://portal.example/\n", OpenFromMenu.Launched(() => OpenFromMenu.Open(portal), "xdg-open"));
 		}
 
 		// Import computers assistant: OK with no host name does nothing; the user types two host names: an entry for each.

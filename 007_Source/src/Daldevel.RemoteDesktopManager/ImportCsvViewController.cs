@@ -139,7 +139,7 @@ namespace Daldevel.RemoteDesktopManager
 					ID = Guid.NewGuid(),
 					ConnectionType = type,
 					Name = name.Length > 0 ? name : host,
-					Host = host,
+					HostWithPort = host,
 					Group = GroupConnectionTypeManager.SanitizeGroup(column("Folder").Length > 0 ? column("Folder") : column("Group")),
 					Description = column("Description"),
 				};
