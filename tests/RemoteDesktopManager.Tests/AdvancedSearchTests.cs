@@ -93,5 +93,18 @@ namespace RemoteDesktopManager.Tests
 			Assert.Empty(Search(window, null));
 			window.PerformClose(null);
 		}
+
+		// The Host criterion of two SSH shell entries: its list holds their hosts, and Contains ".example" finds both.
+		[Fact]
+		public void HostCriterionFindsSshEntriesByTheirHosts()
+		{
+			var window = OpenSearch(new[] { "app01", "app02" }.Select(n => new Connection { ID = Guid.NewGuid(), Name = n, ConnectionType = ConnectionType.SSHShell, Terminal = { Host = n + ".example" } }).ToArray());
+			Pick(window, "Host");
+
+			Assert.Equal(new[] { "app01.example", "app02.example" }, Descendants(window.ContentView).OfType<NSComboBox>().Single().Values.Select(v => v.ToString()));
+			Pick(window, "Contains");
+			Assert.Equal(new[] { "app01", "app02" }, Search(window, ".example"));
+			window.PerformClose(null);
+		}
 	}
 }

@@ -188,6 +188,36 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("ada:pw1@files02.example:2222 bob:pw2@files03.example:2223", $"{sftp.Ftp.UserName}:{sftp.Ftp.Password}@{sftp.Ftp.Host}:{sftp.Ftp.Port} {scp.Scp.UserName}:{scp.Scp.Password}@{scp.Scp.Host}:{scp.Scp.Port}");
 		}
 
+		// Two SSH shell entries, each linked in its editor to a credential entry: the one whose credential holds the server's
+		// password opens in a tab, where whoami prints the user; the one whose credential holds a wrong password shows the
+		// authentication error.
+		[Fact]
+		public void SshShellEntryLinkedToACredentialLogsInWithIt()
+		{
+			string Setting(string name, string value) => Environment.GetEnvironmentVariable("RDM_TEST_SSH_" + name) ?? value;
+			string Opened(string password)
+			{
+				var credential = new Connection { ID = Guid.NewGuid(), Name = "ssh credential", ConnectionType = ConnectionType.Credential, Credentials = { UserName = Setting("USER", "rdmtest"), Password = password } };
+				var saved = EditorTests.Edit<SshShellConnectionSettingsViewController>(new Connection { ConnectionType = ConnectionType.SSHShell, Terminal = { AlwaysAcceptFingerprint = true } }, editor =>
+				{
+					Type(editor.View, Res.lblHost, Setting("HOST", "127.0.0.1"));
+					OverrideEditorTests.TypePort(editor.View, int.Parse(Setting("PORT", "2322")));
+					EditorTests.Pick(editor.View.Window.ContentView, "Linked");
+					EditorTests.Pick(editor.View.Window.ContentView, credential.Name);
+				}, credential);
+				string shown = null, text = null;
+				WhileUserAnswers((sender, e) => shown = e.Alert?.InformativeText, () => RunAsUser(() => text = SshTerminalTests.Whoami(() =>
+				{
+					OpenFromMenu.Open(saved, false, credential);
+					return (IDaldevelTerminalViewController)EmbeddedViewManager.GetEmbeddedView(saved);
+				}, () => shown)));
+				return text;
+			}
+
+			Assert.Contains(Setting("USER", "rdmtest") + "-in", Opened(Setting("PASSWORD", "rdm-Test-42")));
+			Assert.Contains(CompletionCode.AuthenticationFailed.ToString(), Opened("not-the-password"));
+		}
+
 		// The VNC entry saved with what was typed opens: the Mac's open command gets its vnc:// address with the port. The
 		// advanced tab keeps the compression level typed for the Tight encoding.
 		[Fact]
