@@ -149,11 +149,11 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { @"Web\Farm:web01", @"Web\Farm:web02" }, DataSourceManager.DataSource.GetConnections().Where(c => !c.IsTemplate && c.Group != "Web").Select(c => c.Group + ":" + c.Name).OrderBy(n => n));
 		}
 
-		// Edit > Play list > Create play list on web01 of four entries in two folders, kept Local (or Shared) and started with the
+		// Edit > Play list > Create play list on web01 of four entries, three in two folders and web02 beside them, kept Local (or Shared) and started with the
 		// selected entries: the user names the list, ticks the entries' boxes in its editor and acts in it; the list saved.
 		static void CreatePlayList(string location, Action<ModalEventArgs, Func<string, NSButton>> edit)
 		{
-			ProgramServices.SelectNewSQLiteSource(new[] { "web01", "web02", "db01", "db02" }.Select(n => new Connection { ID = Guid.NewGuid(), Name = n, Group = n.Substring(0, 2), ConnectionType = ConnectionType.RDPConfigured }).ToArray());
+			ProgramServices.SelectNewSQLiteSource(new[] { "web01", "web02", "db01", "db02" }.Select(n => new Connection { ID = Guid.NewGuid(), Name = n, Group = n == "web02" ? null : n.Substring(0, 2), ConnectionType = ConnectionType.RDPConfigured }).ToArray());
 			OptionManager.LoadOptions();
 			InitializeMainWindow();
 			App.RefreshView();
@@ -189,8 +189,8 @@ namespace RemoteDesktopManager.Tests
 
 		static string[] Names(ConnectionPlayList list) => list.ConnectionIDs.Select(id => DataSourceManager.DataSource.GetConnections().Single(c => c.ID == id).Name).ToArray();
 
-		// OK with web01 unticked (no entry ticked) gives the message; Select all, then db01 and db02 unticked: the Local list
-		// holds web01 and web02.
+		// OK with web01 unticked (no entry ticked) gives the message; Select all, then db01 and web02 unticked: the Local list
+		// holds db02 and web01.
 		[Fact]
 		public void APlayListHoldsTheEntriesTickedInItsEditor()
 		{
@@ -200,11 +200,11 @@ namespace RemoteDesktopManager.Tests
 				Press(e, Res.butOk);
 				Press(e, Res.butSelectAll);
 				box("db01").PerformClick(null);
-				box("db02").PerformClick(null);
+				box("web02").PerformClick(null);
 			});
 
 			Assert.Equal(Daldevel.RemoteDesktopManager.Properties.MsgResources.NoSessionSelected, Told);
-			Assert.Equal(new[] { "web01", "web02" }, Names(PlayListManager.GetPlayList("Morning")));
+			Assert.Equal(new[] { "db02", "web01" }, Names(PlayListManager.GetPlayList("Morning")));
 		}
 
 		// db01 and db02 ticked beside web01, Order: the list shows them as the tree does (db01, db02, web01); the user selects

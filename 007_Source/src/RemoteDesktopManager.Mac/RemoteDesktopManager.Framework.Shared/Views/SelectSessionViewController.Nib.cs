@@ -1,11 +1,14 @@
 using AppKit;
+using Client;
+using Daldevel.RemoteDesktopManager.Business;
 using Foundation;
 
 namespace Daldevel.RemoteDesktopManager
 {
 	public partial class SelectSessionViewController
 	{
-		/// <summary>The nib's tree of the folders and entries, its folder cells and its entry cells with their boxes.</summary>
+		/// <summary>The nib's tree of the folders and entries, and their cells: an entry's with its box (at the top level too,
+		/// where the entries stand beside the folders).</summary>
 		public override void LoadView()
 		{
 			base.LoadView();
@@ -14,10 +17,11 @@ namespace Daldevel.RemoteDesktopManager
 			tcConnections.LeafKeyPath = "IsLeaf";
 			tcConnections.Bind("content", this, "arrangedObjects.Children", ObjectHelper.NSDictionaryEmpty);
 			ovConnections.Bind("content", tcConnections, "arrangedObjects", ObjectHelper.NSDictionaryEmpty);
+			ovConnections.RegisterPrototype("Column1", () => new EntryCellView());
 			ovConnections.RegisterPrototype("Column2", () => new EntryCellView());
 		}
 
-		// An entry's cell: its image, its name, and its box, ticked when the entry is chosen.
+		// A row's cell: its image, its name, and for an entry its box, ticked when the entry is chosen.
 		private sealed class EntryCellView : NSTableCellView
 		{
 			private readonly NSButton box = new NSButton();
@@ -38,7 +42,9 @@ namespace Daldevel.RemoteDesktopManager
 				set
 				{
 					base.ObjectValue = value;
-					box.Bind("value", ((NSTreeNode)value).RepresentedObject, "Selected", ObjectHelper.NSDictionaryEmpty);
+					var node = ((NSTreeNode)value).RepresentedObject;
+					box.Hidden = !((node as TreeListNode)?.Tag is Connection);
+					box.Bind("value", node, "Selected", ObjectHelper.NSDictionaryEmpty);
 				}
 			}
 		}
