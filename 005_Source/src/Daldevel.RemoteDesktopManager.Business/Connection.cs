@@ -145,8 +145,17 @@ namespace Daldevel.RemoteDesktopManager.Business
 		// connector reads (OwnSettings); the entry keeps its own for the other types.
 		public string Host
 		{
-			get { return this.OwnSettings is TerminalConnection t ? t.Host : this.OwnSettings is VNCConnection v ? v.Host : this.OwnSettings is FtpConnection f ? f.Host : this.host; }
-			set { if (this.OwnSettings is TerminalConnection t) t.Host = value; else if (this.OwnSettings is VNCConnection v) v.Host = value; else if (this.OwnSettings is FtpConnection f) f.Host = value; else this.host = value; }
+			get { return this.OwnSettings switch { TerminalConnection t => t.Host, VNCConnection v => v.Host, FtpConnection f => f.Host, _ => this.host }; }
+			set
+			{
+				switch (this.OwnSettings)
+				{
+					case TerminalConnection t: t.Host = value; break;
+					case VNCConnection v: v.Host = value; break;
+					case FtpConnection f: f.Host = value; break;
+					default: this.host = value; break;
+				}
+			}
 		}
 
 		private string host = string.Empty;
@@ -159,8 +168,17 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string HostPassword
 		{
-			get { return this.OwnSettings is TerminalConnection t ? t.Password : this.OwnSettings is VNCConnection v ? v.Password : this.OwnSettings is FtpConnection f ? f.Password : this.hostPassword; }
-			set { if (this.OwnSettings is TerminalConnection t) t.Password = value; else if (this.OwnSettings is VNCConnection v) v.Password = value; else if (this.OwnSettings is FtpConnection f) f.Password = value; else this.hostPassword = value; }
+			get { return this.OwnSettings switch { TerminalConnection t => t.Password, VNCConnection v => v.Password, FtpConnection f => f.Password, _ => this.hostPassword }; }
+			set
+			{
+				switch (this.OwnSettings)
+				{
+					case TerminalConnection t: t.Password = value; break;
+					case VNCConnection v: v.Password = value; break;
+					case FtpConnection f: f.Password = value; break;
+					default: this.hostPassword = value; break;
+				}
+			}
 		}
 
 		private string hostPassword = string.Empty;
@@ -169,8 +187,16 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public string HostUserName
 		{
-			get { return this.OwnSettings is TerminalConnection t ? t.Username : this.OwnSettings is FtpConnection f ? f.UserName : this.hostUserName; }
-			set { if (this.OwnSettings is TerminalConnection t) t.Username = value; else if (this.OwnSettings is FtpConnection f) f.UserName = value; else this.hostUserName = value; }
+			get { return this.OwnSettings switch { TerminalConnection t => t.Username, FtpConnection f => f.UserName, _ => this.hostUserName }; }
+			set
+			{
+				switch (this.OwnSettings)
+				{
+					case TerminalConnection t: t.Username = value; break;
+					case FtpConnection f: f.UserName = value; break;
+					default: this.hostUserName = value; break;
+				}
+			}
 		}
 
 		private string hostUserName = string.Empty;
