@@ -11,6 +11,7 @@ using Xunit;
 using static RemoteDesktopManager.Tests.NavigationTests;
 using static RemoteDesktopManager.Tests.ProgramServices;
 using Res = Daldevel.RemoteDesktopManager.Properties.UIResources;
+using MsgResources = Daldevel.RemoteDesktopManager.Properties.MsgResources;
 
 namespace RemoteDesktopManager.Tests
 {
@@ -97,6 +98,91 @@ namespace RemoteDesktopManager.Tests
 				}
 			}, "intranet");
 			Assert.Contains("intranet", titles);
+		}
+
+		// Two entries are open in tabs; the user chooses Split vertically in the tab menu: the selected one (wiki) moves to a
+		// second area, below the first. File > Workspaces > New workspace: OK with no name gets the message, "pair" saves the
+		// layout, which the Workspaces menu then lists. After a restart, choosing it there opens both entries split as saved;
+		// Manage, Delete: the menu no longer lists it.
+		[Fact]
+		public void SplitTabsAreSavedAsAWorkspaceThatOpensThemSplitAfterARestart()
+		{
+			var entries = new[] { "intranet", "wiki" }.Select(name => new Connection { ID = Guid.NewGuid(), Name = name, ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://" + name + ".example/", OpenEmbedded = true }).ToArray();
+			var alerts = new System.Collections.Generic.List<string>();
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				if (e.Alert != null)
+					alerts.Add(e.Alert.MessageText);
+				else if (Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<WorkspaceEditorViewController>().Any())
+				{
+					Press(e, Res.butOk);
+					Descendants(e.Window.ContentView).OfType<NSTextField>().Single(f => f.Editable).TypeText("pair");
+					Press(e, Res.butOk);
+				}
+				else
+				{
+					Descendants(e.Window.ContentView).OfType<NSPopUpButton>().Single().SelectItemWithTitle("pair");
+					Press(e, Res.butDeleteWorkspace);
+				}
+			};
+			Func<object[]> areas = () =>
+			{
+				var split = (NSSplitView)App.FrmMain.TabView.Superview;
+				return new object[] { split.IsVertical, split.Subviews.Select(v => ((NSTabView)v).Items.Select(t => t.Label).ToArray()).ToArray() };
+			};
+			Func<NSMenu> workspaces = () =>
+			{
+				App.FrmMain.SetControlStates();
+				var menu = ((NSMenuItem)App.MainMenuManager.MnuWorkspaces).Submenu;
+				menu.Update();
+				return menu;
+			};
+			Action<object> choose = item =>
+			{
+				var menu = workspaces();
+				menu.PerformActionForItem(menu.IndexOf((NSMenuItem)item));
+			};
+			Func<string[]> listed = () => workspaces().Items.Select(i => i.Title).ToArray();
+			var shown = new System.Collections.Generic.List<object[]>();
+			var lists = new System.Collections.Generic.List<string[]>();
+			RunAsUser(() => MainThreadQueue.Invoke(() => WhileUserAnswers(user, () =>
+			{
+				try
+				{
+					SelectNewSQLiteSource(entries);
+					InitializeMainWindow();
+					App.FrmMain.Window.MakeKeyAndOrderFront(null);
+					foreach (var entry in entries)
+					{
+						var open = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(ConnectionManager.Connections.Single(c => c.ID == entry.ID)) }.MnuOpenConnection;
+						open.PerformAction(open);
+					}
+					var tabMenu = App.FrmMain.EmbeddedMenuManager;
+					tabMenu.SetControlStates();
+					((ToolStripMenuItem)tabMenu.MnuSplitVertically).PerformAction(null);
+					shown.Add(areas());
+					choose(App.MainMenuManager.MnuWorkspacesCreate);
+					lists.Add(listed());
+					EmbeddedViewManager.CloseAllEmbeddedView();
+
+					InitializeMainWindow();
+					App.FrmMain.Window.MakeKeyAndOrderFront(null);
+					choose(workspaces().Items.Single(i => i.Title == "pair"));
+					shown.Add(areas());
+					choose(App.MainMenuManager.MnuWorkspacesManage);
+					lists.Add(listed());
+				}
+				finally
+				{
+					EmbeddedViewManager.CloseAllEmbeddedView();
+				}
+			})));
+
+			Assert.Equal(new[] { MsgResources.TheWorkspaceNameIsRequired }, alerts);
+			Assert.Equal(new object[] { false, new[] { new[] { "Dashboard", "intranet" }, new[] { "wiki" } } }, shown[0]);
+			Assert.Equal(shown[0], shown[1]);
+			Assert.Contains("pair", lists[0]);
+			Assert.DoesNotContain("pair", lists[1]);
 		}
 	}
 }

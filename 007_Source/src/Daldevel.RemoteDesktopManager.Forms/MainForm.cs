@@ -200,6 +200,14 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			get { return tabView; }
 		}
 
+		/// <summary>
+		/// The tab area beside the navigation: the tab view, or the split of its areas once the user split it.
+		/// </summary>
+		private NSView TabArea
+		{
+			get { return splitView.Subviews[1]; }
+		}
+
 		public NSMenu ConnectionContextMenu
 		{
 			get { return navigation.View.Menu; }
@@ -325,7 +333,7 @@ namespace Daldevel.RemoteDesktopManager.Forms
 
 			if (splitView.Subviews[0] != pane)
 			{
-				splitView.Subviews = new[] { pane, tabView };
+				splitView.Subviews = new[] { pane, TabArea };
 			}
 		}
 
@@ -443,7 +451,7 @@ namespace Daldevel.RemoteDesktopManager.Forms
 		public void ToggleDetails()
 		{
 			OptionManager.Options.HideDetailsPanel = !OptionManager.Options.HideDetailsPanel;
-			tabView.Hidden = OptionManager.Options.HideDetailsPanel;
+			TabArea.Hidden = OptionManager.Options.HideDetailsPanel;
 		}
 
 		public void ToggleNavigation()
@@ -455,7 +463,7 @@ namespace Daldevel.RemoteDesktopManager.Forms
 		public void ReinitializeWindow()
 		{
 			navigation.View.Hidden = dashboard.View.Hidden = false;
-			tabView.Hidden = OptionManager.Options.HideDetailsPanel;
+			TabArea.Hidden = OptionManager.Options.HideDetailsPanel;
 			splitView.AdjustSubviews();
 		}
 

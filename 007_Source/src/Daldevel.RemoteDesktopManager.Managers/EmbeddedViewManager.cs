@@ -111,6 +111,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public static ISplitableForm ActiveMdiHost { get; set; }
 
 		/// <summary>
+		/// The tab of the selected session in the main window (null when the dashboard shows or the session is undocked).
+		/// </summary>
+		public static NSTabViewItem CurrentTabItem
+		{
+			get { return _current != null && TabItems_.TryGetValue(_current, out var item) ? item : null; }
+		}
+
+		/// <summary>
 		/// The view of the selected tab, for popovers shown next to it (null when the dashboard shows).
 		/// </summary>
 		public static NSView ActiveMdiChildButton
@@ -219,8 +227,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return null;
 			}
 
-			// A docked tab shows among the tabs of the main window.
-			var tabView = container.UndockedWindow == null && viewController != null ? Forms.MainForm.Instance?.TabView : null;
+			// A docked tab shows among the tabs of the main window, in the area of the selected tab when the tab area is split.
+			var tabView = container.UndockedWindow == null && viewController != null ? CurrentTabItem?.TabView ?? Forms.MainForm.Instance?.TabView : null;
 			if (tabView != null)
 			{
 				TabItems_[container] = new NSTabViewItem { Label = container.Text ?? string.Empty, View = viewController.View };

@@ -89,10 +89,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return;
 			}
 
-			Execute(workspace.Root);
+			Execute(workspace.Root, null);
 		}
 
-		private static void Execute(WorkspaceSplitItem item)
+		// The entries open in the area of the selected tab; the first one opened, when a split is asked, splits the tab area
+		// around its tab, and the next ones open beside it in the new area.
+		private static void Execute(WorkspaceSplitItem item, bool? split)
 		{
 			if (item == null)
 			{
@@ -101,9 +103,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			if (item.IsSplit)
 			{
-				Execute(item.First);
-				EmbeddedViewManager.ActiveMdiHost?.SplitTabView(item.Vertical);
-				Execute(item.Second);
+				Execute(item.First, split);
+				Execute(item.Second, item.Vertical);
 				return;
 			}
 
@@ -113,6 +114,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				if (connection != null)
 				{
 					ActionManager.OpenConnection(connection);
+					if (split != null)
+					{
+						EmbeddedViewManager.ActiveMdiHost?.SplitTabView(split.Value);
+						split = null;
+					}
 				}
 			}
 		}

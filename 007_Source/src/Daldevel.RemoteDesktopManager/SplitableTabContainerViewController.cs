@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using AppKit;
 using Daldevel.RemoteDesktopManager.Managers;
 
@@ -6,14 +7,17 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public class SplitableTabContainerViewController : NSViewController
 	{
-		private readonly TabContainerViewController tabContainer;
+		private readonly List<TabContainerViewController> tabContainers = new List<TabContainerViewController>();
+		private readonly UndockedContainerWindowController window;
+		private NSView area;
 
 		/// <summary>
-		/// The tab area of the main window.
+		/// The tab area of the main window, which starts as its tab view.
 		/// </summary>
-		public SplitableTabContainerViewController()
-			: this(null)
+		public SplitableTabContainerViewController(NSTabView tabView)
+			: this((UndockedContainerWindowController)null)
 		{
+			area = tabView;
 		}
 
 		/// <summary>
@@ -21,23 +25,64 @@ namespace Daldevel.RemoteDesktopManager
 		/// </summary>
 		public SplitableTabContainerViewController(UndockedContainerWindowController window)
 		{
-			tabContainer = new TabContainerViewController(window);
+			this.window = window;
+			tabContainers.Add(new TabContainerViewController(window));
 		}
 
 		/// <summary>
-		/// Every area of tabs of the window (the tab area is not split: its one area).
+		/// Every area of tabs of the window.
 		/// </summary>
 		public IEnumerable<TabContainerViewController> GetAllTabContainers()
 		{
-			yield return tabContainer;
+			return tabContainers;
 		}
 
 		/// <summary>
-		/// The tab area as it is split now (one area holding the tabs of the window).
+		/// The tab area as it is split now, each area with the tabs it holds (one area holding the tabs of the window
+		/// when it has no tab view of its own).
 		/// </summary>
 		public SplitableTabContainer SplitableTabContainer
 		{
-			get { return new SplitableTabContainer(EmbeddedViewManager.Children); }
+			get { return area != null ? ContainerOf(area) : new SplitableTabContainer(EmbeddedViewManager.Children); }
+		}
+
+		/// <summary>
+		/// Splits the tab area in two around the tab: the tab moves to a new area after the others (below them when
+		/// <paramref name="vertical"/>, else beside them). A tab alone in its area stays.
+		/// </summary>
+		public void Split(NSTabViewItem item, bool vertical)
+		{
+			var tabView = item != null ? item.TabView : null;
+			if (area == null || tabView == null || tabView.Items.Length < 2)
+			{
+				return;
+			}
+
+			var split = new NSSplitView(area.Frame) { IsVertical = !vertical };
+			var parent = area.Superview;
+			if (parent != null)
+			{
+				parent.Subviews = parent.Subviews.Select(v => v == area ? split : v).ToArray();
+			}
+
+			var second = new NSTabView(tabView.Frame) { Delegate = tabView.Delegate };
+			split.Subviews = new[] { area, second };
+			area = split;
+			tabView.Remove(item);
+			second.Add(item);
+			split.AdjustSubviews();
+			tabContainers.Add(new TabContainerViewController(window));
+		}
+
+		private static SplitableTabContainer ContainerOf(NSView view)
+		{
+			var split = view as NSSplitView;
+			if (split != null)
+			{
+				return new SplitableTabContainer(ContainerOf(split.Subviews[0]), ContainerOf(split.Subviews[1]), !split.IsVertical);
+			}
+
+			return new SplitableTabContainer(((NSTabView)view).Items.Select(item => EmbeddedViewManager.Children.FirstOrDefault(c => c.EmbeddedView is NSViewController controller && controller.View == item.View)));
 		}
 
 		/// <summary>

@@ -12,7 +12,7 @@ using Foundation;
 
 namespace RemoteDesktopManager
 {
-	public class MainWindowController : MainForm
+	public class MainWindowController : MainForm, ISplitableForm
 	{
 		private static ViewMode currentViewMode = ViewMode.Navigation;
 
@@ -46,6 +46,8 @@ namespace RemoteDesktopManager
 			NSApplication.SharedApplication.MainMenu = mainMenu;
 
 			CreateContent();
+			SplitableTabContainerViewController = new SplitableTabContainerViewController(TabView);
+			EmbeddedViewManager.ActiveMdiHost = this;
 		}
 
 		// The entry items of the main menu (Edit entry, Open, Delete...) go in the menu bar's Edit menu, after the
@@ -202,7 +204,20 @@ namespace RemoteDesktopManager
 		/// <summary>
 		/// The tab area of the window.
 		/// </summary>
-		public SplitableTabContainerViewController SplitableTabContainerViewController { get; } = new SplitableTabContainerViewController();
+		public SplitableTabContainerViewController SplitableTabContainerViewController { get; }
+
+		public SplitableTabContainer SplitableTabContainer
+		{
+			get { return SplitableTabContainerViewController.SplitableTabContainer; }
+		}
+
+		/// <summary>
+		/// Splits the tab area around the selected tab, which moves to a new area.
+		/// </summary>
+		public void SplitTabView(bool vertical)
+		{
+			SplitableTabContainerViewController.Split(EmbeddedViewManager.CurrentTabItem, vertical);
+		}
 
 		public NSSearchField tbSearch
 		{

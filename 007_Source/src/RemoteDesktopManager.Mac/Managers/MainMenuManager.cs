@@ -439,7 +439,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             MnuWorkspaces.Visible = Kernel.ApplicationService.IsRemoteDesktopManager;
             MnuWorkspacesCreate.Enabled = NSApplication.SharedApplication.KeyWindow != null &&
-                                          NSApplication.SharedApplication.KeyWindow is ISplitableForm;
+                                          NSApplication.SharedApplication.KeyWindow.WindowController is ISplitableForm;
 
             var offlineSupported = OfflineService.AllowOffline(OfflineMode.OfflineOnDemand);
             MnuGoOffline.Visible = offlineSupported && !OfflineService.IsOffline && ConnectionManager.IsReady;
