@@ -19,10 +19,17 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		{
 			get
 			{
-				return descriptors ?? (descriptors = Enum.GetValues(typeof(VPNApplication))
-					.Cast<VPNApplication>()
-					.Select(a => new VPNTypeDescriptor(a, a.ToString(), "VPN" + a))
-					.ToArray());
+				if (descriptors == null)
+				{
+					// the kinds that have their own descriptor (the one their editor is marked for) are listed by it
+					var own = new VPNTypeDescriptor[] { new ProxyTunnelVPNTypeDescriptor(), new SonicWallVPNTypeDescriptor() };
+					descriptors = Enum.GetValues(typeof(VPNApplication))
+						.Cast<VPNApplication>()
+						.Select(a => own.FirstOrDefault(d => d.Application == a) ?? new VPNTypeDescriptor(a, a.ToString(), "VPN" + a))
+						.ToArray();
+				}
+
+				return descriptors;
 			}
 		}
 
