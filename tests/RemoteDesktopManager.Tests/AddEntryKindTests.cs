@@ -56,6 +56,26 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { "Microsoft Remote Desktop (RDP) " + ConnectionType.RDPConfigured }, Saved(ConnectionType.RDPConfigured, c => c.ConnectionType.ToString()));
 		}
 
+		// Add entry: no two kinds show one name (a name that kinds of two groups share shows the group of each); the Proxy
+		// Tunnel VPN opens the proxy tunnel VPN editor and is added as such.
+		[Fact]
+		public void TheChooserTellsTheKindsApartAndOpensTheirEditor()
+		{
+			var kinds = Add(Menu().MnuAddEntry, "Proxy Tunnel (VPN)", view =>
+			{
+				var editor = Descendants(view).Select(v => v.NextResponder).OfType<ProxyTunnelVPNSettingsViewController>().Single().View;
+				Type(editor, Res.lblProxyHost, "proxy03.example");
+				Type(editor, Res.lblLocalHost, "127.0.0.1");
+				Type(editor, Res.lblRemoteHost, "rdp03.example");
+				OverrideEditorTests.TypePort(editor, 13389);
+				OverrideEditorTests.TypePort(editor, 3389, 2);
+			});
+
+			Assert.Equal(kinds.Distinct(), kinds);
+			Assert.Subset(kinds.ToHashSet(), new[] { "Text (Session)", "Text (Data entry)", "Text (Document)", "PDF (Session)", "PDF (Document)", "Proxy Tunnel (Session)", "SonicWall", "Telnet" }.ToHashSet());
+			Assert.Equal(new[] { "Proxy Tunnel (VPN) ProxyTunnel proxy03.example" }, Saved(ConnectionType.VPN, c => c.VPN.Application + " " + c.ProxyTunnel.ProxyHost));
+		}
+
 		// Add data entry: the chooser lists the data entry kinds only; a secure note and a credit card are added with the
 		// note and the card's value typed in their editors. Add document lists the document kinds; a PDF keeps its file.
 		[Fact]

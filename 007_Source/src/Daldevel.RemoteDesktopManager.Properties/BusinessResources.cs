@@ -14,11 +14,15 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string ApplicationEdition_Enterprise => "Enterprise";
         public static string ConnectionDefaultMessage_OpenSession => "Open session";
         public static string ConnectionDefaultMessage_OpenSessionQuickConnect => "Open session quick connect";
+        public static string ConnectionType_Contact => "Contact";
         public static string ConnectionType_Credential => "Credential";
+        public static string ConnectionType_DataEntry => "Data entry";
+        public static string ConnectionType_Document => "Document";
         public static string ConnectionType_Group => "Group";
         public static string ConnectionType_Session => "Session";
         public static string ConnectionType_SkyDrive => "Sky drive";
         public static string ConnectionType_TFtp => "TFTP";
+        public static string ConnectionType_VPN => "VPN";
         public static string CredentialProfile_DPS => "DPS";
         public static string CredentialProfile_DaldevelHub => "Daldevel Hub";
         public static string CredentialResolverConnectionType_CyberArk => "Cyber ark";
