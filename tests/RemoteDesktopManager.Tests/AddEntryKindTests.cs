@@ -14,12 +14,14 @@ namespace RemoteDesktopManager.Tests
 	public class AddEntryKindTests : ProgramStateTest
 	{
 		// Entry menu > Add entry, in the folder; the user answers the dialogs: a new entry, the kind chosen in the chooser
-		// (whose kinds are kept), the editor's name typed and the editor's own values set, OK.
-		static string[] Add(global::Client.ToolStripMenuItem item, string kind, Action<NSView> values)
+		// (whose kinds are kept), the editor's name typed and the editor's own values set, OK (an alert is left to the caller).
+		internal static string[] Add(global::Client.ToolStripMenuItem item, string kind, Action<NSView> values)
 		{
 			string[] kinds = null;
 			EventHandler<ModalEventArgs> user = (sender, e) =>
 			{
+				if (e.Alert != null)
+					return;
 				var controllers = Descendants(e.Window.ContentView).Select(v => v.NextResponder).ToList();
 				var chooser = controllers.OfType<AddConnectionViewController>().FirstOrDefault();
 				kinds = chooser?.TypeList.Items().Select(i => i.Title).ToArray() ?? kinds;
@@ -35,7 +37,7 @@ namespace RemoteDesktopManager.Tests
 			return kinds;
 		}
 
-		static SessionMenuManager Menu()
+		internal static SessionMenuManager Menu()
 		{
 			var folder = new Connection { ID = Guid.NewGuid(), Name = "db", Group = "db", ConnectionType = ConnectionType.Group };
 			SelectNewSQLiteSource(folder);

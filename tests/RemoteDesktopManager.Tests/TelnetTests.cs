@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using Daldevel.Protocols;
@@ -6,13 +7,14 @@ using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
 using Foundation;
 using Xunit;
 
 namespace RemoteDesktopManager.Tests
 {
-	// A Telnet entry opened as the program opens it, on the telnetd that .ci/run starts on loopback (with login).
-	public class TelnetTests
+	// A Telnet entry made in its editor, opened as the program opens it, on the telnetd that .ci/run starts on loopback (with login).
+	public class TelnetTests : ProgramStateTest
 	{
 		static string Setting(string name, string value) => Environment.GetEnvironmentVariable("RDM_TEST_" + name) ?? value;
 
@@ -26,22 +28,22 @@ namespace RemoteDesktopManager.Tests
 			return true;
 		}
 
+		// Add entry > Telnet: the host, port, user name and password typed in the editor log in with no typing at the
+		// login prompt.
 		[Fact]
-		public void TelnetEntryShowsTheOutputOfACommand()
+		public void TelnetEntryMadeInItsEditorLogsInAndShowsTheOutputOfACommand()
 		{
-			var entry = new Connection
+			AddEntryKindTests.Add(AddEntryKindTests.Menu().MnuAddEntry, "Telnet", view =>
 			{
-				ID = Guid.NewGuid(),
-				Name = "telnet01",
-				ConnectionType = ConnectionType.Telnet,
-				Terminal = new TerminalConnection
-				{
-					Host = "127.0.0.1",
-					HostPort = int.Parse(Setting("TELNET_PORT", "2323")),
-					Username = Setting("SSH_USER", "rdmtest"),
-					Password = Setting("SSH_PASSWORD", "rdm-Test-42"),
-				},
-			};
+				var editor = ProgramServices.Descendants(view).OfType<TelnetTerminalConnectionSettingsView>().Single();
+				ProgramServices.Type(editor, UIResources.lblHost, "127.0.0.1");
+				OverrideEditorTests.TypePort(editor, int.Parse(Setting("TELNET_PORT", "2323")));
+				ProgramServices.Type(editor, UIResources.lblUserName, Setting("SSH_USER", "rdmtest"));
+				var password = ProgramServices.Descendants(editor).OfType<global::Client.Controls.RDMPasswordTextField>().First();
+				Assert.True(password.Editable && password.Enabled);
+				password.TypeText(Setting("SSH_PASSWORD", "rdm-Test-42"));
+			});
+			var entry = DataSourceManager.DataSource.GetConnections().Single(c => c.ConnectionType == ConnectionType.Telnet);
 			ProgramServices.RunAsUser(() =>
 			{
 				EmbeddedConnectionResult result = null;

@@ -5,14 +5,17 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public partial class TelnetTerminalConnectionSettingsViewController
 	{
-		/// <summary>The nib's host field, and the proxy port enabled when a proxy is used.</summary>
+		/// <summary>The nib's host and user name fields, and the proxy port enabled when a proxy is used.</summary>
 		public override void LoadView()
 		{
 			base.LoadView();
 
-			var host = new NSTextField { PlaceholderString = UIResources.lblHost };
-			host.Bind("value", ConnectionModel.Terminal, "Host", ObjectHelper.NSDictionaryEmpty);
-			View.AddSubview(host);
+			foreach (var (placeholder, key) in new[] { (UIResources.lblHost, "Host"), (UIResources.lblUserName, "Username") })
+			{
+				var field = new NSTextField { PlaceholderString = placeholder };
+				field.Bind("value", ConnectionModel.Terminal, key, ObjectHelper.NSDictionaryEmpty);
+				View.AddSubview(field);
+			}
 			psProxyPort.Bind("enabled", this, "useProxy", ObjectHelper.NSDictionaryEmpty);
 		}
 	}
