@@ -25,7 +25,7 @@ namespace RemoteDesktopManager.Tests
 
 		// Opens the entry from the entry menu on the main thread and gives the view controller of the tab it opened,
 		// asserting the tab shows the entry's name and the controller's view.
-		static T OpenInTab<T>(Connection entry) where T : NSViewController
+		internal static T OpenInTab<T>(Connection entry) where T : NSViewController
 		{
 			T controller = null;
 			MainThreadQueue.Invoke(() =>
@@ -304,8 +304,8 @@ namespace RemoteDesktopManager.Tests
 			Assert.StartsWith(MsgResources.TheAccountNotValidatedYet, told);
 		}
 
-		// An FTP entry for FileZilla: the connector starts the FileZilla installed in the user's Applications folder
-		// (here a script that writes its arguments) with the entry's address.
+		// An FTP entry for FileZilla, its user name typed in its editor: the connector starts the FileZilla installed in the
+		// user's Applications folder (here a script that writes its arguments) with the entry's address.
 		[Fact]
 		public void FtpEntryStartsFileZillaOnItsAddress()
 		{
@@ -323,10 +323,9 @@ namespace RemoteDesktopManager.Tests
 				entry.Ftp.Application = FtpApplication.Filezilla;
 				entry.Ftp.Protocol = FtpProtocol.sftp;
 				entry.Ftp.Host = "files.example";
-				entry.Ftp.UserName = "admin";
 				entry.Ftp.Password = "s3cret";
 				entry.Ftp.Directory = "pub";
-				OpenFromMenu.Open(entry);
+				OpenFromMenu.Open(EditorTests.Edit<FtpConnectionSettingsViewController>(entry, editor => ProgramServices.Type(editor.View, UIResources.lblUserName, "admin")));
 
 				for (var i = 0; i < 100 && !File.Exists(output); i++)
 					Thread.Sleep(100);

@@ -6,14 +6,17 @@ namespace Daldevel.RemoteDesktopManager
 {
 	public partial class FtpApplicationConnectionSettingsViewController
 	{
-		/// <summary>The nib's host field with Browse, and its port.</summary>
+		/// <summary>The nib's host field with Browse, its port and the user name field.</summary>
 		public override void LoadView()
 		{
 			base.LoadView();
 
-			var host = new NSTextField { PlaceholderString = UIResources.lblHost };
-			host.Bind("value", ConnectionModel.FTP, "Host", ObjectHelper.NSDictionaryEmpty);
-			View.AddSubview(host);
+			foreach (var (placeholder, key) in new[] { (UIResources.lblHost, "Host"), (UIResources.lblUserName, "UserName") })
+			{
+				var field = new NSTextField { PlaceholderString = placeholder };
+				field.Bind("value", ConnectionModel.FTP, key, ObjectHelper.NSDictionaryEmpty);
+				View.AddSubview(field);
+			}
 			var port = new Client.Controls.PortSelectorView { DefaultPortLabel = 21 };
 			port.Bind("port", ConnectionModel.FTP, "Port", ObjectHelper.NSDictionaryEmpty);
 			View.AddSubview(port);

@@ -19,6 +19,7 @@ namespace Daldevel.RemoteDesktopManager
 {
 	[Register("FtpConnectionSettingsViewController")]
 	[EditorForTypeDescriptor(typeof(FtpConnectionTypeDescriptor))]
+	[EditorForTypeDescriptor(typeof(NativeFtpConnectionTypeDescriptor))]
 	public partial class FtpConnectionSettingsViewController : BaseSettingsViewController
 	{	
 		#region  Manage default constructors
