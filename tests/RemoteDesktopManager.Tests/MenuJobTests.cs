@@ -85,6 +85,46 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(("dev", ConnectionStatus.Expire), (saved.MetaInformation.Keywords, saved.Status));
 		}
 
+		// Text that isn't a number, or nothing, typed into a number field (Batch edit's Monitors, the password generator's
+		// length) is refused: the field keeps its value and the dialog stays open, OK saving the entries and Generate
+		// making a password of that length.
+		[Fact]
+		public void NumberFieldsKeepTheirValueWhenTextIsTyped()
+		{
+			ProgramServices.SelectNewSQLiteSource(Entry("web01"), Entry("web02"));
+			InitializeMainWindow();
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(DataSourceManager.DataSource.GetConnections()) };
+			var kept = new System.Collections.Generic.List<string>();
+			string password = null;
+			EventHandler<ModalEventArgs> user = (sender, e) =>
+			{
+				var fields = Descendants(e.Window.ContentView).OfType<NSTextField>().ToArray();
+				var number = fields.Single(f => f.PlaceholderString == UIResources.gbMonitors || f.PlaceholderString == UIResources.lblLength);
+				var value = number.StringValue;
+				foreach (var text in new[] { "two", "" })
+				{
+					number.TypeText(text);
+					kept.Add(number.StringValue == value ? "kept" : number.StringValue);
+				}
+				if (number.PlaceholderString == UIResources.lblLength)
+				{
+					Press(e, UIResources.butGenerate);
+					password = fields.Single(f => f.PlaceholderString == UIResources.lblPassword).StringValue;
+					kept.Add(password.Length.ToString() == value ? "kept" : password);
+				}
+				Press(e, UIResources.butOk);
+			};
+
+			WhileUserAnswers(user, () =>
+			{
+				menu.MnuBatchEditGeneral.PerformAction(menu.MnuBatchEditGeneral);
+				var item = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuPasswordGenerator;
+				item.PerformAction(item);
+			});
+
+			Assert.Equal(new[] { "kept", "kept", "kept", "kept", "kept" }, kept);
+		}
+
 		// Batch edit > Change credential on two entries of inherited credentials: the user picks Specific credentials,
 		// unticks the password (the entries keep theirs) and types the user name; both entries get it.
 		[Fact]

@@ -1,6 +1,7 @@
 // Stands in for the macOS framework (AppKit): Cocoa bindings. Bind keeps a property of the receiver and a key path of
 // the observed object in step through key-value observing: model to receiver always, and receiver to model for the
-// value and selection bindings. Value transformers (NSValueTransformer, NSValueTransformerName) are applied.
+// value and selection bindings. Value transformers (NSValueTransformer, NSValueTransformerName) are applied; text that is
+// not a number, set on a number, is refused.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -151,12 +152,17 @@ namespace AppKit
 			var value = b.Accessor.Get?.Invoke ();
 			if (!Reverse (b, ref value))
 				return;
+			bool refused = false;
 			b.Busy = true;
 			try {
 				b.Observable.SetValueForKeyPath (value, new NSString (b.KeyPath));
+			} catch (FormatException) when (value is NSString) {
+				refused = true; // text that isn't a number, on a number: the field's number formatter refuses it
 			} finally {
 				b.Busy = false;
 			}
+			if (refused)
+				ModelChanged (b);
 		}
 
 		/// <summary>All bindings of a family on one receiver: enabled and editable when all say so, hidden when any does.</summary>
