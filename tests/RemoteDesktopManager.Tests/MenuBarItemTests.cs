@@ -126,8 +126,7 @@ namespace RemoteDesktopManager.Tests
 			Choose(Menu(Res.mnuFile), App.MainMenuManager.MnuOptions);
 			var window = NSApplication.SharedApplication.Windows.Last(w => w.WindowController is OptionsWindowController);
 			var general = Descendants(window.ContentView).Select(v => v.NextResponder).OfType<PagedPreferencesViewController>().First();
-			var sideBar = (NSTreeController)typeof(PagedPreferencesViewController).GetProperty("tcPreferencesTabs", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(general);
-			sideBar.SetSelectionIndexPaths(new[] { NSIndexPath.FromIndex(2) });
+			Descendants(general.View).OfType<NSOutlineView>().First().SelectRow(2, false);
 			var page = Descendants(window.ContentView).Select(v => v.NextResponder).OfType<ApplicationCloseGeneralPreferencesViewController>().First();
 			var boxes = Descendants(page.View).OfType<NSButton>().ToArray();
 			foreach (var box in boxes)
@@ -150,15 +149,37 @@ namespace RemoteDesktopManager.Tests
 			Assert.False(window.IsVisible);
 		}
 
-		// The Security page of the preferences' window: the user clicks Security in its toolbar (the stand-in draws no
+		// The page of that title of the preferences' window: the user clicks it in its toolbar (the stand-in draws no
 		// toolbar: its item's click is raised).
-		internal static SecurityPreferencesViewController SecurityPage(NSWindow window)
+		static BasePreferencesViewController Page(NSWindow window, string title)
 		{
 			var toolbar = window.Toolbar;
-			var security = toolbar.Delegate.WillInsertItem(toolbar, Res.gbSecurity, true);
-			toolbar.SelectedItemIdentifier = security.Identifier;
-			((EventHandler)typeof(NSToolbarItem).GetField("Activated", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(security))(security, EventArgs.Empty);
-			return Descendants(window.ContentView).Select(v => v.NextResponder).OfType<SecurityPreferencesViewController>().First();
+			var item = toolbar.Delegate.WillInsertItem(toolbar, title, true);
+			toolbar.SelectedItemIdentifier = item.Identifier;
+			((EventHandler)typeof(NSToolbarItem).GetField("Activated", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(item))(item, EventArgs.Empty);
+			return Descendants(window.ContentView).Select(v => v.NextResponder).OfType<BasePreferencesViewController>().First(c => c.Title == title);
+		}
+
+		internal static SecurityPreferencesViewController SecurityPage(NSWindow window) => (SecurityPreferencesViewController)Page(window, Res.gbSecurity);
+
+		// File > Preferences: the side bar of General, User interface, Session types and Tools lists the pages of each, and
+		// a click on the second shows it.
+		[Fact]
+		public void PreferencesSideBarsListTheirPagesAndShowTheOneClicked()
+		{
+			Start();
+			Choose(Menu(Res.mnuFile), App.MainMenuManager.MnuOptions);
+			var window = NSApplication.SharedApplication.Windows.Last(w => w.WindowController is OptionsWindowController);
+			foreach (var title in new[] { Res.gbGeneral, Res.gbUserInterface, Res.gbSessionType, Res.gbTools })
+			{
+				var paged = Page(window, title);
+				var sideBar = Descendants(paged.View).OfType<NSOutlineView>().First();
+				var tabs = Descendants(paged.View).OfType<NSTabView>().First();
+				var rows = Enumerable.Range(0, (int)sideBar.RowCount).Select(r => ((NSTableCellView)sideBar.GetView(0, r, false)).TextField.StringValue);
+				Assert.Equal(tabs.Items.Select(i => ((BasePreferencesViewController)i.View.NextResponder).Title), rows);
+				sideBar.SelectRow(1, false);
+				Assert.Equal(rows.ElementAt(1), ((BasePreferencesViewController)tabs.Selected.View.NextResponder).Title);
+			}
 		}
 
 		// File > Preferences > Security: the user ticks Require Google Authenticator and presses Configure; the sheet shows

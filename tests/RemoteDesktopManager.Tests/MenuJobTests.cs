@@ -304,8 +304,7 @@ namespace RemoteDesktopManager.Tests
 			var window = NSApplication.SharedApplication.Windows.Last(w => w.WindowController is OptionsWindowController);
 			// the user picks Proxy in the General page's side bar and types the address in its field
 			var general = Descendants(window.ContentView).Select(v => v.NextResponder).OfType<PagedPreferencesViewController>().First();
-			var sideBar = (NSTreeController)typeof(PagedPreferencesViewController).GetProperty("tcPreferencesTabs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(general);
-			sideBar.SetSelectionIndexPaths(new[] { Foundation.NSIndexPath.FromIndex(3) });
+			Descendants(general.View).OfType<NSOutlineView>().First().SelectRow(3, false);
 			var page = Descendants(window.ContentView).Select(v => v.NextResponder).OfType<ProxyGeneralPreferencesViewController>().First();
 			var address = Descendants(page.View).OfType<NSTextField>().First(f => f.Editable);
 			address.StringValue = "proxy.example";
