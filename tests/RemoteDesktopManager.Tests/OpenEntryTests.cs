@@ -85,6 +85,53 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("open\nvnc://:p+w@mac01.example\n", launched);
 		}
 
+		// A VNC entry opened, its program (open) ending while the entry menu works out its states, as the thread that
+		// raises the program's end holds the process and drops the ended sessions (as Process.Exited's handler does):
+		// both end, and the session is dropped.
+		[Fact]
+		public void AProgramEndingWhileTheMenuStatesAreWorkedOutDoesNotHang()
+		{
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "mac01", ConnectionType = ConnectionType.VNC, VNC = new VNCConnection { Host = "mac01.example" } };
+			var dir = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			File.WriteAllText(Path.Combine(dir, "open"), "#!/bin/sh\nwhile [ ! -e \"" + dir + "/end\" ]; do sleep 0.05; done\n");
+			Process.Start(new ProcessStartInfo("chmod", "+x \"" + Path.Combine(dir, "open") + "\"") { UseShellExecute = false }).WaitForExit();
+			var path = Environment.GetEnvironmentVariable("PATH");
+			Environment.SetEnvironmentVariable("PATH", dir + Path.PathSeparator + path);
+			try
+			{
+				OpenFromMenu.Open(entry);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("PATH", path);
+			}
+			var process = OpenedConnectionManager.Find(entry.ID).ConnectionResult.Process;
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(ConnectionManager.Connections.Single(c => c.ID == entry.ID)) };
+			var states = new Thread(menu.SetControlStates) { IsBackground = true };
+			var locked = new ManualResetEventSlim();
+			var raising = new Thread(() =>
+			{
+				lock (process)
+				{
+					locked.Set();
+					while ((states.ThreadState & (System.Threading.ThreadState.WaitSleepJoin | System.Threading.ThreadState.Stopped)) == 0)
+						Thread.Sleep(10); // till the menu's thread waits for the process
+					OpenedConnectionManager.UpdateOpenedConnections();
+				}
+			}) { IsBackground = true };
+			raising.Start();
+			locked.Wait();
+			File.WriteAllText(Path.Combine(dir, "end"), "");
+			while (Directory.Exists("/proc/" + process.Id))
+				Thread.Sleep(10);
+			states.Start();
+
+			Assert.True(raising.Join(10000) && states.Join(10000));
+			Assert.False(OpenedConnectionManager.IsOpened(entry));
+			Directory.Delete(dir, true);
+		}
+
 		// A ScreenConnect entry that asks for the password: the login shows the entry's user name, the user types the
 		// password and connects; the Mac's open command gets the address of its session on the server.
 		[Fact]

@@ -57,14 +57,20 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			}
 		}
 
-		// Drops the sessions that ended; the VPN of one whose program ended on its own closes as when it is closed.
+		// Drops the sessions that ended; the VPN of one whose program ended on its own closes as when it is closed. A
+		// program's end is read out of the lock: the thread raising it holds the process while it calls here.
 		private static void RemoveClosed()
 		{
 			ConnectionWatcher[] ended;
 			lock (watchers)
 			{
-				ended = watchers.Where(w => w.IsClosed).ToArray();
-				watchers.RemoveAll(w => ended.Contains(w));
+				ended = watchers.ToArray();
+			}
+
+			ended = ended.Where(w => w.IsClosed).ToArray();
+			lock (watchers)
+			{
+				ended = ended.Where(watchers.Remove).ToArray();
 			}
 
 			foreach (var watcher in ended.Where(w => !w.ClosedByUser))
