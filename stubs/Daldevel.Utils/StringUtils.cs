@@ -139,7 +139,7 @@ namespace Daldevel.Utils
 
 		public static string ReplaceFirst(string text, string search, string replace)
 		{
-			if (string.IsNullOrEmpty(text) || string.IsNullOrEmpty(search))
+			if (text == null || search == null)
 			{
 				return text;
 			}

@@ -116,13 +116,16 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { "Imported" }, imported);
 		}
 
-		// web01 and web02 of the folder Web selected in the navigation, Edit > Save as template group: OK stays disabled while
-		// the name is empty; the user types the name and presses OK. Read again from the data source (as at a restart), the
-		// group still holds both; Add from template > Web farm asks the folder (the user types Farm) and adds both there (in the folder selected).
-		[Fact]
-		public void ATemplateGroupKeepsItsEntriesAndAddsThemInTheFolderAsked()
+		// web01 and web02 of the folder Web (or at the top level) selected in the navigation, Edit > Save as template group: OK
+		// stays disabled while the name is empty; the user types the name and presses OK. Read again from the data source (as
+		// at a restart), the group still holds both; Add from template > Web farm asks the folder (the user types Farm A) and
+		// adds both there (in the folder selected).
+		[Theory]
+		[InlineData("Web", @"Web\Farm A")]
+		[InlineData(null, "Farm A")]
+		public void ATemplateGroupKeepsItsEntriesAndAddsThemInTheFolderAsked(string folder, string added)
 		{
-			ProgramServices.SelectNewSQLiteSource(new[] { "web01", "web02" }.Select(n => new Connection { ID = Guid.NewGuid(), Name = n, Group = "Web", ConnectionType = ConnectionType.RDPConfigured }).ToArray());
+			ProgramServices.SelectNewSQLiteSource(new[] { "web01", "web02" }.Select(n => new Connection { ID = Guid.NewGuid(), Name = n, Group = folder, ConnectionType = ConnectionType.RDPConfigured }).ToArray());
 			OptionManager.LoadOptions();
 			InitializeMainWindow();
 			App.RefreshView();
@@ -134,7 +137,7 @@ namespace RemoteDesktopManager.Tests
 			{
 				var ok = Descendants(e.Window.ContentView).OfType<NSButton>().First(b => b.Title == Res.butOk);
 				enabled = enabled ?? ok.Enabled;
-				Type(e.Window.ContentView, enabled == false ? Res.lblTemplateName : Res.gbFolder, enabled == false ? "Web farm" : "Farm");
+				Type(e.Window.ContentView, enabled == false ? Res.lblTemplateName : Res.gbFolder, enabled == false ? "Web farm" : "Farm A");
 				ok.PerformClick(null);
 			};
 
@@ -146,7 +149,7 @@ namespace RemoteDesktopManager.Tests
 			var offered = (global::Client.ToolStripMenuItem)shown.Items.Single(i => i.Title == "Web farm");
 			WhileUserAnswers(user, () => offered.PerformAction(offered));
 
-			Assert.Equal(new[] { @"Web\Farm:web01", @"Web\Farm:web02" }, DataSourceManager.DataSource.GetConnections().Where(c => !c.IsTemplate && c.Group != "Web").Select(c => c.Group + ":" + c.Name).OrderBy(n => n));
+			Assert.Equal(new[] { "web01", "web02" }, DataSourceManager.DataSource.GetConnections().Where(c => !c.IsTemplate && c.Group == added).Select(c => c.Name).OrderBy(n => n));
 		}
 
 		// Edit > Play list > Create play list on web01 of four entries, three in two folders and web02 beside them, kept Local (or Shared) and started with the
