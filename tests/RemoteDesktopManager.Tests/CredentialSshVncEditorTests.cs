@@ -19,14 +19,14 @@ namespace RemoteDesktopManager.Tests
 	// hold the user name and password typed; the SSH shell, VNC, SFTP and SCP editors take the host and port typed.
 	public class CredentialSshVncEditorTests : ProgramStateTest
 	{
-		// The user types the user name and password in the credential editor shown and presses OK.
-		static EventHandler<ModalEventArgs> TypesCredentials(string userName, string password) => (sender, e) =>
+		// The user types the user name and password (in the editable password field) in the credential editor shown and presses OK.
+		static EventHandler<ModalEventArgs> TypesCredentials(string userName, string password, string name = "admin credential") => (sender, e) =>
 		{
 			var editor = Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<DefaultCredentialSettingsViewController>().First();
 			Descendants(editor.View).OfType<NSTextField>().First(f => f.PlaceholderString == Res.lblUserName).StringValue = userName;
-			Descendants(editor.View).OfType<global::Client.Controls.RDMPasswordTextField>().First().StringValue = password;
+			Descendants(editor.View).OfType<global::Client.Controls.RDMPasswordTextField>().First(f => f.Editable).TypeText(password);
 			if (string.IsNullOrEmpty(editor.ConnectionModel.Name))
-				editor.ConnectionModel.Name = "admin credential";
+				editor.ConnectionModel.Name = name;
 			Press(e, Res.butOk);
 		};
 
@@ -205,17 +205,48 @@ namespace RemoteDesktopManager.Tests
 					EditorTests.Pick(editor.View.Window.ContentView, "Linked");
 					EditorTests.Pick(editor.View.Window.ContentView, credential.Name);
 				}, credential);
-				string shown = null, text = null;
-				WhileUserAnswers((sender, e) => shown = e.Alert?.InformativeText, () => RunAsUser(() => text = SshTerminalTests.Whoami(() =>
-				{
-					OpenFromMenu.Open(saved, false, credential);
-					return (IDaldevelTerminalViewController)EmbeddedViewManager.GetEmbeddedView(saved);
-				}, () => shown)));
-				return text;
+				return LogsIn(saved, () => OpenFromMenu.Open(saved, false, credential));
 			}
 
 			Assert.Contains(Setting("USER", "rdmtest") + "-in", Opened(Setting("PASSWORD", "rdm-Test-42")));
 			Assert.Contains(CompletionCode.AuthenticationFailed.ToString(), Opened("not-the-password"));
+		}
+
+		// The user opens the SSH entry, answering the dialogs shown, and has whoami print the user: the text of its tab, else
+		// that of the alert shown.
+		static string LogsIn(Connection entry, Action open, Action<ModalEventArgs> answer = null)
+		{
+			string shown = null, text = null;
+			WhileUserAnswers((sender, e) => { if (e.Alert != null) shown = e.Alert.InformativeText; else answer?.Invoke(e); }, () => RunAsUser(() => text = SshTerminalTests.Whoami(() =>
+			{
+				open();
+				return (IDaldevelTerminalViewController)EmbeddedViewManager.GetEmbeddedView(entry);
+			}, () => shown)));
+			return text;
+		}
+
+		// Add credential (entry menu), twice: the user types the server's user name and password in the credential editor,
+		// then a wrong password. Open from credential entry on an SSH entry, the first chosen: whoami prints the user; the
+		// second: the authentication error is shown.
+		[Fact]
+		public void SshEntryOpenedFromACredentialEntryMadeInItsEditorLogsInWithIt()
+		{
+			string Setting(string name, string value) => Environment.GetEnvironmentVariable("RDM_TEST_SSH_" + name) ?? value;
+			var ssh = new Connection { ID = Guid.NewGuid(), Name = "ssh01", ConnectionType = ConnectionType.SSHShell, Terminal = { Host = Setting("HOST", "127.0.0.1"), HostPort = int.Parse(Setting("PORT", "2322")), AlwaysAcceptFingerprint = true } };
+			SelectNewSQLiteSource(ssh);
+			InitializeMainWindow();
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(ssh) };
+			WhileUserAnswers(TypesCredentials(Setting("USER", "rdmtest"), Setting("PASSWORD", "rdm-Test-42"), "server"), () => menu.MnuAddCredential.PerformAction(menu.MnuAddCredential));
+			WhileUserAnswers(TypesCredentials(Setting("USER", "rdmtest"), "not-the-password", "wrong"), () => menu.MnuAddCredential.PerformAction(menu.MnuAddCredential));
+			string Opened(string name) => LogsIn(ssh, () => menu.MnuOpenFromCredentialEntry.PerformAction(null), e =>
+			{
+				var outline = Descendants(e.Window.ContentView).OfType<NSOutlineView>().Single();
+				outline.SelectRow(Enumerable.Range(0, (int)outline.RowCount).Single(i => outline.GetView(0, i, false).Subviews.OfType<NSTextField>().Single().StringValue == name), false);
+				Press(e, Res.butOk);
+			});
+
+			Assert.Contains(Setting("USER", "rdmtest") + "-in", Opened("server"));
+			Assert.Contains(CompletionCode.AuthenticationFailed.ToString(), Opened("wrong"));
 		}
 
 		// The VNC entry saved with what was typed opens: the Mac's open command gets its vnc:// address with the port. The

@@ -535,7 +535,15 @@ namespace Foundation
 
 		protected internal NSValueTransformer (IntPtr handle) : base (handle) { }
 
-		static bool IsTrue (NSObject v) => v is NSNumber n ? n.BoolValue : v != null && !(v is NSNull);
+		static bool IsTrue (NSObject v) => v is NSNumber n ? n.BoolValue : v is NSString s ? BoolValue (s.ToString ()) : v != null && !(v is NSNull);
+
+		// NSString's boolValue: after spaces, a sign and zeros, true on Y, y, T, t or a digit 1-9.
+		static bool BoolValue (string text)
+		{
+			text = text.TrimStart (' ', '\t');
+			text = text.Substring (text.Length > 0 && (text [0] == '+' || text [0] == '-') ? 1 : 0).TrimStart ('0');
+			return text.Length > 0 && "YyTt123456789".IndexOf (text [0]) >= 0;
+		}
 
 		[Export ("transformedValue:")]
 		public virtual NSObject TransformedValue (NSObject value) => value;
