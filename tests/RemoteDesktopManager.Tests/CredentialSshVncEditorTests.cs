@@ -69,9 +69,10 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(CredentialResolverConnectionType.ConnectionString, DataSourceManager.DataSource.GetConnections().Single(c => c.ConnectionType == ConnectionType.Credential).Credentials.CredentialType);
 		}
 
-		// Add data entry, New entry, the Credential kind: the user types the name and user name of a credential data entry, ticks Use in the web
-		// browser and types the password (the second entry's comes from the "…" generator); the data source opened again
-		// holds both, as credential data entries. OK with no name says that the name is required.
+		// Add data entry, New entry, the Credential kind: the user types the name and user name of a credential data entry
+		// and types the password (the second entry's comes from the "…" generator), Use in the web browser left ticked; the
+		// data source opened again (as at a restart) holds both, as credential data entries, and View password shows them.
+		// Unticked, the box leaves the third with neither. OK with no name says that the name is required.
 		[Fact]
 		public void AddedCredentialDataEntriesKeepTheTypedUserNameAndPassword()
 		{
@@ -85,7 +86,7 @@ namespace RemoteDesktopManager.Tests
 				generated = Descendants(e.Window.ContentView).OfType<NSTextField>().First(f => f.PlaceholderString == Res.lblPassword).StringValue;
 				Press(e, Res.butOk);
 			};
-			void Add(string name, string userName, string password) => WhileUserAnswers((sender, e) =>
+			void Add(string name, string userName, string password, bool untick = false) => WhileUserAnswers((sender, e) =>
 			{
 				if (e.Alert != null)
 				{
@@ -103,7 +104,8 @@ namespace RemoteDesktopManager.Tests
 				}
 				Type(e.Window.ContentView, Res.lblName, name);
 				Type(editor.View, Res.lblUserName, userName);
-				Press(e, Res.lblUseInWebBrowser);
+				if (untick)
+					Press(e, Res.lblUseInWebBrowser);
 				var options = views.OfType<NSButton>().First(b => b.Title == "…" && !b.Hidden);
 				if (password != null)
 					views.OfType<global::Client.Controls.RDMPasswordTextField>().Single().StringValue = password;
@@ -117,13 +119,17 @@ namespace RemoteDesktopManager.Tests
 			Add("", "nobody", "none");
 			Add("online banking", "ada", "Pa55 word");
 			Add("broker", "charles", null);
+			Add("old card", "ada", "0ld", true);
 
 			var reopened = new Daldevel.RemoteDesktopManager.Business.DataSources.SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
 			Assert.True(reopened.Initialize());
+			DataSourceManager.DataSource = reopened;
+			DataSourceManager.SelectDataSource();
 			Assert.False(string.IsNullOrEmpty(generated));
 			Assert.Equal(new[] { Daldevel.RemoteDesktopManager.Properties.MsgResources.TheSessionNameIsRequired }, alerts);
-			Assert.Equal(new[] { "broker charles " + generated + " Credential", "online banking ada Pa55 word Credential" }, reopened.GetConnections().Where(c => c.ConnectionType == ConnectionType.DataEntry)
+			Assert.Equal(new[] { "broker charles " + generated + " Credential", "old card   Credential", "online banking ada Pa55 word Credential" }, reopened.GetConnections().Where(c => c.ConnectionType == ConnectionType.DataEntry)
 				.Select(c => $"{c.Name} {c.DataEntry.UserName} {c.DataEntry.Password} {c.DataEntry.CommonConnectionType()}").OrderBy(x => x));
+			Assert.Equal(new[] { "Pa55 word", "ada" }, MenuJobTests.ViewPassword(reopened.GetConnections().Single(c => c.Name == "online banking")));
 		}
 
 		// File > My default credentials: the user types them; a web entry set to use them opens with them, at the next

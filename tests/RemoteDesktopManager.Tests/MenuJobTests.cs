@@ -171,6 +171,13 @@ namespace RemoteDesktopManager.Tests
 			var entry = new Connection { ID = Guid.NewGuid(), Name = "bank", ConnectionType = ConnectionType.DataEntry, DataEntry = { UserName = "ada", Password = "s3cret" } };
 			entry.DataEntry.ConnectionTypes.Add(new DataEntryConnectionTypeInfo { DataEntryConnectionType = DataEntryConnectionType.Credential });
 			ProgramServices.SelectNewSQLiteSource(entry);
+
+			Assert.Equal(new[] { "s3cret", "ada" }, ViewPassword(entry));
+		}
+
+		// View password chosen in the entry menu of the entry: what its dialog shows, then what it shows with Username picked.
+		internal static string[] ViewPassword(Connection entry)
+		{
 			OptionManager.LoadOptions(); // the start loads the options, and checks the (free) licence the menus wait for
 			InitializeMainWindow();
 			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(entry) };
@@ -186,8 +193,7 @@ namespace RemoteDesktopManager.Tests
 			};
 
 			WhileUserAnswers(user, () => menu.MnuDataEntryPasswordView.PerformAction(menu.MnuDataEntryPasswordView));
-
-			Assert.Equal(new[] { "s3cret", "ada" }, shown);
+			return shown.ToArray();
 		}
 
 		// Todo chosen on an entry opens a tab listing the entry's to-dos, not another's.

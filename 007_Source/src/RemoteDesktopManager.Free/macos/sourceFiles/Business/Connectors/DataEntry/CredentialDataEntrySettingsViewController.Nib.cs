@@ -7,7 +7,7 @@ namespace Daldevel.RemoteDesktopManager
 	public partial class CredentialDataEntrySettingsViewController
 	{
 		/// <summary>The nib's user name and URL fields, its Use in the web browser box (the Browser kind, whose user name and
-		/// password OK keeps), and its Navigate, Equivalent URLs and Advanced settings buttons.</summary>
+		/// password OK keeps; ticked for a new entry), and its Navigate, Equivalent URLs and Advanced settings buttons.</summary>
 		public override void LoadView()
 		{
 			base.LoadView();
@@ -17,6 +17,11 @@ namespace Daldevel.RemoteDesktopManager
 				var textField = new NSTextField { PlaceholderString = field.Item1 };
 				textField.Bind("value", ConnectionModel.DataEntry, field.Item2, ObjectHelper.NSDictionaryEmpty);
 				View.AddSubview(textField);
+			}
+
+			if (IsNew)
+			{
+				ConnectionModel.DataEntry.Browser = true;
 			}
 
 			var browser = new NSButton { Title = UIResources.lblUseInWebBrowser };
