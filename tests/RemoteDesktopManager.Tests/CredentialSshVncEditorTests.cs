@@ -19,14 +19,14 @@ namespace RemoteDesktopManager.Tests
 	// hold the user name and password typed; the SSH shell, VNC, SFTP and SCP editors take the host and port typed.
 	public class CredentialSshVncEditorTests : ProgramStateTest
 	{
-		// The user types the user name and password in the credential editor shown and presses OK.
-		static EventHandler<ModalEventArgs> TypesCredentials(string userName, string password) => (sender, e) =>
+		// The user types the user name and password (in the editable password field) in the credential editor shown and presses OK.
+		static EventHandler<ModalEventArgs> TypesCredentials(string userName, string password, string name = "admin credential") => (sender, e) =>
 		{
 			var editor = Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<DefaultCredentialSettingsViewController>().First();
 			Descendants(editor.View).OfType<NSTextField>().First(f => f.PlaceholderString == Res.lblUserName).StringValue = userName;
-			Descendants(editor.View).OfType<global::Client.Controls.RDMPasswordTextField>().First().StringValue = password;
+			Descendants(editor.View).OfType<global::Client.Controls.RDMPasswordTextField>().First(f => f.Editable).TypeText(password);
 			if (string.IsNullOrEmpty(editor.ConnectionModel.Name))
-				editor.ConnectionModel.Name = "admin credential";
+				editor.ConnectionModel.Name = name;
 			Press(e, Res.butOk);
 		};
 
@@ -69,9 +69,10 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(CredentialResolverConnectionType.ConnectionString, DataSourceManager.DataSource.GetConnections().Single(c => c.ConnectionType == ConnectionType.Credential).Credentials.CredentialType);
 		}
 
-		// Add data entry, New entry, the Credential kind: the user types the name and user name of a credential data entry, ticks Use in the web
-		// browser and types the password (the second entry's comes from the "…" generator); the data source opened again
-		// holds both, as credential data entries. OK with no name says that the name is required.
+		// Add data entry, New entry, the Credential kind: the user types the name and user name of a credential data entry
+		// and types the password (the second entry's comes from the "…" generator), Use in the web browser left ticked; the
+		// data source opened again (as at a restart) holds both, as credential data entries, and View password shows them.
+		// Unticked, the box leaves the third with neither. OK with no name says that the name is required.
 		[Fact]
 		public void AddedCredentialDataEntriesKeepTheTypedUserNameAndPassword()
 		{
@@ -85,7 +86,7 @@ namespace RemoteDesktopManager.Tests
 				generated = Descendants(e.Window.ContentView).OfType<NSTextField>().First(f => f.PlaceholderString == Res.lblPassword).StringValue;
 				Press(e, Res.butOk);
 			};
-			void Add(string name, string userName, string password) => WhileUserAnswers((sender, e) =>
+			void Add(string name, string userName, string password, bool untick = false) => WhileUserAnswers((sender, e) =>
 			{
 				if (e.Alert != null)
 				{
@@ -103,7 +104,8 @@ namespace RemoteDesktopManager.Tests
 				}
 				Type(e.Window.ContentView, Res.lblName, name);
 				Type(editor.View, Res.lblUserName, userName);
-				Press(e, Res.lblUseInWebBrowser);
+				if (untick)
+					Press(e, Res.lblUseInWebBrowser);
 				var options = views.OfType<NSButton>().First(b => b.Title == "…" && !b.Hidden);
 				if (password != null)
 					views.OfType<global::Client.Controls.RDMPasswordTextField>().Single().StringValue = password;
@@ -117,13 +119,17 @@ namespace RemoteDesktopManager.Tests
 			Add("", "nobody", "none");
 			Add("online banking", "ada", "Pa55 word");
 			Add("broker", "charles", null);
+			Add("old card", "ada", "0ld", true);
 
 			var reopened = new Daldevel.RemoteDesktopManager.Business.DataSources.SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
 			Assert.True(reopened.Initialize());
+			DataSourceManager.DataSource = reopened;
+			DataSourceManager.SelectDataSource();
 			Assert.False(string.IsNullOrEmpty(generated));
 			Assert.Equal(new[] { Daldevel.RemoteDesktopManager.Properties.MsgResources.TheSessionNameIsRequired }, alerts);
-			Assert.Equal(new[] { "broker charles " + generated + " Credential", "online banking ada Pa55 word Credential" }, reopened.GetConnections().Where(c => c.ConnectionType == ConnectionType.DataEntry)
+			Assert.Equal(new[] { "broker charles " + generated + " Credential", "old card   Credential", "online banking ada Pa55 word Credential" }, reopened.GetConnections().Where(c => c.ConnectionType == ConnectionType.DataEntry)
 				.Select(c => $"{c.Name} {c.DataEntry.UserName} {c.DataEntry.Password} {c.DataEntry.CommonConnectionType()}").OrderBy(x => x));
+			Assert.Equal(new[] { "Pa55 word", "ada" }, MenuJobTests.ViewPassword(reopened.GetConnections().Single(c => c.Name == "online banking")));
 		}
 
 		// File > My default credentials: the user types them; a web entry set to use them opens with them, at the next
@@ -205,17 +211,48 @@ namespace RemoteDesktopManager.Tests
 					EditorTests.Pick(editor.View.Window.ContentView, "Linked");
 					EditorTests.Pick(editor.View.Window.ContentView, credential.Name);
 				}, credential);
-				string shown = null, text = null;
-				WhileUserAnswers((sender, e) => shown = e.Alert?.InformativeText, () => RunAsUser(() => text = SshTerminalTests.Whoami(() =>
-				{
-					OpenFromMenu.Open(saved, false, credential);
-					return (IDaldevelTerminalViewController)EmbeddedViewManager.GetEmbeddedView(saved);
-				}, () => shown)));
-				return text;
+				return LogsIn(saved, () => OpenFromMenu.Open(saved, false, credential));
 			}
 
 			Assert.Contains(Setting("USER", "rdmtest") + "-in", Opened(Setting("PASSWORD", "rdm-Test-42")));
 			Assert.Contains(CompletionCode.AuthenticationFailed.ToString(), Opened("not-the-password"));
+		}
+
+		// The user opens the SSH entry, answering the dialogs shown, and has whoami print the user: the text of its tab, else
+		// that of the alert shown.
+		static string LogsIn(Connection entry, Action open, Action<ModalEventArgs> answer = null)
+		{
+			string shown = null, text = null;
+			WhileUserAnswers((sender, e) => { if (e.Alert != null) shown = e.Alert.InformativeText; else answer?.Invoke(e); }, () => RunAsUser(() => text = SshTerminalTests.Whoami(() =>
+			{
+				open();
+				return (IDaldevelTerminalViewController)EmbeddedViewManager.GetEmbeddedView(entry);
+			}, () => shown)));
+			return text;
+		}
+
+		// Add credential (entry menu), twice: the user types the server's user name and password in the credential editor,
+		// then a wrong password. Open from credential entry on an SSH entry, the first chosen: whoami prints the user; the
+		// second: the authentication error is shown.
+		[Fact]
+		public void SshEntryOpenedFromACredentialEntryMadeInItsEditorLogsInWithIt()
+		{
+			string Setting(string name, string value) => Environment.GetEnvironmentVariable("RDM_TEST_SSH_" + name) ?? value;
+			var ssh = new Connection { ID = Guid.NewGuid(), Name = "ssh01", ConnectionType = ConnectionType.SSHShell, Terminal = { Host = Setting("HOST", "127.0.0.1"), HostPort = int.Parse(Setting("PORT", "2322")), AlwaysAcceptFingerprint = true } };
+			SelectNewSQLiteSource(ssh);
+			InitializeMainWindow();
+			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(ssh) };
+			WhileUserAnswers(TypesCredentials(Setting("USER", "rdmtest"), Setting("PASSWORD", "rdm-Test-42"), "server"), () => menu.MnuAddCredential.PerformAction(menu.MnuAddCredential));
+			WhileUserAnswers(TypesCredentials(Setting("USER", "rdmtest"), "not-the-password", "wrong"), () => menu.MnuAddCredential.PerformAction(menu.MnuAddCredential));
+			string Opened(string name) => LogsIn(ssh, () => menu.MnuOpenFromCredentialEntry.PerformAction(null), e =>
+			{
+				var outline = Descendants(e.Window.ContentView).OfType<NSOutlineView>().Single();
+				outline.SelectRow(Enumerable.Range(0, (int)outline.RowCount).Single(i => outline.GetView(0, i, false).Subviews.OfType<NSTextField>().Single().StringValue == name), false);
+				Press(e, Res.butOk);
+			});
+
+			Assert.Contains(Setting("USER", "rdmtest") + "-in", Opened("server"));
+			Assert.Contains(CompletionCode.AuthenticationFailed.ToString(), Opened("wrong"));
 		}
 
 		// The VNC entry saved with what was typed opens: the Mac's open command gets its vnc:// address with the port. The
