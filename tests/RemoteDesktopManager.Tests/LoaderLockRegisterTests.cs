@@ -154,5 +154,68 @@ namespace RemoteDesktopManager.Tests
 				ApplicationLock.IsLocked = false;
 			}
 		}
+
+		// The program started as the user starts it, in that configuration folder (no main window left from an earlier
+		// start, none closing), while `user` answers its dialogs and alerts; it runs until it is quit.
+		static void Start(string config, EventHandler<ModalEventArgs> user)
+		{
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+			typeof(App).GetField("frmMain", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			ActionManager.CanClose = false; // as in a new process
+			WhileUserAnswers(user, () => typeof(global::RemoteDesktopManager.Client).GetMethod("Main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { new string[0] }));
+		}
+
+		// An entry in the local data source and an application password saved; at the next start the main window is not
+		// shown and the password is asked: a wrong one is refused with the message and the window stays hidden; the right
+		// one, asked again as the user clicks the Dock icon, shows the window with the entry.
+		[Fact]
+		public void AStartWithAnApplicationPasswordShowsNoEntryUntilItIsTyped()
+		{
+			var config = Path.Combine(Path.GetTempPath(), "rdm-lock-" + Guid.NewGuid().ToString("N"));
+			Foundation.MainThreadQueue.BeginInvoke(() =>
+			{
+				DataSourceManager.DataSource.SaveConnection(new Connection { ID = Guid.NewGuid(), Name = "web01", ConnectionType = ConnectionType.RDPConfigured });
+				Kernel.LockService.SaveApplicationLogon("Right-pa55");
+				ActionManager.ExitApplication();
+			});
+			Start(config, null);
+			try
+			{
+				var typed = new Queue<string>(new[] { "wrong", "Right-pa55" });
+				var alerts = new List<string>();
+				var shown = new List<bool>();
+				var rows = new string[0];
+				using (new System.Threading.Timer(_ => Foundation.MainThreadQueue.BeginInvoke(() => ActionManager.ExitApplication()), null, 60000, -1)) // a start that asks nothing is quit
+				Start(config, (sender, e) =>
+				{
+					if (e.Alert == null)
+					{
+						Descendants(e.Window.ContentView).OfType<NSSecureTextField>().Single().StringValue = typed.Count > 0 ? typed.Dequeue() : string.Empty;
+						Press(e, UIResources.butOk);
+						return;
+					}
+					alerts.Add(e.Alert.MessageText);
+					if (alerts.Count == 1) // then the user clicks the Dock icon
+						Foundation.MainThreadQueue.BeginInvoke(() =>
+						{
+							shown.Add(App.FrmMain.Window.IsVisible);
+							new global::RemoteDesktopManager.AppDelegate().ApplicationShouldHandleReopen(NSApplication.SharedApplication, false);
+							shown.Add(App.FrmMain.Window.IsVisible);
+							rows = Rows();
+							ActionManager.ExitApplication();
+						});
+				});
+
+				Assert.Equal(new[] { "Invalid password entered" }, alerts);
+				Assert.Equal(new[] { false, true }, shown);
+				Assert.Contains("web01", rows);
+			}
+			finally
+			{
+				Kernel.LockService.ClearApplicationLogon();
+				ApplicationLock.IsLocked = false;
+				ActionManager.CanClose = false;
+			}
+		}
 	}
 }

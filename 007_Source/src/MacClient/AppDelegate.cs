@@ -110,6 +110,12 @@ namespace RemoteDesktopManager
             }
 
             isReady = true;
+
+            if (LockService.IsLocked)
+            {
+                UIService.LockUI();
+                App.UnlockApplication();
+            }
         }
         
 		public override void WillFinishLaunching(NSNotification notification)
