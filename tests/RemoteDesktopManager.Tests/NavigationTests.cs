@@ -161,5 +161,28 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.False(App.MainMenuManager.EditMenuManager.MnuEditConnection.Enabled);
 		}
+
+		// Entry menu > Add > Folder, "k-folder" typed at the top level, OK: the empty folder shows in the outline, and again
+		// after a restart.
+		[Fact]
+		public void AnEmptyFolderShowsInTheOutlineAfterARestart()
+		{
+			var source = SelectNewSQLiteSource();
+			InitializeMainWindow();
+			App.RefreshView();
+
+			WhileUserAnswers((sender, e) =>
+			{
+				Type(e.Window.ContentView, Res.lblName, "k-folder");
+				Press(e, Res.butOk);
+			}, () => EntryMenu.MnuAddGroup.PerformAction(null));
+			Assert.Equal(new[] { "[k-folder]" }, Rows());
+
+			DataSourceManager.DataSource = new Daldevel.RemoteDesktopManager.Business.DataSources.SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
+			DataSourceManager.SelectDataSource();
+			InitializeMainWindow();
+			App.RefreshView();
+			Assert.Equal(new[] { "[k-folder]" }, Rows());
+		}
 	}
 }

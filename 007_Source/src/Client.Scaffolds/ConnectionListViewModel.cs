@@ -102,7 +102,8 @@ namespace Client.Scaffolds
 
 		/// <summary>
 		/// Makes the rows of the entries that pass the options (in their folder when grouped), sorted by folder and name;
-		/// the list stays the same object, which the navigation's tree controller is bound to.
+		/// a folder entry gives its folder, empty or not; the list stays the same object, which the navigation's tree
+		/// controller is bound to.
 		/// </summary>
 		public void LoadConnectionList(Connection[] connections)
 		{
@@ -133,7 +134,10 @@ namespace Client.Scaffolds
 					newList.Nodes.Add(group);
 				}
 
-				group.Items.Add(item);
+				if (connection.ConnectionType != ConnectionType.Group || AllowGroups)
+				{
+					group.Items.Add(item);
+				}
 			}
 
 			list.Load(newList.Nodes);
@@ -141,7 +145,7 @@ namespace Client.Scaffolds
 
 		private bool Accepts(Connection connection)
 		{
-			if (connection.ConnectionType == ConnectionType.Group && !AllowGroups)
+			if (connection.ConnectionType == ConnectionType.Group && !AllowGroups && !Group)
 			{
 				return false;
 			}
