@@ -178,7 +178,7 @@ namespace RemoteDesktopManager.Tests
 				Kernel.LockService.SaveApplicationLogon("Right-pa55");
 				ActionManager.ExitApplication();
 			});
-			Start(config, null);
+			Start(config, StartTests.AnswerYes);
 			try
 			{
 				var typed = new Queue<string>(new[] { "wrong", "Right-pa55" });
@@ -192,6 +192,11 @@ namespace RemoteDesktopManager.Tests
 					{
 						Descendants(e.Window.ContentView).OfType<NSSecureTextField>().Single().StringValue = typed.Count > 0 ? typed.Dequeue() : string.Empty;
 						Press(e, UIResources.butOk);
+						return;
+					}
+					if (e.Alert.Buttons.Any(b => b.Title == UIResources.butYes))
+					{
+						StartTests.AnswerYes(sender, e); // the question to quit, with the sessions of earlier tests open
 						return;
 					}
 					alerts.Add(e.Alert.MessageText);

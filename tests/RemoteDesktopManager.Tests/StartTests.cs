@@ -15,7 +15,7 @@ namespace RemoteDesktopManager.Tests
 	public class StartTests
 	{
 		// The user answers Yes to the question whether to quit.
-		static void AnswerYes(object sender, ModalEventArgs e)
+		internal static void AnswerYes(object sender, ModalEventArgs e)
 		{
 			var buttons = e.Alert?.Buttons ?? new NSButton[0];
 			var yes = Array.FindIndex(buttons, b => b.Title == Daldevel.RemoteDesktopManager.Properties.UIResources.butYes);
