@@ -146,15 +146,26 @@ namespace AppKit
 
 		public virtual void OrderFront (NSObject sender) => IsVisible = true;
 
+		// The window that was key when this one became key: it is key again when this one goes, as in AppKit.
+		NSWindow previousKey;
+
 		public virtual void OrderOut (NSObject sender)
 		{
 			visible = false;
+			var wasKey = IsKeyWindow;
 			IsKeyWindow = false;
 			IsMainWindow = false;
+			var previous = previousKey;
+			previousKey = null;
+			if (wasKey && previous != null && previous.visible)
+				previous.MakeKeyAndOrderFront (sender);
 		}
 
 		public virtual void MakeKeyAndOrderFront (NSObject sender)
 		{
+			var key = NSApplication.SharedApplication.KeyWindow;
+			if (key != null && key != this)
+				previousKey = key;
 			IsVisible = true;
 			foreach (var w in NSApplication.SharedApplication.windows) {
 				if (w != this) {
