@@ -100,14 +100,42 @@ namespace RemoteDesktopManager.Tests
 			Assert.Contains("intranet", titles);
 		}
 
-		// Two entries are open in tabs; the user chooses Split vertically in the tab menu: the selected one (wiki) moves to a
-		// second area, below the first. File > Workspaces > New workspace: OK with no name gets the message, "pair" saves the
-		// layout, which the Workspaces menu then lists. After a restart, choosing it there opens both entries split as saved;
-		// Manage, Delete: the menu no longer lists it.
+		// Two SSH entries, opened from the entry menu.
+		static Connection[] SshEntries(params string[] names) => names.Select(name =>
+		{
+			var entry = SshTerminalTests.Entry(Environment.GetEnvironmentVariable("RDM_TEST_SSH_PASSWORD") ?? "rdm-Test-42");
+			entry.ID = Guid.NewGuid();
+			entry.Name = name;
+			return entry;
+		}).ToArray();
+
+		static void OpenFromEntryMenu(Connection entry)
+		{
+			var open = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(ConnectionManager.Connections.Single(c => c.ID == entry.ID)) }.MnuOpenConnection;
+			open.PerformAction(open);
+		}
+
+		// The user right-clicks the tab of that label (the stand-in draws the tabs in a row along the top of their area)
+		// and chooses the item of that title in the menu shown, as it is when it opens.
+		static void ChooseInTabMenu(string label, string title)
+		{
+			var tabView = Descendants(App.FrmMain.Window.ContentView).OfType<NSTabView>().Single(v => v.Items.Any(t => t.Label == label));
+			var index = Array.FindIndex(tabView.Items, t => t.Label == label);
+			var point = tabView.ConvertPointToView(new CoreGraphics.CGPoint(index * NSTabView.TabWidth + 10, 10), null);
+			var menu = tabView.MenuForEvent(NSEvent.MouseEvent(NSEventType.RightMouseDown, point, 0, 0, 0, null, 0, 1, 1));
+			menu.Update();
+			menu.Items.Single(i => i.Title == title && !i.Hidden && i.Enabled).PerformAction();
+		}
+
+		// Two SSH sessions are open in tabs, and the user refreshes the entries; the user right-clicks the second tab and
+		// chooses Split vertically: it moves to a second area, below the first. File > Workspaces > New workspace: OK with
+		// no name gets the message, "pair" saves the layout, which the Workspaces menu then lists, New workspace enabled
+		// again. After a restart, choosing it there opens both entries split as saved, and Disconnect in the menu of the
+		// tab in the second area closes it; Manage, Delete: the menu no longer lists it.
 		[Fact]
 		public void SplitTabsAreSavedAsAWorkspaceThatOpensThemSplitAfterARestart()
 		{
-			var entries = new[] { "intranet", "wiki" }.Select(name => new Connection { ID = Guid.NewGuid(), Name = name, ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://" + name + ".example/", OpenEmbedded = true }).ToArray();
+			var entries = SshEntries("intranet", "wiki");
 			var alerts = new System.Collections.Generic.List<string>();
 			EventHandler<ModalEventArgs> user = (sender, e) =>
 			{
@@ -145,29 +173,30 @@ namespace RemoteDesktopManager.Tests
 			Func<string[]> listed = () => workspaces().Items.Select(i => i.Title).ToArray();
 			var shown = new System.Collections.Generic.List<object[]>();
 			var lists = new System.Collections.Generic.List<string[]>();
+			var createEnabled = false;
 			RunAsUser(() => MainThreadQueue.Invoke(() => WhileUserAnswers(user, () =>
 			{
 				try
 				{
 					SelectNewSQLiteSource(entries);
 					InitializeMainWindow();
-					App.FrmMain.Window.MakeKeyAndOrderFront(null);
+					App.FrmMain.Window.MakeKeyAndOrderFront(null); // as the program's start shows it
 					foreach (var entry in entries)
-					{
-						var open = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(ConnectionManager.Connections.Single(c => c.ID == entry.ID)) }.MnuOpenConnection;
-						open.PerformAction(open);
-					}
-					var tabMenu = App.FrmMain.EmbeddedMenuManager;
-					tabMenu.SetControlStates();
-					((ToolStripMenuItem)tabMenu.MnuSplitVertically).PerformAction(null);
+						OpenFromEntryMenu(entry);
+					var refresh = (ToolStripMenuItem)App.MainMenuManager.MnuRefresh;
+					refresh.PerformAction(refresh); // its wait window shows and goes
+					ChooseInTabMenu("wiki", Res.mnuSplitVertically);
 					shown.Add(areas());
 					choose(App.MainMenuManager.MnuWorkspacesCreate);
 					lists.Add(listed());
+					createEnabled = App.MainMenuManager.MnuWorkspacesCreate.Enabled;
 					EmbeddedViewManager.CloseAllEmbeddedView();
 
 					InitializeMainWindow();
-					App.FrmMain.Window.MakeKeyAndOrderFront(null);
+					App.FrmMain.Window.MakeKeyAndOrderFront(null); // as the program's start shows it
 					choose(workspaces().Items.Single(i => i.Title == "pair"));
+					shown.Add(areas());
+					ChooseInTabMenu("wiki", Res.mnuDisconnect);
 					shown.Add(areas());
 					choose(App.MainMenuManager.MnuWorkspacesManage);
 					lists.Add(listed());
@@ -181,8 +210,59 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { MsgResources.TheWorkspaceNameIsRequired }, alerts);
 			Assert.Equal(new object[] { false, new[] { new[] { "Dashboard", "intranet" }, new[] { "wiki" } } }, shown[0]);
 			Assert.Equal(shown[0], shown[1]);
+			Assert.Equal(new object[] { false, new[] { new[] { "Dashboard", "intranet" }, new string[0] } }, shown[2]);
 			Assert.Contains("pair", lists[0]);
+			Assert.True(createEnabled);
 			Assert.DoesNotContain("pair", lists[1]);
+		}
+
+		// Two SSH sessions are open in tabs. The user right-clicks the second one: Rename tab, "db-shell" typed in the
+		// popover and Ok renames it; Locate in entry list selects its entry in the navigation; Duplicate opens a third tab
+		// of the same entry. Disconnect on the first tab closes it; Disconnect all closes the rest.
+		[Fact]
+		public void TheTabMenuActsOnTheTabRightClicked()
+		{
+			var entries = SshEntries("web-shell", "db-host");
+			var tabs = new System.Collections.Generic.List<string[]>();
+			string located = null;
+			RunAsUser(() => MainThreadQueue.Invoke(() =>
+			{
+				try
+				{
+					SelectNewSQLiteSource(entries);
+					InitializeMainWindow();
+					App.RefreshView();
+					App.FrmMain.Window.MakeKeyAndOrderFront(null); // as the program's start shows it
+					foreach (var entry in entries)
+						OpenFromEntryMenu(entry);
+					Func<string[]> labels = () => App.FrmMain.TabView.Items.Skip(1).Select(t => t.Label).ToArray();
+
+					ChooseInTabMenu("db-host", Res.mnuRenameTab);
+					var popover = NSApplication.SharedApplication.Windows.Select(w => w.ContentView).Single(v => v.NextResponder is RenameTabViewController);
+					Descendants(popover).OfType<NSTextField>().Single(f => f.Editable).TypeText("db-shell");
+					Descendants(popover).OfType<NSButton>().Single(b => b.Title == Res.butOk).PerformClick(null);
+					tabs.Add(labels());
+
+					ChooseInTabMenu("db-shell", Res.mnuLocateInEntryList);
+					located = Rows()[Outline.SelectedRow];
+					ChooseInTabMenu("db-shell", Res.mnuDuplicate);
+					tabs.Add(labels());
+					ChooseInTabMenu("web-shell", Res.mnuDisconnect);
+					tabs.Add(labels());
+					ChooseInTabMenu("db-shell", Res.mnuDisconnectAll);
+					tabs.Add(labels());
+				}
+				finally
+				{
+					EmbeddedViewManager.CloseAllEmbeddedView();
+				}
+			}));
+
+			Assert.Equal(new[] { "web-shell", "db-shell" }, tabs[0]);
+			Assert.Equal("db-host", located);
+			Assert.Equal(new[] { "web-shell", "db-shell", "db-host" }, tabs[1]);
+			Assert.Equal(new[] { "db-shell", "db-host" }, tabs[2]);
+			Assert.Empty(tabs[3]);
 		}
 	}
 }

@@ -17,7 +17,7 @@ namespace RemoteDesktopManager.Tests
 	{
 		static string Setting(string name, string value) => Environment.GetEnvironmentVariable("RDM_TEST_SSH_" + name) ?? value;
 
-		static Connection Entry(string password) => new Connection
+		internal static Connection Entry(string password) => new Connection
 		{
 			ID = Guid.NewGuid(),
 			Name = "ssh01",

@@ -9,5 +9,8 @@ namespace Client
 {
 	public interface IClientService : Daldevel.RemoteDesktopManager.IService
 	{
+		IToolStripMenuItem[] GetEmbeddedMenuItems();
+
+		void SetEmbeddedMenuControlStates();
 	}
 }

@@ -42,8 +42,9 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			searchField = new NSSearchField(new CGRect(0, 0, 200, 22));
 			searchField.Activated += (sender, e) => ApplyFilter();
 
-			tabView = new NSTabView(new CGRect(0, 0, 700, 600)) { Hidden = OptionManager.Options.HideDetailsPanel };
+			tabView = new SessionTabView(new CGRect(0, 0, 700, 600)) { Hidden = OptionManager.Options.HideDetailsPanel };
 			tabView.Delegate = new TabViewDelegate();
+			tabView.Menu = new NSMenu { Delegate = new TabMenuDelegate() };
 			dashboardTab = new NSTabViewItem { Label = "Dashboard", View = new NSView(tabView.Bounds) };
 			tabView.Add(dashboardTab);
 			ShowDashboard();
@@ -192,6 +193,46 @@ namespace Daldevel.RemoteDesktopManager.Forms
 			public override void DidSelect(NSTabView tabView, NSTabViewItem item)
 			{
 				EmbeddedViewManager.TabSelected(item);
+			}
+		}
+
+		/// <summary>
+		/// A tab area: a right-click on a tab selects it and shows the tab menu.
+		/// </summary>
+		public class SessionTabView : NSTabView
+		{
+			public SessionTabView(CGRect frame)
+				: base(frame)
+			{
+			}
+
+			public override NSMenu MenuForEvent(NSEvent theEvent)
+			{
+				var item = TabViewItemAtPoint(ConvertPointFromView(theEvent.LocationInWindow, null));
+				if (item == null)
+				{
+					return null;
+				}
+
+				Select(item);
+				return base.MenuForEvent(theEvent);
+			}
+		}
+
+		/// <summary>
+		/// The tab menu takes the session's items as it opens, their states worked out for the selected tab.
+		/// </summary>
+		private class TabMenuDelegate : NSMenuDelegate
+		{
+			public override void NeedsUpdate(NSMenu menu)
+			{
+				var clientService = ServiceContainer.Resolve<Client.IClientService>();
+				menu.RemoveAllItems();
+				clientService.SetEmbeddedMenuControlStates();
+				foreach (var item in clientService.GetEmbeddedMenuItems())
+				{
+					menu.AddItem((NSMenuItem)item);
+				}
 			}
 		}
 

@@ -8,6 +8,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public class EmbeddedContainerView : IEmbeddedContainerView
 	{
+		private string customTitle;
+
 		public EmbeddedContainerView(Connection connection, IEmbeddedView embeddedView, bool isEmbeddedConnection, OpenConnectionMode openConnectionMode, IImage image, UndockedContainerWindowController undockedWindow)
 		{
 			Connection = connection;
@@ -77,7 +79,18 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public string StandardTitle { get; set; }
 
-		public string CustomTitle { get; set; }
+		/// <summary>
+		/// The title the user gave the tab, shown on it at once.
+		/// </summary>
+		public string CustomTitle
+		{
+			get { return customTitle; }
+			set
+			{
+				customTitle = value;
+				EmbeddedViewManager.RefreshTitle(this);
+			}
+		}
 
 		/// <summary>
 		/// The title shown on the tab: the one the user gave, else the standard one.

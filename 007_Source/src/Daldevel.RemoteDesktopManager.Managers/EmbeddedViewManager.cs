@@ -328,6 +328,17 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			}
 		}
 
+		/// <summary>
+		/// Shows the tab's title on its tab again.
+		/// </summary>
+		internal static void RefreshTitle(IEmbeddedContainerView container)
+		{
+			if (TabItems_.TryGetValue(container, out var item))
+			{
+				item.Label = container.Text ?? string.Empty;
+			}
+		}
+
 		private static void Focus(IEmbeddedContainerView container)
 		{
 			_current = container;

@@ -65,7 +65,7 @@ namespace Daldevel.RemoteDesktopManager
 				parent.Subviews = parent.Subviews.Select(v => v == area ? split : v).ToArray();
 			}
 
-			var second = new NSTabView(tabView.Frame) { Delegate = tabView.Delegate };
+			var second = new Forms.MainForm.SessionTabView(tabView.Frame) { Delegate = tabView.Delegate, Menu = tabView.Menu };
 			split.Subviews = new[] { area, second };
 			area = split;
 			tabView.Remove(item);

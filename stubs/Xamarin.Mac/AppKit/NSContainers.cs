@@ -242,6 +242,16 @@ namespace AppKit
 		}
 
 		public virtual void SelectTabViewItem (NSTabViewItem tabViewItem) => Select (tabViewItem);
+
+		/// <summary>The tab drawn at a point of the view: the tabs stand in a row from the left of its top edge, each
+		/// TabWidth wide and TabHeight high; null where no tab is.</summary>
+		public virtual NSTabViewItem TabViewItemAtPoint (CGPoint point)
+		{
+			var index = (int) Math.Floor (point.X / TabWidth);
+			return point.Y >= 0 && point.Y < TabHeight && index >= 0 && index < items.Count ? items [index] : null;
+		}
+
+		public const int TabWidth = 120, TabHeight = 24;
 	}
 
 	public class NSTabViewItemEventArgs : EventArgs
@@ -347,9 +357,16 @@ namespace AppKit
 
 		public event EventHandler DidClose;
 
+		NSWindow window;
+
+		/// <summary>Shows the content in a window of its own, as AppKit does beside the positioning view.</summary>
 		public virtual void Show (CGRect relativeToRect, NSView positioningView, NSRectEdge preferredEdge)
 		{
-			var _ = ContentViewController?.View;
+			var view = ContentViewController?.View;
+			if (view != null && window == null) {
+				window = new NSWindow (new CGRect (CGPoint.Empty, ContentSize), NSWindowStyle.Borderless, NSBackingStore.Buffered, false) { ContentView = view };
+				window.IsVisible = true;
+			}
 			Shown = true;
 		}
 
@@ -358,6 +375,8 @@ namespace AppKit
 			if (!Shown)
 				return;
 			Shown = false;
+			window?.Close ();
+			window = null;
 			Delegate?.DidClose (NSNotification.FromName ("NSPopoverDidCloseNotification", this));
 			DidClose?.Invoke (this, EventArgs.Empty);
 		}

@@ -62,6 +62,14 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			base.AwakeFromNib();
 
+			foreach (var control in new NSView[] { txtName, btnOk, btnCancel })
+			{
+				if (control != null && control.Superview == null)
+				{
+					View.AddSubview(control);
+				}
+			}
+
 			if (txtName != null)
 			{
 				txtName.StringValue = initialName ?? string.Empty;
@@ -70,11 +78,13 @@ namespace Daldevel.RemoteDesktopManager
 
 			if (btnOk != null)
 			{
+				btnOk.Title = Properties.UIResources.butOk;
 				btnOk.Activated += (sender, e) => Confirm();
 			}
 
 			if (btnCancel != null)
 			{
+				btnCancel.Title = Properties.UIResources.butCancel;
 				btnCancel.Activated += (sender, e) => Cancel();
 			}
 		}

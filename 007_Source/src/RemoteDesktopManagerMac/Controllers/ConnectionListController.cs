@@ -551,9 +551,10 @@ namespace Daldevel.RemoteDesktopManager
 
         public void SelectConnection(Connection connection, bool extendSelection = false)
         {
+            this.SelectConnectionInternal(connection, extendSelection);
         }
 
-        void SelectConnectionInternal(Connection connection) {
+        void SelectConnectionInternal(Connection connection, bool extendSelection = false) {
             if (connection == null)
             {
                 return;
@@ -579,7 +580,7 @@ namespace Daldevel.RemoteDesktopManager
                         {
                             if (itemConnection.ID == connection.ID)
                             {
-                                this.ovItems.SelectRow(i, false);
+                                this.ovItems.SelectRow(i, extendSelection);
                                 this.ovItems.ScrollRowToVisible(i);
                                 break;
                             }
