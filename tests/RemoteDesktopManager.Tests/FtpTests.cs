@@ -68,5 +68,21 @@ namespace RemoteDesktopManager.Tests
 				Directory.Delete(local, true);
 			}
 		}
+
+		// Add entry > FTP (FileZilla), host and user name typed, OK: opened, the entry hands its address to the FileZilla
+		// installed; where FileZilla is not installed, the user is told so.
+		[Fact]
+		public void FileZillaEntryMadeInItsEditorOpensFileZillaOnItsAddress()
+		{
+			AddEntryKindTests.Add(AddEntryKindTests.Menu().MnuAddEntry, "FTP (FileZilla)", view =>
+			{
+				ProgramServices.Type(view, UIResources.lblHost, "127.0.0.1");
+				ProgramServices.Type(view, UIResources.lblUserName, "rdmtest");
+			});
+			var entry = DataSourceManager.DataSource.GetConnections().Single(c => c.ConnectionType == ConnectionType.FTP);
+
+			Assert.Equal("ftp://rdmtest@127.0.0.1\n", VpnAddOnTests.Installed("FileZilla", () => OpenFromMenu.Open(entry), "filezilla"));
+			Assert.Equal(new[] { string.Format(MsgResources.UnableToFindTheXApplicationMakeSureItSInstalled, "FileZilla") }, VpnAddOnTests.Alerts(() => OpenFromMenu.Open(entry)));
+		}
 	}
 }

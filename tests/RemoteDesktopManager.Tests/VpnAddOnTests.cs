@@ -21,7 +21,7 @@ namespace RemoteDesktopManager.Tests
 		// The messages of the modal windows shown while the action runs (null: not an alert); the user answers Yes (else
 		// the alert is cancelled) and acts in a window (window); alerts shown from other threads are awaited until there
 		// are count of them, 10 s at most.
-		static List<string> Alerts(Action action, bool yes = false) => Alerts(action, null, yes);
+		internal static List<string> Alerts(Action action, bool yes = false) => Alerts(action, null, yes);
 
 		static List<string> Alerts(Action action, Action<NSWindow> window, bool yes = false, int count = 0)
 		{
@@ -45,12 +45,13 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		// What the action hands to the application of the Mac named: a bundle of it in ~/Applications (HOME a new folder)
-		// whose program writes its arguments (one a line) to a file; waits 10 s at most for it to run.
-		static string Installed(string application, Action action)
+		// whose program (named as the application unless named) writes its arguments (one a line) to a file; waits 10 s at
+		// most for it to run.
+		internal static string Installed(string application, Action action, string name = null)
 		{
 			var home = Environment.GetEnvironmentVariable("HOME");
 			var dir = Path.Combine(Path.GetTempPath(), "rdm-home-" + Guid.NewGuid().ToString("N"));
-			var program = Path.Combine(dir, "Applications", application + ".app", "Contents", "MacOS", application);
+			var program = Path.Combine(dir, "Applications", application + ".app", "Contents", "MacOS", name ?? application);
 			Directory.CreateDirectory(Path.GetDirectoryName(program));
 			File.WriteAllText(program, "#!/bin/sh\nprintf '%s\\n' \"$@\" > \"" + dir + "/part\" && mv \"" + dir + "/part\" \"" + dir + "/launched\"\n");
 			System.Diagnostics.Process.Start("chmod", "+x \"" + program + "\"").WaitForExit();

@@ -68,7 +68,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		public DataSourceLocation DataSourceLocation { get; set; }
 		public DebugLevel DebugLevel { get; set; }
 		public AmazonRegionEndpoint DefaultAWSConsoleRegion { get; set; } = AmazonRegionEndpoint.USEast1;
-		public FtpApplication DefaultFtpApplication { get; set; }
+		public FtpApplication DefaultFtpApplication { get; set; } = FtpApplication.Builtin;
 		public WebBrowserApplication DefaultLogMeInApplication { get; set; }
 		public string DefaultMailToBody { get; set; }
 		public string DefaultMailToSubject { get; set; }
