@@ -184,5 +184,27 @@ namespace RemoteDesktopManager.Tests
 			App.RefreshView();
 			Assert.Equal(new[] { "[k-folder]" }, Rows());
 		}
+
+		// web01 (in the folder k-host) clicked, entry menu > Add > Folder, "k-sub" typed, OK: after a restart the folder is
+		// in k-host.
+		[Fact]
+		public void AFolderAddedFromAnEntryInAFolderIsInThatFolderAfterARestart()
+		{
+			var source = SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "k-host", Group = "k-host", ConnectionType = ConnectionType.Group },
+				new Connection { ID = Guid.NewGuid(), Name = "web01", Group = "k-host", ConnectionType = ConnectionType.RDPConfigured });
+			InitializeMainWindow();
+			App.RefreshView();
+
+			Outline.SelectRow(Array.IndexOf(Rows(), "web01"), false);
+			WhileUserAnswers((sender, e) =>
+			{
+				Type(e.Window.ContentView, Res.lblName, "k-sub");
+				Press(e, Res.butOk);
+			}, () => EntryMenu.MnuAddGroup.PerformAction(null));
+
+			DataSourceManager.DataSource = new Daldevel.RemoteDesktopManager.Business.DataSources.SQLiteConnectionDataSource { ID = source.ID, Name = source.Name, Database = source.Database };
+			DataSourceManager.SelectDataSource();
+			Assert.Equal(@"k-host\k-sub", DataSourceManager.DataSource.GetConnections().Single(c => c.Name == "k-sub").Group);
+		}
 	}
 }

@@ -30,6 +30,7 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			ConnectionViewController = connectionViewController ?? throw new ArgumentNullException(nameof(connectionViewController));
 			ConnectionViewController.ConnectionEditMode = editMode;
+			ConnectionViewController.IsNew = isNew;
 			Connection = connection;
 			ConnectionType = connectionType;
 			OverrideMode = overrideMode;
