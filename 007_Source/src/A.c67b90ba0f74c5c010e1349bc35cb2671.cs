@@ -67,7 +67,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				{
 					Connection instance = templateConnection.Clone(false, true);
 					string newRootGroup = groupName;
-					instance.Group = StringUtils.ReplaceFirst(instance.Group, templateRootGroup, newRootGroup);
+					instance.Group = templateRootGroup.Length == 0 ? GroupTypeDescriptor.Merge(newRootGroup, instance.Group) : StringUtils.ReplaceFirst(instance.Group, templateRootGroup, newRootGroup);
 					instance.Group = GroupTypeDescriptor.Merge(connection.Group, instance.Group);
 					TemplateManager.InitializeTemplateInstance(instance);
 					ConnectionManager.AddConnection(ConnectionManager.DataSource, instance, false);

@@ -116,16 +116,17 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { "Imported" }, imported);
 		}
 
-		// web01 and web02 of the folder Web (or at the top level) selected in the navigation, Edit > Save as template group: OK
-		// stays disabled while the name is empty; the user types the name and presses OK. Read again from the data source (as
-		// at a restart), the group still holds both; Add from template > Web farm asks the folder (the user types Farm A) and
-		// adds both there (in the folder selected).
+		// web01 and web02 of the folder Web (or at the top level, or web02 in Servers) selected in the navigation, Edit > Save
+		// as template group: OK stays disabled while the name is empty; the user types the name and presses OK. Read again
+		// from the data source (as at a restart), the group still holds both; Add from template > Web farm asks the folder
+		// (the user types Farm A) and adds both there (in the folder selected), web02 in Servers under it.
 		[Theory]
-		[InlineData("Web", @"Web\Farm A")]
-		[InlineData(null, "Farm A")]
-		public void ATemplateGroupKeepsItsEntriesAndAddsThemInTheFolderAsked(string folder, string added)
+		[InlineData("Web", "Web", @"Web\Farm A", @"Web\Farm A")]
+		[InlineData(null, null, "Farm A", "Farm A")]
+		[InlineData(null, "Servers", "Farm A", @"Farm A\Servers")]
+		public void ATemplateGroupKeepsItsEntriesAndAddsThemInTheFolderAsked(string folder, string second, string added, string secondAdded)
 		{
-			ProgramServices.SelectNewSQLiteSource(new[] { "web01", "web02" }.Select(n => new Connection { ID = Guid.NewGuid(), Name = n, Group = folder, ConnectionType = ConnectionType.RDPConfigured }).ToArray());
+			ProgramServices.SelectNewSQLiteSource(new[] { "web01", "web02" }.Select(n => new Connection { ID = Guid.NewGuid(), Name = n, Group = n == "web01" ? folder : second, ConnectionType = ConnectionType.RDPConfigured }).ToArray());
 			OptionManager.LoadOptions();
 			InitializeMainWindow();
 			App.RefreshView();
@@ -149,7 +150,7 @@ namespace RemoteDesktopManager.Tests
 			var offered = (global::Client.ToolStripMenuItem)shown.Items.Single(i => i.Title == "Web farm");
 			WhileUserAnswers(user, () => offered.PerformAction(offered));
 
-			Assert.Equal(new[] { "web01", "web02" }, DataSourceManager.DataSource.GetConnections().Where(c => !c.IsTemplate && c.Group == added).Select(c => c.Name).OrderBy(n => n));
+			Assert.Equal(new[] { "web01 " + added, "web02 " + secondAdded }, DataSourceManager.DataSource.GetConnections().Where(c => !c.IsTemplate && (c.Group ?? "").Contains("Farm A")).Select(c => c.Name + " " + c.Group).OrderBy(n => n));
 		}
 
 		// Edit > Play list > Create play list on web01 of four entries, three in two folders and web02 beside them, kept Local (or Shared) and started with the
