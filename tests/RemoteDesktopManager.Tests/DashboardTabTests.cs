@@ -218,7 +218,8 @@ namespace RemoteDesktopManager.Tests
 
 		// Two SSH sessions are open in tabs. The user right-clicks the second one: Rename tab, "db-shell" typed in the
 		// popover and Ok renames it; Locate in entry list selects its entry in the navigation; Duplicate opens a third tab
-		// of the same entry. Disconnect on the first tab closes it; Disconnect all closes the rest.
+		// of the same entry. Disconnect on the first tab closes it, Disconnect all except current on the last one closes the
+		// others; Disconnect all closes the rest.
 		[Fact]
 		public void TheTabMenuActsOnTheTabRightClicked()
 		{
@@ -249,7 +250,9 @@ namespace RemoteDesktopManager.Tests
 					tabs.Add(labels());
 					ChooseInTabMenu("web-shell", Res.mnuDisconnect);
 					tabs.Add(labels());
-					ChooseInTabMenu("db-shell", Res.mnuDisconnectAll);
+					ChooseInTabMenu("db-host", Res.mnuDisconnectAllExceptCurrent);
+					tabs.Add(labels());
+					ChooseInTabMenu("db-host", Res.mnuDisconnectAll);
 					tabs.Add(labels());
 				}
 				finally
@@ -262,7 +265,8 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("db-host", located);
 			Assert.Equal(new[] { "web-shell", "db-shell", "db-host" }, tabs[1]);
 			Assert.Equal(new[] { "db-shell", "db-host" }, tabs[2]);
-			Assert.Empty(tabs[3]);
+			Assert.Equal(new[] { "db-host" }, tabs[3]);
+			Assert.Empty(tabs[4]);
 		}
 	}
 }

@@ -396,13 +396,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		/// <summary>
-		/// Closes the tabs of one undocked window (or of the main window when it is not an undocked one).
+		/// Closes the other tabs of the window that holds <paramref name="form"/> (an undocked one, or the main window).
 		/// </summary>
 		public static void CloseAllEmbeddedView(IFormConnectionContainer form)
 		{
 			var window = form is IEmbeddedContainerView view ? view.UndockedWindow : null;
 
-			foreach (var container in Children.Where(c => c.UndockedWindow == window))
+			foreach (var container in Children.Where(c => c.UndockedWindow == window && c != form))
 			{
 				Close(container);
 			}
