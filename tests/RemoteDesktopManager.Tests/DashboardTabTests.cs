@@ -217,15 +217,17 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		// Two SSH sessions are open in tabs. The user right-clicks the second one: Rename tab, "db-shell" typed in the
-		// popover and Ok renames it; Locate in entry list selects its entry in the navigation; Duplicate opens a third tab
-		// of the same entry. Disconnect on the first tab closes it, Disconnect all except current on the last one closes the
-		// others; Disconnect all closes the rest.
+		// popover and Ok renames it; Locate in entry list selects its entry in the navigation; Save connection as, with
+		// "db-copy" typed in the editor, adds a copy of the entry; Duplicate opens a third tab of the same entry. Disconnect
+		// on the first tab closes it, Disconnect all except current on the last one closes the others; Disconnect all
+		// closes the rest.
 		[Fact]
 		public void TheTabMenuActsOnTheTabRightClicked()
 		{
 			var entries = SshEntries("web-shell", "db-host");
 			var tabs = new System.Collections.Generic.List<string[]>();
 			string located = null;
+			string[] saved = null;
 			RunAsUser(() => MainThreadQueue.Invoke(() =>
 			{
 				try
@@ -246,6 +248,12 @@ namespace RemoteDesktopManager.Tests
 
 					ChooseInTabMenu("db-shell", Res.mnuLocateInEntryList);
 					located = Rows()[Outline.SelectedRow];
+					WhileUserAnswers((sender, e) =>
+					{
+						Type(e.Window.ContentView, Res.lblName, "db-copy");
+						Press(e, Res.butOk);
+					}, () => ChooseInTabMenu("db-shell", Res.mnuSaveConnectionAs));
+					saved = ConnectionManager.Connections.Select(c => c.Name).ToArray();
 					ChooseInTabMenu("db-shell", Res.mnuDuplicate);
 					tabs.Add(labels());
 					ChooseInTabMenu("web-shell", Res.mnuDisconnect);
@@ -263,6 +271,7 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Equal(new[] { "web-shell", "db-shell" }, tabs[0]);
 			Assert.Equal("db-host", located);
+			Assert.Contains("db-copy", saved);
 			Assert.Equal(new[] { "web-shell", "db-shell", "db-host" }, tabs[1]);
 			Assert.Equal(new[] { "db-shell", "db-host" }, tabs[2]);
 			Assert.Equal(new[] { "db-host" }, tabs[3]);

@@ -313,7 +313,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 		public RecordingConnection Recording { get; set; } = new RecordingConnection();
 
-		public string RepositoryID { get; set; } = string.Empty;
+		public string RepositoryID { get; set; } = System.Guid.Empty.ToString();
 
 		public RootConnection Root { get; set; } = new RootConnection();
 
