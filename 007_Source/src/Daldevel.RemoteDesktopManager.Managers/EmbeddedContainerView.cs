@@ -8,6 +8,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
 	public class EmbeddedContainerView : IEmbeddedContainerView
 	{
+		private string standardTitle;
 		private string customTitle;
 
 		public EmbeddedContainerView(Connection connection, IEmbeddedView embeddedView, bool isEmbeddedConnection, OpenConnectionMode openConnectionMode, IImage image, UndockedContainerWindowController undockedWindow)
@@ -77,7 +78,18 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public bool ReadOnly { get; set; }
 
-		public string StandardTitle { get; set; }
+		/// <summary>
+		/// The title the tab's view gives it, shown on it at once unless the user gave one.
+		/// </summary>
+		public string StandardTitle
+		{
+			get { return standardTitle; }
+			set
+			{
+				standardTitle = value;
+				EmbeddedViewManager.RefreshTitle(this);
+			}
+		}
 
 		/// <summary>
 		/// The title the user gave the tab, shown on it at once.
