@@ -100,7 +100,7 @@ namespace RemoteDesktopManager.Tests
 			Assert.Contains("intranet", titles);
 		}
 
-		// Two SSH entries, opened from the entry menu.
+		// SSH entries of those names, for the sshd on loopback.
 		static Connection[] SshEntries(params string[] names) => names.Select(name =>
 		{
 			var entry = SshTerminalTests.Entry(Environment.GetEnvironmentVariable("RDM_TEST_SSH_PASSWORD") ?? "rdm-Test-42");
@@ -108,12 +108,6 @@ namespace RemoteDesktopManager.Tests
 			entry.Name = name;
 			return entry;
 		}).ToArray();
-
-		static void OpenFromEntryMenu(Connection entry)
-		{
-			var open = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(ConnectionManager.Connections.Single(c => c.ID == entry.ID)) }.MnuOpenConnection;
-			open.PerformAction(open);
-		}
 
 		// The user right-clicks the tab of that label (the stand-in draws the tabs in a row along the top of their area)
 		// and chooses the item of that title in the menu shown, as it is when it opens.
@@ -182,7 +176,7 @@ namespace RemoteDesktopManager.Tests
 					InitializeMainWindow();
 					App.FrmMain.Window.MakeKeyAndOrderFront(null); // as the program's start shows it
 					foreach (var entry in entries)
-						OpenFromEntryMenu(entry);
+						OpenFromMenu.Choose(entry);
 					var refresh = (ToolStripMenuItem)App.MainMenuManager.MnuRefresh;
 					refresh.PerformAction(refresh); // its wait window shows and goes
 					ChooseInTabMenu("wiki", Res.mnuSplitVertically);
@@ -237,7 +231,7 @@ namespace RemoteDesktopManager.Tests
 					App.RefreshView();
 					App.FrmMain.Window.MakeKeyAndOrderFront(null); // as the program's start shows it
 					foreach (var entry in entries)
-						OpenFromEntryMenu(entry);
+						OpenFromMenu.Choose(entry);
 					Func<string[]> labels = () => App.FrmMain.TabView.Items.Skip(1).Select(t => t.Label).ToArray();
 
 					ChooseInTabMenu("db-host", Res.mnuRenameTab);

@@ -23,6 +23,12 @@ namespace RemoteDesktopManager.Tests
 			ProgramServices.SelectNewSQLiteSource(others.Prepend(entry).ToArray());
 			if (MainForm.Instance == null)
 				new global::RemoteDesktopManager.MainWindowController(); // the main window, as the program's start makes it
+			Choose(entry, external);
+		}
+
+		// The user selects the entry of the current data source and chooses Open (or Open in external window) in the entry menu.
+		internal static void Choose(Connection entry, bool external = false)
+		{
 			var menu = new SessionMenuManager(SessionMenuMode.Drawers) { Source = new Selection(ConnectionManager.Connections.Single(c => c.ID == entry.ID)) };
 			var item = external ? menu.MnuOpenExternalConnection : menu.MnuOpenConnection;
 			item.PerformAction(item);
