@@ -121,36 +121,43 @@ namespace RemoteDesktopManager.Tests
 			menu.Items.Single(i => i.Title == title && !i.Hidden && i.Enabled).PerformAction();
 		}
 
-		// Two SSH sessions are open in tabs, and the user refreshes the entries; the user right-clicks the second tab and
-		// chooses Split vertically: it moves to a second area, below the first. File > Workspaces > New workspace: OK with
-		// no name gets the message, "pair" saves the layout, which the Workspaces menu then lists, New workspace enabled
-		// again. After a restart, choosing it there opens both entries split as saved, and Disconnect in the menu of the
-		// tab in the second area closes it; Manage, Delete: the menu no longer lists it.
+		// The tab area of the main window beside the navigation: the labels of an area's tabs (the dashboard's aside), or
+		// for a split, whether it is vertical and its two halves.
+		static object Layout(NSView area) => area is NSSplitView split
+			? new object[] { split.IsVertical, split.Subviews.Select(Layout).ToArray() }
+			: (object)((NSTabView)area).Items.Select(t => t.Label).Where(l => l != "Dashboard").ToArray();
+
+		static object TabArea() => Layout(Descendants(App.FrmMain.Window.ContentView).OfType<NSSplitView>().First().Subviews[1]);
+
+		// Three SSH sessions are open in tabs, and the user refreshes the entries; the user right-clicks the third tab and
+		// chooses Split vertically: it moves to a second area, below the first; then the first tab, Split horizontally: it
+		// moves to a third area, beside the other two. File > Workspaces > New workspace: OK with no name gets the message,
+		// "abc" saves the layout, which the Workspaces menu then lists, New workspace enabled again. After a restart,
+		// choosing it there opens the entries split as saved. Disconnect in the menu of the tab alone in the third area
+		// closes it and its area, New workspace "two" saves the two areas left, and Window > Close all leaves the window's
+		// single tab view; Manage, Delete: the menu no longer lists abc.
 		[Fact]
 		public void SplitTabsAreSavedAsAWorkspaceThatOpensThemSplitAfterARestart()
 		{
-			var entries = SshEntries("intranet", "wiki");
+			var entries = SshEntries("ssh-a", "ssh-b", "ssh-c");
 			var alerts = new System.Collections.Generic.List<string>();
+			var names = new System.Collections.Generic.Queue<string>(new[] { "abc", "two" });
 			EventHandler<ModalEventArgs> user = (sender, e) =>
 			{
 				if (e.Alert != null)
 					alerts.Add(e.Alert.MessageText);
 				else if (Descendants(e.Window.ContentView).Select(v => v.NextResponder).OfType<WorkspaceEditorViewController>().Any())
 				{
-					Press(e, Res.butOk);
-					Descendants(e.Window.ContentView).OfType<NSTextField>().Single(f => f.Editable).TypeText("pair");
+					if (names.Peek() == "abc")
+						Press(e, Res.butOk);
+					Descendants(e.Window.ContentView).OfType<NSTextField>().Single(f => f.Editable).TypeText(names.Dequeue());
 					Press(e, Res.butOk);
 				}
 				else
 				{
-					Descendants(e.Window.ContentView).OfType<NSPopUpButton>().Single().SelectItemWithTitle("pair");
+					Descendants(e.Window.ContentView).OfType<NSPopUpButton>().Single().SelectItemWithTitle("abc");
 					Press(e, Res.butDeleteWorkspace);
 				}
-			};
-			Func<object[]> areas = () =>
-			{
-				var split = (NSSplitView)App.FrmMain.TabView.Superview;
-				return new object[] { split.IsVertical, split.Subviews.Select(v => ((NSTabView)v).Items.Select(t => t.Label).ToArray()).ToArray() };
 			};
 			Func<NSMenu> workspaces = () =>
 			{
@@ -165,7 +172,7 @@ namespace RemoteDesktopManager.Tests
 				menu.PerformActionForItem(menu.IndexOf((NSMenuItem)item));
 			};
 			Func<string[]> listed = () => workspaces().Items.Select(i => i.Title).ToArray();
-			var shown = new System.Collections.Generic.List<object[]>();
+			var shown = new System.Collections.Generic.List<object>();
 			var lists = new System.Collections.Generic.List<string[]>();
 			var createEnabled = false;
 			RunAsUser(() => MainThreadQueue.Invoke(() => WhileUserAnswers(user, () =>
@@ -179,8 +186,9 @@ namespace RemoteDesktopManager.Tests
 						OpenFromMenu.Choose(entry);
 					var refresh = (ToolStripMenuItem)App.MainMenuManager.MnuRefresh;
 					refresh.PerformAction(refresh); // its wait window shows and goes
-					ChooseInTabMenu("wiki", Res.mnuSplitVertically);
-					shown.Add(areas());
+					ChooseInTabMenu("ssh-c", Res.mnuSplitVertically);
+					ChooseInTabMenu("ssh-a", Res.mnuSplitHorizontally);
+					shown.Add(TabArea());
 					choose(App.MainMenuManager.MnuWorkspacesCreate);
 					lists.Add(listed());
 					createEnabled = App.MainMenuManager.MnuWorkspacesCreate.Enabled;
@@ -188,10 +196,15 @@ namespace RemoteDesktopManager.Tests
 
 					InitializeMainWindow();
 					App.FrmMain.Window.MakeKeyAndOrderFront(null); // as the program's start shows it
-					choose(workspaces().Items.Single(i => i.Title == "pair"));
-					shown.Add(areas());
-					ChooseInTabMenu("wiki", Res.mnuDisconnect);
-					shown.Add(areas());
+					choose(workspaces().Items.Single(i => i.Title == "abc"));
+					shown.Add(TabArea());
+					ChooseInTabMenu("ssh-a", Res.mnuDisconnect);
+					shown.Add(TabArea());
+					choose(App.MainMenuManager.MnuWorkspacesCreate);
+					lists.Add(listed());
+					var closeAll = (ToolStripMenuItem)App.MainMenuManager.MnuCloseAll;
+					closeAll.PerformAction(closeAll);
+					shown.Add(TabArea());
 					choose(App.MainMenuManager.MnuWorkspacesManage);
 					lists.Add(listed());
 				}
@@ -202,25 +215,30 @@ namespace RemoteDesktopManager.Tests
 			})));
 
 			Assert.Equal(new[] { MsgResources.TheWorkspaceNameIsRequired }, alerts);
-			Assert.Equal(new object[] { false, new[] { new[] { "Dashboard", "intranet" }, new[] { "wiki" } } }, shown[0]);
+			var twoAreas = new object[] { false, new object[] { new[] { "ssh-b" }, new[] { "ssh-c" } } };
+			Assert.Equal(new object[] { true, new object[] { twoAreas, new[] { "ssh-a" } } }, shown[0]);
 			Assert.Equal(shown[0], shown[1]);
-			Assert.Equal(new object[] { false, new[] { new[] { "Dashboard", "intranet" }, new string[0] } }, shown[2]);
-			Assert.Contains("pair", lists[0]);
+			Assert.Equal(twoAreas, shown[2]);
+			Assert.Equal(new string[0], shown[3]);
+			Assert.Contains("abc", lists[0]);
 			Assert.True(createEnabled);
-			Assert.DoesNotContain("pair", lists[1]);
+			Assert.Contains("two", lists[1]);
+			Assert.DoesNotContain("abc", lists[2]);
 		}
 
 		// Two SSH sessions are open in tabs. The user right-clicks the second one: Rename tab, "db-shell" typed in the
 		// popover and Ok renames it; Locate in entry list selects its entry in the navigation; Save connection as, with
-		// "db-copy" typed in the editor, adds a copy of the entry; Duplicate opens a third tab of the same entry. Disconnect
-		// on the first tab closes it, Disconnect all except current on the last one closes the others; Disconnect all
-		// closes the rest.
+		// "db-copy" typed in the editor, adds a copy of the entry; Duplicate opens a third tab of the same entry, which Split
+		// vertically moves to a second area. Rename tab on db-shell, the tab selected in the first area, shows its name and
+		// renames it. Disconnect on the first tab closes it, Disconnect all except current on the last one closes the
+		// others; Disconnect all closes the rest, and the second area with them.
 		[Fact]
 		public void TheTabMenuActsOnTheTabRightClicked()
 		{
 			var entries = SshEntries("web-shell", "db-host");
 			var tabs = new System.Collections.Generic.List<string[]>();
-			string located = null;
+			var areas = new System.Collections.Generic.List<object>();
+			string located = null, shownName = null;
 			string[] saved = null;
 			RunAsUser(() => MainThreadQueue.Invoke(() =>
 			{
@@ -233,11 +251,17 @@ namespace RemoteDesktopManager.Tests
 					foreach (var entry in entries)
 						OpenFromMenu.Choose(entry);
 					Func<string[]> labels = () => App.FrmMain.TabView.Items.Skip(1).Select(t => t.Label).ToArray();
+					Action<string, string> rename = (label, name) =>
+					{
+						ChooseInTabMenu(label, Res.mnuRenameTab);
+						var popover = NSApplication.SharedApplication.Windows.Select(w => w.ContentView).Single(v => v.NextResponder is RenameTabViewController);
+						var field = Descendants(popover).OfType<NSTextField>().Single(f => f.Editable);
+						shownName = field.StringValue;
+						field.TypeText(name);
+						Descendants(popover).OfType<NSButton>().Single(b => b.Title == Res.butOk).PerformClick(null);
+					};
 
-					ChooseInTabMenu("db-host", Res.mnuRenameTab);
-					var popover = NSApplication.SharedApplication.Windows.Select(w => w.ContentView).Single(v => v.NextResponder is RenameTabViewController);
-					Descendants(popover).OfType<NSTextField>().Single(f => f.Editable).TypeText("db-shell");
-					Descendants(popover).OfType<NSButton>().Single(b => b.Title == Res.butOk).PerformClick(null);
+					rename("db-host", "db-shell");
 					tabs.Add(labels());
 
 					ChooseInTabMenu("db-shell", Res.mnuLocateInEntryList);
@@ -250,12 +274,15 @@ namespace RemoteDesktopManager.Tests
 					saved = ConnectionManager.Connections.Select(c => c.Name).ToArray();
 					ChooseInTabMenu("db-shell", Res.mnuDuplicate);
 					tabs.Add(labels());
+					ChooseInTabMenu("db-host", Res.mnuSplitVertically);
+					rename("db-shell", "db-main");
+					areas.Add(TabArea());
 					ChooseInTabMenu("web-shell", Res.mnuDisconnect);
-					tabs.Add(labels());
+					areas.Add(TabArea());
 					ChooseInTabMenu("db-host", Res.mnuDisconnectAllExceptCurrent);
-					tabs.Add(labels());
+					areas.Add(TabArea());
 					ChooseInTabMenu("db-host", Res.mnuDisconnectAll);
-					tabs.Add(labels());
+					areas.Add(TabArea());
 				}
 				finally
 				{
@@ -267,9 +294,11 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("db-host", located);
 			Assert.Contains("db-copy", saved);
 			Assert.Equal(new[] { "web-shell", "db-shell", "db-host" }, tabs[1]);
-			Assert.Equal(new[] { "db-shell", "db-host" }, tabs[2]);
-			Assert.Equal(new[] { "db-host" }, tabs[3]);
-			Assert.Empty(tabs[4]);
+			Assert.Equal("db-shell", shownName);
+			Assert.Equal(new object[] { false, new object[] { new[] { "web-shell", "db-main" }, new[] { "db-host" } } }, areas[0]);
+			Assert.Equal(new object[] { false, new object[] { new[] { "db-main" }, new[] { "db-host" } } }, areas[1]);
+			Assert.Equal(new object[] { false, new object[] { new string[0], new[] { "db-host" } } }, areas[2]);
+			Assert.Equal(new string[0], areas[3]);
 		}
 	}
 }

@@ -215,6 +215,7 @@ namespace Daldevel.RemoteDesktopManager.Forms
 				}
 
 				Select(item);
+				EmbeddedViewManager.TabSelected(item);
 				return base.MenuForEvent(theEvent);
 			}
 		}

@@ -415,8 +415,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				Containers_.Remove(container);
 				if (TabItems_.TryGetValue(container, out var item))
 				{
-					item.TabView?.Remove(item);
+					var tabView = item.TabView;
+					tabView?.Remove(item);
 					TabItems_.Remove(container);
+					if (tabView != null && tabView.Items.Length == 0)
+					{
+						(Forms.MainForm.Instance as ISplitableForm)?.RemoveTabArea(tabView);
+					}
 				}
 
 				if (_current == container)

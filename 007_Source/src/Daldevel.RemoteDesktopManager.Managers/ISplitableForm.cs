@@ -11,5 +11,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// The tab area of the window, as it is split now.
 		/// </summary>
 		SplitableTabContainer SplitableTabContainer { get; }
+
+		/// <summary>
+		/// Removes the area of the tab area whose last tab closed.
+		/// </summary>
+		void RemoveTabArea(AppKit.NSTabView tabView);
 	}
 }

@@ -74,6 +74,34 @@ namespace Daldevel.RemoteDesktopManager
 			tabContainers.Add(new TabContainerViewController(window));
 		}
 
+		/// <summary>
+		/// Removes an area left without tabs: the other area of its split takes the split's place (the tab view of the
+		/// window again once no split is left).
+		/// </summary>
+		public void RemoveArea(NSTabView tabView)
+		{
+			var split = tabView.Superview as NSSplitView;
+			if (split == null || tabView.Items.Length > 0)
+			{
+				return;
+			}
+
+			var other = split.Subviews.First(v => v != tabView);
+			other.Frame = split.Frame;
+			var parent = split.Superview;
+			if (parent != null)
+			{
+				parent.Subviews = parent.Subviews.Select(v => v == split ? other : v).ToArray();
+			}
+
+			if (area == split)
+			{
+				area = other;
+			}
+
+			tabContainers.RemoveAt(tabContainers.Count - 1);
+		}
+
 		private static SplitableTabContainer ContainerOf(NSView view)
 		{
 			var split = view as NSSplitView;

@@ -219,6 +219,11 @@ namespace RemoteDesktopManager
 			SplitableTabContainerViewController.Split(EmbeddedViewManager.CurrentTabItem, vertical);
 		}
 
+		public void RemoveTabArea(NSTabView tabView)
+		{
+			SplitableTabContainerViewController.RemoveArea(tabView);
+		}
+
 		public NSSearchField tbSearch
 		{
 			get { return searchField; }
