@@ -236,8 +236,7 @@ namespace RemoteDesktopManager.Tests
 		public void TheTabMenuActsOnTheTabRightClicked()
 		{
 			var entries = SshEntries("web-shell", "db-host");
-			var tabs = new System.Collections.Generic.List<string[]>();
-			var areas = new System.Collections.Generic.List<object>();
+			var tabs = new System.Collections.Generic.List<object>();
 			string located = null, shownName = null;
 			string[] saved = null;
 			RunAsUser(() => MainThreadQueue.Invoke(() =>
@@ -250,7 +249,6 @@ namespace RemoteDesktopManager.Tests
 					App.FrmMain.Window.MakeKeyAndOrderFront(null); // as the program's start shows it
 					foreach (var entry in entries)
 						OpenFromMenu.Choose(entry);
-					Func<string[]> labels = () => App.FrmMain.TabView.Items.Skip(1).Select(t => t.Label).ToArray();
 					Action<string, string> rename = (label, name) =>
 					{
 						ChooseInTabMenu(label, Res.mnuRenameTab);
@@ -262,7 +260,7 @@ namespace RemoteDesktopManager.Tests
 					};
 
 					rename("db-host", "db-shell");
-					tabs.Add(labels());
+					tabs.Add(TabArea());
 
 					ChooseInTabMenu("db-shell", Res.mnuLocateInEntryList);
 					located = Rows()[Outline.SelectedRow];
@@ -273,16 +271,16 @@ namespace RemoteDesktopManager.Tests
 					}, () => ChooseInTabMenu("db-shell", Res.mnuSaveConnectionAs));
 					saved = ConnectionManager.Connections.Select(c => c.Name).ToArray();
 					ChooseInTabMenu("db-shell", Res.mnuDuplicate);
-					tabs.Add(labels());
+					tabs.Add(TabArea());
 					ChooseInTabMenu("db-host", Res.mnuSplitVertically);
 					rename("db-shell", "db-main");
-					areas.Add(TabArea());
+					tabs.Add(TabArea());
 					ChooseInTabMenu("web-shell", Res.mnuDisconnect);
-					areas.Add(TabArea());
+					tabs.Add(TabArea());
 					ChooseInTabMenu("db-host", Res.mnuDisconnectAllExceptCurrent);
-					areas.Add(TabArea());
+					tabs.Add(TabArea());
 					ChooseInTabMenu("db-host", Res.mnuDisconnectAll);
-					areas.Add(TabArea());
+					tabs.Add(TabArea());
 				}
 				finally
 				{
@@ -295,10 +293,10 @@ namespace RemoteDesktopManager.Tests
 			Assert.Contains("db-copy", saved);
 			Assert.Equal(new[] { "web-shell", "db-shell", "db-host" }, tabs[1]);
 			Assert.Equal("db-shell", shownName);
-			Assert.Equal(new object[] { false, new object[] { new[] { "web-shell", "db-main" }, new[] { "db-host" } } }, areas[0]);
-			Assert.Equal(new object[] { false, new object[] { new[] { "db-main" }, new[] { "db-host" } } }, areas[1]);
-			Assert.Equal(new object[] { false, new object[] { new string[0], new[] { "db-host" } } }, areas[2]);
-			Assert.Equal(new string[0], areas[3]);
+			Assert.Equal(new object[] { false, new object[] { new[] { "web-shell", "db-main" }, new[] { "db-host" } } }, tabs[2]);
+			Assert.Equal(new object[] { false, new object[] { new[] { "db-main" }, new[] { "db-host" } } }, tabs[3]);
+			Assert.Equal(new object[] { false, new object[] { new string[0], new[] { "db-host" } } }, tabs[4]);
+			Assert.Equal(new string[0], tabs[5]);
 		}
 	}
 }

@@ -59,11 +59,7 @@ namespace Daldevel.RemoteDesktopManager
 			}
 
 			var split = new NSSplitView(area.Frame) { IsVertical = !vertical };
-			var parent = area.Superview;
-			if (parent != null)
-			{
-				parent.Subviews = parent.Subviews.Select(v => v == area ? split : v).ToArray();
-			}
+			Replace(area, split);
 
 			var second = new Forms.MainForm.SessionTabView(tabView.Frame) { Delegate = tabView.Delegate, Menu = tabView.Menu };
 			split.Subviews = new[] { area, second };
@@ -81,18 +77,14 @@ namespace Daldevel.RemoteDesktopManager
 		public void RemoveArea(NSTabView tabView)
 		{
 			var split = tabView.Superview as NSSplitView;
-			if (split == null || tabView.Items.Length > 0)
+			if (split == null)
 			{
 				return;
 			}
 
 			var other = split.Subviews.First(v => v != tabView);
 			other.Frame = split.Frame;
-			var parent = split.Superview;
-			if (parent != null)
-			{
-				parent.Subviews = parent.Subviews.Select(v => v == split ? other : v).ToArray();
-			}
+			Replace(split, other);
 
 			if (area == split)
 			{
@@ -100,6 +92,16 @@ namespace Daldevel.RemoteDesktopManager
 			}
 
 			tabContainers.RemoveAt(tabContainers.Count - 1);
+		}
+
+		// The other view takes the place of the view among the subviews of its superview.
+		private static void Replace(NSView view, NSView other)
+		{
+			var parent = view.Superview;
+			if (parent != null)
+			{
+				parent.Subviews = parent.Subviews.Select(v => v == view ? other : v).ToArray();
+			}
 		}
 
 		private static SplitableTabContainer ContainerOf(NSView view)
