@@ -12,13 +12,28 @@ namespace Tie.Wayk
         public static extern Boolean NowUrlProtocol_Parse(String url, ref IntPtr dst);
 
         [DllImport("libDaldevelWayk", EntryPoint = "NowUrlProtocol_GetTargetId", CallingConvention = CallingConvention.Cdecl)]
-        public static extern String NowUrlProtocol_GetTargetId(IntPtr dst);
+        private static extern IntPtr NowUrlProtocol_GetTargetIdPtr(IntPtr dst);
+
+        public static String NowUrlProtocol_GetTargetId(IntPtr dst)
+        {
+            return Marshal.PtrToStringAnsi(NowUrlProtocol_GetTargetIdPtr(dst));
+        }
 
         [DllImport("libDaldevelWayk", EntryPoint = "NowUrlProtocol_GetPassword", CallingConvention = CallingConvention.Cdecl)]
-        public static extern String NowUrlProtocol_GetPassword(IntPtr dst);
+        private static extern IntPtr NowUrlProtocol_GetPasswordPtr(IntPtr dst);
+
+        public static String NowUrlProtocol_GetPassword(IntPtr dst)
+        {
+            return Marshal.PtrToStringAnsi(NowUrlProtocol_GetPasswordPtr(dst));
+        }
 
         [DllImport("libDaldevelWayk", EntryPoint = "NowUrlProtocol_GetInvitation", CallingConvention = CallingConvention.Cdecl)]
-        public static extern String NowUrlProtocol_GetInvitation(IntPtr dst);
+        private static extern IntPtr NowUrlProtocol_GetInvitationPtr(IntPtr dst);
+
+        public static String NowUrlProtocol_GetInvitation(IntPtr dst)
+        {
+            return Marshal.PtrToStringAnsi(NowUrlProtocol_GetInvitationPtr(dst));
+        }
 
         [DllImport("libDaldevelWayk", EntryPoint = "NowUrlProtocol_Free", CallingConvention = CallingConvention.Cdecl)]
         public static extern void NowUrlProtocol_Free(IntPtr dst);
