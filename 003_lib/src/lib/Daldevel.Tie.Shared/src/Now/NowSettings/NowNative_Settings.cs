@@ -9,7 +9,12 @@ namespace Tie.Wayk
         public static extern IntPtr GetTargetHostname(IntPtr settings);
 
         [DllImport("libDaldevelWayk", EntryPoint = "NowSettings_GetTargetPassword", CallingConvention = CallingConvention.Cdecl)]
-        public static extern String GetTargetPassword(IntPtr settings);
+        private static extern IntPtr GetTargetPasswordNative(IntPtr settings);
+
+        public static String GetTargetPassword(IntPtr settings)
+        {
+            return Marshal.PtrToStringAnsi(GetTargetPasswordNative(settings));
+        }
 
         [DllImport("libDaldevelWayk", EntryPoint = "NowSettings_GetTargetPort", CallingConvention = CallingConvention.Cdecl)]
         public static extern Int32 GetTargetPort(IntPtr settings);
@@ -18,7 +23,12 @@ namespace Tie.Wayk
         public static extern IntPtr New(Int32 argc, String argv);
 
         [DllImport("libDaldevelWayk", EntryPoint = "NowSettings_GetTargetUsername", CallingConvention = CallingConvention.Cdecl)]
-        public static extern String GetTargetUsername(IntPtr settings);
+        private static extern IntPtr GetTargetUsernameNative(IntPtr settings);
+
+        public static String GetTargetUsername(IntPtr settings)
+        {
+            return Marshal.PtrToStringAnsi(GetTargetUsernameNative(settings));
+        }
 
         [DllImport("libDaldevelWayk", EntryPoint = "NowSettings_SetQualityMode", CallingConvention = CallingConvention.Cdecl)]
         public static extern void SetQualityMode(IntPtr settings, Int32 mode);
