@@ -97,7 +97,7 @@ namespace RemoteDesktopManager.AddOn
         {
             string fullPath = InstallationPathService.GetFullPathForApplication(APPLICATION_NAME);
 
-            if (string.IsNullOrEmpty(fullPath) || fullPath.Trim().Length == 0 || fullPath.Contains(DEFAULT_PATH))
+            if (string.IsNullOrEmpty(fullPath) || fullPath.Trim().Length == 0 || !fullPath.Contains(DEFAULT_PATH))
             {
                 UIService.ShowErrorMessage(string.Format(MsgResources.UnableToFindTheXApplicationMakeSureItSInstalled, APPLICATION_NAME));
                 return false;
@@ -164,7 +164,7 @@ namespace RemoteDesktopManager.AddOn
         {
             string fullPath = InstallationPathService.GetFullPathForApplication(APPLICATION_NAME);
 
-            if (string.IsNullOrEmpty(fullPath) || fullPath.Trim().Length == 0 || fullPath.Contains(DEFAULT_PATH))
+            if (string.IsNullOrEmpty(fullPath) || fullPath.Trim().Length == 0 || !fullPath.Contains(DEFAULT_PATH))
             {
                 UIService.ShowErrorMessage(string.Format(MsgResources.UnableToFindTheXApplicationMakeSureItSInstalled, APPLICATION_NAME));
                 return null;
