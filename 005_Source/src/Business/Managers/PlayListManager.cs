@@ -203,11 +203,23 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                 playList.Name = newName;
 
+                // Only the case changes: on a case-insensitive file system both names are one file, so it is moved aside first.
+                string oldPath = GetFullPath(oldName);
+                string asidePath = string.Equals(oldName, newName, StringComparison.OrdinalIgnoreCase) ? oldPath + ".old" : null;
+                if (asidePath != null)
+                    File.Move(oldPath, asidePath);
+
                 if (SavePlayList(playList, false))
                 {
-                    DeletePlayList(oldName);
+                    if (asidePath != null)
+                        File.Delete(asidePath);
+                    else
+                        DeletePlayList(oldName);
                     return true;
                 }
+
+                if (asidePath != null)
+                    File.Move(asidePath, oldPath);
                 return false;
             }
             catch (Exception ex)
