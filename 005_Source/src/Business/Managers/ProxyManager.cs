@@ -23,6 +23,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                         request.UseDefaultCredentials = true;
                         break;
                     case ProxySettingType.NoProxy:
+                        request.Proxy = null;
                         request.UseDefaultCredentials = true;
                         break;
                     case ProxySettingType.CustomProxy:
@@ -53,6 +54,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                         client.UseDefaultCredentials = true;
                         break;
                     case ProxySettingType.NoProxy:
+                        client.Proxy = null;
                         client.UseDefaultCredentials = true;
                         break;
                     case ProxySettingType.CustomProxy:
@@ -78,6 +80,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     case ProxySettingType.SystemProxy:
                         webServices.Proxy = GetDefaultWebProxy();
                         break;
+                    case ProxySettingType.NoProxy:
+                        webServices.Proxy = new WebProxy(); // null would leave the system proxy
+                        break;
                     case ProxySettingType.CustomProxy:
                         webServices.Proxy = GetCustomWebProxy();
                         break;
@@ -96,7 +101,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             IWebProxy proxy;
             if (!string.IsNullOrEmpty(OptionManager.Options.DefaultProxy.BypassList))
             {
-                var bypasslist = OptionManager.Options.DefaultProxy.BypassList.Split(new string[] { ";" }, StringSplitOptions.None);
+                var bypasslist = OptionManager.Options.DefaultProxy.BypassList.Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
                 proxy = new WebProxy(fullAddress, OptionManager.Options.DefaultProxy.BypassOnLocal, bypasslist);
             }
             else
