@@ -45,6 +45,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return string.Empty;
 
             var splitted = url.ToString().Split('&');
+            if (splitted.Length < 2)
+                return string.Empty;
+
             splitted = splitted[1].Split('=');
 
             if (splitted.IsNullOrEmpty() || splitted.Length < 2)
@@ -90,7 +93,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
 
             if (connection.IsTemplate)
-                return string.Format("rdmhandler://{2}?templateid={0}&id={1}", DataSourceManager.DBID, connection.ID, actionString);
+                return string.Format("rdmhandler://{2}?datasourceid={0}&templateid={1}", DataSourceManager.DBID, connection.ID, actionString);
 
             return string.Format("rdmhandler://{2}?datasourceid={0}&connectionid={1}", DataSourceManager.DBID, connection.ID, actionString);
         }
