@@ -54,6 +54,7 @@ namespace System.Windows.Forms
                 {
                     var keyboard = SendKeyManager.KeyboardSimulator;
                     keyboard.KeyDown(keyCode);
+                    keyboard.KeyUp(keyCode);
                 }
                 else
                     Kernel.LogService.LogDebug($"Virtual SendKeys => '{keys}'");
