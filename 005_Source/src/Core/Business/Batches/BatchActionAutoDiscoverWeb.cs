@@ -69,7 +69,7 @@ namespace Daldevel.RemoteDesktopManager.Business
                 while (_iTimerTick < 10 && web.IsLoading && runResponse.CanContinue())
                 {
                     runResponse = (NSRunResponse)(int)NSApplication.SharedApplication.RunModalSession(session);
-                    NSRunLoop.Current.RunUntil(NSRunLoopMode.Default, NSDate.DistantFuture);
+                    NSRunLoop.Current.RunUntil(NSRunLoopMode.Default, NSDate.FromTimeIntervalSinceNow(_timer.Interval / 1000));
                 }
 
                 _timer.Stop();
@@ -86,7 +86,7 @@ namespace Daldevel.RemoteDesktopManager.Business
                     while (_iTimerTick < 5 && runResponse.CanContinue())
                     {
                         runResponse = (NSRunResponse)(int)NSApplication.SharedApplication.RunModalSession(session);
-                        NSRunLoop.Current.RunUntil(NSRunLoopMode.Default, NSDate.DistantFuture);
+                        NSRunLoop.Current.RunUntil(NSRunLoopMode.Default, NSDate.FromTimeIntervalSinceNow(_timer.Interval / 1000));
                     }
 
                     _timer.Stop();
