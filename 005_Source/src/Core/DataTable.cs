@@ -171,6 +171,12 @@ namespace Core
 
 		public DataRow Add(params object[] values)
 		{
+			if (values != null && values.Length == 1 && values[0] is DataRow)
+			{
+				base.Add((DataRow)values[0]);
+				return (DataRow)values[0];
+			}
+
 			var row = _table.NewRow();
 			row.ItemArray = values;
 			base.Add(row);
