@@ -51,13 +51,13 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 				}
 				else
 				{
-					update = update.Replace("{VaultPermissionWhereTerm}", string.Format(" AND { ({0} IS NULL)}", UpdatePermissionToken));
+					update = update.Replace("{VaultPermissionWhereTerm}", string.Format(" AND ({0} IS NULL)", UpdatePermissionToken));
 					parameters.Add(CreateParameter(UpdatePermissionToken, GetGuidValue(Guid.NewGuid())));
 				}
 
 				if (Security != null && Security.IsRepositorySupported)
 				{
-					const string RepositoryInPredicate = " AND { ({0} IS NULL AND RepositoryID IS NULL) OR (RepositoryID=?) OR (RepositoryID=?)}";
+					const string RepositoryInPredicate = "{Token} {Repositories}";
 					var repositoryCondition = IsOriginalRepositoryIDSupported ? "AND RepositoryID<>?" : string.Empty;
 					update = RepositoryInPredicate.Replace("{Repositories}", repositoryCondition).Replace("{Token}", update);
 
