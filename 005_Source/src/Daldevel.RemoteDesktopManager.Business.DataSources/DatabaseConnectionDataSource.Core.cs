@@ -138,7 +138,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 				return CreateDbConnection();
 			}
 
-			var connection = CreateDbConnection();
+			var connection = CreateDbConnection(ConvertConnectionStringOfflineToOnline(ConnectionString, null, overrideTimeout));
 			return connection;
 		}
 
