@@ -226,6 +226,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		public virtual void UpdateAttachment(AttachmentItem attachmentItem, string attachmentPath)
 		{
+			if (string.IsNullOrEmpty(attachmentPath) || !System.IO.File.Exists(attachmentPath))
+			{
+				SaveAttachment(attachmentItem, attachmentItem.Filename, GetDocument(attachmentItem));
+				return;
+			}
+
 			SaveAttachment(attachmentItem, attachmentPath);
 		}
 	}
