@@ -43,7 +43,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Importers
 
 		private static Connection[] ImportCsv(string[] lines)
 		{
-			var rows = lines.Where(l => !string.IsNullOrWhiteSpace(l)).Select(SplitCsv).ToList();
+			var nonEmpty = lines.Where(l => !string.IsNullOrWhiteSpace(l)).ToList();
+			var separator = nonEmpty.Count > 0 && nonEmpty[0].Count(c => c == ';') > nonEmpty[0].Count(c => c == ',') ? ';' : ',';
+			var rows = nonEmpty.Select(l => SplitCsv(l, separator)).ToList();
 			if (rows.Count < 2)
 			{
 				return new Connection[0];
@@ -113,7 +115,12 @@ namespace Daldevel.RemoteDesktopManager.Business.Importers
 		/// <summary>The fields of a CSV line (commas or semicolons, double quotes around fields that hold them).</summary>
 		private static string[] SplitCsv(string line)
 		{
-			var separator = line.Count(c => c == ';') > line.Count(c => c == ',') ? ';' : ',';
+			return SplitCsv(line, line.Count(c => c == ';') > line.Count(c => c == ',') ? ';' : ',');
+		}
+
+		/// <summary>The fields of a CSV line split on the given separator.</summary>
+		private static string[] SplitCsv(string line, char separator)
+		{
 			var fields = new List<string>();
 			var current = new System.Text.StringBuilder();
 			var quoted = false;
