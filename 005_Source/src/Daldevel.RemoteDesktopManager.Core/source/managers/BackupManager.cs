@@ -328,7 +328,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             if (connections is null)
                 return false;
 
-            string name = string.Format(Constants.RestoreBackupNameFormat, historyId.ToString(CultureInfo.InvariantCulture).PadLeft(5, '0'), ApplicationManager.Descriptor.DefaultExtension);
+            string name = string.Format(Constants.RestoreBackupNameFormat, dataSourceName, historyId.ToString(CultureInfo.InvariantCulture).PadLeft(5, '0'), ApplicationManager.Descriptor.DefaultExtension);
             name = FileManager.ReplaceInvalidChars(name);
 
             bool saved = false;
