@@ -39,7 +39,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 					process.StandardInput.Close();
 					var errorTask = process.StandardError.ReadToEndAsync();
-					var output = process.StandardOutput.ReadToEnd();
+					var outputTask = process.StandardOutput.ReadToEndAsync();
 
 					if (!process.WaitForExit(TimeoutMilliseconds))
 					{
@@ -54,7 +54,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 						return null;
 					}
 
-					return output;
+					return outputTask.Result;
 				}
 			}
 			catch (System.ComponentModel.Win32Exception ex)
