@@ -114,6 +114,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			catch (Exception ex)
 			{
 				LogManager.LogDebug(ex);
+				if (ConnectionStateInformations == null)
+					ConnectionStateInformations = new ConnectionStateInformation[0];
 			}
 		}
 
