@@ -250,7 +250,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         public static bool IsMerged(Connection connection)
         {
-            return connection != null && Find(connection) != null;
+            var descriptor = Find(connection);
+            return descriptor != null && descriptor.SupportOpen;
         }
 
         /// <summary>
