@@ -19,22 +19,16 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		// The "Details" of the answer to a GET of the account (or of one of its parts); null when the server refuses.
 		private static JToken Get(CredentialsConnection connection, string part)
 		{
-			if (connection == null || string.IsNullOrEmpty(connection.PMProWebUrl) || string.IsNullOrEmpty(connection.PMProResourceID) || string.IsNullOrEmpty(connection.PMProAccountID))
+			if (connection == null || string.IsNullOrWhiteSpace(connection.PMProWebUrl) || string.IsNullOrEmpty(connection.PMProResourceID) || string.IsNullOrEmpty(connection.PMProAccountID))
 			{
 				return null;
 			}
 
 			var token = ResolveLocalToken(connection.PMProAuthToken) ?? connection.PMProAuthToken;
-			var baseUrl = connection.PMProWebUrl.TrimEnd('/');
-			if (!string.IsNullOrEmpty(connection.PMProPort) && new Uri(baseUrl).IsDefaultPort)
-			{
-				baseUrl += ":" + connection.PMProPort;
-			}
-
-			var url = string.Format("{0}/restapi/json/v1/resources/{1}/accounts/{2}{3}?AUTHTOKEN={4}", baseUrl, Uri.EscapeDataString(connection.PMProResourceID), Uri.EscapeDataString(connection.PMProAccountID), part, Uri.EscapeDataString(token ?? string.Empty));
 
 			try
 			{
+				var url = string.Format("{0}/restapi/json/v1/resources/{1}/accounts/{2}{3}?AUTHTOKEN={4}", GetServerUrl(connection), Uri.EscapeDataString(connection.PMProResourceID), Uri.EscapeDataString(connection.PMProAccountID), part, Uri.EscapeDataString(token ?? string.Empty));
 				var request = (HttpWebRequest)WebRequest.Create(url);
 				request.Method = "GET";
 
@@ -52,6 +46,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				}
 			}
 			catch (WebException ex)
+			{
+				LogManager.LogError(ex);
+				return null;
+			}
+			catch (UriFormatException ex)
 			{
 				LogManager.LogError(ex);
 				return null;
