@@ -21,8 +21,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// </summary>
 		public static int[] RandomPorts(int from, int to, bool excludeWellKnownPorts, bool excludeRegisteredPorts, bool excludePortsUsedInSessions, int[] excludedPorts, int count)
 		{
-			from = Math.Max(0, Math.Min(from, to));
-			to = Math.Min(LastPort, Math.Max(from, to));
+			var low = Math.Min(from, to);
+			to = Math.Min(LastPort, Math.Max(0, Math.Max(from, to)));
+			from = Math.Max(0, low);
 
 			var excluded = new HashSet<int>(excludedPorts ?? new int[0]);
 			if (excludePortsUsedInSessions)
