@@ -218,6 +218,18 @@ namespace RemoteDesktopManager.Tests
 			Assert.Contains(CompletionCode.AuthenticationFailed.ToString(), Opened("not-the-password"));
 		}
 
+		// Two SSH entries that name each other as the entry of their private key: the one opened logs in with its password.
+		[Fact]
+		public void SshEntriesNamingEachOtherForTheirKeyLogIn()
+		{
+			string Setting(string name, string value) => Environment.GetEnvironmentVariable("RDM_TEST_SSH_" + name) ?? value;
+			var entries = new[] { SshTerminalTests.Entry(Setting("PASSWORD", "rdm-Test-42")), SshTerminalTests.Entry(Setting("PASSWORD", "rdm-Test-42")) };
+			entries[0].Terminal.PrivateKeyConnectionID = entries[1].ID.ToString();
+			entries[1].Terminal.PrivateKeyConnectionID = entries[0].ID.ToString();
+
+			Assert.Contains(Setting("USER", "rdmtest") + "-in", LogsIn(entries[0], () => OpenFromMenu.Open(entries[0], false, entries[1])));
+		}
+
 		// The user opens the SSH entry, answering the dialogs shown, and has whoami print the user: the text of its tab, else
 		// that of the alert shown.
 		static string LogsIn(Connection entry, Action open, Action<ModalEventArgs> answer = null)

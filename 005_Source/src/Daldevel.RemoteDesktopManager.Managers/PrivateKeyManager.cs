@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Managers
@@ -31,13 +32,24 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// </summary>
 		public static DataPrivateKey ResolvePrivateKey(Connection connection, string privateKeyConnectionID)
 		{
+			return ResolveLinkedPrivateKey(connection, privateKeyConnectionID, new HashSet<Connection> { connection });
+		}
+
+		private static DataPrivateKey ResolveLinkedPrivateKey(Connection connection, string privateKeyConnectionID, HashSet<Connection> visited)
+		{
 			Guid keyConnectionID;
 			if (!string.IsNullOrEmpty(privateKeyConnectionID) && Guid.TryParse(privateKeyConnectionID, out keyConnectionID))
 			{
 				var keyConnection = ConnectionManager.FindConnection(keyConnectionID);
-				if (keyConnection != null && keyConnection != connection)
+				if (keyConnection != null && keyConnection != connection && visited.Add(keyConnection))
 				{
-					return ResolvePrivateKey(keyConnection);
+					if (keyConnection.ConnectionType == ConnectionType.Credential)
+					{
+						return FromCredentials(keyConnection.Credentials);
+					}
+
+					var keyTerminal = keyConnection.Terminal;
+					return ResolveLinkedPrivateKey(keyConnection, keyTerminal != null ? keyTerminal.PrivateKeyConnectionID : null, visited);
 				}
 			}
 
