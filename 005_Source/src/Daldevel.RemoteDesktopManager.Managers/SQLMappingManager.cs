@@ -12,7 +12,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			// The vault a user last opened in a data source, one row per user, setting and vault.
 			{
 				"AddEditUserConfigurationInformation",
-				"DELETE FROM UserConfigurationInformation WHERE LoggedUserName = @LoggedUserName AND WindowsUserName = @WindowsUserName AND SettingType = @SettingType AND DataSourceName = @DataSourceName;" +
+				"DELETE FROM UserConfigurationInformation WHERE LoggedUserName = @LoggedUserName AND WindowsUserName = @WindowsUserName AND SettingType = @SettingType AND DataSourceName = @DataSourceName AND (RepositoryID = @RepositoryID OR (RepositoryID IS NULL AND @RepositoryID IS NULL));" +
 				" INSERT INTO UserConfigurationInformation (LoggedUserName, WindowsUserName, DataSourceName, RepositoryID, SettingType, SettingValue) VALUES (@LoggedUserName, @WindowsUserName, @DataSourceName, @RepositoryID, @SettingType, @SettingValue)"
 			},
 
