@@ -141,7 +141,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		{
 			foreach (string host in HostsOf(source))
 			{
-				UIService.ShowMessage(UIResources.mnuTerminalSessions + " " + host + Environment.NewLine + Run("ssh", "-o BatchMode=yes " + host + " who"));
+				UIService.ShowMessage(UIResources.mnuTerminalSessions + " " + host + Environment.NewLine + Run("ssh", "-o BatchMode=yes -- " + Quote(host) + " who"));
 			}
 		}
 
@@ -188,7 +188,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				else
 				{
 					var target = string.IsNullOrEmpty(userName) ? host : userName + "@" + host;
-					report = Run("ssh", "-o BatchMode=yes " + target + " \"hostname; uname -a; nproc; grep MemTotal /proc/meminfo; hostname -I\"");
+					report = Run("ssh", "-o BatchMode=yes -- " + Quote(target) + " \"hostname; uname -a; nproc; grep MemTotal /proc/meminfo; hostname -I\"");
 				}
 			});
 
@@ -234,6 +234,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				.Where(h => !string.IsNullOrEmpty(h))
 				.Distinct()
 				.ToArray();
+		}
+
+		// One argument for Run: double-quoted, with its backslashes and quotes escaped, so spaces don't split it.
+		private static string Quote(string argument)
+		{
+			return "\"" + argument.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
 		}
 
 		private static string Run(string program, string arguments)
