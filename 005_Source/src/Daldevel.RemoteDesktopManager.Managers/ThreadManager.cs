@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -14,6 +15,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		private static IThreadTool tool;
+
+		private static readonly ConcurrentDictionary<Timer, bool> pendingTimers = new ConcurrentDictionary<Timer, bool>();
 
 		public static void RegisterTool(IThreadTool threadTool)
 		{
@@ -61,9 +64,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			Timer timer = null;
 			timer = new Timer(o =>
 			{
+				bool removed;
+				pendingTimers.TryRemove(timer, out removed);
 				timer.Dispose();
 				Invoke(action);
-			}, null, TimeSpan.FromSeconds(Math.Max(0, seconds)), Timeout.InfiniteTimeSpan);
+			}, null, Timeout.InfiniteTimeSpan, Timeout.InfiniteTimeSpan);
+			pendingTimers[timer] = true;
+			timer.Change(TimeSpan.FromSeconds(Math.Max(0, seconds)), Timeout.InfiniteTimeSpan);
 		}
 	}
 }
