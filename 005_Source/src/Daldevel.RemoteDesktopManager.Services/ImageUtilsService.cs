@@ -47,6 +47,23 @@ namespace Daldevel.RemoteDesktopManager.Services
 			using (var bitmap = new Bitmap(width, height))
 			using (var stream = new MemoryStream())
 			{
+				try
+				{
+					if (data != null)
+					{
+						using (var sourceStream = new MemoryStream(data))
+						using (var source = System.Drawing.Image.FromStream(sourceStream))
+						using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+						{
+							graphics.DrawImage(source, 0, 0, width, height);
+						}
+					}
+				}
+				catch (ArgumentException)
+				{
+					// Bytes GDI+ cannot read (an icns, pdf or svg image): the blank picture, as before.
+				}
+
 				bitmap.Save(stream, format);
 				return Convert.ToBase64String(stream.ToArray());
 			}
