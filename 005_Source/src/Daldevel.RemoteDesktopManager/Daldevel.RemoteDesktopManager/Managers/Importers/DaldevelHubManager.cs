@@ -30,7 +30,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             if (!host.ToLowerInvariant().StartsWith("http"))
             {
-                host = "http://" + host;
+                host = "https://" + host;
             }
 
             var clientItem = new HubCredentialLoginItem();
@@ -486,7 +486,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                             };
                             break;
                         case ConnectionType.SSHTunnel:
-                            var portForwards =
+                            var portForwards = !connection.Terminal.PortForwards.Any() ? null :
                                 new PropPortForward {
                                     Destination = connection.Terminal.PortForwards[0].Destination,
                                     DestinationPort = connection.Terminal.PortForwards[0].DestinationPort,
