@@ -853,6 +853,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         void UpdateFile()
         {
+            bool urlWasCached = !string.IsNullOrEmpty(daldevelDriveFileUrl);
+
             if (string.IsNullOrEmpty(DaldevelDriveFileUrl))
             {
                 OfflineManager.GoOffline(this, true);
@@ -874,7 +876,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
                 case HttpStatusCode.Forbidden:
                     daldevelDriveFileUrl = null;
-                    UpdateFile();
+                    if (urlWasCached)
+                    {
+                        UpdateFile();
+                    }
                     return;
 
                 case HttpStatusCode.OK:
@@ -962,6 +967,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 return true;
             }
 
+            bool urlWasCached = !string.IsNullOrEmpty(daldevelDriveFileUrl);
+
             try
             {
                 SaveFileStreamToWebItem(xml);
@@ -970,7 +977,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             catch (Microsoft.Azure.Storage.StorageException ex)
             {
                 var r = LogManager.LogSilentError(ex);
-                if (ex.RequestInformation.ExtendedErrorInformation.ErrorCode == "EntityAlreadyExists")
+                if (urlWasCached && ex.RequestInformation?.ExtendedErrorInformation?.ErrorCode == "EntityAlreadyExists")
                 {
                     daldevelDriveFileUrl = null;
                     return SaveFileStreamToWeb(xml);
