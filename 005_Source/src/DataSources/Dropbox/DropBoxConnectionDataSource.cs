@@ -142,7 +142,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         [DefaultValue(false)]
         public bool UseExpect100Continue { get; set; }
 
-        [DefaultValue(true)]
+        [DefaultValue(false)]
         public bool ManualAuthentication { get; set; }
 
         [DefaultValue(false)]
