@@ -1030,7 +1030,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                         {
                             var bitMap = Kernel.BitmapWrapperFactory.Create(new MemoryStream(connection.Image));
                             AddImageToListAddHoc(bitMap, bitMap, connection.ImageMD5, false);
-                            break;
+                            continue;
                         }
                         else if (!string.IsNullOrEmpty(connection.ImageName))
                         {
@@ -1189,9 +1189,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
             if (ShellSmallImageList.Images.ContainsKey(extension) == false)
             {
                 IImage largeImage = GetIconFromExtension(extension, true, true);
-                largeImage.ImageName = key;
+                if (largeImage != null) largeImage.ImageName = key;
                 IImage smallImage = GetIconFromExtension(extension, false, true);
-                smallImage.ImageName = key;
+                if (smallImage != null) smallImage.ImageName = key;
 
                 if (largeImage != null && smallImage != null)
                 {
