@@ -38,7 +38,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 }
                 else
                 {
-                    if (searchItemData.FilterPossibilities.Contains(MultiVaultFilterPossibilities.Group | MultiVaultFilterPossibilities.GroupStartsWith | MultiVaultFilterPossibilities.GroupEndsWith | MultiVaultFilterPossibilities.GroupIcompleteWords))
+                    if (searchItemData.FilterPossibilities.Contains(MultiVaultFilterPossibilities.Group) || searchItemData.FilterPossibilities.Contains(MultiVaultFilterPossibilities.GroupStartsWith) || searchItemData.FilterPossibilities.Contains(MultiVaultFilterPossibilities.GroupEndsWith) || searchItemData.FilterPossibilities.Contains(MultiVaultFilterPossibilities.GroupIcompleteWords))
                     {
                         // Group complete with options.
                         if (searchItemData.FilterPossibilities.Contains(MultiVaultFilterPossibilities.GroupStartsWith) && searchItemData.FilterPossibilities.Contains(MultiVaultFilterPossibilities.GroupEndsWith))
@@ -78,7 +78,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                         // Url partial and no other options.
                         results.AddRange(Connections.Where(connection => connection.Url.ToLower().Contains(searchItemData.Value.ToLower())));
                     }
-                    else if (searchItemData.FilterPossibilities.Contains(MultiVaultFilterPossibilities.Url | MultiVaultFilterPossibilities.UrlStartsWith | MultiVaultFilterPossibilities.UrlEndsWith | MultiVaultFilterPossibilities.UrlIcompleteWords))
+                    else if (searchItemData.FilterPossibilities.Contains(MultiVaultFilterPossibilities.Url) || searchItemData.FilterPossibilities.Contains(MultiVaultFilterPossibilities.UrlStartsWith) || searchItemData.FilterPossibilities.Contains(MultiVaultFilterPossibilities.UrlEndsWith) || searchItemData.FilterPossibilities.Contains(MultiVaultFilterPossibilities.UrlIcompleteWords))
                     {
                         // Url complete with options.
                         if (searchItemData.FilterPossibilities.Contains(MultiVaultFilterPossibilities.UrlStartsWith) && searchItemData.FilterPossibilities.Contains(MultiVaultFilterPossibilities.UrlEndsWith))
