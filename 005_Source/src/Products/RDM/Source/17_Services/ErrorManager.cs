@@ -42,7 +42,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             if (tException != null && messages != null)
             {
-                if (messages.Any(c => !string.IsNullOrEmpty(c) && tException.Message.Contains(c)))
+                if (messages.Any(c => !string.IsNullOrEmpty(c) && tException.Message.IndexOf(c, StringComparison.OrdinalIgnoreCase) >= 0))
                 {
                     return tException;
                 }
@@ -419,7 +419,7 @@ Directory: {FileManager.ApplicationDirectory}";
                 }
             }
 
-            if (tException != null && messages != null && messages.Any(c => !string.IsNullOrEmpty(c) && tException.Message.Contains(c)))
+            if (tException != null && messages != null && messages.Any(c => !string.IsNullOrEmpty(c) && tException.Message.IndexOf(c, StringComparison.OrdinalIgnoreCase) >= 0))
             {
                 return true;
             }
