@@ -108,11 +108,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             if (current == '{' && next == '}')
             {
-                builder.Append(@"{{}");
+                builder.Append(@"{}");
             }
             else if (current == '}' && next == '}')
             {
-                builder.Append(@"{}}");
+                builder.Append(@"}}");
             }
             else if (next == '}')
             {
@@ -193,7 +193,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return password;
             }
 
-            return password.Replace("(", "{(}").Replace(")", "{)}").Replace("{}", "{{}}");
+            var builder = new StringBuilder();
+            foreach (var c in password)
+            {
+                builder.Append(c == '(' || c == ')' || c == '{' || c == '}' ? "{" + c + "}" : c.ToString());
+            }
+
+            return builder.ToString();
         }
 
         private static void SendEnterPrivate(List<VirtualKeyCode> modifiers, string commandLow)
