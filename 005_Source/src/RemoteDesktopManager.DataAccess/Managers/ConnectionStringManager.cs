@@ -112,11 +112,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 case ConnectionStringDataSourceType.AccessDataSource:
                     return new[] { ConnectionStringDataProviderType.OleDBDataProvider, ConnectionStringDataProviderType.OracleDataProvider };
                 case ConnectionStringDataSourceType.OdbcDataSource:
-                    return new[] { ConnectionStringDataProviderType.OleDBDataProvider };
+                    return new[] { ConnectionStringDataProviderType.OleDBDataProvider, ConnectionStringDataProviderType.OdbcDataProvider };
                 case ConnectionStringDataSourceType.OracleDataSource:
                     return new[] { ConnectionStringDataProviderType.OdbcDataProvider, ConnectionStringDataProviderType.OracleDataProvider };
                 case ConnectionStringDataSourceType.SqlDataSource:
-                    return new[] { ConnectionStringDataProviderType.OracleDataProvider };
+                    return new[] { ConnectionStringDataProviderType.SqlDataProvider, ConnectionStringDataProviderType.OracleDataProvider };
                 case ConnectionStringDataSourceType.SqlFileDataSource:
                     return new[] { ConnectionStringDataProviderType.SqlDataProvider };
                 case ConnectionStringDataSourceType.SqlCeDataSource:
@@ -198,7 +198,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 var cs = new SqlConnectionStringBuilder(connectionString);
                 foreach (var paramName in paramNames)
                 {
-                    if (cs.TryGetValue(paramName, out object val))
+                    if (cs.ShouldSerialize(paramName) && cs.TryGetValue(paramName, out object val))
                     {
                         return val.ToString();
                     }
@@ -334,7 +334,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 var cs = new SqlConnectionStringBuilder(connectionString);
                 foreach (var paramName in paramNames)
                 {
-                    if (cs.ContainsKey(paramName))
+                    if (cs.ShouldSerialize(paramName))
                     {
                         return paramName;
                     }
@@ -379,7 +379,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
             catch (Exception)
             {
-                return string.Empty;
+                return connectionString;
             }
         }
     }
