@@ -325,6 +325,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 word.Add(connectionString[i]);
             }
 
+            if (word.Count > 0)
+            {
+                br.Add(new string(word.ToArray()));
+            }
+
             return br.ToArray();
         }
 
