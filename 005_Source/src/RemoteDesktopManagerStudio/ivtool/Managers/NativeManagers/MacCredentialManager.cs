@@ -129,7 +129,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     ApplicationLabel = ApplicationManager.Descriptor.ApplicationNameNoSpace,
                     Label = target,
                     Service = target,
-                    Account = string.Empty,
+                    Account = user ?? string.Empty,
                     Comment = comment,
                     ValueData = NSData.FromString(password),
                 };
@@ -139,6 +139,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             // Credentials already exists, replace it.
             item.ValueData = NSData.FromString(password);
+            item.Account = user ?? string.Empty;
             var _2 = SecKeyChain.Update(deleteQuery, item);
             return true;
         }
