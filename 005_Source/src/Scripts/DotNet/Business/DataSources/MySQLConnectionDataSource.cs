@@ -100,7 +100,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 if (this.IntegratedSecurity)
                 {
                     var mysqlUserName = GetMySqlUserNameFromDomainName(SecurityManager.CurrentWindowsUserName);
-                    connection = string.Format("{0}Integrated security=true; user id={1}", connection, mysqlUserName);
+                    connection = string.Format("{0}Integrated security=true; user id={1}", connection.EnsureTraillingString(";"), mysqlUserName);
                 }
 
                 connection = this.InjectAdvancedSettings(connection);
@@ -183,7 +183,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 if (this.IntegratedSecurity)
                 {
                     var mysqlUserName = GetMySqlUserNameFromDomainName(SecurityManager.CurrentWindowsUserName);
-                    connection = string.Format("{0}Integrated security=true; user id={1}", connection, mysqlUserName);
+                    connection = string.Format("{0}Integrated security=true; user id={1}", connection.EnsureTraillingString(";"), mysqlUserName);
                 }
 
                 connection = this.InjectAdvancedSettings(connection);
@@ -552,7 +552,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public override string SQLGetDateAdd(string datepart, int number, string dateString)
         {
-            return $"{datepart}_{number}('{dateString}')";
+            return $"DATE_ADD({dateString}, INTERVAL {number} {datepart})";
         }
 
         internal override void InsertConnection(IEnumerable<Connection> connection, IDbTransaction dbTransaction)
@@ -582,7 +582,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             if (overrideTimeout != null)
             {
-                sqlConn.ConnectionTimeout = Convert.ToUInt32(Math.Max((int)overrideTimeout, 15)) * 1000;
+                sqlConn.ConnectionTimeout = Convert.ToUInt32(Math.Max((int)overrideTimeout, 15));
                 sqlConn.DefaultCommandTimeout = sqlConn.ConnectionTimeout;
                 sqlConn.Pooling = false;
             }
