@@ -124,8 +124,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             var svgText = File.ReadAllText(svgLocation);
             svgText = svgText // Replace the circle background
-                        .Replace("<circle style=\"fill:#F5F5F5;\"", "<circle style=\"fill:" + hexColor)
-                        .Replace("<circle style=\"fill:#FFFFFF;\"", "<circle style=\"fill:" + hexColor);
+                        .Replace("<circle style=\"fill:#F5F5F5;\"", "<circle style=\"fill:" + hexColor + ";\"")
+                        .Replace("<circle style=\"fill:#FFFFFF;\"", "<circle style=\"fill:" + hexColor + ";\"");
 
             var image = ImageResources.SvgConverterService.Convert(svgText, $"{imageName}.{size}.{size}", DpiManager.ScaleSize(size));
             cache.AddOrUpdate(key, image);
@@ -152,12 +152,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
             var svgText = File.ReadAllText(svgLocation);
 
             var svgTextLight = svgText // Replace the circle background
-                .Replace("<circle style=\"fill:#F5F5F5;\"", "<circle style=\"fill:" + hexColor)
-                .Replace("<circle style=\"fill:#FFFFFF;\"", "<circle style=\"fill:" + hexColor);
+                .Replace("<circle style=\"fill:#F5F5F5;\"", "<circle style=\"fill:" + hexColor + ";\"")
+                .Replace("<circle style=\"fill:#FFFFFF;\"", "<circle style=\"fill:" + hexColor + ";\"");
 
             var svgTextDark = svgText // Replace the circle background
-                .Replace("<circle style=\"fill:#F5F5F5;\"", "<circle style=\"fill:" + darkHexColor)
-                .Replace("<circle style=\"fill:#FFFFFF;\"", "<circle style=\"fill:" + darkHexColor);
+                .Replace("<circle style=\"fill:#F5F5F5;\"", "<circle style=\"fill:" + darkHexColor + ";\"")
+                .Replace("<circle style=\"fill:#FFFFFF;\"", "<circle style=\"fill:" + darkHexColor + ";\"");
 
             var lightImage = (NSImage)ImageResources.SvgConverterService.Convert(svgTextLight, $"{imageName}.{size}.{size}", DpiManager.ScaleSize(size));
             var darkImage = (NSImage)ImageResources.SvgConverterService.Convert(svgTextDark, $"{imageName}.dark.{size}.{size}", DpiManager.ScaleSize(size));
@@ -210,7 +210,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         private static Image LoadImage(string imageName, int size, string key, Dictionary<string, Image> cache)
         {
             // Find the image color
-            var currentDefinition = s_imageColorDefinitions.FirstOrDefault(c => imageName.Contains(c.Name));
+            var currentDefinition = s_imageColorDefinitions.Where(c => imageName.Contains(c.Name)).OrderByDescending(c => c.Name.Length).FirstOrDefault();
 
             if (currentDefinition is ThemedCustomImageColorDefinition themedImageColorDefinition)
             {
