@@ -23,6 +23,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         private DateTime cacheFileLastWriteTime;
         private long cacheFileSize;
         private string fullFileName;
+        [NonSerialized]
+        private string fullFileNameSource;
         private List<Connection> batchConnections = new List<Connection>();
         
         public XmlConnectionDataSource()
@@ -48,7 +50,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         {
             get
             {
-                if (string.IsNullOrEmpty(fullFileName)) fullFileName = FileManager.GetFullPath(FileName);
+                if (string.IsNullOrEmpty(fullFileName) || fullFileNameSource != FileName)
+                {
+                    fullFileName = FileManager.GetFullPath(FileName);
+                    fullFileNameSource = FileName;
+                }
                 return fullFileName;
             }
         }
