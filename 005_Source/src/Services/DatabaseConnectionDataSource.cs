@@ -361,8 +361,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
                     using (IDataReader dr = dbCommand.ExecuteReader())
                     {
-                        int connectionIDIndex = dr.GetOrdinal("ID");
-                        int encryptedDataInfoIndex = dr.GetOrdinal("Data");
+                        int connectionIDIndex = dr.GetOrdinal("ConnectionID");
+                        int encryptedDataInfoIndex = dr.GetOrdinal("EncryptedDataInfo");
                         int securityGroupIndex = dr.GetOrdinal("SecurityGroupID");
 
                         while (dr.Read())
