@@ -27,6 +27,10 @@ namespace Daldevel.RemoteDesktopManager.Services
         public byte[] DecryptData(byte[] data, X509Certificate2 certificate)
         {
             var keychainCertificate = KeychainManager.FindCertificate(certificate.Thumbprint);
+            if (keychainCertificate == null)
+            {
+                return new byte[0];
+            }
             NSError error = null;
 
             var result = KeychainHelper.DecryptData(new NSData(Convert.ToBase64String(data), NSDataBase64DecodingOptions.IgnoreUnknownCharacters), keychainCertificate.PrivateKey.Handle, SecurityConstants.kSecPaddingOAEPKey, out error);
