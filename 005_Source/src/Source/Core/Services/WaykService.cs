@@ -45,7 +45,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
             if (!System.IO.File.Exists(OptionManager.Options.WaykNowLogPath))
             {
-                System.IO.File.Create(OptionManager.Options.WaykNowLogPath);
+                System.IO.File.Create(OptionManager.Options.WaykNowLogPath).Dispose();
             }
 
             using (Utf8StringContainer logFilter = OptionManager.Options.WaykNowLogFilter)
