@@ -997,6 +997,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         private void SaveFileStreamToWebItem(string xml)
         {
             var file = WebBrowserManager.SaveFileStreamToWeb(this.DaldevelDriveFileUrl, xml);
+            file?.Close();
         }
 
         #endregion Write

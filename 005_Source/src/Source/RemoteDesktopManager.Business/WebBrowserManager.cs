@@ -489,6 +489,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 				//status code 304 = not modified since request was made
 				//status code 404 = not found
 				//status code 403 = unautorized
+				webResponse.Close();
 				return response;
 			}
 
@@ -579,10 +580,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 				stream.Write(myBytes, 0, myBytes.Length);
 			}
 
-			using (var response = (HttpWebResponse)rqst.GetResponse())
-			{
-				return response;
-			}
+			return (HttpWebResponse)rqst.GetResponse();
 		}
 
 		private static HttpWebResponse GetWebResponseIfModifiedSince(string url, DateTime lastModifiedUtc)
