@@ -244,7 +244,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         public static Connection[] ConnectionsNoMultiGroup()
         {
             var list = new List<Connection>();
-            list.AddRange(Connections.Where(_ => _.Groups.Length <= 0));
+            list.AddRange(Connections.Where(_ => _.Groups.Length <= 1));
             return list.ToArray();
         }
 
