@@ -67,7 +67,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 AMTWebHandler webHandler = new AMTWebHandler(host, connection.Intel.Username, connection.Intel.Password, OptionManager.Options.AMTWebSecurityType == IntelAMTWebSecurityType.Verified);
                 SetBootConfiguration(webHandler, powerOption);
 
-                string sUri = string.Format("{0}/index.htm?redir/power.htm?cmd={1}", webHandler.GetUri("/index.htm"), (int) requestedState);
+                string sUri = string.Format("cmd={0}", (int) requestedState);
                 SendAMTWebHandlerCommand(webHandler, sUri);
 
             }, null);
@@ -128,11 +128,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
             string boot = powerOption == PowerOption.BootToCDRom ? "3" : "0";
 
             //setboot
-            string command = string.Format("OneShot={0}&IDER={1}&Boot={2}&FloppyImage=&CdromImage=&http=NUC&FloppyLength=0&CdromLength=0&Win7={3}&USB=3&EnableSOL=0&index.htm=Go&cmd=42",
-                webHandler.GetUri("/index.htm"),
+            string command = string.Format("OneShot={0}&IDER={1}&Boot={2}&FloppyImage=&CdromImage=&http=NUC&FloppyLength=0&CdromLength=0&Win7=&USB=3&EnableSOL=0&index.htm=Go&cmd=42",
                 OneShot,
-                boot,
-                IDER);
+                IDER,
+                boot);
             string result = SendAMTWebHandlerCommand(webHandler, command);
 
             //Create connection
