@@ -524,7 +524,14 @@ namespace RemoteDesktopManager.AddOn
 										{
 											openVPNConfiguration.TLSKeyFile = File.ReadAllBytes(System.IO.Path.Combine(fileInfo.DirectoryName, parts[1]));
 										}
-										openVPNConfiguration.TLSType = Convert.ToInt32(parts[2]);
+										if (parts.Length > 2)
+										{
+											openVPNConfiguration.TLSType = Convert.ToInt32(parts[2]);
+										}
+										else
+										{
+											openVPNConfiguration.TLSType = 2; // no key direction: Export writes the line back without one
+										}
 										break;
 									case "verb":
 										openVPNConfiguration.Verb = Convert.ToInt32(parts[1]);
