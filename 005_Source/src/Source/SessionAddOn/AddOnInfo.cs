@@ -23,7 +23,7 @@ namespace RemoteDesktopManager.AddOn
             this.lastVersion = string.Empty;
             this.lastVersionDescription = string.Empty;
             this.changeHistory = string.Empty;
-            this.languageID = string.Empty;
+            this.languageID = "EN";
             this.InstalledVersion = string.Empty;
             this.name = string.Empty;
             this.sourcesUrl = string.Empty;
