@@ -256,7 +256,13 @@ namespace Daldevel.RemoteDesktopManager.Services
                 var isUserErrorRequired = Daldevel.RemoteDesktopManager.Kernel.LogService.LogError(ex);
                 return url;
             }
-            return string.Format(@"{0}://{1}:{2}@{3}", uri.Scheme, userName, password, uri.Host);
+            var user = string.IsNullOrEmpty(domain) ? userName : domain + @"\" + userName;
+            if (urlEncode)
+            {
+                user = System.Uri.EscapeDataString(user);
+                password = System.Uri.EscapeDataString(password);
+            }
+            return string.Format(@"{0}://{1}:{2}@{3}", uri.Scheme, user, password, uri.GetComponents(System.UriComponents.Host | System.UriComponents.Port | System.UriComponents.PathAndQuery | System.UriComponents.Fragment, System.UriFormat.UriEscaped));
         }
 
         public Daldevel.RemoteDesktopManager.Business.Connectors.Results.ConnectionResult OpenBrowser(string url)
@@ -280,12 +286,12 @@ namespace Daldevel.RemoteDesktopManager.Services
             {
                 string path = @"cmd";
                 string exe = url;
-                string command = string.Empty;
+                string command = @"/C start """" {0}";
 
                 switch (webBrowserApplication)
                 {
                     case Daldevel.RemoteDesktopManager.WebBrowserApplication.Firefox:
-                        command = @"/C start """" ""{0}"" ";
+                        command = @"/C start """" firefox {0}";
                         break;
                     case Daldevel.RemoteDesktopManager.WebBrowserApplication.GoogleChrome:
                         {
@@ -295,7 +301,7 @@ namespace Daldevel.RemoteDesktopManager.Services
                                 var isUserErrorRequired = Daldevel.RemoteDesktopManager.Kernel.UIService.ShowErrorMessage(string.Format(Daldevel.RemoteDesktopManager.Properties.MsgResources.UnableToFindTheXApplicationMakeSureItSInstalled, @"chrome.exe"), false);
                                 return null;
                             }
-                            command = @"/C start """" ""{0}"" ";
+                            command = @"/C start """" """ + fullPath + @""" {0}";
                         }
                         break;
                     case Daldevel.RemoteDesktopManager.WebBrowserApplication.Opera:
@@ -307,9 +313,10 @@ namespace Daldevel.RemoteDesktopManager.Services
                                 return null;
                             }
                             var privateSession = webConnection != null && webConnection.PrivateSession;
+                            command = @"/C start """" """ + fullPath + @""" ";
                             if (privateSession)
                             {
-                                command = @"-newprivatetab ";
+                                command += @"-newprivatetab ";
                             }
                             command += @"{0} ";
                             if (privateSession)
@@ -326,13 +333,13 @@ namespace Daldevel.RemoteDesktopManager.Services
                                 var isUserErrorRequired = Daldevel.RemoteDesktopManager.Kernel.UIService.ShowErrorMessage(string.Format(Daldevel.RemoteDesktopManager.Properties.MsgResources.UnableToFindTheXApplicationMakeSureItSInstalled, @"safari.exe"), false);
                                 return null;
                             }
-                            command = @"start {0}";
+                            command = @"/C start """" """ + fullPath + @""" {0}";
                         }
                         break;
                 }
 
                 var urlUri = new System.UriBuilder(exe);
-                var process = System.Diagnostics.Process.Start(path, command + EscapeCommandLineMetacharacters(urlUri.Uri.AbsoluteUri));
+                var process = System.Diagnostics.Process.Start(path, command.Replace(@"{0}", EscapeCommandLineMetacharacters(urlUri.Uri.AbsoluteUri)));
 
                 return null == connection
                             ? null
