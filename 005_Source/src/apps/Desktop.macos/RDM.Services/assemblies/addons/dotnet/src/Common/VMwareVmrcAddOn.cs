@@ -153,10 +153,10 @@ namespace RemoteDesktopManager.AddOn
                             break;
                         }
                     case VMWareConsoleType.VMWareRemoteConsoleVersion2d5Or5d0:
-                        UIService.ShowErrorMessage(MsgResources.VMwareRemoteConsoleVersionNotSupportedAnymorePleaseChangeSettings);
+                        UIService.Invoke(() => UIService.ShowErrorMessage(MsgResources.VMwareRemoteConsoleVersionNotSupportedAnymorePleaseChangeSettings));
                         break;
                     case VMWareConsoleType.VMWarePlayer:
-                        UIService.ShowErrorMessage(MsgResources.VMwarePlayerNotSupportedMac);
+                        UIService.Invoke(() => UIService.ShowErrorMessage(MsgResources.VMwarePlayerNotSupportedMac));
                         break;
                 }
             });
