@@ -430,7 +430,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                         using (var dbConnection = SqlServerConnectionDataSource.CreateDbConnection())
                         {
                             dbConnection.Open();
-                            int value = SqlServerConnectionDataSource.ExecuteScalar("select cast(PATINDEX('%sysadmin%', user_name()) as bit)", dbConnection);
+                            int value = SqlServerConnectionDataSource.ExecuteScalar("select isnull(is_srvrolemember('sysadmin'), 0)", dbConnection);
                             this._isSystemAdministratorCache = value > 0;
                         }
                     }
@@ -640,7 +640,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                                                 try
                                                 {
                                                     SqlServerConnectionDataSource.ExecuteNonQuery(string.Format(
-                                                        @"ALTER USER {0} WITH PASSWORD = '{1}' OLD_PASSWORD = '{2}'",
+                                                        @"ALTER {3} {0} WITH PASSWORD = '{1}' OLD_PASSWORD = '{2}'",
                                                         user == null ? string.Empty : FormatUserNameUnicode(user),
                                                         StringUtils.FromSecureString(newPassword).Replace("'", "''"),
                                                         StringUtils.FromSecureString(oldPassword).Replace("'", "''"),
@@ -891,7 +891,7 @@ WHERE [UserInfoID] = @UserInfoID";
             if (SqlServerConnectionDataSource.Upgrader.DatabaseVersion < 306)
             {
                 getUserLoginDataSql = @"
-SELECT TOP 1 [UserInfoID], [Password], null as [Salt], [SecurityTypeUser] 
+SELECT TOP 1 [UserInfoID], [Password], null as [Salt], [SecurityTypeUser], null as [PasswordFormat] 
 FROM (
     SELECT [UserInfoID], [Password], 1 as [SecurityTypeUser], [SecurityType] 
     FROM [fnRetrieveUserInfoList]
@@ -905,7 +905,7 @@ FROM (
             else
             {
                 getUserLoginDataSql = @"
-SELECT TOP 1 A.[UserInfoID], B.[Data], B.[Salt], A.[SecurityTypeUser] 
+SELECT TOP 1 A.[UserInfoID], B.[Data], B.[Salt], A.[SecurityTypeUser], B.[PasswordFormat] 
 FROM (
     SELECT [UserInfoID], 1 as [SecurityTypeUser], [SecurityType] 
     FROM [fnRetrieveUserInfoList]
@@ -998,7 +998,7 @@ SELECT DISTINCT [UserInfoID] FROM [fnRetrieveEventSubscriptionList] ORDER BY [Us
                                         return false;
                                     }
 
-                                    string sql = string.Format(@"ALTER USER {0} WITH PASSWORD = '{1}'", FormatUserNameUnicode(user.UserSecurity.Name),
+                                    string sql = string.Format(@"ALTER {2} {0} WITH PASSWORD = '{1}'", FormatUserNameUnicode(user.UserSecurity.Name),
                                         newPassword.Replace("'", "''"), (useMasterDatabase ? "LOGIN" : "USER"));
 
                                     int nbRowsAffected = sqlServerConnectionDataSource.ExecuteNonQuery(sql, dbTransaction);
@@ -1276,7 +1276,7 @@ WHERE
                             int nbRowsAffected = SqlServerConnectionDataSource.ExecuteNonQuery(sql, dbTransaction, dbParameterList);
                         }
                         dbTransaction.Commit();
-                        return SaveDataRowResult.GeneralFailure;
+                        return SaveDataRowResult.Success;
                     }
                     catch (Exception ex)
                     {
@@ -1398,7 +1398,7 @@ WHERE
             {
                 return userName;
             }
-            return userName.Replace("[", @"[N'[");
+            return "[" + userName.Replace("]", "]]") + "]";
         }
 
         private static string GetUserName(UserEntity user, CustomSecurity customSecurity = null)
@@ -1735,7 +1735,7 @@ END", FormatUserNameUnicode(userSecurityName));
                 using (var sqlConnection = SqlServerConnectionDataSource.CreateDbConnection())
                 {
                     sqlConnection.Open();
-                    using (var reader = SqlServerConnectionDataSource.ExecuteReader("select session_id, connect_time, protocol_type, protocol_version, client_version, client_interface_name from sys.dm_exec_connections WITH (READPAST) where session_id=@@SPID and protocol_type = 'TSQL'", sqlConnection))
+                    using (var reader = SqlServerConnectionDataSource.ExecuteReader("select session_id, connect_time, protocol_type, protocol_version, client_version, client_interface_name, encrypt_option from sys.dm_exec_connections WITH (READPAST) where session_id=@@SPID and protocol_type = 'TSQL'", sqlConnection))
                     {
                         if (reader == null)
                         {
@@ -1743,8 +1743,8 @@ END", FormatUserNameUnicode(userSecurityName));
                         }
                         if (reader.Read())
                         {
-                            this._connectionProtocoleCache = reader.GetString(0);
-                            this._isConnectionSecuredCache = !reader.IsDBNull(1) && reader.GetBoolean(1);
+                            this._connectionProtocoleCache = reader.IsDBNull(2) ? string.Empty : reader.GetString(2);
+                            this._isConnectionSecuredCache = !reader.IsDBNull(6) && string.Equals(reader.GetString(6), "TRUE", StringComparison.OrdinalIgnoreCase);
                         }
                         return true;
                     }
@@ -2029,7 +2029,7 @@ DELETE FROM [fnRetrieveEventSubscriptionListDetail] WHERE [ID] = @ID
                         dbConnectionUser.Open();
                         try
                         {
-                            CreateOrAlterLogin(customSecurity.ContainedDatabaseUser, userName, password, false, dbConnectionUser, null);
+                            CreateOrAlterLogin(customSecurity.ContainedDatabaseUser, userName, password, saveUserInfoCustomData.IntegratedSecurity, dbConnectionUser, null);
                         }
                         catch (Exception ex)
                         {
@@ -2175,7 +2175,7 @@ DELETE FROM [fnRetrieveEventSubscriptionListDetail] WHERE [ID] = @ID
                                 }
                                 else if (!ExistDatabaseUser(userName, dbTransaction))
                                 {
-                                    LogoffSqlAzureUser(userName, dbTransaction);
+                                    CreateDatabaseUser(dbTransaction, userName);
                                 }
                             }
                         }
