@@ -20,8 +20,17 @@ namespace Daldevel.NativeHelper {
 		/// <summary>The host serving the network volume that holds the path; null for a local path.</summary>
 		public static string GetServerHostFromMountedVolume (string path)
 		{
-			if (string.IsNullOrEmpty (path) || !File.Exists ("/proc/mounts"))
+			if (string.IsNullOrEmpty (path))
 				return null;
+			if (!File.Exists ("/proc/mounts")) {
+				var url = NSUrl.FromFilename (path);
+				NSObject value;
+				if (url != null && url.TryGetResource (new NSString ("NSURLVolumeURLForRemountingKey"), out value)) {
+					var remoteHost = (value as NSUrl)?.Host;
+					return string.IsNullOrEmpty (remoteHost) ? null : remoteHost;
+				}
+				return null;
+			}
 
 			string fullPath = Path.GetFullPath (path);
 			string source = null;
