@@ -275,7 +275,7 @@ namespace Daldevel.RemoteDesktopManager
 			{
 				if (control == ConnectionModel)
 				{
-					DisplayMonitorEnabled = ConnectionModel.Connection.DisplayMode == ConnectionDisplayMode.Public_Span;
+					DisplayMonitorEnabled = m_supportDualMonitor && ConnectionModel.Connection.DisplayMode != ConnectionDisplayMode.Public_Desktop && ConnectionModel.Connection.DisplayMode != ConnectionDisplayMode.Public_Span;
 					UnsupportedDisplayMode = ConnectionModel.Connection.DisplayMode != ConnectionDisplayMode.Public_Window;
 					return;
 				}
