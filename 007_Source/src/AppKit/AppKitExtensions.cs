@@ -127,9 +127,9 @@ namespace AppKit
 				return;
 			}
 
-			// A document view is not flipped: its top is at its height less the visible height.
+			// A flipped document view has its top at zero; otherwise its top is at its height less the visible height.
 			var clip = scrollView.ContentView;
-			var top = Math.Max(0, (double)document.Frame.Height - (double)clip.Bounds.Height);
+			var top = document.IsFlipped ? 0 : Math.Max(0, (double)document.Frame.Height - (double)clip.Bounds.Height);
 			clip.Bounds = new CGRect(new CGPoint(0, top), clip.Bounds.Size);
 		}
 

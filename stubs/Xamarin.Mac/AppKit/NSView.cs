@@ -100,6 +100,9 @@ namespace AppKit
 			set => bounds = value;
 		}
 
+		// Whether y grows downward from the top (a table, outline or text view); a plain view is not flipped.
+		public virtual bool IsFlipped => false;
+
 		public void SetFrameOrigin (CGPoint newOrigin) => Frame = new CGRect (newOrigin, Frame.Size);
 
 		public void SetFrameSize (CGSize newSize) => Frame = new CGRect (Frame.Location, newSize);
