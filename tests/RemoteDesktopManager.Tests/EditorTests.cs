@@ -141,7 +141,8 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(generated[1], saved.Credentials.Password);
 		}
 
-		// The note typed in the editor's text view (a Markdown note's, in its Markdown editor) is saved when OK is pressed.
+		// The note typed in the editor's text view (a Markdown note's, in its Markdown editor) is saved when OK is pressed;
+		// a rich text note keeps its accented letters.
 		[Fact]
 		public void SecureNoteEditorSavesTheTypedNote()
 		{
@@ -154,8 +155,12 @@ namespace RemoteDesktopManager.Tests
 
 			var saved = Edit<SecureNoteDataEntrySettingsViewController>(Note(SecureNoteType.Text), editor => editor.View.Subviews.OfType<NSTextView>().First().Value = "door code 4711");
 			var markdown = Edit<SecureNoteDataEntrySettingsViewController>(Note(SecureNoteType.Markdown), editor => Descendants(editor.View).OfType<NSTextView>().Single().Value = "# Door");
+			var rich = Note(SecureNoteType.RichText);
+			rich.DataEntry.SecureNoteRtf = @"{\rtf1\ansi caf\u233\'e9 ok}";
+			var richSaved = Edit<SecureNoteDataEntrySettingsViewController>(rich, editor => { });
 
 			Assert.Equal("door code 4711 # Door", saved.DataEntry.SecureNoteRtf + " " + markdown.DataEntry.SecureNoteRtf);
+			Assert.Equal("caf\u00e9 ok", richSaved.DataEntry.SecureNoteRtf.ToNSAttributedString().Value);
 		}
 
 		// The folder's credential entry is the one chosen in its popup once Linked is the source.

@@ -66,7 +66,14 @@ namespace AppKit
 						int code;
 						if (int.TryParse(rtf.Substring(i + 2, 2), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out code))
 						{
-							Append(result, (char)code, skipDepth);
+							if (skipChars > 0 && skipDepth < 0)
+							{
+								skipChars--;
+							}
+							else
+							{
+								Append(result, (char)code, skipDepth);
+							}
 						}
 
 						i += 4;
