@@ -77,7 +77,7 @@ namespace Daldevel.RemoteDesktopManager
             this.pvOrganizationPassphrase.ShowToggleButton = true;
             pvOrganizationPassphrase.TextField.Bind(new NSString(NSValueBinding), this, NSObjectSelfConnectionModelCredentialsPassPortalOrganizationPassphrase, ObjectHelper.NSDictionaryEmpty);
             pvOrganizationPassphrase.Bind(new NSString(AppkitConstants.NSEnabledBinding), this, NSObjectEmptySelfConnectionModelCredentialsPassPortalPromptWithNoPasswordList, ObjectHelper.NSDictionaryEmpty);
-            pvOrganizationPassphrase.Bind(new NSString(AppkitConstants.NSHiddenBinding), this, NSObjectEmptySelfConnectionModelCredentialsPassPortalPromptForOrganizationPassphrase, NSDictionary.FromObjectAndKey(AppkitConstants.NSNegateBooleanTransformerName, AppkitConstants.NSValueTransformerNameBindingOption));
+            pvOrganizationPassphrase.Bind(new NSString(AppkitConstants.NSHiddenBinding), this, NSObjectEmptySelfConnectionModelCredentialsPassPortalPromptForOrganizationPassphrase, ObjectHelper.NSDictionaryEmpty);
 
             _UpdateEntryDescription();
         }
