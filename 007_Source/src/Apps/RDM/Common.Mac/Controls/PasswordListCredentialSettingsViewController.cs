@@ -300,7 +300,7 @@ namespace Daldevel.RemoteDesktopManager
 			var sorted = PasswordListHelper.SortPasswordListItems(_itemCache.ToArray(), (PasswordListSortPriority)ConnectionModel.Credentials.PasswordListSortPriority.Value);
 
 			_filteredList.Clear();
-			_filteredList.AddRange(sorted);
+			_filteredList.AddRange(SecurityService.IsAdministrator ? sorted.Where(ApplyFilter) : sorted.Where(ApplyFilter).Where(CheckUserRoles));
 
 			_tvPasswordList.ReloadData();
 		}
@@ -322,8 +322,8 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			if (!string.IsNullOrEmpty(_filter))
 			{
-				return item.User.ToLower().Contains(_filter.ToLower()) ||
-				       item.Description.ToLower().Contains(_filter.ToLower());
+				return item.User.NullToEmpty().ToLower().Contains(_filter.ToLower()) ||
+				       item.Description.NullToEmpty().ToLower().Contains(_filter.ToLower());
 			}
 
 			return true;
