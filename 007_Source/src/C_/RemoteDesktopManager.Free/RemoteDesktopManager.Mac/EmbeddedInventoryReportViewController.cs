@@ -632,8 +632,9 @@ namespace Daldevel.RemoteDesktopManager
                 var intermediatePlistFile = FileUtils.Combine (  FileManager.TempDirectory, fileName );
 
                 var p = new Process{
-                    StartInfo = new ProcessStartInfo( "/usr/sbin/system_profiler", "-detaillevel mini -xml SPHardwareDataType SPPowerDataType -timeout 15 > " + intermediatePlistFile )};
+                    StartInfo = new ProcessStartInfo( "/usr/sbin/system_profiler", "-detaillevel mini -xml SPHardwareDataType SPPowerDataType -timeout 15" ){ UseShellExecute = false, RedirectStandardOutput = true }};
                 var success = p.Start();
+                File.WriteAllText(intermediatePlistFile, p.StandardOutput.ReadToEnd());
                 p.WaitForExit();
                 systemInformation = InventoryManager.LoadInventoryPList(Connection.InventoryReport, intermediatePlistFile);
             }
@@ -674,7 +675,7 @@ namespace Daldevel.RemoteDesktopManager
                         var sftp = new Rebex.Net.Sftp();
                         sftp.Bind(client.Session);
 
-                        var size = sftp.GetFile("command.plist", intermediatePlistFile);
+                        File.WriteAllText(intermediatePlistFile, text);
 
                         systemInformation = InventoryManager.LoadInventoryPList(Connection.InventoryReport, intermediatePlistFile);
                     }
@@ -735,7 +736,7 @@ namespace Daldevel.RemoteDesktopManager
             var valid = status != null && status.Exception != null;
             if (valid)
             {
-                UIService.ShowErrorMessage(String.Format(MsgResources.ErrorGettingXInformations, message), View.Window.ToIWindow(), false);
+                UIService.Invoke(() => UIService.ShowErrorMessage(String.Format(MsgResources.ErrorGettingXInformations, message), View.Window.ToIWindow(), false));
             }
             return !valid;
         }
