@@ -85,6 +85,7 @@ namespace Client.Controls
 			}
 
 			button.Menu = menu;
+			button.Activated += (sender, e) => menu.PopUpMenu(null, new CGPoint(0, button.Bounds.Height), button);
 			return button;
 		}
 
