@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using AppKit;
 using CoreGraphics;
 using Daldevel.RemoteDesktopManager.Managers;
@@ -10,18 +11,45 @@ namespace Client.Controls
 	/// <summary>The text field of an RDMPasswordView: masked unless ShowsText.</summary>
 	public class RDMPasswordTextField : NSTextField
 	{
+		private bool _showsText;
+
 		public RDMPasswordTextField()
 		{
+			UpdateCell();
 		}
 
 		public RDMPasswordTextField(CGRect frame)
 			: base(frame)
 		{
+			UpdateCell();
 		}
 
 		/// <summary>Whether the text is shown in clear instead of masked.</summary>
 		[Export("showsText")]
-		public bool ShowsText { get; set; }
+		public bool ShowsText
+		{
+			get { return _showsText; }
+			set
+			{
+				_showsText = value;
+				UpdateCell();
+			}
+		}
+
+		private void UpdateCell()
+		{
+			var old = Cell;
+			var cell = _showsText ? new NSTextFieldCell() : new NSSecureTextFieldCell();
+			cell.Bezeled = Bezeled;
+			cell.Editable = Editable;
+			cell.Selectable = Selectable;
+			cell.Enabled = Enabled;
+			cell.Scrollable = old == null || old.Scrollable;
+			cell.Font = Font;
+			cell.PlaceholderString = PlaceholderString;
+			cell.StringValue = StringValue ?? string.Empty;
+			Cell = cell;
+		}
 
 		/// <summary>The password, under the second value name the wallet and account editors bind.</summary>
 		[Export("value2")]
@@ -51,6 +79,8 @@ namespace Client.Controls
 
 		private bool _showToggleButton = true;
 		private bool _showOptionButton;
+		private bool _sensitive;
+		private readonly Dictionary<string, Tuple<NSObject, string>> _valueBindings = new Dictionary<string, Tuple<NSObject, string>>();
 
 		#endregion
 
@@ -116,7 +146,7 @@ namespace Client.Controls
 			set
 			{
 				TextField.Enabled = value;
-				ToggleButton.Enabled = value;
+				ToggleButton.Enabled = value && !_sensitive;
 			}
 		}
 
@@ -162,6 +192,7 @@ namespace Client.Controls
 			}
 			set
 			{
+				_sensitive = value;
 				HiddenEnabled = !value;
 			}
 		}
@@ -349,12 +380,27 @@ namespace Client.Controls
 
 		#region Methods
 
+		/// <summary>
+		/// Binds as any view; the password's bindings (value, StringValue, secureText) are also kept to write back the
+		/// password the user types.
+		/// </summary>
+		public override void Bind(NSString binding, NSObject observable, string keyPath, NSDictionary options)
+		{
+			base.Bind(binding, observable, keyPath, options);
+			string name = binding;
+			if (name == "value" || name == "StringValue" || name == "secureText")
+			{
+				_valueBindings[name] = Tuple.Create(observable, keyPath);
+			}
+		}
+
 		private void Setup()
 		{
 			TextField = new RDMPasswordTextField(new CGRect(0, 0, 200, 22));
 			ToggleButton = new NSButton { Title = string.Empty, BezelStyle = NSBezelStyle.Rounded };
 			ToggleButton.SetButtonType(NSButtonType.Toggle);
 			ToggleButton.Activated += (sender, e) => TextField.ShowsText = ToggleButton.State == NSCellStateValue.On;
+			TextField.Changed += (sender, e) => PushValueToBindings();
 
 			OptionButton = new NSButton { Title = "…", BezelStyle = NSBezelStyle.Rounded, Hidden = true, Menu = new NSMenu() };
 			OptionButton.Menu.AddItem(new NSMenuItem(UIResources.mnuPasswordGenerator, (sender, e) => GeneratePassword()));
@@ -367,6 +413,15 @@ namespace Client.Controls
 			AddSubview(TextField);
 			AddSubview(ToggleButton);
 			AddSubview(OptionButton);
+		}
+
+		/// <summary>Writes the typed password to the objects bound to the password.</summary>
+		private void PushValueToBindings()
+		{
+			foreach (var bound in _valueBindings.Values)
+			{
+				bound.Item1.SetValueForKeyPath(new NSString(StringValue), new NSString(bound.Item2));
+			}
 		}
 
 		/// <summary>Puts the password the user chose in the password generator into the field (none when he cancels).</summary>

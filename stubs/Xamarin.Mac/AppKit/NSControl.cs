@@ -278,6 +278,8 @@ namespace AppKit
 
 		public virtual bool Bordered { get; set; }
 
+		public virtual bool Bezeled { get; set; }
+
 		public virtual bool DrawsBackground { get; set; }
 
 		public virtual NSColor TextColor { get; set; }
@@ -675,6 +677,12 @@ namespace AppKit
 
 		public virtual bool Editable { get; set; }
 
+		public virtual bool Selectable { get; set; }
+
+		public virtual bool Bezeled { get; set; }
+
+		public virtual bool Scrollable { get; set; }
+
 		public virtual NSCellStateValue State { get; set; }
 
 		public virtual NSControlSize ControlSize { get; set; }
@@ -709,5 +717,12 @@ namespace AppKit
 		public virtual NSColor TextColor { get; set; }
 
 		public virtual string PlaceholderString { get; set; }
+	}
+
+	public partial class NSSecureTextFieldCell : NSTextFieldCell
+	{
+		public NSSecureTextFieldCell () { }
+
+		public NSSecureTextFieldCell (IntPtr handle) : base (handle) { }
 	}
 }
