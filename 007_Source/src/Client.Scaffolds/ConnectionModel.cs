@@ -65,6 +65,8 @@ namespace Client.Scaffolds
 				this.Change("CredentialConnection", () => this._credentialConnection = value);
 				if (value != null)
 					this.CredentialConnectionID = value.ID.ToString();
+				else if (this.CredentialSourceMode == Daldevel.RemoteDesktopManager.Business.CredentialSourceMode.Linked)
+					this.CredentialConnectionID = Guid.Empty.ToString();
 			}
 		}
 
