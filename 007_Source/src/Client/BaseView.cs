@@ -18,11 +18,13 @@ namespace Client
 
 		public BaseView()
 		{
+			Initialize();
 		}
 
 		public BaseView(CGRect frame)
 			: base(frame)
 		{
+			Initialize();
 		}
 
 		public BaseView(IntPtr handle)
@@ -34,6 +36,7 @@ namespace Client
 		public BaseView(NSCoder coder)
 			: base(coder)
 		{
+			Initialize();
 		}
 
 		#endregion
