@@ -43,6 +43,7 @@ namespace Client
 					closed = true;
 					NSApplication.SharedApplication.AbortModal();
 				});
+				NSRunLoop.Current.AddTimer(timer, NSRunLoopMode.Common);
 
 				var response = alert.RunModal();
 				timer.Invalidate();

@@ -266,6 +266,9 @@ namespace Foundation
 
 		public void Run () => RunUntil (NSDate.DistantFuture);
 
+		/// <summary>A scheduled timer already fires in every mode of the one run loop: adding it to a mode changes nothing.</summary>
+		public void AddTimer (NSTimer timer, NSRunLoopMode forMode) { }
+
 		public void Stop () => MainThreadQueue.Stop ();
 	}
 
