@@ -47,7 +47,7 @@ namespace Daldevel.RemoteDesktopManager
                 return;
             }
 
-            this.todoTableView.View.Frame = this.cvTodos.Frame;
+            this.todoTableView.View.Frame = this.cvTodos.Bounds;
             this.cvTodos.AddSubview(this.todoTableView.View);
         }
 
