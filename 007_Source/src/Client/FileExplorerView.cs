@@ -236,6 +236,7 @@ namespace Client
 				if (move)
 				{
 					NSFileManager.DefaultManager.Move(path, destination, out error);
+					GetNodeFromPath(Path.GetDirectoryName(path))?.RefreshChildren();
 				}
 				else
 				{
