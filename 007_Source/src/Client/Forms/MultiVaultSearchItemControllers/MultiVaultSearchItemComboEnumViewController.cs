@@ -40,6 +40,7 @@ namespace Daldevel.RemoteDesktopManager
         private ConnectionType _connectionType;
         private ConnectionType[] _connectionTypeFilter;
         private NSArray _comboContentArray;
+        private bool _connectionTypeLoaded;
         
         [Export("comboContent")]
         public NSArray ComboContent
@@ -50,7 +51,8 @@ namespace Daldevel.RemoteDesktopManager
                 if (_comboContentArray == null)
                 {
                     var connections = UIHelper.GetEnumValues<ConnectionType>().ToManagedArray<EnumValueModel>().Where(x => _connectionTypeFilter.Contains((ConnectionType)x.Value)).ToArray();
-                    this.ComboSelectedValue = connections[0];
+                    if (!_connectionTypeLoaded)
+                        this.ComboSelectedValue = connections[0];
                     this._comboContentArray = NSArray.FromObjects(connections);
                     return _comboContentArray;
                 }
@@ -86,7 +88,10 @@ namespace Daldevel.RemoteDesktopManager
             if (item == null)
                 return;
             else
+            {
                 _connectionType = (ConnectionType)Enum.Parse(typeof(ConnectionType), item.Value);
+                _connectionTypeLoaded = true;
+            }
         }
 
         public override Core.ISearchData SaveDataFromControls()
