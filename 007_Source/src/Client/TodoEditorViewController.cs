@@ -174,9 +174,9 @@ namespace Daldevel.RemoteDesktopManager
                 return;
             }
 
-            this.todoAssignmentsViewController.View.Frame = this.cvTask.Frame;            
+            this.todoAssignmentsViewController.View.Frame = this.cvAssignments.Bounds;            
             this.todoAssignmentsViewController.LoadDataInControls(Kernel.UserService.GetUserNamesForComboBox(), this.todo);
-            this.cvTask.AddSubview(this.todoAssignmentsViewController.View);
+            this.cvAssignments.AddSubview(this.todoAssignmentsViewController.View);
         }
         
         public bool CanSaveFromControls()
