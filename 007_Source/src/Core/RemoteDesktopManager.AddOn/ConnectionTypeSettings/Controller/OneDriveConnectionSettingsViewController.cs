@@ -106,6 +106,7 @@ namespace Daldevel.RemoteDesktopManager
 			accountValidated = !string.IsNullOrEmpty(ConnectionModel.SkyDrive.RefreshToken);
 
 			loginEnabled = this.ConnectionModel.CredentialSourceModeValue != null && this.ConnectionModel.CredentialSourceModeValue.Value == (int)global::Daldevel.RemoteDesktopManager.Business.CredentialSourceMode.UseCustomCredentials;
+			OneDriveTypeValueObserver(null, null, null);
 
 			observing.StartObserving(ConnectionModel.SkyDrive, "RefreshToken", NSKeyValueObservingOptions.New, RefreshTokenObserver);
 			observing.StartObserving(ConnectionModel.SkyDrive, "OneDriveTypeValue", NSKeyValueObservingOptions.New, OneDriveTypeValueObserver);
