@@ -26,6 +26,7 @@ namespace Daldevel.RemoteDesktopManager
 		private bool showCredentialsPopup = false;
 		private bool showMyCredentials = false;
 		private bool showPrivateVault = false;
+		private bool observersAdded = false;
 
 		private RootConnectionService rootConnectionService = new RootConnectionService();
 
@@ -432,6 +433,7 @@ namespace Daldevel.RemoteDesktopManager
 			this.ConnectionModel.AddObserver(this, "CredentialSourceModeValue".ToNSString(), NSKeyValueObservingOptions.New, IntPtr.Zero);
 			this.ConnectionModel.AddObserver(this, "CredentialConnectionID".ToNSString(), NSKeyValueObservingOptions.New, IntPtr.Zero);
 			this.ConnectionModel.AddObserver(this, "CredentialDynamicValue".ToNSString(), NSKeyValueObservingOptions.New, IntPtr.Zero);
+			this.observersAdded = true;
 
 			this.Resize();
 
@@ -447,9 +449,13 @@ namespace Daldevel.RemoteDesktopManager
 
 		protected override void Dispose(bool disposing)
 		{
-			this.ConnectionModel.RemoveObserver(this, "CredentialSourceModeValue", IntPtr.Zero);
-			this.ConnectionModel.RemoveObserver(this, "CredentialConnectionID", IntPtr.Zero);
-			this.ConnectionModel.RemoveObserver(this, "CredentialDynamicValue", IntPtr.Zero);
+			if (this.observersAdded && this.ConnectionModel != null)
+			{
+				this.ConnectionModel.RemoveObserver(this, "CredentialSourceModeValue", IntPtr.Zero);
+				this.ConnectionModel.RemoveObserver(this, "CredentialConnectionID", IntPtr.Zero);
+				this.ConnectionModel.RemoveObserver(this, "CredentialDynamicValue", IntPtr.Zero);
+				this.observersAdded = false;
+			}
 			base.Dispose(disposing);
 		}
 
@@ -604,6 +610,8 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			this.EvaluateShowCredentialsGroup();
 			this.EvaluateShowPersonalCredentialsPopup();
+			this.EvaluateShowEmbeddedCredentials();
+			this.EvaluateShowMyCredentialsPopup();
 			this.EvaluateShowSelectFromList();
 			this.EvaluateShowPrivateVault();
 
