@@ -181,16 +181,7 @@ namespace Daldevel.RemoteDesktopManager
                         for (int i = path.GetUpperBound(0); i >= 0; i--)
                         {
                             bool isNew = false;
-                            CredentialTreeController treeElement = null;
-                            foreach (var e in treeElements)
-                            {
-                                treeElement = treeElements.FirstOrDefault(c => c.Name == path[i]) ??
-                                              e.GetElement(path[i]);
-                                if (treeElement != null)
-                                {
-                                    break;
-                                }
-                            }
+                            CredentialTreeController treeElement = FindFolder(treeElements, path, i);
                             if (treeElement == null)
                             {
                                 isNew = true;
@@ -217,6 +208,18 @@ namespace Daldevel.RemoteDesktopManager
             ovCredentialList.ExpandItem(root);
         }
 
+        private static CredentialTreeController FindFolder(IEnumerable<CredentialTreeController> elements, string[] path, int depth)
+        {
+            CredentialTreeController folder = null;
+            for (int j = 0; j <= depth; j++)
+            {
+                folder = elements.FirstOrDefault(c => !c.IsLeaf && c.Name == path[j]);
+                if (folder == null) return null;
+                elements = folder.Children;
+            }
+            return folder;
+        }
+
         private void Handle_btnCollapseAllClicked(object sender, EventArgs e)
         {
             ovCredentialList?.CollapseAll();
@@ -229,6 +232,8 @@ namespace Daldevel.RemoteDesktopManager
 
         private KeeperRecord[] GetUserRecords()
         {
+            if (records == null) return new KeeperRecord[0];
+
             if (!string.IsNullOrEmpty(SearchString))
             {
                 var tempRecords = new List<KeeperRecord>();
@@ -354,7 +359,7 @@ namespace Daldevel.RemoteDesktopManager
 
             public void AddElement(CredentialTreeController element)
             {
-                if (!children.Any(t => t.Name == element.Name))
+                if (!children.Contains(element))
                 {
                     children.Add(element);
                 }
