@@ -65,7 +65,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			ConnectionStatusDescriptor[] statuses = ConnectionStatusManager.ConnectionStatusDecriptors;
 			int choice = (int)DialogHelper.RunAlert(AppKit.NSAlertStyle.Informational, UIResources.mnuStatus,
 				statuses[0].Name, statuses[1].Name, UIResources.butCancel, new string[0]);
-			if (choice >= 0 && choice < statuses.Length)
+			if (choice >= 0 && choice < 2 && choice < statuses.Length)
 			{
 				StatusClick(statuses[choice], connections);
 			}
