@@ -413,6 +413,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			lock (Lock_)
 			{
 				Containers_.Remove(container);
+				var undockedWindow = container.UndockedWindow;
+				if (undockedWindow != null && !Containers_.Any(c => c.UndockedWindow == undockedWindow))
+				{
+					UndockedWindows_.Remove(undockedWindow);
+					undockedWindow.Close();
+				}
 				if (TabItems_.TryGetValue(container, out var item))
 				{
 					var tabView = item.TabView;
