@@ -321,7 +321,7 @@ namespace Daldevel.RemoteDesktopManager
 
                     UpdateCredentialsMode();
 
-                    this.ShowSelectFromList = ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.Linked &&
+                    this.ShowSelectFromList = ConnectionModel.CredentialSourceModeValue != null && ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.Linked &&
                                               Kernel.CredentialTypeService.SupportCredentialDynamicValue(this.ConnectionModel.CredentialConnectionID, false) 
                                               && CredentialDynamicConnectionID == ConnectionModel.CredentialConnectionID;
 
@@ -332,7 +332,7 @@ namespace Daldevel.RemoteDesktopManager
                         CredentialDynamicConnectionID = ConnectionModel.CredentialConnectionID;
                     }
 
-                    this.ShowMyCredentials = ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.MyCredentials;
+                    this.ShowMyCredentials = ConnectionModel.CredentialSourceModeValue != null && ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.MyCredentials;
 
                     UpdateMyCredentials();
                     UpdateDynamicCredentialsParameters();
