@@ -230,6 +230,7 @@ namespace Daldevel.RemoteDesktopManager
 		private void SetSelection(IEnumerable<ITreeListNode> nodes)
 		{
 			WillChangeValue(SelectedNodeExportKey);
+			WillChangeValue("ConnectionModel");
 			foreach (var node in _selectedNodes.OfType<TreeListNode>())
 			{
 				node.Selected = false;
@@ -242,6 +243,7 @@ namespace Daldevel.RemoteDesktopManager
 				node.Selected = true;
 			}
 
+			DidChangeValue("ConnectionModel");
 			DidChangeValue(SelectedNodeExportKey);
 		}
 
