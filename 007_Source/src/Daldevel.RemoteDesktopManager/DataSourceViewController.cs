@@ -39,12 +39,14 @@ namespace Daldevel.RemoteDesktopManager
 					_host = mySql.Host;
 					_database = mySql.Database;
 					_userName = mySql.User ?? _userName;
+					_password = mySql.Password;
 					break;
 				case DatabaseConnectionDataSource database:
 					_database = database.Database;
 					break;
 				case XmlConnectionDataSource xml:
 					_database = xml.FileName;
+					_password = xml.MasterKeyPassword;
 					break;
 			}
 		}
