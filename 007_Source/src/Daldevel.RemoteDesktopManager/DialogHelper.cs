@@ -246,8 +246,19 @@ namespace Daldevel.RemoteDesktopManager
 				nint response;
 				if (window != null)
 				{
-					alert.BeginSheet(window);
-					response = NSApplication.SharedApplication.RunModalForWindow(alert.Window);
+					// the sheet's button ends the sheet only: its handler stops the modal run of the alert's window
+					nint? sheetResponse = null;
+					var running = false;
+					alert.BeginSheetForResponse(window, r =>
+					{
+						sheetResponse = r;
+						if (running)
+						{
+							NSApplication.SharedApplication.StopModalWithCode(r);
+						}
+					});
+					running = true;
+					response = sheetResponse ?? NSApplication.SharedApplication.RunModalForWindow(alert.Window);
 					window.EndSheet(alert.Window);
 				}
 				else
@@ -256,9 +267,10 @@ namespace Daldevel.RemoteDesktopManager
 				}
 
 				var index = (nint)(response - FirstButtonReturn);
+				var present = Enumerable.Range(0, buttons.Length).Where(i => buttons[i] != null).ToArray();
 
 				// An alert closed without a button counts as its last (cancel-like) button.
-				return index >= 0 && index < buttons.Length ? index : buttons.Length - 1;
+				return index >= 0 && index < present.Length ? present[(int)index] : buttons.Length - 1;
 			}
 		}
 
