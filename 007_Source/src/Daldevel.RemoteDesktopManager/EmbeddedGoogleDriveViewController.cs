@@ -334,7 +334,7 @@ namespace Daldevel.RemoteDesktopManager
 					continue;
 				}
 
-				var localPath = Path.Combine(localFolder.Path, node.Name);
+				var localPath = Path.Combine(localFolder.Path, string.Join("_", node.Name.Split(Path.GetInvalidFileNameChars())));
 				if (File.Exists(localPath) && !Kernel.UIService.ShowConfirmationMessage(MsgResources.ThisFileAlreadyExistsDoYouWantToOverwiteIt, View.Window.ToIWindow(), false))
 				{
 					continue;
