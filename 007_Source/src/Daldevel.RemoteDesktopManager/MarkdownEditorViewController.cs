@@ -35,12 +35,13 @@ namespace Daldevel.RemoteDesktopManager
 			}
 		}
 
-		/// <summary>The nib's text view of the Markdown source.</summary>
+		/// <summary>A text view of the Markdown source, filling the controller's view.</summary>
 		public override void AwakeFromNib()
 		{
 			base.AwakeFromNib();
 
-			var text = new AppKit.NSTextView();
+			var text = new AppKit.NSTextView(View.Bounds);
+			text.AutoresizingMask = AppKit.NSViewResizingMask.WidthSizable | AppKit.NSViewResizingMask.HeightSizable;
 			text.Bind("value", this, "text", ObjectHelper.NSDictionaryEmpty);
 			View.AddSubview(text);
 		}
