@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Threading;
 using Foundation;
 using Daldevel.RemoteDesktopManager.Managers;
 
@@ -75,6 +76,23 @@ namespace Daldevel.RemoteDesktopManager
 				UseShellExecute = false,
 			};
 			_helper = Process.Start(startInfo);
+			var deadline = DateTime.UtcNow + SandboxRequestTimeout;
+			while (RemoteProxy == null && DateTime.UtcNow < deadline && !_helper.HasExited)
+			{
+				try
+				{
+					// null or an exception while the helper has not registered its service yet
+					RemoteProxy = NSConnection.GetRootProxy<T>(RdpIpcServiceName, null);
+				}
+				catch (Exception)
+				{
+				}
+
+				if (RemoteProxy == null)
+				{
+					Thread.Sleep(TimeSpan.FromMilliseconds(50));
+				}
+			}
 			LogManager.LogDebug("Remote desktop helper started: " + executable, DebugLevel.Diagnostic);
 		}
 
