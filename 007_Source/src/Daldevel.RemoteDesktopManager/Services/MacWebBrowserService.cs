@@ -59,7 +59,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 						return null;
 					}
 
-					var arguments = string.Format("-a \"{0}\" \"{1}\"", applicationName, address);
+					var arguments = string.Format("-a \"{0}\" \"{1}\"", applicationName, address.Replace("\"", "%22"));
 					if (webConnection != null && webConnection.PrivateSession)
 					{
 						arguments += GetPrivateSessionArgument(webBrowserApplication);
