@@ -71,7 +71,7 @@ namespace Daldevel.RemoteDesktopManager
             pvAlarmCode.ShowToggleButton = IsEditable ? false : AlarmValueModel.IsProtected;
 
             pvAlarmCode.TextField.Bind("Value", this, "alarmValueModel.AlarmCode", NSDictionaryBindings.ContinuouslyUpdatesValueBindingOption());
-            pvAlarmCode.TextField.Bind("Editable", this, "isEditable", NSDictionary.FromObjectAndKey(AppkitConstants.NSNegateBooleanTransformerName, AppkitConstants.NSValueTransformerNameBindingOption));
+            pvAlarmCode.TextField.Bind("Editable", this, "isEditable", ObjectHelper.NSDictionaryEmpty);
             pvAlarmCode.TextField.Bind("Enabled", this, "isEditable", ObjectHelper.NSDictionaryEmpty);
         }
 
