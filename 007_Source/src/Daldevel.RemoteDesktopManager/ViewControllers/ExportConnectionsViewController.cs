@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using AppKit;
 using Client;
+using CoreGraphics;
 using Foundation;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
@@ -65,10 +66,14 @@ namespace Daldevel.RemoteDesktopManager
 		public override void LoadView()
 		{
 			base.LoadView();
+			var top = View.Bounds.Height;
 			foreach (var connection in connections)
 			{
 				var check = new NSButton { Title = connection.Name, State = NSCellStateValue.On };
 				check.SetButtonType(NSButtonType.Switch);
+				check.SizeToFit();
+				top -= check.Frame.Height;
+				check.SetFrameOrigin(new CGPoint(0, top));
 				check.Activated += (sender, e) =>
 				{
 					if (check.State == NSCellStateValue.On)
