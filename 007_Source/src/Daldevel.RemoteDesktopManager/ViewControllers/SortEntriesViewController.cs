@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using AppKit;
 using Client;
+using CoreGraphics;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
@@ -124,10 +125,20 @@ namespace Daldevel.RemoteDesktopManager
 			entries.AddColumn(names);
 			names.Bind("value", this, "names", ObjectHelper.NSDictionaryEmpty);
 			entries.SelectionDidChange += (sender, e) => SelectedIndex = (int)entries.SelectedRow;
-			View.AddSubview(entries);
+			// the table fills the view above a row of the buttons
+			const int buttonWidth = 120, buttonHeight = 32;
+			var bounds = View.Bounds;
+			View.AddSubview(new NSScrollView(new CGRect(0, buttonHeight, bounds.Width, Math.Max(0, (double)bounds.Height - buttonHeight)))
+			{
+				DocumentView = entries,
+				HasVerticalScroller = true,
+				AutoresizingMask = NSViewResizingMask.WidthSizable | NSViewResizingMask.HeightSizable,
+			});
+			var x = 0;
 			foreach (var button in new[] { (UIResources.butUp, "butUp_Click:"), (UIResources.butDown, "butDown_Click:"), (UIResources.butSortByName, "butSortByName_Click:") })
 			{
-				View.AddSubview(new NSButton { Title = button.Item1, Action = new ObjCRuntime.Selector(button.Item2), Target = this });
+				View.AddSubview(new NSButton { Title = button.Item1, Action = new ObjCRuntime.Selector(button.Item2), Target = this, Frame = new CGRect(x, 0, buttonWidth, buttonHeight), AutoresizingMask = NSViewResizingMask.MaxYMargin });
+				x += buttonWidth;
 			}
 		}
 
