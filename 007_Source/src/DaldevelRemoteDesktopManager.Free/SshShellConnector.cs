@@ -61,7 +61,7 @@ namespace Daldevel.RemoteDesktopManager
 						string privKeyFileName = Path.GetTempFileName() + ".ssh";
 						using (StreamWriter writer = new StreamWriter(privKeyFileName))
 						{
-							writer.Write(connection.Putty.PrivateKeyData);
+							writer.Write(privateKey.PrivateKeyData);
 							writer.Close();
 						}
 
@@ -116,8 +116,8 @@ namespace Daldevel.RemoteDesktopManager
 					"set orgPath to POSIX path of (target application file as alias)" + Environment.NewLine);
 				sbScript.Append("set setTime to do shell script \"cd \" & quoted form of (orgPath & \"/Contents/MacOS\") & \" && LC_ALL=C stat -f%Sc ts.txt && cat cmdline.txt\"" + Environment.NewLine);
 
-				sbScript.Append("set initCmd to \"expect " + @"\" + "\"" + "send \\\"\\r\\\" ; interact " + @"\" + "\" >> cmdline.txt;\"");
-				sbScript.AppendFormat("set pwd to \"{0}\" & linefeed", credentialSsh.Password);
+				sbScript.Append("set initCmd to \"expect " + @"\" + "\"" + "send \\\"\\r\\\" ; interact " + @"\" + "\" >> cmdline.txt;\"" + Environment.NewLine);
+				sbScript.AppendFormat("set pwd to \"{0}\" & linefeed", EscapeAppleScriptString(credentialSsh.Password));
 				sbScript.Append(Environment.NewLine);
 
 				sbScript.Append("write initCmd to file \"cmdline.txt\"" + Environment.NewLine);
@@ -132,6 +132,11 @@ namespace Daldevel.RemoteDesktopManager
 			sbScript.Append(Environment.NewLine);
 
 			return new ProcessStartInfo("osascript", sbScript.ToString());
+		}
+
+		private static string EscapeAppleScriptString(string value)
+		{
+			return value.Replace("\\", "\\\\").Replace("\"", "\\\"");
 		}
 
 		public override ConnectionResult Connect(Connection connection, OpenConnectionMode openConnectionMode)
