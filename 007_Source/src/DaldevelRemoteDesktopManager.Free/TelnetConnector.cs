@@ -33,8 +33,8 @@ namespace Daldevel.RemoteDesktopManager
 			sbScript.Append("set initCmd to \"\"");
 			sbScript.Append(Environment.NewLine);
 			sbScript.AppendFormat("do shell script \"telnet {0} {1} {2} & exit; \"", 
-				(!string.IsNullOrWhiteSpace(connection.Putty.LoginName) ? " -l " + connection.Putty.LoginName.Replace(" ", "\\ ") + " " : string.Empty),
-				connection.Putty.Host,
+				(!string.IsNullOrWhiteSpace(connection.Putty.LoginName) ? " -l " + ShellQuoteForScript(connection.Putty.LoginName) + " " : string.Empty),
+				ShellQuoteForScript(connection.Putty.Host),
 				(connection.Putty.Port == 0) ? string.Empty : connection.Putty.Port.ToString());
 
 			if (!string.IsNullOrWhiteSpace(connection.Putty.LoginName) || !string.IsNullOrWhiteSpace(connection.Putty.Password))
@@ -51,7 +51,7 @@ namespace Daldevel.RemoteDesktopManager
 				{
 					sbScript.AppendFormat("set initCmd to \"expect " + @"\" + "\"" + "send \\\"{0}\\r\\\" ; interact " + @"\" + "\" >> cmdline.txt;\"",
 						connection.Putty.PasswordIdString);
-					sbScript.AppendFormat("set pwd to \"{0}\" & linefeed", connection.Putty.Password);
+					sbScript.AppendFormat("set pwd to \"{0}\" & linefeed", EscapeScriptString(connection.Putty.Password));
 					sbScript.Append(Environment.NewLine);
 				}
 
@@ -76,6 +76,21 @@ namespace Daldevel.RemoteDesktopManager
 			sbScript.Append(Environment.NewLine);
 
 			return new ProcessStartInfo("osascript", sbScript.ToString());
+		}
+
+		private static string EscapeScriptString(string value)
+		{
+			return (value ?? string.Empty).Replace("\\", "\\\\").Replace("\"", "\\\"");
+		}
+
+		private static string ShellQuoteForScript(string value)
+		{
+			if (string.IsNullOrEmpty(value))
+			{
+				return string.Empty;
+			}
+
+			return EscapeScriptString("'" + value.Replace("'", "'\\''") + "'");
 		}
 
 		public override ConnectionResult Connect(Connection connection, OpenConnectionMode openConnectionMode)
