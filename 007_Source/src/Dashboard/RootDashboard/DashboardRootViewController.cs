@@ -19,6 +19,7 @@ namespace Daldevel.RemoteDesktopManager
         private readonly ActionPanelViewController _adminActionPanel = new ActionPanelViewController();
 
 	    private bool _supportAdministation;
+	    private bool _isObservingAdminActions;
 
 	    [Export("supportAdministration")]
 	    public bool SupportAdministation
@@ -105,15 +106,17 @@ namespace Daldevel.RemoteDesktopManager
             }
 
             _adminActionPanel.AddObserver(this, "actions", NSKeyValueObservingOptions.Initial, IntPtr.Zero);
+            _isObservingAdminActions = true;
             
             base.AwakeFromNib();
         }
         
         protected override void Dispose(bool disposing)
         {
-            if (_adminActionPanel != null)
+            if (_adminActionPanel != null && _isObservingAdminActions)
             {
                 _adminActionPanel.RemoveObserver(this, "actions", IntPtr.Zero);
+                _isObservingAdminActions = false;
             }
 
             base.Dispose(disposing);
