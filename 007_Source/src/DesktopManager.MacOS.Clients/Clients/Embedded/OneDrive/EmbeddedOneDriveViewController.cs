@@ -56,6 +56,7 @@ namespace Daldevel.RemoteDesktopManager
 		private bool remoteClickedRowIsDirectory;
 		private bool selectionContainsRoot;
 		private readonly Business.BlockingQueue<OneDriveAction> uploadDownloadQueue;
+		private bool uploadDownloadWorkerStarted;
 
 		#endregion
 
@@ -319,6 +320,13 @@ namespace Daldevel.RemoteDesktopManager
 			this.feLocalFileExplorer.SetPath(!String.IsNullOrEmpty(Connection.SkyDrive.LocalPath) ? Connection.SkyDrive.LocalPath : Environment.GetFolderPath(Environment.SpecialFolder.Desktop), true);
 
 			return base.Setup(connection, openConnectionMode);
+		}
+
+		/// <summary>The tab is gone: the transfer worker waiting on the queue ends.</summary>
+		public override void Terminate()
+		{
+			uploadDownloadQueue?.Stop();
+			base.Terminate();
 		}
 
 		private static void ProcessUploadDownloadQueue(object arg)
@@ -686,6 +694,11 @@ namespace Daldevel.RemoteDesktopManager
 			catch (Exception)
 			{
 				oneDriveAction.ActionStatus = OneDriveActionStatus.Failed;
+				Kernel.UIService.Invoke(()=>
+				{
+					var trTransfer = trTransfers.Transfers.FirstOrDefault(a => a.ID == oneDriveAction.ID);
+					trTransfer?.Complete(TransferView.Transfer.CompletionStatus.Error);
+				});
 			}
 		}
 
@@ -778,7 +791,11 @@ namespace Daldevel.RemoteDesktopManager
 				trTransfers.AddTransfer(action.ID, localNode.Path, path, true, UIResources.lblDownloading);
 				uploadDownloadQueue.Enqueue(action);
 
-				this.ProcessInThread(ProcessUploadDownloadQueue, new object[] { this, uploadDownloadQueue });
+				if (!uploadDownloadWorkerStarted)
+				{
+					uploadDownloadWorkerStarted = true;
+					this.ProcessInThread(ProcessUploadDownloadQueue, new object[] { this, uploadDownloadQueue });
+				}
 			}
 		}
 
@@ -797,13 +814,17 @@ namespace Daldevel.RemoteDesktopManager
 
 			foreach (var item in pathsToUpload)
 			{
-				if (FileUtils.IsDirectory(item)) return;
+				if (FileUtils.IsDirectory(item)) continue;
 				var action = new OneDriveAction(oneDriveNode, item, OneDriveActionType.Upload);
 
 				trTransfers.AddTransfer(action.ID, item, oneDriveNode.Path, false, UIResources.lblUploading);
 				var success = uploadDownloadQueue.Enqueue(action);
 
-				this.ProcessInThread(ProcessUploadDownloadQueue, new object[] { this, uploadDownloadQueue });
+				if (!uploadDownloadWorkerStarted)
+				{
+					uploadDownloadWorkerStarted = true;
+					this.ProcessInThread(ProcessUploadDownloadQueue, new object[] { this, uploadDownloadQueue });
+				}
 			}
 		}
 
