@@ -1160,9 +1160,9 @@ namespace Daldevel.RemoteDesktopManager
 
 		private void ChangeServerUserType(ServerUserType serverUserType)
 		{
-			this.WillChangeValue("selectedServerUserType");
+			this.WillChangeValue("serverUserType");
 			this._serverUserType = serverUserType;
-			this.DidChangeValue("selectedServerUserType");
+			this.DidChangeValue("serverUserType");
 
 			this.RefreshUI();
 		}
@@ -1181,7 +1181,7 @@ namespace Daldevel.RemoteDesktopManager
 				return false;
 			}
 
-			if (this.Model.UserSecurity.Name.Contains(ArrayUtils.GetString(PathUtils.InvalidPathChars)))
+			if (PathUtils.InvalidPathChars.Any(c => this.Model.UserSecurity.Name.Contains(c)))
 			{
 				MessageBox.ShowWarning(string.Format(MsgResources.TheNameContainsTheFollowingInvalidCharacters, ArrayUtils.GetString(PathUtils.InvalidPathChars)));
 				return false;
