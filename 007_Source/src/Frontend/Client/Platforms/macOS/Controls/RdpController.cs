@@ -580,6 +580,10 @@ namespace Daldevel.RemoteDesktopManager
 		[Export("pixelDataAvailable:")]
 	        bool PixelDataAvailable(int dataLength)
 		{
+			if (PixelBuffer != IntPtr.Zero)
+			{
+				Syscall.munmap(PixelBuffer, (ulong)_pixelLength);
+			}
 			_pixelLength = dataLength;
 			PixelBuffer = IntPtr.Zero;
 			const string MappedFileName = "eu.daldevel.Wayk.shared";
@@ -588,9 +592,10 @@ namespace Daldevel.RemoteDesktopManager
 			{
 				bool isException = false;
 				PixelBuffer = Syscall.mmap(IntPtr.Zero, (ulong)dataLength, MmapProts.PROT_READ, MmapFlags.MAP_SHARED, fd, 0);
-				if (PixelBuffer == IntPtr.Zero)
+				if (PixelBuffer == IntPtr.Zero || PixelBuffer == new IntPtr(-1))
 				{
 					Errno errno = Stdlib.GetLastError();
+					PixelBuffer = IntPtr.Zero;
 					Kernel.LogService.LogError($"Exception while mapping memory: {errno}");
 					isException = true;
 				}
