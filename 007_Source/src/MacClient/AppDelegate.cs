@@ -165,7 +165,7 @@ namespace RemoteDesktopManager
 
         [Export ("updater:didFinishLoadingAppcast:")]
         void DidFinishLoadingAppcast(SUUpdater updater, SUAppcast appcast) {
-            const string updateFeedUrl = "http://cdn.vendor.example/downloads/{0}_{1}.dmg";
+            const string updateFeedUrl = "https://cdn.vendor.example/downloads/{0}_{1}.dmg";
             foreach (SUAppcastItem item in appcast.Items) {
                 if (item.FileURL == null || string.IsNullOrEmpty(item.FileURL.ToString())) {
                     var applicationName = ApplicationManager.ApplicationName.Replace(" ", "_").Replace("®", string.Empty);
