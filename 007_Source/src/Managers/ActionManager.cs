@@ -73,7 +73,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			if (ConnectionStateManager.ConnectionStateInformations != null)
 			{
-				if (ConnectionStateManager.ConnectionStateInformations.Where(ConnectionStateInformation => ConnectionStateInformation.ID == connection.ID).Select(ConnectionStateInformation => ConnectionStateInformation.AllowsAutomaticCheckIn).ToArray().Length > 0)
+				if (ConnectionStateManager.ConnectionStateInformations.Where(ConnectionStateInformation => ConnectionStateInformation.ID == connection.ID).Select(ConnectionStateInformation => ConnectionStateInformation.AllowsAutomaticCheckIn).Any(allowsAutomaticCheckIn => allowsAutomaticCheckIn))
 				{
 					if (ConnectionStateManager.IsAutomaticCheckOut(connection))
 					{
@@ -318,8 +318,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				}
 			}
 
-			var needReload = ConnectionManager.DataSource.State.CheckOut(connection, comment, expirationDate);
-			LogManager.LogConnectionCheckedOut(connection, comment, expirationDate);
+			if (checkOut == null)
+			{
+				var needReload = ConnectionManager.DataSource.State.CheckOut(connection, comment, expirationDate);
+				LogManager.LogConnectionCheckedOut(connection, comment, expirationDate);
+			}
 
 			ConnectionStateManager.RefreshConnectionStates();
 			FrmMain.Default.UIService.RefreshStateImageSmallList();
