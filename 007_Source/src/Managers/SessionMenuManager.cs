@@ -944,7 +944,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             manageUsersViewController.SecurityGroupsViewController = securityGroupsViewController;
 
             securityGroupsViewController.DataSource = ConnectionManager.DataSource;
-            securityGroupsViewController.SecurityGroup = ConnectionManager.DataSource.LoggedInUserGroup;
+            securityGroupsViewController.SecurityGroup = ConnectionManager.DataSource?.LoggedInUserGroup;
             manageUsersViewController.DataSource = ConnectionManager.DataSource;
 
             var menuItem = new Daldevel.RemoteDesktopManager.MenuItemEx { Text = Properties.MsgResources.ControlCenter, Tag = DataSource };
@@ -1308,7 +1308,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             mi.GetEnabled += delegate
                              {
-                                 return Source.GetSelectedConnectionsOrAll().Length > 0 && ((Business.Connection)Source.SelectedConnection).IsHostOverrideEnabled &&
+                                 return Source.GetSelectedConnectionsOrAll().Length > 0 && ((Business.Connection)Source.SelectedConnection)?.IsHostOverrideEnabled == true &&
                                         !((Source is IPersistentConnectionSource) &&
                                         ((IPersistentConnectionSource)Source).PersistentSourceType == PersistentSourceType.DaldevelServer);
                              };
