@@ -112,7 +112,7 @@ namespace Daldevel.RemoteDesktopManager.Services
         IOpenVpnAutocloseConnectionResult IUIService.ShowVPNAutoClose(Connection connection)
         {
             DialogResult result = DialogResult.None;
-            Task.Run(() => ShowPromptVPNAutoclose());
+            ShowPromptVPNAutoclose();
 
             void ShowPromptVPNAutoclose()
             {
