@@ -68,9 +68,9 @@ namespace Daldevel.RemoteDesktopManager
             set
             {
                 //always notify before a change
-                WillChangeValue("CustomDisplayVisible");
+                WillChangeValue("customDisplayVisible");
                 _customDisplayVisible = value;
-                DidChangeValue("CustomDisplayVisible");
+                DidChangeValue("customDisplayVisible");
             }
         }
 
@@ -84,9 +84,9 @@ namespace Daldevel.RemoteDesktopManager
             set
             {
                 //always notify before a change
-                WillChangeValue("DisplayValue");
+                WillChangeValue("displayValue");
                 _displayValue = value;
-                DidChangeValue("DisplayValue");
+                DidChangeValue("displayValue");
             }
         }
 
