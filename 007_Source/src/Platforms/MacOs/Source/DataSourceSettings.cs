@@ -142,6 +142,8 @@ namespace Daldevel.RemoteDesktopManager
             foreach (var tab in _tabsDictionnary.Keys)
             {
                 ret &= tab.ViewController.OnBeforeOKClick();
+                foreach (var child in _tabsDictionnary[tab])
+                    ret &= child.ViewController.OnBeforeOKClick();
             }
             if (!ret)
                 return false;
