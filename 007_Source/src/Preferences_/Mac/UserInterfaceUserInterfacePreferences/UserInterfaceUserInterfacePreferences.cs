@@ -32,6 +32,7 @@ namespace Daldevel.RemoteDesktopManager
 		#region Fields
 
 		bool _hasRestartRequiredForLanguage;
+		bool _isObservingLanguage;
 
 		#endregion
 
@@ -81,11 +82,16 @@ namespace Daldevel.RemoteDesktopManager
 			base.AwakeFromNib();
 
 			Model.AddObserver(this, Model.PropertyKey(_ => _.Language), NSKeyValueObservingOptions.New, IntPtr.Zero);
+			_isObservingLanguage = true;
 		}
 
 		protected override void Dispose(bool disposing)
 		{
-			Model.RemoveObserver(this, Model.PropertyKey(_ => _.Language), IntPtr.Zero);
+			if (disposing && _isObservingLanguage)
+			{
+				Model.RemoveObserver(this, Model.PropertyKey(_ => _.Language), IntPtr.Zero);
+				_isObservingLanguage = false;
+			}
 
 			base.Dispose(disposing);
 		}
