@@ -416,7 +416,7 @@ namespace Daldevel.RemoteDesktopManager
             var value = PasteboardHelper.PasteboardContent;
             value = Utils.StringUtils.NullToEmpty(value);
 
-            Interop.RemoteDesktopNative.VNCServerCutChange(_sessionPtr, value, value.Length);
+            Interop.RemoteDesktopNative.VNCServerCutChange(_sessionPtr, value, Encoding.UTF8.GetByteCount(value));
         }
 
         public override bool PerformKeyEquivalent(NSEvent theEvent)
@@ -1073,9 +1073,8 @@ namespace Daldevel.RemoteDesktopManager
                 view.BeginInvokeOnMainThread(() =>
                 {
                     view.InitializeFrameBuffer(_sessionPtr, (int)Interop.RemoteDesktopNative.VNCGetWidth(_sessionPtr), (int)Interop.RemoteDesktopNative.VNCGetHeight(_sessionPtr));
+                    view.SetFrameBuffer();
                 });
-
-                view.SetFrameBuffer();
             }
         }
 
