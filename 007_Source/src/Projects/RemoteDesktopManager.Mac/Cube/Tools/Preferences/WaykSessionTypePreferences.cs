@@ -46,6 +46,10 @@ namespace Daldevel.RemoteDesktopManager
 				this.WillChangeValue("logToFile");
 				this._LogToFile = value;
 				this.DidChangeValue("logToFile");
+				if (!value)
+				{
+					this.Model.WaykNowLogPath = null;
+				}
 			}
 		}
 
