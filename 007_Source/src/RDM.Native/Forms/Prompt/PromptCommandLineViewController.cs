@@ -43,7 +43,7 @@ namespace Daldevel.RemoteDesktopManager
         public override void AwakeFromNib()
 	    {
 	        base.AwakeFromNib();
-	        DialogHost.OKButton.Bind(UIResources.OK.ToNSString(), this, "commandLine", NSDictionary.FromObjectAndKey(new NSString("NSIsNotNil"), AppkitConstants.NSValueTransformerNameBindingOption));
+	        DialogHost.OKButton.Bind(new NSString("enabled"), this, "commandLine", NSDictionary.FromObjectAndKey(new NSString("NSIsNotNil"), AppkitConstants.NSValueTransformerNameBindingOption));
 	    }
 	}
 }
