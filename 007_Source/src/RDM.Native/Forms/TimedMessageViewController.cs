@@ -115,11 +115,12 @@ namespace Daldevel.RemoteDesktopManager
             if (_milliseconds < _seconds * 1000)
             {
                 _milliseconds += (int) _timer.Interval;
-                current = _milliseconds;
+                var elapsed = _milliseconds;
+                BeginInvokeOnMainThread(() => current = elapsed);
             }
             else
             {
-                current = maximum;
+                BeginInvokeOnMainThread(() => current = maximum);
                 _timer.Stop();
 
                 ThreadManager.Invoke(() => { DialogHost.Close(System.Windows.Forms.DialogResult.Cancel); },false);
