@@ -188,7 +188,7 @@ namespace Daldevel.RemoteDesktopManager
 
                 var template = addConnections.CurrentDataEntryTemplates[0];
 
-                ConnectionModel.DataEntry.Url = template.Urls[0];
+                ConnectionModel.DataEntry.Url = template.Urls?.FirstOrDefault() ?? ConnectionModel.DataEntry.Url;
                 ConnectionModel.Image = template.Image.ToNSImage();
                 ConnectionModel.Name = template.Name;
             }
