@@ -176,7 +176,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Connectors
 
             if (application == FtpApplication.Filezilla)
             {
-                return DoConnect(connection, "FileZilla", "filezilla", connection.Ftp.Application, openConnectionMode);
+                return DoConnect(connection, "FileZilla", "filezilla", application, openConnectionMode);
             }
 
 
