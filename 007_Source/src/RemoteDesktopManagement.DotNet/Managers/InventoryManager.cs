@@ -863,7 +863,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 						{
 							continue;
 						}
-						if (string.IsNullOrWhiteSpace(p.GetValue(product).ToString()))
+						if (string.IsNullOrWhiteSpace(GetValueWithConvertionIfNeeded(p, product)))
 						{
 							continue;
 						}
@@ -1088,7 +1088,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			inventorySystemInformation.OperatingSystem = new RemoteOperatingSystem() { CSName = GetValueWithConvertionIfNeeded((string)AddObject("machine_name", hardwareData)), Name = GetValueWithConvertionIfNeeded((string)AddObject("machine_name", hardwareData)), TotalVisibleMemorySize = memSize, Manufacturer = "Apple Inc.", Version = GetValueWithConvertionIfNeeded((string)AddObject("cpu_type", hardwareData)) };
 
 			double cpuLength = 0;
-			ok = double.TryParse(GetValueWithConvertionIfNeeded(AddObject("current_processor_speed", hardwareData).ToString()).Substring(0, 4), out cpuLength);
+			var speedText = GetValueWithConvertionIfNeeded(AddObject("current_processor_speed", hardwareData).ToString());
+			ok = double.TryParse(speedText.Substring(0, Math.Min(4, speedText.Length)).Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out cpuLength);
 
 			UInt32 intSpeed = 0;
 			int intL2 = 0, intL3;
@@ -1185,7 +1186,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			{
 				Dictionary<string, object> data = (Dictionary<string, object>)obj[i];
 				int capacity = 0;
-				var o = int.TryParse(AddObject("SPDDR3DataType", data).ToString().Substring(0, 2).Trim(), out capacity);
+				var capacityText = AddObject("SPDDR3DataType", data).ToString();
+				var o = int.TryParse(capacityText.Substring(0, Math.Min(2, capacityText.Length)).Trim(), out capacity);
 
 				InventoryMemoryType type = InventoryMemoryType.Unknow;
 				var ok = Enum.TryParse(AddObject("dimm_type", data).ToString(), out type);
