@@ -453,7 +453,7 @@ namespace Daldevel.RemoteDesktopManager
 					virtualMachine = Client.GetVM(vm.Id);
 				}
 
-				if (!String.IsNullOrEmpty(LastSelectedId))
+				if (virtualMachine == null && !String.IsNullOrEmpty(LastSelectedId))
 				{
 					virtualMachine = Client.GetVM(LastSelectedId);
 				}
@@ -712,8 +712,10 @@ namespace Daldevel.RemoteDesktopManager
 			if (!string.IsNullOrEmpty(LastSelectedId))
 			{
 				var guests = ItemsController.ArrangedObjects().Cast<VirtualMachineItem>().ToList();
-				ItemsController.SelectionIndex = Convert.ToUInt64(guests.FindIndex(item =>
-					item.Id == LastSelectedId));
+				var selectedIndex = guests.FindIndex(item =>
+					item.Id == LastSelectedId);
+				if (selectedIndex >= 0)
+					ItemsController.SelectionIndex = Convert.ToUInt64(selectedIndex);
 			}
 		}
 
