@@ -315,7 +315,7 @@ namespace Daldevel.RemoteDesktopManager
 
 			if (DialogHost != null)
 			{
-				DialogHost.CancelButton.Hidden = ShowGoOffline;
+				DialogHost.CancelButton.Hidden = false;
 				DialogHost.CancelButton.Title = ShowGoOffline ? UIResources.butGoOffline : UIResources.butCancel;
 			}
 
