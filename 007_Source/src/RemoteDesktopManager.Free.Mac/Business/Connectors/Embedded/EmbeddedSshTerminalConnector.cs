@@ -94,9 +94,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Connectors
                 {
                     privateKeyConnection = PrivateConnectionManager.FindConnection(connection.Terminal.SSHGatewayPrivateKeyConnectionID);
                 }
-                if (privateKeyConnection != null)
+                var key = privateKeyConnection != null ? PrivateKeyManager.ResolvePrivateKey(privateKeyConnection) : null;
+                if (key != null)
                 {
-                    var key = PrivateKeyManager.ResolvePrivateKey(privateKeyConnection);
                     connection.Terminal.SSHGatewayPrivateKeyConnectionID = string.Empty;
                     connection.Terminal.SSHGatewayPrivateKeyType = key.PrivateKeyType;
                     connection.Terminal.SSHGatewayPrivateKeyFileName = VariableService.ExpandVariables(key.PrivateKeyFileName);
