@@ -316,7 +316,7 @@ namespace Daldevel.RemoteDesktopManager
                     break;
                 case RDPLogOffMacroType.PowerShell:
                 default:
-                    View.SendText("Restart-Computer -Force");
+                    View.SendText("logoff");
                     break;
             }
             Kernel.UIService.Sleep(100);
