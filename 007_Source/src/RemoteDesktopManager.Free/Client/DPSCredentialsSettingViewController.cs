@@ -68,8 +68,8 @@ namespace Daldevel.RemoteDesktopManager
             this.pvPassword.TextField.Bind("value", this.ConnectionModel.Credentials, "DPSPassword", new AppKit.NSObjectExtensions.BindingOptions { ContinuouslyUpdatesValue = true });
             this.pvPassword.Bind("enableSender", this.ConnectionModel.Credentials, "DPSAlwaysAskPassword", new AppKit.NSObjectExtensions.BindingOptions { ValueTransformerName = Client.AppkitConstants.NSNegateBooleanTransformerName });
             this.pvPassword.Bind("enabled", this.ConnectionModel.Credentials, "DPSAlwaysPromptWithList", new AppKit.NSObjectExtensions.BindingOptions { ValueTransformerName = Client.AppkitConstants.NSNegateBooleanTransformerName });
-            this.pvPassword.Bind("hidden", this.ConnectionModel.Credentials, "DPSUseWindowsAuthentication", new AppKit.NSObjectExtensions.BindingOptions { ValueTransformerName = Client.AppkitConstants.NSNegateBooleanTransformerName });
-            this.pvPassword.Bind("hidden", this.ConnectionModel.Credentials, "DPSUseMyAccountSettings", new AppKit.NSObjectExtensions.BindingOptions { ValueTransformerName = Client.AppkitConstants.NSNegateBooleanTransformerName });
+            this.pvPassword.Bind("hidden", this.ConnectionModel.Credentials, "DPSUseWindowsAuthentication", new AppKit.NSObjectExtensions.BindingOptions());
+            this.pvPassword.Bind("hidden2", this.ConnectionModel.Credentials, "DPSUseMyAccountSettings", new AppKit.NSObjectExtensions.BindingOptions());
             this.pvPassword.ShowToggleButton = false;
             this.pvPassword.ShowOptionButton = false;
         }
