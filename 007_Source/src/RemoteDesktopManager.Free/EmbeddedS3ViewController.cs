@@ -790,7 +790,7 @@ namespace Daldevel.RemoteDesktopManager
 				return false;
 			}
 
-			if (string.IsNullOrEmpty(bucketName) || string.IsNullOrEmpty(bucketPath))
+			if (string.IsNullOrEmpty(bucketName) || bucketPath == null)
 			{
 				return false;
 			}
@@ -917,6 +917,13 @@ namespace Daldevel.RemoteDesktopManager
 					
 					string bucketName = GetBucketName(fileName);
 					string bucketPath = GetBucketPath(fileName);
+
+					if (isCut && bucketPath.EndsWith("/", StringComparison.Ordinal) &&
+					    string.Equals(bucketName, GetBucketName(fileNodeDestination)) &&
+					    bucketPathSrc.StartsWith(bucketPath, StringComparison.Ordinal))
+					{
+						continue;
+					}
 
 					if (CopyFileToFolder(bucketName, bucketPath, GetBucketName(fileNodeDestination), bucketPathSrc) && isCut)
 					{
