@@ -903,6 +903,8 @@ namespace Daldevel.RemoteDesktopManager
                     catch (Exception ex)
                     {
                         global::RemoteDesktopManager.LogHelper.LogException(ex);
+                        ex.Message.ShowWarning();
+                        return;
                     }
 
                     this.LoadHistory();
@@ -1051,13 +1053,13 @@ namespace Daldevel.RemoteDesktopManager
 
                 ConnectionHandbookPage p = null;
 
-                if (index + 36 < link.Length && Guid.TryParse(link.Substring(index + 5, 36), out pageID))
+                if (index + "localhandbookpage:".Length + 36 <= link.Length && Guid.TryParse(link.Substring(index + "localhandbookpage:".Length, 36), out pageID))
                 {
                     p = this.pages.FirstOrDefault(H => H.ID == pageID.ToString());
                 }
                 else
                 {
-                    var pageName = link.Substring(index + 5, link.Length - (index + 5));
+                    var pageName = link.Substring(index + "localhandbookpage:".Length, link.Length - (index + "localhandbookpage:".Length));
                     p = this.pages.FirstOrDefault(H => H.Name == pageName);
                 }
 
@@ -1269,6 +1271,7 @@ namespace Daldevel.RemoteDesktopManager
 
             page.Name = history.Name;
             page.Data = history.Data;
+            this.Changed = true;
 
             this.RefreshPageList();
             this.UpdatePreview();
