@@ -152,7 +152,7 @@ namespace Daldevel.RemoteDesktopManager
 
             this.ConfigureLaterButton.SetButtonType(NSButtonType.Switch);
             this.ConfigureLaterButton.Title = UIResources.lblConfigureLaterByUser;
-            this.ConfigureLaterButton.Bind(new NSString(nameof(this.ConfigureLaterButton.BoolValue)), this, nameof(CanConfigureLater), ObjectHelper.NSDictionaryEmpty);
+            this.ConfigureLaterButton.Bind(new NSString("value"), this, "canConfigureLater", ObjectHelper.NSDictionaryEmpty);
 
             var image = GetNSImageFromQrCode(Kernel.ApplicationService.ApplicationName, this.AccountName, this.Key);
             this.SecretCodeImage = image;
