@@ -67,7 +67,7 @@ namespace Daldevel.RemoteDesktopManager
             }
         }
 
-        [Export("canSave")]
+        [Export(nameof(CanSave))]
         private bool CanSave
         {
             get { return this._canSave; }
@@ -93,7 +93,7 @@ namespace Daldevel.RemoteDesktopManager
 
             this.ConfigureLaterButton.SetButtonType(NSButtonType.Switch);
             this.ConfigureLaterButton.Title = UIResources.lblConfigureLaterByUser;
-            this.ConfigureLaterButton.Bind(nameof(this.ConfigureLaterButton.BoolValue).ToNSString(), this, nameof(CanConfigureLater), ObjectHelper.NSDictionaryEmpty);
+            this.ConfigureLaterButton.Bind("value".ToNSString(), this, "canConfigureLater", ObjectHelper.NSDictionaryEmpty);
         }
 
         public override bool OnBeforeOKClick()
