@@ -230,6 +230,27 @@ namespace RemoteDesktopManager.Tests
 			}
 		}
 
+		// File > Preferences > Security: Prompt for offline access ticked is kept when the user closes the window and saves.
+		[Fact]
+		public void SecurityKeepsThePromptForOfflineAccessTicked()
+		{
+			Start();
+			Choose(Menu(Res.mnuFile), App.MainMenuManager.MnuOptions);
+			var window = NSApplication.SharedApplication.Windows.Last(w => w.WindowController is OptionsWindowController);
+			Descendants(SecurityPage(window).View).OfType<NSButton>().First(b => b.Title == Res.lblPromptForOfflineAccess).PerformClick(null);
+			EventHandler<ModalEventArgs> user = (sender, e) => e.Result = 1000 + Array.FindIndex(e.Alert.Buttons, b => b.Title == Res.SaveButtonLabel);
+			try
+			{
+				WhileUserAnswers(user, () => window.PerformClose(null));
+
+				Assert.True(OptionManager.Options.PromptForOfflineAccess);
+			}
+			finally
+			{
+				OptionManager.Options.PromptForOfflineAccess = false;
+			}
+		}
+
 		// Tools > Password analyzer opens the report of the entries that have a password: its table shows their names and
 		// folders under the titles of its columns; the user ticks Show pwned password analysis, then Show all: the Pwned
 		// column shows each password's strength, and none for the entry without a password.

@@ -474,11 +474,13 @@ namespace Daldevel.RemoteDesktopManager
             }
             else
             {
+                OptionManager.Options.PromptForOfflineAccess = this.PromptForOfflineAccess;
                 this.HasChanges = false;
             }
 
             this.WillAppear();
             this.ApplicationPasswordChanged = false;
+            this.OfflinePasswordChanged = false;
             this.previousEncryptWithApplicationPassword = this.SelectedApplicationPasswordType == ApplicationPasswordType.ApplicationPassword;
             return true;
         }
@@ -592,7 +594,9 @@ namespace Daldevel.RemoteDesktopManager
             this.RequireGoogleAuthenticator = Kernel.LockService.CanLockWithGoogleAuthenticator;
 
             this.SelectedOfflineSecurity = OptionManager.Options.OfflineSecurity;
+            this.WillChangeValue("promptForOfflineAccess");
             this.promptForOfflineAccess = OptionManager.Options.PromptForOfflineAccess;
+            this.DidChangeValue("promptForOfflineAccess");
 
             this.WillChangeValue("accountNameOverride");
             this.accountNameOverride = OptionManager.Options.GoogleAuthenticatorAccountNameOverride;
