@@ -503,7 +503,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 			}
 			return new TeamPassCredentialSelectionResult
 			{
-				Cancel = false,
+				Cancel = true,
 				AccountName = string.Empty,
 				AccountID = string.Empty
 			};
