@@ -332,7 +332,7 @@ namespace Daldevel.RemoteDesktopManager
 
         private bool SetElementValueByType(WebFrame mainFrame, string id)
         {
-            foreach (WebKit.DomHtmlInputElement element in mainFrame.GetAllElements<WebKit.DomElement>().Where(e=>e.LocalName == "INPUT"))
+            foreach (WebKit.DomHtmlInputElement element in mainFrame.GetAllElements<WebKit.DomElement>().Where(e=>string.Equals(e.LocalName, "INPUT", StringComparison.OrdinalIgnoreCase)))
             {
                 if (element.GetAttribute("type") == "text")
                 {
@@ -345,7 +345,7 @@ namespace Daldevel.RemoteDesktopManager
         }
         private bool SetElementValueByTypeAndGetParent(WebFrame mainFrame, string id)
         {
-            var domElements = mainFrame.GetAllElements<WebKit.DomElement>().Where(e => e.LocalName == "INPUT").ToArray();
+            var domElements = mainFrame.GetAllElements<WebKit.DomElement>().Where(e => string.Equals(e.LocalName, "INPUT", StringComparison.OrdinalIgnoreCase)).ToArray();
             for (int index = 1; index < domElements.Length; index++)
             {
                 if (((WebKit.DomHtmlInputElement)domElements[index]).GetAttribute("type") == "text")
@@ -409,7 +409,7 @@ namespace Daldevel.RemoteDesktopManager
 
             public override NSUrlRequest OnSendRequest(WebView sender, NSObject identifier, NSUrlRequest request, NSUrlResponse redirectResponse, WebDataSource dataSource)
             {
-                var code = System.Web.HttpUtility.ParseQueryString(request.Url.ToString()).Get("code");
+                var code = System.Web.HttpUtility.ParseQueryString(request.Url?.Query ?? string.Empty).Get("code");
                 if (!string.IsNullOrWhiteSpace(code))
                 {
                     controller.Token = code;
