@@ -137,7 +137,7 @@ namespace Daldevel.RemoteDesktopManager
             pvPassword.ShowToggleButton = true;
             pvPassword.TextField.Bind(new NSString("value"), ConnectionModel.Terminal, nameof(TerminalConnection.Password), NSDictionary.FromObjectAndKey(NSNumber.FromBoolean(true), AppkitConstants.NSContinuouslyUpdatesValueBindingOption));
             pvPassword.Bind(new NSString("hiddenEnabled"), this, "loginEnabled", ObjectHelper.NSDictionaryEmpty);
-            pvPassword.Bind(new NSString("sharedPasswordEnabled"), this, nameof(SharedPasswordEnabled), ObjectHelper.NSDictionaryEmpty);
+            pvPassword.Bind(new NSString("sharedPasswordEnabled"), this, "sharedPasswordEnabled", ObjectHelper.NSDictionaryEmpty);
             pvPassword.Bind(new NSString("sharedPasswordSelected"), ConnectionModel.Terminal, nameof(TerminalConnection.UseSharedPassword), NSDictionary.FromObjectAndKey(AppkitConstants.NSNegateBooleanTransformerName, AppkitConstants.NSValueTransformerNameBindingOption));
             pvPassword.Bind(new NSString("optionButtonEnabled"), ConnectionModel, nameof(ConnectionModel.IsShared), ObjectHelper.NSDictionaryEmpty);
 
