@@ -146,7 +146,7 @@ namespace Daldevel.RemoteDesktopManager
 
 		public void OnLog(object sender, LogType type, string message)
 		{
-			m_logQueue.Enqueue("\n" + (!(message.EndsWith("\n", StringComparison.InvariantCulture)) ? message + "\n" : message));
+			lock (m_logQueue) m_logQueue.Enqueue("\n" + (!(message.EndsWith("\n", StringComparison.InvariantCulture)) ? message + "\n" : message));
 
 			#region Log to file
 
@@ -205,9 +205,14 @@ namespace Daldevel.RemoteDesktopManager
 			m_queueRefreshTimer.Stop();
 			try
 			{
-				while (m_logQueue.Count > 0)
+				while (true)
 				{
-					var text = m_logQueue.Dequeue();
+					string text;
+					lock (m_logQueue)
+					{
+						if (m_logQueue.Count == 0) break;
+						text = m_logQueue.Dequeue();
+					}
 					Kernel.UIService.Invoke(() =>
 					{
 						txtLogs.Editable = true;
@@ -233,7 +238,7 @@ namespace Daldevel.RemoteDesktopManager
 		    for (int i = 0; i < transfers.Length; i++)
 		    {
 		        var item = transfers[i];
-                m_logQueue.Enqueue("\n" + item.Result + "\n");
+                lock (m_logQueue) m_logQueue.Enqueue("\n" + item.Result + "\n");
 
 		        ProtocolsCommandDetails commandDetails = null;
 		        if (m_commands.ContainsKey(item.Id))
@@ -387,7 +392,7 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			if (!m_checkForLogs)
 			{
-				m_logQueue.Enqueue($"Disconnected {(int)m_client.DisconnectionReason}: {m_client.DisconnectionReason}");
+				lock (m_logQueue) m_logQueue.Enqueue($"Disconnected {(int)m_client.DisconnectionReason}: {m_client.DisconnectionReason}");
 			}
 		}
 
