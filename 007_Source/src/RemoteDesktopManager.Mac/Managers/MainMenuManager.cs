@@ -569,7 +569,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             MnuAdvancedSearch.Visible = true;
             MnuAdvancedSearch.Enabled = addOn;
 
-            MnuMultiVaultAdvancedSearch.Visible = DataSourceManager.DataSource.SupportMultiVaultSearch &&
+            MnuMultiVaultAdvancedSearch.Visible = DataSourceManager.DataSource?.SupportMultiVaultSearch == true &&
                                                   (RepositoryManager.Repositories.Length > 1 ||
                                                    PrivateConnectionManager.IsSupported);
             MnuMultiVaultAdvancedSearch.Enabled = addOn;
