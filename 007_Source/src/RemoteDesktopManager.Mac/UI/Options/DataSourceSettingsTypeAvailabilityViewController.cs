@@ -230,6 +230,7 @@ namespace Daldevel.RemoteDesktopManager
                         if (Kernel.SupportService.IsSupported(descriptor))
                         {
                             if (!descriptor.IsSystem &&
+                                (Category.Category == ConnectionCategory.Null || descriptor.ConnectionCategory == Category.Category) &&
                                 (descriptor.ConnectionCategory == ConnectionCategory.Null ||
                                  descriptor.ConnectionCategory == ConnectionCategory.Application ||
                                  descriptor.ConnectionCategory == ConnectionCategory.Virtual ||
