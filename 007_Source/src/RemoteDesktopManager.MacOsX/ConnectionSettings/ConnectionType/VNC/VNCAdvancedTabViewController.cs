@@ -11,6 +11,7 @@ namespace Daldevel.RemoteDesktopManager
     public partial class VNCAdvancedTabViewController : BaseSettingsViewController
 	{
         private NSArray _propertyInObserver = null;
+        private bool _isObservingEncoding = false;
 
         public VNCAdvancedTabViewController(IntPtr handle) : base(handle)
         {
@@ -120,11 +121,16 @@ namespace Daldevel.RemoteDesktopManager
                 "VNCPreferredEncodingValue".ToNSString(), 
                 NSKeyValueObservingOptions.New, 
                 IntPtr.Zero);
+            _isObservingEncoding = true;
         }
 	
 		protected override void Dispose(bool disposing)
         {
-            ConnectionModel.VNC.RemoveObserver(this, "VNCPreferredEncodingValue", IntPtr.Zero);
+            if (disposing && _isObservingEncoding)
+            {
+                ConnectionModel.VNC.RemoveObserver(this, "VNCPreferredEncodingValue", IntPtr.Zero);
+                _isObservingEncoding = false;
+            }
             
             base.Dispose(disposing);
         }
