@@ -113,7 +113,7 @@ namespace Daldevel.RemoteDesktopManager
 
 			if (info == null)
 			{
-				return;
+				info = new TwoFactorInfo();
 			}
 
 			var ctrl = new TwoFactorConfigurationViewController(Manager, Manager.DefaultTwoFactorAuthentication);
