@@ -122,7 +122,7 @@ namespace RemoteDesktopManager
 						var method = type.GetMethod("set_ForceStaticMapping", BindingFlags.Static | BindingFlags.Public);
 						if (method != null)
 						{
-							method.Invoke(null, new string[] { "true" });
+							method.Invoke(null, new object[] { true });
 						}
 					}
 				}
