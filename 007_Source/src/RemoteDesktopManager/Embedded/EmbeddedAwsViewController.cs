@@ -287,7 +287,7 @@ namespace Daldevel.RemoteDesktopManager
             // Set the event handler for the timer tick event.
             autoRefreshTimer.Elapsed += (sender, e) =>
             {
-                RefreshCurrentTab();
+                InvokeOnMainThread(() => RefreshCurrentTab());
             };
         }
 
@@ -364,6 +364,8 @@ namespace Daldevel.RemoteDesktopManager
 
         public override void Terminate()
         {
+            autoRefreshTimer.Stop();
+            autoRefreshTimer.Dispose();
             tcNodesObserver.Dispose();
             base.Terminate();
         }
@@ -663,6 +665,7 @@ namespace Daldevel.RemoteDesktopManager
 
                 // Populate the instances view with the output.
                 awsInstancesViewController.LoadDataInControls(instances);
+                FilterOutputWithString();
 
                 if (err != null && !string.IsNullOrEmpty(err.ErrorCode))
                 {
