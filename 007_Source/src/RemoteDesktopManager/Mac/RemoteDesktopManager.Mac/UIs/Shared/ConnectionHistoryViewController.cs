@@ -68,34 +68,33 @@ namespace Daldevel.RemoteDesktopManager
             _butCompare.Title = UIResources.butCompare;
             _butCompare.BezelStyle = NSBezelStyle.Rounded;
             _butCompare.Activated += (sender, ev) => { CompareSelectedRows(); };
-            _butCompare.Bind("hidden", this, nameof(DeleteMode), ObjectHelper.NSDictionaryEmpty);
-            _butCompare.Bind("enabled", this, nameof(CanCompare), ObjectHelper.NSDictionaryEmpty);
+            _butCompare.Bind("hidden", this, "deleteMode", ObjectHelper.NSDictionaryEmpty);
+            _butCompare.Bind("enabled", this, "canCompare", ObjectHelper.NSDictionaryEmpty);
 
             _butDelete.Title = UIResources.butDelete;
             _butDelete.BezelStyle = NSBezelStyle.Rounded;
             _butDelete.Activated += (sender, ev) => {DeleteSelectedRows(); };
-            _butDelete.Bind("hidden", this, nameof(HasSelection), NSDictionary.FromObjectAndKey(Client.AppkitConstants.NSNegateBooleanTransformerName, Client.AppkitConstants.NSValueTransformerNameBindingOption));
-            _butDelete.Bind("visible", this, nameof(CanDeleteHistory), NSDictionary.FromObjectAndKey(Client.AppkitConstants.NSNegateBooleanTransformerName, Client.AppkitConstants.NSValueTransformerNameBindingOption));
+            _butDelete.Bind("hidden", this, "hasSelection", NSDictionary.FromObjectAndKey(Client.AppkitConstants.NSNegateBooleanTransformerName, Client.AppkitConstants.NSValueTransformerNameBindingOption));
+            _butDelete.Bind("hidden2", this, "canDeleteHistory", NSDictionary.FromObjectAndKey(Client.AppkitConstants.NSNegateBooleanTransformerName, Client.AppkitConstants.NSValueTransformerNameBindingOption));
             _butDelete.Bind("enabled", this, nameof(ContainerBusy), ObjectHelper.NSDictionaryEmpty);
 
 
             _butDeleteAll.Title = UIResources.butDeleteAll;
             _butDeleteAll.BezelStyle = NSBezelStyle.Rounded;
             _butDeleteAll.Activated +=  (sender, ev) => {DeleteAllRows();};
-            _butDeleteAll.Bind("hidden", this, nameof(HasSelection), NSDictionary.FromObjectAndKey(Client.AppkitConstants.NSNegateBooleanTransformerName, Client.AppkitConstants.NSValueTransformerNameBindingOption));
-            _butDeleteAll.Bind("visible", this, nameof(CanDeleteHistory), NSDictionary.FromObjectAndKey(Client.AppkitConstants.NSNegateBooleanTransformerName, Client.AppkitConstants.NSValueTransformerNameBindingOption));
-            _butDeleteAll.Bind("enabled", this, nameof(HasContent), ObjectHelper.NSDictionaryEmpty);
+            _butDeleteAll.Bind("hidden", this, "canDeleteHistory", NSDictionary.FromObjectAndKey(Client.AppkitConstants.NSNegateBooleanTransformerName, Client.AppkitConstants.NSValueTransformerNameBindingOption));
+            _butDeleteAll.Bind("enabled", this, "hasContent", ObjectHelper.NSDictionaryEmpty);
 
             _butResurrectSession.Title = UIResources.butResurrectSession;
             _butResurrectSession.BezelStyle = NSBezelStyle.Rounded;
             _butResurrectSession.Activated +=  (sender, ev) => {ResurrectSession();};
-            _butResurrectSession.Bind("hidden", this, nameof(DeleteMode), NSDictionary.FromObjectAndKey(Client.AppkitConstants.NSNegateBooleanTransformerName, Client.AppkitConstants.NSValueTransformerNameBindingOption));
+            _butResurrectSession.Bind("hidden", this, "deleteMode", NSDictionary.FromObjectAndKey(Client.AppkitConstants.NSNegateBooleanTransformerName, Client.AppkitConstants.NSValueTransformerNameBindingOption));
             _butResurrectSession.Bind("enabled", this, nameof(ContainerBusy), ObjectHelper.NSDictionaryEmpty);
 
             _butRevert.Title = UIResources.butRevert;
             _butRevert.BezelStyle = NSBezelStyle.Rounded;
             _butRevert.Activated += (sender, ev) => {RevertSession(); };
-            _butRevert.Bind("hidden", this, nameof(DeleteMode), ObjectHelper.NSDictionaryEmpty);
+            _butRevert.Bind("hidden", this, "deleteMode", ObjectHelper.NSDictionaryEmpty);
             _butRevert.Bind("enabled", this, nameof(ContainerBusy), ObjectHelper.NSDictionaryEmpty);
 
             acList.AddObserver(this, "selectedObjects", NSKeyValueObservingOptions.New, IntPtr.Zero);
@@ -226,9 +225,9 @@ namespace Daldevel.RemoteDesktopManager
             get { return _canCompare; }
             set
             {
-                WillChangeValue(nameof(CanCompare));
+                WillChangeValue("canCompare");
                 _canCompare = value;
-                DidChangeValue(nameof(CanCompare));
+                DidChangeValue("canCompare");
             }
         }
 
@@ -318,9 +317,9 @@ namespace Daldevel.RemoteDesktopManager
             get { return _hasContent; }
             set
             {
-                WillChangeValue(nameof(HasContent));
+                WillChangeValue("hasContent");
                 _hasContent = value;
-                DidChangeValue(nameof(HasContent));
+                DidChangeValue("hasContent");
             }
         }
 
@@ -400,6 +399,9 @@ namespace Daldevel.RemoteDesktopManager
 
             WillChangeValue(nameof(HasSelectionOrClickedRow));
             DidChangeValue(nameof(HasSelectionOrClickedRow));
+
+            WillChangeValue("hasSelection");
+            DidChangeValue("hasSelection");
 
             CanCompare = CurrentConnectionHistories.Length == 2;
         }
