@@ -94,6 +94,12 @@ namespace Daldevel.RemoteDesktopManager
 			pvPassword.ShowToggleButton = true;
 			pvPassword.ShowOptionButton = false;
 
+			if (PmProToken == null)
+			{
+				DialogHost.OKButton.Enabled = false;
+				return;
+			}
+
 			// PVPASSWORD
 			pvPassword.TextField.Bind("value".ToNSString(), PmProToken, "token", new NSDictionary(AppkitConstants.NSContinuouslyUpdatesValueBindingOption, 1));
 
@@ -105,9 +111,12 @@ namespace Daldevel.RemoteDesktopManager
 		}
 		protected override void Dispose(bool disposing)
 		{
-			this.PmProToken.RemoveObserver(this, "UserName", IntPtr.Zero);
-			this.PmProToken.RemoveObserver(this, "Workstation", IntPtr.Zero);
-			this.PmProToken.RemoveObserver(this, "token", IntPtr.Zero);
+			if (this.PmProToken != null)
+			{
+				this.PmProToken.RemoveObserver(this, "UserName", IntPtr.Zero);
+				this.PmProToken.RemoveObserver(this, "Workstation", IntPtr.Zero);
+				this.PmProToken.RemoveObserver(this, "token", IntPtr.Zero);
+			}
 
 			base.Dispose(disposing);
 		}
