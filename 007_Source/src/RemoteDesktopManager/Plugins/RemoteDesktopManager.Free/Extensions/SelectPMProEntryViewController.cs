@@ -115,7 +115,7 @@ namespace Daldevel.RemoteDesktopManager
             ovEntryTree.Delegate = new PMProOutlineViewDelegate(_viewModel.ImageList);
             tcEntryTree.SortDescriptors = new[]{ new NSSortDescriptor(key: "Name", ascending: true, selector: new Selector("caseInsensitiveCompare:")) };
 
-			this.PerformSelector(new Selector("InitializeTree"), null, 0);
+			this.PerformSelector(new Selector("initializeTree"), null, 0);
 
             DialogHost?.OKButton.Bind("enabled".ToNSString(), tcEntryTree, "selectedObject", new NSDictionary(AppkitConstants.NSValueTransformerNameBindingOption, AppkitConstants.NSIsNotNilTransformerName));
 
