@@ -205,7 +205,7 @@ namespace Daldevel.RemoteDesktopManager
 			EnableEmail = false;
 			EnableResend = false;
 			EnabledPushToDevice = false;
-			_enableDeviceCombo = false;
+			EnableDeviceCombo = false;
 
 			foreach (var answer in answers)
 			{
@@ -225,7 +225,7 @@ namespace Daldevel.RemoteDesktopManager
 
                     case ITrueKeyUI.Answer.PushToDevice:
 						EnabledPushToDevice = true;
-						_enableDeviceCombo = true;
+						EnableDeviceCombo = true;
 						break;
 				}
 			}
