@@ -130,6 +130,7 @@ namespace Daldevel.RemoteDesktopManager
             this.CredentialsConnectionModel.AddObserver(this, "hasModel", NSKeyValueObservingOptions.New, IntPtr.Zero);
             this.CredentialsConnectionModel.AddObserver(this, "pleasantPasswordServerUserName", NSKeyValueObservingOptions.New, IntPtr.Zero);
             this.CredentialsConnectionModel.AddObserver(this, "pleasantPasswordServerWebUrl", NSKeyValueObservingOptions.New, IntPtr.Zero);
+            this.CredentialsConnectionModel.AddObserver(this, "PleasantPasswordServerPassword", NSKeyValueObservingOptions.New, IntPtr.Zero);
 
             this.SetControlsState();
         }
@@ -139,13 +140,14 @@ namespace Daldevel.RemoteDesktopManager
             this.CredentialsConnectionModel.RemoveObserver(this, "hasModel", IntPtr.Zero);
             this.CredentialsConnectionModel.RemoveObserver(this, "pleasantPasswordServerUserName", IntPtr.Zero);
             this.CredentialsConnectionModel.RemoveObserver(this, "pleasantPasswordServerWebUrl", IntPtr.Zero);
+            this.CredentialsConnectionModel.RemoveObserver(this, "PleasantPasswordServerPassword", IntPtr.Zero);
 
             base.Dispose(disposing);
         }
 
         public override void ObserveValue(NSString keyPath, NSObject ofObject, NSDictionary change, IntPtr context)
         {
-            if (keyPath == "hasModel" || keyPath == "pleasantPasswordServerUserName" || keyPath == "pleasantPasswordServerWebUrl")
+            if (keyPath == "hasModel" || keyPath == "pleasantPasswordServerUserName" || keyPath == "pleasantPasswordServerWebUrl" || keyPath == "PleasantPasswordServerPassword")
             {
                 if (ofObject == this.CredentialsConnectionModel)
                 {
