@@ -181,6 +181,7 @@ namespace Daldevel.RemoteDesktopManager
             bool GetObjectValue(IntPtr obj, string str, IntPtr error)
             {
                 var objectToWrite = (NSString)str;
+                objectToWrite.DangerousRetain().DangerousAutorelease();
                 System.Runtime.InteropServices.Marshal.WriteIntPtr(obj, objectToWrite.Handle);
                 return true;
             }
@@ -188,7 +189,7 @@ namespace Daldevel.RemoteDesktopManager
 
         private void OnInputChanged()
         {
-            bool isValid = this.IsVariable(this.CurrentVariable.Name.ToUpper());
+            bool isValid = this.IsVariable(this.CurrentVariable.Name.Trim('$').ToUpper());
 
             if (isValid)
             {
