@@ -177,7 +177,10 @@ namespace Daldevel.RemoteDesktopManager
                         if (node is ITagNode)
                         {
                             var connection = ((ITagNode)node).Tag as Connection;
-                            foundConnections.Add(connection);
+                            if (connection != null)
+                            {
+                                foundConnections.Add(connection);
+                            }
                         }
                     }
 
