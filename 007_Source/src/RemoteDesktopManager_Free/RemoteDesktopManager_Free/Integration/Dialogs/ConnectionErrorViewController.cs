@@ -72,7 +72,7 @@ namespace Daldevel.RemoteDesktopManager
 
 			if (DialogHost != null)
 			{
-				DialogHost.CancelButton.Bind("KeyEquivalent".ToNSString(), this, "butGoOfflineTitle", ObjectHelper.NSDictionaryEmpty);
+				DialogHost.CancelButton.Bind("title".ToNSString(), this, "butGoOfflineTitle", ObjectHelper.NSDictionaryEmpty);
 				//Only enable if going offline is possible else we are replacing cancel behavior
 				DialogHost.CancelButton.Hidden = !Kernel.OfflineService.OfflineModeAvailable(ConnectionDataSource) || !OfflineModeAvailable ? true : Exception is UserSecurityConnectionException ? true : false;
 			}
@@ -84,7 +84,7 @@ namespace Daldevel.RemoteDesktopManager
 			cacToggleDetails.Font = NSFont.SystemFontOfSize((System.nfloat)13);
 			cacToggleDetails.SetButtonType(NSButtonType.MomentaryPushIn);
 			cacToggleDetails.Activated += ToggleButtonDetailsClick;
-			cacToggleDetails.Bind("KeyEquivalent".ToNSString(), this, "canShowDetails", NSDictionary.FromObjectAndKey(AppkitConstants.NSNegateBooleanTransformerName, AppkitConstants.NSValueTransformerNameBindingOption));
+			cacToggleDetails.Bind("hidden".ToNSString(), this, "canShowDetails", NSDictionary.FromObjectAndKey(AppkitConstants.NSNegateBooleanTransformerName, AppkitConstants.NSValueTransformerNameBindingOption));
 		}
 		private void ToggleButtonDetailsClick(Object sender, EventArgs e)
 		{
