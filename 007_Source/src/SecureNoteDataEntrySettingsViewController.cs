@@ -172,10 +172,10 @@ namespace Daldevel.RemoteDesktopManager
 			switch (ConnectionModel.DataEntry.DataEntryConnection.SecureNoteType)
 			{
 				case SecureNoteType.RichText :
-					this.rtfText = value.ToNSAttributedString();
+					_rtfText = value.ToNSAttributedString();
 					break;
 				case SecureNoteType.Text :
-					plainText = value;
+					_plainText = value;
 					break;
 				case SecureNoteType.Markdown :
 					MarkdownText = value;
