@@ -288,6 +288,8 @@ namespace Daldevel.RemoteDesktopManager.Services
                             if (existing.ID != connection.ID)
                                 continue;
                         }
+                        else
+                            continue;
                         return containerView;
                     }
                 }
