@@ -297,7 +297,8 @@ namespace Daldevel.RemoteDesktopManager
             var results = new List<Connection>();
             foreach (var row in this.GetSelectedLogModel())
             {
-                results.Add(_connectionsCache[row.ConnectionID.ToString()]);
+                if (_connectionsCache.TryGetValue(row.ConnectionID.ToString(), out var connection))
+                    results.Add(connection);
             }
 
             return results.ToArray();
@@ -308,7 +309,8 @@ namespace Daldevel.RemoteDesktopManager
             var results = new List<Connection>();
             foreach (var row in GetSelectedRows())
             {
-                results.Add(_connectionsCache[row[nameof(Business.OpenedConnection.ID)].ToString()]);
+                if (_connectionsCache.TryGetValue(row[nameof(Business.OpenedConnection.ID)].ToString(), out var connection) && connection != null)
+                    results.Add(connection);
             }
 
             return results.ToArray();
@@ -417,10 +419,10 @@ namespace Daldevel.RemoteDesktopManager
             dataTable.Columns.Add(new DataColumn(nameof(Business.OpenedConnection.OpenedMode)));
             foreach (var row in openedConnections)
             {
-                var connection = ConnectionManager.FindConnection(row.ID);
-                if (!_connectionsCache.ContainsKey(row.ID))
+                var connection = ConnectionManager.FindConnection(row.ConnectionID.ToString());
+                if (!_connectionsCache.ContainsKey(row.ConnectionID.ToString()))
                 {
-                    _connectionsCache.Add(row.ID, connection);
+                    _connectionsCache.Add(row.ConnectionID.ToString(), connection);
                 }
 
                 dataTable.Rows.Add(row.ConnectionID, row.Title, row.StartTime, row.OpenedMode);
