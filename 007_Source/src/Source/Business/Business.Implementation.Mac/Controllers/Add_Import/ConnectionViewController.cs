@@ -701,7 +701,7 @@ namespace Daldevel.RemoteDesktopManager
                 }
             }
 
-            if (ConnectionModel.CredentialSourceModeValue.Value == (int) CredentialMode.Session)
+            if (ConnectionModel.CredentialSourceModeValue?.Value == (int) CredentialMode.Session)
             {
                 if (ConnectionModel.CredentialConnection == null)
                 {
@@ -710,17 +710,17 @@ namespace Daldevel.RemoteDesktopManager
                 }
             }
 
-            if (ConnectionModel.CredentialSourceModeValue.Value == (int) CredentialMode.SingleSessionCredentials)
+            if (ConnectionModel.CredentialSourceModeValue?.Value == (int) CredentialMode.SingleSessionCredentials)
             {
                 Connection.CredentialConnectionID = string.Empty;
             }
 
-            if (ConnectionModel.CredentialSourceModeValue.Value != (int) CredentialMode.Session)
+            if (ConnectionModel.CredentialSourceModeValue?.Value != (int) CredentialMode.Session)
             {
                 Connection.CredentialConnectionGroup = string.Empty;
             }
 
-            if (ConnectionModel.CredentialSourceModeValue.Value != (int)CredentialMode.PrivilegedAccount)
+            if (ConnectionModel.CredentialSourceModeValue?.Value != (int)CredentialMode.PrivilegedAccount)
             {
                 Connection.PamCredentialID = string.Empty;
                 Connection.PamCredentialName = string.Empty;
@@ -1155,7 +1155,7 @@ namespace Daldevel.RemoteDesktopManager
             lblCredentialGroupName.Hidden = hideCredentialSelection || ConnectionModel.CredentialConnectionID != Guid.Empty.ToString();
             butChangeCredentialsGroup.Hidden = hideCredentialSelection || ConnectionModel.CredentialConnectionID != Guid.Empty.ToString();
 
-            if (ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialMode.Session && Kernel.CredentialTypeService.SupportCredentialDynamicValue(ConnectionModel.CredentialConnectionID, false) &&
+            if (!hideCredentialSelection && Kernel.CredentialTypeService.SupportCredentialDynamicValue(ConnectionModel.CredentialConnectionID, false) &&
                 CredentialDynamicConnectionID == ConnectionModel.CredentialConnectionID)
             {
                 btnSelectFromList.Hidden = false;
@@ -1179,7 +1179,7 @@ namespace Daldevel.RemoteDesktopManager
 
             cbCredentials.Hidden = hideCredentialSelection;
 
-            if(ConnectionModel.CredentialSourceModeValue.Value != (int) CredentialMode.DDVault)
+            if(ConnectionModel.CredentialSourceModeValue?.Value != (int) CredentialMode.DDVault)
                 btnBrowseCredentials.Hidden = hideCredentialSelection;
         }
 
@@ -1225,7 +1225,7 @@ namespace Daldevel.RemoteDesktopManager
 
         private void UpdateMyCredentials()
         {
-            this.butMyCredentials.Hidden = ConnectionModel.CredentialSourceModeValue.Value != (int)CredentialMode.DDVaultMyAccount;
+            this.butMyCredentials.Hidden = ConnectionModel.CredentialSourceModeValue?.Value != (int)CredentialMode.DDVaultMyAccount;
         }
 
         private void UpdatePersonalCredential()
