@@ -360,11 +360,12 @@ namespace RemoteDesktopManager.Tests
 				Type(editor.View, UIResources.lblLocalHost, "127.0.0.1");
 				Type(editor.View, UIResources.lblRemoteHost, "rdp02.example");
 				OverrideEditorTests.TypePort(editor.View, 13389);
+				OverrideEditorTests.TypePort(editor.View, 8080, 1);
 				OverrideEditorTests.TypePort(editor.View, 3389, 2);
 			});
 
 			Assert.Equal("proxy02.example:8999", server.ProxyServer.Host + ":" + server.ProxyServer.Port);
-			Assert.Equal("proxy02.example>rdp02.example:13389", tunnel.ProxyTunnel.ProxyHost + ">" + tunnel.ProxyTunnel.Host + ":" + tunnel.ProxyTunnel.LocalPort);
+			Assert.Equal("proxy02.example:8080>rdp02.example:3389:13389", tunnel.ProxyTunnel.ProxyHost + ":" + tunnel.ProxyTunnel.ProxyPort + ">" + tunnel.ProxyTunnel.Host + ":" + tunnel.ProxyTunnel.Port + ":" + tunnel.ProxyTunnel.LocalPort);
 		}
 
 		// Passportal's Browse asks first for the endpoint; then for the organization passphrase (when prompted for) before

@@ -191,7 +191,7 @@ namespace Daldevel.RemoteDesktopManager
         {
             base.AwakeFromNib();
 
-            this.psPort.Bind(new NSString("value"), this, "connectionModel.ProxyTunnel.Port", ObjectHelper.NSDictionaryEmpty);
+            this.psPort.Bind(new NSString("value"), this, "connectionModel.ProxyTunnel.ProxyPort", ObjectHelper.NSDictionaryEmpty);
             this.psPort.Bind(new NSString("enabled"), this, "vpnEnabled", ObjectHelper.NSDictionaryEmpty);
             this.UpdatePsPortDefaultLabel();
 
