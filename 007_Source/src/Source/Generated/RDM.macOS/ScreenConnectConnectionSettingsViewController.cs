@@ -18,6 +18,7 @@ namespace Daldevel.RemoteDesktopManager
 	public partial class ScreenConnectConnectionSettingsViewController : BaseSettingsViewController
 	{
 		private ScreenConnectServer serverInfo;
+		private string serverInfoKey;
 		private bool extensionVersionSelected;
 		private bool secureCodeSelected;
 		private NSColor hostColor = NSColor.LabelColor;
@@ -200,6 +201,13 @@ namespace Daldevel.RemoteDesktopManager
             {
                 HostColor = NSColor.Red;
                 return null;
+            }
+
+            var currentServerInfoKey = string.Join("\n", ConnectionModel.ScreenConnect.Host, ConnectionModel.ScreenConnect.UserName, ConnectionModel.ScreenConnect.Password, LoginEnabled, ConnectionModel.Connection.CredentialConnectionID, ConnectionModel.ScreenConnect.UseOneTimePassword, ConnectionModel.ScreenConnect.AlwaysAskForPassword, ConnectionModel.ScreenConnect.VersionValue.Value);
+            if (currentServerInfoKey != serverInfoKey)
+            {
+                serverInfo = null;
+                serverInfoKey = currentServerInfoKey;
             }
 
             if (serverInfo == null)
