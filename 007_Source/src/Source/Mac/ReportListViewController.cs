@@ -71,6 +71,7 @@ namespace Daldevel.RemoteDesktopManager
 	    private readonly SimpleTreeModel _categoriesModel = new SimpleTreeModel();
 	    private readonly Client.ReportItemTypeListViewModel _types = new Client.ReportItemTypeListViewModel ();
 		private readonly BaseArrayModel _typesModel = new SimpleArrayModel();
+		private bool _observingCategories;
 
         #endregion
 
@@ -223,6 +224,7 @@ namespace Daldevel.RemoteDesktopManager
 
 			TypesModel.InsertObjects(types);
             CategoriesModel.AddObserver (this, (NSString)"selectionIndexPaths", 0, IntPtr.Zero);
+            _observingCategories = true;
 
             base.AwakeFromNib();
 
@@ -231,7 +233,11 @@ namespace Daldevel.RemoteDesktopManager
 
 		protected override void Dispose(bool disposing)
 		{
-			CategoriesModel.RemoveObserver (this, "selectionIndexPaths", IntPtr.Zero);
+			if (disposing && _observingCategories)
+			{
+				CategoriesModel.RemoveObserver (this, "selectionIndexPaths", IntPtr.Zero);
+				_observingCategories = false;
+			}
 
 			base.Dispose(disposing);
 		}
