@@ -453,10 +453,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return;
             }
 
-            GroupConnectionTypeManager.MergeMultiGroups(currentConnection, controller.CurrentGroup);
-            ConnectionManager.SaveConnection(ConnectionManager.DataSource, currentConnection, null);
+            Connection shortcutConnection = currentConnection ?? currentGroupConnection;
 
-            LogService.LogConnectionShortcutAdded(currentConnection);
+            GroupConnectionTypeManager.MergeMultiGroups(shortcutConnection, controller.CurrentGroup);
+            ConnectionManager.SaveConnection(ConnectionManager.DataSource, shortcutConnection, null);
+
+            LogService.LogConnectionShortcutAdded(shortcutConnection);
 
             this.Source.RefreshView();
         }
