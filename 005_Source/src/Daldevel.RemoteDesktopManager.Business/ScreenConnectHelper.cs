@@ -50,7 +50,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 				return null;
 			}
 
-			return Process.Start(new ProcessStartInfo("open", "\"" + GetSessionUrl(connection) + "\"") { UseShellExecute = false });
+			return Process.Start(new ProcessStartInfo("open", "\"" + GetSessionUrl(connection).Replace("\"", "%22") + "\"") { UseShellExecute = false });
 		}
 	}
 }
