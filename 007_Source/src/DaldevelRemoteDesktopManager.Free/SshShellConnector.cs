@@ -102,7 +102,7 @@ namespace Daldevel.RemoteDesktopManager
 			sbScript.Append(Environment.NewLine);
 
 			sbScript.AppendFormat("do shell script \"ssh " + @"\" + "\"" + @"{0}" + " -p {1} {2}; exit; " + @"\" + "\"" + "\"",
-				((string.IsNullOrWhiteSpace(credentialSsh.LoginName)) ? string.Empty : credentialSsh.LoginName + "@") + connection.Putty.Host,
+				EscapeAppleScriptString(EscapeShellDoubleQuoted(((string.IsNullOrWhiteSpace(credentialSsh.LoginName)) ? string.Empty : credentialSsh.LoginName + "@") + connection.Putty.Host)),
 				port,
 				sshArguments.ToString());
 
@@ -137,6 +137,12 @@ namespace Daldevel.RemoteDesktopManager
 		private static string EscapeAppleScriptString(string value)
 		{
 			return value.Replace("\\", "\\\\").Replace("\"", "\\\"");
+		}
+
+		/// <summary>The value inside a double-quoted shell word: no expansion, no closing quote.</summary>
+		private static string EscapeShellDoubleQuoted(string value)
+		{
+			return value.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("$", "\\$").Replace("`", "\\`");
 		}
 
 		public override ConnectionResult Connect(Connection connection, OpenConnectionMode openConnectionMode)

@@ -51,6 +51,7 @@ namespace Daldevel.RemoteDesktopManager
 				{
 					sbScript.AppendFormat("set initCmd to \"expect " + @"\" + "\"" + "send \\\"{0}\\r\\\" ; interact " + @"\" + "\" >> cmdline.txt;\"",
 						connection.Putty.PasswordIdString);
+					sbScript.Append(Environment.NewLine);
 					sbScript.AppendFormat("set pwd to \"{0}\" & linefeed", EscapeScriptString(connection.Putty.Password));
 					sbScript.Append(Environment.NewLine);
 				}
@@ -60,7 +61,8 @@ namespace Daldevel.RemoteDesktopManager
 					sbScript.AppendFormat("set initCmd to \"expect " + @"\" + "\"" + "{0}\\slogin\\:\\r\\\" {1} ; interact " + @"\" + "\" >> cmdline.txt;\"",
 						(!string.IsNullOrWhiteSpace(connection.Putty.Password) ? @"set\ timeout\ 10\;\ " : string.Empty),
 						connection.Putty.LoginIdString);
-					sbScript.AppendFormat("set login to \"{0}\" & linefeed", connection.Putty.LoginName);
+					sbScript.Append(Environment.NewLine);
+					sbScript.AppendFormat("set login to \"{0}\" & linefeed", EscapeScriptString(connection.Putty.LoginName));
 					sbScript.Append(Environment.NewLine);
 				}
 
