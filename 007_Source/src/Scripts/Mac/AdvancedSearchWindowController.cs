@@ -69,7 +69,7 @@ namespace Daldevel.RemoteDesktopManager
 
 		public override void AwakeFromNib()
 		{
-			ContentController.View.Frame = vwContent.Frame;
+			ContentController.View.Frame = vwContent.Bounds;
 			vwContent.AddSubview(ContentController.View);
 			base.AwakeFromNib();
 		}

@@ -74,7 +74,7 @@ namespace Daldevel.RemoteDesktopManager
 		public override void AwakeFromNib()
         {
             base.AwakeFromNib();
-            _todoListController.View.Frame = cvTodoList.Frame;
+            _todoListController.View.Frame = cvTodoList.Bounds;
 
             this.cvTodoList.AddSubview(_todoListController.View);
             this.EmbeddedContainer.StandardTitle = UIResources.lblTodo;

@@ -119,7 +119,7 @@ namespace Daldevel.RemoteDesktopManager
             _connectionLogListViewController = new ConnectionLogListViewController(Connection);
             _connectionLogListViewController.LoadData();
 
-            _connectionLogListViewController.View.Frame = logListView.Frame;
+            _connectionLogListViewController.View.Frame = logListView.Bounds;
             logListView.AddSubview(_connectionLogListViewController.View);
            
         }
