@@ -201,6 +201,7 @@ namespace Daldevel.RemoteDesktopManager
             private bool GetObjectValue(IntPtr obj, string @string, IntPtr errorDescription)
             {
                 NSString newString = @string.ToNSString();
+                newString.DangerousRetain().DangerousAutorelease();
                 System.Runtime.InteropServices.Marshal.WriteIntPtr(obj, newString.Handle);
                 return true;
             }
