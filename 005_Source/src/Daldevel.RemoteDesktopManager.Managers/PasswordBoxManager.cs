@@ -59,6 +59,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			}
 
 			var names = list.Select(a => string.IsNullOrEmpty(a.Group) ? a.Name : a.Group + "\\" + a.Name).ToArray();
+			names = names.Select((n, i) => names.Count(x => x == n) > 1 ? n + " (" + list[i].Id + ")" : n).ToArray();
 			var selected = Kernel.UIService.ShowSelectFromStringList("PasswordBox", string.Empty, names);
 			var index = Array.IndexOf(names, selected);
 			return index >= 0 ? list[index] : null;
