@@ -62,9 +62,9 @@ namespace Daldevel.RemoteDesktopManager
             get { return this._loginEnabled; }
             set
             {
-                this.WillChangeValue(nameof(LoginEnabled));
+                this.WillChangeValue("loginEnabled");
                 this._loginEnabled = value;
-                this.DidChangeValue(nameof(LoginEnabled));
+                this.DidChangeValue("loginEnabled");
             }
         }
 
@@ -88,7 +88,7 @@ namespace Daldevel.RemoteDesktopManager
             this.pvPassword.TextField.Bind(new NSString(nameof(ConnectionModel.VPN.SonicPassword)), this, "model.VPN.SonicPassword", ObjectHelper.NSDictionaryEmpty);
 			this.pvPassword.Bind(new NSString(nameof(this.pvPassword.StringValue)), this, "model.VPN.SonicPassword", NSDictionary.FromObjectAndKey(new NSNumber(1), AppkitConstants.NSContinuouslyUpdatesValueBindingOption));
 
-            this.pvPassword.Bind(new NSString(nameof(this.pvPassword.CredentialSourceMode)), this, nameof(LoginEnabled), NSDictionary.FromObjectAndKey(new NSNumber(1), AppkitConstants.NSContinuouslyUpdatesValueBindingOption));
+            this.pvPassword.Bind(new NSString(nameof(this.pvPassword.CredentialSourceMode)), this, "loginEnabled", NSDictionary.FromObjectAndKey(new NSNumber(1), AppkitConstants.NSContinuouslyUpdatesValueBindingOption));
 
             if (this.ConnectionModel.Connection.ConnectionType == ConnectionType.SonicWall)
             {
