@@ -80,7 +80,7 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			if (CurrentValue < Maximum)
 			{
-				CurrentValue++;
+				ThreadManager.Invoke(() => CurrentValue++, false);
 			}
 			else
 			{
