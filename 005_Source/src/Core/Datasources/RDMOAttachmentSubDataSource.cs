@@ -173,6 +173,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public override void UpdateAttachment(AttachmentItem attachmentItem, string attachmentPath)
         {
+            if (string.IsNullOrEmpty(attachmentPath) || !File.Exists(attachmentPath))
+            {
+                SaveAttachment(attachmentItem); // no new file: the item only, its document stays
+                return;
+            }
+
             base.SaveAttachment(attachmentItem, attachmentPath);
         }
     }
