@@ -104,7 +104,9 @@ namespace Daldevel.RemoteDesktopManager
 		/// <summary>The entries of the CSV lines (the first line names the columns).</summary>
 		public static Connection[] Read(string[] lines)
 		{
-			var rows = (lines ?? new string[0]).Where(l => !string.IsNullOrWhiteSpace(l)).Select(Split).ToList();
+			var nonEmpty = (lines ?? new string[0]).Where(l => !string.IsNullOrWhiteSpace(l)).ToList();
+			var separator = nonEmpty.Count > 0 && nonEmpty[0].Count(c => c == ';') > nonEmpty[0].Count(c => c == ',') ? ';' : ',';
+			var rows = nonEmpty.Select(l => Split(l, separator)).ToList();
 			if (rows.Count < 2)
 			{
 				return new Connection[0];
@@ -159,9 +161,9 @@ namespace Daldevel.RemoteDesktopManager
 			return result.ToArray();
 		}
 
-		private static string[] Split(string line)
+		/// <summary>The fields of a CSV line; the separator is the header line's.</summary>
+		private static string[] Split(string line, char separator)
 		{
-			var separator = line.Count(c => c == ';') > line.Count(c => c == ',') ? ';' : ',';
 			var fields = new List<string>();
 			var current = new StringBuilder();
 			var quoted = false;
