@@ -102,7 +102,7 @@ namespace Daldevel.RemoteDesktopManager
 			sbScript.Append(Environment.NewLine);
 
 			sbScript.AppendFormat("do shell script \"ssh " + @"\" + "\"" + @"{0}" + " -p {1} {2}; exit; " + @"\" + "\"" + "\"",
-				EscapeAppleScriptString(EscapeShellDoubleQuoted(((string.IsNullOrWhiteSpace(credentialSsh.LoginName)) ? string.Empty : credentialSsh.LoginName + "@") + connection.Putty.Host)),
+				Business.Connectors.Services.Extensions.Escape(EscapeShellDoubleQuoted(((string.IsNullOrWhiteSpace(credentialSsh.LoginName)) ? string.Empty : credentialSsh.LoginName + "@") + connection.Putty.Host)),
 				port,
 				sshArguments.ToString());
 
@@ -117,7 +117,7 @@ namespace Daldevel.RemoteDesktopManager
 				sbScript.Append("set setTime to do shell script \"cd \" & quoted form of (orgPath & \"/Contents/MacOS\") & \" && LC_ALL=C stat -f%Sc ts.txt && cat cmdline.txt\"" + Environment.NewLine);
 
 				sbScript.Append("set initCmd to \"expect " + @"\" + "\"" + "send \\\"\\r\\\" ; interact " + @"\" + "\" >> cmdline.txt;\"" + Environment.NewLine);
-				sbScript.AppendFormat("set pwd to \"{0}\" & linefeed", EscapeAppleScriptString(credentialSsh.Password));
+				sbScript.AppendFormat("set pwd to \"{0}\" & linefeed", Business.Connectors.Services.Extensions.Escape(credentialSsh.Password));
 				sbScript.Append(Environment.NewLine);
 
 				sbScript.Append("write initCmd to file \"cmdline.txt\"" + Environment.NewLine);
@@ -132,11 +132,6 @@ namespace Daldevel.RemoteDesktopManager
 			sbScript.Append(Environment.NewLine);
 
 			return new ProcessStartInfo("osascript", sbScript.ToString());
-		}
-
-		private static string EscapeAppleScriptString(string value)
-		{
-			return value.Replace("\\", "\\\\").Replace("\"", "\\\"");
 		}
 
 		/// <summary>The value inside a double-quoted shell word: no expansion, no closing quote.</summary>

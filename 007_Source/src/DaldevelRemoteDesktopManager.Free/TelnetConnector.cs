@@ -52,7 +52,7 @@ namespace Daldevel.RemoteDesktopManager
 					sbScript.AppendFormat("set initCmd to \"expect " + @"\" + "\"" + "send \\\"{0}\\r\\\" ; interact " + @"\" + "\" >> cmdline.txt;\"",
 						connection.Putty.PasswordIdString);
 					sbScript.Append(Environment.NewLine);
-					sbScript.AppendFormat("set pwd to \"{0}\" & linefeed", EscapeScriptString(connection.Putty.Password));
+					sbScript.AppendFormat("set pwd to \"{0}\" & linefeed", Business.Connectors.Services.Extensions.Escape(connection.Putty.Password));
 					sbScript.Append(Environment.NewLine);
 				}
 
@@ -62,7 +62,7 @@ namespace Daldevel.RemoteDesktopManager
 						(!string.IsNullOrWhiteSpace(connection.Putty.Password) ? @"set\ timeout\ 10\;\ " : string.Empty),
 						connection.Putty.LoginIdString);
 					sbScript.Append(Environment.NewLine);
-					sbScript.AppendFormat("set login to \"{0}\" & linefeed", EscapeScriptString(connection.Putty.LoginName));
+					sbScript.AppendFormat("set login to \"{0}\" & linefeed", Business.Connectors.Services.Extensions.Escape(connection.Putty.LoginName));
 					sbScript.Append(Environment.NewLine);
 				}
 
@@ -80,11 +80,6 @@ namespace Daldevel.RemoteDesktopManager
 			return new ProcessStartInfo("osascript", sbScript.ToString());
 		}
 
-		private static string EscapeScriptString(string value)
-		{
-			return (value ?? string.Empty).Replace("\\", "\\\\").Replace("\"", "\\\"");
-		}
-
 		private static string ShellQuoteForScript(string value)
 		{
 			if (string.IsNullOrEmpty(value))
@@ -92,7 +87,7 @@ namespace Daldevel.RemoteDesktopManager
 				return string.Empty;
 			}
 
-			return EscapeScriptString("'" + value.Replace("'", "'\\''") + "'");
+			return Business.Connectors.Services.Extensions.Escape("'" + value.Replace("'", "'\\''") + "'");
 		}
 
 		public override ConnectionResult Connect(Connection connection, OpenConnectionMode openConnectionMode)
