@@ -113,12 +113,6 @@ namespace Daldevel.RemoteDesktopManager.Business.Importers
 		}
 
 		/// <summary>The fields of a CSV line (commas or semicolons, double quotes around fields that hold them).</summary>
-		private static string[] SplitCsv(string line)
-		{
-			return SplitCsv(line, line.Count(c => c == ';') > line.Count(c => c == ',') ? ';' : ',');
-		}
-
-		/// <summary>The fields of a CSV line split on the given separator.</summary>
 		private static string[] SplitCsv(string line, char separator)
 		{
 			var fields = new List<string>();
