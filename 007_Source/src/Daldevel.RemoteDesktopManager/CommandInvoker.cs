@@ -43,8 +43,9 @@ namespace Daldevel.RemoteDesktopManager
 		/// </summary>
 		public DialogResult Invoke(IImage image, string message, string firstButton, string secondButton, string thirdButton, string fourthButton)
 		{
-			var buttons = new[] { firstButton, secondButton, thirdButton, fourthButton }.Where(b => !string.IsNullOrEmpty(b)).ToArray();
-			var results = new[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel, DialogResult.Ignore }.Where((r, i) => !string.IsNullOrEmpty(new[] { firstButton, secondButton, thirdButton, fourthButton }[i])).ToArray();
+			var given = new[] { firstButton, secondButton, thirdButton, fourthButton };
+			var buttons = given.Where(b => !string.IsNullOrEmpty(b)).ToArray();
+			var results = new[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel, DialogResult.Ignore }.Where((r, i) => !string.IsNullOrEmpty(given[i])).ToArray();
 			var index = (int)DialogHelper.RunAlert(NSAlertStyle.Informational, message, buttons.ElementAtOrDefault(0), buttons.ElementAtOrDefault(1), buttons.ElementAtOrDefault(2), buttons.Skip(3).ToArray());
 
 			return index >= 0 && index < buttons.Length ? results[index] : DialogResult.Cancel;
