@@ -771,6 +771,16 @@ namespace Daldevel.RemoteDesktopManager
 			ThreadPool.QueueUserWorkItem(callback, argumentList.ToArray());
 		}
 
+		// One worker takes the transfers from the queue, started with the first one.
+		private void StartUploadDownloadWorker()
+		{
+			if (!uploadDownloadWorkerStarted)
+			{
+				uploadDownloadWorkerStarted = true;
+				this.ProcessInThread(ProcessUploadDownloadQueue, new object[] { this, uploadDownloadQueue });
+			}
+		}
+
 		private void DownloadRemote(PathNode localNode, OneDriveItemInformation[] itemsToDownload = null)
 		{
 			if (localNode == null)
@@ -791,11 +801,7 @@ namespace Daldevel.RemoteDesktopManager
 				trTransfers.AddTransfer(action.ID, localNode.Path, path, true, UIResources.lblDownloading);
 				uploadDownloadQueue.Enqueue(action);
 
-				if (!uploadDownloadWorkerStarted)
-				{
-					uploadDownloadWorkerStarted = true;
-					this.ProcessInThread(ProcessUploadDownloadQueue, new object[] { this, uploadDownloadQueue });
-				}
+				StartUploadDownloadWorker();
 			}
 		}
 
@@ -820,11 +826,7 @@ namespace Daldevel.RemoteDesktopManager
 				trTransfers.AddTransfer(action.ID, item, oneDriveNode.Path, false, UIResources.lblUploading);
 				var success = uploadDownloadQueue.Enqueue(action);
 
-				if (!uploadDownloadWorkerStarted)
-				{
-					uploadDownloadWorkerStarted = true;
-					this.ProcessInThread(ProcessUploadDownloadQueue, new object[] { this, uploadDownloadQueue });
-				}
+				StartUploadDownloadWorker();
 			}
 		}
 
