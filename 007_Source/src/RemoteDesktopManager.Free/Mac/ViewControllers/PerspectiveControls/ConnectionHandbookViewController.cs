@@ -1053,13 +1053,14 @@ namespace Daldevel.RemoteDesktopManager
 
                 ConnectionHandbookPage p = null;
 
-                if (index + "localhandbookpage:".Length + 36 <= link.Length && Guid.TryParse(link.Substring(index + "localhandbookpage:".Length, 36), out pageID))
+                var start = index + HandbookManager.PageLinkScheme.Length;
+                if (start + 36 <= link.Length && Guid.TryParse(link.Substring(start, 36), out pageID))
                 {
                     p = this.pages.FirstOrDefault(H => H.ID == pageID.ToString());
                 }
                 else
                 {
-                    var pageName = link.Substring(index + "localhandbookpage:".Length, link.Length - (index + "localhandbookpage:".Length));
+                    var pageName = link.Substring(start);
                     p = this.pages.FirstOrDefault(H => H.Name == pageName);
                 }
 
