@@ -365,34 +365,6 @@ namespace Daldevel.RemoteDesktopManager
                 }
             }
 
-            public CredentialTreeController GetElement(string elementName)
-            {
-                if (name == elementName) return this;
-
-                CredentialTreeController element = null;
-                foreach (var child in children)
-                {
-                    if (child.IsLeaf)
-                    {
-                        continue;
-                    }
-
-                    element = Children.FirstOrDefault(c => c.Name == elementName);
-
-                    if (element != null)
-                    {
-                        break;
-                    }
-                    element = child.GetElement(elementName);
-
-                    if (element != null)
-                    {
-                        break;
-                    }
-                }
-                return element;
-            }
-
             #endregion
         }
 
