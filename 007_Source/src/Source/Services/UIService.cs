@@ -291,7 +291,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 		
 		public bool ShowPackDataSource()
         {
-			return DialogHelper.RunSheetForController(new PackDataSourceViewController()) != DialogResult.OK;
+			return DialogHelper.RunSheetForController(new PackDataSourceViewController()) == DialogResult.OK;
         }
 
 		public string ShowPassPortalOrganizationPassphrase()
@@ -552,7 +552,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 		public IRDMS2FLoginResult ShowRDMSTwoFactorLogin(TwoFactorInfo twoFactorInfo, bool showGoOffline, bool isTwoFactor, bool firstAttempt)
 		{
 			var vc = new RDMS2FAViewController(twoFactorInfo, firstAttempt);
-			vc.ShowGoOffline = false;
+			vc.ShowGoOffline = showGoOffline;
 			vc.IsTwoFactor = isTwoFactor;
 			if (DialogHelper.RunSheetForController(vc) == DialogResult.OK)
 			{
