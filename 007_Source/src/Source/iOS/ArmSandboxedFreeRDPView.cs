@@ -350,6 +350,11 @@ namespace A
 			}
 			Service.ClientConnected -= OnClientConnected;
 			Service.Dispose();
+			if (task == null)
+			{
+				IsConnected = false;
+				return;
+			}
 			if (task.Running)
 			{
 				try
