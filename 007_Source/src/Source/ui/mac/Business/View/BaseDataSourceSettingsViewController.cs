@@ -34,9 +34,9 @@ namespace Daldevel.RemoteDesktopManager
             get => _dataSourceSettingsModel;
             set
             {
-                WillChangeValue(nameof(DataSourceSettingsModel));
+                WillChangeValue("dataSourceSettingsModel");
                 _dataSourceSettingsModel = value;
-                DidChangeValue(nameof(DataSourceSettingsModel));
+                DidChangeValue("dataSourceSettingsModel");
             }
         }
     }
