@@ -538,6 +538,11 @@ namespace Daldevel.RemoteDesktopManager
 			    PathNode parentNode = null;
 			    foreach (var node in nodes)
 			    {
+				    if (node.IsRoot || node.Parent == null)
+				    {
+					    continue;
+				    }
+
 				    parentNode = node.Parent;
 
 				    if (!node.Leaf)
@@ -550,12 +555,17 @@ namespace Daldevel.RemoteDesktopManager
 				    }
 			    }
 
-			    parentNode.RefreshChildren();
+			    parentNode?.RefreshChildren();
 		    }
 	    }
 
 	    private void NewFolderLocal_Click(object sender, EventArgs e)
 	    {
+		    if (LocalSelectedNodes.Length == 0)
+		    {
+			    return;
+		    }
+
 		    var selectedNode = LocalSelectedNodes[0];
 		    var parentFolder = selectedNode.Parent != null ? selectedNode.Parent : selectedNode;
 
@@ -642,7 +652,15 @@ namespace Daldevel.RemoteDesktopManager
 			    {
 				    txtLogs.Value += "Deleting: " + node.Path + " ... ";
 
-				    Client.Files.DeleteAsync(node.Path).Wait();
+				    try
+				    {
+					    Client.Files.DeleteAsync(node.Path).Wait();
+				    }
+				    catch (Exception ex)
+				    {
+					    txtLogs.Value += ex + "\n\n";
+					    continue;
+				    }
 
 				    txtLogs.Value += "COMPLETE\n";
 
@@ -686,9 +704,22 @@ namespace Daldevel.RemoteDesktopManager
                 requiredFolder = "New Folder";
             }
 
+            if (!requiredFolder.StartsWith("/", StringComparison.Ordinal))
+            {
+                requiredFolder = "/" + requiredFolder;
+            }
+
             txtLogs.Value += "Creating New Directory ... ";
 
-            Client.Files.CreateFolderAsync(requiredFolder, false).Wait();
+            try
+            {
+                Client.Files.CreateFolderAsync(requiredFolder, false).Wait();
+            }
+            catch (Exception ex)
+            {
+                txtLogs.Value += ex + "\n\n";
+                return;
+            }
 
             if(nodes.Count() > 0)
             {
@@ -1162,7 +1193,7 @@ namespace Daldevel.RemoteDesktopManager
 
 		    public override void EditingEnded(NSNotification notification)
 		    {
-			    var nodeView = controller.RemoteSelectedNodes[0];
+			    var nodeView = node;
 
 				var path = string.Empty;
 
@@ -1485,9 +1516,9 @@ namespace Daldevel.RemoteDesktopManager
 
 		    public override bool ItemExpandable(NSOutlineView outlineView, NSObject item)
 		    {
-			    var node = (DropBoxNode)item;
+			    var node = (item as NSTreeNode)?.RepresentedObject as DropBoxNode;
 
-			    return node.Leaf;
+			    return node != null && !node.Leaf;
 		    }
 
 		    public override bool OutlineViewwriteItemstoPasteboard(NSOutlineView outlineView, NSArray items, NSPasteboard pboard)
