@@ -173,6 +173,9 @@ namespace Daldevel.RemoteDesktopManager {
             switch (ConnectionModel.Document.DocumentDataMode)
             {
                 case DocumentDataMode.Embedded:
+                    SetAsStoredInDatabase();
+                    ConnectionModel.Document.DocumentDataMode = DocumentDataMode.Embedded;
+                    break;
                 case DocumentDataMode.StoredInDataSource:
                     SetAsStoredInDatabase();
                     break;
