@@ -81,7 +81,7 @@ namespace Daldevel.RemoteDesktopManager
         [Action("butOpenKeychainClick:")]
         private void BtnOpenKeychain_Click(NSObject Sender)
         {
-            var window = System.Diagnostics.Process.Start("open", "-a Keychain Access.app");
+            var window = System.Diagnostics.Process.Start("open", "-a \"Keychain Access.app\"");
         }
 
         void ReleaseDesignerOutlets()
