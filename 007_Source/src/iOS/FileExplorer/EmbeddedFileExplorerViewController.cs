@@ -407,7 +407,7 @@ namespace Daldevel.RemoteDesktopManager
 
                     // If the connection does not already exist, mount it with an AppleScript
                     NSDictionary scriptError;
-                    var mountDriveScript = new NSAppleScript($@"mount volume sftp://{EscapeAppleScriptString(_configurationModel.UserName)}:{EscapeAppleScriptString(_configurationModel.Password)}@{EscapeAppleScriptString(_configurationModel.Host)}{EscapeAppleScriptString(domain)}");
+                    var mountDriveScript = new NSAppleScript($@"mount volume ""sftp://{EscapeAppleScriptString(_configurationModel.UserName)}:{EscapeAppleScriptString(_configurationModel.Password)}@{EscapeAppleScriptString(_configurationModel.Host)}/{EscapeAppleScriptString(domain)}""");
                     mountDriveScript.ExecuteAndReturnError(out scriptError);
                     if (scriptError != null)
                     {
@@ -1231,8 +1231,16 @@ namespace Daldevel.RemoteDesktopManager
                         CanGoBack = _treePath != "/";
                     }
 
-                    var node = (PathNode)tcFolders.SelectedNodes[0].RepresentedObject;
-                    node.RefreshChildren();
+                    var selectedNodes = tcFolders.SelectedNodes;
+                    var node = selectedNodes != null && selectedNodes.Length > 0 ? selectedNodes[0].RepresentedObject as PathNode : null;
+                    if (node != null && node.Path.TrimEnd('/') == _treePath.TrimEnd('/'))
+                    {
+                        node.RefreshChildren();
+                    }
+                    else
+                    {
+                        node = null;
+                    }
                     CurrentNode = node;
 
                     DidChangeValue("treePath");
