@@ -61,6 +61,11 @@ namespace Daldevel.RemoteDesktopManager
 						continue;
 					}
 
+					if (path.StartsWith(destination + "/", StringComparison.Ordinal))
+					{
+						continue;
+					}
+
 					NSError deleteError;
 					NSFileManager.DefaultManager.Remove(destination, out deleteError);
 					if (deleteError != null)
