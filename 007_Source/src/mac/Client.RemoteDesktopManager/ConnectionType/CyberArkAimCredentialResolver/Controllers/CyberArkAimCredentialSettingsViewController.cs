@@ -28,6 +28,8 @@ namespace Daldevel.RemoteDesktopManager
 			}
 		}
 
+		NSObject observedCredentials;
+
 		[Outlet]
 		global::Client.Controls.RDMPasswordView pvPasswordView { get; set; }
 
@@ -42,6 +44,17 @@ namespace Daldevel.RemoteDesktopManager
 			usernameEnabled = !ConnectionModel.Credentials.CyberArkAimUseMyAccountSettings;
 
 			ConnectionModel.Credentials.AddObserver(this, "CyberArkAimUseMyAccountSettings", NSKeyValueObservingOptions.New, IntPtr.Zero);
+			observedCredentials = ConnectionModel.Credentials;
+		}
+
+		protected override void Dispose (bool disposing)
+		{
+			if (observedCredentials != null) {
+				observedCredentials.RemoveObserver(this, "CyberArkAimUseMyAccountSettings");
+				observedCredentials = null;
+			}
+
+			base.Dispose (disposing);
 		}
 
 		public override void ObserveValue (NSString keyPath, NSObject observed, NSDictionary change, IntPtr context)
