@@ -188,7 +188,7 @@ namespace RemoteDesktopManager.Tests
 		}
 
 		// The PDF editor shows the general document page in its tab. The local file is typed or chosen by Browse; the URL
-		// radio takes the URL typed.
+		// radio takes the URL typed. The HTML document keeps the text typed in its editor.
 		[Fact]
 		public void DocumentEditorsSaveTheFile()
 		{
@@ -205,6 +205,9 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Equal(file + " https://docs.example/a.pdf", word.Document.Filename + " " + pdf.Document.Filename);
 			Assert.Equal(DocumentDataMode.LocalFileWithDocumentBrowser, pdf.Document.DocumentDataMode);
+			var html = Edit<HtmlEditorDocumentSettingsViewController>(new Connection { ConnectionType = ConnectionType.Document, Document = { DocumentType = DocumentConnectionType.HtmlEditor } },
+				editor => Descendants(editor.View).OfType<NSTextView>().Single().Value = "<p>Hello</p>");
+			Assert.Equal("<p>Hello</p>", System.Text.Encoding.UTF8.GetString(html.Document.Data));
 		}
 
 		// The folder renamed in its editor's name field takes the entries it holds along.

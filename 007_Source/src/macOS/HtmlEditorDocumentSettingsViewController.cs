@@ -57,6 +57,7 @@ namespace Daldevel.RemoteDesktopManager
             }
             else
             {
+                this.ConnectionModel.Document.Data = System.Text.Encoding.UTF8.GetBytes(this.Text);
                 this.ConnectionModel.Document.DocumentDataMode = DocumentDataMode.EmbeddedInConnection;
             }
 
