@@ -372,6 +372,7 @@ namespace Daldevel.RemoteDesktopManager
 							LogMessage(spaceSaved);
 						}
 
+						arrResults.Add(i.ToString());
 						AddSearchResult(arrResults);
 
 						if (repair && (isOptimized || needUpdate))
@@ -454,7 +455,7 @@ namespace Daldevel.RemoteDesktopManager
 			var diff = ((NSApplication.SharedApplication.CurrentEvent.ModifierFlags & NSEventModifierMask.ShiftKeyMask) ==
 						NSEventModifierMask.ShiftKeyMask);
 
-			CheckData((int)clickedRow, diff);
+			CheckData(int.Parse(mvarSearchResults[(int)clickedRow][4]), diff);
 		}
 
 		private void DoDoEvents()
@@ -502,7 +503,7 @@ namespace Daldevel.RemoteDesktopManager
 				if (-1 != clickedRow)
 				{
 					string result = owner.mvarSearchResults[(int)owner.tvElements.ClickedRow][1];
-					owner.mvarSelectedRow = (int)clickedRow;
+					owner.mvarSelectedRow = int.Parse(owner.mvarSearchResults[(int)clickedRow][4]);
 					menu.AddItem(new NSMenuItem(UIResources.butOptimize +" "+result + " entry", owner.tvElements_ItemClick));
 				}
 			}
