@@ -439,7 +439,7 @@ namespace Daldevel.RemoteDesktopManager
 					
 					if (connection.ITerm.ProtocolType == ITermProtocolType.SSH)
 					{
-						var path = NSBundle.MainBundle.PathForResource(TelnetPathExtern, null);
+						var path = NSBundle.MainBundle.PathForResource(PlinkPathExtern, null);
 						parameters.Add("--executable-path".ToNSString());
 						parameters.Add(path.ToNSString());
 
