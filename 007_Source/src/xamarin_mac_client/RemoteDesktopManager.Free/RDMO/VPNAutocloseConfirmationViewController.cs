@@ -92,6 +92,8 @@ namespace Daldevel.RemoteDesktopManager
 
 		private void _btnPostpone_Activated(object sender, EventArgs e)
 		{
+			_timer.Enabled = false;
+			_timer.Dispose();
 			DialogHost.Close();
 		}
 
