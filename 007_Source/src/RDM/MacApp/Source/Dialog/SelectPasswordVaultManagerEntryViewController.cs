@@ -89,9 +89,9 @@ namespace Daldevel.RemoteDesktopManager
             get => hasValidSelection;
             set
             {
-                WillChangeValue(nameof(HasValidSelection));
+                WillChangeValue("hasValidSelection");
                 hasValidSelection = value;
-                DidChangeValue(nameof(HasValidSelection));
+                DidChangeValue("hasValidSelection");
             }
         }
 
