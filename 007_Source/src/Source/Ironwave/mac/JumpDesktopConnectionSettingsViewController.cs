@@ -25,6 +25,8 @@ namespace Daldevel.RemoteDesktopManager
 
 		public new JumpDesktopConnectionSettingsView View { get { return base.View as JumpDesktopConnectionSettingsView; } }
 
+		NSObject observedJumpDesktop;
+
 		bool _vncSelected = false;
 		[Export("vncSelected")]
 		public bool VncSelected {
@@ -61,6 +63,18 @@ namespace Daldevel.RemoteDesktopManager
 				psPort.DefaultPortLabel = 3389;
 
 			ConnectionModel.JumpDesktop.AddObserver(this, new NSString("JumpDesktopProtocol"), NSKeyValueObservingOptions.New, IntPtr.Zero);
+			observedJumpDesktop = ConnectionModel.JumpDesktop;
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (observedJumpDesktop != null)
+			{
+				observedJumpDesktop.RemoveObserver(this, new NSString("JumpDesktopProtocol"));
+				observedJumpDesktop = null;
+			}
+
+			base.Dispose(disposing);
 		}
 
 		public override void ObserveValue(NSString keyPath, NSObject ofObject, NSDictionary change, IntPtr context)

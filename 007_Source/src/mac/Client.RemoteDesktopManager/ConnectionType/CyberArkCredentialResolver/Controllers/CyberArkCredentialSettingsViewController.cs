@@ -28,6 +28,8 @@ namespace Daldevel.RemoteDesktopManager
 
 		}
 
+		NSObject observedCredentials;
+
 		public new CyberArkCredentialSettingsView View { get { return (CyberArkCredentialSettingsView) base.View; } }
 
 		[Action ("butBrowseSafesClick:")]
@@ -107,8 +109,19 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			base.AwakeFromNib ();
 			ConnectionModel.Credentials.AddObserver(this, "CyberArkUseMyAccountSettings", NSKeyValueObservingOptions.New, IntPtr.Zero);
+			observedCredentials = ConnectionModel.Credentials;
 
 			EnableControls = !ConnectionModel.Credentials.CyberArkUseMyAccountSettings;
+		}
+
+		protected override void Dispose (bool disposing)
+		{
+			if (observedCredentials != null) {
+				observedCredentials.RemoveObserver(this, "CyberArkUseMyAccountSettings");
+				observedCredentials = null;
+			}
+
+			base.Dispose (disposing);
 		}
 
 		public override void ObserveValue (NSString keyPath, NSObject observed, NSDictionary change, IntPtr context)
