@@ -604,6 +604,11 @@ namespace Daldevel.RemoteDesktopManager
 	    {
 		    var nodes = LocalSelectedNodes;
 
+		    if (nodes.Length == 0)
+		    {
+			    return;
+		    }
+
 		    nodes[0].RefreshChildren();
 	    }
 
