@@ -44,9 +44,7 @@ namespace RemoteDesktopManager.Tests
 		static void Start(string config)
 		{
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
-			var client = new global::RemoteDesktopManager.Client();
-			Daldevel.RemoteDesktopManager.Services.Application.ActiveClient = client;
-			ProgramServices.Register(client);
+			ProgramServices.Register();
 			OptionManager.LoadOptions();
 			DataSourceManager.DataSource = null;
 			App.Initialize();

@@ -16,13 +16,11 @@ namespace RemoteDesktopManager.Tests
 	// job without running the whole start.
 	static class ProgramServices
 	{
+		// The client made active as the program's start makes it, and its services registered.
 		internal static void Register()
 		{
-			Register(new global::RemoteDesktopManager.Client());
-		}
-
-		internal static void Register(global::RemoteDesktopManager.Client client)
-		{
+			var client = new global::RemoteDesktopManager.Client();
+			Daldevel.RemoteDesktopManager.Services.Application.ActiveClient = client;
 			typeof(global::RemoteDesktopManager.Client).GetMethod("OnRegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(client, null);
 		}
 
@@ -74,9 +72,7 @@ namespace RemoteDesktopManager.Tests
 		internal static SQLiteConnectionDataSource SelectNewSQLiteSource(params Connection[] entries)
 		{
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "rdm-entries-" + Guid.NewGuid().ToString("N")));
-			var client = new global::RemoteDesktopManager.Client();
-			Daldevel.RemoteDesktopManager.Services.Application.ActiveClient = client;
-			Register(client);
+			Register();
 			var source = new SQLiteConnectionDataSource { ID = Guid.NewGuid(), Name = "Entries", Database = Path.Combine(FileManager.DataSourceDefaultDirectory, "entries.db") };
 			Assert.True(source.Initialize());
 			foreach (var entry in entries)
