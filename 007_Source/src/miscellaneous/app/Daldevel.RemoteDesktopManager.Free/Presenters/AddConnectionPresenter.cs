@@ -538,7 +538,7 @@ namespace Daldevel.RemoteDesktopManager
             pvPassword.ShowOptionButton = true;
             pvPassword.ShowToggleButton = true;
 
-            pvPassword.Bind("hidden".ToNSString(), this, "specifiedCredentials", NSDictionary.FromObjectAndKey(new NSString("NSNegateBoolean"), new NSString("NSValueTransformerName")));
+            pvPassword.Bind("hidden".ToNSString(), this, "specifiedCredentials", NSDictionary.FromObjectAndKey(Client.AppkitConstants.NSNegateBooleanTransformerName, Client.AppkitConstants.NSValueTransformerNameBindingOption));
             pvPassword.Bind("enabled".ToNSString(), this, "hasPassword", ObjectHelper.NSDictionaryEmpty);
             pvPassword.TextField.Bind("value".ToNSString(), batchEditConnection.Credentials, "Password", NSDictionary.FromObjectAndKey(NSNumber.FromBoolean(true), Client.AppkitConstants.NSContinuouslyUpdatesValueBindingOption));
 
