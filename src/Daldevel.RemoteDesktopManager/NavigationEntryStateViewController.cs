@@ -497,7 +497,7 @@ namespace Daldevel.RemoteDesktopManager
 
         private bool GetBestConnectionState(NSTableView tv, NSArrayController ac)
         {
-            return ((nint)tv.ClickedRow > -1 || ac.SelectedObjects.Any());
+            return (tv.ClickedRow > -1 || ac.SelectedObjects.Any());
         }
 
         private void LocateInNavigationPane()

@@ -195,7 +195,7 @@ namespace Daldevel.RemoteDesktopManager
 
 		public override void ObserveValue(NSString keyPath, NSObject observed, NSDictionary change, IntPtr context)
 		{
-			if ((NSString)keyPath == this.ConnectionTreeViewController.SelectedNodeKey && observed.Equals(this.ConnectionTreeViewController))
+			if (keyPath == this.ConnectionTreeViewController.SelectedNodeKey && observed.Equals(this.ConnectionTreeViewController))
 			{
 				this.removeFolderActionButton.Hidden = !this.ConnectionTreeViewController.CurrentCustomFolderIsEmpty;
 			}

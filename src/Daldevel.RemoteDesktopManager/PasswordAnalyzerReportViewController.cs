@@ -291,8 +291,8 @@ namespace Daldevel.RemoteDesktopManager
                     if (!result.Subviews.IsNullOrEmpty())
                     {
                         if (result.Subviews[0] is Client.Controls.PasswordQualityView passwordQualityView
-                            && !((PasswordAnalyzeInfoModel)_controller.acSessions.ArrangedObjects()[(nint)row]).IsPasswordEmpty)
-                            passwordQualityView.Bind("strength", _controller.acSessions.ArrangedObjects()[(nint)row], "qualityScore", ObjectHelper.NSDictionaryEmpty);
+                            && !((PasswordAnalyzeInfoModel)_controller.acSessions.ArrangedObjects()[row]).IsPasswordEmpty)
+                            passwordQualityView.Bind("strength", _controller.acSessions.ArrangedObjects()[row], "qualityScore", ObjectHelper.NSDictionaryEmpty);
                         else
                             return null;
                     }

@@ -100,10 +100,10 @@ namespace Daldevel.RemoteDesktopManager
             if (this.DialogHost != null)
             {
                 this.DialogHost.OKButton.Title = UIResources.butSelect;
-                this.DialogHost.OKButton.Bind(new NSString("enabled"), this._acPorts, "selectedObjects.@count", NSDictionary.FromObjectAndKey((NSObject) new HasSelectionTransformer(), (NSObject) AppkitConstants.NSValueTransformerBindingOption));
+                this.DialogHost.OKButton.Bind(new NSString("enabled"), this._acPorts, "selectedObjects.@count", NSDictionary.FromObjectAndKey(new HasSelectionTransformer(), AppkitConstants.NSValueTransformerBindingOption));
             }
 
-            this._hvHeaderView.Image = (IImage) ImageResources.RibbonPortGeneratorLarge;
+            this._hvHeaderView.Image = ImageResources.RibbonPortGeneratorLarge;
             this._hvHeaderView.Title = UIResources.FrmPortGenerator_WizardTitle;
 
             this._cvPorts.AutoBindItem = false;

@@ -64,7 +64,7 @@ namespace Daldevel.RemoteDesktopManager
 			}
 
 			var view = new Client.BaseView(new CGRect(0, 0, 360, Math.Max(shown, 1) * RowHeight));
-			var y = (nfloat)(view.Frame.Height - RowHeight);
+			var y = view.Frame.Height - RowHeight;
 			for (var i = 0; i < ParameterCount; i++)
 			{
 				if (definedOnly && DataTypeOf(i) == 0)

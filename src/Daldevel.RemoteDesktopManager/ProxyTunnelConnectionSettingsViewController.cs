@@ -347,7 +347,7 @@ namespace Daldevel.RemoteDesktopManager
 
         private void UpdatePsPortDefaultLabel()
         {
-            switch ((ProxyTunnelType)this.ConnectionModel.ProxyTunnel.ProxyTunnelConnection.ProxyType)
+            switch (this.ConnectionModel.ProxyTunnel.ProxyTunnelConnection.ProxyType)
             {
                 case ProxyTunnelType.HTTP:
                     this.psPort.DefaultPortLabel = 80;

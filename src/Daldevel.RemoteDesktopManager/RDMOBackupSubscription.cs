@@ -191,7 +191,7 @@ namespace Daldevel.RemoteDesktopManager
             {
                 if (ConnectionManager.DataSource.BackupConnectionType == default(BackupConnectionType))
                 {
-                    ConnectionManager.DataSource.BackupConnectionType = ((BackupDescriptor)BackupManager.OnlineBackupDescriptor).BackupConnectionType;
+                    ConnectionManager.DataSource.BackupConnectionType = BackupManager.OnlineBackupDescriptor.BackupConnectionType;
                 }
             }
             OptionManager.SaveOptions();

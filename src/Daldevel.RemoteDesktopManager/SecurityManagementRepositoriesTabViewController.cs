@@ -230,7 +230,7 @@ namespace Daldevel.RemoteDesktopManager
 
             this.RefreshDataList(true);
 
-            var itemToSelect = ((NSMutableArray)ListModel.ContentArray).ToManagedArray<RepositoryListItemModel>().FirstOrDefault(x => x.Repository.Repository.ID == repository.ID);
+            var itemToSelect = ListModel.ContentArray.ToManagedArray<RepositoryListItemModel>().FirstOrDefault(x => x.Repository.Repository.ID == repository.ID);
             if (itemToSelect != null)
                 this.arrayList.SelectedObjects = new RepositoryListItemModel[] { itemToSelect };
         }

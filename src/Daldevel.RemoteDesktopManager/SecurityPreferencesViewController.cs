@@ -619,7 +619,7 @@ namespace Daldevel.RemoteDesktopManager
             this.View.SetFrameSize(new CGSize(this.View.Frame.Width, this.View.Frame.Size.Height - heightDifference));
             this.svSecurityPreferences.SetFrameSize(new CGSize(this.View.Frame.Width, 500));
 
-            var view = (NSView) this.svSecurityPreferences.DocumentView;
+            var view = this.svSecurityPreferences.DocumentView;
             view.SetFrameSize(new CGSize(this.View.Frame.Width, height));
             view.ScrollPoint(new CGPoint(0, height));
 

@@ -150,7 +150,7 @@ namespace Daldevel.RemoteDesktopManager
                 return;
 
 			var provider = this.selectedProviderModel.SecurityProvider;
-			var result = provider.Configure((IConnectionDataSource)Kernel.ConnectionService.DataSource);
+			var result = provider.Configure(Kernel.ConnectionService.DataSource);
 
 			if (result == null || !result.IsConfigured)
                 return;

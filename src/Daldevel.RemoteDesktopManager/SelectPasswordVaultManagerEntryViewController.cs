@@ -102,7 +102,7 @@ namespace Daldevel.RemoteDesktopManager
         public override void AwakeFromNib()
         {
             base.AwakeFromNib();
-            hvHeaderView.Image = (IImage)Resources.ApplicationVaultLarge;
+            hvHeaderView.Image = Resources.ApplicationVaultLarge;
             hvHeaderView.Title = UIResources.FrmSelectPasswordVaultManagerEntry_WizardTitle;
 
             butCollapseAll.Title = UIResources.butCollapseAll;

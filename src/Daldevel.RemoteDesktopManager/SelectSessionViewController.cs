@@ -211,7 +211,7 @@ namespace Daldevel.RemoteDesktopManager
 
         void VisitSelected(TreeListNode treeListNode, bool state)
         {
-            TreeListNode tlNode = (TreeListNode)treeListNode;
+            TreeListNode tlNode = treeListNode;
             if (tlNode.Tag is Connection)
             {
                 tlNode.Selected = state;

@@ -116,7 +116,7 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			base.OnClose();
 
-			IEnumerable<TabContainerViewController> containers = (MainWindowController.SharedInstance as MainWindowController).SplitableTabContainerViewController.GetAllTabContainers().ForEach(_ =>
+			IEnumerable<TabContainerViewController> containers = MainWindowController.SharedInstance.SplitableTabContainerViewController.GetAllTabContainers().ForEach(_ =>
 			{
 				_.TabBarView.ButtonMaxWidth = Model.TabMaxWidth;
 				_.TabBarView.HasBoldSelection = Model.BoldSelectedTab;
