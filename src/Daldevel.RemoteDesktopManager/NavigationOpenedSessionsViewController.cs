@@ -235,8 +235,7 @@ namespace Daldevel.RemoteDesktopManager
             get
             {
                 var items = AvailableOpenedConnectionSources.ToManagedArray<EnumValueModel>();
-                var first = items.FirstOrDefault(a => a.Value == (int) OpenedConnectionSource);
-                return first;
+                return items.FirstOrDefault(a => a.Value == (int) OpenedConnectionSource);
             }
             set
             {

@@ -198,7 +198,7 @@ namespace Daldevel.RemoteDesktopManager
 			{
 				var selectedItem = _filteredList[(int)_tvPasswordList.SelectedRow];
 
-				var x = _itemCache.Remove(selectedItem);
+				_itemCache.Remove(selectedItem);
 
 				SortItems();
 				_tvPasswordList.ReloadData();

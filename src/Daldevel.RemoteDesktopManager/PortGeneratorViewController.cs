@@ -175,13 +175,13 @@ namespace Daldevel.RemoteDesktopManager
 		[Action("butRegisteredPortsInformationClick:")]
 		private void butRegisteredPortsInformationClick(Foundation.NSObject sender)
 		{
-            var p = Diag.Process.Start("http://en.wikipedia.org/wiki/List_of_TCP_and_UDP_port_numbers#Registered_ports");
+            Diag.Process.Start("http://en.wikipedia.org/wiki/List_of_TCP_and_UDP_port_numbers#Registered_ports");
 		}
 
 		[Action("butWellKnownPortsInformationClick:")]
 		private void butWellKnownPortsInformationClick(Foundation.NSObject sender)
 		{
-            var p = Diag.Process.Start("http://en.wikipedia.org/wiki/List_of_TCP_and_UDP_port_numbers#Well-known_ports");
+            Diag.Process.Start("http://en.wikipedia.org/wiki/List_of_TCP_and_UDP_port_numbers#Well-known_ports");
 		}
 
         private void ReleaseDesignerOutlets()

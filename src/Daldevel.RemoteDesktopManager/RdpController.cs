@@ -779,7 +779,7 @@ namespace Daldevel.RemoteDesktopManager
 			ExecuteSynchronous(() =>
 			{
 				NSException exception;
-				int i = RdpWrapper.SetStringSetting(id, StringUtils.NullToEmpty(value), out exception);
+				RdpWrapper.SetStringSetting(id, StringUtils.NullToEmpty(value), out exception);
 				if (exception != null)
 				{
 					throw new RdpIpcException(exception);
