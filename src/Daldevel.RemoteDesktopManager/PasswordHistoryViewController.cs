@@ -114,8 +114,8 @@ namespace Daldevel.RemoteDesktopManager
 
             acPasswordHistory.SortDescriptors = new[] {new NSSortDescriptor("Modified",true)};
 
-            var t = new TableViewDelegate(this);
-            tvPasswordHistory.Delegate = t;
+            var tableDelegate = new TableViewDelegate(this);
+            tvPasswordHistory.Delegate = tableDelegate;
 
             if (DialogHost != null)
             {

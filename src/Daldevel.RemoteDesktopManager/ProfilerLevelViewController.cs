@@ -53,9 +53,9 @@ namespace Daldevel.RemoteDesktopManager
 
         #region Private
 
-        private TranslatorEnumDrapper Translate(ProfilerLevel e)
+        private TranslatorEnumDrapper Translate(ProfilerLevel level)
         {
-            return new TranslatorEnumDrapper(LocalizationManager.TranslateEnum(e), e, this);
+            return new TranslatorEnumDrapper(LocalizationManager.TranslateEnum(level), level, this);
         }
 
         #endregion

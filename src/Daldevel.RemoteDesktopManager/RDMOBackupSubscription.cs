@@ -158,12 +158,12 @@ namespace Daldevel.RemoteDesktopManager
         [Action("butSelectBackupNameClick:")]
         private void SelectBackupNameClick(NSObject sender)
         {
-            var f = new RDMOSelectBackupDataSourceViewController();
-            f.LoadDataSources();
+            var dataSourceController = new RDMOSelectBackupDataSourceViewController();
+            dataSourceController.LoadDataSources();
 
-            if (DialogHelper.RunSheetForController(f) == System.Windows.Forms.DialogResult.OK)
+            if (DialogHelper.RunSheetForController(dataSourceController) == System.Windows.Forms.DialogResult.OK)
             {
-                BackupName = f.SelectedDataSource;
+                BackupName = dataSourceController.SelectedDataSource;
             }
         }
 

@@ -622,10 +622,10 @@ namespace Daldevel.RemoteDesktopManager
 			DesktopUpdatedEventHandler invokeOnMainThread = DesktopUpdated;
 			if (invokeOnMainThread != null)
 			{
-				var g = rectValue.CGRectValue;
+				var updatedRect = rectValue.CGRectValue;
 				InvokeOnMainThread(() =>
 				{
-					invokeOnMainThread.Invoke(this, new RectEventArgs(g));
+					invokeOnMainThread.Invoke(this, new RectEventArgs(updatedRect));
 				});
 			}
 		}

@@ -41,10 +41,10 @@ namespace Daldevel.RemoteDesktopManager
 
         public static string SetTerminalRecordingPath(IDaldevelTerminalViewController controller)
         {
-            var c = controller as BaseEmbeddedViewController;
-            var x = Path.GetFileName(((controller as BaseEmbeddedViewController).ConnectionResult).SessionRecordingFileName);
+            var embeddedController = controller as BaseEmbeddedViewController;
+            var recordingFileName = Path.GetFileName(((controller as BaseEmbeddedViewController).ConnectionResult).SessionRecordingFileName);
 
-            return Path.Combine(GetDestination(c.Connection), x);
+            return Path.Combine(GetDestination(embeddedController.Connection), recordingFileName);
         }
 
         public static bool StartRecording(IRecordingViewController controller)

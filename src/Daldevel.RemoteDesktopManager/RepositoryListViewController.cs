@@ -72,9 +72,9 @@ namespace Daldevel.RemoteDesktopManager
 					return;
 				}
 
-				var r = representedObject.Repository;
+				var selectedRepository = representedObject.Repository;
 
-				if (r != null && r == value)
+				if (selectedRepository != null && selectedRepository == value)
 				{
 					return;
 				}

@@ -127,9 +127,9 @@ namespace Daldevel.RemoteDesktopManager
             events.RemoveHandler(changedEvent, events[changedEvent]);
         }
 
-        private void DeclareColumn(ColumnBinding c)
+        private void DeclareColumn(ColumnBinding column)
         {
-            ModelBinder.BindColumn(tvList, acList, c);
+            ModelBinder.BindColumn(tvList, acList, column);
         }
 
         private void ClickOKButtonOnDoubleClick()

@@ -52,10 +52,10 @@ namespace Daldevel.RemoteDesktopManager
 
 		class CustomComboBoxItem : NSObject
 		{
-			public CustomComboBoxItem(String key, Guid v)
+			public CustomComboBoxItem(String key, Guid value)
 			{
 				Key = key;
-				Value = v;
+				Value = value;
 			}
 
 			[Export("key")]

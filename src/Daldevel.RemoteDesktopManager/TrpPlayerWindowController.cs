@@ -241,18 +241,18 @@ namespace Daldevel.RemoteDesktopManager
             }
         }
 
-        private void _playerTerminal_CurrentPlayTime(object sender, long d)
+        private void _playerTerminal_CurrentPlayTime(object sender, long playTime)
         {
-            this._lastTime = d;
+            this._lastTime = playTime;
             var totalTime = this._playerTerminal.PlayerTotalTime > 0 ? this._playerTerminal.PlayerTotalTime : 1;
 
             ThreadManager.Invoke(() =>
             {
-                this.sliderValue = System.Convert.ToInt32((d * this.sliderVideoLength.MaxValue) / totalTime);
+                this.sliderValue = System.Convert.ToInt32((playTime * this.sliderVideoLength.MaxValue) / totalTime);
 
-                TimeSpan e = TimeSpan.FromMilliseconds(d);
+                TimeSpan elapsed = TimeSpan.FromMilliseconds(playTime);
 
-                this._currentTimeString = _formatStringTimeSpan(e);
+                this._currentTimeString = _formatStringTimeSpan(elapsed);
 
                 this._playerTerminal.HorizontalScroller.ScrollPoint(new CGPoint(0, 0));
 

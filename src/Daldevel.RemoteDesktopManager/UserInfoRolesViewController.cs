@@ -67,9 +67,9 @@ namespace Daldevel.RemoteDesktopManager
         [Export("copyWithZone:")]
         public virtual NSObject CopyWithZone(IntPtr zone)
         {
-            var t = (UserInfoRoleGrid) this.Clone();
-            t.DangerousRetain().DangerousAutorelease();
-            return t;
+            var copy = (UserInfoRoleGrid) this.Clone();
+            copy.DangerousRetain().DangerousAutorelease();
+            return copy;
         }
     }
 

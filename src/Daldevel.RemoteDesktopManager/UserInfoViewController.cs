@@ -848,40 +848,40 @@ namespace Daldevel.RemoteDesktopManager
 
 			this.is2FA = !ArrayUtils.IsNullOrEmpty(serverUserTypes) && serverUserTypes.Length == 1 && serverUserTypes[0] == ServerUserType.SQLAuthenticationTwoFactors;
 
-			ServerUserType u;
+			ServerUserType serverUserType;
 			var userType = this.Model.UserSecurity.UserSecurityEntity.AuthenticationType;
 
 			if (userType.HasValue)
 			{
-				u = this.Model.UserSecurity.UserSecurityEntity.ServerUserType;
+				serverUserType = this.Model.UserSecurity.UserSecurityEntity.ServerUserType;
 
-				if (this.IsNew && serverUserTypes.Length == 1 && u == ServerUserType.Unknown)
+				if (this.IsNew && serverUserTypes.Length == 1 && serverUserType == ServerUserType.Unknown)
 				{
-					u = serverUserTypes.First();
+					serverUserType = serverUserTypes.First();
 				}
 
 				if (!this.is2FA)
 				{
-					if (!serverUserTypes.Contains(u))
+					if (!serverUserTypes.Contains(serverUserType))
 					{
-						this.originalServerUserType = u;
-						serverUserTypes = serverUserTypes.Union(new[] { u }).ToArray();
+						this.originalServerUserType = serverUserType;
+						serverUserTypes = serverUserTypes.Union(new[] { serverUserType }).ToArray();
 					}
 				}
 			}
 			else
 			{
-				u = ArrayUtils.IsNullOrEmpty(serverUserTypes) ? ServerUserType.SQLAuthenticationTwoFactors : serverUserTypes.First();
+				serverUserType = ArrayUtils.IsNullOrEmpty(serverUserTypes) ? ServerUserType.SQLAuthenticationTwoFactors : serverUserTypes.First();
 			}
 
 			if (this.is2FA)
 			{
-				u = ServerUserType.SQLAuthenticationTwoFactors;
+				serverUserType = ServerUserType.SQLAuthenticationTwoFactors;
 			}
 
 			this.ServerUserTypes = Extensions.ToManagedArray<EnumValueModel>(UIHelper.GetEnumValues<ServerUserType>(x => !serverUserTypes.Contains((ServerUserType)x.Value)));
 
-			this.ChangeServerUserType(u);
+			this.ChangeServerUserType(serverUserType);
 
 			if (string.IsNullOrEmpty(this.Model.UserSecurity.CustomSecurity))
 			{
