@@ -49,7 +49,7 @@ namespace Daldevel.RemoteDesktopManager {
             }
             openDialog.BeginSheet(View.Window, (val) =>
             {
-                if ((int)val == 1)
+                if ((int)val == (int)NSModalResponse.OK)
                 {
                     this.ConnectionModel.Document.Filename = openDialog.Url.Path;
                 }
