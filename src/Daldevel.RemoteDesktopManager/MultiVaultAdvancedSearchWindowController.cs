@@ -69,10 +69,10 @@ namespace Daldevel.RemoteDesktopManager
         {
             if (ContentController == null) return;
           
-            var c1 = ContentController as MultiVaultAdvancedSearchViewController;
-            if (c1 == null) return;
+            var searchController = ContentController as MultiVaultAdvancedSearchViewController;
+            if (searchController == null) return;
 
-            c1.Search();
+            searchController.Search();
         }
     }
 }

@@ -159,9 +159,9 @@ namespace Daldevel.RemoteDesktopManager
 
 				return new ConnectionResult(ConnectionType.Command, connection, openConnectionMode, process);
 			}
-			catch (System.ComponentModel.Win32Exception ex2)
+			catch (System.ComponentModel.Win32Exception ex)
 			{
-				string msg = string.Format(MsgResources.UnableToExecuteTheCommandLineXCrLfCrLfY, connection.CommandLine, ex2.Message);
+				string msg = string.Format(MsgResources.UnableToExecuteTheCommandLineXCrLfCrLfY, connection.CommandLine, ex.Message);
 				LogService.LogInfo(msg);
 				bool msgOk = UIService.ShowErrorMessage(msg, false);
 			}
