@@ -890,7 +890,7 @@ namespace Daldevel.RemoteDesktopManager
 				this.CustomSecurityModel.CanViewDetails = true;
 				this.CustomSecurityModel.CanViewGlobalLogs = true;
 				this.CustomSecurityModel.CanViewInformations = true;
-				this.CustomSecurityModel.OfflineModeValue = Extensions.ToManagedArray<EnumValueModel>(this.CustomSecurityModel.AvailableOfflineModes).FirstOrDefault(x => x.Value == (int)OfflineMode.Offline);
+				this.CustomSecurityModel.OfflineModeValue = Extensions.ToManagedArray<EnumValueModel>(this.CustomSecurityModel.AvailableOfflineModes).FirstOrDefault(x => x.Value == 3);
 				this.CustomSecurityModel.AllowDragAndDrop = true;
 			}
 
