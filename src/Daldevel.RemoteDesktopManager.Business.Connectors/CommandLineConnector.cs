@@ -200,24 +200,24 @@ end repeat
             string[] args = arg.Split(" ".ToCharArray());
             arg = string.Empty;
 
-            string temp = string.Empty;
+            string quotedArgument = string.Empty;
             foreach (var item in args)
             {
                 if (item.StartsWith("\"", StringComparison.OrdinalIgnoreCase))
                 {
-                    temp = item;
+                    quotedArgument = item;
                 }
-                else if (temp.Length > 0)
+                else if (quotedArgument.Length > 0)
                 {
-                    temp += " " + item;
+                    quotedArgument += " " + item;
                 }
 
                 if (item.EndsWith("\"", StringComparison.OrdinalIgnoreCase))
                 {
-                    arg += Adjust(temp) + " ";
-                    temp = string.Empty;
+                    arg += Adjust(quotedArgument) + " ";
+                    quotedArgument = string.Empty;
                 }
-                else if (temp.Length == 0)
+                else if (quotedArgument.Length == 0)
                 {
                     arg += Adjust(item) + " ";
                 }

@@ -75,7 +75,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Connectors
 
 				client.VerboseLevel = (short)connection.Scp.VerboseLevel;
 				client.Host = connection.Scp.Host;
-				client.Port = (int)connection.Scp.Port;
+				client.Port = connection.Scp.Port;
 				client.User = connection.Scp.UserName;
 
 				if (!connection.Scp.AlwaysAskForPassword)
@@ -90,7 +90,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Connectors
 					client.ProxyUser = connection.Scp.ProxyUserName;
 					SecretString proxyPassword = connection.Scp.ProxyPassword.ToSecretString();
 					client.ProxyPassword = proxyPassword;
-					client.ProxyPort = (int)connection.Scp.ProxyPort;
+					client.ProxyPort = connection.Scp.ProxyPort;
 
 					switch (connection.Scp.ProxyType)
 					{

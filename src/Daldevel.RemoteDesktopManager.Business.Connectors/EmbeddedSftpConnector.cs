@@ -74,8 +74,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Connectors
                             break;
                     }
                 }
-                IEmbeddedView embeddedFtpNativeViewController = new EmbeddedFtpNativeViewController(connectionResult, sftpClient, connectionResult.Connection.Ftp.LocalPath, connectionResult.Connection.Ftp.CommandReplyLogEnabled, connectionResult.Connection.Ftp.LogToFile, connectionResult.Connection.Ftp.LogPath);
-                return embeddedFtpNativeViewController;
+                return new EmbeddedFtpNativeViewController(connectionResult, sftpClient, connectionResult.Connection.Ftp.LocalPath, connectionResult.Connection.Ftp.CommandReplyLogEnabled, connectionResult.Connection.Ftp.LogToFile, connectionResult.Connection.Ftp.LogPath);
             }
             catch (Exception ex)
             {

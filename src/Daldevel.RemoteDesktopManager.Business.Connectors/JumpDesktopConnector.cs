@@ -71,10 +71,10 @@ namespace Daldevel.RemoteDesktopManager.Business.Connectors
 
             jdString = jdString.TrimEnd('&');
 
-            Process p;
+            Process process;
             try
             {
-                p = Process.Start(jdString);
+                process = Process.Start(jdString);
             }
             catch (Exception ex)
             {
@@ -84,7 +84,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Connectors
                 return null;
             }
 
-            return new ConnectionResult(ConnectionType.JumpDesktop, connection, openConnectionMode, p);
+            return new ConnectionResult(ConnectionType.JumpDesktop, connection, openConnectionMode, process);
         }
     }
 }

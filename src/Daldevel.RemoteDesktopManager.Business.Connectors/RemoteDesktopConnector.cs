@@ -83,9 +83,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Connectors
 					var password = Services.Extensions.Escape(connection.HostPassword);
 
 					// Reference to the Microsoft Remote Desktop AppleScript : https://docs.microsoft.com/en-us/previous-versions/remote-desktop-client/remote-desktop-mac/mac-sessions#sessions-apple-script-commands
-					var joke = ManifestManager.GetText(TextIDs.RDPAppleScript);
+					var appleScriptFormat = ManifestManager.GetText(TextIDs.RDPAppleScript);
 
-					var appleScript = new NSAppleScript(string.Format(joke, new object[] {5, applicationName, username, password, OptionManager.Options.RDPEnableExternalSessionCertificateValidation.ToString().ToLower()}));
+					var appleScript = new NSAppleScript(string.Format(appleScriptFormat, new object[] {5, applicationName, username, password, OptionManager.Options.RDPEnableExternalSessionCertificateValidation.ToString().ToLower()}));
 
 					var task = Task.Run(() => FillPassword(appleScript));
 				}
@@ -105,7 +105,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Connectors
 				if (errorsInfo.ContainsKey(check))
 				{
 					var error = errorsInfo.ValueForKey(check).ToString();
-					var something = Tools.ShowMessageForInvoke(MsgResources.FailedToAutofillMicrosoftRemoteDesktopExternalSession, error, null);
+					Tools.ShowMessageForInvoke(MsgResources.FailedToAutofillMicrosoftRemoteDesktopExternalSession, error, null);
 				}
 			}
 		}

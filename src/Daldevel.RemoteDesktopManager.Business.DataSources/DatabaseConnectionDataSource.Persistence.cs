@@ -283,9 +283,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public string[] SplitConnectionString(string connectionString)
         {
-            List<string> br = new List<string>();
+            List<string> parts = new List<string>();
             bool delimiterOn = false;
-            char c = ' ';
+            char quote = ' ';
             List<char> word = new List<char>();
 
             for (int i = 0; i < connectionString.Length; i++)
@@ -294,7 +294,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 {
                     if (connectionString[i] == '\'' || connectionString[i] == '\"')
                     {
-                        c = connectionString[i];
+                        quote = connectionString[i];
                         word.Add(connectionString[i]);
                         delimiterOn = true;
                         continue;
@@ -303,9 +303,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
                 if (delimiterOn)
                 {
-                    if (connectionString[i] == c)
+                    if (connectionString[i] == quote)
                     {
-                        c = ' ';
+                        quote = ' ';
                         delimiterOn = false;
                         word.Add(connectionString[i]);
                         continue;
@@ -316,7 +316,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 {
                     if (connectionString[i] == ';')
                     {
-                        br.Add(new string(word.ToArray()));
+                        parts.Add(new string(word.ToArray()));
                         word.Clear();
                         continue;
                     }
@@ -327,10 +327,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             if (word.Count > 0)
             {
-                br.Add(new string(word.ToArray()));
+                parts.Add(new string(word.ToArray()));
             }
 
-            return br.ToArray();
+            return parts.ToArray();
         }
 
         public virtual string SQLGetDateAdd(string datepart, int number, string dateString)
@@ -627,8 +627,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 parameters.Add(CreateParameter("DefaultRepositoryID", GetGuidValue(ConnectionDefinitionManager.DefaultRepositoryID)));
                 parameters.Add(CreateParameter("RepositoryID", GetGuidValue(repositoryId, ConnectionDefinitionManager.DefaultRepositoryID)));
             }
-            var tmp = ExecuteScalar<object>(queryString, dbTransaction, parameters.ToArray());
-            if (tmp == null || tmp == DBNull.Value)
+            var otherRootID = ExecuteScalar<object>(queryString, dbTransaction, parameters.ToArray());
+            if (otherRootID == null || otherRootID == DBNull.Value)
             {
                 return;
             }

@@ -274,24 +274,24 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     AddParameters(dbCommand, parameters);
                     PrepareDbCommand(dbCommand);
 
-                    var rr = new List<string>();
+                    var values = new List<string>();
                     using (var reader = dbCommand.ExecuteReader())
                     {
                         while (reader.Read())
                         {
                             if (!reader.IsDBNull(0))
                             {
-                                string s = reader.GetString(0);
-                                if (!string.IsNullOrEmpty(s))
+                                string value = reader.GetString(0);
+                                if (!string.IsNullOrEmpty(value))
                                 {
-                                    rr.Add(s);
+                                    values.Add(value);
                                 }
                             }
                         }
 
                     }
 
-                    return rr.ToArray();
+                    return values.ToArray();
                 }
             }
         }
@@ -328,9 +328,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             if (string.IsNullOrWhiteSpace(s))
                 return defaultValue ?? DBNull.Value;
 
-            Guid tmp;
-            if (Guid.TryParse(s, out tmp))
-                return tmp;
+            Guid guid;
+            if (Guid.TryParse(s, out guid))
+                return guid;
 
             return defaultValue ?? DBNull.Value;
         }

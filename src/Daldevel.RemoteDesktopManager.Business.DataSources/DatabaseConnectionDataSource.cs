@@ -138,8 +138,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 				return CreateDbConnection();
 			}
 
-			var connection = CreateDbConnection(ConvertConnectionStringOfflineToOnline(ConnectionString, null, overrideTimeout));
-			return connection;
+			return CreateDbConnection(ConvertConnectionStringOfflineToOnline(ConnectionString, null, overrideTimeout));
 		}
 
 		public IDbCommand CreateDbCommand(string sql, IDbConnection dbConnection)

@@ -404,8 +404,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         {
             using (var t = DebugStopwatchManager.Create("DropBoxConnectionDataSource", true, ProfilerLevel.Data))
             {
-                var retval = LoadData();
-                return retval;
+                return LoadData();
             }
         }
 
@@ -536,9 +535,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
                         var client = DropBoxManager.GetDropBoxClient(UserToken);
 
-                        using (var mem = new FileStream(FileUtils.Combine(FileManager.CurrentDataSourceDirectory, this.FileName), FileMode.Open))
+                        using (var fileStream = new FileStream(FileUtils.Combine(FileManager.CurrentDataSourceDirectory, this.FileName), FileMode.Open))
                         {
-                            client.Files.UploadAsync(path, WriteMode.Overwrite.Instance, false, DateTime.Now, false, mem).Wait();
+                            client.Files.UploadAsync(path, WriteMode.Overwrite.Instance, false, DateTime.Now, false, fileStream).Wait();
                         }
                         return true;
                     }

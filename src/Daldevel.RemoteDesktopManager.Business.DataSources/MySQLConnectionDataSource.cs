@@ -451,8 +451,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         public override int ExecuteScript(string script, IDbConnection dbConnection)
         {
             var mysqlScript = new MySqlScript { Query = script, Delimiter = this.Upgrader.UpgradeScriptSeparator, Connection = (MySqlConnection)dbConnection };
-            var identityFound = mysqlScript.Execute();
-            return identityFound;
+            return mysqlScript.Execute();
         }
 
         public override int ExecuteScript(string script, IDbTransaction dbTransaction)

@@ -95,20 +95,19 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             try
             {
-                var ss = DataSource.Client.GetEmbeddedAttachment(connectionID,
+                var xml = DataSource.Client.GetEmbeddedAttachment(connectionID,
                     AttachmentManager.ToPrivateAttachmentTypeString(privateSubType));
 
-                if (string.IsNullOrEmpty(ss)) return null;
+                if (string.IsNullOrEmpty(xml)) return null;
 
                 // remove the namespace/type information returned by RDMO hoping to be aboe to deserialize
                 // as a AttachmentItem via RDM
-                ss = ss.Replace("<AttachmentItem xmlns=\"http://schemas.datacontract.org/2004/07/Daldevel.RemoteDesktopManager.Business\">",
+                xml = xml.Replace("<AttachmentItem xmlns=\"http://schemas.datacontract.org/2004/07/Daldevel.RemoteDesktopManager.Business\">",
                     "<AttachmentItem xmlns=\"http://schemas.datacontract.org/2004/07/Daldevel.RemoteDesktopManager.Business2\">");
-                ss = ss.Replace("<AttachmentItem xmlns=\"http://schemas.datacontract.org/2004/07/Daldevel.RemoteDesktopManager.Business.Options\">",
+                xml = xml.Replace("<AttachmentItem xmlns=\"http://schemas.datacontract.org/2004/07/Daldevel.RemoteDesktopManager.Business.Options\">",
                     "<AttachmentItem xmlns=\"http://schemas.datacontract.org/2004/07/Daldevel.RemoteDesktopManager.Business.Options2\">");
 
-                var item = SerializationManager.LoadObjectFromString<AttachmentItem>(ss, throwOnError: false);
-                return item;
+                return SerializationManager.LoadObjectFromString<AttachmentItem>(xml, throwOnError: false);
             }
             finally
             {
@@ -159,7 +158,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             var result = DataSource.Client.SaveAttachment(attachmentItem);
             if (result.Result == SaveResult.Success)
             {
-                var result2 = DataSource.Client.SaveAttachmentDocument(attachmentItem.ConnectionID.ToString(), attachmentItem.ID.ToString(), data);
+                DataSource.Client.SaveAttachmentDocument(attachmentItem.ConnectionID.ToString(), attachmentItem.ID.ToString(), data);
             }
             else if (result.Result == SaveResult.AttachmentSizeError)
             {

@@ -81,13 +81,13 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         {
             base.Assign(dataSource);
 
-            if (!(dataSource is XmlConnectionDataSource res))
+            if (!(dataSource is XmlConnectionDataSource xmlDataSource))
             {
                 return;
             }
 
-            res.FileName = FileName;
-            res.AutoRefresh = AutoRefresh;
+            xmlDataSource.FileName = FileName;
+            xmlDataSource.AutoRefresh = AutoRefresh;
         }
 
         public override void BeginBatch()
@@ -184,15 +184,15 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             var res = base.Initialize();
             if (File.Exists(FullFileName)) return true;
 
-            var flag1 = PromptForMasterKeyPassword;
+            var promptForMasterKeyPassword = PromptForMasterKeyPassword;
             var masterKey = MasterKey;
 
-            var flag2 = PowerShellManager.IsPowerShell;
+            var isPowerShell = PowerShellManager.IsPowerShell;
             PromptForMasterKeyPassword = false;
             MasterKey = StringUtils.EmptySecureString;
             var result = SaveData(new List<Connection>());
 
-            PromptForMasterKeyPassword = flag1;
+            PromptForMasterKeyPassword = promptForMasterKeyPassword;
             MasterKey = masterKey;
 
             return true;

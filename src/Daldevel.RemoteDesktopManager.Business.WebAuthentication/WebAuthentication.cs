@@ -219,10 +219,8 @@ namespace Daldevel.RemoteDesktopManager.Business.WebAuthentication
                 parameters.Add("prompt", "login");
             }
 
-            var startUrl = new RequestUrl(endpoint.AuthorizeEndpoint)
+            return new RequestUrl(endpoint.AuthorizeEndpoint)
                 .Create(parameters);
-
-            return startUrl;
         }
 
 

@@ -92,7 +92,7 @@ namespace Daldevel.RemoteDesktopManager.Business
         {
             using (MemoryStream memoryStream = new MemoryStream())
             {
-                SerialDataEntryConfiguration.Serializer.Serialize((Stream)memoryStream, (object)this);
+                SerialDataEntryConfiguration.Serializer.Serialize(memoryStream, this);
                 return Encoding.UTF8.GetString(memoryStream.ToArray());
             }
         }

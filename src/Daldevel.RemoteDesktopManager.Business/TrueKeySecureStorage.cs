@@ -12,19 +12,19 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         public string LoadString(string name)
         {
-            string s = String.Empty;
+            string value = String.Empty;
 
             if (name == TrueKeyManagementConst.DeviceID)
             {
-                s = OptionManager.Options.TrueKeyDeviceID;
+                value = OptionManager.Options.TrueKeyDeviceID;
             }
 
             if (name == TrueKeyManagementConst.DeviceToken)
             {
-                s = OptionManager.Options.TrueKeyDeviceToken;
+                value = OptionManager.Options.TrueKeyDeviceToken;
             }
 
-            return s;
+            return value;
         }
 
         public void StoreString(string name, string value)

@@ -31,10 +31,10 @@ namespace Daldevel.RemoteDesktopManager.Business
                 Form.Show();
             }
             
-            string a = MsgResources.PleaseChooseTheTwoFactorAuthenticationMethod + "\n\n";
-            string b = MsgResources.PushMessageAPushMessageWillBeSentToTheSelectedDevice + "\n\n";
-            string e = string.Format(MsgResources.VerificationEmailAVerificationEmailWillBeSentToX, email);
-            Form.ChangeLabelText(a + b + e);
+            string choose = MsgResources.PleaseChooseTheTwoFactorAuthenticationMethod + "\n\n";
+            string pushMessage = MsgResources.PushMessageAPushMessageWillBeSentToTheSelectedDevice + "\n\n";
+            string verificationEmail = string.Format(MsgResources.VerificationEmailAVerificationEmailWillBeSentToX, email);
+            Form.ChangeLabelText(choose + pushMessage + verificationEmail);
 
             Form.SetButtonsStates(validAnswers);
             Form.SetDevices(names);

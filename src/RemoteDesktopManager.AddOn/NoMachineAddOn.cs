@@ -174,10 +174,10 @@ namespace RemoteDesktopManager.AddOn
                 }
 
                 using (File.Create(profileName)) { }
-                string str = Encoding.Default.GetString(data, 0, data.Length - 1);
+                string profileXml = Encoding.Default.GetString(data, 0, data.Length - 1);
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
-                doc.LoadXml(str);
+                doc.LoadXml(profileXml);
 
                 if (!string.IsNullOrEmpty(configuration.Username))
                 {

@@ -165,11 +165,11 @@ namespace RemoteDesktopManager
 
         [Export ("updater:didFinishLoadingAppcast:")]
         void DidFinishLoadingAppcast(SUUpdater updater, SUAppcast appcast) {
-            const string updateFeedUrl = "https://cdn.vendor.example/downloads/{0}_{1}.dmg";
+            const string downloadUrlFormat = "https://cdn.vendor.example/downloads/{0}_{1}.dmg";
             foreach (SUAppcastItem item in appcast.Items) {
                 if (item.FileURL == null || string.IsNullOrEmpty(item.FileURL.ToString())) {
                     var applicationName = ApplicationManager.ApplicationName.Replace(" ", "_").Replace("®", string.Empty);
-                    item.FileURL = new NSUrl(string.Format(updateFeedUrl, applicationName, item.VersionString));
+                    item.FileURL = new NSUrl(string.Format(downloadUrlFormat, applicationName, item.VersionString));
                 }
             }
         }
@@ -197,7 +197,7 @@ namespace RemoteDesktopManager
         }
 
         [Export("collect")]
-        private void MenuItemSelectedInStory()
+        private void Collect()
         {    
             GC.Collect(GC.MaxGeneration);
         }

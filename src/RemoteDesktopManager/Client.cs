@@ -47,10 +47,10 @@ namespace RemoteDesktopManager
 		}
 
 		[DllImport("libc")]
-		public static extern IntPtr getenv(string e);
+		public static extern IntPtr getenv(string name);
 
 		[DllImport("libc")]
-		public static extern int setenv(string e, string v, int o);
+		public static extern int setenv(string name, string value, int overwrite);
 
 		public static void DoEvents(bool modal)
 		{
@@ -60,7 +60,7 @@ namespace RemoteDesktopManager
 
 				if (ev != null)
 				{
-					switch ((NSEventType)ev.Type)
+					switch (ev.Type)
 					{
 						default:
 							if (!modal || ev.Window == NSApplication.SharedApplication.KeyWindow)
