@@ -705,14 +705,14 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 			IsOfflineCacheDirty = original == null || original.GetType() != GetType();
 		}
 
-		protected static bool OriginalCompare(string original, string current)
+		protected static bool DiffersFromOriginal(string original, string current)
 		{
 			return !string.Equals(original ?? string.Empty, current ?? string.Empty, StringComparison.Ordinal);
 		}
 
-		protected static bool OriginalCompare(SecureString original, SecureString current)
+		protected static bool DiffersFromOriginal(SecureString original, SecureString current)
 		{
-			return OriginalCompare(original.FromSecureString(), current.FromSecureString());
+			return DiffersFromOriginal(original.FromSecureString(), current.FromSecureString());
 		}
 
 		/// <summary>Appends the user's own "key=value;" settings to a connection string.</summary>

@@ -1053,7 +1053,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             int waiting = AutoRefreshInterval < 60 ? 60 : AutoRefreshInterval;
 
-            var t = tokenSource.Token;
+            var cancellationToken = tokenSource.Token;
             this.driveWatchTask = Task.Factory.StartNew(() =>
            {
                LogManager.LogDebug(string.Format("{0}:Drive_Thread", Task.CurrentId), DebugLevel.DataSource);
@@ -1075,7 +1075,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
                        for (Int32 i = 0; i < waiting; i++)
                        {
-                           if (t.IsCancellationRequested)
+                           if (cancellationToken.IsCancellationRequested)
                            {
                                LogManager.LogDebug(string.Format("{0}:Drive Thread...Canceled", Task.CurrentId), DebugLevel.DataSource);
                                this.driveWatchTask = null;
@@ -1093,9 +1093,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                    this.daldevelDriveFileUrl = null;
                    var result = LogManager.LogSilentError(ex);
                }
-           }, t).ContinueWith(t1 =>
+           }, cancellationToken).ContinueWith(task =>
             {
-                if (t.IsCancellationRequested)
+                if (cancellationToken.IsCancellationRequested)
                 {
                     this.driveWatchTask = null;
                     return;
@@ -1119,7 +1119,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 LogManager.LogDebug(string.Format("{0} Restarting Task", Task.CurrentId), DebugLevel.DataSource);
 
                 ThreadManager.Invoke(this.WatchDrive, false);
-            }, t);
+            }, cancellationToken);
 
         }
 

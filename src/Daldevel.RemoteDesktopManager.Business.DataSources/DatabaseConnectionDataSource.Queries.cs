@@ -502,11 +502,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             IsOfflineCacheDirty = true;
 
-            if (OriginalCompare(database.DBLoginUserName, this.DBLoginUserName))
+            if (DiffersFromOriginal(database.DBLoginUserName, this.DBLoginUserName))
                 return;
-            if (OriginalCompare(database.DBLoginPassword, this.DBLoginPassword))
+            if (DiffersFromOriginal(database.DBLoginPassword, this.DBLoginPassword))
                 return;
-            if (OriginalCompare(database.AdvancedParameters, this.AdvancedParameters))
+            if (DiffersFromOriginal(database.AdvancedParameters, this.AdvancedParameters))
                 return;
 
             IsOfflineCacheDirty = false;

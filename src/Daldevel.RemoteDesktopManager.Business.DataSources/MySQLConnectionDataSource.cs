@@ -494,12 +494,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             this.IsOfflineCacheDirty = true;
 
-            if (OriginalCompare(ds.Database, this.Database)) return;
-            if (OriginalCompare(ds.SafePassword, this.SafePassword)) return;
-            if (OriginalCompare(ds.Host, this.Host)) return;
-            if (OriginalCompare(ds.User, this.User)) return;
-            if (OriginalCompare(ds.ConnectionPassword, this.ConnectionPassword)) return;
-            if (OriginalCompare(ds.ConnectionUserName, this.ConnectionUserName)) return;
+            if (DiffersFromOriginal(ds.Database, this.Database)) return;
+            if (DiffersFromOriginal(ds.SafePassword, this.SafePassword)) return;
+            if (DiffersFromOriginal(ds.Host, this.Host)) return;
+            if (DiffersFromOriginal(ds.User, this.User)) return;
+            if (DiffersFromOriginal(ds.ConnectionPassword, this.ConnectionPassword)) return;
+            if (DiffersFromOriginal(ds.ConnectionUserName, this.ConnectionUserName)) return;
             if (ds.UserNameEditable != this.UserNameEditable) return;
             if (ds.IntegratedSecurity != this.IntegratedSecurity) return;
 
