@@ -69,8 +69,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                         }
                         else
                         {
-                            var r = repositoryFromDB.OrderBy(a => a.Name).First();
-                            SelectRepository(r);
+                            var firstRepository = repositoryFromDB.OrderBy(a => a.Name).First();
+                            SelectRepository(firstRepository);
                         }
 
                         //prevent opening this vault

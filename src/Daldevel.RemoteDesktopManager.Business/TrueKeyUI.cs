@@ -52,7 +52,7 @@ namespace Daldevel.RemoteDesktopManager.Business
                 case EMAIL:
                     return Answer.EMAIL;
                 case DEVICE:
-                    return (Answer)(3 + (Form.Device - 1));
+                    return (Answer)((int)Answer.DEVICE0 + (Form.Device - 1));
                 case CANCEL:
                     Form.Close();
                     return Answer.CANCEL;
