@@ -69,8 +69,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                         }
                         else
                         {
-                            var r = repositoryFromDB.OrderBy(a => a.Name).First();
-                            SelectRepository(r);
+                            var firstRepository = repositoryFromDB.OrderBy(a => a.Name).First();
+                            SelectRepository(firstRepository);
                         }
 
                         //prevent opening this vault
@@ -274,24 +274,24 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     AddParameters(dbCommand, parameters);
                     PrepareDbCommand(dbCommand);
 
-                    var rr = new List<string>();
+                    var values = new List<string>();
                     using (var reader = dbCommand.ExecuteReader())
                     {
                         while (reader.Read())
                         {
                             if (!reader.IsDBNull(0))
                             {
-                                string s = reader.GetString(0);
-                                if (!string.IsNullOrEmpty(s))
+                                string value = reader.GetString(0);
+                                if (!string.IsNullOrEmpty(value))
                                 {
-                                    rr.Add(s);
+                                    values.Add(value);
                                 }
                             }
                         }
 
                     }
 
-                    return rr.ToArray();
+                    return values.ToArray();
                 }
             }
         }
@@ -328,9 +328,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             if (string.IsNullOrWhiteSpace(s))
                 return defaultValue ?? DBNull.Value;
 
-            Guid tmp;
-            if (Guid.TryParse(s, out tmp))
-                return tmp;
+            Guid guid;
+            if (Guid.TryParse(s, out guid))
+                return guid;
 
             return defaultValue ?? DBNull.Value;
         }
@@ -502,11 +502,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             IsOfflineCacheDirty = true;
 
-            if (OriginalCompare(database.DBLoginUserName, this.DBLoginUserName))
+            if (DiffersFromOriginal(database.DBLoginUserName, this.DBLoginUserName))
                 return;
-            if (OriginalCompare(database.DBLoginPassword, this.DBLoginPassword))
+            if (DiffersFromOriginal(database.DBLoginPassword, this.DBLoginPassword))
                 return;
-            if (OriginalCompare(database.AdvancedParameters, this.AdvancedParameters))
+            if (DiffersFromOriginal(database.AdvancedParameters, this.AdvancedParameters))
                 return;
 
             IsOfflineCacheDirty = false;

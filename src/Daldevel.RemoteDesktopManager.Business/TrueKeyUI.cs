@@ -31,10 +31,10 @@ namespace Daldevel.RemoteDesktopManager.Business
                 Form.Show();
             }
             
-            string a = MsgResources.PleaseChooseTheTwoFactorAuthenticationMethod + "\n\n";
-            string b = MsgResources.PushMessageAPushMessageWillBeSentToTheSelectedDevice + "\n\n";
-            string e = string.Format(MsgResources.VerificationEmailAVerificationEmailWillBeSentToX, email);
-            Form.ChangeLabelText(a + b + e);
+            string choose = MsgResources.PleaseChooseTheTwoFactorAuthenticationMethod + "\n\n";
+            string pushMessage = MsgResources.PushMessageAPushMessageWillBeSentToTheSelectedDevice + "\n\n";
+            string verificationEmail = string.Format(MsgResources.VerificationEmailAVerificationEmailWillBeSentToX, email);
+            Form.ChangeLabelText(choose + pushMessage + verificationEmail);
 
             Form.SetButtonsStates(validAnswers);
             Form.SetDevices(names);
@@ -52,7 +52,7 @@ namespace Daldevel.RemoteDesktopManager.Business
                 case EMAIL:
                     return Answer.EMAIL;
                 case DEVICE:
-                    return (Answer)(3 + (Form.Device - 1));
+                    return (Answer)((int)Answer.DEVICE0 + (Form.Device - 1));
                 case CANCEL:
                     Form.Close();
                     return Answer.CANCEL;
