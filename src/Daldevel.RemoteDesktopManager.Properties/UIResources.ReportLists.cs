@@ -1,4 +1,4 @@
-// Stands in for the localized user interface strings: the ones of helper h8's dialogs.
+// Stands in for the localized user interface strings: those of the group picker and the report lists.
 
 namespace Daldevel.RemoteDesktopManager.Properties
 {
