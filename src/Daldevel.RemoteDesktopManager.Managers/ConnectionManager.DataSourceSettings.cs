@@ -21,10 +21,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return true;
             using (DebugStopwatchManager.Create("Preloading All Connections", true, ProfilerLevel.Standard))
             {
-                ProfileService.LogDebug("Using Offline Engine Type: " + (object) OptionManager.Options.OfflineEngineType, ProfilerLevel.Standard);
+                ProfileService.LogDebug("Using Offline Engine Type: " + OptionManager.Options.OfflineEngineType, ProfilerLevel.Standard);
                 List<Connection> list = OfflineManager.PreloadConnections(dataSource).ToList<Connection>();
 
-                Connection[] array = ((IEnumerable<Connection>)((IEnumerable<Connection>)list.Where<Connection>((Func<Connection, bool>)(x => x.ConnectionType != ConnectionType.RDMUserGroup)).ToList<Connection>()).Select<Connection, Connection>((Func<Connection, Connection>)(x => ConnectionManager.ConvertDVLSConnections(x)))).ToArray<Connection>();
+                Connection[] array = list.Where<Connection>(x => x.ConnectionType != ConnectionType.RDMUserGroup).ToList<Connection>().Select<Connection, Connection>(x => ConnectionManager.ConvertDVLSConnections(x)).ToArray<Connection>();
 
                 if (fromReload)
                     ConnectionManager.RDMConnectionList.Clear();
@@ -32,25 +32,25 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 ConnectionManager.RDMConnectionList.Add(ConnectionManager.ValidateConnections(array, true));
 
                 TemplateManager.SharedTemplates.Clear();
-                TemplateManager.SharedTemplates.AddRange(list.Where<Connection>((Func<Connection, bool>)(x => x.Shared)));
-                Connection connection = list.FirstOrDefault<Connection>((Func<Connection, bool>)(x => x.ConnectionType == ConnectionType.RDMRootGroup));
+                TemplateManager.SharedTemplates.AddRange(list.Where<Connection>(x => x.Shared));
+                Connection connection = list.FirstOrDefault<Connection>(x => x.ConnectionType == ConnectionType.RDMRootGroup);
                 if (connection == null)
                     return false;
                 RootConnectionManager.RootConnection = connection;
-                LogManager.LogDebug(DebugStopwatchManager.IndentMessage("Preloaded {0} connections", (object)ConnectionManager.RDMConnectionList.Count), DebugLevel.Debug);
+                LogManager.LogDebug(DebugStopwatchManager.IndentMessage("Preloaded {0} connections", ConnectionManager.RDMConnectionList.Count), DebugLevel.Debug);
                 if (dataSource.CachingEnabled)
-                    LogManager.LogDebug(DebugStopwatchManager.IndentMessage("Connections Cache Version: {0}", (object)dataSource.ConnectionCacheVersion.ByteArrayToHexString()), DebugLevel.Debug);
+                    LogManager.LogDebug(DebugStopwatchManager.IndentMessage("Connections Cache Version: {0}", dataSource.ConnectionCacheVersion.ByteArrayToHexString()), DebugLevel.Debug);
             }
             return true;
         }
 
         private static void LogDataSourceSettings(BaseConnectionDataSource dataSource)
         {
-            LogManager.LogDebug(DebugStopwatchManager.IndentMessage("Data Source Offline Mode: {0}", (object)OfflineManager.OfflineMode), DebugLevel.Debug);
-            LogManager.LogDebug(DebugStopwatchManager.IndentMessage("Data Source Session Caching Type: {0}", (object)dataSource.SessionCachingType), DebugLevel.Debug);
+            LogManager.LogDebug(DebugStopwatchManager.IndentMessage("Data Source Offline Mode: {0}", OfflineManager.OfflineMode), DebugLevel.Debug);
+            LogManager.LogDebug(DebugStopwatchManager.IndentMessage("Data Source Session Caching Type: {0}", dataSource.SessionCachingType), DebugLevel.Debug);
             if (!dataSource.CachingEnabled)
                 return;
-            LogManager.LogDebug(DebugStopwatchManager.IndentMessage("Connections Cache Version: {0}", (object)dataSource.ConnectionCacheVersion.ByteArrayToHexString()), DebugLevel.Debug);
+            LogManager.LogDebug(DebugStopwatchManager.IndentMessage("Connections Cache Version: {0}", dataSource.ConnectionCacheVersion.ByteArrayToHexString()), DebugLevel.Debug);
         }
 
         private static void ApplyDataSourceSettings(BaseConnectionDataSource dataSource)
@@ -233,11 +233,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     {
                         try
                         {
-                            this.cachedDictionary = this.connections.Where<Connection>((Func<Connection, bool>)(x => x.ConnectionType == ConnectionType.RDMFile)).ToList<Connection>().GroupBy<Connection, string, Connection>((Func<Connection, string>)(x => x.Guid.ToLower()), (Func<Connection, Connection>)(x => x)).ToDictionary<IGrouping<string, Connection>, string, Connection>((Func<IGrouping<string, Connection>, string>)(x => x.Key), (Func<IGrouping<string, Connection>, Connection>)(x => x.FirstOrDefault<Connection>()));
+                            this.cachedDictionary = this.connections.Where<Connection>(x => x.ConnectionType == ConnectionType.RDMFile).ToList<Connection>().GroupBy<Connection, string, Connection>(x => x.Guid.ToLower(), x => x).ToDictionary<IGrouping<string, Connection>, string, Connection>(x => x.Key, x => x.FirstOrDefault<Connection>());
                         }
                         catch
                         {
-                            this.cachedDictionary = this.connections.Where<Connection>((Func<Connection, bool>)(x => x.ConnectionType == ConnectionType.RDMFile)).ToList<Connection>().GroupBy<Connection, string, Connection>((Func<Connection, string>)(x => x.Guid.ToLower()), (Func<Connection, Connection>)(x => x)).ToDictionary<IGrouping<string, Connection>, string, Connection>((Func<IGrouping<string, Connection>, string>)(x => x.Key), (Func<IGrouping<string, Connection>, Connection>)(x => x.FirstOrDefault<Connection>()));
+                            this.cachedDictionary = this.connections.Where<Connection>(x => x.ConnectionType == ConnectionType.RDMFile).ToList<Connection>().GroupBy<Connection, string, Connection>(x => x.Guid.ToLower(), x => x).ToDictionary<IGrouping<string, Connection>, string, Connection>(x => x.Key, x => x.FirstOrDefault<Connection>());
                         }
                     }
                     return this.cachedDictionary;
@@ -318,7 +318,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             public void RemoveAll(Predicate<Connection> match)
             {
-                int num = this.Connections.RemoveAll(match);
+                this.Connections.RemoveAll(match);
                 this.NeedToSort = true;
             }
 
