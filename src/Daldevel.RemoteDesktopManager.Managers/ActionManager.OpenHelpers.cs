@@ -320,8 +320,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 FocusApplication = values.Length == 1
             };
 
-            var result = ConnectionManager.OpenConnections(values, openParameter);
-            return result;
+            return ConnectionManager.OpenConnections(values, openParameter);
         }
         #endregion Open Connection
 

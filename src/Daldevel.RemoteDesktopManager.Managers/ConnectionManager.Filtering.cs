@@ -401,7 +401,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
             catch (System.Exception ex)
             {
-                bool d = LogManager.LogDebug(ex, false);
+                LogManager.LogDebug(ex, false);
                 return false;
             }
         }

@@ -319,8 +319,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             if (source == null)
                 return null;
 
-            var connection = CreateNewConnection(source.CurrentGroup, string.Empty, ConnectionType.SoftwareLicense);
-            return connection;
+            return CreateNewConnection(source.CurrentGroup, string.Empty, ConnectionType.SoftwareLicense);
         }
 
         public static Connection CreateGroupConnection(string currentGroup)
@@ -376,8 +375,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static Connection CreateNewDataEntryConnection(string currentGroup)
         {
-            var connection = CreateNewConnection(currentGroup, string.Empty, ConnectionType.SoftwareLicense);
-            return connection;
+            return CreateNewConnection(currentGroup, string.Empty, ConnectionType.SoftwareLicense);
         }
 
         public static string CreateStamp(Connection[] connectionToStamps)

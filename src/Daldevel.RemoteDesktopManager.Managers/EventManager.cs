@@ -14,7 +14,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             if (connection == null) { return false; }
 
-            bool b = ExecuteConnectionEvent(connection.Events.GetAfterConnectEvent(), connection);
+            ExecuteConnectionEvent(connection.Events.GetAfterConnectEvent(), connection);
 
             if (!connection.Events.AfterConnectionTypingMacroEnabled) { return true; }
             ExecuteTypingMacro(connection);

@@ -144,14 +144,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 //Set PXE boot
                 command = string.Format("SetBootToPXE.cgi?uri={0}",
                     webHandler.GetUri("/index.htm"));
-                string result13046 = SendAMTWebHandlerCommand(webHandler, command);
+                SendAMTWebHandlerCommand(webHandler, command);
             }
             else
             {
                 //SetBootToISO
                 command = string.Format("SetBootToISO.cgi?uri={0}&FW=1&VB=0&IDER=1&SGNL=0&changed=changed",
                     webHandler.GetUri("/index.htm"));
-                 string result1321 = SendAMTWebHandlerCommand(webHandler, command);
+                SendAMTWebHandlerCommand(webHandler, command);
             }
 
         }

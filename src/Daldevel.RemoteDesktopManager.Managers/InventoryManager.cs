@@ -1027,7 +1027,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			long gigaBytes = 1 * 1024 * 1024 * 1024;
 
-			var dictionnary = UnwrapDictionnary2(UnwrapDictionnary2(PlistManager.ReadPlist(reportPath)).Values.First());
+			var dictionnary = UnwrapDictionnary(UnwrapDictionnary(PlistManager.ReadPlist(reportPath)).Values.First());
 
 			// logical drives
 			UsbStorage(dictionnary, logicalDrive);
@@ -1064,10 +1064,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			bool hasValue = dictionnary.TryGetValue("SPAudioDataType", out value);
 			IEnumerable<object> list = value as IEnumerable<object>;
 			if (list == null) { return; }
-			List<object> obj = list.ToList();
-			for (int i = 0; i < obj.Count; i++)
+			List<object> items = list.ToList();
+			for (int i = 0; i < items.Count; i++)
 			{
-				Dictionary<string, object> data = (Dictionary<string, object>)obj[i];
+				Dictionary<string, object> data = (Dictionary<string, object>)items[i];
 				var soundDevice = new RemoteDevice.RemoteSimpleDevice() { Name = AddObject("_name", data).ToString() };
 				soundDeviceList.Add(soundDevice);
 			}
@@ -1078,7 +1078,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		{
 			object hardware;
 			bool hasValueHardware = dictionnary.TryGetValue("SPHardwareDataType", out hardware);
-			var hardwareData = UnwrapDictionnary2(hardware);
+			var hardwareData = UnwrapDictionnary(hardware);
 			uint nbPhysProc = 0;
 			bool ok = uint.TryParse(GetValueWithConvertionIfNeeded(AddObject("number_processors", hardwareData).ToString()), out nbPhysProc);
 			inventorySystemInformation.System = new RemoteComputerSystem() { NumberOfProcessors = nbPhysProc, Domain = GetValueWithConvertionIfNeeded(AddObject("machine_name", hardwareData).ToString()), Model = GetValueWithConvertionIfNeeded(AddObject("machine_model", hardwareData).ToString()), SystemType = GetValueWithConvertionIfNeeded(AddObject("cpu_type", hardwareData).ToString()) };
@@ -1130,10 +1130,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			bool hasValue = dictionnary.TryGetValue("SPUSBDataType", out value);
 			IEnumerable<object> list = value as IEnumerable<object>;
 			if (list == null) { return; }
-			List<object> obj = list.ToList();
-			for (int i = 0; i < obj.Count; i++)
+			List<object> items = list.ToList();
+			for (int i = 0; i < items.Count; i++)
 			{
-				Dictionary<string, object> data = (Dictionary<string, object>)obj[i];
+				Dictionary<string, object> data = (Dictionary<string, object>)items[i];
 				UInt64 freeSpace = 0;
 				var ok = UInt64.TryParse(AddObject("free_space_in_bytes", data).ToString(), out freeSpace);
 				UInt64 size = 0;
@@ -1158,10 +1158,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			if (list == null)
 			{ return; }
 
-			var obj = list.ToList();
-			for (int i = 0; i < obj.Count; i++)
+			var items = list.ToList();
+			for (int i = 0; i < items.Count; i++)
 			{
-				Dictionary<string, object> data = (Dictionary<string, object>)obj[i];
+				Dictionary<string, object> data = (Dictionary<string, object>)items[i];
 
 				var networkAdapter = new RemoteNetworkAdapter();
 				networkAdapter.Description = AddObject("_name", data).ToString();
@@ -1181,13 +1181,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			if (list == null)
 			{ return; }
 
-			var obj = list.ToList();
-			for (int i = 0; i < obj.Count; i++)
+			var items = list.ToList();
+			for (int i = 0; i < items.Count; i++)
 			{
-				Dictionary<string, object> data = (Dictionary<string, object>)obj[i];
+				Dictionary<string, object> data = (Dictionary<string, object>)items[i];
 				int capacity = 0;
 				var capacityText = AddObject("SPDDR3DataType", data).ToString();
-				var o = int.TryParse(capacityText.Substring(0, Math.Min(2, capacityText.Length)).Trim(), out capacity);
+				int.TryParse(capacityText.Substring(0, Math.Min(2, capacityText.Length)).Trim(), out capacity);
 
 				InventoryMemoryType type = InventoryMemoryType.Unknow;
 				var ok = Enum.TryParse(AddObject("dimm_type", data).ToString(), out type);
@@ -1207,8 +1207,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		{
 			object hardware;
 			bool hasValueHardware = dictionnary.TryGetValue("SPDisplaysDataType", out hardware);
-			bool list = false;
-			List<object> obj = null;
+			bool failed = false;
+			List<object> items = null;
 			try
 			{
 				IEnumerable<object> temp = hardware as IEnumerable<object>;
@@ -1216,18 +1216,18 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				{
 					return;
 				}
-				obj = temp.ToList();
+				items = temp.ToList();
 			}
-			catch (Exception t)
+			catch (Exception ex)
 			{
-				Console.WriteLine(t);
-				list = true;
+				Console.WriteLine(ex);
+				failed = true;
 			}
-			if (!list)
+			if (!failed)
 			{
-				for (int i = 0; i < obj.Count; i++)
+				for (int i = 0; i < items.Count; i++)
 				{
-					Dictionary<string, object> data = (Dictionary<string, object>)obj[i];
+					Dictionary<string, object> data = (Dictionary<string, object>)items[i];
 
 					InventoryCardType type;
 					if (Enum.TryParse(AddObject("type", data).ToString(), true, out type))
@@ -1266,7 +1266,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 
-		private static Dictionary<string, object> UnwrapDictionnary2(object value)
+		private static Dictionary<string, object> UnwrapDictionnary(object value)
 		{
 			Dictionary<string, object> dict = value as Dictionary<string, object>;
 			if (dict != null)

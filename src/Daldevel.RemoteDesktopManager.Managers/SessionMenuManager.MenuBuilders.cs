@@ -1573,8 +1573,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public MenuItemEx OpenMultipleSessions()
         {
-            var mi = new MenuItemEx { Text = Properties.MsgResources.OpenMultipleSessions, Action = OpenMultipleSessions_Click, IsMultiSelectEnabled = true };
-            return mi;
+            return new MenuItemEx { Text = Properties.MsgResources.OpenMultipleSessions, Action = OpenMultipleSessions_Click, IsMultiSelectEnabled = true };
         }
 
         public MenuItemEx DeleteSelectSession()
@@ -1747,23 +1746,17 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public MenuItemEx FAQ()
         {
-            var mi = new MenuItemEx { Text = Properties.MsgResources.FrequentlyAskedQuestions, Action = () => { Process.Start(ManualRepository.FAQ); } };
-
-            return mi;
+            return new MenuItemEx { Text = Properties.MsgResources.FrequentlyAskedQuestions, Action = () => { Process.Start(ManualRepository.FAQ); } };
         }
         
         public MenuItemEx Connections_EmailSupport()
         {
-            var mi = new MenuItemEx { Text = Properties.MsgResources.EmailSupport, Action = () => { Process.Start("mailto:support@company.example"); } };
-
-            return mi;
+            return new MenuItemEx { Text = Properties.MsgResources.EmailSupport, Action = () => { Process.Start("mailto:support@company.example"); } };
         }
 
         public MenuItemEx Connections_Forum()
         {
-            var mi = new MenuItemEx { Text = Properties.MsgResources.Forum, Action = () => { Process.Start("https://forum.company.example/"); } };
-
-            return mi;
+            return new MenuItemEx { Text = Properties.MsgResources.Forum, Action = () => { Process.Start("https://forum.company.example/"); } };
         }
 
         #endregion

@@ -259,7 +259,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         [Export("AddFromTemplateToolStripMenuItemOnClick:")]
         public void AddFromTemplateToolStripMenuItemOnClick(NSObject sender)
         {
-            AddFromTemplateToolStripMenuItemOnClick((object)sender, EventArgs.Empty);
+            AddFromTemplateToolStripMenuItemOnClick(sender, EventArgs.Empty);
         }
 
         public void AddFromTemplateToolStripMenuItemOnClick(object sender, EventArgs args)

@@ -205,10 +205,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			Connection[] childrens = this.TreeSource.GetGroupConnections(sourceNode, true);
 			string text = GetText(sourceNode);
-			string str = sourceNode.Tag.ToString();
+			string oldGroup = sourceNode.Tag.ToString();
 
-			if (!str.IsNullOrEmpty() 
-			    && str != newGroup)
+			if (!oldGroup.IsNullOrEmpty() 
+			    && oldGroup != newGroup)
 			{
 				newGroup += string.IsNullOrEmpty(newGroup) ? text : "\\" + text;
 			}
@@ -219,13 +219,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			{
 				if (!movedConnections.Contains(c))
 				{
-					if (c.Group == str)
+					if (c.Group == oldGroup)
 					{
 						c.Group = newGroup;
 					}
 					else
 					{
-						c.Group = newGroup + c.Group.Substring(StringUtils.NullToEmpty(str).Length, c.Group.Length - StringUtils.NullToEmpty(str).Length);
+						c.Group = newGroup + c.Group.Substring(StringUtils.NullToEmpty(oldGroup).Length, c.Group.Length - StringUtils.NullToEmpty(oldGroup).Length);
 					}
 
 					ConnectionManager.SaveConnection(ConnectionManager.DataSource, c);

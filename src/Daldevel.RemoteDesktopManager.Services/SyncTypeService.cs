@@ -13,8 +13,7 @@ namespace Daldevel.RemoteDesktopManager.Services
         {
             get
             {
-                var res = SyncTypeManager.Descriptors;
-                return res;
+                return SyncTypeManager.Descriptors;
             }
         }
 
