@@ -233,7 +233,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			var colon = host.LastIndexOf(':');
 			int port;
 
-			if (colon > 0 && host.IndexOf(':') == colon && int.TryParse(host.Substring(colon + 1), out port) && port > 0 && port <= 65535)
+			if (colon > 0 && host.IndexOf(':') == colon && int.TryParse(host.Substring(colon + 1), out port) && port > 0 && port <= PortManager.LastPort)
 			{
 				connection.HostPort = port;
 				host = host.Substring(0, colon);

@@ -7,7 +7,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		public int PortGeneratorFrom { get; set; } = 1024;
 
-		public int PortGeneratorTo { get; set; } = 65535;
+		public int PortGeneratorTo { get; set; } = PortManager.LastPort;
 
 		/// <summary>The well-known ports (0 to 1023) may be drawn.</summary>
 		public bool PortGeneratorIncludeWellKnownPorts { get; set; }
