@@ -362,11 +362,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return;
 			}
 
-			CanSaveResult temp = SecurityManager.CanEdit(currentConnection);
+			CanSaveResult canEdit = SecurityManager.CanEdit(currentConnection);
 
-			if (!temp.Result)
+			if (!canEdit.Result)
 			{
-				Program.CommandInvoker.Invoke(temp);
+				Program.CommandInvoker.Invoke(canEdit);
 				return;
 			}
 

@@ -24,12 +24,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 ProfileService.LogDebug("Using Offline Engine Type: " + OptionManager.Options.OfflineEngineType, ProfilerLevel.Standard);
                 List<Connection> list = OfflineManager.PreloadConnections(dataSource).ToList<Connection>();
 
-                Connection[] array = list.Where<Connection>(x => x.ConnectionType != ConnectionType.RDMUserGroup).ToList<Connection>().Select<Connection, Connection>(x => ConnectionManager.ConvertDVLSConnections(x)).ToArray<Connection>();
+                Connection[] connections = list.Where<Connection>(x => x.ConnectionType != ConnectionType.RDMUserGroup).ToList<Connection>().Select<Connection, Connection>(x => ConnectionManager.ConvertDVLSConnections(x)).ToArray<Connection>();
 
                 if (fromReload)
                     ConnectionManager.RDMConnectionList.Clear();
 
-                ConnectionManager.RDMConnectionList.Add(ConnectionManager.ValidateConnections(array, true));
+                ConnectionManager.RDMConnectionList.Add(ConnectionManager.ValidateConnections(connections, true));
 
                 TemplateManager.SharedTemplates.Clear();
                 TemplateManager.SharedTemplates.AddRange(list.Where<Connection>(x => x.Shared));

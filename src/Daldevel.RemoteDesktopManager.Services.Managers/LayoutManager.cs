@@ -23,11 +23,11 @@ namespace Daldevel.RemoteDesktopManager.Services.Managers
 
             return default(T);
         }
-        public static void SaveLayout<T>(T obj)
+        public static void SaveLayout<T>(T layout)
         {
             try
             {
-                Managers.SerializationManager.SaveObjectToFile(Managers.FileManager.CurrentOptionLayoutFileName, obj);
+                Managers.SerializationManager.SaveObjectToFile(Managers.FileManager.CurrentOptionLayoutFileName, layout);
             }
             catch (Exception e)
             {

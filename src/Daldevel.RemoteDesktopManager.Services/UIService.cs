@@ -693,9 +693,9 @@ namespace Daldevel.RemoteDesktopManager.Services
             }
         }
 
-        public IPromptCyberArkAIMResult PromptCyberArkAIMReasonOrUsername(bool b)
+        public IPromptCyberArkAIMResult PromptCyberArkAIMReasonOrUsername(bool askReason)
         {
-            if (b)
+            if (askReason)
             {
                 var frm = new CyberArkAimReasonViewController();
                 if (DialogHelper.RunSheetForController(frm) == DialogResult.OK)
