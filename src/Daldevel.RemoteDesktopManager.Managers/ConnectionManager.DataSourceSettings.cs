@@ -79,7 +79,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
             else
             {
-                ConnectionManager.DataSourceSettings = OfflineManager.GetDataSourceSettings((IDataSource)dataSource);
+                ConnectionManager.DataSourceSettings = OfflineManager.GetDataSourceSettings(dataSource);
             }
         }
 
@@ -111,7 +111,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
 
             DataSourceManager.ProcesDataSourceSettingsPolicies();
-            DataSourceManager.ProcessDataSourceSystemMessage(ConnectionManager.DataSourceSettings, (IDataSource)dataSource);
+            DataSourceManager.ProcessDataSourceSystemMessage(ConnectionManager.DataSourceSettings, dataSource);
 
             if ((!string.IsNullOrEmpty(ConnectionManager.DataSourceSettings.Serial)))
             {
@@ -254,8 +254,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 {
                     if (value)
                     {
-                        this.cachedArray = (Connection[])null;
-                        this.cachedDictionary = (Dictionary<string, Connection>)null;
+                        this.cachedArray = null;
+                        this.cachedDictionary = null;
                     }
                     this.IsSorted = !value;
                 }
@@ -293,7 +293,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             {
                 if (tabCon == null || tabCon.Length == 0)
                     return;
-                this.connections.AddRange((IEnumerable<Connection>)tabCon);
+                this.connections.AddRange(tabCon);
                 this.NeedToSort = true;
             }
 
@@ -332,8 +332,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 {
                     if (this.IsSorted && !force)
                         return;
-                    ConnectionManager.sortHistory(this.connections);
-                    this.cachedArray = (Connection[])null;
+                    ConnectionManager.SortConnections(this.connections);
+                    this.cachedArray = null;
                     this.NeedToSort = false;
                 }
             }

@@ -271,7 +271,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		}
 
 		// Folders first, then by folder path and name.
-		internal static void sortHistory(List<Connection> connections)
+		internal static void SortConnections(List<Connection> connections)
 		{
 			connections.Sort((a, b) =>
 			{
