@@ -24,8 +24,8 @@ namespace AppKit
             {
                 throw new ArgumentNullException("keyPath");
             }
-            NSDictionary options2 = (options != null) ? options.GetDictionary() : null;
-            observer.Bind(new NSString(binding), observable, keyPath, options2);
+            NSDictionary dictionary = (options != null) ? options.GetDictionary() : null;
+            observer.Bind(new NSString(binding), observable, keyPath, dictionary);
         }
 
         public class BindingOptions

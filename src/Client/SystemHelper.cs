@@ -37,18 +37,18 @@ namespace Client
 
         public static string[] GetDrivesDisplayName()
         {
-            var nSUrls = NSFileManager.DefaultManager.GetMountedVolumes(NSArray.FromNSObjects(AppkitConstants.NSURLVolumeNameKey), NSVolumeEnumerationOptions.SkipHiddenVolumes);
-            var nStringList = new List<string>();
+            var volumes = NSFileManager.DefaultManager.GetMountedVolumes(NSArray.FromNSObjects(AppkitConstants.NSURLVolumeNameKey), NSVolumeEnumerationOptions.SkipHiddenVolumes);
+            var names = new List<string>();
 
-            foreach (var u in nSUrls)
+            foreach (var volume in volumes)
             {
-                if (u.TryGetResource(AppkitConstants.NSURLVolumeNameKey, out NSObject value))
+                if (volume.TryGetResource(AppkitConstants.NSURLVolumeNameKey, out NSObject value))
                 {
-                    nStringList.Add(value.ToString());
+                    names.Add(value.ToString());
                 }
             }
 
-            return nStringList.ToArray();
+            return names.ToArray();
         }
 
         public static Version GetOSXVersion()
