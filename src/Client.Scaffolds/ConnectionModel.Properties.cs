@@ -190,13 +190,13 @@ namespace Client.Scaffolds
 		{
 			get
 			{
-				if (this._fTP == null || this._fTP.FtpConnection != this.Connection.FTP)
-					this._fTP = new FtpConnectionModel(this.Connection.FTP);
-				return this._fTP;
+				if (this._ftp == null || this._ftp.FtpConnection != this.Connection.FTP)
+					this._ftp = new FtpConnectionModel(this.Connection.FTP);
+				return this._ftp;
 			}
 		}
 
-		private FtpConnectionModel _fTP;
+		private FtpConnectionModel _ftp;
 
 		[Export("GoogleDrive")]
 		[Export("googleDrive")]
@@ -528,13 +528,13 @@ namespace Client.Scaffolds
 		{
 			get
 			{
-				if (this._vNC == null || this._vNC.VNCConnection != this.Connection.VNC)
-					this._vNC = new VNCConnectionModel(this.Connection.VNC);
-				return this._vNC;
+				if (this._vnc == null || this._vnc.VNCConnection != this.Connection.VNC)
+					this._vnc = new VNCConnectionModel(this.Connection.VNC);
+				return this._vnc;
 			}
 		}
 
-		private VNCConnectionModel _vNC;
+		private VNCConnectionModel _vnc;
 
 		[Export("VPN")]
 		[Export("vPN")]
@@ -542,13 +542,13 @@ namespace Client.Scaffolds
 		{
 			get
 			{
-				if (this._vPN == null || this._vPN.VPNConnection != this.Connection.VPN)
-					this._vPN = new VPNConnectionModel(this.Connection.VPN);
-				return this._vPN;
+				if (this._vpn == null || this._vpn.VPNConnection != this.Connection.VPN)
+					this._vpn = new VPNConnectionModel(this.Connection.VPN);
+				return this._vpn;
 			}
 		}
 
-		private VPNConnectionModel _vPN;
+		private VPNConnectionModel _vpn;
 
 		[Export("Wayk")]
 		[Export("wayk")]

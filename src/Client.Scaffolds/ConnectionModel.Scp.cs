@@ -10,13 +10,13 @@ namespace Client.Scaffolds
 		{
 			get
 			{
-				if (this._sCP == null || this._sCP.ScpConnection != this.Connection.Scp)
-					this._sCP = new ScpConnectionModel(this.Connection.Scp);
-				return this._sCP;
+				if (this._scp == null || this._scp.ScpConnection != this.Connection.Scp)
+					this._scp = new ScpConnectionModel(this.Connection.Scp);
+				return this._scp;
 			}
 		}
 
-		private ScpConnectionModel _sCP;
+		private ScpConnectionModel _scp;
 	}
 
 	public partial class ScpConnectionModel : ObservableModel

@@ -1950,12 +1950,12 @@ namespace Client.Scaffolds
 
 	public partial class VNCConnectionModel : ObservableModel
 	{
-		public VNCConnectionModel(VNCConnection vNCConnection)
+		public VNCConnectionModel(VNCConnection vncConnection)
 		{
-			this.vNCConnectionField = vNCConnection ?? new VNCConnection();
+			this.vncConnectionField = vncConnection ?? new VNCConnection();
 		}
 
-		private readonly VNCConnection vNCConnectionField;
+		private readonly VNCConnection vncConnectionField;
 
 		[Export("CustomCompressionLevel")]
 		[Export("customCompressionLevel")]
@@ -2023,18 +2023,18 @@ namespace Client.Scaffolds
 
 		public VNCConnection VNCConnection
 		{
-			get { return this.vNCConnectionField; }
+			get { return this.vncConnectionField; }
 		}
 	}
 
 	public partial class VPNConnectionModel : ObservableModel
 	{
-		public VPNConnectionModel(VPNConnection vPNConnection)
+		public VPNConnectionModel(VPNConnection vpnConnection)
 		{
-			this.vPNConnectionField = vPNConnection ?? new VPNConnection();
+			this.vpnConnectionField = vpnConnection ?? new VPNConnection();
 		}
 
-		private readonly VPNConnection vPNConnectionField;
+		private readonly VPNConnection vpnConnectionField;
 
 		[Export("ApplicationSubType")]
 		[Export("applicationSubType")]
@@ -2118,7 +2118,7 @@ namespace Client.Scaffolds
 
 		public VPNConnection VPNConnection
 		{
-			get { return this.vPNConnectionField; }
+			get { return this.vpnConnectionField; }
 		}
 	}
 
