@@ -42,9 +42,9 @@ namespace Daldevel.FreeRDP {
 			var nsstring0 = NSString.CreateNative (hostname);
 			IsDirectBinding = GetType ().Assembly == API.Messaging.this_assembly;
 			if (IsDirectBinding) {
-				InitializeHandle (API.Messaging.IntPtr_objc_msgSend_IntPtr_IntPtr_int (this.Handle, selInitWithData_Hostname_AndPort_Handle, data.Handle, nsstring0, (int) port), "initWithData:hostname:andPort:");
+				InitializeHandle (API.Messaging.IntPtr_objc_msgSend_IntPtr_IntPtr_int (this.Handle, selInitWithData_Hostname_AndPort_Handle, data.Handle, nsstring0, port), "initWithData:hostname:andPort:");
 			} else {
-				InitializeHandle (API.Messaging.IntPtr_objc_msgSendSuper_IntPtr_IntPtr_int (this.SuperHandle, selInitWithData_Hostname_AndPort_Handle, data.Handle, nsstring0, (int) port), "initWithData:hostname:andPort:");
+				InitializeHandle (API.Messaging.IntPtr_objc_msgSendSuper_IntPtr_IntPtr_int (this.SuperHandle, selInitWithData_Hostname_AndPort_Handle, data.Handle, nsstring0, port), "initWithData:hostname:andPort:");
 			}
 			NSString.ReleaseNative (nsstring0);
 		}

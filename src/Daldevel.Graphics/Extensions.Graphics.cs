@@ -133,7 +133,7 @@ namespace Daldevel.Graphics
 
             this.nativeImage = new NSImage(new CGSize(width, height));
             this.nativeImage.LockFocus();
-            bool drawn = bestImageRef.DrawInRect(new CGRect(0, 0, width, height));
+            bestImageRef.DrawInRect(new CGRect(0, 0, width, height));
             this.nativeImage.UnlockFocus();
         }
 
