@@ -9,12 +9,8 @@ namespace Client
 
 		public static readonly NSString NSValueBinding = new NSString("value");
 		public static readonly NSString NSEnabledBinding = new NSString("enabled");
-		public static readonly NSString NSEnabled = NSEnabledBinding;
 		public static readonly NSString NSEnabled2 = new NSString("enabled2");
-		public static readonly NSString Enabled = NSEnabledBinding;
-		public static readonly NSString SelectorEnabledBinding = NSEnabledBinding;
 		public static readonly NSString NSHiddenBinding = new NSString("hidden");
-		public static readonly NSString NSHidden = NSHiddenBinding;
 
 		#endregion
 

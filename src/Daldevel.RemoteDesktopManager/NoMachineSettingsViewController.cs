@@ -72,7 +72,7 @@ namespace Daldevel.RemoteDesktopManager
 
 			if (DialogHost != null)
 			{
-				DialogHost.OKButton.Bind(new NSString(AppkitConstants.SelectorEnabledBinding), this, "ConfigurationModel.isValid", NSDictionary.FromObjectAndKey(new IsNotNullNorEmptyTransformer(), AppkitConstants.NSValueTransformerBindingOption));
+				DialogHost.OKButton.Bind(new NSString(AppkitConstants.NSEnabledBinding), this, "ConfigurationModel.isValid", NSDictionary.FromObjectAndKey(new IsNotNullNorEmptyTransformer(), AppkitConstants.NSValueTransformerBindingOption));
 			}
 
 			_kvo.StartObserving(this, Constants.ConfigurationModel, NSKeyValueObservingOptions.New, (keyPath, ofObject, change) =>

@@ -206,9 +206,9 @@ namespace Daldevel.RemoteDesktopManager
 
 			var btEditItem = abActions.AddActionButton(ButEditItemTouchUpInside, NSImage.ImageNamed("NSActionTemplate"), UIResources.butEdit);
 
-			btAddItem.Bind(new NSString(AppkitConstants.SelectorEnabledBinding), this, EnableAddKey, ObjectHelper.NSDictionaryEmpty);
-			btRemoveItem.Bind(new NSString(AppkitConstants.SelectorEnabledBinding), this, EnableDeleteKey, ObjectHelper.NSDictionaryEmpty);
-			btEditItem.Bind(new NSString(AppkitConstants.SelectorEnabledBinding), this, EnableEditKey, ObjectHelper.NSDictionaryEmpty);
+			btAddItem.Bind(new NSString(AppkitConstants.NSEnabledBinding), this, EnableAddKey, ObjectHelper.NSDictionaryEmpty);
+			btRemoveItem.Bind(new NSString(AppkitConstants.NSEnabledBinding), this, EnableDeleteKey, ObjectHelper.NSDictionaryEmpty);
+			btEditItem.Bind(new NSString(AppkitConstants.NSEnabledBinding), this, EnableEditKey, ObjectHelper.NSDictionaryEmpty);
 
 			_tvPasswordList.DataSource = new TabelViewDataSource(this);
 			_tvPasswordList.DoubleClick += ButEditItemTouchUpInside;

@@ -88,7 +88,7 @@ namespace Daldevel.RemoteDesktopManager
 
 			if (DialogHost != null)
 			{
-				DialogHost.OKButton.Bind(new NSString(AppkitConstants.Enabled), this, "templateName", NSDictionary.FromObjectAndKey(new Client.IsNotNullNorEmptyTransformer(), AppkitConstants.NSValueTransformerBindingOption));
+				DialogHost.OKButton.Bind(new NSString(AppkitConstants.NSEnabledBinding), this, "templateName", NSDictionary.FromObjectAndKey(new Client.IsNotNullNorEmptyTransformer(), AppkitConstants.NSValueTransformerBindingOption));
 			}
 
 		}

@@ -59,22 +59,22 @@ namespace Daldevel.RemoteDesktopManager
 			var btnImport = abActions.AddActionButton(OnImportClick, Properties.Resources.ImportDBTemplate, UIResources.lblImportTemplate);
 			var btnExport = abActions.AddActionButton(OnExportClick, Properties.Resources.ExportDBTemplate, UIResources.lblExportTemplate);
 
-			btnAdd.Bind(new NSString(AppkitConstants.NSHidden), this, "canAddTemplate"
+			btnAdd.Bind(new NSString(AppkitConstants.NSHiddenBinding), this, "canAddTemplate"
 				, NSDictionary.FromObjectAndKey(new NSString("NSNegateBoolean"), AppkitConstants.NSValueTransformerNameBindingOption));
-			btnDelete.Bind(new NSString(AppkitConstants.NSHidden), this, "canAddTemplate"
+			btnDelete.Bind(new NSString(AppkitConstants.NSHiddenBinding), this, "canAddTemplate"
 				, NSDictionary.FromObjectAndKey(new NSString("NSNegateBoolean"), AppkitConstants.NSValueTransformerNameBindingOption));
-			btnDelete.Bind(AppkitConstants.NSEnabled, this, "canEditSharedTemplate", null);
-			btnEdit.Bind(new NSString(AppkitConstants.NSHidden), this, "canAddTemplate"
+			btnDelete.Bind(AppkitConstants.NSEnabledBinding, this, "canEditSharedTemplate", null);
+			btnEdit.Bind(new NSString(AppkitConstants.NSHiddenBinding), this, "canAddTemplate"
 				, NSDictionary.FromObjectAndKey(new NSString("NSNegateBoolean"), AppkitConstants.NSValueTransformerNameBindingOption));
-			btnEdit.Bind(new NSString(AppkitConstants.NSEnabled), this, "isGroupTemplate"
+			btnEdit.Bind(new NSString(AppkitConstants.NSEnabledBinding), this, "isGroupTemplate"
 				, NSDictionary.FromObjectAndKey(AppkitConstants.NSNegateBooleanTransformerName, AppkitConstants.NSValueTransformerNameBindingOption));
 			btnEdit.Bind(AppkitConstants.NSEnabled2, this, "canEditSharedTemplate", null);
-			btnDuplicate.Bind(new NSString(AppkitConstants.NSHidden), this, "canAddTemplate"
+			btnDuplicate.Bind(new NSString(AppkitConstants.NSHiddenBinding), this, "canAddTemplate"
 				, NSDictionary.FromObjectAndKey(new NSString("NSNegateBoolean"), AppkitConstants.NSValueTransformerNameBindingOption));
-			btnDuplicate.Bind(AppkitConstants.NSEnabled, this, "canEditSharedTemplate", null);
-			btnImport.Bind(new NSString(AppkitConstants.NSHidden), this, "canAddTemplate"
+			btnDuplicate.Bind(AppkitConstants.NSEnabledBinding, this, "canEditSharedTemplate", null);
+			btnImport.Bind(new NSString(AppkitConstants.NSHiddenBinding), this, "canAddTemplate"
 				, NSDictionary.FromObjectAndKey(new NSString("NSNegateBoolean"), AppkitConstants.NSValueTransformerNameBindingOption));
-			btnExport.Bind(new NSString(AppkitConstants.NSHidden), this, "canAddTemplate"
+			btnExport.Bind(new NSString(AppkitConstants.NSHiddenBinding), this, "canAddTemplate"
 				, NSDictionary.FromObjectAndKey(new NSString("NSNegateBoolean"), AppkitConstants.NSValueTransformerNameBindingOption));
 
 			OptionPageChanged();
