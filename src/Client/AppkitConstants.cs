@@ -19,6 +19,7 @@ namespace Client
 		public static readonly NSString NSContinuouslyUpdatesValueBindingOption = new NSString("NSContinuouslyUpdatesValue");
 		public static readonly NSString NSValueTransformerBindingOption = new NSString("NSValueTransformer");
 		public static readonly NSString NSValueTransformerNameBindingOption = new NSString("NSValueTransformerName");
+		public static readonly NSString NSAllowsEditingMultipleValuesSelectionBindingOption = new NSString("NSAllowsEditingMultipleValuesSelection");
 
 		/// <summary>Options that make a text field write its value on each key stroke.</summary>
 		public static NSDictionary ContinuouslyUpdatesValueBindingOptions

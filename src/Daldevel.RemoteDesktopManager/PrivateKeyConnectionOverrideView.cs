@@ -101,7 +101,7 @@ namespace Daldevel.RemoteDesktopManager
         {
             base.AwakeFromNib();
 
-            this.pkSettings.Bind(new NSString("Visible"), this, "privateKeyEnabled", NSDictionary.FromObjectAndKey(ObjectHelper.ToNSNumber(1), NSValueTransformerBindingOption.AllowsEditingMultipleValuesSelection));
+            this.pkSettings.Bind(new NSString("Visible"), this, "privateKeyEnabled", NSDictionary.FromObjectAndKey(ObjectHelper.ToNSNumber(1), AppkitConstants.NSAllowsEditingMultipleValuesSelectionBindingOption));
             this.pkSettings.Initialize(this, Strings.PrivateKeyConnectionOverrideView, UIResources.PrivateKeyUseSshAgent);
 
         }
