@@ -9,12 +9,8 @@ namespace Client
 
 		public static readonly NSString NSValueBinding = new NSString("value");
 		public static readonly NSString NSEnabledBinding = new NSString("enabled");
-		public static readonly NSString NSEnabled = NSEnabledBinding;
 		public static readonly NSString NSEnabled2 = new NSString("enabled2");
-		public static readonly NSString Enabled = NSEnabledBinding;
-		public static readonly NSString SelectorEnabledBinding = NSEnabledBinding;
 		public static readonly NSString NSHiddenBinding = new NSString("hidden");
-		public static readonly NSString NSHidden = NSHiddenBinding;
 
 		#endregion
 
@@ -23,6 +19,7 @@ namespace Client
 		public static readonly NSString NSContinuouslyUpdatesValueBindingOption = new NSString("NSContinuouslyUpdatesValue");
 		public static readonly NSString NSValueTransformerBindingOption = new NSString("NSValueTransformer");
 		public static readonly NSString NSValueTransformerNameBindingOption = new NSString("NSValueTransformerName");
+		public static readonly NSString NSAllowsEditingMultipleValuesSelectionBindingOption = new NSString("NSAllowsEditingMultipleValuesSelection");
 
 		/// <summary>Options that make a text field write its value on each key stroke.</summary>
 		public static NSDictionary ContinuouslyUpdatesValueBindingOptions
