@@ -200,7 +200,7 @@ namespace Daldevel.RemoteDesktopManager
                 case KeyboardHook.OnRemoteComputer:
                     return Client.ClientRDPBehavior.InputEventsAtAllTimes;
                 case KeyboardHook.OnLocalComputer:
-                    return Client.ClientRDPBehavior.InputEventsAtTheClient;
+                    return Client.ClientRDPBehavior.InputEventsAtTheRemote;
                 case KeyboardHook.OnlyWhenInFullScreenMode:
                     return Client.ClientRDPBehavior.InputEventsWhenUsingTheFullScreen;
                 default:
@@ -258,7 +258,7 @@ namespace Daldevel.RemoteDesktopManager
         {
             switch (value)
             {
-                case Client.ClientRDPBehavior.AudioPlayedOnTheRemote:
+                case Client.ClientRDPBehavior.AudioPlayedOnTheClient:
                     return SoundHook.ToRemoteComputer;
                 case Client.ClientRDPBehavior.AudioDonNotPlay:
                     return SoundHook.ToneFromThePC;
@@ -271,13 +271,13 @@ namespace Daldevel.RemoteDesktopManager
             switch (value)
             {
                 case SoundHook.ToLocalComputer:
-                    return Client.ClientRDPBehavior.AudioPlayedOnTheClient;
-                case SoundHook.ToRemoteComputer:
                     return Client.ClientRDPBehavior.AudioPlayedOnTheRemote;
+                case SoundHook.ToRemoteComputer:
+                    return Client.ClientRDPBehavior.AudioPlayedOnTheClient;
                 case SoundHook.ToneFromThePC:
                     return Client.ClientRDPBehavior.AudioDonNotPlay;
                 default:
-                    return Client.ClientRDPBehavior.AudioPlayedOnTheClient;
+                    return Client.ClientRDPBehavior.AudioPlayedOnTheRemote;
             }
         }
 
