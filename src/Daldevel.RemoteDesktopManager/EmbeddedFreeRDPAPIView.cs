@@ -139,27 +139,27 @@ namespace Daldevel.RemoteDesktopManager
         {
             add
             {
-                DidConnectHandler handler2;
+                DidConnectHandler expected;
                 DidConnectHandler handler = this._didConnect;
                 do
                 {
-                    handler2 = handler;
-                    DidConnectHandler value2 = (DidConnectHandler)Delegate.Combine(handler2, value);
-                    handler = Interlocked.CompareExchange<DidConnectHandler>(ref this._didConnect, value2, handler2);
+                    expected = handler;
+                    DidConnectHandler updated = (DidConnectHandler)Delegate.Combine(expected, value);
+                    handler = Interlocked.CompareExchange<DidConnectHandler>(ref this._didConnect, updated, expected);
                 }
-                while (handler != handler2);
+                while (handler != expected);
             }
             remove
             {
-                DidConnectHandler handler2;
+                DidConnectHandler expected;
                 DidConnectHandler handler = this._didConnect;
                 do
                 {
-                    handler2 = handler;
-                    DidConnectHandler value2 = (DidConnectHandler)Delegate.Remove(handler2, value);
-                    handler = Interlocked.CompareExchange<DidConnectHandler>(ref this._didConnect, value2, handler2);
+                    expected = handler;
+                    DidConnectHandler updated = (DidConnectHandler)Delegate.Remove(expected, value);
+                    handler = Interlocked.CompareExchange<DidConnectHandler>(ref this._didConnect, updated, expected);
                 }
-                while (handler != handler2);
+                while (handler != expected);
             }
         }
 
@@ -167,27 +167,27 @@ namespace Daldevel.RemoteDesktopManager
         {
             add
             {
-                DidDisconnectHandler handler2;
+                DidDisconnectHandler expected;
                 DidDisconnectHandler handler = this._didDisconnect;
                 do
                 {
-                    handler2 = handler;
-                    DidDisconnectHandler value2 = (DidDisconnectHandler)Delegate.Combine(handler2, value);
-                    handler = Interlocked.CompareExchange<DidDisconnectHandler>(ref this._didDisconnect, value2, handler2);
+                    expected = handler;
+                    DidDisconnectHandler updated = (DidDisconnectHandler)Delegate.Combine(expected, value);
+                    handler = Interlocked.CompareExchange<DidDisconnectHandler>(ref this._didDisconnect, updated, expected);
                 }
-                while (handler != handler2);
+                while (handler != expected);
             }
             remove
             {
-                DidDisconnectHandler handler2;
+                DidDisconnectHandler expected;
                 DidDisconnectHandler handler = this._didDisconnect;
                 do
                 {
-                    handler2 = handler;
-                    DidDisconnectHandler value2 = (DidDisconnectHandler)Delegate.Remove(handler2, value);
-                    handler = Interlocked.CompareExchange<DidDisconnectHandler>(ref this._didDisconnect, value2, handler2);
+                    expected = handler;
+                    DidDisconnectHandler updated = (DidDisconnectHandler)Delegate.Remove(expected, value);
+                    handler = Interlocked.CompareExchange<DidDisconnectHandler>(ref this._didDisconnect, updated, expected);
                 }
-                while (handler != handler2);
+                while (handler != expected);
             }
         }
 
@@ -195,27 +195,27 @@ namespace Daldevel.RemoteDesktopManager
         {
             add
             {
-                WillConnectHandler handler2;
+                WillConnectHandler expected;
                 WillConnectHandler handler = this._willConnect;
                 do
                 {
-                    handler2 = handler;
-                    WillConnectHandler value2 = (WillConnectHandler)Delegate.Combine(handler2, value);
-                    handler = Interlocked.CompareExchange<WillConnectHandler>(ref this._willConnect, value2, handler2);
+                    expected = handler;
+                    WillConnectHandler updated = (WillConnectHandler)Delegate.Combine(expected, value);
+                    handler = Interlocked.CompareExchange<WillConnectHandler>(ref this._willConnect, updated, expected);
                 }
-                while (handler != handler2);
+                while (handler != expected);
             }
             remove
             {
-                WillConnectHandler handler2;
+                WillConnectHandler expected;
                 WillConnectHandler handler = this._willConnect;
                 do
                 {
-                    handler2 = handler;
-                    WillConnectHandler value2 = (WillConnectHandler)Delegate.Remove(handler2, value);
-                    handler = Interlocked.CompareExchange<WillConnectHandler>(ref this._willConnect, value2, handler2);
+                    expected = handler;
+                    WillConnectHandler updated = (WillConnectHandler)Delegate.Remove(expected, value);
+                    handler = Interlocked.CompareExchange<WillConnectHandler>(ref this._willConnect, updated, expected);
                 }
-                while (handler != handler2);
+                while (handler != expected);
             }
         }
 
@@ -555,7 +555,7 @@ namespace Daldevel.RemoteDesktopManager
 
             if (charactersIgnoringModifiers.Length > 0)
             {
-                char c = (char)charactersIgnoringModifiers[0];
+                char c = charactersIgnoringModifiers[0];
                 keycode = this.ConvertQwertyCharacter(keycode, c, this._keyboardType, this.InvertHungarianCharacter);
             }
 
@@ -670,7 +670,7 @@ namespace Daldevel.RemoteDesktopManager
             string charactersIgnoringModifiers = theEvent.CharactersIgnoringModifiers;
             if (charactersIgnoringModifiers.Length > 0)
             {
-                char c = (char)charactersIgnoringModifiers[0];
+                char c = charactersIgnoringModifiers[0];
                 keycode = this.ConvertQwertyCharacter(keycode, c, this._keyboardType, this.InvertHungarianCharacter);
             }
             uint virtualKeycode = NativeRDP.GetScanCodeFromVK(NativeRDP.GetVKFromKeyCode(keycode + 8u, RDPConstants.KEYCODE_TYPE_APPLE), 4u);
@@ -770,7 +770,7 @@ namespace Daldevel.RemoteDesktopManager
             Thread.Sleep(500);
             this._closeAttempt = false;
             this._connected = false;
-            bool flag = this.Connect();
+            this.Connect();
         }
 
         public override void ResetCursorRects()
@@ -902,9 +902,9 @@ namespace Daldevel.RemoteDesktopManager
                         if (!connection.PromptCredentials)
                         {
                             string target = Kernel.RDPService.BuildCredentialTarget(connection.Host);
-                            string text2 = null;
+                            string userName = null;
                             string encryptedText = null;
-                            bool succeed = Kernel.CredentialService.Read(target, ref text2, ref encryptedText);
+                            bool succeed = Kernel.CredentialService.Read(target, ref userName, ref encryptedText);
                             this._settings.Password = StringUtils.NullToEmpty(encryptedText);
                         }
                         break;
@@ -912,7 +912,7 @@ namespace Daldevel.RemoteDesktopManager
             }
 
             this._settings.IsJumpHost = true;
-            this._settings.DesktopScaleFactor = (uint)connection.RDP.DesktopScalingLevel;
+            this._settings.DesktopScaleFactor = connection.RDP.DesktopScalingLevel;
             this._settings.DeviceScaleFactor = connection.RDP.DeviceScalingLevel;
             this._settings.Width = (int)this.Frame.Width;
             this._settings.Height = (int)this.Frame.Height;
@@ -938,8 +938,8 @@ namespace Daldevel.RemoteDesktopManager
                 var screen = Kernel.ScreenHelperService.GetMainDestinationScreen();
                 if (screen != null)
                 {
-                    this._settings.Width = (int)screen.Bounds.Width;
-                    this._settings.Height = (int)screen.Bounds.Height;
+                    this._settings.Width = screen.Bounds.Width;
+                    this._settings.Height = screen.Bounds.Height;
                 }
             }
             else if (connection.ScreenSize == ScreenSize.CustomResolution)
@@ -952,8 +952,8 @@ namespace Daldevel.RemoteDesktopManager
                 var screen = Kernel.ScreenHelperService.GetMainDestinationScreen();
                 if (screen != null)
                 {
-                    this._settings.Width = (int)screen.WorkingArea.Width;
-                    var height = (int)screen.WorkingArea.Height;
+                    this._settings.Width = screen.WorkingArea.Width;
+                    var height = screen.WorkingArea.Height;
                     if (!connection.Undocked)
                     {
                         if (connection.RDP.AccomodateWindowChromeMac)
@@ -974,8 +974,8 @@ namespace Daldevel.RemoteDesktopManager
                 var screen = Kernel.ScreenHelperService.GetMainDestinationScreen();
                 if (screen != null)
                 {
-                    this._settings.Width = (int)screen.Bounds.Width;
-                    this._settings.Height = (int)screen.Bounds.Height;
+                    this._settings.Width = screen.Bounds.Width;
+                    this._settings.Height = screen.Bounds.Height;
                 }
             }
             else if (connection.ScreenSize != ScreenSize.SmartSizing)
@@ -1113,7 +1113,7 @@ namespace Daldevel.RemoteDesktopManager
             Thread.Sleep(500);
             this._closeAttempt = false;
             this._connected = false;
-            bool flag = this.Connect();
+            this.Connect();
         }
 
         public void SmartResize()
@@ -1122,22 +1122,22 @@ namespace Daldevel.RemoteDesktopManager
             {
                 return;
             }
-            double num = (double)this._settings.Width;
+            double width = (double)this._settings.Width;
             this._showingConnectingView.AutoresizingMask &= ~NSViewResizingMask.WidthSizable;
-            if (this.Frame.Width < num)
+            if (this.Frame.Width < width)
             {
-                num = this.Frame.Width;
+                width = this.Frame.Width;
                 this._showingConnectingView.AutoresizingMask |= NSViewResizingMask.WidthSizable;
             }
-            double num2 = (double)this._settings.Height;
+            double height = (double)this._settings.Height;
             this._showingConnectingView.AutoresizingMask &= ~NSViewResizingMask.HeightSizable;
-            if (this.Frame.Height < num2)
+            if (this.Frame.Height < height)
             {
                 this._showingConnectingView.AutoresizingMask |= NSViewResizingMask.HeightSizable;
-                num2 = this.Frame.Height;
+                height = this.Frame.Height;
             }
-            this._showingConnectingView.SetFrameSize(new CGSize(num, num2));
-            this._showingConnectingView.SetFrameOrigin(new CGPoint(Math.Round((this.Frame.Width - num) / 2.0), Math.Round((this.Frame.Height - num2) / 2.0)));
+            this._showingConnectingView.SetFrameSize(new CGSize(width, height));
+            this._showingConnectingView.SetFrameOrigin(new CGPoint(Math.Round((this.Frame.Width - width) / 2.0), Math.Round((this.Frame.Height - height) / 2.0)));
         }
 
         public void UpdateTrackingArea()
@@ -1388,9 +1388,9 @@ namespace Daldevel.RemoteDesktopManager
                 {
                     host = this._session.Host;
                 }
-                catch (RdpIpcException ex2)
+                catch (RdpIpcException ex)
                 {
-                    this.ShowUnhandledIpcError(ex2, Daldevel.RemoteDesktopManager.Properties.MsgResources.ConnectionFailed);
+                    this.ShowUnhandledIpcError(ex, Daldevel.RemoteDesktopManager.Properties.MsgResources.ConnectionFailed);
                     return;
                 }
                 string errorInfo = RDPHelper.GetErrorInfo((long)this._connectError);
@@ -1427,36 +1427,36 @@ namespace Daldevel.RemoteDesktopManager
 
         private void SetApplicationShortcutSupportCharacterKeyboard()
         {
-            bool flag = this._sessionSendUnicodeKeys.Add(Convert.ToChar(0x7f));
+            this._sessionSendUnicodeKeys.Add(Convert.ToChar(0x7f));
             this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF702));
             this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF700));
-            bool flag2 = this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF703));
+            this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF703));
             this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF701));
             this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF746));
-            bool flag5 = this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF729));
-            bool flag6 = this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF72C));
-            bool flag7 = this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF728));
-            bool flag8 = this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF72B));
-            bool flag9 = this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF72D));
-            bool flag10 = this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF739));
-            bool flag11 = this._sessionSendUnicodeKeys.Add(Convert.ToChar(0x03));
+            this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF729));
+            this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF72C));
+            this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF728));
+            this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF72B));
+            this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF72D));
+            this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF739));
+            this._sessionSendUnicodeKeys.Add(Convert.ToChar(0x03));
             this._sessionSendUnicodeKeys.Add(Convert.ToChar(0x09));
-            bool flag12 = this._sessionSendUnicodeKeys.Add(Convert.ToChar(0x0d));
+            this._sessionSendUnicodeKeys.Add(Convert.ToChar(0x0d));
             this._sessionSendUnicodeKeys.Add(Convert.ToChar(0x1b));
-            bool flag13 = this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF704));
-            bool flag14 = this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF705));
-            bool flag15 = this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF706));
-            bool flag16 = this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF707));
+            this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF704));
+            this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF705));
+            this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF706));
+            this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF707));
             this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF708));
-            bool flag17 = this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF709));
+            this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF709));
             this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF70A));
             this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF70B));
-            bool flag18 = this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF70C));
-            bool flag19 = this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF70D));
-            bool flag20 = this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF70E));
-            bool flag21 = this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF70F));
-            bool flag22 = this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF710));
-            bool flag23 = this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF711));
+            this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF70C));
+            this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF70D));
+            this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF70E));
+            this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF70F));
+            this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF710));
+            this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF711));
             this._sessionSendUnicodeKeys.Add(Convert.ToChar(0xF712));
         }
 
@@ -1683,10 +1683,10 @@ namespace Daldevel.RemoteDesktopManager
             LogManager.LogError(ex);
             if (this._connected)
             {
-                var e = this._settings.OnUnexpectedTermination;
-                if (e != null)
+                var termination = this._settings.OnUnexpectedTermination;
+                if (termination != null)
                 {
-                    e();
+                    termination();
                 }
             }
         }
@@ -1980,13 +1980,13 @@ namespace Daldevel.RemoteDesktopManager
                 {
                     Kernel.UIService.Invoke(() =>
                     {
-                        var data1 = GCHandle.Alloc(data, GCHandleType.Pinned);
-                        NSBitmapImageRep cursorImage = new NSBitmapImageRep(data1.AddrOfPinnedObject(),
+                        var dataHandle = GCHandle.Alloc(data, GCHandleType.Pinned);
+                        NSBitmapImageRep cursorImage = new NSBitmapImageRep(dataHandle.AddrOfPinnedObject(),
                             width, height, 8, 4,
                             true, false, (string)NSColorSpace.DeviceRGB,
                             0,
                             4 * width, 0);
-                        data1.Free();
+                        dataHandle.Free();
 
                         NSImage image = new NSImage(cursorImage.Size);
                         image.AddRepresentation(cursorImage);
