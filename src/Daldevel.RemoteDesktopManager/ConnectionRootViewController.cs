@@ -8,7 +8,7 @@ namespace Daldevel.RemoteDesktopManager
 	using Daldevel.Utils;
 	using Foundation;
 
-	[ViewForConnectionType((ConnectionType)92)]
+	[ViewForConnectionType(ConnectionType.Root)]
 	[Register("ConnectionRootViewController")]
 	public class ConnectionRootViewController : BaseConnectionViewController
 	{
@@ -528,7 +528,7 @@ namespace Daldevel.RemoteDesktopManager
 
 		public override void SaveSelectedType(System.Collections.Generic.IEnumerable<IConnectionTypeDescriptor> selectedTypeDescriptors)
 		{
-			this.ConnectionModel.Connection.ConnectionType = (ConnectionType)92;
+			this.ConnectionModel.Connection.ConnectionType = ConnectionType.Root;
 			this.ConnectionModel.ConnectionSubType = string.Empty;
 		}
 
