@@ -39,7 +39,7 @@ namespace Daldevel.RemoteDesktopManager
         void ActionButton_Click(NSObject sender)
         {
             var item = (((sender as NSButton).Cell as NSButtonCell).RepresentedObject as NSCollectionViewItem).RepresentedObject as ActionModel;
-            ((item.Item as NSMenuItem).Target as NSObject).PerformSelector((item.Item as NSMenuItem).Action, item.Item, 0d);
+            item.Item.Target.PerformSelector(item.Item.Action, item.Item, 0d);
         }
 
         void ReleaseDesignerOutlets()
@@ -97,7 +97,7 @@ namespace Daldevel.RemoteDesktopManager
         public void Add(IToolStripMenuItem action, bool bottomSeparatorHidden = true)
         {
             var item = action as ToolStripMenuItem;
-            observingHandler.StartObserving((NSObject)item, "hidden", NSKeyValueObservingOptions.New, NSMenuItem_VisibilityChanged);
+            observingHandler.StartObserving(item, "hidden", NSKeyValueObservingOptions.New, NSMenuItem_VisibilityChanged);
 
             var model = new ActionModel(item, bottomSeparatorHidden);
             ActionsModel.InsertObject(model);

@@ -86,7 +86,7 @@ namespace Daldevel.RemoteDesktopManager
         [Export("showLogs")]
         public bool ShowLogs
         {
-            get { return ((BaseCustomSecurity)Kernel.SecurityService.CustomSecurity).CanViewGlobalLogs; }
+            get { return Kernel.SecurityService.CustomSecurity.CanViewGlobalLogs; }
         }
 
         [Export("userName")]

@@ -93,7 +93,7 @@ namespace Daldevel.RemoteDesktopManager
             }
 
             m_filterUpdateTimer.Stop();
-			m_filterUpdateTimer.Interval = (int)Math.Max(300, OptionManager.Options.FilterInterval);
+			m_filterUpdateTimer.Interval = Math.Max(300, OptionManager.Options.FilterInterval);
             m_filterUpdateTimer.Start();
         }
 

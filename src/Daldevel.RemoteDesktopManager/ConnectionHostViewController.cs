@@ -144,7 +144,7 @@ namespace Daldevel.RemoteDesktopManager
 				var addOnDescriptor = Managers.ConnectionTypeManager.Find(connection) as AddOnConnectionTypeDescriptor;
 				var addOnEditor = addOnDescriptor?.SessionAddOn == null ? null : EditorTypes
 					.FirstOrDefault(t => t.GetCustomAttributes(typeof(EditorForAddOnAttribute), false).Cast<EditorForAddOnAttribute>().Any(a => a.AddOnType == addOnDescriptor.SessionAddOn.GetType()));
-				return addOnEditor == null ? null : (BaseSettingsViewController)Activator.CreateInstance(addOnEditor, (IConnectionTypeDescriptor)addOnDescriptor);
+				return addOnEditor == null ? null : (BaseSettingsViewController)Activator.CreateInstance(addOnEditor, addOnDescriptor);
 			}
 
 			var typeValue = GetTypeValue(connection);

@@ -111,7 +111,7 @@ namespace Daldevel.RemoteDesktopManager
         }
 
         [Export("arrangedObjects")]
-        public List ArrangedObjects => (List)this.viewModel.List;
+        public List ArrangedObjects => this.viewModel.List;
 
         private NSBorderType borderType;
         public NSBorderType BorderType
@@ -540,7 +540,7 @@ namespace Daldevel.RemoteDesktopManager
         /// </summary>
         public void RefreshView(bool checkOnline)
         {
-            ((IConnectionSource)ConnectionSourceHelper.Session).RefreshView(checkOnline);
+            ConnectionSourceHelper.Session.RefreshView(checkOnline);
         }
 
         public void SelectClickedRow()

@@ -105,7 +105,7 @@ namespace Daldevel.RemoteDesktopManager
 
 				connectionTreeViewModel.LoadConnectionList(FilterConnections(filter, Credentials));
 
-				this.tcConnections.Content = (NSObject)((TreeList)connectionTreeViewModel.TreeView).TreeNodes;
+				this.tcConnections.Content = ((TreeList)connectionTreeViewModel.TreeView).TreeNodes;
 				this.ovConnections.ExpandAll();
 			}
 		}
@@ -133,7 +133,7 @@ namespace Daldevel.RemoteDesktopManager
 			{
 				if (this.IsOptionClicked == true)
 				{
-					return (TreeListNode)this.SelectedNodes[0];
+					return this.SelectedNodes[0];
 				}
 				else
 				{

@@ -76,7 +76,7 @@ namespace Daldevel.RemoteDesktopManager
 
         public override void SaveOptions()
         {
-            OptionExtension.DashboardMacroScriptSelectedTab = (int)tabView.SelectedTab;
+            OptionExtension.DashboardMacroScriptSelectedTab = tabView.SelectedTab;
         }
 
         protected override void ConnectionDidChange()

@@ -97,7 +97,7 @@ namespace Daldevel.RemoteDesktopManager
             pvPassword.TextField.Bind("backgroundColor", this, "@null", ObjectHelper.NSDictionaryEmpty);
             pqvPassword.Bind("value", ConnectionModel.Credentials, "Password", NSDictionary.FromObjectAndKey(NSNumber.FromInt32(1), AppkitConstants.NSContinuouslyUpdatesValueBindingOption));
 
-            pvPassword.Bind("editable", ConnectionModel, "Credentials.UseDefaultCredential", NSDictionary.FromObjectAndKey((NSString)AppkitConstants.NSNegateBooleanTransformerName, (NSString)AppkitConstants.NSValueTransformerNameBindingOption));
+            pvPassword.Bind("editable", ConnectionModel, "Credentials.UseDefaultCredential", NSDictionary.FromObjectAndKey(AppkitConstants.NSNegateBooleanTransformerName, AppkitConstants.NSValueTransformerNameBindingOption));
             pvPassword.Bind("backgroundColor", this, "@null", ObjectHelper.NSDictionaryEmpty);
             pvPassword.Bind("hasPassword", ConnectionModel, "Credentials.UseDefaultCredential", ObjectHelper.NSDictionaryEmpty);
         }

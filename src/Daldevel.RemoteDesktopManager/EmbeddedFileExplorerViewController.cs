@@ -635,7 +635,7 @@ namespace Daldevel.RemoteDesktopManager
             foreach (var item in items)
             {
                 var nsUrl = new NSUrl(item.Path, !item.Leaf);
-                if (nsUrl == (NSUrl)null)
+                if (nsUrl == null)
                 {
                     return;
                 }
@@ -849,7 +849,7 @@ namespace Daldevel.RemoteDesktopManager
             }
 
             var nsUrl = new NSUrl(item.Path, !item.Leaf);
-            if (nsUrl == (NSUrl)null)
+            if (nsUrl == null)
             {
                 return;
             }

@@ -367,8 +367,7 @@ namespace Daldevel.RemoteDesktopManager
         {
             CGSize sessionSize = View.GetSessionSize();
 
-            var ratioTargetSize = FindRatioTargetSize(sessionSize, recorderSize);
-            return ratioTargetSize;
+            return FindRatioTargetSize(sessionSize, recorderSize);
         }
 
         public void SendMessage(Connection connection)
@@ -882,7 +881,7 @@ namespace Daldevel.RemoteDesktopManager
                     else
                     {
                         View.Text = Extensions.ToNSString(string.Format("{0} {1}", keyDesc, errDesc));
-                        Kernel.LogService.LogError((string)errDesc);
+                        Kernel.LogService.LogError(errDesc);
                     }
                 }
 

@@ -432,7 +432,7 @@ namespace Daldevel.RemoteDesktopManager
                     scrollView.AutohidesScrollers = true;
                     scrollView.BackgroundColor = View.BackgroundColour;
 
-                    var documentView = (NSView)scrollView.DocumentView;
+                    var documentView = scrollView.DocumentView;
 
                     var clipView = new MRDPCenteringClipView(documentView.Frame);
 
@@ -1019,7 +1019,7 @@ namespace Daldevel.RemoteDesktopManager
                             {
                                 if (connection.RDP.AccomodateWindowChromeMac)
                                 {
-                                    var baseWindowController = ((NSView)View).Window.WindowController as BaseWindowController;
+                                    var baseWindowController = View.Window.WindowController as BaseWindowController;
 
                                     if (baseWindowController != null)
                                     {

@@ -709,7 +709,7 @@ namespace Daldevel.RemoteDesktopManager
 			if (oneDriveApi == null) return;
 
 			var oneDriveItems = System.Threading.Tasks.Task.Run(() => oneDriveApi.GetChildrenByFolderId(oneDriveNode.ID)).Result;
-			this.RefreshOneDriveFolderContent(oneDriveNode, ((OneDriveCollectionResponse<OneDriveItem>)oneDriveItems).Collection);
+			this.RefreshOneDriveFolderContent(oneDriveNode, oneDriveItems.Collection);
 		}
 
 		private OneDriveApi GetOneDriveApi()
@@ -839,7 +839,7 @@ namespace Daldevel.RemoteDesktopManager
 			var rootFolderItem = System.Threading.Tasks.Task.Run(() =>oneDriveApi.GetDriveRoot()).Result;
 			var rootNode = new OneDriveNode(Connection.SkyDrive.LiveID, "/", rootFolderItem.Id , imgFolderIcon, NodeRefreshRequested);
 			var children = System.Threading.Tasks.Task.Run(() =>oneDriveApi.GetChildrenByParentItem(rootFolderItem)).Result;
-			this.RefreshOneDriveFolderContent(rootNode, ((OneDriveCollectionResponse<OneDriveItem>)children).Collection);
+			this.RefreshOneDriveFolderContent(rootNode, children.Collection);
 
 			this.ReloadRoot(rootNode);
 

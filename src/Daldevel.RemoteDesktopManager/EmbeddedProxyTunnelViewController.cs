@@ -200,7 +200,7 @@ namespace Daldevel.RemoteDesktopManager
                 NSAttributedString formattedLogString = new NSAttributedString($"Connecting status: {e}{Environment.NewLine}", _logTextAttributes);
 
                 txtLogs.Editable = true;
-                ((NSMutableAttributedString)txtLogs.TextStorage).Append(formattedLogString);
+                txtLogs.TextStorage.Append(formattedLogString);
                 txtLogs.Editable = false;
                 SourcePort = _proxyTunnel.LocalPort;
 
@@ -228,7 +228,7 @@ namespace Daldevel.RemoteDesktopManager
                 NSAttributedString formattedLogString = new NSAttributedString(message, _logTextAttributes);
 
                 txtLogs.Editable = true;
-                ((NSMutableAttributedString)txtLogs.TextStorage).Append(formattedLogString);
+                txtLogs.TextStorage.Append(formattedLogString);
                 txtLogs.Editable = false;
             }, false);
         }
@@ -244,7 +244,7 @@ namespace Daldevel.RemoteDesktopManager
                 {
                     NSAttributedString formattedLogString = new NSAttributedString("Username or Password incorrect", _logTextAttributes);
                     txtLogs.Editable = true;
-                    ((NSMutableAttributedString)txtLogs.TextStorage).Append(formattedLogString);
+                    txtLogs.TextStorage.Append(formattedLogString);
                     txtLogs.Editable = false;
                 }
             }, false);
@@ -259,7 +259,7 @@ namespace Daldevel.RemoteDesktopManager
             try
             {
                 txtLogs.Editable = true;
-                ((NSMutableAttributedString)txtLogs.TextStorage).Append(formattedLogString);
+                txtLogs.TextStorage.Append(formattedLogString);
                 txtLogs.Editable = false;
 
                 ConnectionStatus = UIResources.lblConnectionStatusNotConnected;

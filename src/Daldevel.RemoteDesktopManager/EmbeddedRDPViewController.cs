@@ -277,8 +277,8 @@ namespace Daldevel.RemoteDesktopManager
 
                 if (screen != null)
                 {
-                    Client.DesktopWidth = (int)screen.Bounds.Width;
-                    Client.DesktopHeight = (int)screen.Bounds.Height;
+                    Client.DesktopWidth = screen.Bounds.Width;
+                    Client.DesktopHeight = screen.Bounds.Height;
                 }
 
                 if (screenSizingMode == RDPScreenSizingMode.SmartSizing)
@@ -322,8 +322,8 @@ namespace Daldevel.RemoteDesktopManager
 
                     if (screen != null)
                     {
-                        Client.DesktopWidth = (int)screen.WorkingArea.Width;
-                        Client.DesktopHeight = (int)screen.WorkingArea.Height;
+                        Client.DesktopWidth = screen.WorkingArea.Width;
+                        Client.DesktopHeight = screen.WorkingArea.Height;
                     }
                 }
                 else
@@ -1003,8 +1003,8 @@ namespace Daldevel.RemoteDesktopManager
             var screen = Kernel.ScreenHelperService.GetMainDestinationScreen();
             if (screen != null)
             {
-                Client.DesktopWidth = (int)screen.WorkingArea.Width;
-                var height = (int)screen.WorkingArea.Height;
+                Client.DesktopWidth = screen.WorkingArea.Width;
+                var height = screen.WorkingArea.Height;
 
                 if (!connection.Undocked)
                 {
@@ -1028,8 +1028,8 @@ namespace Daldevel.RemoteDesktopManager
             var screen = Kernel.ScreenHelperService.GetMainDestinationScreen();
             if (screen != null)
             {
-                Client.DesktopWidth = (int)screen.Bounds.Width;
-                Client.DesktopHeight = (int)screen.Bounds.Height;
+                Client.DesktopWidth = screen.Bounds.Width;
+                Client.DesktopHeight = screen.Bounds.Height;
             }
 
             tscAdvancedSettings.SmartSizing = connection.RDP.ScreenSizingMode == RDPScreenSizingMode.SmartSizing;

@@ -543,7 +543,7 @@ namespace Daldevel.RemoteDesktopManager
 			data[Dictionnary.KEY_FONT] = $"{connection.ITerm.FontName} {connection.ITerm.FontSize}".ToNSString();
 			data[Dictionnary.KEY_NON_ASCII_FONT] = $"{connection.ITerm.FontName} {connection.ITerm.FontSize}".ToNSString();
 			data[Dictionnary.KEY_BLINK_CURSOR] = ToNSStringBool(connection.ITerm.BlinkCursor);
-			data[Dictionnary.KEY_CURSOR_TYPE] = NSNumber.FromInt32((int) connection.ITerm.CursorType);
+			data[Dictionnary.KEY_CURSOR_TYPE] = NSNumber.FromInt32(connection.ITerm.CursorType);
 			data[Dictionnary.KEY_ANTI_ALIASED] = ToNSStringBool(connection.ITerm.FontAntiAliased);
 			data[Dictionnary.KEY_NON_ASCII_FONT_ANTI_ALIASED] = ToNSStringBool(connection.ITerm.NonAsciiFontAntiAliased);
 			data[Dictionnary.KEY_CLOSE_ON_DISCONNECT] = ToNSStringBool(connection.ITerm.CloseWindowOnDisconnect);
@@ -558,8 +558,8 @@ namespace Daldevel.RemoteDesktopManager
 			data[Dictionnary.KEY_LOG_DIRECTORY] = connection.ITerm.LogDirectory.ToNSString();
 			data[Dictionnary.KEY_SEND_IDLE_CODE] = ToNSStringBool(connection.ITerm.SendIdleCode);
 			data[Dictionnary.KEY_IDLE_CODE] = NSNumber.FromInt32(connection.ITerm.IdleCode);
-			data[Dictionnary.KEY_OPTION_LEFT] = NSNumber.FromInt32((int) connection.ITerm.OptionLeft);
-			data[Dictionnary.KEY_OPTION_RIGHT] = NSNumber.FromInt32((int) connection.ITerm.OptionRight);
+			data[Dictionnary.KEY_OPTION_LEFT] = NSNumber.FromInt32(connection.ITerm.OptionLeft);
+			data[Dictionnary.KEY_OPTION_RIGHT] = NSNumber.FromInt32(connection.ITerm.OptionRight);
 			data[Dictionnary.KEY_SMART_CURSOR_COLOR] = ToNSStringBool(connection.ITerm.SmartCursorColor);
 			data[Dictionnary.KEY_CUSTOM_COLOR_FOREGROUND] = GetColorDictionary(connection.ITerm.CustomColorForeground.ToNSColor());
 			data[Dictionnary.KEY_CUSTOM_COLOR_BACKGROUND] = GetColorDictionary(connection.ITerm.CustomColorBackground.ToNSColor());

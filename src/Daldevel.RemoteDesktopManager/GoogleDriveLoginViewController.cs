@@ -126,7 +126,7 @@ namespace Daldevel.RemoteDesktopManager
             
             if (DialogHost != null)
             {
-                ((NSView)DialogHost.CancelButton).Hidden = true;
+                DialogHost.CancelButton.Hidden = true;
                 DialogHost.OKButton.Title = UIResources.butCancel;
             }
 
