@@ -65,7 +65,7 @@ namespace Daldevel.RemoteDesktopManager
 			panel.CanChooseDirectories = false;
 			panel.AllowsMultipleSelection = false;
 			panel.AllowedFileTypes = ImageFileTypes;
-			if (panel.RunModal() != 1 || panel.Url == null)
+			if (panel.RunModal() != (int)NSModalResponse.OK || panel.Url == null)
 			{
 				return;
 			}

@@ -344,7 +344,7 @@ namespace Daldevel.RemoteDesktopManager
 			panel.CanChooseFiles = true;
 			panel.CanChooseDirectories = false;
 			panel.AllowsMultipleSelection = true;
-			if (panel.RunModal() != 1)
+			if (panel.RunModal() != (int)NSModalResponse.OK)
 			{
 				return;
 			}
