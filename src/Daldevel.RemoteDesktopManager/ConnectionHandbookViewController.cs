@@ -1001,13 +1001,13 @@ namespace Daldevel.RemoteDesktopManager
                 history1 = ((ConnectionHandbookPageHistoryWrapper)this.acHistory.SelectedObjects[1]).History;
             }
 
-            var x = history1.Data;
-            var y = history2.Data;
+            var topData = history1.Data;
+            var bottomData = history2.Data;
 
             string topHTitle = string.Format(Properties.MsgResources.BackupHandbookPageOpenConnection, history1.DisplayName, history1.ModifiedDate.ToString(FormatManager.GetDateTimeFormat(false, false)));
             string bottomHTitle = string.Format(Properties.MsgResources.BackupHandbookPageOpenConnection, history2.DisplayName, history2.ModifiedDate.ToString(FormatManager.GetDateTimeFormat(false, false)));
 
-            DialogHelper.RunSheetForController(new CompareViewController(DiffPlexHelper.GenerateDiffHtml(topHTitle, x, bottomHTitle, y, ManifestManager.GetText("diffmacstyle.css")), null), this.View.Window);
+            DialogHelper.RunSheetForController(new CompareViewController(DiffPlexHelper.GenerateDiffHtml(topHTitle, topData, bottomHTitle, bottomData, ManifestManager.GetText("diffmacstyle.css")), null), this.View.Window);
         }
 
         private void createDirectoryIfItDoesntExists()
@@ -1051,27 +1051,27 @@ namespace Daldevel.RemoteDesktopManager
                     return false;
                 }
 
-                ConnectionHandbookPage p = null;
+                ConnectionHandbookPage page = null;
 
                 var start = index + HandbookManager.PageLinkScheme.Length;
                 if (start + 36 <= link.Length && Guid.TryParse(link.Substring(start, 36), out pageID))
                 {
-                    p = this.pages.FirstOrDefault(H => H.ID == pageID.ToString());
+                    page = this.pages.FirstOrDefault(H => H.ID == pageID.ToString());
                 }
                 else
                 {
                     var pageName = link.Substring(start);
-                    p = this.pages.FirstOrDefault(H => H.Name == pageName);
+                    page = this.pages.FirstOrDefault(H => H.Name == pageName);
                 }
 
-                if (p == null)
+                if (page == null)
                 {
                     return false;
                 }
 
-                if (this.cbPreviewPages.SelectedValue != p)
+                if (this.cbPreviewPages.SelectedValue != page)
                 {
-                    this.cbPreviewPages.SelectedValue = p;
+                    this.cbPreviewPages.SelectedValue = page;
                     return true;
                 }
 

@@ -180,8 +180,8 @@ namespace Daldevel.RemoteDesktopManager
         {
             Output = Output + message + Environment.NewLine;
 
-            var z = svOutput.DocumentView as RDMTextView;
-            z?.ScrollRangeToVisible(new NSRange(Output.Length, 0));
+            var outputView = svOutput.DocumentView as RDMTextView;
+            outputView?.ScrollRangeToVisible(new NSRange(Output.Length, 0));
         }
 
 	}

@@ -75,7 +75,7 @@ namespace Daldevel.RemoteDesktopManager {
 
 			ApplicationCommunicatorIsRunning = RemoteDesktopManagerProxy.IsStarted;
 
-			var embededView = EmbeddedViewManager.CurrentEmbeddedForm as NSViewController;
+			var embededView = EmbeddedViewManager.CurrentEmbeddedForm;
 
 			if (embededView == null) {
 				WorkspaceSize = string.Empty;
@@ -157,7 +157,6 @@ namespace Daldevel.RemoteDesktopManager {
 		void UpdateDBInfo ()
 		{
 			StringBuilder sb = new StringBuilder ();
-			StringBuilder sbTemp;
 			sb.AppendLine ("\n" + UIResources.DatabaseType + ConnectionManager.DataSource.TypeName);
 			sb.AppendLine ("\n" + UIResources.ExportDBSize + StringUtils.FormatByteToString (GetExportSize (), false));
 			sb.AppendLine ("\n" + UIResources.EntriesSize + StringUtils.FormatByteToString (GetDataSourceSize (), false));
@@ -166,8 +165,8 @@ namespace Daldevel.RemoteDesktopManager {
 			if (Kernel.OfflineService.AllowOffline (OfflineMode.ReadOnly)) {
 				offlineMode += " : " + Kernel.OfflineService.OfflineMode.ToString ();
 			}
-			sbTemp = sb.AppendLine ("\n" + UIResources.AllowOffline + offlineMode);
-			sbTemp = sb.AppendLine (string.Empty);
+			sb.AppendLine ("\n" + UIResources.AllowOffline + offlineMode);
+			sb.AppendLine (string.Empty);
 			sb.AppendFormat ("{0}\t{1}{2}", ConnectionManager.Connections.Length, ConnectionManager.ItemCount, Environment.NewLine);
 			sb.AppendLine (UIResources.StatisticsSessions + ConnectionManager.SessionCount);
 			sb.AppendLine (UIResources.StatisticsDocuments + ConnectionManager.DataEntryCount);
@@ -177,12 +176,12 @@ namespace Daldevel.RemoteDesktopManager {
 			sb.AppendLine (UIResources.StatisticsVaults + ConnectionManager.ContactCount);
 
 			int sum2 = ConnectionManager.SessionCount + ConnectionManager.DataEntryCount + ConnectionManager.CredentialCount + ConnectionManager.SubConnectionCount + ConnectionManager.DocumentCount + ConnectionManager.ContactCount;
-			sbTemp = sb.AppendLine (UIResources.StatisticsSum + sum2);
-			sbTemp = sb.AppendLine (string.Empty);
-			sbTemp = sb.AppendLine (UIResources.StatisticsEntriesScripts + ConnectionManager.SessionScriptToolCount);
-			sbTemp = sb.AppendLine (UIResources.StatisticsEntriesFolders + ConnectionManager.GroupCount);
-			sbTemp = sb.AppendLine (UIResources.StatisticsSum + (sum2 + ConnectionManager.SessionScriptToolCount + ConnectionManager.GroupCount - ConnectionManager.SubConnectionCount));
-			sbTemp = sb.AppendLine (string.Empty);
+			sb.AppendLine (UIResources.StatisticsSum + sum2);
+			sb.AppendLine (string.Empty);
+			sb.AppendLine (UIResources.StatisticsEntriesScripts + ConnectionManager.SessionScriptToolCount);
+			sb.AppendLine (UIResources.StatisticsEntriesFolders + ConnectionManager.GroupCount);
+			sb.AppendLine (UIResources.StatisticsSum + (sum2 + ConnectionManager.SessionScriptToolCount + ConnectionManager.GroupCount - ConnectionManager.SubConnectionCount));
+			sb.AppendLine (string.Empty);
 			sb.AppendLine (UIResources.StatisticsWithImage + GetConnectionsWithImage ());
 			sb.AppendLine (UIResources.StatisticsWithNoteContact + GetNoteContact ());
 			sb.AppendLine (string.Empty);

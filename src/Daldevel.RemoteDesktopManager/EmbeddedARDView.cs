@@ -1087,9 +1087,9 @@ namespace Daldevel.RemoteDesktopManager
                 if (view._timerWatchDog != null)
                     view._timerWatchDog.Stop();
 
-                byte[] data1 = new byte[datalength];
-                Marshal.Copy(data, data1, 0, datalength);
-                X509Certificate x509Certificate = new X509Certificate(data1);
+                byte[] certificateData = new byte[datalength];
+                Marshal.Copy(data, certificateData, 0, datalength);
+                X509Certificate x509Certificate = new X509Certificate(certificateData);
                 var policy = SecPolicy.CreateSslPolicy(true, _host);
                 var trust = new SecTrust(x509Certificate, policy);
                 var trustResult = trust.Evaluate();

@@ -160,11 +160,11 @@ namespace Daldevel.RemoteDesktopManager
             if (wvReport.GetDocumentText().ToLowerInvariant().Contains("loading"))
             {
                 const int timeoutMs = 10000;
-                var w = 0;
-                while(( w < timeoutMs) && wvReport.GetDocumentText().ToLowerInvariant().Contains("loading"))
+                var waitedMs = 0;
+                while(( waitedMs < timeoutMs) && wvReport.GetDocumentText().ToLowerInvariant().Contains("loading"))
                 {
                     UIService.Sleep( 100 );
-                    w += 100;
+                    waitedMs += 100;
                 }
             }
 

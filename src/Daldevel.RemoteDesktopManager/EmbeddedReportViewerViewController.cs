@@ -95,9 +95,9 @@ namespace Daldevel.RemoteDesktopManager
 
         private void SaveFilePath(string path)
         {
-            NSString sss = new NSString(webView.MainFrame.DataSource.Data, NSStringEncoding.UTF8StringEncoding);
-            string s = sss.ToString();
-            File.WriteAllText(path, s);
+            NSString content = new NSString(webView.MainFrame.DataSource.Data, NSStringEncoding.UTF8StringEncoding);
+            string text = content.ToString();
+            File.WriteAllText(path, text);
         }
         #endregion
 

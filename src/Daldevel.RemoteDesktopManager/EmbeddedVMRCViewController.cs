@@ -18,13 +18,13 @@ namespace Daldevel.RemoteDesktopManager
             this.Configuration = Daldevel.RemoteDesktopManager.Business.VmrcConfiguration.FromXml(embeddedConnectionResult.Connection.AddOn.Properties);
             if (this.Configuration.PromptForVMName)
             {
-                string a = null;
-                a = Kernel.UIService.ShowTextFieldDialog(Daldevel.RemoteDesktopManager.Properties.UIResources.FrmEnterAVMId_Title, null);
-                if (string.IsNullOrEmpty(a))
+                string vmId = null;
+                vmId = Kernel.UIService.ShowTextFieldDialog(Daldevel.RemoteDesktopManager.Properties.UIResources.FrmEnterAVMId_Title, null);
+                if (string.IsNullOrEmpty(vmId))
                 {
                     return;
                 }
-                this.Configuration.VMid = a;
+                this.Configuration.VMid = vmId;
             }
             this.WillConnect = true;
         }
