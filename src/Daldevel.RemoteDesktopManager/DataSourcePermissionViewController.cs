@@ -165,14 +165,14 @@ namespace Daldevel.RemoteDesktopManager
 
         void InitNodes()
         {
-            var childs1 = new NSMutableArray
+            var vaultChildren = new NSMutableArray
             {
                 new item(Properties.UIResources.lblEntries, 0),
                 new item(Properties.UIResources.lblMiscellaneous, 1),
                 new item(Properties.UIResources.lblTools, 2)
             };
 
-            tcTabs.AddObject(new item(Properties.UIResources.lblVault, 0, childs1));
+            tcTabs.AddObject(new item(Properties.UIResources.lblVault, 0, vaultChildren));
             tcTabs.AddObject(new item(Properties.UIResources.lblManagement, 3));
         }
 

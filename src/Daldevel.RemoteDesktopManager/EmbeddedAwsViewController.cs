@@ -582,28 +582,28 @@ namespace Daldevel.RemoteDesktopManager
             }
             else
             {
-                foreach (var t2 in instances)
+                foreach (var instance in instances)
                 {
                     if (
-                        (!string.IsNullOrWhiteSpace(t2.Name) && t2.Name.ToLower().Contains(lowercasedFilter))
-                        || (!string.IsNullOrWhiteSpace(t2.InstanceId) && t2.InstanceId.ToLower().Contains(lowercasedFilter))
-                        || (!string.IsNullOrWhiteSpace(t2.Platform) && t2.Platform.ToLower().Contains(lowercasedFilter))
-                        || (!string.IsNullOrWhiteSpace(t2.InstanceType) && t2.InstanceType.ToLower().Contains(lowercasedFilter))
-                        || (!string.IsNullOrWhiteSpace(t2.StateName) && t2.StateName.ToLower().Contains(lowercasedFilter))
-                        || (!string.IsNullOrWhiteSpace(t2.GroupId) && t2.GroupId.ToLower().Contains(lowercasedFilter))
-                        || (!string.IsNullOrWhiteSpace(t2.KeyName) && t2.KeyName.ToLower().Contains(lowercasedFilter))
-                        || (!string.IsNullOrWhiteSpace(t2.NameOrDnsName) && t2.NameOrDnsName.ToLower().Contains(lowercasedFilter))
+                        (!string.IsNullOrWhiteSpace(instance.Name) && instance.Name.ToLower().Contains(lowercasedFilter))
+                        || (!string.IsNullOrWhiteSpace(instance.InstanceId) && instance.InstanceId.ToLower().Contains(lowercasedFilter))
+                        || (!string.IsNullOrWhiteSpace(instance.Platform) && instance.Platform.ToLower().Contains(lowercasedFilter))
+                        || (!string.IsNullOrWhiteSpace(instance.InstanceType) && instance.InstanceType.ToLower().Contains(lowercasedFilter))
+                        || (!string.IsNullOrWhiteSpace(instance.StateName) && instance.StateName.ToLower().Contains(lowercasedFilter))
+                        || (!string.IsNullOrWhiteSpace(instance.GroupId) && instance.GroupId.ToLower().Contains(lowercasedFilter))
+                        || (!string.IsNullOrWhiteSpace(instance.KeyName) && instance.KeyName.ToLower().Contains(lowercasedFilter))
+                        || (!string.IsNullOrWhiteSpace(instance.NameOrDnsName) && instance.NameOrDnsName.ToLower().Contains(lowercasedFilter))
 
-                        || (!string.IsNullOrWhiteSpace(t2.PrivateDnsName) && t2.PrivateDnsName.ToLower().Contains(lowercasedFilter))
-                        || (!string.IsNullOrWhiteSpace(t2.IpAddress) && t2.IpAddress.ToLower().Contains(lowercasedFilter))
-                        || (!string.IsNullOrWhiteSpace(t2.PrivateIpAddress) && t2.PrivateIpAddress.ToLower().Contains(lowercasedFilter))
-                        || (!string.IsNullOrWhiteSpace(t2.Tags) && t2.Tags.ToLower().Contains(lowercasedFilter))
-                        || (!string.IsNullOrWhiteSpace(t2.PublicDnsName) && t2.PublicDnsName.ToLower().Contains(lowercasedFilter))
-                        || (!string.IsNullOrWhiteSpace(t2.KeyName) && t2.KeyName.ToLower().Contains(lowercasedFilter))
+                        || (!string.IsNullOrWhiteSpace(instance.PrivateDnsName) && instance.PrivateDnsName.ToLower().Contains(lowercasedFilter))
+                        || (!string.IsNullOrWhiteSpace(instance.IpAddress) && instance.IpAddress.ToLower().Contains(lowercasedFilter))
+                        || (!string.IsNullOrWhiteSpace(instance.PrivateIpAddress) && instance.PrivateIpAddress.ToLower().Contains(lowercasedFilter))
+                        || (!string.IsNullOrWhiteSpace(instance.Tags) && instance.Tags.ToLower().Contains(lowercasedFilter))
+                        || (!string.IsNullOrWhiteSpace(instance.PublicDnsName) && instance.PublicDnsName.ToLower().Contains(lowercasedFilter))
+                        || (!string.IsNullOrWhiteSpace(instance.KeyName) && instance.KeyName.ToLower().Contains(lowercasedFilter))
 
                         )
                     {
-                        newDataInOutline.Add(t2);
+                        newDataInOutline.Add(instance);
                     }
                 }
             }

@@ -1484,9 +1484,9 @@ namespace Daldevel.RemoteDesktopManager
 					return view;
 				}
 
-				var view1 = (NSTableCellView) outlineView.MakeView("OneDriveSizeCellView", this);
-				view1.TextField.Bind(new NSString ("value"), oneDriveNode, "Size", ObjectHelper.NSDictionaryEmpty);
-				return view1;
+				var sizeView = (NSTableCellView) outlineView.MakeView("OneDriveSizeCellView", this);
+				sizeView.TextField.Bind(new NSString ("value"), oneDriveNode, "Size", ObjectHelper.NSDictionaryEmpty);
+				return sizeView;
 			}
 
 			public override bool ShouldExpandItem(NSOutlineView outlineView, NSObject item)

@@ -112,10 +112,10 @@ namespace Daldevel.RemoteDesktopManager
             {
                 this.Proxy.Start();
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                bool resultOkCancel = Kernel.UIService.ShowErrorMessage(exception1.Message, false);
-                Kernel.LogService.LogError(exception1);
+                bool resultOkCancel = Kernel.UIService.ShowErrorMessage(exception.Message, false);
+                Kernel.LogService.LogError(exception);
                 return false;
             }
             VNCConnectionInformation connectionInformation = new VNCConnectionInformation { 

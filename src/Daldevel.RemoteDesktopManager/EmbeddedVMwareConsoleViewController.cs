@@ -419,13 +419,13 @@ namespace Daldevel.RemoteDesktopManager
 
 				ThreadManager.Invoke(() => { showVMs(); }, false);
 			}
-			catch (Exception e1)
+			catch (Exception ex)
 			{
 				ThreadManager.Invoke(() =>
 				{
 					if (RefreshTimer != null)
 						RefreshTimer.Enabled = false;
-					LogManager.LogError(e1.Message);
+					LogManager.LogError(ex.Message);
 					UIHelper.ShowMessage(MsgResources.CouldNotLoadVirtualMachines);
 				}, false);
 			}
