@@ -790,7 +790,7 @@ namespace Daldevel.RemoteDesktopManager
             {
                 _connectedEvent = true;
 
-                RmDncpDispatchAction();
+                SetUpConnectedView();
 
                 OnConnected?.Invoke(this, EventArgs.Empty);
 
@@ -1376,7 +1376,7 @@ namespace Daldevel.RemoteDesktopManager
             }
         }
 
-        private void RmDncpDispatchAction()
+        private void SetUpConnectedView()
         {
             var view = _framebufferView as NSView;
             var width = (int)Interop.RemoteDesktopNative.VNCGetWidth(_sessionPtr);
