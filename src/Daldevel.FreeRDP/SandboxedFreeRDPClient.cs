@@ -51,7 +51,7 @@ namespace Daldevel.FreeRDP
 			{
 				if (_view == null)
 				{
-					_view = new A.SandboxedFreeRDPOpenGLView(_session);
+					_view = new SandboxedFreeRDPOpenGLView(_session);
 					_view.SetFrameSize(new CoreGraphics.CGSize(Math.Max(DesktopWidth, 1), Math.Max(DesktopHeight, 1)));
 				}
 				return _view;

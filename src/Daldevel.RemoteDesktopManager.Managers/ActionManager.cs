@@ -8,7 +8,6 @@ using Daldevel.RemoteDesktopManager.Forms;
 using Daldevel.RemoteDesktopManager.Services;
 using Daldevel.Utils;
 using Foundation;
-using A;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {

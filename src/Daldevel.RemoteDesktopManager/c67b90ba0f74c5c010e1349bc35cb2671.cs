@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace A
+namespace Daldevel.RemoteDesktopManager
 {
 	// c67b90ba0f74c5c010e1349bc35cb2671: the string table of the obfuscated build. Its callers ask for a literal by its
 	// offset in the table (cdb4e4dafdd283303a7a2ae4ad7df810c(offset)); the table itself (an embedded resource of

@@ -1,8 +1,7 @@
 using System;
 using AppKit;
-using Daldevel.RemoteDesktopManager;
 
-namespace A
+namespace Daldevel.RemoteDesktopManager
 {
 	internal class cb132c7dd409206fd819d83c6499f0292 : SandboxedFreeRDPSession
 	{

@@ -1,6 +1,6 @@
 using System.Threading;
 
-namespace A
+namespace Daldevel.RemoteDesktopManager
 {
 	internal static class c110af7239c1103828b5b8c776302414c
 	{

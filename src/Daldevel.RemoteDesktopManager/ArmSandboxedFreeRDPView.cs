@@ -7,12 +7,11 @@ using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
 using Client;
-using Daldevel.RemoteDesktopManager;
 using static Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Services;
 
-namespace A
+namespace Daldevel.RemoteDesktopManager
 {
 	internal class ArmSandboxedFreeRDPView : NSView, ISandboxedFreeRDPView, INSView
 	{

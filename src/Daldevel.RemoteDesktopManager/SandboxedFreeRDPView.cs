@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using AppKit;
 using Client;
 using CoreGraphics;
-using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Services;
 using Foundation;
@@ -11,7 +10,7 @@ using MetalKit;
 using OpenGL;
 using OpenTK;
 
-namespace A
+namespace Daldevel.RemoteDesktopManager
 {
 
     // Code imported from Xamarin.Mac (Xamarin.Mac\Samples\OpenTK\blog\Spinning_OpenTK_GLKView_Xamarin_Mac) {{

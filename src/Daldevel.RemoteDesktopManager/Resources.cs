@@ -1,4 +1,4 @@
-namespace A
+namespace Daldevel.RemoteDesktopManager
 {
     internal class AssemblyInfoAttribute : System.Attribute
     {

@@ -1,6 +1,6 @@
 using System.IO;
 
-namespace A
+namespace Daldevel.RemoteDesktopManager
 {
 	// cff3d977db9f5aebff8dbbff0335012af: the resource reader of the obfuscated build. Its callers hand it a manifest
 	// resource stream (an embedded assembly, the string table) and the build's key, and get the bytes back. The
