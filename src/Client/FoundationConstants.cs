@@ -8,10 +8,10 @@ namespace Client
 {
 	public static class FoundationConstants
 	{
-        static readonly Lazy<NSString> _NSDefaultRunLoopMode = new Lazy<NSString>(() => _GetConstant(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(224961)));
-        static readonly Lazy<NSString> _NSRunLoopCommonModes = new Lazy<NSString>(() => _GetConstant(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(225002)));
-        static readonly Lazy<NSString> _NSFileHandleNotificationDataItem = new Lazy<NSString>(() => _GetConstant(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(225043)));
-        static readonly Lazy<NSString> _NSConnectionDidDieNotification = new Lazy<NSString>(() =>_GetConstant(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(225108)));
+        static readonly Lazy<NSString> _NSDefaultRunLoopMode = new Lazy<NSString>(() => _GetConstant(RecoveredStringTable.Get(224961)));
+        static readonly Lazy<NSString> _NSRunLoopCommonModes = new Lazy<NSString>(() => _GetConstant(RecoveredStringTable.Get(225002)));
+        static readonly Lazy<NSString> _NSFileHandleNotificationDataItem = new Lazy<NSString>(() => _GetConstant(RecoveredStringTable.Get(225043)));
+        static readonly Lazy<NSString> _NSConnectionDidDieNotification = new Lazy<NSString>(() =>_GetConstant(RecoveredStringTable.Get(225108)));
 
         public static NSString NSDefaultRunLoopMode => _NSDefaultRunLoopMode.Value;
         public static NSString NSRunLoopCommonModes => _NSRunLoopCommonModes.Value;
@@ -21,12 +21,12 @@ namespace Client
 
         // NSAppleScript private constants
 
-        static readonly Lazy<NSString> _errorMessage = new Lazy<NSString>(() => _GetConstant(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(214411)));
-        static readonly Lazy<NSString> _errorNumber = new Lazy<NSString>(() => _GetConstant(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(214462)));
+        static readonly Lazy<NSString> _errorMessage = new Lazy<NSString>(() => _GetConstant(RecoveredStringTable.Get(214411)));
+        static readonly Lazy<NSString> _errorNumber = new Lazy<NSString>(() => _GetConstant(RecoveredStringTable.Get(214462)));
 
-        static readonly Lazy<NSString> _appName = new Lazy<NSString>(() => _GetConstant(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(225169)));
-        static readonly Lazy<NSString> _briefMessage = new Lazy<NSString>(() => _GetConstant(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(202461)));
-        static readonly Lazy<NSString> _errorRange = new Lazy<NSString>(() => _GetConstant(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(214511)));
+        static readonly Lazy<NSString> _appName = new Lazy<NSString>(() => _GetConstant(RecoveredStringTable.Get(225169)));
+        static readonly Lazy<NSString> _briefMessage = new Lazy<NSString>(() => _GetConstant(RecoveredStringTable.Get(202461)));
+        static readonly Lazy<NSString> _errorRange = new Lazy<NSString>(() => _GetConstant(RecoveredStringTable.Get(214511)));
 
         public static NSString NSAppleScriptErrorMessage => _errorMessage.Value;
         public static NSString NSAppleScriptErrorNumber => _errorNumber.Value;
@@ -38,7 +38,7 @@ namespace Client
 
         static NSString _GetConstant(string name)
         {
-            return _GetConstant(name, c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(16053));
+            return _GetConstant(name, RecoveredStringTable.Get(16053));
         }
 
         static NSString _GetConstant(string name, string library)

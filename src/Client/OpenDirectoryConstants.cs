@@ -9,13 +9,13 @@ namespace Client
 	public static class OpenDirectoryConstants
 	{
 		const string _odFrameworkPath = "/System/Library/Frameworks/OpenDirectory.framework/OpenDirectory";
-		static readonly Lazy<NSString> _kODRecordTypeUsers = new Lazy<NSString>(() => _GetConstant(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(225299)));
+		static readonly Lazy<NSString> _kODRecordTypeUsers = new Lazy<NSString>(() => _GetConstant(RecoveredStringTable.Get(225299)));
 
 		public static NSString kODRecordTypeUsers =>   _kODRecordTypeUsers.Value;
 		
 		static NSString _GetConstant (string name)
 		{
-			return _GetConstant(name, c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(16336));
+			return _GetConstant(name, RecoveredStringTable.Get(16336));
 		}
 
 		static NSString _GetConstant (string name, string library)

@@ -226,7 +226,7 @@ namespace Daldevel.RemoteDesktopManager
 				byte[] nameBytes = Convert.FromBase64String("UmVtb3RlRGVza3RvcE1hbmFnZXIuRnJlZSQ=");
 				string resourceName = Encoding.UTF8.GetString(nameBytes, 0, nameBytes.Length);
 				System.IO.Stream stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName);
-				Data = cff3d977db9f5aebff8dbbff0335012af.cd6e188549315df31078eb0cd6b50d1e0(97L, stream);
+				Data = EmbeddedResourceReader.ReadBytes(97L, stream);
 			}
 		}
 

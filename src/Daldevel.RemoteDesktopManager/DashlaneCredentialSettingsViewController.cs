@@ -41,7 +41,7 @@ namespace Daldevel.RemoteDesktopManager
         {
         }
 
-        public DashlaneCredentialSettingsViewController(IConnectionTypeDescriptor descriptor) : base(descriptor, c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(65326), NSBundle.MainBundle)
+        public DashlaneCredentialSettingsViewController(IConnectionTypeDescriptor descriptor) : base(descriptor, RecoveredStringTable.Get(65326), NSBundle.MainBundle)
         {
         }
 
@@ -63,17 +63,17 @@ namespace Daldevel.RemoteDesktopManager
 
             this.pvPassword.ShowOptionButton = true;
             this.pvPassword.ShowToggleButton = true;
-            this.pvPassword.TextField.Bind(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(2939).ToNSString(), this.ConnectionModel.Credentials, c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(65270), ObjectHelper.NSDictionaryEmpty);
-            this.pvPassword.Bind(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(2967).ToNSString(), this, c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(3412), ObjectHelper.NSDictionaryEmpty);
-            this.pvPassword.Bind(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(3171).ToNSString(), this, c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(3433), ObjectHelper.NSDictionaryEmpty);
-            this.pvPassword.Bind(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(2982).ToNSString(), this.ConnectionModel, c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(2982), ObjectHelper.NSDictionaryEmpty);
+            this.pvPassword.TextField.Bind(RecoveredStringTable.Get(2939).ToNSString(), this.ConnectionModel.Credentials, RecoveredStringTable.Get(65270), ObjectHelper.NSDictionaryEmpty);
+            this.pvPassword.Bind(RecoveredStringTable.Get(2967).ToNSString(), this, RecoveredStringTable.Get(3412), ObjectHelper.NSDictionaryEmpty);
+            this.pvPassword.Bind(RecoveredStringTable.Get(3171).ToNSString(), this, RecoveredStringTable.Get(3433), ObjectHelper.NSDictionaryEmpty);
+            this.pvPassword.Bind(RecoveredStringTable.Get(2982).ToNSString(), this.ConnectionModel, RecoveredStringTable.Get(2982), ObjectHelper.NSDictionaryEmpty);
 
             this.pvUKI.ShowOptionButton = true;
             this.pvUKI.ShowToggleButton = true;
-            this.pvUKI.TextField.Bind(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(2939).ToNSString(), this.ConnectionModel.Credentials, c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(65303), ObjectHelper.NSDictionaryEmpty);
-            this.pvUKI.Bind(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(2967).ToNSString(), this, c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(3412), ObjectHelper.NSDictionaryEmpty);
-            this.pvUKI.Bind(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(3171).ToNSString(), this, c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(3433), ObjectHelper.NSDictionaryEmpty);
-            this.pvUKI.Bind(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(2982).ToNSString(), this.ConnectionModel, c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(2982), ObjectHelper.NSDictionaryEmpty);
+            this.pvUKI.TextField.Bind(RecoveredStringTable.Get(2939).ToNSString(), this.ConnectionModel.Credentials, RecoveredStringTable.Get(65303), ObjectHelper.NSDictionaryEmpty);
+            this.pvUKI.Bind(RecoveredStringTable.Get(2967).ToNSString(), this, RecoveredStringTable.Get(3412), ObjectHelper.NSDictionaryEmpty);
+            this.pvUKI.Bind(RecoveredStringTable.Get(3171).ToNSString(), this, RecoveredStringTable.Get(3433), ObjectHelper.NSDictionaryEmpty);
+            this.pvUKI.Bind(RecoveredStringTable.Get(2982).ToNSString(), this.ConnectionModel, RecoveredStringTable.Get(2982), ObjectHelper.NSDictionaryEmpty);
         }
 
         [Action("butBrowseDashlaneAccountsClick:")]

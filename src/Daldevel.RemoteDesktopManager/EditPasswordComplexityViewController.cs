@@ -53,13 +53,13 @@ namespace Daldevel.RemoteDesktopManager
         {
         }
 
-        public EditPasswordComplexityViewController() : base (c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(65418), NSBundle.MainBundle)
+        public EditPasswordComplexityViewController() : base (RecoveredStringTable.Get(65418), NSBundle.MainBundle)
         {
             this._passwordComplexity = new PasswordComplexity();
             this._passwordComplexity.ID = Guid.NewGuid().ToString();
         }
 
-        public EditPasswordComplexityViewController(PasswordComplexity passwordComplexity) : base (c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(65418), NSBundle.MainBundle)
+        public EditPasswordComplexityViewController(PasswordComplexity passwordComplexity) : base (RecoveredStringTable.Get(65418), NSBundle.MainBundle)
         {
             this._passwordComplexity = new PasswordComplexity();
             this._passwordComplexity.ID = passwordComplexity.ID;
@@ -84,9 +84,9 @@ namespace Daldevel.RemoteDesktopManager
             }
             set
             {
-                this.WillChangeValue(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(65387));
+                this.WillChangeValue(RecoveredStringTable.Get(65387));
                 this._allowNameChange = value;
-                this.DidChangeValue(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(65387));
+                this.DidChangeValue(RecoveredStringTable.Get(65387));
             }
         }
 
@@ -118,7 +118,7 @@ namespace Daldevel.RemoteDesktopManager
 
             if (this.DialogHost != null)
             {
-                this.DialogHost.OKButton.Bind(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(2967).ToNSString(), this.PasswordComplexityModel, c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(30704), NSDictionary.FromObjectAndKey(new IsNotNullNorEmptyTransformer(), AppkitConstants.NSValueTransformerBindingOption));
+                this.DialogHost.OKButton.Bind(RecoveredStringTable.Get(2967).ToNSString(), this.PasswordComplexityModel, RecoveredStringTable.Get(30704), NSDictionary.FromObjectAndKey(new IsNotNullNorEmptyTransformer(), AppkitConstants.NSValueTransformerBindingOption));
             }
             this.hvHeaderView.Image = ImageResources.RibbonCredentialsLarge;
             this.hvHeaderView.Title = UIResources.FrmEditPasswordComplexity_WizardTitle;

@@ -111,9 +111,9 @@ namespace Daldevel.RemoteDesktopManager
                 {
                     if (this._connection.IDrac.AutoSubmit)
                     {
-                        if (this.WebConnection.SubmitControlId.ToUpper() == c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(65471))
+                        if (this.WebConnection.SubmitControlId.ToUpper() == RecoveredStringTable.Get(65471))
                         {
-                            c110af7239c1103828b5b8c776302414c.c1537c7a0f2e33fc2d8d2263a9ae53371(2000);
+                            ThreadHelper.Sleep(2000);
                             FocusContent();
                             Kernel.SendKeyService.SendEnter();
                         }

@@ -57,7 +57,7 @@ namespace Daldevel.RemoteDesktopManager
         {
         }
 
-        public IDracWebConnectionSettingsViewController(IConnectionTypeDescriptor descriptor) : base(descriptor, c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(65486), NSBundle.MainBundle)
+        public IDracWebConnectionSettingsViewController(IConnectionTypeDescriptor descriptor) : base(descriptor, RecoveredStringTable.Get(65486), NSBundle.MainBundle)
         {
         }
 
@@ -85,9 +85,9 @@ namespace Daldevel.RemoteDesktopManager
             }
             set
             {
-                this.WillChangeValue(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(2873));
+                this.WillChangeValue(RecoveredStringTable.Get(2873));
                 this._loginEnabled = value;
-                this.DidChangeValue(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(2873));
+                this.DidChangeValue(RecoveredStringTable.Get(2873));
             }
         }
 
@@ -106,23 +106,23 @@ namespace Daldevel.RemoteDesktopManager
 
             this.LoginEnabled = this.ConnectionModel.CredentialSourceModeValue != null && this.ConnectionModel.CredentialSourceModeValue.Value == (int)CredentialSourceMode.Connection;
 
-            this.ConnectionModel.AddObserver(this, c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(2898).ToNSString(), NSKeyValueObservingOptions.New, IntPtr.Zero);
-            this.ConnectionModel.IDrac.AddObserver(this, c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(49275), NSKeyValueObservingOptions.New, IntPtr.Zero);
+            this.ConnectionModel.AddObserver(this, RecoveredStringTable.Get(2898).ToNSString(), NSKeyValueObservingOptions.New, IntPtr.Zero);
+            this.ConnectionModel.IDrac.AddObserver(this, RecoveredStringTable.Get(49275), NSKeyValueObservingOptions.New, IntPtr.Zero);
 
-            this.pvPassword.Bind(new NSString(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(2967)), this.ConnectionModel, c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(3146), ObjectHelper.NSDictionaryEmpty);
-            this.pvPassword.Bind(new NSString(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(3171)), this, c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(2873), ObjectHelper.NSDictionaryEmpty);
+            this.pvPassword.Bind(new NSString(RecoveredStringTable.Get(2967)), this.ConnectionModel, RecoveredStringTable.Get(3146), ObjectHelper.NSDictionaryEmpty);
+            this.pvPassword.Bind(new NSString(RecoveredStringTable.Get(3171)), this, RecoveredStringTable.Get(2873), ObjectHelper.NSDictionaryEmpty);
             this.pvPassword.ShowOptionButton = IsEditable;
             this.pvPassword.ShowToggleButton = true;
 
-            this.pvPassword.TextField.Bind(new NSString(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(2939)), this.ConnectionModel.IDrac, c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(2950), ObjectHelper.NSDictionaryEmpty);
-            this.pvPassword.TextField.Bind(new NSString(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(6016)), this, c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(3412), ObjectHelper.NSDictionaryEmpty);
-            this.pvPassword.Bind(new NSString(c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(2982)), this.ConnectionModel, c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(2982), ObjectHelper.NSDictionaryEmpty);
+            this.pvPassword.TextField.Bind(new NSString(RecoveredStringTable.Get(2939)), this.ConnectionModel.IDrac, RecoveredStringTable.Get(2950), ObjectHelper.NSDictionaryEmpty);
+            this.pvPassword.TextField.Bind(new NSString(RecoveredStringTable.Get(6016)), this, RecoveredStringTable.Get(3412), ObjectHelper.NSDictionaryEmpty);
+            this.pvPassword.Bind(new NSString(RecoveredStringTable.Get(2982)), this.ConnectionModel, RecoveredStringTable.Get(2982), ObjectHelper.NSDictionaryEmpty);
         }
 
         protected override void Dispose(bool disposing)
         {
-            this.ConnectionModel.RemoveObserver(this, c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(2898), IntPtr.Zero);
-            this.ConnectionModel.IDrac.RemoveObserver(this, c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(49275), IntPtr.Zero);
+            this.ConnectionModel.RemoveObserver(this, RecoveredStringTable.Get(2898), IntPtr.Zero);
+            this.ConnectionModel.IDrac.RemoveObserver(this, RecoveredStringTable.Get(49275), IntPtr.Zero);
 
 
             base.Dispose(disposing);
@@ -132,7 +132,7 @@ namespace Daldevel.RemoteDesktopManager
         {
             if (control == this.ConnectionModel)
             {
-                if (keyPath == c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(2898))
+                if (keyPath == RecoveredStringTable.Get(2898))
                 {
                     var newValue = change[AppkitConstants.NSKeyValueChangeNewKey] as EnumValueModel;
                     this.LoginEnabled = newValue != null && newValue.Value == (int)CredentialSourceMode.Connection;
@@ -142,7 +142,7 @@ namespace Daldevel.RemoteDesktopManager
 
             if (control == this.ConnectionModel.IDrac)
             {
-                if (keyPath == c67b90ba0f74c5c010e1349bc35cb2671.cdb4e4dafdd283303a7a2ae4ad7df810c(49275))
+                if (keyPath == RecoveredStringTable.Get(49275))
                 {
                     if (!this.ConnectionModel.IDrac.AutoFillLogin)
                     {

@@ -2,17 +2,17 @@ using System.IO;
 
 namespace Daldevel.RemoteDesktopManager
 {
-	// cff3d977db9f5aebff8dbbff0335012af: the resource reader of the obfuscated build. Its callers hand it a manifest
+	// The resource reader of the obfuscated build. Its callers hand it a manifest
 	// resource stream (an embedded assembly, the string table) and the build's key, and get the bytes back. The
 	// obfuscator's encoding of those resources is not in the repository and this build embeds none encoded, so the
 	// reader returns the stream's bytes as they are stored. A missing resource (no stream) gives a blank table, in which
 	// every offset of the string table reads as an empty string.
-	internal static class cff3d977db9f5aebff8dbbff0335012af
+	internal static class EmbeddedResourceReader
 	{
 		// Larger than the highest offset the string table's callers read (96781).
 		private const int BlankTableSize = 1 << 17;
 
-		internal static byte[] cd6e188549315df31078eb0cd6b50d1e0(long key, Stream stream)
+		internal static byte[] ReadBytes(long key, Stream stream)
 		{
 			if (stream == null)
 			{

@@ -38,7 +38,7 @@ namespace Daldevel.RemoteDesktopManager
                     resourceName
                 );
                 byte[] rawAssembly = 
-                    cff3d977db9f5aebff8dbbff0335012af.cd6e188549315df31078eb0cd6b50d1e0(
+                    EmbeddedResourceReader.ReadBytes(
                         97L,
                         stream
                     );

@@ -2,9 +2,9 @@ using System.Threading;
 
 namespace Daldevel.RemoteDesktopManager
 {
-	internal static class c110af7239c1103828b5b8c776302414c
+	internal static class ThreadHelper
 	{
-		internal static void c1537c7a0f2e33fc2d8d2263a9ae53371(int milliseconds)
+		internal static void Sleep(int milliseconds)
 		{
 			if (milliseconds > 0)
 			{

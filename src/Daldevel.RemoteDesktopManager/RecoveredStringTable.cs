@@ -3,12 +3,12 @@ using System.Collections.Generic;
 
 namespace Daldevel.RemoteDesktopManager
 {
-	// c67b90ba0f74c5c010e1349bc35cb2671: the string table of the obfuscated build. Its callers ask for a literal by its
-	// offset in the table (cdb4e4dafdd283303a7a2ae4ad7df810c(offset)); the table itself (an embedded resource of
-	// length-prefixed UTF-16 strings, read like A.StringTable) is not in the repository, so the entries below are those
+	// The string table of the obfuscated build. Its callers ask for a literal by its
+	// offset in the table (Get(offset)); the table itself (an embedded resource of
+	// length-prefixed UTF-16 strings, read like StringTable) is not in the repository, so the entries below are those
 	// recovered from the callers: each is the literal its call site needs, and its length matches the gap to the next
 	// offset in the table (1 length byte + 2 bytes a character; 2 length bytes past 127 bytes).
-	internal static class c67b90ba0f74c5c010e1349bc35cb2671
+	internal static class RecoveredStringTable
 	{
 		private static readonly Dictionary<int, string> Strings = new Dictionary<int, string>
 		{
@@ -63,7 +63,7 @@ namespace Daldevel.RemoteDesktopManager
 		/// <summary>
 		/// Returns the string that starts at the given offset of the table.
 		/// </summary>
-		internal static string cdb4e4dafdd283303a7a2ae4ad7df810c(int offset)
+		internal static string Get(int offset)
 		{
 			string value;
 			if (!Strings.TryGetValue(offset, out value))
