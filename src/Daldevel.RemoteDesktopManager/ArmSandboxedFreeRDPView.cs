@@ -15,15 +15,15 @@ namespace Daldevel.RemoteDesktopManager
 {
 	internal class ArmSandboxedFreeRDPView : NSView, ISandboxedFreeRDPView, INSView
 	{
-		private readonly cb11f435fa61eed0959100d9e213e8641 handler;
+		private readonly SandboxedFreeRDPViewHandler handler;
 
 		private readonly NSObject notificationObserver;
 
 		private CGBitmapContext bitmapContext;
 
-		public ArmSandboxedFreeRDPView(cb132c7dd409206fd819d83c6499f0292 connection)
+		public ArmSandboxedFreeRDPView(SandboxedFreeRDPSession session)
 		{
-			handler = new cb11f435fa61eed0959100d9e213e8641(this, connection);
+			handler = new SandboxedFreeRDPViewHandler(this, session);
 			notificationObserver = NSNotificationCenter.DefaultCenter.AddObserver(new NSString(StringTable.Get(848)), OnReleaseInputNotification);
 		}
 
@@ -31,17 +31,17 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			add
 			{
-				handler.ccc501759d96df5d1ed587f195220c3c1 += value;
+				handler.IpcException += value;
 			}
 			remove
 			{
-				handler.ccc501759d96df5d1ed587f195220c3c1 -= value;
+				handler.IpcException -= value;
 			}
 		}
 
 		public void SmartResize()
 		{
-			handler.cb8d716311edf957f2a94e3cedd7cc6ed();
+			handler.SmartResize();
 		}
 
 		public override bool AcceptsFirstResponder()
@@ -51,7 +51,7 @@ namespace Daldevel.RemoteDesktopManager
 
 		public override bool ResignFirstResponder()
 		{
-			handler.c1faa2c021813f2abddf9380793db6d93();
+			handler.ReleaseAllKeys();
 			return base.ResignFirstResponder();
 		}
 
@@ -77,52 +77,52 @@ namespace Daldevel.RemoteDesktopManager
 
 		public override void FlagsChanged(AppKit.NSEvent theEvent)
 		{
-			handler.c6384b27f45bebcf5d86bbeb3d92da862(theEvent);
+			handler.FlagsChanged(theEvent);
 		}
 
 		public override void KeyDown(AppKit.NSEvent theEvent)
 		{
-			handler.ccddccafb6d061a9cf2e8db78c0784fab(theEvent);
+			handler.KeyDown(theEvent);
 		}
 
 		public override void KeyUp(AppKit.NSEvent theEvent)
 		{
-			handler.c74b09aa99eafce0c31ef67a86c0177c2(theEvent);
+			handler.KeyUp(theEvent);
 		}
 
 		public override void MouseDown(AppKit.NSEvent theEvent)
 		{
-			handler.cf840dc197eef630f21476912aa9b8803(theEvent);
+			handler.MouseDown(theEvent);
 		}
 
 		public override void MouseDragged(AppKit.NSEvent theEvent)
 		{
-			handler.ce203dd772dc209c5349e277ceba71c3f(theEvent);
+			handler.MouseDragged(theEvent);
 		}
 
 		public override void MouseMoved(AppKit.NSEvent theEvent)
 		{
-			handler.c1780b1e284cac64fbeb7fb4e646dab01(theEvent);
+			handler.MouseMoved(theEvent);
 		}
 
 		public override void MouseUp(AppKit.NSEvent theEvent)
 		{
-			handler.c2d3192a802d5012c0a6836ba55a060d4(theEvent);
+			handler.MouseUp(theEvent);
 		}
 
 		public override void OtherMouseDown(AppKit.NSEvent theEvent)
 		{
-			handler.c7874ff58b2880c9134e3b918428d1540(theEvent);
+			handler.OtherMouseDown(theEvent);
 		}
 
 		public override void OtherMouseDragged(AppKit.NSEvent theEvent)
 		{
-			handler.cc1528c6cd0f2ca19ba0f3a403b243258(theEvent);
+			handler.OtherMouseDragged(theEvent);
 		}
 
 		public override void OtherMouseUp(AppKit.NSEvent theEvent)
 		{
-			handler.ceb13ebe9083f8471f5670086bb659c9f(theEvent);
+			handler.OtherMouseUp(theEvent);
 		}
 
 		public override bool PerformKeyEquivalent(AppKit.NSEvent theEvent)
@@ -133,7 +133,7 @@ namespace Daldevel.RemoteDesktopManager
 			}
 			if (this.IsFirstResponder())
 			{
-				handler.ccddccafb6d061a9cf2e8db78c0784fab(theEvent);
+				handler.KeyDown(theEvent);
 				return true;
 			}
 			return false;
@@ -146,7 +146,7 @@ namespace Daldevel.RemoteDesktopManager
 				bitmapContext.Dispose();
 				bitmapContext = null;
 			}
-			if (handler.c9eb850e3564a51d47bbc6cd41a9b0820 != IntPtr.Zero && bitmapContext == null)
+			if (handler.FrameBuffer != IntPtr.Zero && bitmapContext == null)
 			{
 				CreateBitmapContext();
 			}
@@ -155,27 +155,27 @@ namespace Daldevel.RemoteDesktopManager
 		[Export("resetCursorRects")]
 		public override void ResetCursorRects()
 		{
-			handler.c611d78675068b16040eb6ce184b18b42();
+			handler.ResetCursorRects();
 		}
 
 		public override void RightMouseDown(AppKit.NSEvent theEvent)
 		{
-			handler.c0dfa5908ee6c00db0cca67fde83fa0db(theEvent);
+			handler.RightMouseDown(theEvent);
 		}
 
 		public override void RightMouseDragged(AppKit.NSEvent theEvent)
 		{
-			handler.c20ebcf7a174675ebb093af22c0daa269(theEvent);
+			handler.RightMouseDragged(theEvent);
 		}
 
 		public override void RightMouseUp(AppKit.NSEvent theEvent)
 		{
-			handler.cbe8b842efd94ec159b714a059510012d(theEvent);
+			handler.RightMouseUp(theEvent);
 		}
 
 		public override void ScrollWheel(AppKit.NSEvent theEvent)
 		{
-			handler.c37a31c3a18ef9718795964dfa6a57c49(theEvent);
+			handler.ScrollWheel(theEvent);
 		}
 
 		public override void ViewDidEndLiveResize()
@@ -205,13 +205,13 @@ namespace Daldevel.RemoteDesktopManager
 		{
 			using (CGColorSpace colorSpace = CGColorSpace.CreateDeviceRGB())
 			{
-				bitmapContext = new CGBitmapContext(handler.c9eb850e3564a51d47bbc6cd41a9b0820, handler.DesktopWidth, handler.DesktopHeight, 8, handler.DesktopWidth * 4, colorSpace, CGBitmapFlags.ByteOrder32Little | CGBitmapFlags.NoneSkipFirst);
+				bitmapContext = new CGBitmapContext(handler.FrameBuffer, handler.DesktopWidth, handler.DesktopHeight, 8, handler.DesktopWidth * 4, colorSpace, CGBitmapFlags.ByteOrder32Little | CGBitmapFlags.NoneSkipFirst);
 			}
 		}
 
 		private void OnReleaseInputNotification(NSNotification notification)
 		{
-			handler.c1faa2c021813f2abddf9380793db6d93();
+			handler.ReleaseAllKeys();
 		}
 	}
 
