@@ -90,7 +90,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         private static void InitConfig()
         {
-            if (c1f700930bf08c14c5262be32c4bfadce)
+            if (isFirstLoad)
             {
                 if (!ConsoleManager.ConsoleMode)
                 {
@@ -477,15 +477,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
             if (connection == null)
                 return;
 
-            List<Connection> offlineConnection = cc3291676fb2607708e59139c9f07e179.Connections.Where(x => x.ID == connection.ID).ToList();
+            List<Connection> offlineConnection = rdmConnectionList.Connections.Where(x => x.ID == connection.ID).ToList();
 
             if (connection.IntelligentCacheAction == IntelligentCacheAction.Unspecified)
             {
-                cc3291676fb2607708e59139c9f07e179.Add(connection);
+                rdmConnectionList.Add(connection);
             }
             else if (ConnectionDefinitionManager.IsGroupType(connection, false))
             {
-                UpdateInherited(connection, cc3291676fb2607708e59139c9f07e179, true);
+                UpdateInherited(connection, rdmConnectionList, true);
             }
 
             offlineConnection.ForEach(x => x.RemoveFromRootGroup());

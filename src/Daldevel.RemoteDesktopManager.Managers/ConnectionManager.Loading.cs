@@ -71,7 +71,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                         IsReady = false;
 
-                        ccb10a169b7475de481592d4594ad78f2 = null;
+                        loadedDataSourceID = null;
                     }
                 }
             }
@@ -111,15 +111,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static void ClearLoadedDataSource()
         {
-            ccb10a169b7475de481592d4594ad78f2 = string.Empty;
-            c5daa90dda6042026add9191ca46be0af = string.Empty;
+            loadedDataSourceID = string.Empty;
+            loadedRepositoryID = string.Empty;
         }
         public static bool LoadConnections(BaseConnectionDataSource dataSource)
         {
 
             using (DebugStopwatchManager.Create(string.Format("Loading connections from {0} [{1}] with data source [{2}]", dataSource, dataSource.TypeName, GetCurrentLocationPath()), true, ProfilerLevel.Profile))
             {
-                cd0a9b1625dcf8a64e8e6413f662d7f3f.Enabled = false;
+                refreshTimer.Enabled = false;
 
                 List<OfflineChange> offlineChanges = null;
 
@@ -132,7 +132,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     {
                         CredentialsManager.ResetSuggestedCredentials();
                         DataSourceManager.DataSource.ClearSecurityProvider();
-                        c638285fe64dc17bf089f4eceb826d2cb = null;
+                        suggestedCredentials = null;
                     }
 
                     if (UserIsExpired(dataSource))
@@ -143,7 +143,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     if (OfflineManager.IsOffline)
                     {
                         // Do not load anything if already loaded & offline
-                        if (((!c1f700930bf08c14c5262be32c4bfadce && unavailableDataSource) || cc3291676fb2607708e59139c9f07e179 == null || cc3291676fb2607708e59139c9f07e179.SelectionChanged == 0))
+                        if (((!isFirstLoad && unavailableDataSource) || rdmConnectionList == null || rdmConnectionList.SelectionChanged == 0))
                         {
                             ClearConnections(true);
 
@@ -282,14 +282,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 }
                 finally
                 {
-                    ccb10a169b7475de481592d4594ad78f2 = dataSource.ID.ToString();
-                    c5daa90dda6042026add9191ca46be0af = dataSource.RepositoryID.ToLowerInvariant();
+                    loadedDataSourceID = dataSource.ID.ToString();
+                    loadedRepositoryID = dataSource.RepositoryID.ToLowerInvariant();
 
                     RepositoryManager.InvokeRepositoryChanged(null);
 
-                    if (cc3291676fb2607708e59139c9f07e179 != null)
+                    if (rdmConnectionList != null)
                     {
-                        var myConnections = FilterConnections(cc3291676fb2607708e59139c9f07e179.GetConnections(), OfflineManager.IsOffline);
+                        var myConnections = FilterConnections(rdmConnectionList.GetConnections(), OfflineManager.IsOffline);
 
                         myConnections = SecurityRoleManager.FilterSecurity(myConnections);
 
@@ -299,10 +299,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                         if (!ArrayUtils.IsNullOrEmpty(myConnections))
                         {
-                            cc3291676fb2607708e59139c9f07e179.LoadConnections(myConnections);
+                            rdmConnectionList.LoadConnections(myConnections);
                         }
 
-                        SyncTypeManager.SetSyncConnections(cc3291676fb2607708e59139c9f07e179.CachedLoadedConnections);
+                        SyncTypeManager.SetSyncConnections(rdmConnectionList.CachedLoadedConnections);
                     }
 
                     SyncOfflineChanges(offlineChanges);
@@ -314,7 +314,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                     SecurityManager.ApplyDataSourceSettings();
 
-                    c1f700930bf08c14c5262be32c4bfadce = false;
+                    isFirstLoad = false;
 
                     NotificationManager.Refresh();
 
@@ -335,17 +335,17 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return false;
             }
 
-            if (String.IsNullOrEmpty(ccb10a169b7475de481592d4594ad78f2))
+            if (String.IsNullOrEmpty(loadedDataSourceID))
             {
                 return false;
             }
 
-            if (!string.Equals(ccb10a169b7475de481592d4594ad78f2, dataSource.ID.ToString(), StringComparison.InvariantCultureIgnoreCase))
+            if (!string.Equals(loadedDataSourceID, dataSource.ID.ToString(), StringComparison.InvariantCultureIgnoreCase))
             {
                 return false;
             }
 
-            if (!string.Equals(c5daa90dda6042026add9191ca46be0af, dataSource.RepositoryID, StringComparison.InvariantCultureIgnoreCase))
+            if (!string.Equals(loadedRepositoryID, dataSource.RepositoryID, StringComparison.InvariantCultureIgnoreCase))
             {
                 return false;
             }
@@ -403,7 +403,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     ConnectionOverrideManager.ConnectionUserOverridesSaverString = dataSource.Security.GetConnectionOverrides();
 
 
-                    cc3291676fb2607708e59139c9f07e179.CachedLoadedConnections.ForEach(delegate (Connection conn)
+                    rdmConnectionList.CachedLoadedConnections.ForEach(delegate (Connection conn)
                     {
                         if (conn.ExportedCredentials is object)
                         {

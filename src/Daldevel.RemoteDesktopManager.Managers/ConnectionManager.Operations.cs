@@ -18,7 +18,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             {
                 try
                 {
-                    return cc3291676fb2607708e59139c9f07e179.Items.Where(c => c.ConnectionType == ConnectionType.VMware || c.ConnectionType == ConnectionType.PowerShell).ToArray();
+                    return rdmConnectionList.Items.Where(c => c.ConnectionType == ConnectionType.VMware || c.ConnectionType == ConnectionType.PowerShell).ToArray();
                 }
                 catch (Exception ex)
                 {
@@ -30,11 +30,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static int SubConnectionCount
         {
-            get => c8cc3bf41ad30cf8e9cc525a264bf5f26;
-            private set => c8cc3bf41ad30cf8e9cc525a264bf5f26 = value;
+            get => subConnectionCount;
+            private set => subConnectionCount = value;
         }
 
-        public static Connection[] VPNs => cc3291676fb2607708e59139c9f07e179.Items.Where(c => c.ConnectionType == ConnectionType.VPN).ToArray();
+        public static Connection[] VPNs => rdmConnectionList.Items.Where(c => c.ConnectionType == ConnectionType.VPN).ToArray();
 
         public static void AddConnection(BaseConnectionDataSource connectionDataSource, Connection connection, bool isSharedTemplate)
         {
@@ -63,7 +63,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     else
                     {
                         OfflineManager.AddOrUpdate(connection, connectionDataSource);
-                        cc3291676fb2607708e59139c9f07e179.AddConnection(connection);
+                        rdmConnectionList.AddConnection(connection);
                     }
                     ((IConnectionSource)UIService.FrmMain).RefreshView(false);
                 }
@@ -85,7 +85,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             var findConnection = FindConnection(connection.ID, null);
             if (findConnection != null)
             {
-                cc3291676fb2607708e59139c9f07e179.RemoveConnection(findConnection);
+                rdmConnectionList.RemoveConnection(findConnection);
                 findConnection.Dispose();
             }
 
@@ -97,7 +97,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             if (!PrivateConnectionManager.IsCurrent)
             {
                 if(!isSharedTemplate)
-                    cc3291676fb2607708e59139c9f07e179.AddConnection(connection);
+                    rdmConnectionList.AddConnection(connection);
                 OfflineManager.Merge(connection, null);  //to see the change while offline (mark as manual)
             }
 
@@ -434,7 +434,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 connection.OfflineAction = OfflineAction.Delete;
 
                 OfflineManager.AddOrUpdate(connection, connectionDataSource);
-                cc3291676fb2607708e59139c9f07e179.RemoveConnection(connection);
+                rdmConnectionList.RemoveConnection(connection);
 
 
                 LogManager.LogConnectionDeleted(connection);
@@ -449,7 +449,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
 
             if (!IsReady) return false;
-            cc3291676fb2607708e59139c9f07e179.RemoveConnection(connection);
+            rdmConnectionList.RemoveConnection(connection);
 
             switch (destination)
             {
@@ -487,7 +487,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             if (!IsReady && (!OfflineManager.IsOffline || !OfflineManager.AllowOfflineEdit))
                 return false;
 
-            cc3291676fb2607708e59139c9f07e179.RemoveConnection(connection);
+            rdmConnectionList.RemoveConnection(connection);
 
             LogManager.LogConnectionShortcutDeleted(connection);
 

@@ -17,7 +17,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		/// <summary>The entries loaded from the data source.</summary>
 		public static IEnumerable<Connection> ConnectionsCache
 		{
-			get { return cc3291676fb2607708e59139c9f07e179.Items; }
+			get { return rdmConnectionList.Items; }
 		}
 
 		#region Opening
@@ -303,8 +303,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			engine.Save();
 
-			cc3291676fb2607708e59139c9f07e179.RemoveAll(c => c != null && c.ID == connection.ID);
-			cc3291676fb2607708e59139c9f07e179.Add(connection);
+			rdmConnectionList.RemoveAll(c => c != null && c.ID == connection.ID);
+			rdmConnectionList.Add(connection);
 			ClearCaches();
 
 			OpenedConnectionManager.UpdateConnectionInfo(connection);
@@ -349,7 +349,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				ResetGlobalConnection(false);
 			}
 
-			ccb10a169b7475de481592d4594ad78f2 = null;
+			loadedDataSourceID = null;
 
 			if (DataSource != null)
 			{
@@ -362,7 +362,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		private static void RefreshDataSourceCounts()
 		{
-			SubConnectionCount = cc3291676fb2607708e59139c9f07e179.Items.Count(c => c != null && c.Parent != null);
+			SubConnectionCount = rdmConnectionList.Items.Count(c => c != null && c.Parent != null);
 		}
 
 		// The settings in force when the restored entries were saved go back to the data source with them.
@@ -445,7 +445,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 		private static bool PingVPNHost(Connection connection, ref VpnResult vpnResult)
 		{
-			return c9d0e108d1ad829c3ca1fd3108c5b5bcb(connection, ref vpnResult);
+			return IsHostReachable(connection, ref vpnResult);
 		}
 
 		private static Connection[] RemoveInvalidConnections(Connection[] connections)
@@ -539,7 +539,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 		// The first load of a database data source in this run (its user and security are read for the first time).
 		private static bool IsFirstDbConnection(BaseConnectionDataSource dataSource)
 		{
-			return c1f700930bf08c14c5262be32c4bfadce && dataSource != null && dataSource.IsAdvancedDataSource;
+			return isFirstLoad && dataSource != null && dataSource.IsAdvancedDataSource;
 		}
 
 		// The entries must be read again: no cache is kept, the cache version is unknown, or the overrides changed.
@@ -649,7 +649,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			{
 				if (connection != null)
 				{
-					c5c1775c35522c1ae8ac967b42a340bbf(connection, false, FindConnection(connection.ID) == null);
+					MergeLoadedConnection(connection, false, FindConnection(connection.ID) == null);
 				}
 			}
 		}

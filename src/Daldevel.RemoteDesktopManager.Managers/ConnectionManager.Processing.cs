@@ -22,7 +22,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                 using (var sw = DebugStopwatchManager.Create("PreProcess", true, ProfilerLevel.Debug))
                 {
-                    connections = ce0a2bcfdc3834a1e32c6c730dca8df4d(connections, true);
+                    connections = RemoveEmptyConnections(connections, true);
                 }
 
                 if (connections == null || connections.Length == 0)
@@ -89,14 +89,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
                             if (mergedIds.Contains(connection.ID))
                             {
                                 doAll.Run(false);
-                                c5c1775c35522c1ae8ac967b42a340bbf(connection, false, false);
+                                MergeLoadedConnection(connection, false, false);
                                 doAll.Pause();
                             }
                             else
                             {
                                 worker2.Run(false);
                                 mergedIds.Add(connection.ID);
-                                c5c1775c35522c1ae8ac967b42a340bbf(connection, callCustomPreProcess, true);
+                                MergeLoadedConnection(connection, callCustomPreProcess, true);
                                 worker2.Pause();
                             }
                         }
@@ -106,17 +106,17 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 Connection[] requestedPermission;
                 using (DebugStopwatchManager.Create("ApplyFilters", true, ProfilerLevel.Debug))
                 {
-                    requestedPermission = c93fd6915420ddb8cb89e69140816f07b(cc3291676fb2607708e59139c9f07e179.caff5f7c0ec46b214375a246f1eee4ed9(), OfflineManager.IsOffline);
+                    requestedPermission = RemoveDeletedConnections(rdmConnectionList.ToConnectionArray(), OfflineManager.IsOffline);
                     requestedPermission = SecurityRoleManager.FilterSecurity(requestedPermission);
                     requestedPermission = ApplyFilters(requestedPermission);
                 }
 
                 ResetGlobalConnection(false);
-                cc3291676fb2607708e59139c9f07e179.c54c3ed9c1d2cbc1afd034718d2f8d50f(requestedPermission);
+                rdmConnectionList.KeepConnections(requestedPermission);
 
                 using (DebugStopwatchManager.Create("LoadMissingAddOns", true, ProfilerLevel.Debug))
                 {
-                    AddOnManager.VerifyMissingAddons(cc3291676fb2607708e59139c9f07e179.c37af79723f6f43d331c0e2bbb11446fe, false);
+                    AddOnManager.VerifyMissingAddons(rdmConnectionList.LoadedConnections, false);
                 }
             }
             finally
@@ -132,7 +132,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return;
             }
 
-            cc3291676fb2607708e59139c9f07e179.c06232d94669395930aefb454fa052c74(conn => conn != null && conn.ID == id);
+            rdmConnectionList.RemoveConnections(conn => conn != null && conn.ID == id);
         }
 
         internal static bool RemoveGroupChildren(Connection groupConnection, List<Connection> connections, bool dispose = false)
@@ -174,7 +174,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         private static void AddConnection(Connection connection, bool merge)
         {
-            cc3291676fb2607708e59139c9f07e179.c4455b9d6e64e209045ca8630bbd77736(connection);
+            rdmConnectionList.AppendConnection(connection);
 
             if (merge)
             {
@@ -324,7 +324,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             switch (connection.VPN.Mode)
             {
                 case VPNMode.CiscoTCPDetect:
-                    return !c9d0e108d1ad829c3ca1fd3108c5b5bcb(connection, ref vpnResult);
+                    return !IsHostReachable(connection, ref vpnResult);
                 case VPNMode.OpenVPNTCPUserActionStart:
                     return Kernel.UIService.ShowYesNoQuestionMessage(MsgResources.DoYouWantToOpenTheVPN) == DialogResult.Yes;
                 case VPNMode.TraceRoute:
@@ -343,7 +343,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                         return FileUtils.DoPingTraceRoute(adapter.Id, connection.VPN.DetectNetworkAdapterName);
                     });
                 case VPNMode.PingDetectUserActionStart:
-                    if (c9d0e108d1ad829c3ca1fd3108c5b5bcb(connection, ref vpnResult))
+                    if (IsHostReachable(connection, ref vpnResult))
                     {
                         return false;
                     }
@@ -390,9 +390,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         private static void ClearCaches()
         {
-            c355ca096f4701bf3764726d37cc2c70d.Clear();
-            cffa4f74ad6da411074afb5589d55dc3f.Clear();
-            c7d6512817103cf099972bd3b8df3a7e2 = null;
+            connectionsByID.Clear();
+            connectionsByName.Clear();
+            cachedConnections = null;
         }
 
         private static void ResetGlobalConnection(bool force = true)
@@ -401,10 +401,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
             {
                 if (force)
                 {
-                    cc3291676fb2607708e59139c9f07e179.c37af79723f6f43d331c0e2bbb11446fe.ForEach(itr => { itr.Dispose(); });
+                    rdmConnectionList.LoadedConnections.ForEach(itr => { itr.Dispose(); });
                 }
 
-                cc3291676fb2607708e59139c9f07e179.c0fb70741c026b8cecf059c502ba59ab7();
+                rdmConnectionList.RemoveAllConnections();
                 ClearCaches();
             }
         }
@@ -438,7 +438,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             {
                 if (saved.Value)
                 {
-                    if (cb2e8f5581b6b00a35a3864812f2a930b(connection, oldConnection))
+                    if (IsSavedFromExisting(connection, oldConnection))
                     {
                         logResult = SaveConnectionLogResult.Insert_NoActivity;
                     }
@@ -453,7 +453,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 }
             }
 
-            c426d981f7859e097c693cf2c4ba8dd77(logResult, connection);
+            LogSaveResult(logResult, connection);
             connection.PermissionChanged = false;
         }
 

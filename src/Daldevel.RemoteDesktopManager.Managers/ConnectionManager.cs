@@ -645,7 +645,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             if (result)
             {
-                ImageManager.LoadConnectionImages(cc3291676fb2607708e59139c9f07e179.GetConnections());
+                ImageManager.LoadConnectionImages(rdmConnectionList.GetConnections());
 
                 if (PrivateConnectionManager.IsLoaded)
                 {
@@ -660,9 +660,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
             {
                 if (DataSource != null)
                 {
-                    if (DataSource.ID != ca09d97c8aa7bbb7d4a60b6134b03a7ed)
+                    if (DataSource.ID != reportedDataSourceID)
                     {
-                        ca09d97c8aa7bbb7d4a60b6134b03a7ed = DataSource.ID;
+                        reportedDataSourceID = DataSource.ID;
 
                         AnalyticsManager.AddDataSourceEvent(DataSource.GetEventInfo(ItemCount));
                     }
@@ -745,7 +745,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static void ResetCache()
         {
-            ccb10a169b7475de481592d4594ad78f2 = null;
+            loadedDataSourceID = null;
             DataSource.ResetConnectionCache();
             GroupInfoManager.ResetCache();
             RoleManager.ResetCache();
