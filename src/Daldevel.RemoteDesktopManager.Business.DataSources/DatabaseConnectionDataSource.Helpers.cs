@@ -117,7 +117,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
 		private static void LogConnectionSkipped(DatabaseConnectionInformation databaseConnectionInformation)
 		{
-			if (cc158e8e934bcb14b7b05771a8730ca09)
+			if (DebugHiddenConnections)
 			{
 				if (OptionManager.Options.IsDebugLevel(DebugLevel.InternalCriticalError))
 				{

@@ -99,7 +99,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         private bool EnsureConnectionLoaded(DatabaseConnectionInformation information)
         {
-            if (!cc158e8e934bcb14b7b05771a8730ca09 || information.Connection == null)
+            if (!DebugHiddenConnections || information.Connection == null)
             {
                 bool logDebug = information.Connection == null && OptionManager.Options.IsDebugLevel(DebugLevel.DataSourceLoad);
                 information.DecryptData(this, true);

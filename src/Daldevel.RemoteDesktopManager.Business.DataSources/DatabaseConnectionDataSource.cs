@@ -24,8 +24,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 		internal const string SQL_SELECT_SEARCH_MULTIVAULT =
 			"SELECT ID, RepositoryID, ConnectionTypeID, Name, GroupName AS `group`, Description, UpdateDate, CreationDate FROM {0}Connection WHERE RepositoryID IN ({1}) AND ({2})";
 
-		/// <summary>Set when the rows are to be decrypted again even if already read (debug of hidden entries).</summary>
-		internal static bool cc158e8e934bcb14b7b05771a8730ca09;
+		/// <summary>Set to debug hidden entries: the entries left out are logged, and a row already read is not decrypted again.</summary>
+		internal static bool DebugHiddenConnections;
 
 		private static readonly Regex BracketIdentifier = new Regex(@"\[(\w+)\]", RegexOptions.Compiled);
 		private static readonly Regex TopClause = new Regex(@"\bTop\s*\(?\s*(\d+)\s*\)?", RegexOptions.Compiled | RegexOptions.IgnoreCase);
