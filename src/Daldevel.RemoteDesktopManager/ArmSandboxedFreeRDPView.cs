@@ -57,21 +57,21 @@ namespace Daldevel.RemoteDesktopManager
 
 		public override void DrawRect(CGRect dirtyRect)
 		{
-			CGContext cGContext = AppKit.NSGraphicsContext.CurrentContext.GetCGContext();
+			CGContext context = AppKit.NSGraphicsContext.CurrentContext.GetCGContext();
 			if (bitmapContext != null)
 			{
-				cGContext.SaveState();
-				cGContext.ClipToRect(dirtyRect);
-				using (CGImage cGImage = bitmapContext.ToImage())
+				context.SaveState();
+				context.ClipToRect(dirtyRect);
+				using (CGImage image = bitmapContext.ToImage())
 				{
-					cGContext.DrawImage(new CGRect(0f, 0f, base.Bounds.Width, base.Bounds.Height), cGImage);
+					context.DrawImage(new CGRect(0f, 0f, base.Bounds.Width, base.Bounds.Height), image);
 				}
-				cGContext.RestoreState();
+				context.RestoreState();
 			}
 			else
 			{
 				ColorConstants.DefaultBackground.SetFill();
-				cGContext.FillRect(dirtyRect);
+				context.FillRect(dirtyRect);
 			}
 		}
 
@@ -443,9 +443,9 @@ namespace Daldevel.RemoteDesktopManager
 			{
 				if (proxyId == null)
 				{
-					string text = Convert.ToBase64String(System.Guid.NewGuid().ToByteArray());
-					text = text.Replace(StringTable.Get(454), StringTable.Get(1814)).Replace(StringTable.Get(1817), StringTable.Get(1820));
-					proxyId = text.Substring(0, 22);
+					string id = Convert.ToBase64String(System.Guid.NewGuid().ToByteArray());
+					id = id.Replace(StringTable.Get(454), StringTable.Get(1814)).Replace(StringTable.Get(1817), StringTable.Get(1820));
+					proxyId = id.Substring(0, 22);
 				}
 				return proxyId;
 			}

@@ -49,13 +49,13 @@ namespace Daldevel.RemoteDesktopManager
         
         private static string GetResourceName(System.Reflection.Assembly assembly)
         {
-            string text = assembly.FullName;
-            int num = text.IndexOf(',');
-            if (num >= 0)
+            string name = assembly.FullName;
+            int commaIndex = name.IndexOf(',');
+            if (commaIndex >= 0)
             {
-                text = text.Substring(0, num);
+                name = name.Substring(0, commaIndex);
             }
-            return text + '&';
+            return name + '&';
         }
         private static System.Reflection.Assembly OnResourceResolve(object sender, System.ResolveEventArgs args)
         {
