@@ -1,4 +1,4 @@
-namespace A
+namespace Daldevel.RemoteDesktopManager
 {
     internal class AssemblyInfoAttribute : System.Attribute
     {
@@ -38,7 +38,7 @@ namespace A
                     resourceName
                 );
                 byte[] rawAssembly = 
-                    cff3d977db9f5aebff8dbbff0335012af.cd6e188549315df31078eb0cd6b50d1e0(
+                    EmbeddedResourceReader.ReadBytes(
                         97L,
                         stream
                     );
@@ -49,13 +49,13 @@ namespace A
         
         private static string GetResourceName(System.Reflection.Assembly assembly)
         {
-            string text = assembly.FullName;
-            int num = text.IndexOf(',');
-            if (num >= 0)
+            string name = assembly.FullName;
+            int commaIndex = name.IndexOf(',');
+            if (commaIndex >= 0)
             {
-                text = text.Substring(0, num);
+                name = name.Substring(0, commaIndex);
             }
-            return text + '&';
+            return name + '&';
         }
         private static System.Reflection.Assembly OnResourceResolve(object sender, System.ResolveEventArgs args)
         {
