@@ -113,7 +113,7 @@ namespace Daldevel.RemoteDesktopManager
                     {
                         if (this.WebConnection.SubmitControlId.ToUpper() == RecoveredStringTable.Get(65471))
                         {
-                            ThreadHelper.Sleep(2000);
+                            AppShell.Sleep(2000);
                             FocusContent();
                             Kernel.SendKeyService.SendEnter();
                         }
