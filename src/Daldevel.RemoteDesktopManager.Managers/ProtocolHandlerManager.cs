@@ -61,7 +61,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             if (string.IsNullOrEmpty(value))
                 return string.Empty;
 
-            return "rdmhandler:/filter?Filter=" + value;
+            return "rdmhandler://open?Filter=" + value;
         }
 
         public static string GenerateOpenUri(Connection connection)

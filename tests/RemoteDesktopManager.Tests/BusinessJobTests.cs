@@ -131,6 +131,12 @@ namespace RemoteDesktopManager.Tests
 
 			// (the start test's program may have left its auto-open timer armed in this process: it opens the same)
 			Assert.All(opened, url => Assert.Equal("https://portal.example/", url));
+
+			// a filter link filters the navigation by its text
+			Assert.Null(ConsoleManager.ProcessArguments(new[] { ProtocolHandlerManager.GenerateFilterUri("Intranet") }));
+			AutoOpenManager.Process();
+			Assert.Equal("Intranet", FilterManager.Filter);
+			FilterManager.Filter = AutoOpenManager.Filter = null;
 		}
 
 		[Fact]
