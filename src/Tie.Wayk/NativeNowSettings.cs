@@ -20,7 +20,7 @@ namespace Tie.Wayk
         public static extern Int32 GetTargetPort(IntPtr settings);
 
         [DllImport("libDaldevelWayk", EntryPoint = "NowSettings_New", CallingConvention = CallingConvention.Cdecl)]
-        public static extern IntPtr New(Int32 argc, String argv);
+        public static extern IntPtr New(Int32 argc, String[] argv);
 
         [DllImport("libDaldevelWayk", EntryPoint = "NowSettings_GetTargetUsername", CallingConvention = CallingConvention.Cdecl)]
         private static extern IntPtr GetTargetUsernameNative(IntPtr settings);
