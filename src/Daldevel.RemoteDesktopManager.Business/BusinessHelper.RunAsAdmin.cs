@@ -30,7 +30,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 			processStartInfo.Verb = "runas";
 		}
 
-		private static string QuoteForShell(string value)
+		internal static string QuoteForShell(string value)
 		{
 			return "'" + value.Replace("'", "'\\''") + "'";
 		}

@@ -77,7 +77,7 @@ namespace Daldevel.RemoteDesktopManager
 
 			sbScript.Append(Environment.NewLine);
 
-			return new ProcessStartInfo("osascript", sbScript.ToString());
+			return new ProcessStartInfo("osascript", "-e " + BusinessHelper.QuoteForShell(sbScript.ToString()));
 		}
 
 		private static string ShellQuoteForScript(string value)

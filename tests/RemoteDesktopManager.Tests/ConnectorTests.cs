@@ -103,5 +103,17 @@ namespace RemoteDesktopManager.Tests
 			// one argument a line (the AppleScript split into words), the last one the shell command that runs ssh
 			Assert.EndsWith("do\nshell\nscript\nssh \"admin@server.example -p 2222  -A ; exit; \"\n", script);
 		}
+
+		// A Telnet entry opened in an external window (Putty type, Telnet mode) hands osascript, after -e, the AppleScript
+		// that runs telnet on the entry's host and port.
+		[Fact]
+		public void ExternalTelnetEntryRunsTelnetThroughOsascript()
+		{
+			var entry = new Connection { ID = Guid.NewGuid(), Name = "switch01", ConnectionType = ConnectionType.Putty, SubMode = 1, Putty = new PuttyConnection { Host = "switch01.example", Port = 2323 } };
+
+			var script = OpenFromMenu.Launched(() => OpenFromMenu.Open(entry, external: true), "osascript");
+
+			Assert.Equal("osascript\n-e\nset initCmd to \"\"\ndo shell script \"telnet  'switch01.example' 2323 & exit; \"\n\n", script);
+		}
 	}
 }
