@@ -82,7 +82,7 @@ namespace Daldevel.RemoteDesktopManager
 			if (!string.IsNullOrWhiteSpace(connection.Putty.PrivateKeyFileName))
 			{
 				string keyPath = VariableService.ExpandVariables(connection.Putty.PrivateKeyFileName);
-				sshArguments.Append(" -i " + keyPath.Replace(" ", "\\ ") + " ");
+				sshArguments.Append(" -i \"" + EscapeShellDoubleQuoted(keyPath) + "\" ");
 			}
 
 			if (connection.Putty.SshAgentForwardingMac)
@@ -101,10 +101,10 @@ namespace Daldevel.RemoteDesktopManager
 			sbScript.Append("set initCmd to \"\"");
 			sbScript.Append(Environment.NewLine);
 
-			sbScript.AppendFormat("do shell script \"ssh " + @"\" + "\"" + @"{0}" + " -p {1} {2}; exit; " + @"\" + "\"" + "\"",
+			sbScript.AppendFormat("do shell script \"ssh " + @"\" + "\"" + @"{0}" + @"\" + "\"" + " -p {1} {2}; exit; " + "\"",
 				Business.Connectors.Services.Extensions.Escape(EscapeShellDoubleQuoted(((string.IsNullOrWhiteSpace(credentialSsh.LoginName)) ? string.Empty : credentialSsh.LoginName + "@") + connection.Putty.Host)),
 				port,
-				sshArguments.ToString());
+				Business.Connectors.Services.Extensions.Escape(sshArguments.ToString()));
 
 			if (!string.IsNullOrWhiteSpace(credentialSsh.Password))
 			{
@@ -131,7 +131,7 @@ namespace Daldevel.RemoteDesktopManager
 
 			sbScript.Append(Environment.NewLine);
 
-			return new ProcessStartInfo("osascript", sbScript.ToString());
+			return new ProcessStartInfo("osascript", "-e " + BusinessHelper.QuoteForShell(sbScript.ToString()));
 		}
 
 		/// <summary>The value inside a double-quoted shell word: no expansion, no closing quote.</summary>

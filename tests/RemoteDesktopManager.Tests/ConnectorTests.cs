@@ -84,8 +84,8 @@ namespace RemoteDesktopManager.Tests
 			}));
 		}
 
-		// An SSH entry opened in an external window (Putty type, SSH shell mode) hands osascript the AppleScript its
-		// connector builds, which runs ssh on the entry's user, host and port.
+		// An SSH entry opened in an external window (Putty type, SSH shell mode) hands osascript, after -e, the AppleScript
+		// its connector builds, which runs ssh on the entry's user, host, port, key file and extra ssh arguments.
 		[Fact]
 		public void ExternalSshEntryRunsSshThroughOsascript()
 		{
@@ -95,13 +95,14 @@ namespace RemoteDesktopManager.Tests
 				Name = "ssh02",
 				ConnectionType = ConnectionType.Putty,
 				SubMode = 2,
-				Putty = new PuttyConnection { Host = "server.example", Port = 2222, LoginName = "admin", SshAgentForwardingMac = true },
+				Putty = new PuttyConnection { Host = "server.example", Port = 2222, LoginName = "admin", SshAgentForwardingMac = true, SshArgumentsMac = "-o \"ServerAliveInterval 30\"" },
+				Terminal = { PrivateKeyFileName = "/home/ada/My Keys/id_rsa" },
 			};
 
 			var script = OpenFromMenu.Launched(() => OpenFromMenu.Open(entry, external: true), "osascript");
 
-			// one argument a line (the AppleScript split into words), the last one the shell command that runs ssh
-			Assert.EndsWith("do\nshell\nscript\nssh \"admin@server.example -p 2222  -A ; exit; \"\n", script);
+			// one argument a line: -e, then the AppleScript whose shell command runs ssh
+			Assert.Equal("osascript\n-e\nset initCmd to \"\"\ndo shell script \"ssh \\\"admin@server.example\\\" -p 2222  -i \\\"/home/ada/My Keys/id_rsa\\\"  -A -o \\\"ServerAliveInterval 30\\\"; exit; \"\n\n", script);
 		}
 
 		// A Telnet entry opened in an external window (Putty type, Telnet mode) hands osascript, after -e, the AppleScript
