@@ -85,45 +85,15 @@ namespace Daldevel.RemoteDesktopManager.Business.Connectors
             arguments = BackSlashAdjust(arguments);
 
             StringBuilder script = new StringBuilder();
-            script.Append(@"on run argv");
-            script.Append(@"""");
+            script.Append("do shell script \"");
             if (connection.Cmd.UseDefaultWorkingDirectory == false && !string.IsNullOrEmpty(connection.CommandLineWorkingDirectory))
             {
                 script.AppendFormat(@"cd {0}; ", Adjust(connection.CommandLineWorkingDirectory));
             }
 
-            script.AppendFormat(@"repeat with x in argv
-	set _match to offset of "" "" in x
-	if _match is 0 then
-		set {0} to {0} & x
-	else
-		set {1} to {1} & x & "" ""
-	end if
-end repeat
+            script.AppendFormat("{0} {1}\"", exe, arguments);
 
-set exe to text 1 thru -2 of {0}
-
-set arglist to {{}}
-set {0} to {1}
-repeat while ({1} contains quote)
-	try
-		set x to text ((offset of quote in {1}) + 1) thru -1 of {1}
-		set _match to offset of ""\"""" in x
-		set this_item to text 1 thru _match of {1}
-		copy this_item to the end of the arglist
-		set {1} to text 1 thru -2 of {0}
-	end try
-end repeat
-
-", exe, arguments);
-            script.Append("do shell script (exe as string) & \" \" & \n\t");
-            script.Append(@"( ""if [ $# -gt 0 ]; then printf '\""%s\"" ' """" "" & ""\n\t"" & ""  for aName in arglist""  & ");
-            script.Append(@"""""\""$aName\""  """);
-            script.Append(@" done; fi"");");
-            script.Append(@"argv");
-            script.Append(@"end run""");
-
-            return new ProcessStartInfo("osascript", script.ToString()){UseShellExecute = connection.Cmd.UseShellExecute};
+            return new ProcessStartInfo("osascript", "-e " + BusinessHelper.QuoteForShell(script.ToString())){UseShellExecute = connection.Cmd.UseShellExecute};
         }
 
         public override ConnectionResult Connect(Connection connection, OpenConnectionMode openConnectionMode)
@@ -187,7 +157,7 @@ end repeat
                 arg += "\\\"";
             }
 
-            return arg.Replace("\\\"", "\\\\\"");
+            return arg;
         }
 
         static string BackSlashAdjust(string arg)

@@ -172,14 +172,14 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal("open\n" + file + "\n", launched);
 		}
 
-		// A command line entry: osascript gets the AppleScript that runs the command's program with its arguments.
+		// A command line entry: osascript gets, after -e, the AppleScript that runs the command's program with its arguments
+		// in the entry's working directory.
 		[Fact]
 		public void CommandLineEntryRunsItsCommandThroughOsascript()
 		{
-			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(new Connection { ID = Guid.NewGuid(), Name = "backup", ConnectionType = ConnectionType.CommandLine, CommandLine = "/usr/bin/rsync -a /home /backup" }), "osascript");
+			var launched = OpenFromMenu.Launched(() => OpenFromMenu.Open(new Connection { ID = Guid.NewGuid(), Name = "backup", ConnectionType = ConnectionType.CommandLine, CommandLine = "/usr/bin/rsync -a /home /backup", CommandLineWorkingDirectory = "/home/ada" }), "osascript");
 
-			Assert.Contains("set exe to text 1 thru -2 of \\/usr/bin/rsync\\\n", launched);
-			Assert.Contains("\\-a\\ \\/home\\ \\/backup\\ ", launched);
+			Assert.Equal("osascript\n-e\ndo shell script \"cd \\\"/home/ada\\\"; \\\"/usr/bin/rsync\\\" \\\"-a\\\" \\\"/home\\\" \\\"/backup\\\" \"\n", launched);
 		}
 
 		// A data source entry: opening it makes the data source it names the current one.
