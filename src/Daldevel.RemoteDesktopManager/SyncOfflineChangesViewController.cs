@@ -23,7 +23,14 @@ namespace Daldevel.RemoteDesktopManager
 		private readonly List<OfflineChange> _changes;
 		private readonly DataTable _dataTable;
 
-		private readonly ColumnBinding[] _columns;
+		private readonly ColumnBinding[] _columns =
+		{
+			new ColumnBinding { Name = "Result", HeaderText = "Result", DataPropertyName = "result", Width = 80f },
+			new ColumnBinding { Name = "Action", HeaderText = "Action", DataPropertyName = "action", Width = 80f },
+			new ColumnBinding { Name = "Name", HeaderText = UIResources.gbName, DataPropertyName = "name", Width = 200f },
+			new ColumnBinding { Name = "Group", HeaderText = UIResources.gbFolder, DataPropertyName = "group", Width = 150f },
+			new ColumnBinding { Name = "Host", HeaderText = UIResources.lblHost, DataPropertyName = "host", Width = 150f }
+		};
 		
 		private readonly NSTextField _nsGeneric = new NSTextField();
 

@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using AppKit;
 using Client.Controls;
 using Daldevel.RemoteDesktopManager;
+using Daldevel.RemoteDesktopManager.Business;
 using Foundation;
 using Xunit;
 using static RemoteDesktopManager.Tests.ProgramServices;
@@ -124,6 +126,20 @@ namespace RemoteDesktopManager.Tests
 
 			Assert.Equal(DialogResult.No, question);
 			Assert.Equal(DialogResult.Cancel, three);
+		}
+
+		// The offline changes to send once the data source is back online, listed by name and accepted with OK.
+		[Fact]
+		public void SyncOfflineChangesListsTheChanges()
+		{
+			var change = new OfflineChange { Offline = new Connection { Name = "Web", OfflineAction = OfflineAction.Edit } };
+			string[] columns = null;
+			var accepted = AsUser(
+				() => UI.ShowSyncOfflineChanges(new List<OfflineChange> { change }, false),
+				e => columns = Descendants(e.Window.ContentView).OfType<NSTableView>().Single().TableColumns().Select(c => c.Title).ToArray());
+
+			Assert.True(accepted);
+			Assert.Contains(UIResources.gbName, columns);
 		}
 	}
 }
