@@ -81,7 +81,7 @@ namespace Daldevel.RemoteDesktopManager
         private readonly Managers.ISecurityManager _securityManager;
         
         private string[] _customRoles;
-        private NSMutableArray _listRoleModel;
+        private NSMutableArray _listRoleModel = new NSMutableArray();
         private UserEntityModel _model;
 
         [Export("model")]
