@@ -101,6 +101,7 @@ namespace Daldevel.RemoteDesktopManager
 					new NSString("Index")
 				})
 			};
+			this.selectedDataSource = SecurityService.DefaultManager;
 			this.selectedGroupInfos = new List<Guid>();
 			this.customRoles = ArrayUtils.Empty;
 			this._isAddingRootAllowed = true;
@@ -178,6 +179,7 @@ namespace Daldevel.RemoteDesktopManager
 					new NSString("Index")
 				})
 			};
+			this.selectedDataSource = SecurityService.DefaultManager;
 			this.selectedGroupInfos = new List<Guid>();
 			this.customRoles = ArrayUtils.Empty;
 			this._isAddingRootAllowed = true;
