@@ -297,11 +297,11 @@ namespace Daldevel.RemoteDesktopManager
 
         private void OnEditRoleRepositoryRight(object sender, EventArgs args)
         {
-            OpenRepositoryRight(false);
+            OpenRepositoryRight(true);
         }
         private void OnEditUserRepositoryRight(object sender, EventArgs args)
         {
-            OpenRepositoryRight(true);
+            OpenRepositoryRight(false);
         }
 
         private class RepositoryListItemModel : NSObject
