@@ -31,10 +31,10 @@ namespace Daldevel.RemoteDesktopManager
             Connection = connection;
 
             _autoLoginTimer.AutoReset = false;
-            _autoLoginTimer.Interval = WebConnection.AutoFillDelay;
             _autoLoginTimer.Elapsed += OnAutoLoginTimerElapsed;
             if (WebConnection != null)
             {
+                _autoLoginTimer.Interval = WebConnection.AutoFillDelay;
                 _ = OptionManager.Options.WebBrowserScriptErrorsSuppressed;
             }
 
@@ -205,7 +205,7 @@ namespace Daldevel.RemoteDesktopManager
             ResetStatus();
             // Update Favicon
             ImageList.Images[ImageIndex] = toolBar.Favicon;
-            if(WebConnection.AutoFillLogin)
+            if(WebConnection != null && WebConnection.AutoFillLogin)
             {
                 //If this is the first time the url has been entered (AlreadySubmited==false) or users wants to repeat login after a time has expired (ResubmitTimeout>0)
                 if (SubmitedTimeoutExpired)
