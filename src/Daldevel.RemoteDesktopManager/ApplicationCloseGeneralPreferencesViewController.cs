@@ -64,6 +64,8 @@ namespace Daldevel.RemoteDesktopManager
 
 			var scrollView = _grid.GetView();
 
+			View.AddSubview(scrollView);
+
 			View.AddConstraints(new[]
 			{
 				NSLayoutConstraint.Create(scrollView, NSLayoutAttribute.Top, NSLayoutRelation.Equal, View, NSLayoutAttribute.Top, 1, 0),
@@ -71,8 +73,6 @@ namespace Daldevel.RemoteDesktopManager
 				NSLayoutConstraint.Create(scrollView, NSLayoutAttribute.Left, NSLayoutRelation.Equal, View, NSLayoutAttribute.Left, 1, 0),
 				NSLayoutConstraint.Create(scrollView, NSLayoutAttribute.Right, NSLayoutRelation.Equal, View, NSLayoutAttribute.Right, 1, 0)
 			});
-
-			View.AddSubview(scrollView);
 		}
 		
 		protected override void Initialize()
