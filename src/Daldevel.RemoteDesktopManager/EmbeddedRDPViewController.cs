@@ -452,6 +452,8 @@ namespace Daldevel.RemoteDesktopManager
                 do
                 {
                     connected = Client.Connected;
+                    if (connected > 0)
+                        Kernel.UIService.Sleep(100);
                 } while (connected > 0);
 
             }
