@@ -152,6 +152,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             if (!DataSourceManager.AllowDataSourceSettingsHistory)
             {
                 var n = ExecuteNonQuery($"UPDATE {SQLTablePrefix}DataBlob SET DataBlock=@DataBlock WHERE CacheName='DataSourceSettings';", dbTransaction, parameters.ToArray());
+                if (n == 0)
+                {
+                    ExecuteNonQuery($"INSERT INTO {SQLTablePrefix}DataBlob (ID, CacheName, DataBlock)" +
+                                    $" VALUES ({SQLNewGuid},'DataSourceSettings',@DataBlock);", dbTransaction, parameters.ToArray());
+                }
             }
             else
             {

@@ -145,14 +145,17 @@ namespace RemoteDesktopManager.Tests
 			Assert.Throws<CryptographicException>(() => source.GetConnections());
 		}
 
-		// Then Data sources: OK with no name for a new data source is refused with the message, and the user cancels it; he
-		// picks the first data source in the popup, and the program switches back to it.
+		// Then the data source settings saved as their dialog does are read back. Then Data sources: OK with no name for a new
+		// data source is refused with the message, and the user cancels it; he picks the first data source in the popup, and
+		// the program switches back to it.
 		[Fact]
 		public void SQLiteDataSourceKeepsTwoEntriesAcrossARestartThenTheUserSwitchesBack()
 		{
 			var file = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N") + ".db");
-			CreateFillAndRestart<SQLiteConnectionDataSource>("SQLite tests", new[] { (UIResources.lblDatabase, file) }, "web03.example", "web04.example");
+			var source = CreateFillAndRestart<SQLiteConnectionDataSource>("SQLite tests", new[] { (UIResources.lblDatabase, file) }, "web03.example", "web04.example");
 			Assert.True(File.Exists(file));
+			Kernel.ConnectionService.SaveDataSourceSettings(new DataSourceSettings { MinimalMacVersionMessage = "Update to 2024.1" });
+			Assert.Equal("Update to 2024.1", source.GetDataSourceSettings().MinimalMacVersionMessage);
 
 			var menuItem = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuDataSources;
 			var alerts = LoaderLockRegisterTests.Alerts(() => Answer(() => menuItem.PerformAction(menuItem), (controller, button) =>
