@@ -149,22 +149,20 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             parameters.Add(CreateParameter("DataBlock", SerializationManager.SaveObjectToString(dataSourceSettings)));
 
-            if (!DataSourceManager.AllowDataSourceSettingsHistory)
+            var n = ExecuteNonQuery($"UPDATE {SQLTablePrefix}DataBlob SET DataBlock=@DataBlock WHERE CacheName='DataSourceSettings';", dbTransaction, parameters.ToArray());
+            if (n == 0)
             {
-                var n = ExecuteNonQuery($"UPDATE {SQLTablePrefix}DataBlob SET DataBlock=@DataBlock WHERE CacheName='DataSourceSettings';", dbTransaction, parameters.ToArray());
-                if (n == 0)
-                {
-                    ExecuteNonQuery($"INSERT INTO {SQLTablePrefix}DataBlob (ID, CacheName, DataBlock)" +
-                                    $" VALUES ({SQLNewGuid},'DataSourceSettings',@DataBlock);", dbTransaction, parameters.ToArray());
-                }
+                ExecuteNonQuery($"INSERT INTO {SQLTablePrefix}DataBlob (ID, CacheName, DataBlock)" +
+                                $" VALUES ({SQLNewGuid},'DataSourceSettings',@DataBlock);", dbTransaction, parameters.ToArray());
             }
-            else
+
+            if (DataSourceManager.AllowDataSourceSettingsHistory)
             {
                 parameters.Add(CreateParameter("UserName", ToDBString(SecurityManager.CurrentLoggedUserName)));
                 parameters.Add(CreateParameter("DatasourceName", ToDBString(SecurityManager.CurrentWindowsUserName)));
 
-                ExecuteNonQuery($"INSERT INTO {SQLTablePrefix}DataBlob (ID, CacheName, DataBlock)" +
-                                $" VALUES ({SQLNewGuid},'DataSourceSettings',@DataBlock);", dbTransaction, parameters.ToArray());
+                ExecuteNonQuery($"INSERT INTO {SQLTablePrefix}DataSourceSettingHistory (ID, ModifiedDate, ModifiedUserName, ModifiedLoggedUserName, Data)" +
+                                $" SELECT {SQLIsNullSyntax}(MAX(ID), 0) + 1, {SQLGetUtcDate}, @DatasourceName, @UserName, @DataBlock FROM {SQLTablePrefix}DataSourceSettingHistory;", dbTransaction, parameters.ToArray());
             }
         }
 

@@ -180,7 +180,8 @@ namespace RemoteDesktopManager.Tests
 
 		// The server and database that .ci/run starts and creates on loopback; the environment may name others. In the Free
 		// edition the loader opens no entry of this Enterprise data source: an entry that another user of the database
-		// added is not shown, at the switch nor after a restart.
+		// added is not shown, at the switch nor after a restart. The data source settings saved twice as their dialog does
+		// are read back as last saved.
 		[Fact]
 		public void MariaDBDataSourceShowsNoEntryInTheFreeEditionAndRefusesAWrongPassword()
 		{
@@ -191,6 +192,9 @@ namespace RemoteDesktopManager.Tests
 				(UIResources.lblPassword, Environment.GetEnvironmentVariable("RDM_MARIADB_PASSWORD") ?? "rdm"));
 			var entry = new Connection { ID = Guid.NewGuid(), Name = "web05.example." + Guid.NewGuid().ToString("N").Substring(0, 8), ConnectionType = ConnectionType.RDPConfigured };
 			var source = DataSourceManager.DataSource;
+			Kernel.ConnectionService.SaveDataSourceSettings(new DataSourceSettings { MinimalMacVersionMessage = "Update to 2024.1" });
+			Kernel.ConnectionService.SaveDataSourceSettings(new DataSourceSettings { MinimalMacVersionMessage = "Update to 2024.2" });
+			Assert.Equal("Update to 2024.2", source.GetDataSourceSettings().MinimalMacVersionMessage);
 			Assert.Empty(NavigationTests.Rows());
 			source.SaveConnection(entry);
 			try
