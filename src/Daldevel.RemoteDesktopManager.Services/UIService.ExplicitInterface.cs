@@ -16,7 +16,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 {
     public partial class UIService : IUIService, IService
     {
-        private void Connection_CredentialSessionPrompt(CredentialsConnection Sender, Connection[] conn)
+        private void Connection_CredentialSessionPrompt(ref CredentialsConnection Sender, Connection[] conn)
         {
             var securityErrorString = Sender.SecurityErrorString;
             if (securityErrorString.StartsWith("Error: ", StringComparison.InvariantCulture)) { securityErrorString = securityErrorString.Replace("Error: ", string.Empty); }
