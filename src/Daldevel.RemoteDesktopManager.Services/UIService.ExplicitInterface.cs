@@ -22,7 +22,7 @@ namespace Daldevel.RemoteDesktopManager.Services
             if (securityErrorString.StartsWith("Error: ", StringComparison.InvariantCulture)) { securityErrorString = securityErrorString.Replace("Error: ", string.Empty); }
 
             var featureActive = !PrivateConnectionManager.IsSupported || ConnectionManager.FeatureIgnoreCurrentSession;
-            var privateActive = ConnectionManager.EnablePrivateSession && PrivateConnectionManager.IsCurrent || !string.IsNullOrEmpty(securityErrorString) && securityErrorString.StartsWith("Error: ", StringComparison.InvariantCulture);
+            var privateActive = ConnectionManager.EnablePrivateSession && PrivateConnectionManager.IsCurrent || !string.IsNullOrEmpty(Sender.SecurityErrorString) && Sender.SecurityErrorString.StartsWith("Error: ", StringComparison.InvariantCulture);
 
             var form = new SelectCredentialViewController(conn, securityErrorString, featureActive, privateActive, true, true, true);
 
