@@ -16,13 +16,13 @@ namespace Daldevel.RemoteDesktopManager.Services
 {
     public partial class UIService : IUIService, IService
     {
-        private void Connection_CredentialSessionPrompt(CredentialsConnection Sender, Connection[] conn)
+        private void Connection_CredentialSessionPrompt(ref CredentialsConnection Sender, Connection[] conn)
         {
             var securityErrorString = Sender.SecurityErrorString;
             if (securityErrorString.StartsWith("Error: ", StringComparison.InvariantCulture)) { securityErrorString = securityErrorString.Replace("Error: ", string.Empty); }
 
             var featureActive = !PrivateConnectionManager.IsSupported || ConnectionManager.FeatureIgnoreCurrentSession;
-            var privateActive = ConnectionManager.EnablePrivateSession && PrivateConnectionManager.IsCurrent || !string.IsNullOrEmpty(securityErrorString) && securityErrorString.StartsWith("Error: ", StringComparison.InvariantCulture);
+            var privateActive = ConnectionManager.EnablePrivateSession && PrivateConnectionManager.IsCurrent || !string.IsNullOrEmpty(Sender.SecurityErrorString) && Sender.SecurityErrorString.StartsWith("Error: ", StringComparison.InvariantCulture);
 
             var form = new SelectCredentialViewController(conn, securityErrorString, featureActive, privateActive, true, true, true);
 

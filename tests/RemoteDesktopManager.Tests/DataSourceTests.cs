@@ -145,14 +145,17 @@ namespace RemoteDesktopManager.Tests
 			Assert.Throws<CryptographicException>(() => source.GetConnections());
 		}
 
-		// Then Data sources: OK with no name for a new data source is refused with the message, and the user cancels it; he
-		// picks the first data source in the popup, and the program switches back to it.
+		// Then the data source settings saved as their dialog does are read back. Then Data sources: OK with no name for a new
+		// data source is refused with the message, and the user cancels it; he picks the first data source in the popup, and
+		// the program switches back to it.
 		[Fact]
 		public void SQLiteDataSourceKeepsTwoEntriesAcrossARestartThenTheUserSwitchesBack()
 		{
 			var file = Path.Combine(Path.GetTempPath(), "rdm-" + Guid.NewGuid().ToString("N") + ".db");
-			CreateFillAndRestart<SQLiteConnectionDataSource>("SQLite tests", new[] { (UIResources.lblDatabase, file) }, "web03.example", "web04.example");
+			var source = CreateFillAndRestart<SQLiteConnectionDataSource>("SQLite tests", new[] { (UIResources.lblDatabase, file) }, "web03.example", "web04.example");
 			Assert.True(File.Exists(file));
+			Kernel.ConnectionService.SaveDataSourceSettings(new DataSourceSettings { MinimalMacVersionMessage = "Update to 2024.1" });
+			Assert.Equal("Update to 2024.1", source.GetDataSourceSettings().MinimalMacVersionMessage);
 
 			var menuItem = (global::Client.ToolStripMenuItem)App.MainMenuManager.MnuDataSources;
 			var alerts = LoaderLockRegisterTests.Alerts(() => Answer(() => menuItem.PerformAction(menuItem), (controller, button) =>
@@ -177,7 +180,8 @@ namespace RemoteDesktopManager.Tests
 
 		// The server and database that .ci/run starts and creates on loopback; the environment may name others. In the Free
 		// edition the loader opens no entry of this Enterprise data source: an entry that another user of the database
-		// added is not shown, at the switch nor after a restart.
+		// added is not shown, at the switch nor after a restart. The data source settings saved twice as their dialog does
+		// are read back as last saved.
 		[Fact]
 		public void MariaDBDataSourceShowsNoEntryInTheFreeEditionAndRefusesAWrongPassword()
 		{
@@ -188,6 +192,9 @@ namespace RemoteDesktopManager.Tests
 				(UIResources.lblPassword, Environment.GetEnvironmentVariable("RDM_MARIADB_PASSWORD") ?? "rdm"));
 			var entry = new Connection { ID = Guid.NewGuid(), Name = "web05.example." + Guid.NewGuid().ToString("N").Substring(0, 8), ConnectionType = ConnectionType.RDPConfigured };
 			var source = DataSourceManager.DataSource;
+			Kernel.ConnectionService.SaveDataSourceSettings(new DataSourceSettings { MinimalMacVersionMessage = "Update to 2024.1" });
+			Kernel.ConnectionService.SaveDataSourceSettings(new DataSourceSettings { MinimalMacVersionMessage = "Update to 2024.2" });
+			Assert.Equal("Update to 2024.2", source.GetDataSourceSettings().MinimalMacVersionMessage);
 			Assert.Empty(NavigationTests.Rows());
 			source.SaveConnection(entry);
 			try
