@@ -145,6 +145,40 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { "db01", "web01" }, App.FrmMain.Navigation.CurrentConnections.Select(c => c.Name));
 		}
 
+		// The states an Enterprise data source keeps (the Free edition loads none, nor offers them as the opened sessions'
+		// source): db01 (folder A) and web01 (folder B) running. View > Opened sessions (local), the states as the source;
+		// in their menu the user chooses Show all and Show running: the list holds the two entries.
+		[Fact]
+		public void TheStateListShowsTheStatesAndItsMenuActsOnTheRowClicked()
+		{
+			SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "db01", Group = "A", ConnectionType = ConnectionType.RDPConfigured },
+				new Connection { ID = Guid.NewGuid(), Name = "web01", Group = "B", ConnectionType = ConnectionType.RDPConfigured });
+			OptionManager.LoadOptions();
+			InitializeMainWindow();
+			App.RefreshView();
+			var states = typeof(ConnectionStateManager).GetProperty(nameof(ConnectionStateManager.ConnectionStateInformations));
+			states.SetValue(null, ConnectionManager.Connections.Select(c => new ConnectionStateInformation { ConnectionID = c.ID, State = ConnectionStateType.Running }).ToArray());
+			try
+			{
+				App.MainMenuManager.MnuOpenedConnectionLocal.PerformAction(App.MainMenuManager.MnuOpenedConnectionLocal);
+				App.FrmMain.OpenedSessions.OpenedConnectionSourceValue = new global::Client.Scaffolds.EnumValueModel(OpenedConnectionSource.State);
+				var table = Descendants(App.FrmMain.OpenedSessions.View).OfType<NavigationEntryStateView>().Single().Subviews.OfType<NSTableView>().Single();
+				Action<string> choose = title =>
+				{
+					table.Menu.Update();
+					table.Menu.Items.Single(i => i.Title == title && !i.Hidden).PerformAction();
+				};
+				choose(Res.cbShowAll);
+				choose("Show running");
+				Assert.Equal(2, table.RowCount);
+			}
+			finally
+			{
+				states.SetValue(null, null);
+				App.ViewMode = ViewMode.Navigation;
+			}
+		}
+
 		// The navigation read again with its tree's selection on a folder row (as after a save): the Edit menu's states are
 		// worked out, on no entry.
 		[Fact]
