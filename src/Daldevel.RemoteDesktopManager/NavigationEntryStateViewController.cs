@@ -478,7 +478,13 @@ namespace Daldevel.RemoteDesktopManager
                     if (GetBestConnectionState(tvStateEntries, acStateEntries))
                     {
                         List<Connection> connection = new List<Connection>();
-                        foreach (var value in acStateEntries.SelectedObjects.Cast<NavigationEntryStateViewController.ConnectionStateInformationItem>().ToArray())
+                        var items = acStateEntries.SelectedObjects;
+                        if (tvStateEntries.ClickedRow > -1 && !acStateEntries.SelectionIndexes.Contains((nuint)tvStateEntries.ClickedRow))
+                        {
+                            items = new[] { acStateEntries.ArrangedObjects()[tvStateEntries.ClickedRow] };
+                        }
+
+                        foreach (var value in items.Cast<NavigationEntryStateViewController.ConnectionStateInformationItem>().ToArray())
                         {
                             var cnx = ConnectionManager.FindConnection(value.ConnectionID);
                             if (cnx != null)

@@ -147,7 +147,9 @@ namespace RemoteDesktopManager.Tests
 
 		// The states an Enterprise data source keeps (the Free edition loads none, nor offers them as the opened sessions'
 		// source): db01 (folder A) and web01 (folder B) running. View > Opened sessions (local), the states as the source;
-		// in their menu the user chooses Show all and Show running: the list holds the two entries.
+		// in their menu the user chooses Show all and Show running: the list holds the two entries. He clicks db01's row,
+		// right-clicks web01's and chooses Locate in navigation pane: the outline selects web01. With no row selected, he
+		// right-clicks db01's and chooses Flag as closed.
 		[Fact]
 		public void TheStateListShowsTheStatesAndItsMenuActsOnTheRowClicked()
 		{
@@ -171,6 +173,15 @@ namespace RemoteDesktopManager.Tests
 				choose(Res.cbShowAll);
 				choose("Show running");
 				Assert.Equal(2, table.RowCount);
+
+				table.SelectRow(0, false);
+				table.ClickedRow = 1;
+				choose("Locate in navigation pane");
+				Assert.Equal(new[] { "web01" }, App.FrmMain.Navigation.CurrentConnections.Select(c => c.Name));
+
+				table.DeselectAll(null);
+				table.ClickedRow = 0;
+				choose("Flag as closed");
 			}
 			finally
 			{
