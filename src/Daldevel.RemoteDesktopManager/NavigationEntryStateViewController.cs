@@ -399,12 +399,12 @@ namespace Daldevel.RemoteDesktopManager
                 sel = tvStateEntries.SelectedRow;
             }
 
+            acStateEntries.Clear();
+
             if (ConnectionStateManager.ConnectionStateInformations == null || ConnectionStateManager.ConnectionStateInformations.Length < 1)
             {               
                 return;
             }
-
-            acStateEntries.Clear();
 
             var list = new List<ConnectionStateInformationItem>();
             foreach (var connectionState in ConnectionStateManager.ConnectionStateInformations)

@@ -149,7 +149,7 @@ namespace RemoteDesktopManager.Tests
 		// source): db01 (folder A) and web01 (folder B) running. View > Opened sessions (local), the states as the source;
 		// in their menu the user chooses Show all and Show running: the list holds the two entries. He clicks db01's row,
 		// right-clicks web01's and chooses Locate in navigation pane: the outline selects web01. With no row selected, he
-		// right-clicks db01's and chooses Flag as closed.
+		// right-clicks db01's and chooses Flag as closed: the states read again are none, and the list is empty.
 		[Fact]
 		public void TheStateListShowsTheStatesAndItsMenuActsOnTheRowClicked()
 		{
@@ -182,6 +182,7 @@ namespace RemoteDesktopManager.Tests
 				table.DeselectAll(null);
 				table.ClickedRow = 0;
 				choose("Flag as closed");
+				Assert.Equal(0, table.RowCount);
 			}
 			finally
 			{
