@@ -384,8 +384,8 @@ namespace Daldevel.RemoteDesktopManager
 
         protected override void Dispose(bool disposing)
         {
-            tvStateEntries.Dispose();
             tvStateEntries.Menu.Dispose();
+            tvStateEntries.Dispose();
             base.Dispose(disposing);
         }
 
