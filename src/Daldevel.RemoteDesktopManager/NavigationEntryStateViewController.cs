@@ -555,6 +555,7 @@ namespace Daldevel.RemoteDesktopManager
         void btnRefresh_click(NSObject sender)
         {
             ConnectionStateManager.RefreshConnectionStates();
+            LoadStateConnections();
         }
 
         [Action("miReleaseLock_Click:")]

@@ -148,8 +148,9 @@ namespace RemoteDesktopManager.Tests
 		// The states an Enterprise data source keeps (the Free edition loads none, nor offers them as the opened sessions'
 		// source): db01 (folder A) and web01 (folder B) running. View > Opened sessions (local), the states as the source;
 		// in their menu the user chooses Show all and Show running: the list holds the two entries. He clicks db01's row,
-		// right-clicks web01's and chooses Locate in navigation pane: the outline selects web01. With no row selected, he
-		// right-clicks db01's and chooses Flag as closed: the states read again are none, and the list is empty.
+		// right-clicks web01's and chooses Locate in navigation pane: the outline selects web01; then Refresh: the states read
+		// again are none, and the list is empty. The states listed again (as the pane's timer does), with no row selected,
+		// he right-clicks db01's row and chooses Flag as closed: the states read again are none, and the list is empty.
 		[Fact]
 		public void TheStateListShowsTheStatesAndItsMenuActsOnTheRowClicked()
 		{
@@ -159,7 +160,8 @@ namespace RemoteDesktopManager.Tests
 			InitializeMainWindow();
 			App.RefreshView();
 			var states = typeof(ConnectionStateManager).GetProperty(nameof(ConnectionStateManager.ConnectionStateInformations));
-			states.SetValue(null, ConnectionManager.Connections.Select(c => new ConnectionStateInformation { ConnectionID = c.ID, State = ConnectionStateType.Running }).ToArray());
+			var running = ConnectionManager.Connections.Select(c => new ConnectionStateInformation { ConnectionID = c.ID, State = ConnectionStateType.Running }).ToArray();
+			states.SetValue(null, running);
 			try
 			{
 				App.MainMenuManager.MnuOpenedConnectionLocal.PerformAction(App.MainMenuManager.MnuOpenedConnectionLocal);
@@ -178,7 +180,11 @@ namespace RemoteDesktopManager.Tests
 				table.ClickedRow = 1;
 				choose("Locate in navigation pane");
 				Assert.Equal(new[] { "web01" }, App.FrmMain.Navigation.CurrentConnections.Select(c => c.Name));
+				choose(Res.mnuRefresh);
+				Assert.Equal(0, table.RowCount);
 
+				states.SetValue(null, running);
+				App.FrmMain.OpenedSessions.LoadOpenedConnections();
 				table.DeselectAll(null);
 				table.ClickedRow = 0;
 				choose("Flag as closed");
