@@ -384,8 +384,8 @@ namespace Daldevel.RemoteDesktopManager
 
         protected override void Dispose(bool disposing)
         {
-            tvStateEntries.Dispose();
             tvStateEntries.Menu.Dispose();
+            tvStateEntries.Dispose();
             base.Dispose(disposing);
         }
 
@@ -399,12 +399,12 @@ namespace Daldevel.RemoteDesktopManager
                 sel = tvStateEntries.SelectedRow;
             }
 
+            acStateEntries.Clear();
+
             if (ConnectionStateManager.ConnectionStateInformations == null || ConnectionStateManager.ConnectionStateInformations.Length < 1)
             {               
                 return;
             }
-
-            acStateEntries.Clear();
 
             var list = new List<ConnectionStateInformationItem>();
             foreach (var connectionState in ConnectionStateManager.ConnectionStateInformations)
@@ -478,7 +478,13 @@ namespace Daldevel.RemoteDesktopManager
                     if (GetBestConnectionState(tvStateEntries, acStateEntries))
                     {
                         List<Connection> connection = new List<Connection>();
-                        foreach (var value in acStateEntries.SelectedObjects.Cast<NavigationEntryStateViewController.ConnectionStateInformationItem>().ToArray())
+                        var items = acStateEntries.SelectedObjects;
+                        if (tvStateEntries.ClickedRow > -1 && !acStateEntries.SelectionIndexes.Contains((nuint)tvStateEntries.ClickedRow))
+                        {
+                            items = new[] { acStateEntries.ArrangedObjects()[tvStateEntries.ClickedRow] };
+                        }
+
+                        foreach (var value in items.Cast<NavigationEntryStateViewController.ConnectionStateInformationItem>().ToArray())
                         {
                             var cnx = ConnectionManager.FindConnection(value.ConnectionID);
                             if (cnx != null)
@@ -549,6 +555,7 @@ namespace Daldevel.RemoteDesktopManager
         void btnRefresh_click(NSObject sender)
         {
             ConnectionStateManager.RefreshConnectionStates();
+            LoadStateConnections();
         }
 
         [Action("miReleaseLock_Click:")]

@@ -145,6 +145,58 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { "db01", "web01" }, App.FrmMain.Navigation.CurrentConnections.Select(c => c.Name));
 		}
 
+		// The states an Enterprise data source keeps (the Free edition loads none, nor offers them as the opened sessions'
+		// source): db01 (folder A) and web01 (folder B) running. View > Opened sessions (local), the states as the source;
+		// in their menu the user chooses Show all and Show running: the list holds the two entries. He clicks db01's row,
+		// right-clicks web01's and chooses Locate in navigation pane: the outline selects web01; then Refresh: the states read
+		// again are none, and the list is empty. The states listed again (as the pane's timer does), with no row selected,
+		// he right-clicks db01's row and chooses Flag as closed: the states read again are none, and the list is empty.
+		[Fact]
+		public void TheStateListShowsTheStatesAndItsMenuActsOnTheRowClicked()
+		{
+			SelectNewSQLiteSource(new Connection { ID = Guid.NewGuid(), Name = "db01", Group = "A", ConnectionType = ConnectionType.RDPConfigured },
+				new Connection { ID = Guid.NewGuid(), Name = "web01", Group = "B", ConnectionType = ConnectionType.RDPConfigured });
+			OptionManager.LoadOptions();
+			InitializeMainWindow();
+			App.RefreshView();
+			var states = typeof(ConnectionStateManager).GetProperty(nameof(ConnectionStateManager.ConnectionStateInformations));
+			var running = ConnectionManager.Connections.Select(c => new ConnectionStateInformation { ConnectionID = c.ID, State = ConnectionStateType.Running }).ToArray();
+			states.SetValue(null, running);
+			try
+			{
+				App.MainMenuManager.MnuOpenedConnectionLocal.PerformAction(App.MainMenuManager.MnuOpenedConnectionLocal);
+				App.FrmMain.OpenedSessions.OpenedConnectionSourceValue = new global::Client.Scaffolds.EnumValueModel(OpenedConnectionSource.State);
+				var table = Descendants(App.FrmMain.OpenedSessions.View).OfType<NavigationEntryStateView>().Single().Subviews.OfType<NSTableView>().Single();
+				Action<string> choose = title =>
+				{
+					table.Menu.Update();
+					table.Menu.Items.Single(i => i.Title == title && !i.Hidden).PerformAction();
+				};
+				choose(Res.cbShowAll);
+				choose("Show running");
+				Assert.Equal(2, table.RowCount);
+
+				table.SelectRow(0, false);
+				table.ClickedRow = 1;
+				choose("Locate in navigation pane");
+				Assert.Equal(new[] { "web01" }, App.FrmMain.Navigation.CurrentConnections.Select(c => c.Name));
+				choose(Res.mnuRefresh);
+				Assert.Equal(0, table.RowCount);
+
+				states.SetValue(null, running);
+				App.FrmMain.OpenedSessions.LoadOpenedConnections();
+				table.DeselectAll(null);
+				table.ClickedRow = 0;
+				choose("Flag as closed");
+				Assert.Equal(0, table.RowCount);
+			}
+			finally
+			{
+				states.SetValue(null, null);
+				App.ViewMode = ViewMode.Navigation;
+			}
+		}
+
 		// The navigation read again with its tree's selection on a folder row (as after a save): the Edit menu's states are
 		// worked out, on no entry.
 		[Fact]
