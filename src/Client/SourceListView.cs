@@ -34,7 +34,6 @@ namespace Client
 		{
 			DataSource = new SourceListDataSource(this);
 			Delegate = new SourceListDelegate();
-			SelectionDidChange += (sender, e) => OnSelectionChanged?.Invoke(SelectedItem);
 		}
 
 		#endregion
@@ -109,6 +108,12 @@ namespace Client
 			public override bool ShouldSelectItem(NSOutlineView outlineView, NSObject item)
 			{
 				return item is StandardListItem;
+			}
+
+			public override void SelectionDidChange(NSNotification notification)
+			{
+				var owner = (SourceListView)notification.Object;
+				owner.OnSelectionChanged?.Invoke(owner.SelectedItem);
 			}
 		}
 	}
