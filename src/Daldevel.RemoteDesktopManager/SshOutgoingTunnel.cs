@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using Daldevel.Protocols;
 using Rebex.Net;
 using Renci.SshNet;
 using Renci.SshNet.Common;
@@ -20,8 +21,8 @@ namespace Daldevel.RemoteDesktopManager
 		}
 
 		/// <summary>
-		/// Opens the SSH session (password, keyboard-interactive prompts through the handler, private key file or data);
-		/// false, the reason logged, when it can't.
+		/// Opens the SSH session (password, keyboard-interactive prompts through the handler, private key file or data)
+		/// to a server whose key the user remembered; false, the reason logged, when it can't.
 		/// </summary>
 		public bool CreateSshSession(string host, int port, string loginName, string password, string privateKeyFileName, string privateKeyData, string privateKeyPassPhrase, EventHandler<SshAuthenticationRequestEventArgs> authenticationRequestHandler, Action<string> log)
 		{
@@ -74,8 +75,9 @@ namespace Daldevel.RemoteDesktopManager
 				client = new SshClient(new ConnectionInfo(host, port > 0 ? port : 22, loginName, methods.ToArray()));
 				client.HostKeyReceived += (sender, e) =>
 				{
-					Log("Host key: " + e.HostKeyName + " SHA256:" + e.FingerPrintSHA256);
-					e.CanTrust = true;
+					var fingerprint = e.HostKeyName + " SHA256:" + e.FingerPrintSHA256;
+					Log("Host key: " + fingerprint);
+					e.CanTrust = KnownHosts.Find(host, port) == fingerprint;
 				};
 				client.Connect();
 				return client.IsConnected;

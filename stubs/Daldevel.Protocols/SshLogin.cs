@@ -1,6 +1,6 @@
 // Stands in for Daldevel.Protocols' SSH session set-up, shared by the SSH terminal and the SFTP and SCP clients:
 // builds SSH.NET's connection (password, keys, keyboard-interactive, proxy) and checks the server key against the
-// known hosts kept in the user's data folder.
+// known hosts kept in the user's data folder, which the app's SSH tunnel reads too.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -221,7 +221,7 @@ namespace Daldevel.Protocols
 	}
 
 	// The server keys the user chose to remember, one "[host]:port fingerprint" a line.
-	internal static class KnownHosts
+	public static class KnownHosts
 	{
 		private static readonly object s_lock = new object();
 
