@@ -1,6 +1,6 @@
 // Stands in for Daldevel.Protocols' SSH session set-up, shared by the SSH terminal and the SFTP and SCP clients:
 // builds SSH.NET's connection (password, keys, keyboard-interactive, proxy) and checks the server key against the
-// known hosts kept in the user's data folder, which the app's SSH tunnel reads too.
+// known hosts kept in the user's data folder, which the app's SSH tunnel and the Rebex stand-in read too.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,7 +1,9 @@
 // Stands in for Rebex (a paid library, not used here): Rebex.Net.Ssh, an SSH client that logs in and runs commands,
-// handing on to SSH.NET. Like Rebex, it accepts the server's key; the caller checks Session.Fingerprint if it cares.
+// handing on to SSH.NET. As SSH.NET sends the login with the key exchange, it trusts, before the login, only a server
+// key remembered in Daldevel.Protocols' known hosts (Rebex leaves the caller to check Session.Fingerprint).
 using System;
 using System.Collections.Generic;
+using Daldevel.Protocols;
 using Renci.SshNet;
 using Renci.SshNet.Common;
 
@@ -52,7 +54,7 @@ namespace Rebex.Net
 			client.HostKeyReceived += (s, e) =>
 			{
 				Fingerprint = e.HostKeyName + " SHA256:" + e.FingerPrintSHA256;
-				e.CanTrust = true;
+				e.CanTrust = KnownHosts.Find(Host, Port) == Fingerprint;
 			};
 		}
 	}
