@@ -35,6 +35,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			}
 
 			UndockedWindow = null;
+			EmbeddedViewManager.MoveToContainerWindow(this);
 			window.Close();
 			EmbeddedViewManager.FocusEmbeddedView(v => v == EmbeddedView);
 		}
@@ -48,6 +49,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			}
 
 			UndockedWindow = EmbeddedViewManager.OpenUndockedContainer(new CoreGraphics.CGSize(1024, 768));
+			EmbeddedViewManager.MoveToContainerWindow(this);
 			EmbeddedViewManager.UpdateContainerWindow(UndockedWindow.Window, this);
 		}
 

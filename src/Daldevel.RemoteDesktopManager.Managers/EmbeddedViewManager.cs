@@ -176,6 +176,48 @@ namespace Daldevel.RemoteDesktopManager.Managers
 			parentWindow.MakeKeyAndOrderFront(parentWindow);
 		}
 
+		/// <summary>
+		/// Moves the view of a tab where the tab now belongs: from its tab in the main window into its undocked window,
+		/// or, when it has no undocked window, from there into a new tab of the main window.
+		/// </summary>
+		internal static void MoveToContainerWindow(IEmbeddedContainerView container)
+		{
+			var view = (container.EmbeddedView as NSViewController)?.View;
+			if (view == null)
+			{
+				return;
+			}
+
+			if (container.UndockedWindow == null)
+			{
+				var mainTabView = CurrentTabItem?.TabView ?? Forms.MainForm.Instance?.TabView;
+				if (mainTabView != null && !TabItems_.ContainsKey(container))
+				{
+					view.RemoveFromSuperview();
+					TabItems_[container] = new NSTabViewItem { Label = container.Text ?? string.Empty, View = view };
+					mainTabView.Add(TabItems_[container]);
+				}
+
+				return;
+			}
+
+			if (TabItems_.TryGetValue(container, out var item))
+			{
+				TabItems_.Remove(container);
+				var tabView = item.TabView;
+				tabView?.Remove(item);
+				if (tabView != null && tabView.Items.Length == 0)
+				{
+					(Forms.MainForm.Instance as ISplitableForm)?.RemoveTabArea(tabView);
+				}
+			}
+
+			var content = container.UndockedWindow.Window.ContentView;
+			view.Frame = content.Bounds;
+			view.AutoresizingMask = NSViewResizingMask.WidthSizable | NSViewResizingMask.HeightSizable;
+			content.AddSubview(view);
+		}
+
 		#endregion
 
 		#region Open

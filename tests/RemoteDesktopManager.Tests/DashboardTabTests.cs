@@ -77,6 +77,24 @@ namespace RemoteDesktopManager.Tests
 			Assert.Equal(new[] { "wiki" }, left);
 		}
 
+		// An entry is open in a tab and is undocked (as the program asks its UI service): its tab leaves the main window
+		// and its view shows in a window of its own; docked again, it is back in a tab of the main window.
+		[Fact]
+		public void UndockMovesTheTabToAWindowOfItsOwnAndDockBack()
+		{
+			var shown = new System.Collections.Generic.List<object>();
+			WithTabs(tabView =>
+			{
+				var container = EmbeddedViewManager.Children.Single();
+				var view = ((NSViewController)container.EmbeddedView).View;
+				Kernel.UIService.UndockEmbeddedConnection(container.Connection);
+				shown.Add(new object[] { tabView.Items.Any(t => t.Label == "intranet"), view.Window == container.UndockedWindow?.Window });
+				Kernel.UIService.DockEmbeddedConnection(container.Connection);
+				shown.Add(new object[] { tabView.Items.Any(t => t.Label == "intranet"), view.Window == App.FrmMain.Window });
+			}, "intranet");
+			Assert.Equal(new object[] { new object[] { false, true }, new object[] { true, true } }, shown);
+		}
+
 		// An entry is open in a tab; the user chooses View > Opened sessions (data source), then (local): the list holds
 		// the tab's session.
 		[Fact]
