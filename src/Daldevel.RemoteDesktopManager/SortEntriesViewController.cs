@@ -145,7 +145,7 @@ namespace Daldevel.RemoteDesktopManager
 		/// <summary>Saves the order: each entry whose place changed gets its new sort priority.</summary>
 		public override bool OnBeforeOKClick()
 		{
-			var dataSource = ConnectionManager.DataSource;
+			var dataSource = PrivateConnectionManager.IsCurrent ? PrivateConnectionManager.PrivateDataSource : ConnectionManager.DataSource;
 			if (dataSource == null)
 			{
 				return true;
