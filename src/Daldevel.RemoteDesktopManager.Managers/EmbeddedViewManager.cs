@@ -190,32 +190,47 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
 			if (container.UndockedWindow == null)
 			{
-				var mainTabView = CurrentTabItem?.TabView ?? Forms.MainForm.Instance?.TabView;
-				if (mainTabView != null && !TabItems_.ContainsKey(container))
+				if (!TabItems_.ContainsKey(container))
 				{
-					view.RemoveFromSuperview();
-					TabItems_[container] = new NSTabViewItem { Label = container.Text ?? string.Empty, View = view };
-					mainTabView.Add(TabItems_[container]);
+					AddTab(container, view);
 				}
 
 				return;
 			}
 
-			if (TabItems_.TryGetValue(container, out var item))
-			{
-				TabItems_.Remove(container);
-				var tabView = item.TabView;
-				tabView?.Remove(item);
-				if (tabView != null && tabView.Items.Length == 0)
-				{
-					(Forms.MainForm.Instance as ISplitableForm)?.RemoveTabArea(tabView);
-				}
-			}
+			RemoveTab(container);
 
 			var content = container.UndockedWindow.Window.ContentView;
 			view.Frame = content.Bounds;
 			view.AutoresizingMask = NSViewResizingMask.WidthSizable | NSViewResizingMask.HeightSizable;
 			content.AddSubview(view);
+		}
+
+		// A docked tab shows among the tabs of the main window, in the area of the selected tab when the tab area is split.
+		private static void AddTab(IEmbeddedContainerView container, NSView view)
+		{
+			var tabView = CurrentTabItem?.TabView ?? Forms.MainForm.Instance?.TabView;
+			if (tabView != null)
+			{
+				view.RemoveFromSuperview();
+				TabItems_[container] = new NSTabViewItem { Label = container.Text ?? string.Empty, View = view };
+				tabView.Add(TabItems_[container]);
+			}
+		}
+
+		// Takes the container's tab out of the main window, and the tab area with it when it was its last tab.
+		private static void RemoveTab(IEmbeddedContainerView container)
+		{
+			if (TabItems_.TryGetValue(container, out var item))
+			{
+				var tabView = item.TabView;
+				tabView?.Remove(item);
+				TabItems_.Remove(container);
+				if (tabView != null && tabView.Items.Length == 0)
+				{
+					(Forms.MainForm.Instance as ISplitableForm)?.RemoveTabArea(tabView);
+				}
+			}
 		}
 
 		#endregion
@@ -269,12 +284,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 				return null;
 			}
 
-			// A docked tab shows among the tabs of the main window, in the area of the selected tab when the tab area is split.
-			var tabView = container.UndockedWindow == null && viewController != null ? CurrentTabItem?.TabView ?? Forms.MainForm.Instance?.TabView : null;
-			if (tabView != null)
+			if (container.UndockedWindow == null && viewController != null)
 			{
-				TabItems_[container] = new NSTabViewItem { Label = container.Text ?? string.Empty, View = viewController.View };
-				tabView.Add(TabItems_[container]);
+				AddTab(container, viewController.View);
 			}
 
 			Focus(container);
@@ -461,16 +473,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 					UndockedWindows_.Remove(undockedWindow);
 					undockedWindow.Close();
 				}
-				if (TabItems_.TryGetValue(container, out var item))
-				{
-					var tabView = item.TabView;
-					tabView?.Remove(item);
-					TabItems_.Remove(container);
-					if (tabView != null && tabView.Items.Length == 0)
-					{
-						(Forms.MainForm.Instance as ISplitableForm)?.RemoveTabArea(tabView);
-					}
-				}
+				RemoveTab(container);
 
 				if (_current == container)
 				{
